@@ -1,0 +1,4 @@
+using System;
+using UnityEngine;
+
+public delegate void EndEvent(UnityEngine.Object obj);

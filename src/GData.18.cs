@@ -1,0 +1,271 @@
+using System;
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using zlib;
+//游戏运行过程中长期保留的数据（退游戏卸载，修改基本数值之类要重启）；
+
+public partial class GData
+{
+//GData.mFirstWeekBonusInfoDic
+
+	public static IEnumerator _LoadFirstWeekBonusData()
+	{
+		PacketData packet = new PacketData();
+		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
+		// Clearing after the load finishes means a reload replaces the old entries instead of
+		// adding to them.
+		mFirstWeekBonusInfoDic.Clear();
+		var count = packet.Get<uint>();
+		for (int i = 0; i < count; i++)
+		{
+			TFirstWeekBonusInfo data = default(TFirstWeekBonusInfo);
+			data.id = packet.Get<byte>();
+			data.packageId = packet.Get<ushort>();
+			// A repeated byte id also throws here; ids are a single byte, so at most 256 distinct
+			// bonus entries fit.
+			mFirstWeekBonusInfoDic.Add(data.id, data);
+		}
+
+		packet.Clear();
+		packet = null;
+		// GoNext runs only after the table is fully filled, so the loading screen advances once
+		// per finished table.
+		MonoSingleton<UI_Downloading>.Inst.GoNext();
+	}
+//GData.mWeaponEffectDic
+
+	public static IEnumerator _LoadWeaponEffectData()
+	{
+		PacketData packet = new PacketData();
+		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
+		GData.mWeaponEffectDic.Clear();
+
+		// An empty file leaves the table empty but still advances the loading screen below.
+		if (packet.Size > 0)
+		{
+			int lastIndex = -1;
+			// Each pass reads one weapon record; if a pass consumes no bytes the index stops
+			// moving, so the loop breaks rather than spinning forever on a stuck or truncated
+			// buffer.
+			while (packet.Index < packet.Size)
+			{
+				if (lastIndex == packet.Index)
+				{
+					break;
+				}
+				lastIndex = packet.Index;
+
+				TWeaponEffectData data = new TWeaponEffectData(true);
+				// This leading uint is read only to advance the cursor; its value is not kept.
+				packet.Get<uint>();
+				data.weaponId = packet.Get<ushort>();
+				var maxLoop = packet.Get<uint>();
+				for (var subIndex = 0; subIndex < maxLoop; ++subIndex)
+				{
+					TWeaponEffectSubData effectData;
+					effectData.referenceParam = packet.Get<byte>();
+					effectData.overwriteParam1 = packet.Get<byte>();
+					effectData.overwriteParam2 = packet.Get<byte>();
+					data.data.Add(effectData);
+				}
+
+				// A repeated weaponId keeps the first record and drops the later one, but its
+				// bytes were already read above so the cursor stays aligned for the next record.
+				if (GData.mWeaponEffectDic.ContainsKey(data.weaponId)) { continue; }
+				GData.mWeaponEffectDic.Add(data.weaponId, data);
+			}
+		}
+
+		packet.Clear();
+		packet = null;
+		MonoSingleton<UI_Downloading>.Inst.GoNext();
+	}
+
+
+
+
+
+//GData.mMissionDataDic
+
+	public static IEnumerator _LoadMissionData()
+	{
+		PacketData packet = new PacketData();
+		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
+		GData.mMissionDataDic.Clear();
+
+		if (packet.Size > 0)
+		{
+			var Count = packet.Get<Int32>();
+
+			int __i;
+
+			// Count is signed; a zero or negative value reads no records.
+			for (__i = 0; __i < Count; ++__i)
+			{
+				TMissionData data = new TMissionData(true);
+
+				data.ID = packet.Get<UInt16>();
+				data.Lv = packet.Get<Byte>();
+				data.NextID = packet.Get<UInt16>();
+				data.PreID = packet.Get<UInt16>();
+				data.Condition.kind = packet.Get<Byte>();
+				data.Condition.Pras[0] = packet.Get<UInt32>();
+				data.Condition.Pras[1] = packet.Get<UInt32>();
+
+				data.PrizeAy[0].itemKind = packet.Get<Byte>();
+				data.PrizeAy[0].itemRarity = packet.Get<Byte>();
+
+				data.PrizeAy[0].itemPraAy[0] = packet.Get<Int32>();
+
+				data.PrizeAy[0].itemPraAy[1] = packet.Get<Int32>();
+
+
+				data.PrizeAy[1].itemKind = packet.Get<Byte>();
+				data.PrizeAy[1].itemRarity = packet.Get<Byte>();
+
+				data.PrizeAy[1].itemPraAy[0] = packet.Get<Int32>();
+
+				data.PrizeAy[1].itemPraAy[1] = packet.Get<Int32>();
+
+				//指定的MissionData已经被ID加载进来
+				if (GData.mMissionDataDic.ContainsKey(data.ID))
+				{
+					continue;
+				}
+
+				GData.mMissionDataDic.Add(data.ID, data);
+			}
+		}
+
+		packet.Clear();
+		packet = null;
+		MonoSingleton<UI_Downloading>.Inst.GoNext();
+	}
+
+
+
+
+
+
+
+//GData.mRotaryEventDic
+//GData.mRotaryItemDic_First
+//GData.mRotaryItemDic_Second
+//GData.mRotaryItemDic_Third
+//GData.mRotaryItemDic_Normal
+
+	public static IEnumerator _LoadRotaryData()
+	{
+		PacketData packet = new PacketData();
+		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
+
+		GData.mRotaryEventDic.Clear();
+		GData.mRotaryItemDic_First.Clear();
+		GData.mRotaryItemDic_Second.Clear();
+		GData.mRotaryItemDic_Third.Clear();
+		GData.mRotaryItemDic_Normal.Clear();
+
+		// No size check here, unlike the weapon and mission loaders, so the reads assume the file
+		// holds at least the event count.
+		var numEvent = packet.Get<uint>();
+
+		for (var iEvent = 0; iEvent < numEvent; ++iEvent)
+		{
+			TRotaryData eventData = default(TRotaryData);
+			eventData.eventId = packet.Get<ushort>();
+			eventData.eventName = packet.Get<UInt32>();
+			eventData.eventStr = packet.Get<UInt32>();
+			eventData.changeContentPrice = packet.Get<ushort>();
+			eventData.rolletPrice = packet.Get<Byte>();
+
+			// A repeated eventId throws here as well, leaving the loading screen waiting.
+			GData.mRotaryEventDic.Add(eventData.eventId, eventData);
+		}
+
+		// Each item pool is preceded by a uint and a ushort that are read and discarded, then by
+		// the pool's own count; all four pools share this layout and must be read in this order.
+		packet.Get<uint>();
+		packet.Get<ushort>();
+		var numFirst = packet.Get<uint>();
+
+		for (var iFirstItem = 0; iFirstItem < numFirst; ++iFirstItem)
+		{
+			TRotaryItemData itemData = default(TRotaryItemData);
+			itemData.itemId = packet.Get<Byte>();
+			itemData.eventId = packet.Get<ushort>();
+			itemData.itemData = new TCommItemData(true);
+			itemData.itemData.itemKind = packet.Get<Byte>();
+			itemData.itemData.itemRarity = packet.Get<Byte>();
+			itemData.itemData.itemPraAy[0] = packet.Get<Int32>();
+			itemData.itemData.itemPraAy[1] = packet.Get<Int32>();
+			// Unlike the mission and weapon loaders, there is no duplicate check here, so a
+			// repeated itemId in the data makes Dictionary.Add throw and stops this coroutine
+			// before GoNext runs.
+			GData.mRotaryItemDic_First.Add(itemData.itemId, itemData);
+		}
+
+		packet.Get<uint>();
+		packet.Get<ushort>();
+		var numSecond = packet.Get<uint>();
+
+		for (var iSecondItem = 0; iSecondItem < numSecond; ++iSecondItem)
+		{
+			TRotaryItemData itemData = default(TRotaryItemData);
+			itemData.itemId = packet.Get<Byte>();
+			itemData.eventId = packet.Get<ushort>();
+			itemData.itemData = new TCommItemData(true);
+			itemData.itemData.itemKind = packet.Get<Byte>();
+			itemData.itemData.itemRarity = packet.Get<Byte>();
+			itemData.itemData.itemPraAy[0] = packet.Get<Int32>();
+			itemData.itemData.itemPraAy[1] = packet.Get<Int32>();
+
+			GData.mRotaryItemDic_Second.Add(itemData.itemId, itemData);
+		}
+
+		packet.Get<uint>();
+		packet.Get<ushort>();
+		var numThird = packet.Get<uint>();
+
+		for (var iThirdItem = 0; iThirdItem < numThird; ++iThirdItem)
+		{
+			TRotaryItemData itemData = default(TRotaryItemData);
+			itemData.itemId = packet.Get<Byte>();
+			itemData.eventId = packet.Get<ushort>();
+			itemData.itemData = new TCommItemData(true);
+			itemData.itemData.itemKind = packet.Get<Byte>();
+			itemData.itemData.itemRarity = packet.Get<Byte>();
+			itemData.itemData.itemPraAy[0] = packet.Get<Int32>();
+			itemData.itemData.itemPraAy[1] = packet.Get<Int32>();
+			GData.mRotaryItemDic_Third.Add(itemData.itemId, itemData);
+		}
+
+		packet.Get<uint>();
+		packet.Get<ushort>();
+		var numNormal = packet.Get<uint>();
+
+		for (var iNormalItem = 0; iNormalItem < numNormal; ++iNormalItem)
+		{
+			TRotaryItemData itemData = default(TRotaryItemData);
+			itemData.itemId = packet.Get<Byte>();
+			itemData.eventId = packet.Get<ushort>();
+			itemData.itemData = new TCommItemData(true);
+			itemData.itemData.itemKind = packet.Get<Byte>();
+			itemData.itemData.itemRarity = packet.Get<Byte>();
+			itemData.itemData.itemPraAy[0] = packet.Get<Int32>();
+			itemData.itemData.itemPraAy[1] = packet.Get<Int32>();
+			GData.mRotaryItemDic_Normal.Add(itemData.itemId, itemData);
+		}
+
+		packet.Clear();
+		packet = null;
+		MonoSingleton<UI_Downloading>.Inst.GoNext();
+	}
+
+
+
+
+
+
+
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public static class GameObjectUtil
+{
+	[MethodImpl (MethodImplOptions.NoInlining)]
+	public static String GetPathName( this GameObject g ){
+		if (g.transform.parent == null) {
+			return g.name;
+		}
+		return g.transform.parent.name + "/" + g.name;
+	}
+
+	[MethodImpl (MethodImplOptions.NoInlining)]
+	public static String GetFullPathName( this GameObject g ){
+		if (g.transform.parent == null) {
+			return g.name;
+		}
+		return g.transform.parent.gameObject.GetFullPathName() + "/" + g.name;
+	}
+
+	[MethodImpl (MethodImplOptions.NoInlining)]
+	public static GameObject FindBoxInChildGameObjectByName(GameObject parent)
+	{
+		Transform[] childT = parent.GetComponentsInChildren<Transform>();
+		foreach( Transform _t in childT ){
+			
+			if( _t.name == "UIBox" ){
+				return _t.gameObject;
+			}
+		}
+		return null;
+	}
+
+	[MethodImpl (MethodImplOptions.NoInlining)]
+	public static void SetGobjActive(this GameObject gObj, Boolean isActive )
+	{
+		if (gObj != null) {
+			if (gObj.activeSelf != isActive) {
+				gObj.SetActive( isActive );
+			}
+		}
+	}
+
+	[MethodImpl (MethodImplOptions.NoInlining)]
+	public static int GetIDFromObjName(this GameObject gObj){
+		Int32 _tempInt;
+		String[] s = gObj.name.Split('_');
+		if (s != null) {
+			if (s.Length > 0) {
+				if (Int32.TryParse (s[s.Length - 1], out _tempInt)) {
+					return _tempInt;
+				}
+			}
+		}
+		return -1;
+	}
+}

@@ -1,0 +1,386 @@
+using UnityEngine;
+using DG.Tweening;
+using System.Runtime.CompilerServices;
+
+public partial class L2DCharacterizedModel : MonoBehaviour
+{
+    /// <summary>
+    /// 添加监控参数
+    /// </summary>
+    /// <param name="areaId"></param>
+    /// <param name="type"></param>
+    private void AddTouchHistory(int areaId, TouchType type,float addValue)
+    {
+        // Counters are updated only for areas already present in mSensorHistory; an unknown area
+        // still goes into mTouchHistory and the cooldown check below.
+        if (mSensorHistory.ContainsKey(areaId))
+        {
+            // The entry is read into a local, changed, and stored back at the end, so the change
+            // holds even when TouchEventData is a value type.
+            TouchEventData touchEventData = mSensorHistory[areaId];
+            // Only Touch and Brush bump a count and accumulate addValue here; a Tap adds nothing
+            // to any counter and is recorded only in typeList.
+            switch (type)
+            {
+                case TouchType.Touch:
+                    touchEventData.touchCount++;
+                    touchEventData.touchValue += addValue;
+                    break;
+                case TouchType.Brush:
+                    touchEventData.brushCount++;
+                    touchEventData.brushValue += addValue;
+                    break;
+            }
+            // typeList gets every call, whatever its type, so its Count is the Total figure that
+            // the query method reads.
+            touchEventData.typeList.Add(type);
+
+            mSensorHistory[areaId] = touchEventData;
+        }
+
+        // Every call is logged in order, including areas without a sensor entry, which keeps
+        // mTouchHistory a full record of raw touches.
+        TouchData touchData = new TouchData();
+        touchData.areaId = areaId;
+        touchData.type = type;
+        touchData.addValue = addValue;
+
+        mTouchHistory.Add(touchData);
+
+        // Runs after both histories are written, so the cooldown check sees this touch already
+        // counted.
+        CheckSensorGroupInCooldown(areaId,addValue);
+    }
+
+    /// <summary>
+    /// 获取部位交互总次数
+    /// </summary>
+    /// <param name="areaId">部位Id</param>
+    /// <param name="type">交互类型</param>
+    /// <returns></returns>
+    private int GetSensorGroupInteractCount(int areaId,TouchType type = TouchType.Total)
+    {
+        // Held-object ids are taken from TouchArea_PositiveObject_Start upward and are answered
+        // per id, with no grouping; -1 means the object has no history.
+        if (areaId >= TouchArea_PositiveObject_Start)
+        {
+            if (!mSensorHistory.ContainsKey(areaId))
+                return -1;
+
+            TouchEventData objectHis = mSensorHistory[areaId];
+            // A type not listed here falls through to the area switch below.
+            switch (type)
+            {
+                case TouchType.Touch:
+                    return objectHis.touchCount;
+                case TouchType.Tap:
+                    return objectHis.tapCount;
+                case TouchType.Brush:
+                    return objectHis.brushCount;
+                case TouchType.Total:
+                    return objectHis.typeList.Count;
+            }
+        }
+
+        // Several body areas share one count: asking about any member of a group returns the sum
+        // over the whole group.
+        switch(areaId)
+        {
+            case TouchArea_Hand_L:
+            case TouchArea_Hand_R:
+            case TouchArea_UpperArm_L:
+            case TouchArea_UpperArm_R:
+            case TouchArea_LowerArm_L:
+            case TouchArea_LowerArm_R:
+
+                {
+                    // hasHand separates "no member of the group has history", which returns -1,
+                    // from a real total of zero.
+                    bool hasHand = false;
+                    int sum = 0;
+
+                    switch (type)
+                    {
+                        // Total sums typeList counts across both hands and all four arm segments.
+                        // For example, 3 entries on Hand_L and 2 on UpperArm_R give 5, whichever
+                        // of the six ids was passed.
+                        case TouchType.Total:
+
+                            if (mSensorHistory.ContainsKey(TouchArea_Hand_L))
+                            {
+                                TouchEventData handHis = mSensorHistory[TouchArea_Hand_L];
+                                sum += handHis.typeList.Count;
+                                hasHand = true;
+                            }
+
+                            if (mSensorHistory.ContainsKey(TouchArea_Hand_R))
+                            {
+                                TouchEventData handHis = mSensorHistory[TouchArea_Hand_R];
+                                sum += handHis.typeList.Count;
+                                hasHand = true;
+                            }
+
+                            if (mSensorHistory.ContainsKey(TouchArea_UpperArm_R))
+                            {
+                                TouchEventData handHis = mSensorHistory[TouchArea_UpperArm_R];
+                                sum += handHis.typeList.Count;
+                                hasHand = true;
+                            }
+
+                            if (mSensorHistory.ContainsKey(TouchArea_UpperArm_L))
+                            {
+                                TouchEventData handHis = mSensorHistory[TouchArea_UpperArm_L];
+                                sum += handHis.typeList.Count;
+                                hasHand = true;
+                            }
+
+                            if (mSensorHistory.ContainsKey(TouchArea_LowerArm_L))
+                            {
+                                TouchEventData handHis = mSensorHistory[TouchArea_LowerArm_L];
+                                sum += handHis.typeList.Count;
+                                hasHand = true;
+                            }
+
+                            if (mSensorHistory.ContainsKey(TouchArea_LowerArm_R))
+                            {
+                                TouchEventData handHis = mSensorHistory[TouchArea_LowerArm_R];
+                                sum += handHis.typeList.Count;
+                                hasHand = true;
+                            }
+
+                            if (hasHand)
+                                return sum;
+                            // With no arm or hand entries the break leads to the final return of
+                            // -1.
+                            break;
+                        case TouchType.Brush:
+                        case TouchType.Touch:
+                        case TouchType.Tap:
+
+                            {
+                                // The same six entries are summed, but each one adds only the
+                                // counter for the requested type.
+                                sum = 0;
+
+                                if (mSensorHistory.ContainsKey(TouchArea_Hand_L))
+                                {
+                                    TouchEventData handHis = mSensorHistory[TouchArea_Hand_L];
+                                    // The chained conditional picks touchCount for Touch, tapCount
+                                    // for Tap and brushCount for anything else, which here can
+                                    // only be Brush.
+                                    sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
+                                    hasHand = true;
+                                }
+
+                                if (mSensorHistory.ContainsKey(TouchArea_Hand_R))
+                                {
+                                    TouchEventData handHis = mSensorHistory[TouchArea_Hand_R];
+                                    sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
+                                    hasHand = true;
+                                }
+
+                                if (mSensorHistory.ContainsKey(TouchArea_UpperArm_R))
+                                {
+                                    TouchEventData handHis = mSensorHistory[TouchArea_UpperArm_R];
+                                    sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
+                                    hasHand = true;
+                                }
+
+                                if (mSensorHistory.ContainsKey(TouchArea_UpperArm_L))
+                                {
+                                    TouchEventData handHis = mSensorHistory[TouchArea_UpperArm_L];
+                                    sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
+                                    hasHand = true;
+                                }
+
+                                if (mSensorHistory.ContainsKey(TouchArea_LowerArm_L))
+                                {
+                                    TouchEventData handHis = mSensorHistory[TouchArea_LowerArm_L];
+                                    sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
+                                    hasHand = true;
+                                }
+
+                                if (mSensorHistory.ContainsKey(TouchArea_LowerArm_R))
+                                {
+                                    TouchEventData handHis = mSensorHistory[TouchArea_LowerArm_R];
+                                    sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
+                                    hasHand = true;
+                                }
+
+                                if (hasHand)
+                                    return sum;
+                                break;
+                            }
+                    }
+                }
+
+
+                break;
+            // Ids 6 and 7 form one group, and querying either returns their combined count.
+            case 6:
+            case 7:
+                {
+                    // As with the arms, -1 is returned only when neither id has an entry, so that
+                    // it stays distinct from a count of zero.
+                    bool hasPart = false;
+                    int sum = 0;
+
+                    if (mSensorHistory.ContainsKey(6))
+                    {
+                        TouchEventData partHis = mSensorHistory[6];
+                        // Any type other than the four listed adds nothing but still marks the
+                        // part as present.
+                        switch (type)
+                        {
+                            case TouchType.Tap:
+                                sum += partHis.tapCount;
+                                break;
+                            case TouchType.Touch:
+                                sum += partHis.touchCount;
+                                break;
+                            case TouchType.Brush:
+                                sum += partHis.brushCount;
+                                break;
+                            case TouchType.Total:
+                                sum += partHis.typeList.Count;
+                                break;
+                        }
+                        hasPart = true;
+                    }
+
+                    if (mSensorHistory.ContainsKey(7))
+                    {
+                        TouchEventData partHis = mSensorHistory[7];
+                        switch (type)
+                        {
+                            case TouchType.Tap:
+                                sum += partHis.tapCount;
+                                break;
+                            case TouchType.Touch:
+                                sum += partHis.touchCount;
+                                break;
+                            case TouchType.Brush:
+                                sum += partHis.brushCount;
+                                break;
+                            case TouchType.Total:
+                                sum += partHis.typeList.Count;
+                                break;
+                        }
+                        hasPart = true;
+                    }
+
+                    if (hasPart)
+                        return sum;
+                    return -1;
+                }
+            // This group sums ids 8, 9 and TouchArea_Shoulder_L. For example, Total with 1, 0 and
+            // 4 entries returns 5.
+            case 8:
+            case 9:
+            case TouchArea_Shoulder_L:
+                {
+                    bool hasPart = false;
+                    int sum = 0;
+
+                    if (mSensorHistory.ContainsKey(8))
+                    {
+                        TouchEventData partHis = mSensorHistory[8];
+                        switch (type)
+                        {
+                            case TouchType.Tap:
+                                sum += partHis.tapCount;
+                                break;
+                            case TouchType.Touch:
+                                sum += partHis.touchCount;
+                                break;
+                            case TouchType.Brush:
+                                sum += partHis.brushCount;
+                                break;
+                            case TouchType.Total:
+                                sum += partHis.typeList.Count;
+                                break;
+                        }
+                        hasPart = true;
+                    }
+
+                    if (mSensorHistory.ContainsKey(9))
+                    {
+                        TouchEventData partHis = mSensorHistory[9];
+                        switch (type)
+                        {
+                            case TouchType.Tap:
+                                sum += partHis.tapCount;
+                                break;
+                            case TouchType.Touch:
+                                sum += partHis.touchCount;
+                                break;
+                            case TouchType.Brush:
+                                sum += partHis.brushCount;
+                                break;
+                            case TouchType.Total:
+                                sum += partHis.typeList.Count;
+                                break;
+                        }
+                        hasPart = true;
+                    }
+
+                    if (mSensorHistory.ContainsKey(TouchArea_Shoulder_L))
+                    {
+                        TouchEventData partHis = mSensorHistory[TouchArea_Shoulder_L];
+                        switch (type)
+                        {
+                            case TouchType.Tap:
+                                sum += partHis.tapCount;
+                                break;
+                            case TouchType.Touch:
+                                sum += partHis.touchCount;
+                                break;
+                            case TouchType.Brush:
+                                sum += partHis.brushCount;
+                                break;
+                            case TouchType.Total:
+                                sum += partHis.typeList.Count;
+                                break;
+                        }
+                        hasPart = true;
+                    }
+
+                    if (hasPart)
+                        return sum;
+                    return -1;
+                }
+            // These ids and TouchArea_Skirt are answered on their own, without summing any other
+            // area.
+            case 0:
+            case 1:
+            case 2:
+            case 3:
+            case 4:
+            case 5:
+            case TouchArea_Skirt:
+                {
+                    if (!mSensorHistory.ContainsKey(areaId))
+                        return -1;
+
+                    TouchEventData areaHis = mSensorHistory[areaId];
+                    switch (type)
+                    {
+                        case TouchType.Touch:
+                            return areaHis.touchCount;
+                        case TouchType.Tap:
+                            return areaHis.tapCount;
+                        case TouchType.Brush:
+                            return areaHis.brushCount;
+                        case TouchType.Total:
+                            return areaHis.typeList.Count;
+                    }
+                    // Reached only for a type outside the four handled, and returns the same -1 as
+                    // a missing entry.
+                    return -1;
+                }
+        }
+
+        // Ids that belong to no group above, and arm groups with no history, end here as -1.
+        return -1;
+    }
+}

@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using com.rendavio.util;
+using Config;
+using UnityEngine;
+
+
+/// <summary>
+/// 背包界面
+/// </summary>
+public partial class UI_Bag2 : UISingleton<UI_Bag2>
+{
+    /// <summary>
+    /// Prunes or reorders the current bag for the screen's state before sorting. It runs ahead of
+    /// the sort, so any entry inserted at index 0 here is moved again by CardSort unless a later
+    /// pin puts it back.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(
+        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    private void SpecialFix()
+    {
+        switch (mBagState)
+        {
+            case E_BagState.Morale:
+            {
+                // Builds a new list so the bag only ever holds copies of the kept characters.
+                // Entries matching either check are dropped; an empty bag stays empty.
+                List<TCharacterData> cacheCharacterList = new List<TCharacterData>();
+                for (int charIndex = 0; charIndex < mCharacterBag.Count; charIndex++)
+                {
+                    TBattleCharData npcData = mCharacterBag[charIndex].BattleData();
+                    if ((ushort)npcData.npcID == 10001)
+                        continue;
+                    // BattleData() is called again for the race check, so the two conditions are
+                    // tested on separate results.
+                    TBattleCharData raceData = mCharacterBag[charIndex].BattleData();
+                    if ((byte)raceData.race == 9)
+                        continue;
+                    cacheCharacterList.Add(mCharacterBag[charIndex].Copy());
+                }
+                mCharacterBag = cacheCharacterList;
+                break;
+            }
+            case E_BagState.WAO_BattleChoose:
+                switch (mBagKind)
+                {
+                    case E_BagKind.OtherItemBag:
+                    {
+                        // Adds one blank item with Index -2, which keeps it apart from the real
+                        // items and from the -1 used for "nothing" elsewhere.
+                        TItemData emptyItem = new TItemData(true);
+                        emptyItem.Index = -2;
+                        mOtherBag.Add(emptyItem);
+                        break;
+                    }
+                    case E_BagKind.EquipmentBag_Atk:
+                    {
+                        // Slot 0 of EquipmentIndex holds the weapon, and -1 there means no weapon
+                        // is equipped.
+                        TCharacterData owner = GFunction.FindCharacterByIndex((int)mPort_Character.Index).Copy();
+                        // This runs only when the character already wears a different weapon from
+                        // the one on offer. The old weapon is then shown as unequipped (User_Index
+                        // -1).
+                        if ((int)mPort_Weapon.Index != (int)owner.EquipmentIndex[0] && (int)owner.EquipmentIndex[0] != -1)
+                        {
+                            for (int weaponIndex = 0; weaponIndex < mEquipWeaponBag.Count; weaponIndex++)
+                            {
+                                // The loop has no break, so every entry with a matching Index is
+                                // cleared, duplicates included.
+                                if ((int)mEquipWeaponBag[weaponIndex].Index != (int)owner.EquipmentIndex[0])
+                                    continue;
+                                // The element is read, changed and written back. An element of a
+                                // struct list cannot be changed in place.
+                                TWeaponData oldWeapon = mEquipWeaponBag[weaponIndex];
+                                oldWeapon.User_Index = -1;
+                                mEquipWeaponBag[weaponIndex] = oldWeapon;
+                            }
+                        }
+                        // Contains and Remove use the element type's equality. If mPort_Weapon
+                        // differs from the stored entry in any compared field, nothing is moved.
+                        if ((int)mPort_Weapon.Index != -1 && mEquipWeaponBag.Contains(mPort_Weapon))
+                        {
+                            mEquipWeaponBag.Remove(mPort_Weapon);
+                            TWeaponData newWeapon = mPort_Weapon;
+                            newWeapon.User_Index = (int)mPort_Character.Index;
+                            // Puts the chosen weapon at the head, marked as used by the port
+                            // character. The remove comes first, so the weapon is not listed
+                            // twice.
+                            mEquipWeaponBag.Insert(0, newWeapon);
+                        }
+                        break;
+                    }
+                    case E_BagKind.EquipmentBag_Def:
+                    {
+                        TCharacterData owner = GFunction.FindCharacterByIndex((int)mPort_Character.Index).Copy();
+                        // mPort_ArmorKind picks the armour slot. Its value has to be a valid index
+                        // into EquipmentIndex.
+                        int equippedIndex = (int)owner.EquipmentIndex[(int)mPort_ArmorKind];
+                        if (equippedIndex != -1 && equippedIndex != (int)mPort_Armor.Index)
+                        {
+                            for (int armorIndex = 0; armorIndex < mEquipDefBag.Count; armorIndex++)
+                            {
+                                if ((int)mEquipDefBag[armorIndex].Index != (int)owner.EquipmentIndex[(int)mPort_ArmorKind])
+                                    continue;
+                                TArmorData oldArmor = mEquipDefBag[armorIndex];
+                                oldArmor.User_Index = -1;
+                                mEquipDefBag[armorIndex] = oldArmor;
+                                // Unlike the weapon loop, this stops at the first match, so only
+                                // one duplicate is cleared.
+                                break;
+                            }
+                        }
+                        if ((int)mPort_Armor.Index != -1 && mEquipDefBag.Contains(mPort_Armor))
+                        {
+                            mEquipDefBag.Remove(mPort_Armor);
+                            TArmorData newArmor = mPort_Armor;
+                            newArmor.User_Index = (int)mPort_Character.Index;
+                            mEquipDefBag.Insert(0, newArmor);
+                        }
+                        break;
+                    }
+                }
+                break;
+            case E_BagState.SpeedWear:
+                if (mBagKind == E_BagKind.EquipmentBag_Atk)
+                {
+                    TCharacterData owner = GFunction.FindCharacterByIndex((int)mPort_Character.Index).Copy();
+                    // Clears the owner of the weapon in the current slot, so every weapon is
+                    // listed as free.
+                    if ((int)owner.EquipmentIndex[0] != -1)
+                    {
+                        for (int weaponIndex = 0; weaponIndex < mEquipWeaponBag.Count; weaponIndex++)
+                        {
+                            if ((int)mEquipWeaponBag[weaponIndex].Index != (int)owner.EquipmentIndex[0])
+                                continue;
+                            TWeaponData oldWeapon = mEquipWeaponBag[weaponIndex];
+                            oldWeapon.User_Index = -1;
+                            mEquipWeaponBag[weaponIndex] = oldWeapon;
+                        }
+                    }
+                }
+                else if (mBagKind == E_BagKind.EquipmentBag_Def)
+                {
+                    // Slot 0 is the weapon, so the loop starts at 1 to cover only the armour
+                    // slots. It reads Get_SaveCharData rather than the port character.
+                    for (int slot = 1; slot < Get_SaveCharData.EquipmentIndex.Length; slot++)
+                    {
+                        for (int armorIndex = 0; armorIndex < mEquipDefBag.Count; armorIndex++)
+                        {
+                            if ((int)Get_SaveCharData.EquipmentIndex[slot] != (int)mEquipDefBag[armorIndex].Index)
+                                continue;
+                            TArmorData oldArmor = mEquipDefBag[armorIndex];
+                            oldArmor.User_Index = -1;
+                            mEquipDefBag[armorIndex] = oldArmor;
+                            break;
+                        }
+                    }
+                }
+                break;
+            case E_BagState.Strengthen2:
+                // -1 means nothing is selected. Remove does nothing if the character is not in the
+                // bag.
+                if (Get_SelectIndex != -1)
+                    mCharacterBag.Remove(GFunction.FindCharacterByIndex(Get_SelectIndex));
+                break;
+        }
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(
+        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    private List<ushort> FilterCardOne(byte filterKind)
+    {
+        // Widens the single byte kind to ushort and wraps it in a one-element list.
+        List<ushort> temp = new List<ushort>();
+        temp.Add(filterKind);
+        return temp;
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(
+        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    //卡片排序
+    void CardSort(int SortKind, bool UpOrDown)
+    {
+        switch (mBagKind)
+        {
+            case E_BagKind.CharacterBag:
+                switch (SortKind)
+                {
+                    // Kinds 1 and 3 share the same comparer pair in every bag.
+                    case 1:
+                    case 3:
+                        if (UpOrDown)
+                            mCharacterBag.Sort(dkp);
+                        else
+                            mCharacterBag.Sort(dkq);
+                        break;
+                    case 2:
+                        if (UpOrDown)
+                            mCharacterBag.Sort(dlb);
+                        else
+                            mCharacterBag.Sort(dlc);
+                        break;
+                    case 4:
+                        if (UpOrDown)
+                            mCharacterBag.Sort(dkv);
+                        else
+                            mCharacterBag.Sort(dkw);
+                        break;
+                    case 5:
+                        if (UpOrDown)
+                            mCharacterBag.Sort(dkx);
+                        else
+                            mCharacterBag.Sort(dky);
+                        break;
+                    case 6:
+                        if (UpOrDown)
+                            mCharacterBag.Sort(dkz);
+                        else
+                            mCharacterBag.Sort(dla);
+                        break;
+                    case 7:
+                        if (UpOrDown)
+                            mCharacterBag.Sort(dkt);
+                        else
+                            mCharacterBag.Sort(dku);
+                        break;
+                    case 8:
+                        if (UpOrDown)
+                            mCharacterBag.Sort(dkr);
+                        else
+                            mCharacterBag.Sort(dks);
+                        break;
+                }
+                break;
+            case E_BagKind.EquipmentBag_Atk:
+                switch (SortKind)
+                {
+                    case 1:
+                    case 3:
+                        if (UpOrDown)
+                            mEquipWeaponBag.Sort(dld);
+                        else
+                            mEquipWeaponBag.Sort(dle);
+                        break;
+                    case 2:
+                        if (UpOrDown)
+                            mEquipWeaponBag.Sort(dlj);
+                        else
+                            mEquipWeaponBag.Sort(dlk);
+                        break;
+                    case 4:
+                        if (UpOrDown)
+                            mEquipWeaponBag.Sort(dlh);
+                        else
+                            mEquipWeaponBag.Sort(dli);
+                        break;
+                    // The weapon and armour bags accept kind 9. The character bag does not.
+                    case 9:
+                        if (UpOrDown)
+                            mEquipWeaponBag.Sort(dlf);
+                        else
+                            mEquipWeaponBag.Sort(dlg);
+                        break;
+                }
+                break;
+            case E_BagKind.EquipmentBag_Def:
+                switch (SortKind)
+                {
+                    case 1:
+                    case 3:
+                        if (UpOrDown)
+                            mEquipDefBag.Sort(dll);
+                        else
+                            mEquipDefBag.Sort(dlm);
+                        break;
+                    case 2:
+                        if (UpOrDown)
+                            mEquipDefBag.Sort(dlr);
+                        else
+                            mEquipDefBag.Sort(dls);
+                        break;
+                    case 5:
+                        if (UpOrDown)
+                            mEquipDefBag.Sort(dlp);
+                        else
+                            mEquipDefBag.Sort(dlq);
+                        break;
+                    case 9:
+                        if (UpOrDown)
+                            mEquipDefBag.Sort(dln);
+                        else
+                            mEquipDefBag.Sort(dlo);
+                        break;
+                }
+                break;
+            case E_BagKind.OtherItemBag:
+                switch (SortKind)
+                {
+                    case 1:
+                    case 3:
+                        if (UpOrDown)
+                            mOtherBag.Sort(dlt);
+                        else
+                            mOtherBag.Sort(dlu);
+                        break;
+                    case 2:
+                        if (UpOrDown)
+                            mOtherBag.Sort(dlv);
+                        else
+                            mOtherBag.Sort(dlw);
+                        break;
+                }
+                break;
+        }
+
+        // The pins run after sorting so the sort cannot undo them. TopData runs only when
+        // mCardSort is 1, while TopBoxSpecial always runs.
+        if (mCardSort == 1)
+            TopData();
+        TopBoxSpecial();
+    }
+}

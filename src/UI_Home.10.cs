@@ -1,0 +1,431 @@
+using System;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public partial class UI_Home : UISingleton<UI_Home>
+{
+	/// <summary>
+	/// Handles the first side-menu entry; what it opens depends on the facility scene returned by
+	/// fkc(). A locked entry does nothing, except in the info center, where a value of 0 shows an
+	/// unlock hint.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnClickMenu0_1(GameObject iGO)
+	{
+		TFacilityLevel tfacilityLevel = null;
+		UI_Home.EHomeScene ehomeScene = this.fkc();
+		switch (ehomeScene)
+		{
+		case UI_Home.EHomeScene.Lounge:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Lounge, 1) != 1)
+			{
+				return;
+			}
+			// The tutorial check runs before the page opens, so a pending step can start on top of
+			// the battle setting page.
+			UI_NoviceTeaching.CheckNovice(203, 305, new object[0]);
+			this.CheckInfirmaryState();
+			this.StopCurrentLive2DVoice();
+			// Static battle setting data is cleared before the page opens, so it starts from an
+			// empty state instead of reusing the last selection.
+			UI_BattleSetting.ClearStaticData();
+			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
+			// The two callbacks are created once and cached in static fields, so every tap passes
+			// the same delegate instances to openLvAPage.
+			if (UI_Home.fht == null)
+			{
+				UI_Home.fht = new Action(fkw);
+			}
+			if (UI_Home.fhu == null)
+			{
+				UI_Home.fhu = new Action(fkx);
+			}
+			inst.openLvAPage(EPage.ePage_BattleSetting, UI_Home.fht, UI_Home.fhu, string.Empty, true, 1);
+			break;
+		}
+		case UI_Home.EHomeScene.InfoCenter:
+			// IsFacilityActive can return values other than 1 and 0; anything else falls through
+			// and the tap does nothing.
+			if (this.IsFacilityActive(UI_Home.EHomeScene.InfoCenter, 1) == 1)
+			{
+				// Switches the home screen to the conquer war scene in place. fkd must run before
+				// the fkc() calls below, because background, character, extra menu and title all
+				// read the new scene.
+				this.mCurrentSelection0 = 1;
+				this.SetLeftMenu0Display(false, this.mCurrentSelection0);
+				this.SetTalkBoxDisplay(false, 0f);
+				this.fkd(UI_Home.EHomeScene.ConquerWar);
+				this.SetHomeBg(this.fkc());
+				this.SetLive2DChar(this.fkc());
+				this.SetExtraMenuDisplay(this.mNowScene);
+				MonoSingleton<UI_MainBottom>.Inst.changePageTitle(this.GetFacilityName(this.fkc()), false, null, null);
+			}
+			else if (this.IsFacilityActive(UI_Home.EHomeScene.InfoCenter, 1) == 0)
+			{
+				// The unlock stage comes from the facility level table; unlockCondition must parse
+				// as an integer or Convert.ToInt32 throws.
+				tfacilityLevel = GFunction.GetFacilityLevelData(2, 2);
+				// Players at or before stage 10 get a message that also names stage 10, using the
+				// 60069 template; later players get the shorter 60067 template.
+				if (GData.mNowStoryStageID <= 10)
+				{
+					MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(60069), GFunction.GetStageName(10), GFunction.GetCityNameStr(GFunction.GetCityIdForStageId(Convert.ToInt32(tfacilityLevel.unlockCondition))), GFunction.GetStageName(Convert.ToInt32(tfacilityLevel.unlockCondition))), null, new int[0]);
+				}
+				else
+				{
+					MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(60067), GFunction.GetCityNameStr(GFunction.GetCityIdForStageId(Convert.ToInt32(tfacilityLevel.unlockCondition))), GFunction.GetStageName(Convert.ToInt32(tfacilityLevel.unlockCondition))), null, new int[0]);
+				}
+			}
+			break;
+		case UI_Home.EHomeScene.Laboratory:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Laboratory, 1) != 1)
+			{
+				return;
+			}
+			this.StopCurrentLive2DVoice();
+			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fhv == null)
+			{
+				UI_Home.fhv = new Action(fky);
+			}
+			if (UI_Home.fhw == null)
+			{
+				UI_Home.fhw = new Action(fkz);
+			}
+			inst2.openLvAPage(EPage.ePage_Laboratory, UI_Home.fhv, UI_Home.fhw, string.Empty, true, 1);
+			break;
+		}
+		case UI_Home.EHomeScene.Infirmary:
+			// This checks the main scene's third facility, not the infirmary, and reloads a random
+			// Live2D character only when that returns 2 and no load is already running. This
+			// prevents overlapping reloads.
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Main, 3) == 2 && !this.isLoading)
+			{
+				CoroutineManager.StartCoroutineEx(this.ReloadRandomL2D(22), false);
+			}
+			break;
+		case UI_Home.EHomeScene.ExploreTeam:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.ExploreTeam, 1) != 1)
+			{
+				return;
+			}
+			UI_BattleSetting.ClearStaticData();
+			UI_MainBottom inst3 = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fhx == null)
+			{
+				UI_Home.fhx = new Action(fla);
+			}
+			if (UI_Home.fhy == null)
+			{
+				UI_Home.fhy = new Action(flb);
+			}
+			inst3.openLvAPage(EPage.ePage_BattleSetting, UI_Home.fhx, UI_Home.fhy, string.Empty, true, 1);
+			// Here the voice is stopped after the page is opened, whereas the lounge and
+			// laboratory stop it before opening.
+			this.StopCurrentLive2DVoice();
+			break;
+		}
+		}
+	}
+
+	/// <summary>
+	/// Handles the second side-menu entry, following the same per-scene rules as the first.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnClickMenu0_2(GameObject iGO)
+	{
+		TFacilityLevel tfacilityLevel = null;
+		UI_Home.EHomeScene ehomeScene = this.fkc();
+		switch (ehomeScene)
+		{
+		case UI_Home.EHomeScene.Lounge:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Lounge, 2) != 1)
+			{
+				return;
+			}
+			this.CheckInfirmaryState();
+			this.StopCurrentLive2DVoice();
+			// Resets the strengthen page's state before it opens, so it does not resume a previous
+			// flow.
+			UI_CharacterStrengthen.ChangeState(UI_CharacterStrengthen.CharStrengthenState_Back.CleanState);
+			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fhz == null)
+			{
+				UI_Home.fhz = new Action(flc);
+			}
+			if (UI_Home.fia == null)
+			{
+				UI_Home.fia = new Action(fld);
+			}
+			inst.openLvAPage(EPage.ePage_CharacterStrengthen, UI_Home.fhz, UI_Home.fia, string.Empty, true, 1);
+			break;
+		}
+		case UI_Home.EHomeScene.InfoCenter:
+			if (this.IsFacilityActive(UI_Home.EHomeScene.InfoCenter, 2) == 1)
+			{
+				this.sendPvpClassInfo();
+			}
+			else if (this.IsFacilityActive(UI_Home.EHomeScene.InfoCenter, 2) == 0)
+			{
+				tfacilityLevel = GFunction.GetFacilityLevelData(2, 3);
+				// At info center level 1 or below, the 60070 template is used; at higher levels,
+				// the generic 60067 message is used.
+				if (GData.InfoCenterLevel <= 1)
+				{
+					MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(60070), GFunction.GetCityNameStr(GFunction.GetCityIdForStageId(Convert.ToInt32(tfacilityLevel.unlockCondition))), GFunction.GetStageName(Convert.ToInt32(tfacilityLevel.unlockCondition))), null, new int[0]);
+				}
+				else
+				{
+					MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(60067), GFunction.GetCityNameStr(GFunction.GetCityIdForStageId(Convert.ToInt32(tfacilityLevel.unlockCondition))), GFunction.GetStageName(Convert.ToInt32(tfacilityLevel.unlockCondition))), null, new int[0]);
+				}
+			}
+			break;
+		case UI_Home.EHomeScene.Laboratory:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Laboratory, 2) != 1)
+			{
+				return;
+			}
+			this.StopCurrentLive2DVoice();
+			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fid == null)
+			{
+				UI_Home.fid = new Action(flg);
+			}
+			if (UI_Home.fie == null)
+			{
+				UI_Home.fie = new Action(flh);
+			}
+			inst2.openLvAPage(EPage.ePage_EqEnhance, UI_Home.fid, UI_Home.fie, string.Empty, true, 1);
+			break;
+		}
+		case UI_Home.EHomeScene.ExploreTeam:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.ExploreTeam, 2) != 1)
+			{
+				return;
+			}
+			UI_MainBottom inst3 = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fib == null)
+			{
+				UI_Home.fib = new Action(fle);
+			}
+			if (UI_Home.fic == null)
+			{
+				UI_Home.fic = new Action(flf);
+			}
+			inst3.openLvAPage(EPage.ePage_ExploreTeam, UI_Home.fib, UI_Home.fic, string.Empty, true, 1);
+			this.StopCurrentLive2DVoice();
+			break;
+		}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnClickMenu0_3(GameObject iGO)
+	{
+		UI_Home.EHomeScene ehomeScene = this.fkc();
+		switch (ehomeScene)
+		{
+		// The infirmary state is checked before the unlock test, so it runs even when the star-up
+		// entry is locked.
+		case UI_Home.EHomeScene.Lounge:
+		{
+			this.CheckInfirmaryState();
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Lounge, 3) != 1)
+			{
+				return;
+			}
+			this.StopCurrentLive2DVoice();
+			UI_CharacterStarUp.ChangeUIState(UI_CharacterStarUp.UIStarUpState.Clear);
+			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fif == null)
+			{
+				UI_Home.fif = new Action(fli);
+			}
+			if (UI_Home.fig == null)
+			{
+				UI_Home.fig = new Action(flj);
+			}
+			inst.openLvAPage(EPage.ePage_CharacterStarUp, UI_Home.fif, UI_Home.fig, string.Empty, true, 1);
+			break;
+		}
+		case UI_Home.EHomeScene.Laboratory:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Laboratory, 3) != 1)
+			{
+				return;
+			}
+			// On a first play, the second tutorial check runs only when the first one returns
+			// false.
+			if (GData.mIsInFirstTime && !UI_NoviceTeaching.CheckFirstTimeTeach(210, 1002, new object[0]))
+			{
+				UI_NoviceTeaching.CheckFirstTimeTeach(211, 1103, new object[0]);
+			}
+			this.StopCurrentLive2DVoice();
+			// The machining page is reset before opening, so no earlier selection carries over.
+			MonoSingleton<UI_EqMachining>.Inst.Reset();
+			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fih == null)
+			{
+				UI_Home.fih = new Action(flk);
+			}
+			if (UI_Home.fii == null)
+			{
+				UI_Home.fii = new Action(fll);
+			}
+			inst2.openLvAPage(EPage.ePage_EqMachining, UI_Home.fih, UI_Home.fii, string.Empty, true, 1);
+			break;
+		}
+		case UI_Home.EHomeScene.ExploreTeam:
+			// Opens the store's search entry directly instead of a level-A page.
+			if (this.IsFacilityActive(UI_Home.EHomeScene.ExploreTeam, 3) == 1)
+			{
+				UI_Store.OpenStore(EEntryType.Search, null);
+			}
+			break;
+		case UI_Home.EHomeScene.InfoCenter:
+			if (this.IsFacilityActive(UI_Home.EHomeScene.InfoCenter, 3) != 1)
+			{
+				return;
+			}
+			// Mirrors the first entry's scene switch, but selects entry 3 and moves to the bounty
+			// mission scene.
+			this.mCurrentSelection0 = 3;
+			this.SetLeftMenu0Display(false, this.mCurrentSelection0);
+			this.SetTalkBoxDisplay(false, 0f);
+			this.fkd(UI_Home.EHomeScene.BountyMission);
+			this.SetHomeBg(this.fkc());
+			this.SetLive2DChar(this.fkc());
+			this.SetExtraMenuDisplay(this.mNowScene);
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(this.GetFacilityName(this.fkc()), false, null, null);
+			break;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnClickMenu0_4(GameObject iGO)
+	{
+		UI_Home.EHomeScene ehomeScene = this.fkc();
+		switch (ehomeScene)
+		{
+		case UI_Home.EHomeScene.Lounge:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Lounge, 4) != 1)
+			{
+				return;
+			}
+			this.CheckInfirmaryState();
+			// Morale character state is reset before the morale page opens.
+			this.ResetMoraleChar();
+			this.StopCurrentLive2DVoice();
+			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fij == null)
+			{
+				UI_Home.fij = new Action(flm);
+			}
+			if (UI_Home.fik == null)
+			{
+				UI_Home.fik = new Action(fln);
+			}
+			inst.openLvAPage(EPage.ePage_CharacterMorale, UI_Home.fij, UI_Home.fik, string.Empty, true, 1);
+			break;
+		}
+		// The fourth info center entry has no action.
+		case UI_Home.EHomeScene.InfoCenter:
+			break;
+		case UI_Home.EHomeScene.Laboratory:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Laboratory, 4) != 1)
+			{
+				return;
+			}
+			this.StopCurrentLive2DVoice();
+			// Forging always reopens in UI state 0.
+			UI_EqForging.UIState = 0;
+			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fil == null)
+			{
+				UI_Home.fil = new Action(flo);
+			}
+			if (UI_Home.fim == null)
+			{
+				UI_Home.fim = new Action(flp);
+			}
+			inst2.openLvAPage(EPage.ePage_EqForging, UI_Home.fil, UI_Home.fim, string.Empty, true, 1);
+			break;
+		}
+		case UI_Home.EHomeScene.ExploreTeam:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.ExploreTeam, 4) != 1)
+			{
+				return;
+			}
+			UI_MainBottom inst3 = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fin == null)
+			{
+				UI_Home.fin = new Action(flq);
+			}
+			if (UI_Home.fio == null)
+			{
+				UI_Home.fio = new Action(flr);
+			}
+			inst3.openLvAPage(EPage.ePage_ExploreRecord, UI_Home.fin, UI_Home.fio, string.Empty, true, 1);
+			break;
+		}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnClickMenu0_5(GameObject iGO)
+	{
+		UI_Home.EHomeScene ehomeScene = this.fkc();
+		switch (ehomeScene)
+		{
+		case UI_Home.EHomeScene.Laboratory:
+		{
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Laboratory, 5) != 1)
+			{
+				return;
+			}
+			this.StopCurrentLive2DVoice();
+			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fir == null)
+			{
+				UI_Home.fir = new Action(flu);
+			}
+			if (UI_Home.fis == null)
+			{
+				UI_Home.fis = new Action(flv);
+			}
+			inst.openLvAPage(EPage.ePage_EqDecompose, UI_Home.fir, UI_Home.fis, string.Empty, true, 1);
+			break;
+		}
+		// As with star-up, the infirmary check runs before the dorm unlock test.
+		case UI_Home.EHomeScene.Lounge:
+		{
+			this.CheckInfirmaryState();
+			if (this.IsFacilityActive(UI_Home.EHomeScene.Lounge, 5) != 1)
+			{
+				return;
+			}
+			this.StopCurrentLive2DVoice();
+			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
+			if (UI_Home.fip == null)
+			{
+				UI_Home.fip = new Action(fls);
+			}
+			if (UI_Home.fiq == null)
+			{
+				UI_Home.fiq = new Action(flt);
+			}
+			inst2.openLvAPage(EPage.ePage_LoungeDorm, UI_Home.fip, UI_Home.fiq, string.Empty, true, 1);
+			break;
+		}
+		}
+	}
+}

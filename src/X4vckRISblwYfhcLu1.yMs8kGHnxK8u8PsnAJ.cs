@@ -1,0 +1,230 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class UI_Store : UISingleton<UI_Store>
+{
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	protected override void OnLoadComplete()
+    {
+        //商品按鈕
+        mProductScrollView = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ProductScrollView").GetComponent<UIScrollView>();
+        mProductBtnParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ProductBtnParent");
+        mProductTable = mProductBtnParent.GetComponent<UITable>();
+
+        // The banner is wired for clicks but stays hidden until something shows it.
+        mStoreBanner = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "StoreBanner").GetComponent<UITexture>();
+        AddBtnEvent(mStoreBanner.gameObject, "OnClickStoreBanner", 0);
+        GameObjectUtil.SetGobjActive(mStoreBanner.gameObject, false);
+
+        //按鈕開關
+        mExchange = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Exchange");
+        AddClickEvent(mExchange, "OnClickExchangeEvent");
+        mBuyCoin = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyCoin");
+        AddClickEvent(mBuyCoin, "OnClickBuyCoinEvent");
+        mBuyItem = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyItem");
+        AddClickEvent(mBuyItem, "OnClickBuyItemEvent");
+        mBuySpace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuySpace");
+        AddClickEvent(mBuySpace, "OnClickBuySpaceEvent");
+        mBuyWeapon = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyWeapon");
+        AddClickEvent(mBuyWeapon, "OnClickBuyWeaponEvent");
+        mBuyArmor = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyArmor");
+        AddClickEvent(mBuyArmor, "OnClickBuyArmorEvent");
+        mBuyFriendSpace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyFriendSpace");
+        AddClickEvent(mBuyFriendSpace, "OnClickBuyFriendSpaceEvent");
+        mBuyAP = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyAP");
+        AddClickEvent(mBuyAP, "OnClickBuyAPEvent");
+        mBuyCrystal = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyCrystal");
+        AddClickEvent(mBuyCrystal, "OnClickBuyCrystalEvent");
+
+        //排序
+        mSortBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "OnClickSortBtn");
+        AddClickEvent(mSortBtn, "OnClickSortBtn");
+        mSortLabel = ComponentUtil.GetChildComponentByName<UILabel>(mSortBtn, "Text");
+        // Sort, back and expand buttons start hidden and are shown only by the pages that use
+        // them.
+        mSortBtn.SetActive(false);
+
+        mBackBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BackBtn");
+        AddClickEvent(mBackBtn, "OnClickBackEvent");
+        mBackBtn.SetActive(false);
+
+        mBuyHelper = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyHelper");
+        AddClickEvent(mBuyHelper, "OnClickBuyHelper");
+
+        mTalkPanel = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "TalkPanel");
+        mTalkPanelName = GameObjectUtil.FindChildGameObjectByName(mTalkPanel, "Name").GetComponent<UILabel>();
+        mTalkPanelWord = GameObjectUtil.FindChildGameObjectByName(mTalkPanel, "Word").GetComponent<UILabel>();
+        GameObjectUtil.SetGobjActive(mTalkPanel, false);
+
+        //商店Live2D
+        mLive2DCamera = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Live2DCamera").GetComponent<Camera>();
+        // The L2DRender is added to the Live2D camera at load time, so the shop character is drawn
+        // through that camera.
+        mLive2DRender = mLive2DCamera.gameObject.AddComponent<L2DRender>();
+        mLive2DRoot = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "MainMenu").transform;
+
+        // L2DTouch is added to the store's own object, so touch input reaches the shop character.
+        mTouch = base.gameObject.AddComponent<L2DTouch>();
+
+        //桌布
+        mBackgroundTexture = ComponentUtil.GetChildComponentByName<UITexture>(base.gameObject, "MainStoreBg");
+
+        mExpandBtnParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExpandBtnParent");
+        mBuyCharSpace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyCharSpace");
+        AddClickEvent(mBuyCharSpace, "OnClickBuyCharSpaceEvent");
+        mBuyWeaponSpace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyWeaponSpace");
+        AddClickEvent(mBuyWeaponSpace, "OnClickBuyWeaponSpaceEvent");
+        mBuyEquipSpace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyEquipSpace");
+        AddClickEvent(mBuyEquipSpace, "OnClickBuyEquipSpaceEvent");
+        mExpandBtnParent.SetActive(false);
+
+        mProductParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ProductParent");
+
+        //道具與裝備列表
+        mItemParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ItemParent");
+        mItemListParent = GameObjectUtil.FindChildGameObjectByName(mItemParent, "Panel");
+        mItemTemplate = GameObjectUtil.FindChildGameObjectByName(mItemParent, "ItemTemplate");
+        // The loop count comes from mPageBtn.Length, so mPageLabel and mPageSprite must be at
+        // least as long. Each tab needs children named "Page{i}", "Text{i}" and "Up{i}", and its
+        // click handler name is "Page" plus the index.
+        for (int i = 0; i < mPageBtn.Length; i++)
+        {
+            mPageBtn[i] = GameObjectUtil.FindChildGameObjectByName(mItemParent, "Page" + i);
+            AddClickEvent(mPageBtn[i], this, "Page" + i, string.Empty);
+            mPageLabel[i] = GameObjectUtil.FindChildGameObjectByName(mPageBtn[i], "Text" + i).GetComponent<UILabel>();
+            mPageSprite[i] = GameObjectUtil.FindChildGameObjectByName(mPageBtn[i], "Up" + i).GetComponent<UISprite>();
+        }
+        mItemPanel = mItemListParent.GetComponent<UIPanel>();
+        mItemScrollView = mItemListParent.GetComponent<UIScrollView>();
+        mItemParent.SetActive(false);
+
+        mProductParent.SetActive(false);
+
+        //兌換
+        mExchangeParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExchangeParent");
+        mExchangeListParent = GameObjectUtil.FindChildGameObjectByName(mExchangeParent, "Panel");
+        mNextGroupBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "RightBtn");
+        AddClickEvent(mNextGroupBtn, "OnClickNextGroup");
+        mLastGroupBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "LeftBtn");
+        AddClickEvent(mLastGroupBtn, "OnClickLastGroup");
+        mExchangeTemplate = GameObjectUtil.FindChildGameObjectByName(mExchangeParent, "ItemTemplate");
+        mExchangePanel = mExchangeListParent.GetComponent<UIPanel>();
+        mExchangeScrollView = mExchangeListParent.GetComponent<UIScrollView>();
+        mExchangeGroupLabel = GameObjectUtil.FindChildGameObjectByName(mExchangeParent, "LabGroup").GetComponent<UILabel>();
+
+        // Built before Show(false) so the quantity popup exists but starts hidden.
+        mItemQuantity = new sItemPurchase(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "UI_ItemPurchase"));
+        mExchangeInfo = new sExchangeInformation(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExchangeInformation"));
+        mItemQuantity.Show(false);
+
+        mExchangeParent.SetActive(false);
+        // Runs after the exchange panel, template and group label are found, so group setup can
+        // use them while the exchange list stays hidden.
+        SetGroupIDList();
+
+        //水晶購買
+        mCrystalParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "CrystalParent");
+        mCrystalTemplate = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "CrystalTemplate");
+        // The "Panel" search starts at the store root, not at mCrystalParent, so it returns
+        // whichever "Panel" GameObjectUtil reaches first. The item and exchange lists also have
+        // children named "Panel".
+        mCrystalListParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Panel");
+        mCrystalPanel = mCrystalListParent.GetComponent<UIPanel>();
+        mCrystalScrollView = mCrystalListParent.GetComponent<UIScrollView>();
+        mCrystalParent.SetActive(false);
+
+        // Looks up ProductParent again by name instead of reusing mProductParent; both calls
+        // search from the root, so they resolve to the same object only while that name is unique
+        // under the store.
+        mRotaryBtn = GameObjectUtil.FindChildGameObjectByName(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ProductParent"), "RotaryBtn").GetComponent<BoxCollider>();
+        AddClickEvent(mRotaryBtn.gameObject, "OnClickBuyRotaryEvent");
+
+        //helper
+        mHelperParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "HelperParent");
+        mHelperLeftBtn = GameObjectUtil.FindChildGameObjectByName(mHelperParent, "LeftBtn");
+        mHelperRightBtn = GameObjectUtil.FindChildGameObjectByName(mHelperParent, "RightBtn");
+        mHelperIconScrollView = GameObjectUtil.FindChildGameObjectByName(GameObjectUtil.FindChildGameObjectByName(mHelperParent, "HelperIconArea"), "UIScrollView").GetComponent<UIScrollView>();
+
+        {
+            // Only the single "HelperIconMask" child is registered, so mHelperIconObjectList
+            // always starts with exactly one entry here.
+            GameObject item = GameObjectUtil.FindChildGameObjectByName(mHelperIconScrollView.gameObject, "HelperIconMask");
+            mHelperIconObjectList = new List<sHelperIconObject>();
+            {
+                // Set directly on UIEventListener rather than through AddClickEvent, so the
+                // handler is given the clicked object.
+                UIEventListener.Get(item).onClick = OnClickHelperIcon;
+                sHelperIconObject helperIconObj = default(sHelperIconObject);
+                helperIconObj.iconObj = item;
+                mHelperIconObjectList.Add(helperIconObj);
+            }
+        }
+
+        mBuyHelperBtn = GameObjectUtil.FindChildGameObjectByName(mHelperParent, "BuyHelperBtn").GetComponent<BoxCollider>();
+        mBuyPriceRoot = GameObjectUtil.FindChildGameObjectByName(mHelperParent, "PriceRoot");
+        mBuyPriceText = GameObjectUtil.FindChildGameObjectByName(mBuyPriceRoot, "Price").GetComponent<UILabel>();
+        // An empty model name means no helper Live2D model is loaded yet.
+        mCurrentHelperLive2DModelName = string.Empty;
+
+        // The shop character greets the first time the screen is used.
+        mIsGreet = true;
+
+        GameObjectUtil.SetGobjActive(mHelperParent, false);
+        // Assigned through UIEventListener so OnClickBuyHelperEvent receives the button's object.
+        UIEventListener.Get(mBuyHelperBtn.gameObject).onClick = OnClickBuyHelperEvent;
+        AddClickEvent(mHelperLeftBtn, "OnClickHelperLeftBtn");
+        AddClickEvent(mHelperRightBtn, "OnClickHelperRightBtn");
+
+        // The title string is cached once at load.
+        mCurTitleStr = GetTitleStr();
+
+        //商品按序列出
+        mProductIDAy = GDefine.ProductID;
+        mProductNumAy = GDefine.ProductNum;
+
+        // Each sort category gets its default data once at load; the Exchange entry is filled
+        // after SetGroupIDList has run.
+        SetSortData(eSortType.Coin);
+        SetSortData(eSortType.Item);
+        SetSortData(eSortType.Armor);
+        SetSortData(eSortType.Weapon);
+        SetSortData(eSortType.Exchange);
+        // Started only after the sort data and product arrays are set up, so the talk coroutine
+        // can rely on them.
+        CoroutineManager.StartCoroutineEx(SetUpTalk(), false);
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    protected override void OnShow(bool isShow)
+    {
+        if(isShow)
+        {
+            // The rotary check runs before the product request each time the screen is shown.
+            CheckRotary();
+            AskProduct();
+
+            // The stamina-add popup is closed and destroyed when the store opens, so the two
+            // screens are not open together.
+            if (UISingleton<UI_ApAdd>.ExistAndVisible)
+            {
+                UISingleton<UI_ApAdd>.CloseAndDestroy();
+            }
+        }
+        else
+        {
+            // The model may not exist yet; in that case there is no voice to fade.
+            if (mLive2DModel)
+            {
+                // Fades the voice volume to 0 over 0.5 seconds instead of cutting it off.
+                mLive2DModel.FadeVoice(0f, 0.5f);
+            }
+        }
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    protected override void OnDestroy()
+    {
+        // The store's callback is invoked when the object is destroyed.
+        CallBack();
+    }
+}
