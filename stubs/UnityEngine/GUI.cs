@@ -1,0 +1,83 @@
+// Stand-in for UnityEngine's immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle): it compiles; OnGUI is never called.
+namespace UnityEngine
+{
+	public enum TextAnchor
+	{
+		UpperLeft = 0,
+		UpperCenter = 1,
+		UpperRight = 2,
+		MiddleLeft = 3,
+		MiddleCenter = 4,
+		MiddleRight = 5,
+		LowerLeft = 6,
+		LowerCenter = 7,
+		LowerRight = 8
+	}
+
+	public class RectOffset
+	{
+	}
+
+	public class GUIStyleState
+	{
+	}
+
+	public sealed class GUIStyle
+	{
+		public TextAnchor alignment { get; set; }
+		public RectOffset border { get; set; } = new RectOffset();
+		public float fixedWidth { get; set; }
+		public int fontSize { get; set; }
+		public GUIStyleState normal { get; set; } = new GUIStyleState();
+	}
+
+	public sealed class GUISkin
+	{
+		public GUIStyle box { get; set; } = new GUIStyle();
+		public GUIStyle button { get; set; } = new GUIStyle();
+		public GUIStyle label { get; set; } = new GUIStyle();
+		public GUIStyle textField { get; set; } = new GUIStyle();
+		public GUIStyle verticalScrollbar { get; set; } = new GUIStyle();
+		public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle();
+	}
+
+	public sealed class GUILayoutOption
+	{
+	}
+
+	public class GUI
+	{
+		public delegate void WindowFunction(int id);
+
+		public static Color color { get; set; } = Color.white;
+		public static GUISkin skin { get; set; } = new GUISkin();
+
+		public static void DragWindow() { }
+
+		public static void DrawTexture(Rect position, Texture image) { }
+	}
+
+	// Nothing is drawn and there is no input: controls give back what they were given.
+	public class GUILayout
+	{
+		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(); }
+
+		public static void BeginArea(Rect screenRect) { }
+		public static void EndArea() { }
+		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void EndHorizontal() { }
+		public static void BeginVertical(params GUILayoutOption[] options) { }
+		public static void EndVertical() { }
+		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+		public static void EndScrollView() { }
+
+		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
+		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) { return screenRect; }
+	}
+}

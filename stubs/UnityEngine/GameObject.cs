@@ -1,0 +1,357 @@
+// Stand-in for UnityEngine.GameObject: a node of the scene hierarchy holding components.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		// Every live object of the scene (placeholder assets are not in it).
+		internal static readonly List<GameObject> s_Scene = new List<GameObject>();
+
+		internal readonly List<Component> m_Components = new List<Component>();
+		readonly Transform m_Transform;
+		internal bool m_ActiveSelf = true;
+		// A placeholder (blank prefab art) grows the children and components that the code asks for.
+		internal bool m_Placeholder;
+		// An asset (a loaded prefab): outside the scene, no lifecycle until instantiated.
+		internal bool m_IsAsset;
+		internal bool m_DontDestroyOnLoad;
+
+		public GameObject() : this("New Game Object") { }
+
+		public GameObject(string name) : this(name, false) { }
+
+		GameObject(string name, bool asset)
+		{
+			m_Name = name;
+			m_IsAsset = asset;
+			Component.s_Adding = this;
+			m_Transform = new Transform();
+			m_Transform.m_GameObject = this;
+			m_Components.Add(m_Transform);
+			if (!asset) s_Scene.Add(this);
+		}
+
+		// A blank placeholder asset, as loaded for a prefab that is not written.
+		internal static GameObject NewPlaceholder(string name)
+		{
+			GameObject go = new GameObject(name, true);
+			go.m_Placeholder = true;
+			return go;
+		}
+
+		// A child made on demand under a placeholder.
+		internal GameObject NewPlaceholderChild(string name)
+		{
+			GameObject go = new GameObject(name, m_IsAsset);
+			go.m_Placeholder = true;
+			go.m_Transform.Attach(m_Transform);
+			return go;
+		}
+
+		public Transform transform { get { return m_Transform; } }
+
+		public GameObject gameObject { get { return this; } }
+
+		public int layer { get; set; }
+
+		public string tag { get; set; } = "Untagged";
+
+		public bool CompareTag(string tag) { return this.tag == tag; }
+
+		public bool activeSelf { get { return m_ActiveSelf; } }
+
+		public bool activeInHierarchy { get { return !m_IsAsset && ActiveChain(); } }
+
+		internal bool ActiveChain()
+		{
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+				if (!t.m_GameObject.m_ActiveSelf) return false;
+			return true;
+		}
+
+		public void SetActive(bool value)
+		{
+			if (m_ActiveSelf == value || m_Destroyed) return;
+			bool was = activeInHierarchy;
+			m_ActiveSelf = value;
+			if (activeInHierarchy != was) HierarchyChanged(!was);
+		}
+
+		// Awake/OnEnable or OnDisable on this object and the children that follow its activity.
+		internal void HierarchyChanged(bool active)
+		{
+			foreach (Component c in m_Components.ToArray())
+				if (c is MonoBehaviour mb && !mb.m_Destroyed)
+				{
+					if (active) mb.Activate();
+					else mb.Deactivate();
+				}
+			foreach (Transform child in m_Transform.m_Children.ToArray())
+				if (child.m_GameObject.m_ActiveSelf) child.m_GameObject.HierarchyChanged(active);
+		}
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+		public Component AddComponent(Type componentType)
+		{
+			if (componentType == typeof(Transform)) return m_Transform;
+			if (componentType.IsAbstract)
+			{
+				Debug.LogError("Cannot add component of abstract type " + componentType.Name);
+				return null;
+			}
+			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+					if (t != null && Find(t) == null) AddComponent(t);
+			Component c = NewComponent(componentType);
+			if (c is MonoBehaviour mb && activeInHierarchy) mb.Activate();
+			return c;
+		}
+
+		Component NewComponent(Type type)
+		{
+			Component c;
+			Component.s_Adding = this;
+			try
+			{
+				c = (Component)Activator.CreateInstance(type, true);
+			}
+			catch (TargetInvocationException e)
+			{
+				throw e.InnerException;
+			}
+			finally
+			{
+				Component.s_Adding = null;
+			}
+			c.m_GameObject = this;
+			m_Components.Add(c);
+			if (c is MonoBehaviour mb) PlayerLoop.Register(mb);
+			return c;
+		}
+
+		Component Find(Type type)
+		{
+			foreach (Component c in m_Components)
+				if (type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+
+		// On a placeholder a missing component is added, as the real prefab would hold it.
+		public Component GetComponent(Type type)
+		{
+			Component c = Find(type);
+			if (c == null && m_Placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+				c = AddComponent(type);
+			return c;
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in m_Components)
+				if (c.GetType().Name == type) return c;
+			return null;
+		}
+
+		public T[] GetComponents<T>()
+		{
+			List<T> list = new List<T>();
+			foreach (Component c in m_Components)
+				if (c is T t) list.Add(t);
+			return list.ToArray();
+		}
+
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			T[] all = GetComponentsInChildren<T>(includeInactive);
+			if (all.Length > 0) return all[0];
+			// A placeholder holds what the code looks for, on itself.
+			if (m_Placeholder && (includeInactive || ActiveChain())) return GetComponent<T>();
+			return default(T);
+		}
+
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			List<T> list = new List<T>();
+			if (includeInactive || ActiveChain()) Collect(list, includeInactive);
+			return list.ToArray();
+		}
+
+		void Collect<T>(List<T> list, bool includeInactive)
+		{
+			foreach (Component c in m_Components)
+				if (c is T t) list.Add(t);
+			foreach (Transform child in m_Transform.m_Children)
+				if (includeInactive || child.m_GameObject.m_ActiveSelf) child.m_GameObject.Collect(list, includeInactive);
+		}
+
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+				if (t.m_GameObject.ActiveChain())
+					foreach (Component c in t.m_GameObject.m_Components)
+						if (c is T found) return found;
+			return default(T);
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			bool any = false;
+			foreach (GameObject go in SelfAndChildren())
+				if (go.ActiveChain()) any |= go.Deliver(methodName, parameter);
+			if (!any && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+
+		List<GameObject> SelfAndChildren()
+		{
+			List<GameObject> list = new List<GameObject> { this };
+			for (int i = 0; i < list.Count; i++)
+				foreach (Transform child in list[i].m_Transform.m_Children) list.Add(child.m_GameObject);
+			return list;
+		}
+
+		// Calls the named method (any visibility, no or one parameter) on each script of this object.
+		bool Deliver(string methodName, object value)
+		{
+			bool found = false;
+			foreach (Component c in m_Components.ToArray())
+			{
+				if (!(c is MonoBehaviour) || c.m_Destroyed) continue;
+				MethodInfo m = PlayerLoop.FindMethod(c.GetType(), methodName, value != null);
+				if (m == null) continue;
+				found = true;
+				PlayerLoop.Call(c, m, value);
+			}
+			return found;
+		}
+
+		// "a/b/c" is a path from a root of the scene; a plain name matches any active object.
+		public static GameObject Find(string name)
+		{
+			if (name.IndexOf('/') >= 0)
+			{
+				string path = name.TrimStart('/');
+				int slash = path.IndexOf('/');
+				string first = slash < 0 ? path : path.Substring(0, slash);
+				foreach (GameObject root in s_Scene.ToArray())
+				{
+					if (root.m_Transform.m_Parent != null || root.m_Destroyed || root.m_Name != first || !root.m_ActiveSelf) continue;
+					Transform t = slash < 0 ? root.m_Transform : root.m_Transform.Find(path.Substring(slash + 1));
+					if (t != null && t.m_GameObject.activeInHierarchy) return t.m_GameObject;
+				}
+				return null;
+			}
+			foreach (GameObject go in s_Scene.ToArray())
+				if (go.m_Name == name && !go.m_Destroyed && go.activeInHierarchy) return go;
+			return null;
+		}
+
+		// Instantiate: a copy of this hierarchy with its components; references inside it point into the copy.
+		internal Object Clone(Component focus)
+		{
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+			List<Component> sources = new List<Component>();
+			GameObject root = CloneTree(null, map, sources);
+			root.m_Name = m_Name + "(Clone)";
+			foreach (Component c in sources) CopyFields(c, (Component)map[c], map);
+			if (root.activeInHierarchy) root.HierarchyChanged(true);
+			return focus == null ? root : map[focus];
+		}
+
+		GameObject CloneTree(Transform parent, Dictionary<Object, Object> map, List<Component> sources)
+		{
+			GameObject go = new GameObject(m_Name);
+			go.m_ActiveSelf = m_ActiveSelf;
+			go.layer = layer;
+			go.tag = tag;
+			go.m_Placeholder = m_Placeholder;
+			go.hideFlags = hideFlags;
+			map[this] = go;
+			map[m_Transform] = go.m_Transform;
+			m_Transform.CopyLocalTo(go.m_Transform);
+			if (parent != null) go.m_Transform.Attach(parent);
+			foreach (Component c in m_Components)
+			{
+				if (c is Transform) continue;
+				Component nc = go.NewComponent(c.GetType());
+				if (c is Behaviour b) ((Behaviour)nc).m_Enabled = b.m_Enabled;
+				map[c] = nc;
+				sources.Add(c);
+			}
+			foreach (Transform child in m_Transform.m_Children)
+				child.m_GameObject.CloneTree(go.m_Transform, map, sources);
+			return go;
+		}
+
+		static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
+		{
+			for (Type t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					f.SetValue(dst, CloneValue(f.GetValue(src), map));
+				}
+		}
+
+		static object CloneValue(object value, Dictionary<Object, Object> map)
+		{
+			if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
+			if (value is Array a && a.Rank == 1)
+			{
+				Array copy = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+				for (int i = 0; i < a.Length; i++) copy.SetValue(CloneValue(a.GetValue(i), map), i);
+				return copy;
+			}
+			if (value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+			{
+				IList copy = (IList)Activator.CreateInstance(value.GetType());
+				foreach (object item in (IList)value) copy.Add(CloneValue(item, map));
+				return copy;
+			}
+			return value;
+		}
+
+		// Removes this object and its children now: OnDisable, then OnDestroy.
+		internal void DestroyNow()
+		{
+			if (m_Destroyed) return;
+			if (activeInHierarchy) HierarchyChanged(false);
+			DestroyTree();
+			m_Transform.Detach();
+		}
+
+		void DestroyTree()
+		{
+			foreach (Transform child in m_Transform.m_Children.ToArray())
+				child.m_GameObject.DestroyTree();
+			foreach (Component c in m_Components.ToArray())
+				if (c is MonoBehaviour mb && !mb.m_Destroyed) mb.TearDown();
+			foreach (Component c in m_Components) c.m_Destroyed = true;
+			m_Destroyed = true;
+			s_Scene.Remove(this);
+		}
+	}
+}

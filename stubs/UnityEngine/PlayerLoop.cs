@@ -1,0 +1,250 @@
+// Stand-in for the Unity player loop: runs the frames (Start, Update, coroutines, LateUpdate, end of frame, destroys).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+
+namespace UnityEngine
+{
+	public static class PlayerLoop
+	{
+		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
+		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
+		static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
+		static readonly List<KeyCode> s_Pressed = new List<KeyCode>();
+		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+		static readonly Stopwatch s_Watch = Stopwatch.StartNew();
+		static double s_ClockBase, s_WatchBase, s_LastFrameClock, s_ClockFactor = 1;
+		static bool s_Quit;
+
+		class InvokeEntry
+		{
+			public MonoBehaviour target;
+			public string method;
+			public float time, repeat;
+		}
+
+		// Game clock seconds per real second: tests run faster than real time.
+		public static double clockFactor
+		{
+			get { return s_ClockFactor; }
+			set
+			{
+				s_ClockBase = Clock();
+				s_WatchBase = s_Watch.Elapsed.TotalSeconds;
+				s_ClockFactor = value;
+			}
+		}
+
+		internal static double Clock() { return s_ClockBase + (s_Watch.Elapsed.TotalSeconds - s_WatchBase) * s_ClockFactor; }
+
+		public static bool isQuitting { get { return s_Quit; } }
+
+		public static void Quit() { s_Quit = true; }
+
+		// The host presses a key: Input.GetKeyDown returns true for it during the next frame.
+		public static void PressKey(KeyCode key)
+		{
+			lock (s_Pressed) s_Pressed.Add(key);
+		}
+
+		static int FrameRate()
+		{
+			int rate = Application.targetFrameRate;
+			return rate > 0 ? rate : 60;
+		}
+
+		// Runs frames at the target frame rate until Quit, until() holds (checked between frames),
+		// or maxSeconds of game clock pass. Returns whether until() held.
+		public static bool Run(Func<bool> until = null, double maxSeconds = double.PositiveInfinity)
+		{
+			double end = Clock() + maxSeconds;
+			double next = Clock();
+			while (!s_Quit)
+			{
+				if (until != null && until()) return true;
+				if (Clock() >= end) return false;
+				double wait = (next - Clock()) / s_ClockFactor;
+				if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+				next = Math.Max(next + 1.0 / FrameRate(), Clock());
+				RunFrame();
+			}
+			return until != null && until();
+		}
+
+		// One frame.
+		public static void RunFrame()
+		{
+			double now = Clock();
+			float unscaled = Time.s_FrameCount == 0 ? 1f / FrameRate() : (float)(now - s_LastFrameClock);
+			s_LastFrameClock = now;
+			Time.s_FrameCount++;
+			Time.s_UnscaledDeltaTime = unscaled;
+			Time.s_DeltaTime = Math.Min(unscaled, 1f / 3f) * Time.timeScale;
+			Time.s_Time += Time.s_DeltaTime;
+			Input.s_Down.Clear();
+			lock (s_Pressed)
+			{
+				foreach (KeyCode k in s_Pressed) Input.s_Down.Add(k);
+				s_Pressed.Clear();
+			}
+
+			MonoBehaviour[] all = s_Behaviours.ToArray();
+			foreach (MonoBehaviour b in all)
+				if (!b.m_Started && b.m_OnEnableCalled && !b.m_Destroyed)
+				{
+					b.m_Started = true;
+					if (Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
+				}
+			ForEachActive("FixedUpdate");
+			ForEachActive("Update");
+			RunInvokes();
+			foreach (Coroutine c in s_Coroutines.ToArray())
+				if (!c.m_Done && c.Ready()) c.Step();
+			s_Coroutines.RemoveAll(c => c.m_Done);
+			ForEachActive("LateUpdate");
+			foreach (Coroutine c in s_Coroutines.ToArray())
+				if (!c.m_Done && c.waitsForEndOfFrame) c.Step();
+			s_Coroutines.RemoveAll(c => c.m_Done);
+			RunDestroyQueue();
+			s_Behaviours.RemoveAll(b => b.m_Destroyed);
+		}
+
+		static void ForEachActive(string method)
+		{
+			foreach (MonoBehaviour b in s_Behaviours.ToArray())
+				if (b.m_Started && b.m_OnEnableCalled && !b.m_Destroyed) Call(b, method);
+		}
+
+		internal static void Register(MonoBehaviour b) { s_Behaviours.Add(b); }
+
+		// Clears the scene and the loop's state (for tests).
+		public static void Reset()
+		{
+			foreach (GameObject go in GameObject.s_Scene.ToArray())
+				if (go.transform.m_Parent == null) go.DestroyNow();
+			GameObject.s_Scene.Clear();
+			s_Behaviours.Clear();
+			s_Coroutines.Clear();
+			s_Invokes.Clear();
+			s_DestroyQueue.Clear();
+			lock (s_Pressed) s_Pressed.Clear();
+			Input.s_Down.Clear();
+			Time.s_Time = Time.s_DeltaTime = Time.s_UnscaledDeltaTime = 0f;
+			Time.s_FrameCount = 0;
+			Time.timeScale = 1f;
+			s_Quit = false;
+		}
+
+		// Finds a method by name, any visibility, on the type or its bases; with a value, one taking a parameter is preferred.
+		internal static MethodInfo FindMethod(Type type, string name, bool withValue)
+		{
+			string key = type.AssemblyQualifiedName + ":" + name + ":" + withValue;
+			lock (s_Methods)
+			{
+				if (s_Methods.TryGetValue(key, out MethodInfo cached)) return cached;
+				MethodInfo none = null, one = null;
+				for (Type t = type; t != null && (none == null || one == null); t = t.BaseType)
+					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (m.Name != name || m.IsGenericMethodDefinition) continue;
+						int n = m.GetParameters().Length;
+						if (n == 0 && none == null) none = m;
+						if (n == 1 && one == null) one = m;
+					}
+				MethodInfo found = withValue ? one ?? none : none ?? one;
+				s_Methods[key] = found;
+				return found;
+			}
+		}
+
+		// Calls an engine message on a script (if it has it); an exception is logged, as Unity does.
+		internal static object Call(MonoBehaviour b, string name)
+		{
+			MethodInfo m = FindMethod(b.GetType(), name, false);
+			return m != null && m.GetParameters().Length == 0 ? Call(b, m, null) : null;
+		}
+
+		internal static object Call(Object target, MethodInfo m, object value)
+		{
+			try
+			{
+				return m.Invoke(target, m.GetParameters().Length == 0 ? null : new object[] { value });
+			}
+			catch (TargetInvocationException e)
+			{
+				Debug.LogException(e.InnerException);
+			}
+			catch (ArgumentException e)
+			{
+				Debug.LogException(e);
+			}
+			return null;
+		}
+
+		internal static Coroutine Start(Coroutine c)
+		{
+			s_Coroutines.Add(c);
+			c.Step();
+			return c;
+		}
+
+		// A coroutine that waited on one just finished goes on in the same frame.
+		internal static void ResumeWaiters(Coroutine done)
+		{
+			foreach (Coroutine c in s_Coroutines.ToArray())
+				if (!c.m_Done && c.WaitsFor(done)) c.Step();
+		}
+
+		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
+		{
+			foreach (Coroutine c in s_Coroutines)
+				if (c.m_Owner == owner && match(c)) c.m_Done = true;
+		}
+
+		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
+		{
+			s_Invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time, repeat = repeat });
+		}
+
+		internal static void CancelInvokes(MonoBehaviour target, string method)
+		{
+			s_Invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
+		}
+
+		internal static bool IsInvoking(MonoBehaviour target, string method)
+		{
+			return s_Invokes.Exists(i => i.target == target && i.method == method);
+		}
+
+		static void RunInvokes()
+		{
+			foreach (InvokeEntry i in s_Invokes.ToArray())
+			{
+				if (i.time > Time.time || !s_Invokes.Contains(i)) continue;
+				if (i.repeat > 0f) i.time += i.repeat;
+				else s_Invokes.Remove(i);
+				if (i.target.m_Destroyed) s_Invokes.Remove(i);
+				else Call(i.target, i.method);
+			}
+		}
+
+		internal static void QueueDestroy(Object obj, float delay)
+		{
+			s_DestroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+		}
+
+		static void RunDestroyQueue()
+		{
+			foreach (KeyValuePair<Object, float> d in s_DestroyQueue.ToArray())
+				if (d.Value <= Time.time)
+				{
+					s_DestroyQueue.Remove(d);
+					Object.DestroyImmediate(d.Key);
+				}
+		}
+	}
+}
