@@ -1,8 +1,152 @@
 // The start: plays the Unity player's part (see README.md).
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
 class Program
 {
+	static readonly ConcurrentQueue<string> s_Commands = new ConcurrentQueue<string>();
+
 	static int Main(string[] args)
 	{
+		// persistentDataPath keeps Application's own per-user folder.
+		Application.streamingAssetsPath = Path.Combine(FindCheckout(), "Assets", "StreamingAssets");
+
+		// The start scene: the NGUI root with its camera, and Main.
+		GameObject uiRoot = new GameObject("UI Root (2D)");
+		GameObject camera = new GameObject("Camera");
+		camera.transform.parent = uiRoot.transform;
+		camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+		// Main is reached by name, so that this program builds while src/Main.cs does not.
+		Type main = Type.GetType("Main, Game");
+		if (main != null) new GameObject("Main").AddComponent(main);
+		else Console.Error.WriteLine("missing type Main");
+
+		new Thread(ReadCommands) { IsBackground = true }.Start();
+		PlayerLoop.Run(RunCommands);
 		return 0;
+	}
+
+	// The checkout holds Game.sln; look up from the working folder, then from the program's folder.
+	static string FindCheckout()
+	{
+		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+				if (File.Exists(Path.Combine(d.FullName, "Game.sln"))) return d.FullName;
+		return Directory.GetCurrentDirectory();
+	}
+
+	static void ReadCommands()
+	{
+		string line;
+		while ((line = Console.In.ReadLine()) != null) s_Commands.Enqueue(line);
+	}
+
+	// Between frames: the typed commands.
+	static bool RunCommands()
+	{
+		while (s_Commands.TryDequeue(out string line))
+		{
+			try
+			{
+				RunCommand(line.Trim());
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine(e);
+			}
+		}
+		return false;
+	}
+
+	static void RunCommand(string line)
+	{
+		string[] parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		if (parts.Length == 0) return;
+		string arg = parts.Length > 1 ? parts[1] : null;
+		switch (parts[0])
+		{
+			case "click":
+				GameObject target = Find(arg);
+				if (target != null && !UICamera.Click(target)) Console.Error.WriteLine("not touchable: " + arg);
+				break;
+			case "type":
+				// The path is the shortest leading part of the words that names an object; the rest is the text.
+				GameObject input;
+				int i = arg.IndexOf(' ');
+				while ((input = Resolve(i < 0 ? arg : arg.Substring(0, i))) == null && i >= 0) i = arg.IndexOf(' ', i + 1);
+				if (input == null) Console.Error.WriteLine("no active object in: " + arg);
+				else input.GetComponent<UIInput>().value = i < 0 ? "" : arg.Substring(i + 1);
+				break;
+			case "key":
+				if (arg == "escape") PlayerLoop.PressKey(KeyCode.Escape);
+				break;
+			case "dump":
+				StringBuilder sb = new StringBuilder();
+				if (arg != null)
+				{
+					GameObject go = Find(arg);
+					if (go != null) Dump(go.transform, 0, sb);
+				}
+				else
+					foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+						if (t.parent == null) Dump(t, 0, sb);
+				Console.Out.Write(sb.ToString());
+				Console.Out.Flush();
+				break;
+			case "quit":
+				PlayerLoop.Quit();
+				break;
+			default:
+				Console.Error.WriteLine("unknown command: " + line);
+				break;
+		}
+	}
+
+	static GameObject Find(string path)
+	{
+		GameObject go = path == null ? null : Resolve(path);
+		if (go == null) Console.Error.WriteLine("no active object " + path);
+		return go;
+	}
+
+	// The active object at a path from a root of the scene; unlike GameObject.Find, it makes nothing on demand.
+	static GameObject Resolve(string path)
+	{
+		string[] names = path.Trim('/').Split('/');
+		foreach (Transform root in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+		{
+			if (root.parent != null || root.name != names[0]) continue;
+			Transform t = root;
+			for (int i = 1; i < names.Length && t != null; i++)
+			{
+				Transform next = null;
+				foreach (Transform child in t)
+					if (next == null && child.name == names[i] && child.gameObject.activeSelf) next = child;
+				t = next;
+			}
+			if (t != null) return t.gameObject;
+		}
+		return null;
+	}
+
+	// The active hierarchy: each widget with its enabled state, each label with its text.
+	static void Dump(Transform t, int depth, StringBuilder sb)
+	{
+		sb.Append(' ', depth * 2).Append(t.name);
+		foreach (UIWidget w in t.GetComponents<UIWidget>())
+		{
+			sb.Append(" [").Append(w.GetType().Name);
+			if (!w.enabled) sb.Append(" disabled");
+			if (w is UILabel label) sb.Append(" \"").Append(label.text).Append('"');
+			sb.Append(']');
+		}
+		sb.Append('\n');
+		foreach (Transform child in t)
+			if (child.gameObject.activeSelf) Dump(child, depth + 1, sb);
 	}
 }

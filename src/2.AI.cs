@@ -528,4 +528,67 @@ public class AI : MonoBehaviour
 			break;
 		}
 	}
+
+	/// <summary>
+	/// Picks what the unit may use this turn; false when nothing can be used.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public bool CheckNextSkillType()
+	{
+		getQualityAndCheckSkill();
+		return (byte)mCanUseSkill != 0;
+	}
+
+	/// <summary>
+	/// The model rests in an idle-like pose (MecanimController.IsPlaying is false for those).
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public bool IsIdlePlaying()
+	{
+		return !BattleSys.mMecaCtrlDic[mStandIdx].IsPlaying();
+	}
+
+	/// <summary>
+	/// The model stands ready: it is neither moving nor flying.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public bool IsReadyPlaying()
+	{
+		MecanimController ctrl = BattleSys.mMecaCtrlDic[mStandIdx];
+		return !ctrl.IsOnMove && !ctrl.isOnFly;
+	}
+
+	/// <summary>
+	/// An attack, ability or skill animation is playing.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public bool IsSkillPlaying()
+	{
+		MecanimController ctrl = BattleSys.mMecaCtrlDic[mStandIdx];
+		return ctrl.IsPlaying() && ctrl.CurrentPlaySkill >= ESkillAnimation.Attack_1;
+	}
+
+	/// <summary>
+	/// The skill now playing has passed its middle, or its first quarter when effects run faster.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public bool IsSkillAniEventAfterWhile(bool isFaster)
+	{
+		return IsSkillPlaying() && getProgress() >= (isFaster ? 0.25f : 0.5f);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public bool IsAniPlaying()
+	{
+		return BattleSys.mMecaCtrlDic[mStandIdx].IsPlaying();
+	}
+
+	/// <summary>
+	/// How far the animation now playing has come, from 0 to 1.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public float getProgress()
+	{
+		return BattleSys.mMecaCtrlDic[mStandIdx].skillProgress;
+	}
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GameSettings;
 
 public class AudioSys : MonoSingleton<AudioSys> {
 
@@ -44,8 +43,8 @@ public class AudioSys : MonoSingleton<AudioSys> {
     }
     private int mCurrentBGMID;
 
-    private WelbeTec.DesignPattern.Observable<float> mSound;
-    private WelbeTec.DesignPattern.Observable<float> BGObseverable;
+    private WelbeTec.DesignPattern.Observable<float> mSound = new WelbeTec.DesignPattern.Observable<float>();
+    private WelbeTec.DesignPattern.Observable<float> BGObseverable = new WelbeTec.DesignPattern.Observable<float>();
 
     public WelbeTec.DesignPattern.Observable<float> SoundOB
     {
@@ -89,7 +88,7 @@ public class AudioSys : MonoSingleton<AudioSys> {
 
     void PlayMusic(string fileName)
     {
-        if (GDefine._LoadType != ELoadType.Online)
+        if (GDefine._LoadType != EDataLoadType.Online)
             fileName += mFileExt;
 
         MonoSingleton<MusicBox>.Inst.PlayMusic(AUDIO_URL, fileName, mAudiotype);

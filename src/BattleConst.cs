@@ -132,4 +132,14 @@ public class BattleConst : MonoBehaviour
 	/// </summary>
 	public static readonly ObscuredFloat WAIT_TIME_MAX = (float)BATTLE_TIME_MAX + 10f;
 	public static readonly string[] CONNECT_COLOR = new string[] { "", "", "", "", "" };
+	/// <summary>
+	/// Each defending enemy adds one more share of the recovery in PvP.
+	/// </summary>
+	public static readonly ObscuredUInt ENEMY_DEFENDER_RECOVERY_RATIO_PVP = 1u;
+	public static readonly ObscuredUInt ENEMY_TOTAL_ACT_P = 10u;
+	public const string DEBUG_BATTLELOG_TAG = "[BattleEnd] ";
+	/// <summary>
+	/// Animation names as MecanimController.Play(FName, bool) and CheckAnimationName take them.
+	/// </summary>
+	public const string ANI_DEAD = "Down";
 }

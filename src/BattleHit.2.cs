@@ -159,10 +159,10 @@ public partial class BattleHit : MonoBehaviour {
 
             //---종족 특효 (버프)---
             if ( sourceIdx < BattleConst.MAX_PEOPLE_NUM ) {
-                sorceBuffList = BattleSys.BattleTeam[ sourceIdx ].BuffState.FindAll( x => x.buffKind == 21 );
+                sorceBuffList = BattleSys.BattleTeam[ sourceIdx ].BuffState.FindAll( x => x.buffID == 21 );
             }
             else {
-                sorceBuffList = BattleSys.EnemyTeam[ BattleSys.modelToTeamIdx( sourceIdx ) ].BuffState.FindAll( x => x.buffKind == 21 );
+                sorceBuffList = BattleSys.EnemyTeam[ BattleSys.modelToTeamIdx( sourceIdx ) ].BuffState.FindAll( x => x.buffID == 21 );
             }
 
             for ( int j_Loop = 0; j_Loop < sorceBuffList.Count; j_Loop++ ) {
@@ -175,10 +175,10 @@ public partial class BattleHit : MonoBehaviour {
 
             //---종족 특효 (히든 버프)---
             if ( sourceIdx < BattleConst.MAX_PEOPLE_NUM ) {
-                sorceBuffList = BattleSys.BattleTeam[ sourceIdx ].hideBuffState.FindAll( x => x.buffKind == 21 );
+                sorceBuffList = BattleSys.BattleTeam[ sourceIdx ].hideBuffState.FindAll( x => x.buffID == 21 );
             }
             else {
-                sorceBuffList = BattleSys.EnemyTeam[ BattleSys.modelToTeamIdx( sourceIdx ) ].hideBuffState.FindAll( x => x.buffKind == 21 );
+                sorceBuffList = BattleSys.EnemyTeam[ BattleSys.modelToTeamIdx( sourceIdx ) ].hideBuffState.FindAll( x => x.buffID == 21 );
             }
 
             for ( int j_Loop = 0; j_Loop < sorceBuffList.Count; j_Loop++ ) {
@@ -274,7 +274,7 @@ public partial class BattleHit : MonoBehaviour {
 
         yield return null;
 
-        BattleSys.mCharDic[ idx ].onHit( idx );
+        yield return checkHitEnd( idx );
     }
 
     public static IEnumerator onDown ( byte idx ) {
@@ -284,7 +284,52 @@ public partial class BattleHit : MonoBehaviour {
 
         yield return null;
 
-        BattleSys.mCharDic[ idx ].onDown( idx );
+        yield return checkDownEnd( idx );
+    }
+
+    /// <summary>
+    /// Coroutine: the unit falls once no attack aimed at it is still running. A fallen enemy may
+    /// split into a new one (checkSplit); otherwise it shows its drop. The battle end is then
+    /// checked for the unit's side, and onHitCheck is cleared for idx.
+    /// </summary>
+    private static IEnumerator checkDownEnd ( byte idx ) {
+        do {
+            yield return null;
+        }
+        while ( BattleSys.getDownWaitCount( idx ) > 0 || BattleSys.mMecaCtrlDic[ idx ].isOnFly );
+
+        if ( idx >= BattleConst.MAX_PEOPLE_NUM ) {
+            checkSplit( idx );
+            if ( BattleSys.isCharExist( idx ) ) {
+                BattleSys.mCharBattleInfo[ BattleSys.modelToInfoIdx( idx ) ].onHitCheck = null;
+                yield break;
+            }
+        }
+
+        BattleSys.mCharBattleInfo[ BattleSys.modelToInfoIdx( idx ) ].isOnDown = true;
+        BattleSys.playDieSound( idx );
+        closeAllStatusEffect( idx );
+        BattleSys.mMecaCtrlDic[ idx ].Play( ESkillAnimation.Down );
+        BattleSys.mMecaCtrlDic[ idx ].boxColliderSwitch = false;
+
+        if ( idx < BattleConst.MAX_PEOPLE_NUM ) {
+            MonoSingleton<UI_Battle>.Inst.UIport_UpdateBoxData_One( idx );
+        }
+        else {
+            MonoSingleton<UI_Battle>.Inst.UIport_EnemyHpBarRemove_One( idx );
+            if ( BattleSys.mDropIdx == idx ) {
+                MonoSingleton<UI_Battle>.Inst.UIport_DropItemBox( idx, (byte)BattleSys.mPrize );
+            }
+        }
+
+        do {
+            yield return null;
+        }
+        while ( BattleSys.mMecaCtrlDic[ idx ].IsPlaying() );
+
+        BattleSys.mCharBattleInfo[ BattleSys.modelToInfoIdx( idx ) ].isOnDown = false;
+        BattleSys.mCharBattleInfo[ BattleSys.modelToInfoIdx( idx ) ].onHitCheck = null;
+        yield return BattleSys.checkBattleEnd( idx >= BattleConst.MAX_PEOPLE_NUM );
     }
 
     public static void onHeal ( byte targetIdx, byte sourceIdx, int skillID, bool isFatal, UInt16 hitSound ) {

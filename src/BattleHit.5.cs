@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BattleDefine;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DataTable;
 using UnityEngine;
 
 public partial class BattleHit : MonoBehaviour
@@ -107,7 +105,7 @@ public partial class BattleHit : MonoBehaviour
                 MonoSingleton<UI_Battle>.Inst.UIport_CharacterBoxStateSet(idx, (byte)1);
             }
 
-            if (MonoSingleton<UI_Battle>.Inst.OneWhoFirstRound == EOneWhoFirst.MY_TEAM)
+            if (MonoSingleton<UI_Battle>.Inst.OneWhoFirstRound == UI_Battle.WhoRound_We)
             {
                 BattleSys.setSystemMask(idx);
             }
@@ -300,4 +298,11 @@ public partial class BattleHit : MonoBehaviour
         BattleSys.mMecaCtrlDic[idx].SkillDashTo(skillBombDashEnd,
             BattleSys.mOriginPos[idx2], BattleSys.mOriginDepth[idx2]);
     }
+}
+
+/// <summary> BattleSys.winKind values tested by name. </summary>
+public enum EWinKind : byte
+{
+    // The fighter at model index winKindProp2 decides the battle.
+    MECA_DIE = 6
 }

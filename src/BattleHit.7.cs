@@ -165,8 +165,8 @@ public partial class BattleHit : MonoBehaviour
         while (BattleSys.mMecaCtrlDic[idx].IsPlaying() || BattleSys.mMecaCtrlDic[idx].IsOnMove || BattleSys.mMecaCtrlDic[idx].isOnFly);
 
         TBattleCharData _charDat = BattleSys.getBattleCharData(idx);
-        // A BREAKER runs the whole attack chain twice; every other type runs it once.
-        int _rpt = _charDat.occuType == TOccuType.BREAKER ? 2 : 1;
+        // A Guard runs the whole attack chain twice; every other type runs it once.
+        int _rpt = _charDat.occuType == EOccupationType.Guard ? 2 : 1;
 
         BattleSys.mCharBattleInfo[BattleSys.modelToInfoIdx(idx)].isOnThreeAtk = true;
 

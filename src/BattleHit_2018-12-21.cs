@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using DG.Tweening;
-using P31RestKit;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class BattleHit : MonoBehaviour {
@@ -319,5 +318,26 @@ public partial class BattleHit : MonoBehaviour {
 
         if (BattleSys.mMecaCtrlDic.ContainsKey(targetIdx))
             DOTweentUtil.LocalMove(BattleSys.mMecaCtrlDic[targetIdx], (Vector3)BattleSys.mOriginPos[targetIdx], 0.15f, Ease.Linear);
+    }
+}
+
+/// <summary> Counters kept in a battle record. </summary>
+public enum ERPT_EXTRAS {
+    SKillChange
+}
+
+/// <summary>
+/// The record of the battle being fought (mNowReport, none while no battle is recorded): extra
+/// counters such as the number of skill changes.
+/// </summary>
+public class BattleReport {
+    public static BattleReport mNowReport;
+
+    private Dictionary<ERPT_EXTRAS, int> mExtras = new Dictionary<ERPT_EXTRAS, int>();
+
+    public void SetExtra(ERPT_EXTRAS kind, int add) {
+        int count;
+        mExtras.TryGetValue(kind, out count);
+        mExtras[kind] = count + add;
     }
 }

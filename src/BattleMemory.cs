@@ -763,4 +763,12 @@ public class BattleMemory : MonoBehaviour
     }
 
     #endregion
+
+    /// <summary> File names of the saved battle, under the download save path. </summary>
+    static class Path
+    {
+        public const string battle = "battle.dat";
+        public const string battleFieldAndFriend = "battleFieldAndFriend.dat";
+        public const string battleTurn = "battleTurn.dat";
+    }
 }

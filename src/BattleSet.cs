@@ -1043,7 +1043,7 @@ public class BattleSet : MonoBehaviour
         if (GData.mIsNovice)
         {
             // 튜토리얼(본진강습작전) 때문에 넣은 코드
-            if (UI_NoviceTeaching.CheckStep(201) > 0)
+            if (UI_NoviceTeaching.CheckStep(201, -1) > 0)
             {
                 for (int i = 0; i < BattleSys.mBattleItemBag.Length; i++)
                 {
@@ -1060,7 +1060,7 @@ public class BattleSet : MonoBehaviour
                 }
             }
 
-            if (UI_NoviceTeaching.CheckStep(205) > 0)
+            if (UI_NoviceTeaching.CheckStep(205, -1) > 0)
             {
                 for (int i = 0; i < BattleSys.mBattleItemBag.Length; i++)
                 {

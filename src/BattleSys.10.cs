@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using System.Runtime.CompilerServices;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Live2D.Cubism.Rendering;
 using UnityEngine;
 
 public partial class BattleSys : MonoBehaviour

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DataDB;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class BattleSys : MonoBehaviour
@@ -330,4 +329,25 @@ public partial class BattleSys : MonoBehaviour
         else
             ConnectBattle.sendBattleSyncStart();
     }//public static void BattleStart()
+
+    /// <summary> A saved battle of this mode is being resumed from BattleMemory. </summary>
+    static bool isRestartBattle()
+    {
+        return BattleMemory.isSaveBattle(battleMode);
+    }
 }//public class BattleSys : MonoBehaviour
+
+/// <summary> Battle log texts. </summary>
+public enum eTextCommon
+{
+    BL_START,
+    BL_SEPARATE
+}
+
+public static class Toast
+{
+    public static string get(eTextCommon text)
+    {
+        return text.ToString();
+    }
+}

@@ -3,12 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using DG.Tweening;
 using DG.Tweening.Core;
 
 using zlib;
-using LitJson;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 //  戰鬥系統
@@ -34,7 +32,7 @@ public partial class BattleSys : MonoBehaviour
         MonoSingleton<UI_Battle>.Inst.UIport_Start_Control(getWinKindStr(), isBoss, mMyTeamStart ? 0 : 1);
 
         // BATTLE START演出
-        ShowBattleLog(stri.S(3687));
+        ShowBattleLog(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(3687));
 
         // This picks one random member; with an empty team nothing is chosen and no voice is
         // played.
@@ -54,7 +52,7 @@ public partial class BattleSys : MonoBehaviour
     {
         byte modelIdx = 0;
 
-        ShowBattleLog(stri.S(3762));
+        ShowBattleLog(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(3762));
         mIsClickPause = true;
         MonoSingleton<UI_Battle>.Inst.UIport_TimeStopControl(false);
 
@@ -81,7 +79,7 @@ public partial class BattleSys : MonoBehaviour
 
         MonoSingleton<UI_Battle>.Inst.UIport_TimeStopControl(true);
         mIsClickPause = false;
-        ShowBattleLog(stri.S(3764));
+        ShowBattleLog(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(3764));
     }
 
     public static void pauseHit(byte idx, float time = 0.1f)
@@ -98,7 +96,7 @@ public partial class BattleSys : MonoBehaviour
     static IEnumerator pauseHitFunc(byte idx, float time)
     {
         byte tmpIdx = idx;
-        MecanimController tmpMecaCtrl = TaskMetor(idx);
+        MecanimController tmpMecaCtrl = mMecaCtrlDic[idx];
         float delay = time;
         // One step is a third of a 30 fps frame, about 0.0111 s, so the default 0.1 s hit-stop
         // runs about 9 steps.
@@ -188,7 +186,10 @@ public partial class BattleSys : MonoBehaviour
 
         // Outside ConnectOut, this waits until the Battle3 audio is no longer active.
         if (battleMode != EBattle.ConnectOut)
-            while (MonoSingleton<AudioSys>.Inst.getAudioActive(EAudio.Battle3) == true) yield return null;
+            while (MonoSingleton<AudioSys>.Inst.HasSound((int)EAudio.Battle3) == true) yield return null;
+
+        // The win is then shown and reported.
+        yield return battleWinEnd();
     }
 
     static bool isMyTeamActDown()
@@ -238,6 +239,11 @@ public partial class BattleSys : MonoBehaviour
         {
             MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(111007, onRebornWaterLack);
         }
+    }
+
+    static void onRebornWaterLack(params int[] praAy)
+    {
+        connectBattleSelfLoseEnd();
     }
 
     static void useRebornWater()
@@ -384,21 +390,6 @@ public partial class BattleSys : MonoBehaviour
         MonoSingleton<UI_Battle>.Inst.UIport_SetRoundStart(0);
     }
 
-    public static IEnumerator battleLose(bool isWin, bool isClickButton = false)
-    {
-        if (battleMode == EBattle.Connect)
-        {
-            // In Connect mode the surrender is sent instead of running the normal loss flow.
-            connectBattleSelfLoseEnd();
-        }
-        else
-        {
-            CoroutineManager.StartCoroutineEx(battleLoseEnd(isWin, isClickButton));
-        }
-
-        yield break;
-    }
-
     static void connectBattleSelfLoseEnd()
     {
         if (battleMode == EBattle.Connect)
@@ -423,16 +414,36 @@ public partial class BattleSys : MonoBehaviour
             isRun == false)  // 非逃跑造成
         {
             // 可提示, 復活水不夠用
-            TBattleData battleData = new TBattleData();
-            // Wave counts from 1, so wave 1 reads mBData[0].
-            battleData = GData.mStorySetting.mBData[(int)MonoSingleton<UI_Battle>.Inst.Wave - 1];
-
-            // At most 5 enemies are shown.
-            GData.mHUI.mBattleExhausted.doOpen(battleData.previewMonsterID, Mathf.Min(5, (int)battleData.badguy));
+            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(111007);
         }
 
-        yield return CoroutineManager.StartCoroutineEx(onBattleLose(isWin, isRun));
+        yield return CoroutineManager.StartCoroutineEx(BattleEnd(isWin, isRun));
     }
 
     #endregion
+}
+
+/// <summary> Sound IDs waited on by name. </summary>
+public enum EAudio
+{
+    Battle3 = 3
+}
+
+/// <summary> Main kinds of the revive requests. </summary>
+public enum EMSG_TYPE : byte
+{
+    SOCIAL = 2,
+    MALL = 14
+}
+
+/// <summary> Revive with a revive potion: answered by SODProtocol.NetMsg_002_012. </summary>
+public enum EMSG_LOGIN_SOCIAL : byte
+{
+    REBORN_WATER = 12
+}
+
+/// <summary> Revive bought in the store: answered by SODProtocol.NetMsg_014_014 (code 12). </summary>
+public enum EMSG_LOGIN_MALL : byte
+{
+    BATTLE_REBORN = 14
 }

@@ -202,9 +202,10 @@ public partial class BattleSys : MonoBehaviour
         GC.Collect();
     }
 
-    public static IEnumerator PreLoadModel()
+    /// <summary> PvP enemies keep their stand in teamIdx (BattleSet.SetPvpTeam). </summary>
+    static bool isEnemyLeader(TCharacter_BattleData charData)
     {
-        yield return null;
+        return (byte)charData.teamIdx == mEnemyLeader;
     }
 
     static void PreLoadSplitModel(ushort cardID)
@@ -309,5 +310,19 @@ public partial class BattleSys : MonoBehaviour
             endAction(idx);
             return false;
         }
+    }
+}
+
+/// <summary> Battle log words. </summary>
+public enum EGameWord
+{
+    BATTLE_LOG_3
+}
+
+public static class EGameWordExt
+{
+    public static string GetWord(this EGameWord word)
+    {
+        return word.ToString();
     }
 }

@@ -226,4 +226,43 @@ public partial class BattleSys : MonoBehaviour
       return (float) BattleConst.BURST_DAMAGE_UP[charNum - 1];
     return (float) BattleConst.BURST_DAMAGE_UP[BattleConst.BURST_DAMAGE_UP.Length - 1];
   }
+
+  /// <summary>
+  /// The routine of waitDashBack: the fighter dashes back once it has stopped moving, flying and
+  /// playing.
+  /// </summary>
+  private sealed class az : IEnumerator
+  {
+    public byte idx;
+    public byte ald;
+    private IEnumerator mRoutine;
+
+    public object Current
+    {
+      get { return mRoutine != null ? mRoutine.Current : null; }
+    }
+
+    public bool MoveNext()
+    {
+      if (mRoutine == null)
+        mRoutine = Run(ald);
+      return mRoutine.MoveNext();
+    }
+
+    public void Reset()
+    {
+      throw new NotSupportedException();
+    }
+
+    private static IEnumerator Run(byte idx)
+    {
+      do
+      {
+        yield return null;
+      }
+      while (BattleSys.isCharExist(idx) && (BattleSys.mMecaCtrlDic[(ObscuredByte) idx].IsOnMove || BattleSys.mMecaCtrlDic[(ObscuredByte) idx].isOnFly || BattleSys.mMecaCtrlDic[(ObscuredByte) idx].IsPlaying()));
+      if (BattleSys.isCharExist(idx))
+        BattleSys.dashBackFunc(idx);
+    }
+  }
 }

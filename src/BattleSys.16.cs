@@ -7,34 +7,29 @@ using UnityEngine;
 // å¯¦éš›ä¸ŠæŠ€èƒ½è™•çï¼ŒTurnControl çµ±ä¸€å°
 public partial class BattleSys : MonoBehaviour
 {
-    public static TCharacter_BattleData[] BattleTeam;
-    public static TCharacter_BattleData[] EnemyTeam;
+    // Set while an attack is shown as a fatal one; OnAttackEndFunc clears it.
+    static bool isFatal;
 
-    public static ObscuredVector3[] mOriginPos;
-    public static int[] mOriginDepth;
-    
-    public static Dictionary<ObscuredByte, MecanimController> mMecaCtrlDic;
-
-    // æˆ°é¬¥è³‡æ–™
-    public static TCharBattleInfo[] mCharBattleInfo;
-
-    static float mAtkLockCount = 0;
-
-    public static uint nowActPower
+    /// <summary>
+    /// Sets up an enemy's attack as Attack does for the player's side (targets and flags) and
+    /// returns where it dashes: EDashPos.Front, EDashPos.Center when the centre is free, else 0.
+    /// </summary>
+    static byte preProcessAttack(TSkill skillInfo, byte idx)
     {
-        get
+        deleteFromAtkCmdInfo(idx);
+        resetFirstHit(idx);
+        charSkillPreSet(idx, (ushort)skillInfo.skillID, getMemberList(true).ToArray(), getMemberList(false).ToArray());
+
+        mCharBattleInfo[modelToInfoIdx(idx)].isDefend = false;
+        mCharBattleInfo[modelToInfoIdx(idx)].hasAttack = true;
+        mCharBattleInfo[modelToInfoIdx(idx)].isOnAttack = true;
+
+        if ((byte)skillInfo.dashPos == (byte)EDashPos.Center && ChkDashCenter(idx) == false)
         {
-            return Main.USER.ActPower;
+            return 0;
         }
+        return (byte)skillInfo.dashPos;
     }
-
-    public static uint enemyActPower
-    {
-        get
-        {
-            return Main.USER.EnemyActPower;
-        }
-    }     
 
     // é˜²ç¦¦
     public static void Defend(byte idx)
@@ -454,13 +449,13 @@ public partial class BattleSys : MonoBehaviour
             BattleTeam[idx].Attack_Cd_Now = getAtkCdTime(idx);
             mCharBattleInfo[modelToInfoIdx(idx)].hasSetCD = true;
 
-            CoroutineManager.StartCoroutineEx(turnControl());
+            CoroutineManager.StartCoroutineEx(CoCheckTurnEnd());
         }
         else
         {
             // æ•µæ–¹
             SetEnemyAct(enemyActPower - (byte)mCharBattleInfo[modelToInfoIdx(idx)].skill.consumeVal);
-            CoroutineManager.StartCoroutineEx(turnControl());
+            CoroutineManager.StartCoroutineEx(CoCheckTurnEnd());
         }
 
         MonoSingleton<AudioSys>.Inst.PlaySound(4);
@@ -529,4 +524,31 @@ public partial class BattleSys : MonoBehaviour
             return (byte)BattleConst.STAND_IDX_CENTER;
         }
     }
+}
+
+/// <summary> TSkill.dashPos: where the attacker moves before the attack. </summary>
+public enum EDashPos : byte
+{
+    Front = 2,
+    Center = 3
+}
+
+/// <summary> The stage shown on a member's attack bar (see setMyTeamAtkBar). </summary>
+public enum AtkBarStatus : byte
+{
+    isOnCharging = 0,
+    isChoosing = 1
+}
+
+/// <summary> Skill-effect IDs tested by name. </summary>
+public enum ESkillEffectType : ushort
+{
+    ForbiddenHeal = 58
+}
+
+/// <summary> TBattleCharData.occuType values that the battle code tests by name. </summary>
+public static class EOccupationType
+{
+    public const byte Healer = 3;
+    public const byte Guard = 5;
 }

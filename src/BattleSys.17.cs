@@ -15,7 +15,7 @@ public partial class BattleSys : MonoBehaviour
 	{
 		// Builds one effect entry that covers every live member in the list, so a whole-team skill
 		// is registered as a single effect holding all its targets.
-		TSkillEffInfo skillInfo = null;
+		TSkillEffInfo skillInfo = default(TSkillEffInfo);
 
 		skillInfo = new TSkillEffInfo( true );
 
@@ -64,7 +64,7 @@ public partial class BattleSys : MonoBehaviour
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	private static byte skillPreSetTeamDead( byte idx,int skillID,byte[] member )
 	{
-		TSkillEffInfo skillInfo = null;
+		TSkillEffInfo skillInfo = default(TSkillEffInfo);
 
 		skillInfo = new TSkillEffInfo( true );
 
@@ -108,7 +108,7 @@ public partial class BattleSys : MonoBehaviour
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	private static byte skillPreSetVertical( byte idx,int skillID,byte[] member,int line )
 	{
-		TSkillEffInfo skillInfo = null;
+		TSkillEffInfo skillInfo = default(TSkillEffInfo);
 		int task = 0;
 		byte i;
 
@@ -164,7 +164,7 @@ public partial class BattleSys : MonoBehaviour
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	private static byte skillPreSetHorizontal( byte idx,int skillID,byte[] member ,int line )
 	{
-		TSkillEffInfo skillInfo = null;
+		TSkillEffInfo skillInfo = default(TSkillEffInfo);
 		int task = 0;
 
 		skillInfo = new TSkillEffInfo( true );

@@ -278,7 +278,7 @@ public partial class BattleSys : MonoBehaviour
 				}
 			}
 		}
-		if (isMemorySaveEnabled())
+		if (isNormalOrClassMode())
 		{
 			BattleMemory.saveTurnStart(true);
 		}

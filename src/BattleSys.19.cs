@@ -172,7 +172,7 @@ public partial class BattleSys : MonoBehaviour
 			// The loop runs downward from MAX_PEOPLE_NUM - 1 and stops once i drops below
 			// ENEMY_MAX_PEOPLE, so it visits that index range in reverse; the bound is checked
 			// before each step.
-			for(byte i = BattleConst.MAX_PEOPLE_NUM - 1; i >= BattleConst.ENEMY_MAX_PEOPLE; --i)
+			for(byte i = (byte)(BattleConst.MAX_PEOPLE_NUM - 1); i >= BattleConst.ENEMY_MAX_PEOPLE; --i)
 			{
 				if (isCharExist(i) == false)
 					continue;
@@ -191,7 +191,7 @@ public partial class BattleSys : MonoBehaviour
 	static void checkHealType(byte idx)
 	{
 		TBattleCharData battleCharData = getBattleCharData(idx);
-		if(battleCharData.occuType != EOccu.Healer)
+		if(battleCharData.occuType != EOccupationType.Healer)
 			return;
 
 		// Heal is a whole-percent share of max HP, rounded down: with max HP 1234 and a recovery
@@ -252,7 +252,7 @@ public partial class BattleSys : MonoBehaviour
 
 		if (idx < (byte)BattleConst.MAX_PEOPLE_NUM)
 		{
-			ConnectBattle.sendTurnEnd();
+			ConnectBattle.sendTurnEnd(false);
 			if (MonoSingleton<BasicInfo>.Inst.isNoEffAutoSkill)
 			{
 				MonoSingleton<UI_Battle>.Inst.skillAni_Control(isOn: false);
@@ -277,7 +277,7 @@ public partial class BattleSys : MonoBehaviour
 			if(isPveMode == false) 
 			{
 				uint defenceHeel = 0u;
-				for(byte i = BattleConst.MAX_PEOPLE_NUM - 1; i >= BattleConst.ENEMY_MAX_PEOPLE; --i)
+				for(byte i = (byte)(BattleConst.MAX_PEOPLE_NUM - 1); i >= BattleConst.ENEMY_MAX_PEOPLE; --i)
 				{
 					if (isCharExist(i) == false)
 						continue;
@@ -303,7 +303,7 @@ public partial class BattleSys : MonoBehaviour
 			if(isPveMode == false) 
 			{
 				uint defenceAdd = 0u;
-				for(byte i = BattleConst.MAX_PEOPLE_NUM - 1; i >= BattleConst.ENEMY_MAX_PEOPLE; --i)
+				for(byte i = (byte)(BattleConst.MAX_PEOPLE_NUM - 1); i >= BattleConst.ENEMY_MAX_PEOPLE; --i)
 				{
 					if (isCharExist(i) == false)
 						continue;
@@ -349,12 +349,12 @@ public partial class BattleSys : MonoBehaviour
 		// 서버 행동력 조정으로 인해 턴 take 할 수 없을 경우 컨트롤 타입 선택 불가능
 		if ((enemyActPower == (uint)BattleConst.ENEMY_TOTAL_ACT_P)
 		    && (BattleTeam[idx + BattleConst.ENEMY_MAX_PEOPLE].takenTurn == true)) {
-			CoroutineManager.StartCoroutineEx(uiCheckEndTurn());
+			CoroutineManager.StartCoroutineEx(uiCheckEndTurn(idx));
 		}
 		else {
 			if (isPveMode == false) {
 				if (battleMode == EBattle.Connect)
-					CoroutineManager.StartCoroutineEx(uiCheckEndTurn());
+					CoroutineManager.StartCoroutineEx(uiCheckEndTurn(idx));
 				else
 					mMecaCtrlDic[idx].modAI.CheckNextSkillType();
 			}
@@ -371,7 +371,7 @@ public partial class BattleSys : MonoBehaviour
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	static IEnumerator uiCheckEndTurn()
+	static IEnumerator uiCheckEndTurn(byte idx = 0)
 	{
 		bool isWaitingRecv = false;
 		while(true)
@@ -459,7 +459,7 @@ public partial class BattleSys : MonoBehaviour
 				//한 명도 없음
 				if(i == (BattleConst.MAX_PEOPLE_NUM - 1))
 				{
-					CoroutineManager.StartCoroutineEx(battleLose(isLoseBool: false, isClick: false));
+					CoroutineManager.StartCoroutineEx(battleLose(false, false));
 					//턴 초기화 후 리턴
 					yield break;
 				}
@@ -483,165 +483,6 @@ public partial class BattleSys : MonoBehaviour
 				}
 			}
 		}
-	}
-
-	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static IEnumerator waveEnd()
-	{
-		CoroutineManager.StopCoroutineEx(CoroutineManager.mainCoroutine);
-		MonoSingleton<UI_Battle>.Inst.btn_DeckUp_OnClick(isOn: false);
-	
-		// useAp is a byte, so a large sum of penalties wraps around.
-		byte useAp = 0;
-		for(byte i = 0; i < BattleConst.MAX_PEOPLE_NUM; ++i)
-		{
-			if (EnemyTeam[i].Hp_Now <= 0) 
-				continue;
-
-			useAp += EnemyTeam[i].ActPenalty;
-
-			// In low action point mode only the first living enemy's penalty is counted.
-			if(MonoSingleton<BasicInfo>.Inst.isLowActPoint)
-				break;
-		}
-		//소모할  리소스 없음
-		if(useAp == 0)
-			yield break;
-
-		// The subtraction runs in uint, so a penalty larger than the current points wraps to a
-		// very large value.
-		SetEnemyAct(enemyActPower - useAp);
-		
-		yield return CoroutineManager.waitTF500;
-		yield return CoroutineManager.waitTF200;
-
-		if(isPveMode == false)
-		{
-			if (MonoSingleton<BasicInfo>.Inst.isTurnEffect)
-			{
-				if (MonoSingleton<BasicInfo>.Inst.isEffSpeedFaster)
-					yield return CoroutineManager.waitTF050;
-				else
-					yield return CoroutineManager.waitTF100;
-			}
-			else
-				yield return CoroutineManager.waitTF050;
-
-			MonoSingleton<UI_Battle>.Inst.PanelStartPosition(true);
-			
-			// Waits for the panel animation and for any loss to clear before the next wave starts.
-			while(mIsLose == true ||
-				MonoSingleton<UI_Battle>.Inst.isPanelEnd == false)
-			{
-				yield return CoroutineManager.waitForEndOfFrame;
-				yield return CoroutineManager.waitTF100;
-			}
-		}
-
-		// Stops the main coroutine again so nothing started during the waits carries into the next
-		// wave.
-		CoroutineManager.StopCoroutineEx(CoroutineManager.mainCoroutine);
-		CoroutineManager.StartCoroutineEx(nextWave());
-	}
-
-	[MethodImpl(MethodImplOptions.NoInlining)]
-	static IEnumerator nextWave()
-	{
-		//판넬 비 활성화
-		MonoSingleton<UI_Battle>.Inst.PanelStartPosition(false);
-		MonoSingleton<UI_Battle>.Inst.skillAni_Control(isOn: false);
-		MonoSingleton<UI_Battle>.Inst.eTurn.gameObject.SetActive(false);
-		MonoSingleton<UI_Battle>.Inst.panel_Wave.SetActive(false);
-		MonoSingleton<UI_Battle>.Inst.panel_SkillAni.SetActive(false);
-		MonoSingleton<UI_Battle>.Inst.panel_Mask_Global.SetActive(false);
-		MonoSingleton<UI_Battle>.Inst.panel_Mask_ClickAttack.SetActive(false);
-		MonoSingleton<UI_Battle>.Inst.panel_Mask_Select.SetActive(false);
-		MonoSingleton<UI_Battle>.Inst.Effect_Control(false);
-		
-		yield return CoroutineManager.waitTF013;
-		
-		for(byte i = 0; i < BattleTeam.Length; ++i)
-		{
-			if (MonoSingleton<ControlPlayer>.Inst != null)
-			{
-				MonoSingleton<ControlPlayer>.Inst.SetBattleIdx(isOn: false);
-				MonoSingleton<ControlPlayer>.Inst.ActionBattleIdx(isOff: true);
-			}
-		}
-		yield return CoroutineManager.waitForEndOfFrame;
-		
-		for(byte i = 0; i < BattleTeam.Length; ++i)
-		{
-			//필드, 캐릭 비 활성화
-			for (byte count = 0; count < mMecaCtrlDic[i].Anc_Eff.Length; ++count)
-			{
-				ModelSys.destroyEffect(mMecaCtrlDic[i].Anc_Eff[count]);
-			}
-			// Each ally slot i has its paired enemy slot at i + MAX_PEOPLE_NUM, so both effect
-			// sets are removed together.
-			for (byte count = 0; count < mMecaCtrlDic[(byte)(i + BattleConst.MAX_PEOPLE_NUM)].Anc_Eff.Length; ++count)
-			{
-				ModelSys.destroyEffect(mMecaCtrlDic[(byte)(i + BattleConst.MAX_PEOPLE_NUM)].Anc_Eff[count]);
-			}
-		}
-
-		yield return CoroutineManager.waitForEndOfFrame;
-		//전체 캐릭 이펙트 삭제
-		ModelSys.destroyEffects();
-
-		// These staggered waits give the destroyed effects time to finish before system effects
-		// are removed.
-		yield return CoroutineManager.waitTF200;
-		yield return CoroutineManager.waitTF100;
-		yield return CoroutineManager.waitTF050;
-		yield return CoroutineManager.waitTF013;
-
-		//시스템 캐릭 이펙트 삭제
-		ModelSys.destroySystemEffects();
-
-		//일루전 파략망령, 보호막 비 활성화
-		byte idx = 0;
-		if(ModelSys.IllusionProtection != null)
-		{
-			for(byte i = 0; i < ModelSys.IllusionProtection.Length; ++i)
-			{
-				for(idx = 0; idx < ModelSys.IllusionProtection[i].transform.childCount; ++idx)
-				{
-					ModelSys.IllusionProtection[i].transform.GetChild(idx).gameObject.SetActive(false);
-					// Children are returned to the origin so the next wave shows them in their
-					// default place.
-					ModelSys.IllusionProtection[i].transform.GetChild(idx).localPosition = Vector3.zero;
-				}
-			}
-		}
-
-		yield return CoroutineManager.waitForEndOfFrame;
-		yield return CoroutineManager.waitTF200;
-
-		if (isPveMode == false)
-		{
-			for (byte i = 0; i < BattleTeam.Length; ++i)
-			{
-				if (BattleTeam[i].Hp_Now <= 0)
-					continue;
-				
-				//이펙트 소멸
-				MonoSingleton<UI_Battle>.Inst.skillEffect_Control(idx: i, isDestroy: true);
-				MonoSingleton<UI_Battle>.Inst.skillEffect_Control(idx: (byte)(i + BattleConst.MAX_PEOPLE_NUM), isDestroy: true);
-			}
-		}
-		//전투 징표 배율 원상복구
-		MonoSingleton<BasicInfo>.Inst.initBasicEffect();
-		MonoSingleton<gameMng>.Inst.AllSkillEffect(isOn: false);
-		MonoSingleton<UI_Battle>.Inst.skillImg_Activate(idx: 0);
-		MonoSingleton<UI_Battle>.Inst.skillImg_Activate(idx: 1);
-
-		// The main coroutine is stopped before battleStart, so the new wave starts its own fresh
-		// loop.
-		CoroutineManager.StopCoroutineEx(CoroutineManager.mainCoroutine);
-		MonoSingleton<UI_Battle>.Inst.Panel_State_Enabled(isOn: false);
-		MonoSingleton<Battle>.Inst.abnormalStateAniReset();
-		MonoSingleton<Battle>.Inst.battleStart();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -743,4 +584,69 @@ public partial class BattleSys : MonoBehaviour
 	{
 		return isInRange(myTeamIdx, enemyIdx, BattleTeam, EnemyTeam);
 	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	static bool isInRange(byte myTeamIdx, byte enemyIdx, TCharacter_BattleData[] myTeam, TCharacter_BattleData[] enemyTeam)
+	{
+		byte range = countRange(myTeamIdx, enemyIdx, myTeam, enemyTeam);
+		if (range == byte.MaxValue)
+			return false;
+
+		// Skill effect 60 reaches every row, as in the team setting screens.
+		if (isSkillEffNow(myTeamIdx, 60) || isHideSkillEff(myTeamIdx, 60))
+			return true;
+
+		ushort weaponID = (myTeamIdx < (byte)BattleConst.MAX_PEOPLE_NUM) ? (ushort)myTeam[myTeamIdx].weaponID : (ushort)enemyTeam[modelToTeamIdx(myTeamIdx)].weaponID;
+		// Every weapon reaches at least the facing front row.
+		return range <= Mathf.Max(1, (byte)GFunction.GetWeaponData(weaponID).atkRange);
+	}
+
+	/// <summary> Whether any opponent is within reach. </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static bool isAnyInDistance(byte idx)
+	{
+		return isAnyInDistance(idx, BattleTeam, EnemyTeam);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static bool isAnyInDistance(byte idx, TCharacter_BattleData[] myTeam, TCharacter_BattleData[] enemyTeam)
+	{
+		// Allies look at the enemy stands, enemies at the ally stands.
+		bool isEnemy = idx >= (byte)BattleConst.MAX_PEOPLE_NUM;
+		byte begin = isEnemy ? (byte)0 : (byte)BattleConst.MAX_PEOPLE_NUM;
+		byte end = isEnemy ? (byte)BattleConst.MAX_PEOPLE_NUM : (byte)BattleConst.ENEMY_MAX_PEOPLE;
+		for (byte i = begin; i < end; ++i)
+		{
+			if (isCharExist(i) && isInRange(idx, i, myTeam, enemyTeam))
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary> A turn runs whenever the round is not being prepared (StartPrepare). </summary>
+	static EBattleStep mBattleStep
+	{
+		get
+		{
+			return (MonoSingleton<UI_Battle>.Inst.BattleState == UI_Battle.BattleControlState.StartPrepare) ? EBattleStep.Ready : EBattleStep.Turn;
+		}
+	}
+}
+
+public enum EBattleStep
+{
+	Ready,
+	Turn
+}
+
+/// <summary>
+/// Battle presentation state: the settings for skill effects and whether an effect is still
+/// playing, which the end of a turn waits for.
+/// </summary>
+public class BasicInfo : MonoSingleton<BasicInfo>
+{
+	public bool isNoEffAutoSkill;		// auto skills play without their effect
+	public bool isEffSpeedFaster;		// skill effects run faster
+	public bool isSkillEffecting;		// a skill effect is playing (UI_Battle.UIport_Switch_SkillEffectCheck)
+	public bool isDefenceHitEffecting;	// a defence hit effect is playing
 }

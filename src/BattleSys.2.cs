@@ -43,6 +43,23 @@ public partial class BattleSys : MonoBehaviour
 		return GFunction.ChkStoryStage(GStageMgr.StageID);
 	}
 
+	/// <summary>
+	/// The revive brings back support members too (battleLoseContinue rebuilds SupTeam), so it is
+	/// offered as a team revive when the team has any.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static bool isTeamRevive()
+	{
+		for (int i = 0; i < SupTeam.Length; i++)
+		{
+			if ((int)SupTeam[i].Index != -1)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static bool canReborn()
 	{

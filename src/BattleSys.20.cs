@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Linq;
-using MultiLibrary;
 using System.Runtime.CompilerServices;
 
 /**
@@ -54,7 +53,7 @@ public partial class BattleSys : MonoBehaviour
                         {
                             if ((!isDead && isCharExist(i)) || (isDead && isCharDead(i)))
                             {
-                                if (BattleTeam[i].BuffState.Exists(t => t.nBufCheckID == bufcheckid[j]))
+                                if (BattleTeam[i].BuffState.Exists(t => t.buffID == bufcheckid[j]))
                                 {
                                     tIDXList.Add(i);
                                 }
@@ -69,7 +68,7 @@ public partial class BattleSys : MonoBehaviour
                             {
                                 if ((!isDead && isSupExist(i)) || (isDead && isSupDead(i)))
                                 {
-                                    if (SupTeam[i].BuffState.Exists(t => t.nBufCheckID == bufcheckid[j]))
+                                    if (SupTeam[i].BuffState.Exists(t => t.buffID == bufcheckid[j]))
                                     {
                                         tIDXList.Add((byte)(i + BattleConst.MAX_PEOPLE_NUM));
                                     }
@@ -186,7 +185,7 @@ public partial class BattleSys : MonoBehaviour
     public static TItemTarget getItemTarget(byte itemIdx)
     {
         // The bag entry may expand to several item IDs; the first one decides the targeting mode.
-        List<ushort> itemID_List = getItemList(mBattleItemBag[itemIdx].ItemId);
+        List<ushort> itemID_List = getItemList((ushort)mBattleItemBag[itemIdx].ItemId);
 
         byte effsubject = GFunction.GetItemData(itemID_List[0]).effSubject;
 
@@ -239,7 +238,7 @@ public partial class BattleSys : MonoBehaviour
             return false;
         }
 
-        List<ushort> itemID_List = getItemList(mBattleItemBag[itemIdx].ItemId);
+        List<ushort> itemID_List = getItemList((ushort)mBattleItemBag[itemIdx].ItemId);
 
         byte effsubject = GFunction.GetItemData(itemID_List[0]).effSubject;
 

@@ -49,7 +49,7 @@ public partial class BattleSys : MonoBehaviour
             return 3;
         if (ConnectBattle.mIsSendAtkBuff)
             return 3;
-        if (MonoSingleton<UI_Battle>.Inst.BattleState == EBattleCtrl.Battle_None)
+        if (MonoSingleton<UI_Battle>.Inst.BattleState == UI_Battle.BattleControlState.StartPrepare)
             return 3;
         if (nowActPower < getChangePowCost())
             return 2;
@@ -158,6 +158,14 @@ public partial class BattleSys : MonoBehaviour
         yield return CoroutineManager.StartCoroutineEx(startModelChange(changeModelList, oldBattleTeam));
     }
 
+    /// <summary>
+    /// mMecaCtrlDic key of a line-up slot: the player's slots are their own model indexes, as
+    /// modelToTeamIdx passes them through unchanged.
+    /// </summary>
+    static byte IdxForDic(byte idx) {
+        return idx;
+    }
+
     static IEnumerator startModelChange(List<byte> changeModelList, TCharacter_BattleData[] oldBattleTeam) {
         // Every line-up slot gets step 1, not only the changed ones.
         for (byte idx = 0; idx < (byte)BattleConst.MAX_PEOPLE_NUM; ++idx) {
@@ -180,12 +188,12 @@ public partial class BattleSys : MonoBehaviour
                 }
             }
             // Step 1 for each slot is awaited before moving to the next.
-            yield return CoroutineManager.StartCoroutineEx(modelChangeStep1(IdxForDic(idx), BattleTeam[idx].isAlive));
+            yield return CoroutineManager.StartCoroutineEx(modelChangeStep1(IdxForDic(idx), isCharExist(BattleTeam[idx])));
         }
         for (byte i = 0; i < changeModelList.Count; ++i) {
             // Step 2 gets the loop position i as its slot, and data is read from the old line-up
             // at the listed index.
-            modelChangeStep2(i, oldBattleTeam[changeModelList[i]].CardId, oldBattleTeam[changeModelList[i]].WeaponId, oldBattleTeam[changeModelList[i]].AtkOrder);
+            modelChangeStep2(i, oldBattleTeam[changeModelList[i]].CardId, oldBattleTeam[changeModelList[i]].weaponID, GFunction.ObscuredByteAryToByteAry(oldBattleTeam[changeModelList[i]].AtkOrder));
         }
     }
 

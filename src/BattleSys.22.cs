@@ -280,33 +280,4 @@ public partial class BattleSys : MonoBehaviour
          throw new System.NotSupportedException();
       }
    }
-
-   private sealed partial class IdListRoutine : System.Collections.IEnumerator, System.IDisposable, System.Collections.Generic.IEnumerator<object>
-   {
-      internal byte idx;
-      internal System.Collections.Generic.List<ushort> idList;
-      internal byte listIdx;
-      internal int state;
-      internal object current;
-
-      object System.Collections.Generic.IEnumerator<object>.Current
-      {
-         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-         [System.Diagnostics.DebuggerHiddenAttribute]
-         get
-         {
-            return current;
-         }
-      }
-
-      object System.Collections.IEnumerator.Current
-      {
-         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-         [System.Diagnostics.DebuggerHiddenAttribute]
-         get
-         {
-            return current;
-         }
-      }
-   }
 }

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
-using LayerHelpTool;
-using Live2D;
 using UnityEngine;
-using UnityEngine.UI;
 using X4vckRISblwYfhcLu1;
 
 public partial class BattleSys : MonoBehaviour
@@ -175,7 +172,7 @@ public partial class BattleSys : MonoBehaviour
 		BattleSys.pauseOn();
 		// No revive is offered when reviving is not possible, when isWin is set, during the novice
 		// phase, or when the player left through a button.
-		if (!BattleSys.canRevive() || isWin || GData.mIsNovice || isClickButton)
+		if (!BattleSys.canReborn() || isWin || GData.mIsNovice || isClickButton)
 		{
 			yield return BattleSys.battleLoseEnd(isWin, isClickButton);
 			yield break;

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.UI;
 using DG.Tweening;
 using live2d;
 
@@ -15,7 +13,7 @@ public partial class BattleSys : MonoBehaviour
     /// otherwise), waits for it to finish, hides the battle UI, reports the result for the current
     /// mode and tears down.
     /// </summary>
-    IEnumerator BattleEnd(bool isWin, bool isRun)
+    static IEnumerator BattleEnd(bool isWin, bool isRun)
     {
         MonoSingleton<AudioSys>.Inst.PlaySound(162);
         if (battleMode == EBattle.Defence)
@@ -104,7 +102,7 @@ public partial class BattleSys : MonoBehaviour
         }
     }
 
-    static IEnumerator PreLoadModel()
+    public static IEnumerator PreLoadModel()
     {
         if (GData.mIsNovice && UI_NoviceTeaching.CheckStep(205, -1) > 0)
         {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PROJECT.CONST;
-using PROJECT.Common;
-using PROJECT;
 using System.Linq;
 
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -28,7 +25,7 @@ public partial class BattleSys : MonoBehaviour
         mFormData = getBattleCharData(idx);
         // Guard units get a second pass through the whole chain, so atkTimeMax is 2 for them and 1
         // for every other class.
-        atkTimeMax = mFormData.occuType == EClassType.Guard ? 2 : 1;
+        atkTimeMax = mFormData.occuType == EOccupationType.Guard ? 2 : 1;
         mCharBattleInfo[modelToInfoIdx(idx)].isOnThreeAtk = true;
         for (int atkTime = 0; atkTime < atkTimeMax && !isStopAtk; ++atkTime)
         {

@@ -48,7 +48,7 @@ public partial class BattleSys : MonoBehaviour
 
 		// In connect battles the outcome checks below are skipped; the side that started the round
 		// sends the turn end, the other sends the attack buff.
-		if(battleMode == BattleSys.EBattle.Connect){
+		if(battleMode == EBattle.Connect){
 			// コネクト対戦の場合のみここをとおる
 			if((int)MonoSingleton<UI_Battle>.Inst.OneWhoFirstRound != 0){
 				ConnectBattle.sendTurnEnd(true);
@@ -70,7 +70,7 @@ public partial class BattleSys : MonoBehaviour
 		}
 	}
 
-	IEnumerator CoCheckTurnEnd(){
+	static IEnumerator CoCheckTurnEnd(){
 		if(BattleHit.mIsMindPhase || BattleHit.mIsBombPhase || ConnectBattle.mIsAtkBuffPhase)
 			yield break;
 
@@ -98,7 +98,7 @@ public partial class BattleSys : MonoBehaviour
 
 			mIsCheckEndTurn = false;
 
-			if(battleMode == BattleSys.EBattle.Connect){
+			if(battleMode == EBattle.Connect){
 				ConnectBattle.sendTurnEnd(true);
 				yield break;
 			}
@@ -131,7 +131,7 @@ public partial class BattleSys : MonoBehaviour
 
 			mIsCheckEndTurn = false;
 
-			if(battleMode == BattleSys.EBattle.Connect){
+			if(battleMode == EBattle.Connect){
 				ConnectBattle.sendAttackBuff();
 				yield break;
 			}
@@ -174,7 +174,7 @@ public partial class BattleSys : MonoBehaviour
 
 		mIsCheckEndTurn = false;
 
-		if(battleMode == BattleSys.EBattle.Connect){
+		if(battleMode == EBattle.Connect){
 			ConnectBattle.sendTurnEnd(true);
 			yield break;
 		}

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
-using P31RestKit;
 
 public partial class BattleSys : MonoBehaviour
 {

@@ -5,32 +5,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class BattleSys : MonoBehaviour
 {
-	/// <summary>
-	/// Removes one outgoing model. The isChangeModel flag stays set for the whole step so the
-	/// waiting loops in modelChangeStep keep polling until the model is gone.
-	/// </summary>
-	private static IEnumerator modelChangeStep1(byte idx, bool isAlive)
-	{
-		if (!mMecaCtrlDic.ContainsKey(idx))
-		{
-			yield break;
-		}
-		mCharBattleInfo[modelToInfoIdx(idx)].isChangeModel = true;
-		if (isAlive)
-		{
-			// Living characters dash back by DIST_START_DASH from their origin, and removal waits
-			// until both movement and animation have finished.
-			mMecaCtrlDic[idx].SkillDashBack(null, mOriginPos[idx] - new Vector3(BattleConst.DIST_START_DASH, 0, 0), mOriginDepth[idx]);
-			do
-			{
-				yield return null;
-			}
-			while (mMecaCtrlDic[idx].IsOnMove || mMecaCtrlDic[idx].IsPlaying());
-		}
-		removeModel(idx);
-		mCharBattleInfo[modelToInfoIdx(idx)].isChangeModel = false;
-	}
-
 	private static IEnumerator modelChangeStep(List<byte> changeModelList, TCharacter_BattleData[] oldBattleTeam)
 	{
 		// Re-entry during an active swap exits at once, so touch input is not unblocked twice.

@@ -1,7 +1,5 @@
-using STVar;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
-using CommandStructure;
 
 public partial class BattleSys : MonoBehaviour {
 

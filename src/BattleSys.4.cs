@@ -354,3 +354,18 @@ public partial class BattleSys : MonoBehaviour
 		}
 	}
 }
+
+/// <summary> Main kinds of the battle messages. </summary>
+public enum ePacketProtocolCash : byte
+{
+	Battle = 19,
+	ConnectBattle = 120
+}
+
+/// <summary> Sub kinds of the battle messages (SODProtocol.NetMsg_019_*, NetMsg_120_014). </summary>
+public enum ePacketBattleKind : byte
+{
+	GetDefenceStart = 1,
+	DefenceEnd = 2,
+	ConnectBattleEnd = 14
+}

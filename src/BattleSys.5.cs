@@ -354,3 +354,10 @@ public partial class BattleSys : MonoBehaviour
         return 0.0f;
     }
 }
+
+/// <summary> AI.aiMode of an enemy: ALLY waits to be driven from outside, PLAYER acts on its own in the enemy round. </summary>
+public enum EAIType : byte
+{
+    ALLY = 0,
+    PLAYER = 1
+}

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using modBattle;
-using p31;
-using p31.core;
-using AniEvent;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /*
@@ -341,4 +337,27 @@ public partial class BattleSys : MonoBehaviour
     }
     #endregion
     #endregion
+}
+
+/// <summary> Model indices of the player's six team slots (enemies use 6 to 11). </summary>
+public enum CHAR_TEAM_IDX : byte
+{
+    FIRST,
+    SECOND,
+    THIRD,
+    FOURTH,
+    FIFTH,
+    SIXTH
+}
+
+/// <summary> Buff and skill-effect IDs that the battle code tests by name. </summary>
+public enum BUFF_TYPE : ushort
+{
+    NWAY_ATK_END_Turn = 59,
+    FATE_SHUTDOWN_START = 67,
+    NWAY_ATK_END = 68,
+    FRIENDSHIP_RISE = 84,
+    SECOND_ADD = 85,
+    ATK_OCCU_TYPE = 86,
+    RUN_DASH_TYPE = 87
 }

@@ -1,9 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using DanmakuGenerator;
-using GlobalEnum;
-using OptimizeShortPath;
-using P31RestKit;
-using RapidJSON;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;

@@ -5,12 +5,10 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using DarkTonic.MasterAudio;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using UnityEngine;
-using AniEvent;
 
 #endregion
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -342,11 +343,11 @@ public partial class BattleSys : MonoBehaviour
 		uint	max;
 		uint	next;
 
-		max = getMaxActPower();
+		max = getMaxActPower(false);
 
 		mNowActPower = (uint)Mathf.Min(Mathf.Max((float)newActPow, 0), max);
 		// The preview of the next gauge value is capped at max so the bar never overflows.
-		next = (uint)Mathf.Min(nowActPower + getActPowerRecovery(), max);
+		next = (uint)Mathf.Min(nowActPower + getActPowerRecovery(false), max);
 
 		MonoSingleton<UI_Battle>.Inst.UIport_SetFirePower((float)nowActPower, (float)next, (float)max);
 		checkFatalEff();
@@ -398,9 +399,35 @@ public partial class BattleSys : MonoBehaviour
 		mCharBattleInfo[modelToInfoIdx(battleIdx)].skill = getAtkID(battleIdx, 0);
 		setMyTeamAtkBar(battleIdx, 1, mCharBattleInfo[modelToInfoIdx(battleIdx)].skill.consumeVal);
 
-		mMecaCtrlDic[battleIdx].modAI.setAIMode();
+		mMecaCtrlDic[battleIdx].modAI.setAIMode(2);
 
 		ShowBattleLog(battleIdx + " member " + bagTeamIdx + "번 캐릭터 " + cid + "번 설정. 레벨 " + getCharLv(battleIdx) + ", 체력 " + getCharMaxHp(battleIdx) + ", 공격력 " + getCharAtk(battleIdx) + ", 방어력 " + getCharDef(battleIdx) + ", 힐량 " + getCharHeal(battleIdx));
+	}
+
+	/// <summary>
+	/// After the attack buff cut-in every model that stands still goes back to its idle pose.
+	/// </summary>
+	public static IEnumerator BattleStartDefaultAnim()
+	{
+		for (byte idx = 0; idx < (byte)BattleConst.ENEMY_MAX_PEOPLE; idx++)
+		{
+			if (isCharExist(idx) && !mMecaCtrlDic[idx].IsPlaying() && !mMecaCtrlDic[idx].IsOnMove && !mMecaCtrlDic[idx].isOnFly)
+				setCharIdle(idx);
+		}
+		yield return null;
+	}
+
+	/// <summary>
+	/// Stands a model up again when its character is alive (its HP came back with the other
+	/// players' data); a fallen one stays down.
+	/// </summary>
+	public static void StandModel(ref GameObject rootObj)
+	{
+		MecanimController ctrl = rootObj.GetComponent<MecanimController>();
+		if (ctrl == null || !isCharExist(ctrl.StandPosIdx))
+			return;
+		ctrl.boxColliderSwitch = true;
+		setCharIdle(ctrl.StandPosIdx);
 	}
 	#endregion
 }

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
-using I2.Loc;
 using UnityEngine;
 
 public partial class BattleSys : MonoBehaviour

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 public partial class BattleSys : MonoBehaviour
 {
@@ -501,4 +499,43 @@ public partial class BattleSys : MonoBehaviour
         }
         return items;
     }
+}
+
+/// <summary>
+/// An item's effect subject (TItem.effSubject): allies 1-11, fallen allies 40-48, enemies 70-80,
+/// so every enemy subject is at least 적랜덤1.
+/// </summary>
+public enum EItemSubject : byte
+{
+    아군랜덤1 = 1,
+    아군랜덤2,
+    아군랜덤3,
+    아군랜덤4,
+    아군랜덤5,
+    아군전체,
+    아군세로,
+    아군가로,
+    아군단일,
+    아군HP최저,
+    아군HP최고,
+    아군사망랜덤1 = 40,
+    아군사망랜덤2,
+    아군사망랜덤3,
+    아군사망랜덤4,
+    아군사망랜덤5,
+    아군사망전체,
+    아군사망세로,
+    아군사망가로,
+    아군사망단일,
+    적랜덤1 = 70,
+    적랜덤2,
+    적랜덤3,
+    적랜덤4,
+    적랜덤5,
+    적전체,
+    적세로,
+    적가로,
+    적단일,
+    적HP최저,
+    적HP최고
 }

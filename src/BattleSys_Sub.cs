@@ -53,6 +53,159 @@ public partial class BattleSys : UnityEngine.MonoBehaviour {
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	private static System.Collections.Generic.List<ushort> spHighTarget( byte[] member , bool checkHide , byte except , byte checkDistStand) {
+		return( rateTarget( member , checkHide , except , checkDistStand , false , true));
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static System.Collections.Generic.List<ushort> hpLowTarget( byte[] member , bool checkHide) {
+		return( rateTarget( member , checkHide , BattleConst.STAND_IDX_NULL , BattleConst.STAND_IDX_NULL , true , false));
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static System.Collections.Generic.List<ushort> hpLowTarget( byte[] member , bool checkHide , byte except , byte checkDistStand) {
+		return( rateTarget( member , checkHide , except , checkDistStand , true , false));
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static System.Collections.Generic.List<ushort> hpHighTarget( byte[] member , bool checkHide) {
+		return( rateTarget( member , checkHide , BattleConst.STAND_IDX_NULL , BattleConst.STAND_IDX_NULL , true , true));
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static System.Collections.Generic.List<ushort> hpHighTarget( byte[] member , bool checkHide , byte except , byte checkDistStand) {
+		return( rateTarget( member , checkHide , except , checkDistStand , true , true));
+	}
+
+	/// <summary> The one member with the highest or lowest HP (or SP) rate; ties keep the earliest, as in spLowTarget. </summary>
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	static System.Collections.Generic.List<ushort> rateTarget( byte[] member , bool checkHide , byte except , byte checkDistStand , bool isHp , bool isHigh) {
+		short bestIdx = -1;
+		float bestRate = 0f;
+		for( byte tBaseCount = 0; (tBaseCount) < ( member.Length); tBaseCount = (byte)( tBaseCount + 1)) {
+			if( !isTargetable( member[ tBaseCount] , checkHide , except , checkDistStand)) {
+				continue;
+			}
+			byte idx = member[ tBaseCount];
+			TCharacter_BattleData data = ( idx >= BattleConst.MAX_PEOPLE_NUM) ? EnemyTeam[ modelToTeamIdx( idx)] : BattleTeam[ idx];
+			float rate = isHp ? ( float)( data.Hp_Now) / getCharMaxHp( idx) : ( float)( data.Skill_Now) / data.Skill_Max;
+			if( bestIdx < 0 || ( isHigh ? rate > bestRate : rate < bestRate)) {
+				bestIdx = idx;
+				bestRate = rate;
+			}
+		}
+		System.Collections.Generic.List<ushort> result = new System.Collections.Generic.List<ushort>();
+		if( bestIdx >= 0) {
+			result.Add( (ushort)bestIdx);
+		}
+		return( result);
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	private static System.Collections.Generic.List<ushort> professionTarget( byte occuType , byte[] member , bool checkHide , byte except , byte checkDistStand) {
+		return( matchTarget( member , checkHide , except , checkDistStand , ( byte m) => { return( (byte)getBattleCharData( m).occuType == occuType);}));
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	private static System.Collections.Generic.List<ushort> standTarget( byte stand , byte[] member , bool checkHide , byte except , byte checkDistStand) {
+		return( matchTarget( member , checkHide , except , checkDistStand , ( byte m) => { return( m == stand);}));
+	}
+
+	/// <summary> Column 0 is the front stands, 1 the back stands. </summary>
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	private static System.Collections.Generic.List<ushort> columnTarget( int column , byte[] member , bool checkHide , byte except , byte checkDistStand) {
+		return( matchTarget( member , checkHide , except , checkDistStand , ( byte m) => { return( ( column == 0) ? isFrontStand( m) : isBackStand( m));}));
+	}
+
+	/// <summary> Row 0 is the upper stands, 1 the middle, 2 the lower. </summary>
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	private static System.Collections.Generic.List<ushort> rowTarget( int row , byte[] member , bool checkHide , byte except , byte checkDistStand) {
+		return( matchTarget( member , checkHide , except , checkDistStand , ( byte m) => { return( ( row == 0) ? isUpStand( m) : ( ( row == 1) ? isMidStand( m) : isDownStand( m)));}));
+	}
+
+	/// <summary> Every targetable member that matches, in random order. </summary>
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	static System.Collections.Generic.List<ushort> matchTarget( byte[] member , bool checkHide , byte except , byte checkDistStand , System.Predicate<byte> match) {
+		System.Collections.Generic.List<ushort> candidates = new System.Collections.Generic.List<ushort>();
+		for( int ii = 0; ii < member.Length; ii++) {
+			if( isTargetable( member[ ii] , checkHide , except , checkDistStand) && match( member[ ii])) {
+				candidates.Add( member[ ii]);
+			}
+		}
+		return( randPick( candidates , candidates.Count));
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static System.Collections.Generic.List<ushort> randGetTarget( byte[] member , int num , bool checkHide) {
+		return( randGetTarget( member , num , checkHide , BattleConst.STAND_IDX_NULL , BattleConst.STAND_IDX_NULL));
+	}
+
+	/// <summary> Up to num different living members, picked at random. </summary>
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static System.Collections.Generic.List<ushort> randGetTarget( byte[] member , int num , bool checkHide , byte except , byte checkDistStand) {
+		return( randPick( matchTarget( member , checkHide , except , checkDistStand , ( byte m) => { return( true);}) , num));
+	}
+
+	/// <summary> Up to num different fallen members, picked at random. </summary>
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static System.Collections.Generic.List<ushort> randGetDead( byte[] member , int num) {
+		System.Collections.Generic.List<ushort> candidates = new System.Collections.Generic.List<ushort>();
+		for( int ii = 0; ii < member.Length; ii++) {
+			if( isCharDead( member[ ii])) {
+				candidates.Add( member[ ii]);
+			}
+		}
+		return( randPick( candidates , num));
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	static byte randGetTargetEnergy( bool isEnemy) {
+		return( randGetTargetEnergy( BattleConst.STAND_IDX_NULL , isEnemy));
+	}
+
+	/// <summary> A random living member of the side whose skill energy is not full, other than except; STAND_IDX_NULL when there is none. </summary>
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	static byte randGetTargetEnergy( byte except , bool isEnemy) {
+		System.Collections.Generic.List<ushort> candidates = new System.Collections.Generic.List<ushort>();
+		System.Collections.Generic.List<byte> member = getMemberList( isEnemy);
+		for( int ii = 0; ii < member.Count; ii++) {
+			if( !isCharExist( member[ ii]) || member[ ii] == except) {
+				continue;
+			}
+			TCharacter_BattleData data = isEnemy ? EnemyTeam[ modelToTeamIdx( member[ ii])] : BattleTeam[ member[ ii]];
+			if( data.Skill_Now < data.Skill_Max) {
+				candidates.Add( member[ ii]);
+			}
+		}
+		System.Collections.Generic.List<ushort> result = randPick( candidates , 1);
+		return( ( result.Count > 0) ? (byte)result[ 0] : (byte)BattleConst.STAND_IDX_NULL);
+	}
+
+	/// <summary> The filters of spLowTarget: alive, not except, in range of checkDistStand (STAND_IDX_NULL turns that off), and with checkHide not under effect 58. </summary>
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	static bool isTargetable( byte member , bool checkHide , byte except , byte checkDistStand) {
+		if( !isCharExist( member) || except == member) {
+			return( false);
+		}
+		if( checkDistStand != BattleConst.STAND_IDX_NULL && !isInRange( checkDistStand , member)) {
+			return( false);
+		}
+		return( !( checkHide && isSkillEffNow( member , new ushort[]{ 58})));
+	}
+
+	/// <summary> Takes up to num entries out of candidates at random. </summary>
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	static System.Collections.Generic.List<ushort> randPick( System.Collections.Generic.List<ushort> candidates , int num) {
+		System.Collections.Generic.List<ushort> result = new System.Collections.Generic.List<ushort>();
+		while( result.Count < num && candidates.Count > 0) {
+			int r = GData.mRandomSeed.Next( 0 , candidates.Count);
+			result.Add( candidates[ r]);
+			candidates.RemoveAt( r);
+		}
+		return( result);
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public static void clickAIBtn( byte aiMode) {
 		// Novice mode forces AI mode 0 whatever was requested.
 		mAIKind = (byte)((GData.mIsNovice) ? 0 : aiMode);
@@ -283,20 +436,20 @@ public partial class BattleSys : UnityEngine.MonoBehaviour {
 		if( getCharIdx != BattleConst.STAND_IDX_ITEM) {
 			System.Collections.Generic.List<TBuffInfo> tBuffInfo;
 			if( getCharIdx >= BattleConst.MAX_PEOPLE_NUM) {
-				tBuffInfo = EnemyTeam[ modelToTeamIdx( getCharIdx)].BuffState.FindAll( ( TBuffInfo obj) => { return( obj.buffKind == 135);});
+				tBuffInfo = EnemyTeam[ modelToTeamIdx( getCharIdx)].BuffState.FindAll( ( TBuffInfo obj) => { return( obj.buffID == 135);});
 			}
 			else {
-				tBuffInfo = BattleTeam[ getCharIdx].BuffState.FindAll( ( TBuffInfo obj) => { return( obj.buffKind == 135);});
+				tBuffInfo = BattleTeam[ getCharIdx].BuffState.FindAll( ( TBuffInfo obj) => { return( obj.buffID == 135);});
 			}
 			for( int p = 0; p < tBuffInfo.Count; p++) {
 				// Buff 135 and hidden buff 58 only add to the second probability slot.
 				buffVal += (ushort)tBuffInfo[ p].buffVal1;
 			}
 			if( getCharIdx >= BattleConst.MAX_PEOPLE_NUM) {
-				tBuffInfo = EnemyTeam[ modelToTeamIdx( getCharIdx)].hideBuffState.FindAll( ( TBuffInfo obj) => { return( obj.buffKind == 58);});
+				tBuffInfo = EnemyTeam[ modelToTeamIdx( getCharIdx)].hideBuffState.FindAll( ( TBuffInfo obj) => { return( obj.buffID == 58);});
 			}
 			else {
-				tBuffInfo = BattleTeam[ getCharIdx].hideBuffState.FindAll( ( TBuffInfo obj) => { return( obj.buffKind == 58);});
+				tBuffInfo = BattleTeam[ getCharIdx].hideBuffState.FindAll( ( TBuffInfo obj) => { return( obj.buffID == 58);});
 			}
 			for( int p = 0; p < tBuffInfo.Count; p++) {
 				buffVal += (ushort)tBuffInfo[ p].buffVal1;
@@ -334,4 +487,10 @@ public partial class BattleSys : UnityEngine.MonoBehaviour {
 		}
 		return( newBufCheckID);
 	}
+}
+
+/// <summary> TCharacter_BattleData.MainState values tested by name (see Com_Battle_CharacterBox.MaskControl). </summary>
+public static class MainStateKind_Battle
+{
+	public const int DIE = 4;
 }

@@ -33,6 +33,29 @@ public partial class Com_FilterSort : MonoBehaviour {
     }
 
     /// <summary>
+    /// Looks up the sort grid and the filter groups (children named "Filter...") under the root
+    /// once, and binds the confirm and close buttons.
+    /// </summary>
+    private void PrepareStart() {
+        if (SortControl != null)
+            return;
+
+        SortControl = mRootObject.GetComponentInChildren<GridAA>(true);
+        FilterS = new List<GameObject>();
+        mFilterData = new List<List<ushort>>();
+
+        foreach (Transform child in mRootObject.transform) {
+            if (child.name.StartsWith("Filter")) {
+                FilterS.Add(child.gameObject);
+                mFilterData.Add(new List<ushort>());
+            }
+        }
+
+        UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(mRootObject, "YesButton")).onClick = Info_SortFilter_Check;
+        UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(mRootObject, "NoButton")).onClick = Info_SortFilter_Close;
+    }
+
+    /// <summary>
     /// Returns a deep copy so callers cannot change mFilterData.
     /// </summary>
     public List<List<ushort>> GetFilter {
@@ -173,4 +196,18 @@ public partial class Com_FilterSort : MonoBehaviour {
             Get(gameObject).OpenFilterSort_Info(filter, 5);
         }
     }
+}
+
+/// <summary>
+/// Child names used by the filter popup.
+/// </summary>
+public static class Misc101 {
+    /// <summary>
+    /// The "select all" entry of a filter group.
+    /// </summary>
+    public const string stSelectAllFilter = "0";
+    /// <summary>
+    /// The highlight sprite of a filter entry.
+    /// </summary>
+    public const string stRenderOn = "RenderOn";
 }

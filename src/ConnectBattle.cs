@@ -39,6 +39,9 @@ public class ConnectBattle : MonoBehaviour
 	// 敵行動待ちキュー
 	public static Queue<TEnemyAction>[] mEnemyActionQueue = new Queue<TEnemyAction>[BattleConst.MAX_PEOPLE_NUM];
 
+	// Enemy slots (0-based) whose action the other side has not acknowledged yet.
+	public static List<int> mRecvId = new List<int>();
+
 	// 前回受け取ったターンエンド情報
 	public static ObscuredByte   mLastGetRound = 0;
 	public static ObscuredByte   mLastGetWave = 0;
@@ -896,7 +899,7 @@ public class ConnectBattle : MonoBehaviour
         MonoSingleton<UI_Battle>.Inst.UIport_SystemWaitTime(false);
 
         // Waits until the battle message state leaves NONE before checking the results.
-        while (MonoSingleton<UI_Battle>.Inst.BattleState == BattleConst.BattleMsgState.NONE)
+        while (MonoSingleton<UI_Battle>.Inst.BattleState == UI_Battle.BattleControlState.StartPrepare)
         {
             yield return null;
         }
@@ -1415,6 +1418,14 @@ public class ConnectBattle : MonoBehaviour
     }
     
     
+    /// <summary>
+    /// The action of an enemy slot has been acknowledged, so nothing waits on it any more.
+    /// </summary>
+    public static void RecvReceipt(int enemyIdx)
+    {
+        mRecvId.Remove(enemyIdx);
+    }
+
     public static void waitAtkBuffTimeout()
     {
         BattleSys.ShowBattleLogWarning("WAIT TIMEOUT ATK BUFF");
@@ -1523,5 +1534,71 @@ public class ConnectBattle : MonoBehaviour
         {
             BattleSys.sendConnectBattleEnd(false);
         }
+	}
+}
+
+/// <summary> Main kind of the connected battle messages. </summary>
+public enum SOCKET_SENDTYPE : byte
+{
+	BATTLE = 120
+}
+
+/// <summary> Sub kinds this client sends; ITEM_USE goes to the game server, the rest to MFC. </summary>
+public enum BATTLE_SENDTYPE : byte
+{
+	CHECK_TURN_END = 17,
+	ENEMY_ACTION_MODE = 20,
+	GAME_OVER = 21,
+	ITEM_USE = 23,
+	ROUND_END = 24,
+	ENEMY_DAMAGE = 25,
+	BATTLE_SYNC_START = 26,
+	CHECK_ATTACK_BUFF = 27,
+	BATTLE_CHAT = 33,
+	LEAVE_CONNECT_BATTLE = 34,
+	ON_CONNECT_LOCK = 35
+}
+
+/// <summary> Sub kinds of the MFC replies waited for (MFCProtocol.NetMsg_120_*). </summary>
+public enum BATTLE_RECVTYPE : byte
+{
+	ATK_BUFF = 16,
+	TURN_END = 18,
+	GAME_OVER = 21,
+	BATTLE_SYNC_START = 26
+}
+
+/// <summary> Animation names as MecanimController.CheckAnimationName takes them. </summary>
+public static class AniData
+{
+	public const string SKILL_ANI_DAMAGED = "Hit";
+	public const string SKILL_ANI_DEAD = BattleConst.ANI_DEAD;
+}
+
+/// <summary>
+/// The cut-in played before the attack buffs of a connected battle are shown. The battle
+/// background is dimmed while it plays; AP_SkillCutIn stays set until it is over.
+/// </summary>
+public class UI_Procatalog : MonoSingleton<UI_Procatalog>
+{
+	private const float CUT_IN_TIME = 1f;
+
+	public bool AP_SkillCutIn;
+
+	public ushort mBgType;
+
+	public void ShowSkillCutIn(ushort bgType)
+	{
+		mBgType = bgType;
+		AP_SkillCutIn = true;
+		StartCoroutine(PlaySkillCutIn());
+	}
+
+	private IEnumerator PlaySkillCutIn()
+	{
+		MonoSingleton<UI_Battle>.Inst.UIport_BackGroundDarkControl(0.5f, true);
+		yield return new WaitForSeconds(CUT_IN_TIME);
+		MonoSingleton<UI_Battle>.Inst.UIport_BackGroundDarkControl(1f, true);
+		AP_SkillCutIn = false;
 	}
 }

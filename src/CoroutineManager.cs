@@ -36,6 +36,12 @@ public class CoroutineManager : MonoBehaviour {
         nkError = 4,
     }
     static private CoroutineManager s_CroutMgr = null;
+    /// <summary>
+    /// Shared yield instructions, reused instead of allocating one per wait.
+    /// </summary>
+    public static readonly WaitForEndOfFrame waitForEndOfFrame = new WaitForEndOfFrame();
+    public static readonly WaitForSeconds waitTF025 = new WaitForSeconds(0.25f);
+    public static readonly WaitForSeconds waitTF100 = new WaitForSeconds(1.00f);
     public class CoroutineEx {
         internal Stack<IEnumerator> _stack;
         internal UnityEngine.Coroutine _crout;
@@ -129,7 +135,7 @@ public class CoroutineManager : MonoBehaviour {
             return s_CroutMgr;
         }
     }
-    List<CoroutineEx> crouts;
+    List<CoroutineEx> crouts = new List<CoroutineEx>();
     public CoroutineResNotify default_notify;
     private void DoDefaultNotify(CoroutineEx cex, CrNotifyKind kd) {
         try {

@@ -81,7 +81,7 @@ public static class DOTweentUtil
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public static Tweener LocalMove(this Transform moveTarget, Vector3 endPos, float spendSecs, float delaySecs, Ease easeType = Ease.Linear, TweenCallback callbackFunc = null)
+    public static Tweener LocalMove(this Transform moveTarget, Vector3 endPos, float spendSecs, float delaySecs, Ease easeType, TweenCallback callbackFunc = null)
     {
         return moveTarget.DOLocalMove(endPos, spendSecs).SetDelay(delaySecs).SetEase(easeType).OnComplete(callbackFunc);
     }

@@ -944,8 +944,8 @@ public class DebugGUI : MonoBehaviour
         // The E758 login check runs only when data is loaded as assets.
         if (GDefine._LoadType == EDataLoadType.Asset)
         {
-            if (!GDefine._Debug && !GPlayerPrefs.HasLoginE758)
-                GPlayerPrefs.IsCanIngeritE758 = true;
+            if (!GDefine._Debug && !GPlayerPrefs.HasLoginBRIVEDEX)
+                GPlayerPrefs.IsCanIngeritBRIVEDEX = true;
 
             Main.mInst.ChkE758Login();
         }

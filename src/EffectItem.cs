@@ -30,6 +30,38 @@ public class EffectItem : WorldObject2D {
     List<Renderer> mRenderers;
     private ParticleSystem mEffobj;
 
+    /// <summary>
+    /// Collects the renderers and panels under the effect with their own sort orders, which
+    /// UpdateSortOrder keeps as offsets; isAddPanel first gives the effect a panel of its own. The
+    /// timeout is the run of its longest particle system, so a non-looping effect removes itself.
+    /// </summary>
+    public void Init(bool isAddPanel)
+    {
+        if (isAddPanel && gameObject.GetComponent<UIPanel>() == null)
+        {
+            gameObject.AddComponent<UIPanel>();
+        }
+        mRenderers = new List<Renderer>(GetComponentsInChildren<Renderer>(true));
+        mPanels = new List<UIPanel>(GetComponentsInChildren<UIPanel>(true));
+        mOriginalOffsets = new List<int>();
+        mOriginalOffsets2 = new List<int>();
+        for (int i = 0; i < mRenderers.Count; ++i)
+        {
+            mOriginalOffsets.Add(mRenderers[i].sortingOrder);
+        }
+        for (int i = 0; i < mPanels.Count; ++i)
+        {
+            mOriginalOffsets2.Add(mPanels[i].sortingOrder);
+        }
+
+        ParticleSystem[] particles = GetComponentsInChildren<ParticleSystem>(true);
+        mEffobj = (particles.Length > 0) ? particles[0] : null;
+        for (int i = 0; i < particles.Length; ++i)
+        {
+            mTimeOutTime = Mathf.Max(mTimeOutTime, particles[i].duration);
+        }
+    }
+
     private void Update()
     {
         if (mPaused == true)
@@ -111,7 +143,7 @@ public class EffectItem : WorldObject2D {
     void OnDisable()
     {
         // While step 201 of the novice teaching is active, disabling leaves the effect alive.
-        if(UI_NoviceTeaching.CheckStep(201) > 0)
+        if(UI_NoviceTeaching.CheckStep(201, -1) > 0)
         {
             return;
         }

@@ -492,6 +492,31 @@ public class EffectManager
 		
 	}
 	
+	/// <summary>
+	/// Loads the touch and drag effects once at start; they stay hidden until a touch shows them.
+	/// </summary>
+	public static void LoadTouchEffect()
+	{
+		Object touchObj = Resources.Load(GConst.EFFECT_PATH + GConst.TOUCH_EFT_FILENAME);
+		for (int i = 0; i < GConst.TOUCH_EFT_NUM; i++)
+		{
+			mTouchEftAy[i] = CreateTouchEft(touchObj);
+		}
+		mDragEft = CreateTouchEft(Resources.Load(GConst.EFFECT_PATH + GConst.DRAG_EFT_FILENAME));
+	}
+
+	static GameObject CreateTouchEft(Object obj)
+	{
+		if (obj == null)
+		{
+			return null;
+		}
+		GameObject eftObj = Object.Instantiate(obj) as GameObject;
+		Object.DontDestroyOnLoad(eftObj);
+		GameObjectUtil.SetGobjActive(eftObj, false);
+		return eftObj;
+	}
+
 	public static void PlayTouchEft(Vector3 wPos)
 	{
 		// This is a ring of 4 touch effects that are reused in turn. The index wraps before use,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using KCV;
 using DG.Tweening;
 
 public class EffectPopUpLabel : MonoBehaviour

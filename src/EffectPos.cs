@@ -1,5 +1,4 @@
 using UnityEngine;
-using KCV;
 
 /// <summary>
 /// 任意の位置にエフェクトを再生する

@@ -1,5 +1,4 @@
 using System;
-using P31;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -7,7 +6,7 @@ using Object = UnityEngine.Object;
 /// Per-file record of version, MD5 and path; the bool constructor argument is ignored and only
 /// forces empty-string fields instead of nulls.
 /// </summary>
-public struct FileItem
+public class FileItem
 {
 	public long fileVer;
 	public string fileMD5;

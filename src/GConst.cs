@@ -521,4 +521,17 @@ public class GConst {
 	public const string MAP_BG = "backGround";
 	public const string STAGE_SAVE_FILE = "stage.sav";
     public const string STAGEMAP_SAVE_FILE = "stagemap.sav";
+    //文字
+    public const string STR_FORMAT_QUBIT = "#,0";
+    public const string STR_BRACKET_BEGIN = "(";
+    public const string STR_BRACKET_END = ")";
+    public const string STR_SEPARATE_MARK_SLASH = "/";
+    public const string STR_SEPARATE_MARK_TILDE = "~";
+    public const string TEXT_MARK_L = "(";
+    public const string TEXT_MARK_R = ")";
+    public const string DIS_SYML = ":";
+    public const string DEF_SHOW_COLOR = COLOR_END;
+    public const string CHAT_WHISPER = "@";
+    public const string PageBackSlash = "\\";
+    public const string GODEX_SCROLL_VONE_ADD_SUB_V = "Btn_Exchange";
 }

@@ -4,10 +4,10 @@ using UnityEngine;
 public partial class GData
 {
     /// <summary> 加载母港剧情信息 </summary>
-    public static IEnumerator<object> LoadHometowns()
+    public static IEnumerator<object> LoadHomeTownData()
     {
         PacketData p = null;
-        THometownData d = null;
+        THometownData d = default(THometownData);
         uint len = 0;
         int count = 0;
 
@@ -56,11 +56,11 @@ public partial class GData
     }
 
     /// <summary> 加载母港剧情语音信息. </summary>
-    public static IEnumerator<object> LoadHometownTalks()
+    public static IEnumerator<object> LoadHomeTownTalkData()
     {
         PacketData orig_p = null;
         int lastIndex = 0;
-        THometownTalkData tempData = null;
+        THometownTalkData tempData = default(THometownTalkData);
         int i = 0;
         uint len = 0;
         int count = 0;
@@ -140,12 +140,12 @@ public partial class GData
     }
 
     /// <summary> 加载Live2D行为数据. </summary>
-    public static IEnumerator<object> LoadLive2DActionSetData()
+    public static IEnumerator<object> LoadL2DActionSet()
     {
         PacketData p = null;
         int len = 0;
         int x = 0;
-        TL2DActionSet d = null;
+        TL2DActionSet d = default(TL2DActionSet);
 
         p = new PacketData();
         yield return p.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(102266));
@@ -181,7 +181,7 @@ public partial class GData
     }
 
     /// <summary> 加载验证坐标信息. </summary>
-    public static IEnumerator<object> LoadCoords()
+    public static IEnumerator<object> LoadTouchAreaCoordInfo()
     {
         PacketData p = null;
         uint len = 0;

@@ -15,7 +15,7 @@ public partial class GData
         // layout exactly in type and order; reordering or retyping one misaligns every later read.
         var packet = new PacketData();
 
-        yield return packet.LoadTextAstData(Platform.URL_STORE_DATA);
+        yield return packet.LoadTextAstData(GConst.FILE_NAME_STORE_DATA);
 
         // 清除舊有資料
         mStoreDataDic.Clear();
@@ -29,7 +29,7 @@ public partial class GData
 
             for (int iNum = 1; iNum <= typeNum; iNum++)
             {
-                TStoreData storeData = new TStoreData(_Init: true);
+                TStoreData storeData = new TStoreData(true);
 
                 //商品ID
                 storeData.ProductID = packet.Get<ushort>();
@@ -49,9 +49,9 @@ public partial class GData
                 storeData.Condition = packet.Get<ushort>();
                 storeData.ConditionPra = packet.Get<ushort>();
                 //开始时间
-                storeData.OpenDate = packet.Get<TDate>(new TDate(_Init: true));
+                storeData.OpenDate = packet.Get<TDate>(new TDate(true));
                 //结束时间
-                storeData.CloseDate = packet.Get<TDate>(new TDate(_Init: true));
+                storeData.CloseDate = packet.Get<TDate>(new TDate(true));
 
                 // Only the first record for a product ID is kept; a later duplicate is still fully
                 // read to keep the stream in step but is discarded.
@@ -74,7 +74,7 @@ public partial class GData
     {
         var packet = new PacketData();
 
-        yield return packet.LoadTextAstData(Platform.URL_GACHA_DATA);
+        yield return packet.LoadTextAstData(GConst.FILE_NAME_GACHA_DATA);
 
         // 清除舊有資料
         mGachaHomeDic.Clear();
@@ -88,7 +88,7 @@ public partial class GData
 
             for (int iNum = 1; iNum <= typeNum; iNum++)
             {
-                TGachaMachine gachaMachine = new TGachaMachine(_Init: true);
+                TGachaMachine gachaMachine = new TGachaMachine(true);
 
                 //模板ID
                 gachaMachine.GachaID = packet.Get<ushort>();
@@ -97,9 +97,9 @@ public partial class GData
                 //转蛋机名称文本ID
                 gachaMachine.GachaNameID = packet.Get<ushort>();
                 //押金抽卡(扭蛋機)按鈕圖檔
-                gachaMachine.GachaBtnIconName = packet.Get<string>(_IsString: true);
+                gachaMachine.GachaBtnIconName = packet.Get<string>(true);
                 //押金抽卡(扭蛋機)狀態圖檔
-                gachaMachine.BannerName = packet.Get<string>(_IsString: true);
+                gachaMachine.BannerName = packet.Get<string>(true);
                 //目標次數
                 gachaMachine.TargetNum = packet.Get<byte>();
                 //扭蛋機代幣消費類型
@@ -114,7 +114,7 @@ public partial class GData
                     gachaMachine.TenTimesPrice[i] = packet.Get<ushort>();
 
                 //扭蛋機代幣圖檔
-                gachaMachine.TicketIcon = packet.Get<string>(_IsString: true);
+                gachaMachine.TicketIcon = packet.Get<string>(true);
                 //扭蛋機代幣名稱文本ID
                 gachaMachine.TicketNameID = packet.Get<ushort>();
                 //扭蛋機代幣價格
@@ -129,9 +129,9 @@ public partial class GData
                 gachaMachine.StepNum = packet.Get<byte>();
                 gachaMachine.StageFin = packet.Get<uint>();
                 //扭蛋機開放時間
-                gachaMachine.OpenDate = packet.Get<TDate>(new TDate(_Init: true));
+                gachaMachine.OpenDate = packet.Get<TDate>(new TDate(true));
                 //扭蛋機關閉時間
-                gachaMachine.CloseDate = packet.Get<TDate>(new TDate(_Init: true));
+                gachaMachine.CloseDate = packet.Get<TDate>(new TDate(true));
 
                 // CardAry is sized by TargetNum, so a TargetNum of 0 gives an empty array and
                 // every card ID read below is dropped.
@@ -161,16 +161,16 @@ public partial class GData
 
             for (int iNum = 1; iNum <= typeNum; iNum++)
             {
-                TGachaHome gachaHome = new TGachaHome(_Init: true);
+                TGachaHome gachaHome = new TGachaHome(true);
 
                 gachaHome.GachaHomeID = packet.Get<ushort>();
                 gachaHome.GachaMachineID = packet.Get<ushort>();
-                gachaHome.BannerName = packet.Get<string>(_IsString: true);
+                gachaHome.BannerName = packet.Get<string>(true);
                 gachaHome.GachaNameID = packet.Get<ushort>();
                 gachaHome.ContentID = packet.Get<ushort>();
                 gachaHome.URLID = packet.Get<ushort>();
-                gachaHome.OpenDate = packet.Get<TDate>(new TDate(_Init: true));
-                gachaHome.CloseDate = packet.Get<TDate>(new TDate(_Init: true));
+                gachaHome.OpenDate = packet.Get<TDate>(new TDate(true));
+                gachaHome.CloseDate = packet.Get<TDate>(new TDate(true));
 
                 if (!mGachaHomeDic.ContainsKey(gachaHome.GachaHomeID))
                     mGachaHomeDic.Add(gachaHome.GachaHomeID, gachaHome);
@@ -180,7 +180,7 @@ public partial class GData
 
             for (int iNum = 1; iNum <= typeNum; iNum++)
             {
-                TGachaStep gachaStep = new TGachaStep(_Init: true);
+                TGachaStep gachaStep = new TGachaStep(true);
 
                 //押金抽卡關卡ID
                 gachaStep.StepID = packet.Get<uint>();
@@ -207,7 +207,7 @@ public partial class GData
     {
         PacketData packet = new PacketData();
 
-        yield return packet.LoadTextAstData(Platform.URL_EXCHANGE_DATA);
+        yield return packet.LoadTextAstData(GConst.FILE_NAME_EXCHANGE_DATA);
 
         //清除舊有資料
         mExchangeDataDic.Clear();
@@ -220,7 +220,7 @@ public partial class GData
             for (int iNum = 1; iNum <= typeNum; iNum++)
             {
                 //兌換所交易數據
-                TExchangeData exchangeData = new TExchangeData(_Init: true);
+                TExchangeData exchangeData = new TExchangeData(true);
 
                 exchangeData.ExchangeID = packet.Get<ushort>();
                 exchangeData.GroupID = packet.Get<byte>();
@@ -252,12 +252,23 @@ public partial class GData
     #endregion
 
     #region - 檔案存取：語系文字檔 -
+    public static Dictionary<ushort, TTextUshortIdData> mTextUshortIdDic = new Dictionary<ushort, TTextUshortIdData>();
+
+    /// <summary>
+    /// Keeps a text record with its XML entities (&amp;lt; and the like) turned back into characters.
+    /// </summary>
+    static void ConvertXmlText(TTextUshortIdData textIdData, string text)
+    {
+        textIdData.textStr = System.Net.WebUtility.HtmlDecode(text);
+        mTextUshortIdDic[textIdData.textID] = textIdData;
+    }
+
     static public IEnumerator LoadTextUshortIdData()
     {
         var PacketStringID = new PacketData();
 
         //載入新的顯示訊息資料
-        yield return PacketStringID.LoadTextAstData(Platform.TEXT_DATA_2 + GlobalUtility.GetConfig(1));
+        yield return PacketStringID.LoadTextAstData(GConst.FILE_NAME_TEXT_DATA);
 
         //統計訊息個數
         uint typeNum = PacketStringID.Get<uint>();
@@ -265,22 +276,22 @@ public partial class GData
         for (uint i = 1; i <= typeNum; i++)
         {
             //顯示訊息數據
-            var textIdData = new TTextUshortIdData(_Init: true);
+            var textIdData = new TTextUshortIdData(true);
             //語系文字ID(和語系無關)
-            textIdData.StringId = PacketStringID.Get<ushort>();
+            textIdData.textID = PacketStringID.Get<ushort>();
 
-            // 語系文字ID(和語系無關)
-            textIdData.TextID = PacketStringID.Get<uint>();
+            // 語系文字ID(和語系無關): read to stay aligned, the table is keyed by the first id
+            PacketStringID.Get<uint>();
             // 文字內容
-            string text = PacketStringID.Get<string>(_IsString: true);
+            string text = PacketStringID.Get<string>(true);
 
             // A StringId of 0 is treated as an empty record and logged instead of converted; its
             // fields were still read, so parsing continues with the next record.
-            if (textIdData.StringId > 0)
+            if (textIdData.textID > 0)
                 ConvertXmlText(textIdData, text);
             else
             {
-                GlobalDefine.logError("TextData.dat can't be empty at any record.", false);
+                DLog.LogError(null, "TextData.dat can't be empty at any record.");
             }
         }
     }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public partial class GData
 {
-    public static IEnumerator LoadGData()
+    public static IEnumerator LoadLuckyBagData()
     {
         PacketData packet = new PacketData();
         yield return packet.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(102630));
@@ -43,7 +43,7 @@ public partial class GData
         MonoSingleton<UI_Downloading>.Inst.GoNext();
     }
 
-    public static IEnumerator LoadGData_Maker()
+    public static IEnumerator LoadMakerData()
     {
         PacketData packet = new PacketData();
         yield return packet.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(102654));
@@ -101,7 +101,7 @@ public partial class GData
         MonoSingleton<UI_Downloading>.Inst.GoNext();
     }
 
-    public static IEnumerator LoadGData_NoviceTeach()
+    public static IEnumerator LoadNoviceTeachData()
     {
         PacketData packet = new PacketData();
         yield return packet.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(102706));
@@ -155,7 +155,7 @@ public partial class GData
         MonoSingleton<UI_Downloading>.Inst.GoNext();
     }
 
-    public static IEnumerator LoadGData_SystemSayBunner()
+    public static IEnumerator LoadSystemSayData()
     {
         PacketData packet = new PacketData();
         yield return packet.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(102684));

@@ -5,9 +5,9 @@ using UnityEngine;
 
 public partial class GData
 {
-	public static IEnumerator UpdateEquipmentAbleGrow(PacketData packet)
+	public static IEnumerator LoadEqiupmentGrowAbleData()
 	{
-		packet = new PacketData();
+		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(102762));
 
 		mEquipmentAbleGrow.Clear();
@@ -33,9 +33,9 @@ public partial class GData
 		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
 
-	public static IEnumerator UpdateForgingData(PacketData packet)
+	public static IEnumerator LoadForgingData()
 	{
-		packet = new PacketData();
+		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(102788));
 
 		mForgingDataDic.Clear();
@@ -81,9 +81,9 @@ public partial class GData
 		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
 
-	public static IEnumerator UpdateClassReward(PacketData packet)
+	public static IEnumerator LoadClassRewardData()
 	{
-		packet = new PacketData();
+		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(103018));
 
 		mClassRewardRank.Clear();
@@ -134,9 +134,9 @@ public partial class GData
 		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
 
-	public static IEnumerator UpdateCardCollectData(PacketData packet)
+	public static IEnumerator LoadCardCollectData()
 	{
-		packet = new PacketData();
+		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(103048));
 
 		// Unlike the other loaders there is no Size check, so the count is read even from an empty
@@ -173,9 +173,9 @@ public partial class GData
 		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
 
-	public static IEnumerator UpdateCardCollectDisplayInfo(PacketData packet)
+	public static IEnumerator LoadCardCollectDisplayData()
 	{
-		packet = new PacketData();
+		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(103070));
 
 		uint nCardCollectDisplayInfoCnt = packet.Get<uint>(false);

@@ -7,22 +7,15 @@ using UnityEngine;
 
 public partial class GData
 {
-    private sealed partial class fn : IEnumerator, IDisposable, IEnumerator<object>
-    {
-        [MethodImpl (MethodImplOptions.NoInlining)]
-        [DebuggerHidden]
-        public void Dispose ()
-        {
-            this.bza = -1;
-        }
+    public static IEnumerator LoadCharStrData () { return new fo (); }
 
-        [MethodImpl (MethodImplOptions.NoInlining)]
-        [DebuggerHidden]
-        public void Reset ()
-        {
-            throw new NotSupportedException ();
-        }
-    }
+    public static IEnumerator LoadRobberyData () { return new fp (); }
+
+    public static IEnumerator LoadFacilityLevelData () { return new fq (); }
+
+    public static IEnumerator LoadHelpStrData () { return new fr (); }
+
+    public static IEnumerator LoadHelpKeywordControl () { return new fs (); }
 
     /// <summary>
     /// Coroutine that loads character profiles into the shared character table and collects the

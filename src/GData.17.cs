@@ -8,6 +8,14 @@ using X4vckRISblwYfhcLu1;
 
 public partial class GData
 {
+	public static IEnumerator LoadNpcMessageData() { return new LoadNpcMessageEnumerator(); }
+
+	public static IEnumerator LoadMoraleRoutineData() { return new LoadMoraleRoutineEnumerator(); }
+
+	public static IEnumerator LoadActivityData() { return new LoadActStageEnumerator(); }
+
+	public static IEnumerator LoadBannerData() { return new LoadBannerEnumerator(); }
+
 	/// <summary>
 	/// Coroutine for the NPC message table. The first MoveNext yields the asset load, the second
 	/// parses it into mNpcMessageDic and advances the download screen. After that it always returns
@@ -507,30 +515,5 @@ public partial class GData
 		{
 			throw new NotSupportedException();
 		}
-	}
-
-	private sealed partial class LoadGuildFacilityEnumerator : IEnumerator, IDisposable, IEnumerator<object>
-	{
-		internal PacketData packet;
-
-		internal int count;
-
-		internal ushort shortValue1;
-
-		internal ushort shortValue2;
-
-		internal int intValue1;
-
-		internal int intValue2;
-
-		internal byte byteValue;
-
-		internal TGuildFacilityData facility;
-
-		internal int index;
-
-		internal int state;
-
-		internal object current;
 	}
 }

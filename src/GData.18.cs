@@ -9,7 +9,7 @@ public partial class GData
 {
 //GData.mFirstWeekBonusInfoDic
 
-	public static IEnumerator _LoadFirstWeekBonusData()
+	public static IEnumerator LoadFirstWeekBonusInfo()
 	{
 		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
@@ -35,7 +35,7 @@ public partial class GData
 	}
 //GData.mWeaponEffectDic
 
-	public static IEnumerator _LoadWeaponEffectData()
+	public static IEnumerator LoadWeaponEffectData()
 	{
 		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
@@ -88,7 +88,7 @@ public partial class GData
 
 //GData.mMissionDataDic
 
-	public static IEnumerator _LoadMissionData()
+	public static IEnumerator LoadMissionData()
 	{
 		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
@@ -155,7 +155,7 @@ public partial class GData
 //GData.mRotaryItemDic_Third
 //GData.mRotaryItemDic_Normal
 
-	public static IEnumerator _LoadRotaryData()
+	public static IEnumerator LoadRotaryData()
 	{
 		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
@@ -268,4 +268,151 @@ public partial class GData
 
 
 
+//GData.mEqRecastPriceAy
+//GData.mEqReformPriceAy
+
+	public static IEnumerator LoadEqPriceData()
+	{
+		PacketData packet = new PacketData();
+		yield return packet.LoadTextAstData(GConst.FILE_NAME_EQUIPPRICE_DATA);
+
+		if (packet.Size > 0)
+		{
+			// Two sections, recast then reform, each a count and one entry per rarity.
+			mEqRecastPriceAy = LoadEqPriceAy(packet);
+			mEqReformPriceAy = LoadEqPriceAy(packet);
+		}
+
+		packet.Clear();
+		packet = null;
+		MonoSingleton<UI_Downloading>.Inst.GoNext();
+	}
+
+	private static TEqProcessingPrice[] LoadEqPriceAy(PacketData packet)
+	{
+		var priceAy = new TEqProcessingPrice[packet.Get<int>()];
+		for (int i = 0; i < priceAy.Length; i++)
+		{
+			TEqProcessingPrice price = new TEqProcessingPrice(true);
+			price.eqRarity = packet.Get<Byte>();
+			for (int k = 0; k < price.procTimes.Length; k++)
+			{
+				price.procTimes[k] = packet.Get<Int32>();
+				price.costMoney[k] = packet.Get<Int32>();
+				price.costCoin[k] = packet.Get<Int32>();
+			}
+			priceAy[i] = price;
+		}
+		return priceAy;
+	}
+
+//GData.mPackageDic
+
+	public static IEnumerator LoadPackageData()
+	{
+		return LoadStructData<ushort, TPackage>(GConst.FILE_NAME_PACKAGE_DATA, true, mPackageDic);
+	}
+
+//GData.mLoginRewardList
+
+	public static IEnumerator LoadLoginRewardData()
+	{
+		PacketData packet = new PacketData();
+		yield return packet.LoadTextAstData(GConst.FILE_NAME_LOGIN_REWARD_DATA);
+		mLoginRewardList.Clear();
+
+		if (packet.Size > 0)
+		{
+			// One package id per login day, in day order.
+			var count = packet.Get<uint>();
+			for (int i = 0; i < count; i++)
+			{
+				mLoginRewardList.Add(packet.Get<ushort>());
+			}
+		}
+
+		packet.Clear();
+		packet = null;
+		MonoSingleton<UI_Downloading>.Inst.GoNext();
+	}
+
+//GData.mStageBounsDic
+
+	public static IEnumerator LoadStageBouns()
+	{
+		return LoadStructData<ushort, TStageBouns>(GConst.FILE_NAME_STAGE_BONUS_DATA, true, mStageBounsDic);
+	}
+
+//GData.mLvPresentDataDic
+
+	public static IEnumerator LoadLvPresent()
+	{
+		PacketData packet = new PacketData();
+		yield return packet.LoadTextAstData(GConst.FILE_NAME_LV_PRESENT_DATA);
+		mLvPresentDataDic.Clear();
+
+		if (packet.Size > 0)
+		{
+			var count = packet.Get<uint>();
+			for (int i = 0; i < count; i++)
+			{
+				// Each present names its group first; a group keeps its presents in file order.
+				byte group = packet.Get<Byte>();
+				TLvPresent present = new TLvPresent(true);
+				present = packet.Get<TLvPresent>(present);
+				if (!mLvPresentDataDic.ContainsKey(group))
+				{
+					mLvPresentDataDic.Add(group, new List<TLvPresent>());
+				}
+				mLvPresentDataDic[group].Add(present);
+			}
+		}
+
+		packet.Clear();
+		packet = null;
+		MonoSingleton<UI_Downloading>.Inst.GoNext();
+	}
+
+//GData.mPayBagDic
+
+	public static IEnumerator LoadPayBagData()
+	{
+		PacketData packet = new PacketData();
+		yield return packet.LoadTextAstData(GConst.FILE_NAME_PAYBAG_DATA);
+		mPayBagDic.Clear();
+
+		if (packet.Size > 0)
+		{
+			var count = packet.Get<uint>();
+			for (int i = 0; i < count; i++)
+			{
+				byte payBagId = packet.Get<Byte>();
+				TPayBag payBag = new TPayBag(true);
+				payBag = packet.Get<TPayBag>(payBag, true);
+				if (!mPayBagDic.ContainsKey(payBagId))
+				{
+					mPayBagDic.Add(payBagId, payBag);
+				}
+			}
+		}
+
+		packet.Clear();
+		packet = null;
+		MonoSingleton<UI_Downloading>.Inst.GoNext();
+	}
+
+//GData.mL2DSellDic
+
+	public static IEnumerator LoadL2DSellData()
+	{
+		return LoadStructData<ushort, TL2DSellData>(GConst.FILE_NAME_L2DSELL_DATA, true, mL2DSellDic);
+	}
+
+//GData.mExchangeItemStrDic
+//GData.mExchangeGroupStrDic
+
+	public static IEnumerator LoadExchangeStrData()
+	{
+		return LoadStructData<ushort, TTextUshortIdData>(GConst.FILE_NAME_EXCHANGESTR_DATA, true, mExchangeItemStrDic, mExchangeGroupStrDic);
+	}
 }

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MaterialUI;
 using System.Collections;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 
 public partial class GData
 {
@@ -17,7 +14,7 @@ public partial class GData
         packetData = new PacketData();
         // Loading runs as a coroutine on the download screen, so it keeps going independently of
         // whoever started this method.
-        yield return MonoSingleton<UI_Downloading>.Inst.StartCoroutine(packetData.LoadTextAstData(GP.GetFileURL(GP.GACHA_DATA_TEXT64_URL)));
+        yield return MonoSingleton<UI_Downloading>.Inst.StartCoroutine(packetData.LoadTextAstData(GConst.FILE_NAME_GACHA_DATA));
 
         // The machine map is always rebuilt, so on an empty or -1 file it ends up empty instead of
         // keeping earlier entries.

@@ -11,7 +11,7 @@ public partial class GData
         // Two socket objects of the same type, told apart only by SocketID 1 and 2.
         mSODSocket = new GameObject("SODSocket").AddComponent<SODSocket>();
         mSODSocket.SocketID = 1;
-        mMFCSocket = new GameObject("MFCServerSocket").AddComponent<SODSocket>();
+        mMFCSocket = new GameObject("MFCSocket").AddComponent<SODSocket>();
         mMFCSocket.SocketID = 2;
     }
     

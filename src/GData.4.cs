@@ -36,7 +36,7 @@ public partial class GData
 		}
 	}
 
-	public static IEnumerator LoadAstData<K, V>(string fileName, Dictionary<K, V>[] dataDicAy)
+	public static IEnumerator LoadStructData<K, V>(string fileName, bool isUTF8, params Dictionary<K, V>[] dataDicAy)
 	{
 		for (int j = 0; j < dataDicAy.Length; j++)
 		{
@@ -66,7 +66,7 @@ public partial class GData
 					// The parsed record is the first field's value; reflection reads the first
 					// public instance field as the dictionary key, so that field's type must be K
 					// or the cast throws.
-					val2 = packetData.Get<V>(val2, true);
+					val2 = packetData.Get<V>(val2, isUTF8);
 					object o = val2;
 					Type type = o.GetType();
 					FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.Instance);

@@ -7,7 +7,7 @@ public partial class GData
     /// Coroutine for the download screen: reads every map layout into mMapDic, then advances the
     /// progress display whether or not any data was read.
     /// </summary>
-    public static IEnumerator GET_ALL_DATA()
+    public static IEnumerator LoadMapData()
     {
         PacketData pd = new PacketData();
         yield return pd.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(101796));
@@ -59,7 +59,7 @@ public partial class GData
         MonoSingleton<UI_Downloading>.Inst.GoNext();
     }
 
-    public static IEnumerator GetCityStoryData()
+    public static IEnumerator LoadStoryCityData()
     {
         PacketData pd = new PacketData();
         yield return pd.LoadTextAstData(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(101868));

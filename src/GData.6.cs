@@ -8,7 +8,7 @@ public partial class GData
 	/// mStageDic, then always advances the loading screen, even when the asset is empty or a read
 	/// fails.
 	/// </summary>
-	private static IEnumerator LoadStageData()
+	public static IEnumerator LoadStageData()
 	{
 		PacketData packet = new PacketData();
 		// These counters are reused across every nested list and only hold the length of the list

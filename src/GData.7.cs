@@ -11,7 +11,7 @@ public partial class GData
 	/// and width, so this sequence must match the packed layout byte for byte; reordering or
 	/// changing one Get type shifts every later field and record.
 	/// </summary>
-	private static IEnumerator initBattleCharData()
+	public static IEnumerator LoadBattleCharData()
 	{
 		PacketData pPD = new PacketData();
 		yield return pPD.LoadTextAstData("");
@@ -151,7 +151,7 @@ public partial class GData
 	/// Reads upgrade entries keyed by beforeID. The count here is a signed int, unlike the uint in
 	/// the character table; a zero or negative count reads no records.
 	/// </summary>
-	private static IEnumerator initCharExceed()
+	public static IEnumerator LoadCharExceedData()
 	{
 		PacketData pPD = new PacketData();
 		yield return pPD.LoadTextAstData("");
@@ -197,7 +197,7 @@ public partial class GData
     /// Reads skill definitions keyed by skillID. skillPar holds exactly skillPar.Length ushorts per
     /// record, read before effSubject.
     /// </summary>
-    private static IEnumerator initSkillData()
+    public static IEnumerator LoadSkillData()
     {
         PacketData pPD = new PacketData();
         yield return pPD.LoadTextAstData("");

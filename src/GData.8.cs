@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using SimpleJson;
 
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -14,7 +13,7 @@ public partial class GData
 	/// <summary>
 	/// 武器・防具データ読み込み
 	/// </summary>
-	IEnumerator LoadEquips() {
+	public static IEnumerator LoadEquipData() {
 		PacketData p = new PacketData();
 
 		// The yield suspends this coroutine until the asset read finishes, so every Get below runs
@@ -130,10 +129,10 @@ public partial class GData
 	/// <summary>
 	/// アイテムデータ読み込み
 	/// </summary>
-	IEnumerator LoadItems() {
+	public static IEnumerator LoadItemData() {
 		PacketData p = new PacketData();
 
-		yield return p.LoadTextAstData( LOAD_ITEMTABLEPATH );
+		yield return p.LoadTextAstData( GConst.FILE_NAME_ITEM_DATA );
 
 		//全データを削除
 		GData.mItemDic.Clear();

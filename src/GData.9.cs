@@ -5,7 +5,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class GData
 {
-    public static IEnumerator LoadAITables()
+    public static IEnumerator LoadAIData()
     {
         PacketData pd = new PacketData();
         yield return pd.LoadTextAstData("server/data/ai");
@@ -51,7 +51,7 @@ public partial class GData
         UI_Downloading.Inst.GoNext();
     }
 
-    public static IEnumerator LoadCharAny()
+    public static IEnumerator LoadLvExpData()
     {
         PacketData pd = new PacketData();
         yield return pd.LoadTextAstData("server/data/charlv");
@@ -100,7 +100,7 @@ public partial class GData
     }
 
 
-    public static IEnumerator LoadBattleAny()
+    public static IEnumerator LoadBattleData()
     {
         PacketData pd = new PacketData();
         yield return pd.LoadTextAstData("server/data/battle_fix");
@@ -134,7 +134,7 @@ public partial class GData
     }
 
 
-    public static IEnumerator LoadCharAni()
+    public static IEnumerator LoadMotionData()
     {
         PacketData pd = new PacketData();
         yield return pd.LoadTextAstData("server/data/charani");
@@ -199,8 +199,7 @@ public partial class GData
     {
         // The caller's buffer is reused, so it is cleared before the town asset is loaded into it.
         pd.Clear();
-        AddAsset("server/data/town", pd);
-        while (!pd.IsCompleteDown) yield return null;
+        yield return pd.LoadTextAstData("server/data/town");
 
         // This loader neither checks Size nor clears the Hometown dictionary, so running it twice
         // throws on the first repeated townID.
@@ -208,14 +207,14 @@ public partial class GData
         while (allCount > 0)
         {
             THometownData tHometownData = new THometownData();
-            tHometownData.townID = pd.Get<ushort>();
+            tHometownData.homeId = pd.Get<ushort>();
 
             for (int i = 0; i < tHometownData.data.Length; i++)
             {
                 tHometownData.data[i] = pd.Get<int>();
             }
 
-            Hometown.Instance.dic.Add(tHometownData.townID, tHometownData);
+            GData.mHometownData.Add(tHometownData.homeId, tHometownData);
 
             // The loop counts down from allCount, so a count of 0 adds no towns. Unlike the other
             // loaders, this one never calls GoNext.

@@ -134,6 +134,7 @@ public partial class GData
 	public static Dictionary<ushort, TTextUshortIdData> mExchangeGroupStrDic;
 	public static Dictionary<ushort, TTextUshortIdData> mDefenceStrDic;
 	public static Dictionary<ushort, TTwoTextData> mItemStrDic;
+	public static string mItemStrPath = "BinDataRepo/StructBin/strItem.bin";
 	public static Dictionary<ushort, TTwoTextData> mSkillStrDic;
 	public static Dictionary<ushort, TTwoTextData> mArmorStrDic;
 	public static Dictionary<ushort, TTwoTextData> mStoreStrDic;

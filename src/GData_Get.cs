@@ -6,8 +6,11 @@ using UnityEngine;
 // 获取数据
 public partial class GData
 {
+    public static float mFwBonusAddRate;
+    public static List<TFirstWeekBonusInfo> mFwBonusList = new List<TFirstWeekBonusInfo>();
+
     //------------------------------------------------------------------------
-    private IEnumerator Get_GuildData()
+    public static IEnumerator LoadGuildData()
     {
         // TGuildFacilityData //
         PacketData tPacket = new PacketData();
@@ -59,7 +62,7 @@ public partial class GData
     }
 
     //------------------------------------------------------------------------
-    private IEnumerator Get_MemoryData()
+    public static IEnumerator LoadMemoryData()
     {
         PacketData tPacket = new PacketData();
         yield return tPacket.LoadTextAstData(((uint)2009204835u ^ 0x83BA9241u ^ 0x8330E10Eu) + "MemoryData.dat");
@@ -107,7 +110,7 @@ public partial class GData
     }
 
     //------------------------------------------------------------------------
-    private IEnumerator Get_DefenceRewardData()
+    public static IEnumerator LoadDefenceRewardData()
     {
         PacketData tPacket = new PacketData();
         yield return tPacket.LoadTextAstData(((uint)2009206335u ^ 0x83BA9241u) + "DefenceReward.dat");
@@ -146,7 +149,7 @@ public partial class GData
     }
 
     //------------------------------------------------------------------------
-    private IEnumerator Get_FrontierRewardData()
+    public static IEnumerator LoadFrontierRewardData()
     {
         PacketData tPacket = new PacketData();
         yield return tPacket.LoadTextAstData(((uint)2009209937u ^ 0xF7E30434u ^ 0xFCF97B53u) + "FrontierReward.dat");
@@ -191,7 +194,7 @@ public partial class GData
     }
 
     //------------------------------------------------------------------------
-    private IEnumerator Get_DailyApInfoData()
+    public static IEnumerator LoadDailyApInfo()
     {
         PacketData tPacket = new PacketData();
         yield return tPacket.LoadTextAstData(((uint)2009205605u ^ 0xF7E30434u ^ 0xFCF97B21u) + "DailyBonus.dat");

@@ -36,6 +36,32 @@ public static class GDefine
 
 	public const string WEB_APK_REFILL = "http://www.game.example/redeem_Mycard?userId=";
 
+	public const string TEAM_BACKWORD_BTN = "Btn_BattleTeamSwitchLeft";
+
+	public const string TEAM_NEXT_BTN = "Btn_BattleTeamSwitchRight";
+
+	public const string LOCK_PIC1 = "rwd_icon_lock_out";
+
+	public const string LOCK_PIC2 = "rwd_icon_lock_on";
+
+	public const string LV_HEAD = "Lv.";
+
+	public const string SLASH = "/";
+
+	public const string LINE_SWUNG_DASH = "~";
+
+	public const string NEW_LINE = GConst.ENDL;
+
+	public const string RANK_UP_COLOR = "[00ff00]";
+
+	public const string COLOR_END = GConst.COLOR_END;
+
+	public const string INFO_02_CONTRACT = "(";
+
+	public const string INFO_02_CONTRACT_R = ")";
+
+	public const bool IsKorLang = false;
+
 	public static string GAME_SERVER_IP;
 
 	public static string MFC_SERVER_IP;

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 
 public partial class GFunction
@@ -267,7 +266,7 @@ public partial class GFunction
 
                     if (GData.mIsNovice)
                     {
-                        MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg( UI_NoviceTeaching.GetNoviceNoApExceptionStr(), (msg, para) => { MonoSingleton<UI_MainBottom>.Inst.ScreenLock(false); }, new int[0]);
+                        MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg( UI_NoviceTeaching.GetNoviceNoApExceptionStr(), (int[] i) => { MonoSingleton<UI_MainBottom>.Inst.ScreenLock(false); }, new int[0]);
                     }
                     else
                     {
@@ -285,7 +284,7 @@ public partial class GFunction
                         MonoSingleton<UI_MainBottom>.Inst.ScreenLock(false);
                     }
 
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50075, (msg, para) => { MonoSingleton<UI_MainBottom>.Inst.ScreenLock(false); }, new int[0]);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50075, (int[] i) => { MonoSingleton<UI_MainBottom>.Inst.ScreenLock(false); }, new int[0]);
                 }
             }
         }
@@ -465,7 +464,7 @@ public partial class GFunction
 
                 PacketData theSend = new PacketData();
 
-                theSend.SendMsg((short)eProtCode.enUserCmd_Req, (short)cGamePlayCode.Stub_ChkInfirmaryState, false);
+                theSend.SendMsg((byte)eProtCode.enUserCmd_Req, (byte)cGamePlayCode.Stub_ChkInfirmaryState, false);
             }
         }
         else
@@ -485,7 +484,7 @@ public partial class GFunction
 
                 PacketData theSend = new PacketData();
 
-                theSend.SendMsg((short)eProtCode.enUserCmd_Req, (short)cGamePlayCode.Stub_ChkInfirmaryState, false);
+                theSend.SendMsg((byte)eProtCode.enUserCmd_Req, (byte)cGamePlayCode.Stub_ChkInfirmaryState, false);
             }
         }
     }

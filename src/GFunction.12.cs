@@ -1,4 +1,3 @@
-using P31RestKit;
 using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -76,6 +75,40 @@ public partial class GFunction
 			break;
 		}
 		return result;
+	}
+
+	/// <summary>
+	/// The callbacks of a bag-full dialog, kept after ChkExpandBag returns.
+	/// </summary>
+	private sealed class ExpandBagCallbacks
+	{
+		public Action callbackEvt;
+		public Action cancelBack;
+	}
+
+	/// <summary>
+	/// The dialog's button handlers for the bag type i that was found full.
+	/// </summary>
+	private sealed class ExpandBagCheck
+	{
+		public int i;
+		public ExpandBagCallbacks callbacks;
+
+		public void OnConfirm(params int[] praAy)
+		{
+			if (callbacks.callbackEvt != null)
+			{
+				callbacks.callbackEvt();
+			}
+		}
+
+		public void OnCancel(params int[] praAy)
+		{
+			if (callbacks.cancelBack != null)
+			{
+				callbacks.cancelBack();
+			}
+		}
 	}
 
 	/// <summary>

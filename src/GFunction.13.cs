@@ -50,6 +50,24 @@ public partial class GFunction
 	}
 
 	/// <summary>
+	/// Holds an item hint's root and callback for its close button.
+	/// </summary>
+	private sealed class ItemHintCloseHandler
+	{
+		public GameObject rootObject;
+		public Action backFunc;
+
+		public void CloseBtnFunc(GameObject go)
+		{
+			GameObjectUtil.SetGobjActive(rootObject, false);
+			if (backFunc != null)
+			{
+				backFunc();
+			}
+		}
+	}
+
+	/// <summary>
 	/// Fills the item hint panel for a weapon, armour piece or consumable card. itemId is narrowed
 	/// to ushort, so ids above 65535 wrap. Kinds other than the three handled only get the panel
 	/// reset and close button.

@@ -16,7 +16,7 @@ public partial class GFunction
 	{
 		// The closure object holds rootObject and backFunc so the close button's click handler can
 		// reach them after this method returns.
-		GFunction.gt gt = new GFunction.gt();
+		GFunction.ItemHintCloseHandler gt = new GFunction.ItemHintCloseHandler();
 		gt.rootObject = rootObject;
 		gt.backFunc = backFunc;
 		// Kept separate from userIndex because the armour and weapon branches may overwrite it
@@ -29,7 +29,7 @@ public partial class GFunction
 		// Default content offset. The weapon branch moves it further down to make room for the
 		// attack order panel.
 		TransformUtil.SetLocalPositionY(GameObjectUtil.FindChildGameObjectByName(gt.rootObject, yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8604)).transform, -50f);
-		UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(gt.rootObject, yMs8kGHnxK8u8PsnAJ.D75ygOBQH(3818))).onClick = new UIEventListener.VoidDelegate(gt.cxc);
+		UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(gt.rootObject, yMs8kGHnxK8u8PsnAJ.D75ygOBQH(3818))).onClick = new UIEventListener.VoidDelegate(gt.CloseBtnFunc);
 		GameObject contentTemplate = GameObjectUtil.FindChildGameObjectByName(gt.rootObject, yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8624));
 		GameObject iconPanel = GameObjectUtil.FindChildGameObjectByName(gt.rootObject, yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8652));
 		GameObject atkOrderPanel = GameObjectUtil.FindChildGameObjectByName(gt.rootObject, yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8676));

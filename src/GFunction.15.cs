@@ -34,14 +34,14 @@ public partial class GFunction
 	static void ShowOpenStoreMessage(string msgStr, EEntryType entryType, Action callBack, Action cancelEvt)
 	{
 		MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(msgStr,
-			() =>
+			(int[] i) =>
 			{
 				// The message box is hidden before the jump, so it does not stay over the
-				// warehouse screen.
+				// store screen.
 				MonoSingleton<UI_MsgBox>.Inst.gameObject.SetActive(false);
-				SendMessage(TJumpBuilder.Get(EFunction.Warehouse).AddValue((ushort)433));
+				UI_Store.OpenStore(entryType, callBack);
 			},
-			() =>
+			(int[] i) =>
 			{
 				// This hides the box before running the caller's cancel action.
 				MonoSingleton<UI_MsgBox>.Inst.gameObject.SetActive(false);
@@ -78,10 +78,10 @@ public partial class GFunction
 		//显示购买提示
 		if (confirmMsg != string.Empty)
 		{
-			MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(confirmMsg, () =>
+			MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(confirmMsg, (int[] i) =>
 			{
 				BuyProduct(productType, productPrice, callBack, cancelEvt);
-			}, () => { }, true, new int[0]);
+			}, (int[] i) => { }, true, new int[0]);
 		}
 		//直接购买
 		else
@@ -100,10 +100,10 @@ public partial class GFunction
 			//元晶不足
 			MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(
 				string.Format(GetCommStr(15005), GetCommStr(2), GetCommStr(2)),
-				() =>
+				(int[] i) =>
 				{
-					SendMessage(TJumpBuilder.Get(EFunction.ShopMall));
-				}, () =>
+					UI_Store.OpenStore(EEntryType.Crystal, null);
+				}, (int[] i) =>
 				{
 					cancelEvt?.Invoke();
 				}, true, new int[0]);

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using SimpleJSON;
 using System.Runtime.CompilerServices;
 
 public partial class GFunction

@@ -1,15 +1,8 @@
 using System;
 using System.Runtime.CompilerServices;
-using Rest;
-using DeviceNativePlugin;
-using CriWare;
-using CriMana;
 using DG.Tweening;
-using Race;
-using CodeStage.AntiCheat.Genuine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
-using GameData;
 public partial class GFunction
 {
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -379,7 +372,7 @@ public partial class GFunction
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static string GetCommonItemPicName(byte itemKind, int param1, int param2)
+	public static string GetRewardPicName(int itemKind, int param1, bool param2)
 	{
 		string result;
 		// Kinds 1, 2, 8 and 12 share one format keyed only by the kind, and param1 is ignored for
@@ -432,28 +425,28 @@ public partial class GFunction
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static string GetWeaponHeadPicName(ushort cardID)
 	{
-		WeaponData weaponData = GFunction.GetWeaponData(cardID);
+		TWeapon weaponData = GFunction.GetWeaponData(cardID);
 		return "common_equipment_" + weaponData.modelID;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static string GetArmorHeadPicName(ushort cardID)
 	{
-		ArmorData armorData = GFunction.GetArmorData(cardID);
+		TArmor armorData = GFunction.GetArmorData(cardID);
 		return "common_equipment_" + armorData.modelID;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static string GetBigAttackPicture(ushort cardID)
 	{
-		BattleCharData battleCharData = GFunction.GetBattleCharData(cardID);
+		TBattleCharData battleCharData = GFunction.GetBattleCharData(cardID);
 		return "chr_" + battleCharData.picID;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static string GetBigAttackText(ushort cardID)
 	{
-		BattleCharData battleCharData = GFunction.GetBattleCharData(cardID);
+		TBattleCharData battleCharData = GFunction.GetBattleCharData(cardID);
 		return "txt_" + battleCharData.picID;
 	}
 

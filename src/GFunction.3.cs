@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-public class GFunction
+public partial class GFunction
 {
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string GetItemHeadPicName(int cardID)
@@ -554,6 +554,25 @@ public class GFunction
             return GData.mLive2DTalkStrDic[iMessageId].textStr;
         }
         return string.Empty;
+    }
+
+    /// <summary>
+    /// A talk line as it is typed out: its tags ("\\n", colours, "{...}" speed marks) stay in for the
+    /// typing to read.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static string GetParseText(string text, ushort charId = 0)
+    {
+        return text ?? string.Empty;
+    }
+
+    /// <summary>
+    /// A talk line shown at once: the "{...}" speed marks that the typing would read are removed.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static string GetAndClearParseText(string text)
+    {
+        return System.Text.RegularExpressions.Regex.Replace(text ?? string.Empty, "\\{[^}]*\\}", string.Empty);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

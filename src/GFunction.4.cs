@@ -57,6 +57,15 @@ public partial class GFunction
 	}
 
 	/// <summary>
+	/// The frame of a reward cell before a kind with per-id rarity replaces it: the star frame of
+	/// the reward's rarity.
+	/// </summary>
+	public static string GetRarityFrame(byte rewardKind, byte rarityVal, int rewardPra1)
+	{
+		return GetRarityFrame((int)rarityVal, true);
+	}
+
+	/// <summary>
 	/// The rarity values run from 1 to 6. Any other value falls back to the "star_ss" frame in both
 	/// modes.
 	/// </summary>
@@ -426,6 +435,33 @@ public partial class GFunction
 		}
 		return string.Empty;
 	}
+
+	/// <summary>
+	/// The icon image name of an event stage (TActStageData.iconName), or empty when the id is not listed.
+	/// </summary>
+	public static string GetActIconResName(int stageId)
+	{
+		if (GData.mActStageDic.ContainsKey(stageId))
+		{
+			return GData.mActStageDic[stageId].iconName;
+		}
+		return string.Empty;
+	}
+
+	/// <summary>
+	/// A sign shown in place of a value, e.g. SIGN_6 for a rank that is not set.
+	/// </summary>
+	public static string GetSignString(SIGN_INDEX signIdx)
+	{
+		switch (signIdx)
+		{
+		case SIGN_INDEX.SIGN_6:
+			return "-";
+		}
+		return string.Empty;
+	}
+
+
 
 	public static string GetEnergyStr(int energyKind)
 	{

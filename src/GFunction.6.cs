@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening.Core;
-using P31RestKit;
 
 public partial class GFunction
 {
@@ -326,7 +325,7 @@ public partial class GFunction
 		var aModelName = GetCharModelID((charID));
 		if (!string.IsNullOrEmpty(aModelName))
         {
-            return Constant.BattleCardModelPrefix + aModelName;
+            return GConst.SMALL_CHAR_MODEL + aModelName;
 		}
 
 		return string.Empty;
@@ -405,7 +404,7 @@ public partial class GFunction
     public static string GetEftName(ushort effID)
     {
 		// Effect IDs are zero-padded to 5 digits. For example, 42 gives "00042".
-		return Constant.BattleFXPath + StringUtil.PadLeftZero(effID, 5);
+		return GConst.EFF_NAME2 + StringUtil.PadLeftZero(effID, 5);
 	}
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

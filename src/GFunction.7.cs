@@ -547,6 +547,52 @@ public partial class GFunction
 		return text;
 	}
 
+	/// <summary>
+	/// An item's effect lines; effect 254 lists other skills by id in its parameters, as for skills.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static string[] GetItemEffectStr(ushort itemID)
+	{
+		TItem item = GFunction.GetItemData(itemID);
+		List<string> list = new List<string>();
+		if ((ushort)item.skillEffID == 254)
+		{
+			for (int i = 0; i < item.skillPar.Length && (ushort)item.skillPar[i] != 0; i++)
+			{
+				list.Add(GFunction.GetSkillEffectStr((ushort)item.skillPar[i]));
+			}
+		}
+		else if ((ushort)item.skillEffID != 0)
+		{
+			list.Add(GFunction.GetEffectParseStr((ushort)item.skillEffID, item.skillPar));
+		}
+		return list.ToArray();
+	}
+
+	/// <summary>
+	/// The effects of a reform, joined by the separator, with the given values in {0}, {1}, ...
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static string GetReformEffectStr(ushort reformID, string separator, params ushort[] praAy)
+	{
+		TReformData reformData = GFunction.GetReformData(reformID);
+		string text = string.Empty;
+		for (int i = 0; i < reformData.effGrp0.Length && reformData.effGrp0[i] != 0; i++)
+		{
+			if (text != string.Empty)
+			{
+				text += separator;
+			}
+			text += GFunction.GetEffectStr(reformData.effGrp0[i]);
+		}
+		object[] args = new object[praAy.Length];
+		for (int i = 0; i < praAy.Length; i++)
+		{
+			args[i] = praAy[i];
+		}
+		return string.Format(text, args);
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static string GetEffectParseStr(ushort effID, params ObscuredUShort[] praAy)
 	{

@@ -5,6 +5,28 @@ using System.Runtime.CompilerServices;
 public partial class GFunction
 {
 	/// <summary>
+	/// The reward of one cell, kept for its tap and long press handlers, which open its detail.
+	/// </summary>
+	private sealed class gl
+	{
+		public byte rewardKind;
+		public int rewardPra1;
+		public int rewardPra2;
+		public byte rarityVal;
+
+		public void cvv(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void cvw(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void cvx(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void cvy(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void cvz(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void cwa(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void cwb(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void cwc(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void cwd(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void cwe(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+	}
+
+	/// <summary>
 	/// Fills one reward cell from (kind, pra1, pra2, rarity). Each kind reads pra1 as its own id
 	/// (item, character, weapon, armour, gacha, event or exchange id) and pra2 as the amount. Every
 	/// optional child may be missing; kinds that write frameSprite without a null check need that

@@ -1,14 +1,10 @@
-using CommData;
-using GenericData;
-using ManagerNetwork;
-using ManagerSystem;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public partial class GFunction
 {
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static void SetReward(UnityEngine.GameObject gObj, NetData.TCommItemData rewardItem, bool isShowName = false, bool isStrCatNameNum = false, bool isOnClick = false, bool isOnLongClick = false, bool isShowNumOnSingleItem = false)
+    public static void SetReward(UnityEngine.GameObject gObj, TCommItemData rewardItem, bool isShowName = false, bool isStrCatNameNum = false, bool isOnClick = false, bool isOnLongClick = false, bool isShowNumOnSingleItem = false)
     {
         // Index 0 of itemPraAy is the reward id or sub-type and index 1 is the count, so the array
         // needs at least two entries or this throws.
@@ -16,7 +12,7 @@ public partial class GFunction
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static string GetRewardName(NetData.TCommItemData rewardItem, byte showKind = 0)
+    public static string GetRewardName(TCommItemData rewardItem, byte showKind = 0)
     {
         return GetRewardName(rewardItem.itemKind, rewardItem.itemPraAy[0], rewardItem.itemPraAy[1], showKind);
     }
@@ -175,7 +171,7 @@ public partial class GFunction
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static void SetExchangeItem(UnityEngine.GameObject gObj, NetData.TCommItemData rewardItem, string colorSymbol = "", bool isSeprate = false, bool isOnClick = false)
+    public static void SetExchangeItem(UnityEngine.GameObject gObj, TCommItemData rewardItem, string colorSymbol = "", bool isSeprate = false, bool isOnClick = false)
     {
         // Order matters: the frame is set first, then SetRewardAppearance hides or shows the
         // "Rare" object and the icon, and then the name and count label is filled.
@@ -249,8 +245,8 @@ public partial class GFunction
                 {
                     UIEventListener.Get(gObj).onClick = delegate (GameObject go)
                     {
-                        GameFunction.PlayUISoundByID(51000);
-                        GameFunction.CommLookInfo(rewardKind, rewardPra1);
+                        MonoSingleton<AudioSys>.Inst.PlaySound(51000);
+                        OpenRewardDetail(rewardKind, rewardPra1, 0);
                     };
                 }
                 // This call converts the id to ushort, so ids above 65535 wrap.

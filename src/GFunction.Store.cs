@@ -453,7 +453,7 @@ public partial class GFunction
 			return;
 		}
 		// The buy flow continues only after CheckAskProduct calls back.
-		CheckAskProduct(productType, () => OnBuyStoreProductChecked(productType, confirmMsg, callBack, cancelEvt));
+		CheckAskProduct(productType, () => ConfirmBuyProduct(productType, callBack, cancelEvt, confirmMsg));
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -465,11 +465,11 @@ public partial class GFunction
 		packetData.Push<ushort>((ushort)productType, false);
 		packetData.SendMsg(14, 13, false);
 		GData.mSODSocket.StartWaitServer(14, 13, packetData, null);
-		// The callback runs only after the server answers, through OnAskProductAnswered. Without a
-		// callback the request is sent and not followed up here.
+		// The callback runs only after the server answers. Without a callback the request is sent
+		// and not followed up here.
 		if (callBack != null)
 		{
-			CoroutineManager.StartCoroutineEx(WaitForServerResponse(() => OnAskProductAnswered(callBack)), false);
+			CoroutineManager.StartCoroutineEx(WaitForServerResponse(() => callBack()), false);
 		}
 	}
 }

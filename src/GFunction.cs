@@ -22,7 +22,7 @@ public partial class GFunction
 			return;
 		}
 		byte pktTypeId = 0;
-		if (GPlayerPrefs.HasLoginE758)
+		if (GPlayerPrefs.HasLoginBRIVEDEX)
 		{
 			pktTypeId = 1;
 		}

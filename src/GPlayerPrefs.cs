@@ -48,11 +48,18 @@ public class GPlayerPrefs
 
 	private const string SETTING_MAILSKIP = "SkipMail";
 
+	private const string CHECK_HOT_STAGE2_STR = "CheckHotStage2";
+
 	private const string SETTING_PUSHMSG = "PushMsg";
 
 	private const string PASSWORD_DES_KEY = "DESKEY__";
 
 	private const string PASSWORD_DES_IV = "DESIV___";
+
+	public static void DelCheckHotStage2()
+	{
+		PlayerPrefs.DeleteKey(CHECK_HOT_STAGE2_STR);
+	}
 
 	public static void SetBGMVol(float volVal)
 	{

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Security.Cryptography;
-using Config;
-using SelectRolePageNamespace;
 
 public class GUIUpdate
 {

@@ -34,6 +34,28 @@ public static class GameObjectUtil
 	}
 
 	[MethodImpl (MethodImplOptions.NoInlining)]
+	public static GameObject FindChildGameObjectByName(this GameObject parent, string name)
+	{
+		// The first part of a nested path ("A/B") is searched in all children; the rest is a path under it.
+		int slash = name.IndexOf('/');
+		string first = slash < 0 ? name : name.Substring(0, slash);
+		Transform[] childT = parent.GetComponentsInChildren<Transform>(true);
+		foreach( Transform _t in childT ){
+			if( _t.name == first ){
+				if( slash < 0 ){
+					return _t.gameObject;
+				}
+				Transform sub = _t.Find(name.Substring(slash + 1));
+				if( sub != null ){
+					return sub.gameObject;
+				}
+			}
+		}
+		Transform found = parent.transform.Find(name);
+		return found != null ? found.gameObject : null;
+	}
+
+	[MethodImpl (MethodImplOptions.NoInlining)]
 	public static void SetGobjActive(this GameObject gObj, Boolean isActive )
 	{
 		if (gObj != null) {

@@ -123,6 +123,18 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         return false;
     }
 
+    /// <summary>
+    /// The hit areas are those of the model this character drives, Live2D or Touch2D.
+    /// </summary>
+    public bool GetTouchIndex(Camera iCamera, float iXPos, float iYPos, out int oIdx)
+    {
+        if (this.mIsT2D)
+        {
+            return this.mT2DModel.GetTouchIndex(iCamera, iXPos, iYPos, out oIdx);
+        }
+        return this.mModel.GetTouchIndex(iCamera, iXPos, iYPos, out oIdx);
+    }
+
     public void OnStartSkinship()
     {
         this.SetSweetPointGenerateTimer();

@@ -660,7 +660,7 @@ public class MFCProtocol : MonoBehaviour
                     // the battle starts.
                     if (GMissionMgr.mIsTFLeader)
                     {
-                        GMissionMgr.UpdateMissionCond(EMissionCond.TFLeaderStageID, (uint)GData.mConnectStageID);
+                        GMissionMgr.UpdateMissionCond(EMissionCond.TFLeaderStageID, (uint)GData.mConnectStageID, 1u);
                     }
                     break;
                 }

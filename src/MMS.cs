@@ -52,6 +52,9 @@ public class MMS : MonoSingleton<MMS>
 		new Vector3(-770.0f, 10)
 	};
 	
+	/// <summary> Where the shared battle particles are found. </summary>
+	public const string E_PATH_DEFAULT = "particle/";
+
 	public static MecanimController mLoadedCtrl    = null;
 	public static RuntimeAnimatorController mRunTimeCtrl = null;
 	public static RuntimeAnimatorController mParentCtrl = null;
@@ -1231,4 +1234,19 @@ public class MMS : MonoSingleton<MMS>
 		
 		mParticleObjNameList.Clear();
 	}
+}
+
+/// <summary> Resource names built by the model system. </summary>
+public static class ResPath
+{
+	public static string GetController(string name)
+	{
+		return string.Format(GConst.CONTROLLER_NAME, name);
+	}
+}
+
+/// <summary> The animation node between a model's root and its character. </summary>
+public static class SKEL
+{
+	public const string NAME = "Skeleton";
 }

@@ -18,6 +18,11 @@ public class Main : MonoBehaviour
 	private DateTime mPauseDateTime;
 	private bool	mIsDoEnterGame 	= false;
 
+	public static bool IsInst()
+	{
+		return mInst != null;
+	}
+
 	// Use this for initialization
 	void Start ()
 	{
@@ -926,7 +931,7 @@ public class Main : MonoBehaviour
 	/// </summary>
 	public void ChkE758Login()
 	{
-		if (GPlayerPrefs.IsCanIngeritE758)
+		if (GPlayerPrefs.IsCanIngeritBRIVEDEX)
 		{
 			MonoSingleton<UI_NoviceTeachingFinish>.Inst.OpenNoviceTeachingFinish(OpenLogin);
 		}

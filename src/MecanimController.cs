@@ -519,6 +519,7 @@ public partial class MecanimController : WorldObject2D
 		mWorldTransform = modInfo.mWorldTransform;
 		
 		mBody 			= bodyObj; 
+		rootObj			= gameObject;
 		mCharID 		= modInfo.CharID;
 		mModelName 		= modInfo.ModelName;
 		mBody.name		= mModelName;
@@ -2117,6 +2118,110 @@ public partial class MecanimController : WorldObject2D
 		}
 	}
 
+	public GameObject rootObj;			// the model root (this controller's object)
+	public TCoroutineCall delayCall;	// the call waiting for the current animation to end
+
+	private void SetWeaponL(int modelID) {
+		SetWeapon(ref mWeaponObjL, mWeaponAnchorL, modelID);
+	}
+
+	private void SetWeaponR(int modelID) {
+		SetWeapon(ref mWeaponObjR, mWeaponAnchorR, modelID);
+	}
+
+	/// <summary>
+	/// Replaces the weapon model held at anchor with a copy of the loaded one (MMS.SetWeapon).
+	/// </summary>
+	private void SetWeapon(ref GameObject weaponObj, GameObject anchor, int modelID) {
+		if (weaponObj) GameObject.Destroy(weaponObj);
+		weaponObj = null;
+		if (anchor == null) return;
+
+		MonoSingleton<MMS>.Inst.SetWeapon(ref weaponObj, modelID);
+		if (weaponObj == null) return;
+
+		weaponObj.transform.parent = anchor.transform;
+		weaponObj.transform.localPosition = Vector3.zero;
+		weaponObj.transform.localRotation = Quaternion.identity;
+		weaponObj.transform.localScale = Vector3.one;
+		weaponObj.layer = anchor.layer;
+	}
+
+	/// <summary>
+	/// Moves the widgets of one weapon (WEAPON_INDEX) by depth over their own depth; 0 puts them back.
+	/// </summary>
+	public void SetWeaponDepth(int weaponIdx, int depth) {
+		GameObject weaponObj = (weaponIdx == WEAPON_INDEX.LEFT) ? mWeaponObjL : mWeaponObjR;
+		int lastDepth = (weaponIdx == WEAPON_INDEX.LEFT) ? mWeaponDepthL : mWeaponDepthR;
+		if (weaponObj != null) {
+			foreach (UIWidget widget in weaponObj.GetComponentsInChildren<UIWidget>(true)) {
+				widget.depth += depth - lastDepth;
+			}
+		}
+		if (weaponIdx == WEAPON_INDEX.LEFT) mWeaponDepthL = depth;
+		else mWeaponDepthR = depth;
+	}
+
+	/// <summary>
+	/// Plays the animation named by aniName (an ESkillAnimation name); false when the model has none.
+	/// Play always plays an animation once, so isOnce only documents the caller's intent.
+	/// </summary>
+	public bool Play(FName aniName, bool isOnce) {
+		ESkillAnimation animationType;
+		if (!System.Enum.TryParse(aniName.name, out animationType) || !IsSkillAnimationDataAvailible(animationType)) {
+			return false;
+		}
+		Play(animationType);
+		return mCurrentPlaySkill == animationType;
+	}
+
+	public bool CheckAnimationName(string aniName) {
+		return mCurrentPlaySkill.ToString() == aniName;
+	}
+
+	/// <summary>
+	/// Goes on from the ready pose to the next attack animation of the chain.
+	/// </summary>
+	public void Turn2Skill() {
+		ESkillAnimation next = GetNextAtkType();
+		if (next != ESkillAnimation.None) {
+			Play(next);
+		}
+	}
+
+	/// <summary>
+	/// Ends a flight at once: the character falls from where it is (see flyEnd).
+	/// </summary>
+	public void SetFlyEnd() {
+		if (!isOnFly) return;
+		if (mFlyTween != null) {
+			mFlyTween.Kill();
+			mFlyTween = null;
+		}
+		flyEnd();
+	}
+
+	/// <summary>
+	/// Shows another player's hit on this model: the HP change (white damage, green heal) and the
+	/// status the hit gave.
+	/// </summary>
+	public void effectDamageAndStatus(uint playerID, int hpChange, ushort buffID) {
+		if (hpChange != 0) {
+			MonoSingleton<UI_Battle>.Inst.UIport_DamageNumber_Control(mStandIdx, (hpChange < 0) ? 1 : 2, Mathf.Abs(hpChange), 0);
+		}
+		ShowStatusEffect(buffID, true);
+	}
+
+	/// <summary>
+	/// How far the skill object now playing has come, from 0 to 1; 1 when none plays.
+	/// </summary>
+	public float skillProgress {
+		get {
+			if (mSkillObject == null || mSkillObject.PredictTime <= 0f) return 1f;
+			return Mathf.Clamp01(mSkillObject.currentTimer / mSkillObject.PredictTime);
+		}
+	}
+
 	private enum LogLevel : int{
 		AlwaysLog = 1,
 		DebugLog = 2,
@@ -2127,5 +2232,97 @@ public partial class MecanimController : WorldObject2D
 		// nor DebugLog (2) reaches the console.
 		if ( (byte)level <= DEBUG_LEVEL)
 			Debug.Log("[MecanimController] " + base.name + " : " + StandPosIdx + " " + msg);
+	}
+}
+
+/// <summary> The two weapon slots of SetWeaponDepth. </summary>
+public static class WEAPON_INDEX
+{
+	public const int LEFT = 0;
+	public const int RIGHT = 1;
+}
+
+/// <summary> An animation name (an ESkillAnimation name), as BattleConst.ANI_DEAD. </summary>
+public struct FName
+{
+	public string name;
+
+	public FName(string name)
+	{
+		this.name = name;
+	}
+}
+
+/// <summary>
+/// A call made once the owner's current animation is over, order frames later, so calls made in
+/// one loop run in that loop's order. The call may pause the target through IsPause.
+/// </summary>
+public class TCoroutineCall
+{
+	private MecanimController mTarget;
+	private bool mIsPause;
+
+	public TCoroutineCall(MecanimController owner, Func<MecanimController> getTarget, int order, Action<TCoroutineCall> call)
+	{
+		mTarget = getTarget();
+		CoroutineManager.StartCoroutineEx(Run(owner, order, call), false);
+	}
+
+	public bool IsPause
+	{
+		get { return mIsPause; }
+		set
+		{
+			mIsPause = value;
+			if (mTarget == null) return;
+			if (value) mTarget.Pause(true);
+			else mTarget.PauseOff(true);
+		}
+	}
+
+	private System.Collections.IEnumerator Run(MecanimController owner, int order, Action<TCoroutineCall> call)
+	{
+		do
+		{
+			yield return null;
+		}
+		while (owner != null && owner.IsPlaying());
+
+		for (int i = 0; i < order; i++)
+			yield return null;
+
+		// A newer call on the same owner replaces this one.
+		if (owner != null && owner.delayCall == this && call != null)
+			call(this);
+	}
+}
+
+/// <summary> Child names of the character prefabs and the effects MecanimController uses. </summary>
+public static class csString
+{
+	public static class UI
+	{
+		public const string strMSG_MECA_CONTRA_HP_DATA = "HpData";
+		public const string strMECA_CON_SHADOW_ART = "ShadowArt";
+		public const string strMECA_CON_SHADOW_CODE = "ShadowCode";
+		public const string strMSG_MECA_CON_HIT_POS = "HitPos";
+		public const string strMSG_MECA_CON_FRONT_POS = "FrontPos";
+		public const string strMSG_MECA_CONTRA_STATUS_TRANSFORM = "StatusTransform";
+		public const string strMSG_LOCSKIN_WEAPON_ANCHOR = "WeaponAnchor{0}";
+		public const string strMSG_LOCSKIN_HAND_ANCHOR = "HandAnchor{0}";
+		public const string strMSG_LOCSKIN_TOP = "Top";
+		public const string strMSG_MECA_CON_EYES_NAME = "Eyes";
+		public const string strMSG_MECA_CON_MOUTH_NAME = "Mouth";
+		public const string strMSG_MECA_CON_PET = "Pet";
+		public const string EMPTY_GAME_OBJECT_NAME = "Empty";
+		public const string strSYSTEM_STRING_DOT_NAME = "eye_";
+		public const string strSYSTEM_STRING_DOT_MOUTH = "mouth_";
+		public const string strFLY_START = BattleConst.EFFECT_FLY;
+		public const string strBIND_COMMON = BattleConst.EFFECT_FREEZE;
+		public const string strBLEED_COMMON = BattleConst.EFFECT_BURN;
+		public const string strDEEPBLEED_COMMON = BattleConst.EFFECT_WEAKEN;
+		public const string strPOISION_COMMON = BattleConst.EFFECT_CONTROL;
+		public const string strWITHER_COMMON = BattleConst.EFFECT_FRIGHTEN;
+		public const string strDUST_COMMON = BattleConst.EFFECT_PARALYSE;
 	}
 }

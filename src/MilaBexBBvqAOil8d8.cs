@@ -22,6 +22,10 @@ public class TStageData
 
     public TStageStepData[] stageStepDataAy; //步数控制的数据，目前主要是给赏金试炼用的
 
+    public TStageData(bool boolFlag)
+    {
+        Clear();
+    }
 
     /// <summary>
     /// Resets every field to zero and replaces the arrays with new empty ones. The Add and Del

@@ -23,6 +23,16 @@ public static class NGUIUtil
 		}
 	}
 
+	/// <summary>
+	/// Destroys every screen: each one is parented under the UI camera by InitUIGameObject.
+	/// </summary>
+	public static void ClearAllUI() {
+		Transform camTrans = CameraFor2DUI.transform;
+		for (int i = camTrans.childCount - 1; i >= 0; i--) {
+			Object.Destroy(camTrans.GetChild(i).gameObject);
+		}
+	}
+
 	public static Camera CameraFor2DUI {
 		get  
 		{

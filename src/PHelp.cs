@@ -1,8 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using OnePiece;
-using ClientCommon;
-using PathologicalGames;
 using DG.Tweening;
 
 #region 访问器

@@ -29,6 +29,11 @@ public class PacketData
 	/// Socket
 	/// Socket连接
 	private SODSocket mSocket;
+	/// isMFC: sent on the MFC socket, else on the game socket
+	public PacketData(bool isMFC = false)
+	{
+		mSocket = isMFC ? GData.mMFCSocket : GData.mSODSocket;
+	}
 	/// Data Array
 	/// 数据数组（字节流）
 	public byte[] Data
@@ -1304,7 +1309,7 @@ public class PacketData
 			// passError lets a caller report a failed send in the log without marking the socket
 			// as failed.
 			if (passError == false)
-				mSocket.ConnectError = (byte)SODSocket.SocketError.socketSendDataError;
+				mSocket.ConnectError = (byte)EConnectError.SendMsgError;
 			DLog.LogError(null, "Send fail ==> Main[" + mainKind  + "], Sub[" + subKind);
 		}
 	}

@@ -17,8 +17,8 @@ public class RMS : MonoSingleton<RMS> {
     private bool mIsUseWWWCache = false;
     private bool mIsUseObjCache = false;
     private bool mIsAbLoading = false;
-    private RMSData RD = null;
-    private Dictionary<string, ObjCache> mObjectCacheDic = null;
+    private RMSData RD = new RMSData();
+    private Dictionary<string, ObjCache> mObjectCacheDic = new Dictionary<string, ObjCache>();
     private ObjCache mNullObjCache;
 
     public bool IsAbLoading {

@@ -148,8 +148,8 @@ public partial class RMSDownLoad {
 
     //個別指定のダウンロード
     static IEnumerator DownloadFile(string filePath, long fileVer = 0, string fileMD5 = "") {
-        // Only files whose extension equals mExt are inflated before the MD5 check and the write.
-        mIsDecompress = Path.GetExtension(filePath).Equals(mExt);
+        // Only .pkg files (PACKAGE_DATA_EXT) are inflated before the MD5 check and the write.
+        mIsDecompress = Path.GetExtension(filePath).Equals(RMSGlobal.PACKAGE_DATA_EXT);
         mDownloadOk = false;
         mChkMD5 = fileMD5;
         mIsPNG = false;
@@ -214,7 +214,7 @@ public partial class RMSDownLoad {
                                 count = rd.ReadInt32();
                                 dlFileName = rd.ReadString();
                                 byte[] entryBytes = rd.ReadBytes(count);
-                                string entryPath = mNowDownloadPath+"/"+dlFileName+mExt;
+                                string entryPath = mNowDownloadPath+"/"+dlFileName+RMSGlobal.PACKAGE_DATA_EXT;
                                 // Entry names come from the downloaded data. An entry whose full
                                 // path resolves outside the pack folder, for example through "..",
                                 // is logged and skipped instead of written.
@@ -282,7 +282,7 @@ public partial class RMSDownLoad {
         WWW mWWW;
         //軽量DLリストは未取得の場合のみ
         if(mDownloadLightDic.Count <= 0) {
-            dlURL = RMSGlobal.GetDataServerUrl(RMSGlobal.FILE_DLLIGHTLIST_NAME, 0);
+            dlURL = RMSGlobal.GetDataServerUrl(RMSGlobal.LIGHT_DATA_FILE_LIST, 0);
             mWWW = new WWW(dlURL);
             yield return mWWW;
             if(mWWW==null || mWWW.error!=null) {
@@ -299,7 +299,7 @@ public partial class RMSDownLoad {
             mWWW = null;
         }
         //最新のデータリスト
-        dlURL = RMSGlobal.GetDataServerUrl(RMSGlobal.FILE_DLSTARTUPLIST_NAME, 0);
+        dlURL = RMSGlobal.GetDataServerUrl(RMSGlobal.ASSET_DATA_FILE_LIST, 0);
         mWWW = new WWW(dlURL);
         yield return mWWW;
         string latestList = string.Empty;
@@ -316,7 +316,7 @@ public partial class RMSDownLoad {
         mWWW.Dispose();
         mWWW = null;
         //前回のそれ
-        dlURL = RMSGlobal.GetDataUrl(RMSGlobal.FILE_DLSTARTUPLIST_NAME);
+        dlURL = RMSGlobal.GetDataUrl(RMSGlobal.ASSET_DATA_FILE_LIST);
         mWWW = new WWW(dlURL);
         yield return mWWW;
         string localList = string.Empty;
@@ -413,7 +413,7 @@ public partial class RMSDownLoad {
     /// <returns></returns>
 	public static IEnumerator DownloadResMagData() {
         StringUtil.CheckDirectory(RMSGlobal.GetDLFileSavePath(string.Empty));
-        yield return DownloadFile(RMSGlobal.FILE_LOCAL_PATH_MAGDATA, 0, string.Empty);
+        yield return DownloadFile(RMSGlobal.RESMAGDATA_FILE, 0, string.Empty);
         //書き込みスレッドの終了待ち
         while(mNowDownloadPath != string.Empty) yield return null;
         if(!mDownloadOk) yield break;
@@ -464,7 +464,7 @@ public partial class RMSDownLoad {
         }
         // An empty dictionary never overwrites the saved list on disk.
         if(saveLocalData!=string.Empty) {
-            string localPath = RMSGlobal.GetDLFileSavePath(RMSGlobal.FILE_DLSTARTUPLIST_NAME);
+            string localPath = RMSGlobal.GetDLFileSavePath(RMSGlobal.ASSET_DATA_FILE_LIST);
             File.WriteAllText(localPath, saveLocalData);
             saveLocalData=string.Empty;
         } else {

@@ -28,6 +28,11 @@ public static class RMSGlobal
 	public const string SAVE_BUNDLEDATA_PATH = "BuildData/txt/";
 	public const string SAVE_UNCOMPRESS_BUNDLE_PATH = "StreamingAssets/data/";
 	public static string DATA_SERVER_URL;
+	// Per-server prefix of local save files, like the per-server prefs: empty for server 1
+	public static string SVR_PK
+	{
+		get { return (GPlayerPrefs.GSNo != 1) ? GPlayerPrefs.GSNo.ToString() : string.Empty; }
+	}
 	public static readonly string[] FIRSTPACK_ABNAME_AY;
 	public static readonly string[] BASIC_ABNAME_AY;
 

@@ -1,12 +1,32 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using P31;
 using UnityEngine;
 
 public class RMSPreLoadMgr
 {
 	public static Dictionary<string, UnityEngine.Object> mCacheObjDic = new Dictionary<string, UnityEngine.Object>();
+	static List<string> mPreLoadList = new List<string>();
+	/// <summary>
+	/// Queues a resource for StartPreLoad: resName when given, else the path names the resource.
+	/// </summary>
+	public static void AddLoadImg(string resPath, bool isPreLoad, bool isCache, string resName = "")
+	{
+		string loadName = (resName != string.Empty) ? resName : resPath;
+		if (!RMSPreLoadMgr.mPreLoadList.Contains(loadName))
+		{
+			RMSPreLoadMgr.mPreLoadList.Add(loadName);
+		}
+	}
+	public static IEnumerator StartPreLoad()
+	{
+		while (RMSPreLoadMgr.mPreLoadList.Count > 0)
+		{
+			string resName = RMSPreLoadMgr.mPreLoadList[0];
+			RMSPreLoadMgr.mPreLoadList.RemoveAt(0);
+			yield return RMSPreLoadMgr.PreLoadObj(resName);
+		}
+	}
 	/// <summary>
 	/// The key is checked again after the load because another preload of the same name may have
 	/// finished meanwhile, and Add would throw on a duplicate.

@@ -135,7 +135,7 @@ public class RMSData
 
         if (GDefine._LoadType == EDataLoadType.StreamingAssets)
         {
-            loadpath = Application.streamingAssetsPath + "/" + RepoManage.RepoConfigName + ".conf";
+            loadpath = Application.streamingAssetsPath + "/" + RMSGlobal.RESMAGDATA_FILE + ".conf";
             // A path containing "://" cannot be read with File, as on platforms where
             // StreamingAssets sits inside a packaged archive, so it is fetched through WWW
             // instead.
@@ -174,7 +174,7 @@ public class RMSData
         }
         else if (GDefine._LoadType == EDataLoadType.Asset)
         {
-            loadpath = RMSGlobal.GetDataPath(RepoManage.RepoConfigName);
+            loadpath = RMSGlobal.GetDataPath(RMSGlobal.RESMAGDATA_FILE);
             if (loadpath.Contains("://"))
             {
                 WWW assetWww = new WWW(loadpath);
@@ -210,7 +210,7 @@ public class RMSData
         {
             // This branch covers every load type other than StreamingAssets and Asset. The server
             // URL is built with 0 as its second argument.
-            string url = RMSGlobal.GetDataServerUrl(RepoManage.RepoConfigName, (long)0);
+            string url = RMSGlobal.GetDataServerUrl(RMSGlobal.RESMAGDATA_FILE, (long)0);
             WWW serverWww = new WWW(url);
             yield return serverWww;
             if (serverWww != null)

@@ -17,6 +17,10 @@ public class BlockItem{
     public Com_MapCmp   mapCmp;
     public string       mobKey;
     public bool         isVisible;
+
+	public BlockItem(bool boolFlag){
+		mobKey = string.Empty;
+	}
 }
 
 #region 戰鬥用
@@ -52,6 +56,10 @@ public class TCharAniData{
     public ushort       modelID;
     public byte         motionNum;
     public TMotionData[] motionDataAy;
+
+	public TCharAniData(bool boolFlag){
+		Clear();
+	}
 
 	/// <summary>初始化</summary>
 	public void Clear(){

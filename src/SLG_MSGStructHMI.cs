@@ -23,6 +23,8 @@ public struct TCharBattleInfo
 	public ObscuredBool isOnSpecialSkill;              // 특수기 시청 여부
 	public ObscuredBool isOnDown;	                   // 다운 여부
     public ObscuredBool isChangeModel;                 // 3Echo 교체 모델 변경
+    public ObscuredBool isAuto;                        // the AI picks the next action
+    public ObscuredByte remainRebirth;                 // rebirths left before the unit stays down
 
     public ObscuredBool[] isFirstHit;                  // 맞은 콤보 검증에 사용
 	public float countTime;				               // 카운팅 시간
@@ -55,6 +57,8 @@ public struct TCharBattleInfo
 		hasAttack = false;
         hasSetCD = false;
         isChangeModel = false;
+        isAuto = false;
+        remainRebirth = 0;
         // Counting starts at -1 rather than 0, so a timer that has not started can be told apart
         // from one just begun.
         countTime = -1.0f;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Common.Constants;
-using DataTable;
 using UnityEngine;
 
 public partial class SODProtocol : MonoBehaviour
@@ -256,7 +254,7 @@ public partial class SODProtocol : MonoBehaviour
         if (UISingleton<UI_Store>.ExistAndVisible)
             MonoSingleton<UI_Store>.Inst.AskBonus();
 
-        MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(15029, hwr);
+        MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(15029, CloseLvPay);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -288,7 +286,7 @@ public partial class SODProtocol : MonoBehaviour
         }
 
         UI_RotaryTable.SetState(result, result2, result3, list);
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Ch36_3, hws, hwt, string.Empty, true, 1);
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Ch36_3, ShowTurnTable, DestroyTurnTable, string.Empty, true, 1);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

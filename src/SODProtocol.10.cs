@@ -1,6 +1,5 @@
 #define DEBUG_LEVEL_WARN
 using CodeStage.AntiCheat.ObscuredTypes;
-using DBDefine;
 using UnityEngine;
 
 
@@ -243,7 +242,7 @@ public partial class SODProtocol : MonoBehaviour
 
 			UI_CharacterInfomation.ResetPageState();
 			UI_CharacterInfomation.SetData(wpID, wpLv, eleType, FriendWeaponData, FriendArmorData[0], FriendArmorData[1], FriendArmorData[2], FriendArmorData[3], FriendArmorData[4], playerName);
-			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.CharInfo, hwu, hwv, string.Empty, true, 1);
+			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.CharInfo, ShowCharInfo, DestroyCharInfo, string.Empty, true, 1);
 		}
 	}
 

@@ -174,7 +174,7 @@ public partial class SODProtocol : MonoBehaviour
 			// replies reuse the same delegate.
 			if (SODProtocol.hvs == null)
 			{
-				SODProtocol.hvs = new UI_MsgBox.MsgBoxEvt(hww);
+				SODProtocol.hvs = new UI_MsgBox.MsgBoxEvt(UpdateExploreList);
 			}
 			inst.ShowOneBtnMsg(50098, SODProtocol.hvs, new int[0]);
 			break;
@@ -184,7 +184,7 @@ public partial class SODProtocol : MonoBehaviour
 			UI_MsgBox inst2 = MonoSingleton<UI_MsgBox>.Inst;
 			if (SODProtocol.hvt == null)
 			{
-				SODProtocol.hvt = new UI_MsgBox.MsgBoxEvt(hwx);
+				SODProtocol.hvt = new UI_MsgBox.MsgBoxEvt(ChangeVoId);
 			}
 			inst2.ShowOneBtnMsg(50099, SODProtocol.hvt, new int[0]);
 			break;
@@ -211,12 +211,12 @@ public partial class SODProtocol : MonoBehaviour
 			// Both page callbacks are created lazily and cached, as in the stage handler.
 			if (SODProtocol.hvu == null)
 			{
-				SODProtocol.hvu = new Action(hwy);
+				SODProtocol.hvu = new Action(InitFrontier);
 			}
 			Action lvCheck = SODProtocol.hvu;
 			if (SODProtocol.hvv == null)
 			{
-				SODProtocol.hvv = new Action(hwz);
+				SODProtocol.hvv = new Action(DestroyFrontier);
 			}
 			mainBottom.openLvAPage(EPage.Frontier, lvCheck, SODProtocol.hvv, GFunction.GetCommStr(50186), true, 1);
 		}

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
-using com.kr.restkit.lib;
 using UnityEngine;
-using KRUTIL;
 #pragma warning disable 618
 
 public partial class SODProtocol : MonoBehaviour
@@ -203,7 +201,7 @@ public partial class SODProtocol : MonoBehaviour
     ushort usDefenceId = aMsg.Get<ushort>();
     uint ui_BossResTime = aMsg.Get<uint>();
 
-    MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.DefenceMission, () => OpenDefenceMissionPage(usDefenceId, ui_BossResTime), CloseDefenceMissionPage, string.Empty, true, 1);
+    MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.DefenceMission, () => DefenceMainBeenElected(usDefenceId, ui_BossResTime), DestroyDefence, string.Empty, true, 1);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,10 +1,8 @@
 #if UNITY_WEBPLAYER ||UNITY_WEBGL ||UNITY_ANDROID ||UNITY_IOS
 #define USE_NATIVE_SOCKET
 #endif
-using HLib.Stream;
 using System.Collections.Generic;
 using UnityEngine;
-using HLib;
 
 public struct TCommands
 {
@@ -25,6 +23,33 @@ public struct TCommands
 
 public partial class SODProtocol : MonoBehaviour {
 
+    // Message box and page callbacks, built once by the handlers
+    private static UI_MsgBox.MsgBoxEvt hva, hvb, hvc, hvd, hvh, hvi, hvj, hvk, hvs, hvt;
+    private static System.Action hvu, hvv;
+
+    // The card of a 5/36 reply, for its message box
+    private sealed class wa
+    {
+        public int cardidx;
+        public void hxf(params int[] param) { InfirmaryFinished(cardidx, param); }
+    }
+
+    // The requesting player of a 15/4 reply, for its message boxes
+    private sealed class wd
+    {
+        public uint playerid;
+        public void hxp(params int[] param) { FriendReceveCombine(playerid); }
+        public void hxq(params int[] param) { FriendCombineReveive(playerid); }
+    }
+
+    private static void RefreshInvite(int[] p)
+    {
+        if (UISingleton<UI_Invite>.ExistAndVisible) MonoSingleton<UI_Invite>.Inst.UpdateInviteUI();
+    }
+    private static void RecordInfirmaryTime(int[] p)
+    {
+        UI_Infirmary.SetInfirmaryTime();
+    }
     private static void ResuzeEP(int[] p)
     {
         UI_MainBottom.Inst.closeLvAPage(1);

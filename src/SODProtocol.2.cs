@@ -3,7 +3,14 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using DG.Tweening;
 
-using Data;
+// How many pages the back button closes on a page opened by the server
+public static class SwitchOffUI
+{
+	public static class eTYPE
+	{
+		public const int FORCED = 1;
+	}
+}
 
 public partial class SODProtocol : MonoBehaviour
 {
@@ -62,7 +69,7 @@ public partial class SODProtocol : MonoBehaviour
 			return;
 		}
 
-		MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.eInvite, hwa, hwb, string.Empty, true, SwitchOffUI.eTYPE.FORCED);
+		MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.eInvite, () => MonoSingleton<UI_Invite>.Inst.OpenInvite(), () => MonoSingleton<UI_Invite>.Inst.CloseInvite(), string.Empty, true, SwitchOffUI.eTYPE.FORCED);
     }
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void NetMsg_002_007(PacketData aMsg)
@@ -100,10 +107,10 @@ public partial class SODProtocol : MonoBehaviour
 	{
         byte subType = aMsg.Get<byte>();
         if (subType == 0) {
-            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50095, new UI_MsgBox.MsgBoxEvt(hwc), new int[0]);
+            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50095, new UI_MsgBox.MsgBoxEvt(RefreshInvite), new int[0]);
         }
         else if (subType == 1) {
-            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50097, hwd, new int[0]);
+            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50097, RefreshInvite, new int[0]);
         }
         else if (subType == 7) {
             MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50094, null, new int[0]);

@@ -119,7 +119,7 @@ public partial class SODProtocol : MonoBehaviour
                         int code = isLeader ? 50130 : 50210;
                         // The message box callback is created once and reused on later removals.
                         if (hva == null)
-                            hva = new UI_MsgBox.MsgBoxEvt(hwe);
+                            hva = new UI_MsgBox.MsgBoxEvt(p => ShowHomepage());
                         MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(code, hva, new int[0]);
                     }
                 }

@@ -311,7 +311,7 @@ public partial class SODProtocol : MonoBehaviour
 			// one instance.
 			if (hvb == null)
 			{
-				hvb = new UI_MsgBox.MsgBoxEvt(hwf);
+				hvb = new UI_MsgBox.MsgBoxEvt(RecordInfirmaryTime);
 			}
 			inst.ShowOneBtnMsg(message, hvb);
 			break;

@@ -163,7 +163,7 @@ public partial class SODProtocol : MonoBehaviour
 			string text2 = string.Format(GFunction.GetCommStr(50064), text);
 			if (SODProtocol.hvc == null)
 			{
-				SODProtocol.hvc = new UI_MsgBox.MsgBoxEvt(hwg);
+				SODProtocol.hvc = new UI_MsgBox.MsgBoxEvt(RecordInfirmaryTime);
 			}
 			inst.ShowOneBtnMsg(text2, SODProtocol.hvc, new int[0]);
 		}
@@ -173,7 +173,7 @@ public partial class SODProtocol : MonoBehaviour
 			string text3 = string.Format(GFunction.GetCommStr(50065), b);
 			if (SODProtocol.hvd == null)
 			{
-				SODProtocol.hvd = new UI_MsgBox.MsgBoxEvt(hwh);
+				SODProtocol.hvd = new UI_MsgBox.MsgBoxEvt(RecordInfirmaryTime);
 			}
 			inst2.ShowOneBtnMsg(text3, SODProtocol.hvd, new int[0]);
 		}

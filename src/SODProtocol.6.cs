@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Security;
 using System;
-using UnityEngine.SceneManagement;
 
 public partial class SODProtocol : MonoBehaviour
 {
@@ -468,7 +467,7 @@ public partial class SODProtocol : MonoBehaviour
 		}
 		else
 		{
-			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50043), new UI_MsgBox.MsgBoxEvt(delegate() { }));
+			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50043), new UI_MsgBox.MsgBoxEvt(delegate { }));
 		}
 	}
 }

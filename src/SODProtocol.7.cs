@@ -139,7 +139,7 @@ public partial class SODProtocol : MonoBehaviour
             // replies.
             if (hvh == null)
             {
-                hvh = new UI_MsgBox.MsgBoxEvt(hwl);
+                hvh = new UI_MsgBox.MsgBoxEvt(ResuzeEP);
             }
             MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50045, hvh, new int[0]);
         }
@@ -155,7 +155,7 @@ public partial class SODProtocol : MonoBehaviour
             GData.mNowSearchTime = -1.0;
             if (hvi == null)
             {
-                hvi = new UI_MsgBox.MsgBoxEvt(hwm);
+                hvi = new UI_MsgBox.MsgBoxEvt(ResuzeEP);
             }
             MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50046, hvi, new int[0]);
         }
@@ -224,7 +224,7 @@ public partial class SODProtocol : MonoBehaviour
         {
             if (hvj == null)
             {
-                hvj = new UI_MsgBox.MsgBoxEvt(hwn);
+                hvj = new UI_MsgBox.MsgBoxEvt(delegate { });
             }
             MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50043), hvj, new int[0]);
             return;
@@ -250,7 +250,7 @@ public partial class SODProtocol : MonoBehaviour
         {
             if (hvk == null)
             {
-                hvk = new UI_MsgBox.MsgBoxEvt(hwo);
+                hvk = new UI_MsgBox.MsgBoxEvt(ReceiveSpecialApproach);
             }
             MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50034), reward), hvk, new int[0]);
         }

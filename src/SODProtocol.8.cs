@@ -65,7 +65,7 @@ public partial class SODProtocol : MonoBehaviour
         }
         else
         {
-            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg( GFunction.GetCommStr( 50043 ), OnNoFightReportMsgBoxOk );
+            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg( GFunction.GetCommStr( 50043 ), RobOutterChest );
         }
 
         return;
@@ -95,7 +95,7 @@ public partial class SODProtocol : MonoBehaviour
 
                     break;
                 case 2:
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg( GFunction.GetCommStr( 90018 ), OnExchangeItemFailMsgBoxOk );
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg( GFunction.GetCommStr( 90018 ), GetFightRobChest );
 
                     break;
             }

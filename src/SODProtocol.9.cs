@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Live2D;
-using P31RestKit.Protocol;
 using UnityEngine;
 
 public partial class SODProtocol : MonoBehaviour
@@ -111,7 +109,7 @@ public partial class SODProtocol : MonoBehaviour
 				MonoSingleton<UI_Mail>.Inst.RefreshData();
 				return;
 			}
-			MonoSingleton<UI_Mail>.Inst.OnSendDeleteMailProtocolResult();
+			MonoSingleton<UI_Mail>.Inst.OnSendDeleteSelectedMailProtocolResult();
 		}
 		else
 		{
@@ -217,7 +215,7 @@ public partial class SODProtocol : MonoBehaviour
 				List<TCharacterData> list = new List<TCharacterData>();
 				for (int i = 0; i < cardCount; i++)
 				{
-					TCharacterData item = GFunction.SocketGet_CharacterCard(aMsg);
+					TCharacterData item = GFunction.SocketGet_CharacterCard(aMsg, 0, 0);
 					list.Add(item);
 				}
 				byte itemFlag = aMsg.Get<byte>();

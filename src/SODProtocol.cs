@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cross;
 
 public partial class SODProtocol : MonoBehaviour
 {
@@ -22,6 +21,9 @@ public partial class SODProtocol : MonoBehaviour
                 //是否開啟NetMsg_008_002寶箱回收效果
                 GData.mPlayerLoginInfo.treasureOpen = aMsg.Get<byte>() != 1;
                 GPlayerPrefs.GSIp = GData.mSODSocket.ConnectIp;
+                // The MFC login (MFCProtocol 1/1) sends the player ID received here
+                if (GData.mMFCSocket.Connected == false)
+                    GData.mMFCSocket.SocketConnect(GDefine.MFC_SERVER_IP, GDefine.MFC_SERVER_PORT);
                 break;
             case 2:
                 aMsg.Get<uint>();
@@ -43,11 +45,11 @@ public partial class SODProtocol : MonoBehaviour
                 if (!MonoSingleton<UI_Login>.IsExist)
                     break;
 
-                if (GPlayerPrefs.HasLoginE758)
+                if (GPlayerPrefs.HasLoginBRIVEDEX)
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(151, (idx, para) =>
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(151, para =>
                     {
-                        GFunction.ExitGame();
+                        Main.mInst.QuitGame();
                     });
                     break;
                 }
@@ -141,6 +143,8 @@ public partial class SODProtocol : MonoBehaviour
                 break;
             case 1:
                 AppsFlyerUtil.SentCharacterCreateSuccessEvent();
+                // The character is created: the tutorial goes on from step 101.
+                UI_NoviceTeaching.CheckNovice(-1, 101);
                 break;
             default:
                 break;

@@ -27,6 +27,18 @@ public class SODSocket : MonoBehaviour
     public const byte COMMAND_HEADER_BYTE2  = 144;
     public const int HEADER_SIZE = 6;
 
+    // Money event kinds (main 6), answered by NetMsg_006_011 and NetMsg_006_012
+    public static class MID
+    {
+        public const byte EVENT = 6;
+    }
+
+    public static class Event
+    {
+        public const byte SEND_EVT_OPEN_MONEY   = 11;
+        public const byte RECV_EVT_GET_REWARD   = 12;
+    }
+
     private bool mNowIsLogin  = false;
     private bool mIsReLogin   = false;
     private bool mIsConnecting = false;
@@ -151,6 +163,9 @@ public class SODSocket : MonoBehaviour
 
     void Awake()
     {
+        mRecBuffer = new PacketData();
+        mCommands = new TCommands(MAX_REC_BUFFER, MAX_CMDS);
+
         if (gameObject.name == SOD_SOCKET_NAME)
         {
             mCommandReceiver = gameObject.AddComponent<SODProtocol>();
@@ -360,8 +375,8 @@ public class SODSocket : MonoBehaviour
                 EndWaitServer(mCommands.Cmds[i].MsgNo, mCommands.Cmds[i].SubNo);
 
                 // Handlers are looked up by method name, for example main 3, sub 7 calls
-                // "MsgNo_3_SubNo_7" on the protocol component with the data packet.
-                mCommandReceiver.SendMessage(string.Format("MsgNo_{0}_SubNo_{1}", mCommands.Cmds[i].MsgNo, mCommands.Cmds[i].SubNo), mCommands.Cmds[i].Value);
+                // "NetMsg_003_007" on the protocol component with the data packet.
+                mCommandReceiver.SendMessage(string.Format("NetMsg_{0:D3}_{1:D3}", mCommands.Cmds[i].MsgNo, mCommands.Cmds[i].SubNo), mCommands.Cmds[i].Value);
             }
 
             DLog.Log(null, "HandleCommands()" + mCommands.Cmds[i].MsgNo + "/" + mCommands.Cmds[i].SubNo);

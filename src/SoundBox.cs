@@ -17,7 +17,7 @@ public class SoundBox : MonoBehaviour
 	float mFadeFactor;
 	int mSoundID;
 	System.Action mOnStop;
-	Observer<float> mObserver;
+	Observer<float> mObserver = new Observer<float>();
 
 	public float FadeFactor 
 	{

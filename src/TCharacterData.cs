@@ -59,6 +59,16 @@ public struct TCharacterData
 		}
 	}
 	/// <summary>
+	/// A character lying in the infirmary is not "live" and cannot be sent there again.
+	/// </summary>
+	public E_LifeState LifeState
+	{
+		get
+		{
+			return GData.mInfirmaryDataList.ContainsKey(Index) ? E_LifeState.LIFE_STATE_ENUM_INFIRMARY : E_LifeState.LIFE_STATE_ENUM_LIVE;
+		}
+	}
+	/// <summary>
 	/// 합각화 스프라이트 이름 - 280 * 500
 	/// </summary>
 	public string AvgSprite
@@ -190,4 +200,10 @@ public struct TCharacterData
 
 		return tD;
 	}
+}
+
+public enum E_LifeState : ushort
+{
+	LIFE_STATE_ENUM_LIVE,
+	LIFE_STATE_ENUM_INFIRMARY
 }

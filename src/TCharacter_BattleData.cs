@@ -51,6 +51,7 @@ public struct TCharacter_BattleData
 	public ObscuredInt criticalDamage;			// 크리티컬 데미지
 	public ObscuredInt flyDamage;				// 비행 타입일 경우 계산 마디값
 	public List<TBuffInfo> hideBuffState;		// 버프상태	
+	public bool takenTurn;						// acted in this turn
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public TCharacter_BattleData(bool boolFlag)
@@ -101,5 +102,6 @@ public struct TCharacter_BattleData
 		flyDamage = 10000;
 
 		hideBuffState = new List<TBuffInfo>();
+		takenTurn = false;
 	}
 };

@@ -80,7 +80,7 @@ public struct TEquipData
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetData(TWeaponData wpData)
 	{
-		bagType = (int)eEquipBagKind.WEAPON;
+		bagType = (int)EBagType.Weapon;
 		enLevel = wpData.Level;
 		bagIdx = wpData.BagOrder;
 		// The constructor sized this array to 2, so SetData needs a record built with new
@@ -114,7 +114,7 @@ public struct TEquipData
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetData(TArmorData arData)
 	{
-		bagType = (int)eEquipBagKind.ARMOR;
+		bagType = (int)EBagType.Armor;
 		enLevel = arData.Level;
 		bagIdx = arData.BagOrder;
 		recastTimesAy[0] = 0;
@@ -148,7 +148,7 @@ public struct TEquipData
 	public string EqName { [MethodImpl(MethodImplOptions.NoInlining)] get
 		{
 			// Any bagType other than WEAPON is treated as armour.
-			if (bagType == (int)eEquipBagKind.WEAPON)
+			if (bagType == (int)EBagType.Weapon)
 			{
 				return GFunction.GetWeaponName(eqID);
 			}

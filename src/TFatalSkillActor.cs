@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using P31RestKit;
 
 /// <summary>
 /// One actor in a scene: a character id plus its list of sub ids.

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using P31RestKit;
 
 /// <summary>
 /// Scene record: scene id, loop flag, the actors taking part and the timed events that drive them.

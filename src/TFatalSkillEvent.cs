@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using P31RestKit;
 
 /// <summary>
 /// One timed event in a scene. Action fields and position fields share the struct; eventType

@@ -313,4 +313,52 @@ public partial class TFatalSkillObject
 			}
 		}
 	}
+
+	/// <summary>
+	/// Plays the event's effect (event type 2) at each main character, placed relative to it as in
+	/// DoWeaponProjectile. Overwritable effects take the weapon's variant, as MMS preloads them.
+	/// With a skillID the effect carries the hit on the event's targets (EffectInfo).
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void DoPlayEffect(TFatalSkillEvent iEvent)
+	{
+		List<MecanimController> list = new List<MecanimController>();
+		DetermineControllers(ref list, iEvent.mainChar);
+		List<byte> targets = new List<byte>();
+		if (iEvent.effectTargetInfo.target != null)
+		{
+			for (int j = 0; j < iEvent.effectTargetInfo.target.Count; j++)
+			{
+				targets.Add((byte)iEvent.effectTargetInfo.target[j]);
+			}
+		}
+		for (int i = 0; i < list.Count; i++)
+		{
+			TEffectPlayInfo info = new TEffectPlayInfo(true);
+			info.effectName = iEvent.isEffectOverwritable ? GFunction.GetOverwriteEffName(iEvent.effectName, weaponEffectData) : iEvent.effectName;
+			info.skillId = (ushort)iEvent.skillID;
+			info.lifeTime = iEvent.timeSpan;
+			info.parent = list[i].mWorldTransform;
+			info.world = list[i].mWorldTransform;
+			info.startPos = list[i].GetRelativePosition(new Vector3(iEvent.xPos, iEvent.yPos, iEvent.zPos));
+			info.startRot = list[i].GetRelativeRotation(new Vector3(iEvent.xRot, iEvent.yRot, iEvent.zRot));
+			info.endPos = list[i].GetRelativePosition(new Vector3(iEvent.xPosEnd, iEvent.yPosEnd, iEvent.zPosEnd));
+			info.posMoveType = iEvent.moveType;
+			info.posEaseType = DetermineEaseType(iEvent.moveEaseType);
+			info.posEaseTime = iEvent.moveTime;
+			info.jumpHeight = iEvent.clipStart;
+			info.sortOffset = iEvent.layerOffset;
+			info.SyncOrder = true;
+			info.managerMecanim = list[i];
+			info.sourceIdx = list[i].StandPosIdx;
+			info.targetIdxList = targets;
+			info.isFatalSkill = isFatal;
+			info.onHitEffectName = iEvent.isOnHitEffectOverwritable ? GFunction.GetOverwriteEffName(iEvent.onHitEffectName, weaponEffectData) : iEvent.onHitEffectName;
+			info.onHitEffectStartPos = new Vector3(iEvent.onHitEffectxPos, iEvent.onHitEffectyPos, iEvent.onHitEffectzPos);
+			info.onHitEffectStartRot = new Vector3(iEvent.onHitEffectXRot, iEvent.onHitEffectYRot, iEvent.onHitEffectZRot);
+			info.onHitSoundId = iEvent.onHitSoundID;
+			info.freezeTime = iEvent.freezeTime;
+			EffectManager.PlayEft(info);
+		}
+	}
 }

@@ -5,4 +5,7 @@ public struct TFirstWeekBonusInfo
 {
 	public byte id;
 	public ushort packageId;
+	public TCommItemData[] commItemList;
+	public int[] rewardMgr;
+	public int[] rewardValue;
 }

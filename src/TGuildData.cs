@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 public class TGuildData
 {
 	/// <summary>
-	/// Guild summary. As a class with no constructor, its strings start out null rather than empty.
+	/// Guild summary. The (true) constructor starts its strings empty.
 	/// </summary>
 	public int guildID;          //!< ギルドID
 	public string guildName;     //!< ギルド名
@@ -27,4 +27,10 @@ public class TGuildData
 	public int guildAtkBaseNeedValue;    //!< ATKLv
 	public int guildDefBaseNeedValue;    //!< DEF
 	public int guildEnergyBaseNeedValue; //!< EN
+
+	public TGuildData(bool aFlag)
+	{
+		guildName = string.Empty;
+		guildMessage = string.Empty;
+	}
 }

@@ -7,7 +7,8 @@ public class TGuildMemberData
 {
 	
 	/// <summary>
-	/// Guild member. It is a class, so its strings default to null and copies share one reference.
+	/// Guild member. It is a class, so copies share one reference; the (true) constructor starts its
+	/// strings empty.
 	/// </summary>
 	public uint playerId;            //!< プレイヤーID
 	public string playerName;       //!< プレイヤー名
@@ -34,4 +35,10 @@ public class TGuildMemberData
     
     public byte guildRank;		    //!< ギルドランク0:団长 1:副长 2:成员 3:申请者
 	public int guildPoint;			//!< ギルドポイント
+
+	public TGuildMemberData(bool aFlag)
+	{
+		playerName = string.Empty;
+		playerMessage = string.Empty;
+	}
 }

@@ -27,6 +27,8 @@ public struct THometownData{
 	public ushort	inStoreL2DGroup;
 	public ushort	inStoreBg;
 
+	public int[]	data;
+
 	/// <summary>初期化</summary>
 	public THometownData(bool boolFlag){
 		// The flag is ignored; every ID starts at zero.

@@ -85,6 +85,11 @@ public struct TItemData
     }
 
     /// <summary>
+    /// Use mode of the item; scenario items are not opened from the bag.
+    /// </summary>
+    public ST_OtherItem_Mode eType { get; set; }
+
+    /// <summary>
     /// 아이템 고유 종류 정보
     /// </summary>
     public byte KindItem
@@ -371,3 +376,8 @@ public struct TItemData
 }
 
 #endregion
+
+public enum ST_OtherItem_Mode
+{
+    E_ItemEffect_Scnerio = 1
+}

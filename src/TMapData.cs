@@ -17,6 +17,12 @@ public class TMapData
 
 	public List<TMapPointData> MapPoint;
 
+	public TMapData(bool aFlag)
+	{
+		mapName = string.Empty;
+		MapPoint = new List<TMapPointData>();
+	}
+
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public void SetNowPointId(ushort aId)
 	{

@@ -112,4 +112,11 @@ public static class TransformUtil
 		}
 		return resultList;
 	}
+
+	[MethodImpl (MethodImplOptions.NoInlining)]
+	public static Transform GetChildTransByName( this Transform rootTrans, string childName )
+	{
+		GameObject childObj = GameObjectUtil.FindChildGameObjectByName( rootTrans.gameObject, childName );
+		return childObj != null ? childObj.transform : null;
+	}
 }

@@ -145,6 +145,10 @@ public class UISingleton<T> : MonoSingleton<T> where T : UISingleton<T> {
 
 		this.OnShow (isShow);
     }
+	public void Show() {
+		this.Show (true);
+	}
+
 	static public void CloseAndDestroy() {
 		if (MonoSingleton<T>.IsExist) {
 			// The screen is hidden first so OnShow(false) runs before the instance is destroyed.

@@ -711,7 +711,6 @@ public class UI_AvgMode : UISingleton<UI_AvgMode>
 				Str = string.Empty;
 				break;
 			case 1:
-			    if (GData.mRoleData != null)
 			    {
 			        Str = GData.mRoleData.roleName;
 			    }				

@@ -426,17 +426,17 @@ public class UI_AvgModeBg : UISingleton<UI_AvgModeBg>
                 break;
 
             case EAvgCameraEff.Flash:
-                MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.FadeIn, 0.3f, mTempClr, MonoSingleton<UI_AvgMode>.Inst.CommGoNext);
+                MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.FadeIn, 0.3f, mTempClr, MonoSingleton<UI_AvgMode>.Inst.CommGoNext, 0);
                 break;
             case EAvgCameraEff.FlashEX:
                 Invoke("DoFlashEXEnd", mFlashEXContinueTime);
                 break;
             case EAvgCameraEff.Fade:
-                MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.FadeIn, 0, mTempClr, MonoSingleton<UI_AvgMode>.Inst.CommGoNext);
+                MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.FadeIn, 0, mTempClr, MonoSingleton<UI_AvgMode>.Inst.CommGoNext, 0);
                 break;
             
             case EAvgCameraEff.VenetianBlind:                //百叶窗效果
-                MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.VenetianBlindIn, 1.5f,mTempClr, MonoSingleton<UI_AvgMode>.Inst.CommGoNext);
+                MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.VenetianBlindIn, 1.5f,mTempClr, MonoSingleton<UI_AvgMode>.Inst.CommGoNext, 0);
                 break;
 
             default:
@@ -448,7 +448,7 @@ public class UI_AvgModeBg : UISingleton<UI_AvgModeBg>
     //双闪结束
     void DoFlashEXEnd()
     {
-        MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.FadeIn, mFlashEXFadeTime, mTempClr, MonoSingleton<UI_AvgMode>.Inst.CommGoNext);
+        MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.FadeIn, mFlashEXFadeTime, mTempClr, MonoSingleton<UI_AvgMode>.Inst.CommGoNext, 0);
     }
 
     //慢震动结束

@@ -50,6 +50,18 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 	}
 
 	/// <summary>
+	/// Marks the given tab of TopPageS as chosen and the other tabs as not chosen.
+	/// </summary>
+	void TopPages_Choose(GameObject chooseObject)
+	{
+		for (int i = 0; i < TopPageS.transform.childCount; i++)
+		{
+			GameObject tabObject = TopPageS.transform.GetChild(i).gameObject;
+			tabObject.GetComponent<UISprite>().spriteName = (tabObject == chooseObject) ? GConst.TAB_SELECTED_PIC : GConst.TAB_UNSELECT_PIC;
+		}
+	}
+
+	/// <summary>
 	/// 列表：獲取物品詳細資訊
 	/// </summary>
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

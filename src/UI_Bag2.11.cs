@@ -119,6 +119,18 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2> {
 
 
 
+    /// <summary>
+    /// Opens the quantity panel for one item, counting from zero: kind 1 picks a battle item, kind
+    /// 2 an item to sell.
+    /// </summary>
+    void Open_Info_ItemQuantity(TItemData selectItem, int nowKind) {
+        mItemQuantity_SelectItem = selectItem;
+        mItemQuantity_NowKind = (Byte)nowKind;
+        mItemQuantity_Count = 0;
+        ItemQuantity_Count_Lable.text = mItemQuantity_Count.ToString();
+        GameObjectUtil.SetGobjActive(Info_ItemQuantity, true);
+    }
+
     void OnClick_YesNo_Button(GameObject AA) {
         TBattleItemData battleItemData;
         Byte doPageKind;

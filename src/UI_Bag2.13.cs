@@ -76,7 +76,17 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 		UI_CharacterInfomation.ResetPageState();
 		UI_CharacterInfomation.SetData(GFunction.FindCharacterByIndex(Static_OpenCount_Character));
 		UI_CharacterInfomation.SetData(mCharacterBag.ToArray(), index);
-		MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.CharacterInfomation, dlz, dma, string.Empty, true, 1);
+		MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.CharacterInfomation, ShowCharDetail, CloseCharDetail, string.Empty, true, 1);
+	}
+
+	private static void ShowCharDetail()
+	{
+		MonoSingleton<UI_CharacterInfomation>.Inst.Show(true);
+	}
+
+	private static void CloseCharDetail()
+	{
+		UISingleton<UI_CharacterInfomation>.CloseAndDestroy();
 	}
 
 	private void DestroyObject(GameObject Object)
@@ -265,6 +275,46 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 		if (resName == uiTex.mWhatINeed)
 		{
 			mInventoryTexture2DSet(resName, charId, uiTex, bagKind);
+		}
+	}
+
+	/// <summary>
+	/// Loads the picture, keeps it in the cache of its bag kind and shows it on uiTex unless the
+	/// texture has been asked for another picture meanwhile.
+	/// </summary>
+	private void mInventoryTexture2DSet(string resName, ushort charId, UITexture uiTex, E_BagKind bagKind)
+	{
+		CoroutineManager.StartCoroutineEx(InventoryTexture2DLoad(resName, charId, uiTex, bagKind), true);
+	}
+
+	private IEnumerator InventoryTexture2DLoad(string resName, ushort charId, UITexture uiTex, E_BagKind bagKind)
+	{
+		ResObj resObj = new ResObj();
+		yield return RMS.Inst.LoadEx(resName, resObj, null, null);
+		Texture2D texture = resObj.loadedObj as Texture2D;
+		resObj.DelObj();
+		if (texture == null)
+		{
+			yield break;
+		}
+		switch (bagKind)
+		{
+		case E_BagKind.CharacterBag:
+			mDic_CharTexture2D_Save[charId] = texture;
+			break;
+		case E_BagKind.EquipmentBag_Def:
+			mDic_EquipmentTexture2D_Save[charId] = texture;
+			break;
+		case E_BagKind.EquipmentBag_Atk:
+			mDic_WeaponTexture2D_Save[charId] = texture;
+			break;
+		case E_BagKind.OtherItemBag:
+			mDic_ItemTexture2D_Save[charId] = texture;
+			break;
+		}
+		if (uiTex != null && resName == uiTex.mWhatINeed)
+		{
+			uiTex.mainTexture = texture;
 		}
 	}
 

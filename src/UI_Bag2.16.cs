@@ -377,4 +377,127 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 	{
 		return this.GetCharData(3, GFunction.GetBattleCharData((ushort)x.CardID), (ushort)x.Level, (byte)x.Rank).CompareTo(this.GetCharData(3, GFunction.GetBattleCharData((ushort)y.CardID), (ushort)y.Level, (byte)y.Rank));
 	}
+
+	private static int CompareByRarityDescending(TCharacterData x, TCharacterData y)
+	{
+		// Equal rarity falls back to CardID, highest first, as the card collection does.
+		byte rareVal = GFunction.GetBattleCharData((ushort)x.CardID).rareVal;
+		byte rareVal2 = GFunction.GetBattleCharData((ushort)y.CardID).rareVal;
+		if (rareVal.CompareTo(rareVal2) == 0)
+		{
+			return -((ushort)x.CardID).CompareTo((ushort)y.CardID);
+		}
+		return -rareVal.CompareTo(rareVal2);
+	}
+
+	private static int CompareByRarityAscending(TCharacterData x, TCharacterData y)
+	{
+		byte rareVal = GFunction.GetBattleCharData((ushort)x.CardID).rareVal;
+		byte rareVal2 = GFunction.GetBattleCharData((ushort)y.CardID).rareVal;
+		if (rareVal.CompareTo(rareVal2) == 0)
+		{
+			return -((ushort)x.CardID).CompareTo((ushort)y.CardID);
+		}
+		return rareVal.CompareTo(rareVal2);
+	}
+
+	private static int CompareWeaponBySnAscending(TWeaponData x, TWeaponData y)
+	{
+		return x.SN.CompareTo(y.SN);
+	}
+
+	private static int CompareWeaponBySnDescending(TWeaponData x, TWeaponData y)
+	{
+		return -x.SN.CompareTo(y.SN);
+	}
+
+	private static int CompareWeaponByLevelDescending(TWeaponData x, TWeaponData y)
+	{
+		return -((byte)x.Level).CompareTo((byte)y.Level);
+	}
+
+	private static int CompareWeaponByLevelAscending(TWeaponData x, TWeaponData y)
+	{
+		return ((byte)x.Level).CompareTo((byte)y.Level);
+	}
+
+	private static int CompareWeaponByAtkDescending(TWeaponData x, TWeaponData y)
+	{
+		return -x.NowAtk.CompareTo(y.NowAtk);
+	}
+
+	private static int CompareWeaponByAtkAscending(TWeaponData x, TWeaponData y)
+	{
+		return x.NowAtk.CompareTo(y.NowAtk);
+	}
+
+	private static int CompareWeaponByRarityDescending(TWeaponData x, TWeaponData y)
+	{
+		return -x.WeaponData.rareVal.CompareTo(y.WeaponData.rareVal);
+	}
+
+	private static int CompareWeaponByRarityAscending(TWeaponData x, TWeaponData y)
+	{
+		return x.WeaponData.rareVal.CompareTo(y.WeaponData.rareVal);
+	}
+
+	private static int CompareArmorBySnAscending(TArmorData x, TArmorData y)
+	{
+		return x.SN.CompareTo(y.SN);
+	}
+
+	private static int CompareArmorBySnDescending(TArmorData x, TArmorData y)
+	{
+		return -x.SN.CompareTo(y.SN);
+	}
+
+	private static int CompareArmorByLevelDescending(TArmorData x, TArmorData y)
+	{
+		return -((byte)x.Level).CompareTo((byte)y.Level);
+	}
+
+	private static int CompareArmorByLevelAscending(TArmorData x, TArmorData y)
+	{
+		return ((byte)x.Level).CompareTo((byte)y.Level);
+	}
+
+	private static int CompareArmorByDefDescending(TArmorData x, TArmorData y)
+	{
+		return -x.NowDef.CompareTo(y.NowDef);
+	}
+
+	private static int CompareArmorByDefAscending(TArmorData x, TArmorData y)
+	{
+		return x.NowDef.CompareTo(y.NowDef);
+	}
+
+	private static int CompareArmorByRarityDescending(TArmorData x, TArmorData y)
+	{
+		return -GFunction.GetArmorData((ushort)x.EquipmentID).rareVal.CompareTo(GFunction.GetArmorData((ushort)y.EquipmentID).rareVal);
+	}
+
+	private static int CompareArmorByRarityAscending(TArmorData x, TArmorData y)
+	{
+		return GFunction.GetArmorData((ushort)x.EquipmentID).rareVal.CompareTo(GFunction.GetArmorData((ushort)y.EquipmentID).rareVal);
+	}
+
+	private static int CompareItemBySnAscending(TItemData x, TItemData y)
+	{
+		return ((uint)x.SN).CompareTo((uint)y.SN);
+	}
+
+	private static int CompareItemBySnDescending(TItemData x, TItemData y)
+	{
+		return -((uint)x.SN).CompareTo((uint)y.SN);
+	}
+
+	private static int CompareItemByRarityDescending(TItemData x, TItemData y)
+	{
+		return -x.Rarity2.CompareTo(y.Rarity2);
+	}
+
+	private static int CompareItemByRarityAscending(TItemData x, TItemData y)
+	{
+		return x.Rarity2.CompareTo(y.Rarity2);
+	}
 }

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.UI;
 
 public partial class UI_Bag2 : UISingleton<UI_Bag2>
 {

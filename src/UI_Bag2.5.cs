@@ -1,9 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
-using UnityEngine.Rendering;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using DG.Tweening;
 
 public partial class UI_Bag2 : UISingleton<UI_Bag2>

@@ -1,9 +1,6 @@
-using P31RestKit;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using StringStream = ClientLib.StringStream;
-using StringUtil = ClientLib.StringUtil;
 
 public partial class UI_Bag2 : UISingleton<UI_Bag2>
 {
@@ -56,7 +53,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case E_BagState.Sell:
                         // In Sell mode the detail view gets the sell callback, so selling can
                         // start from the detail window.
-                        Info_Details_Print(StringUtil.ToInt(AA.name), SellWeaponCallback);
+                        Info_Details_Print(StringUtil.ToInt(AA.name), UnlockSelectionAndUpdateSellMoney1);
                         break;
                     case E_BagState.SpeedWear:
                         // Slot 0 of EquipmentIndex holds the weapon, so only that slot is compared
@@ -83,7 +80,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                 switch (mBagState)
                 {
                     case E_BagState.Sell:
-                        Info_Details_Print(StringUtil.ToInt(AA.name), SellDefCallback);
+                        Info_Details_Print(StringUtil.ToInt(AA.name), UnlockSelectionAndUpdateSellMoney2);
                         break;
                     case E_BagState.SpeedWear:
                         {
@@ -155,11 +152,11 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                 break;
         }
 
-        // After a successful purchase the stock panel rebuilds the bag so the new slot count
+        // After a successful purchase the bag's counter is redrawn so the new slot count
         // shows. The second callback is null, so a cancelled or failed purchase does nothing more
         // here.
         UI_Store.BuyProduct(mode, () => {
-            (FindInfo as MasterUI.UI_Stock_Property).RenewBag();
+            UI_MemberCountTextUpdate();
         },null);
         return;
     }

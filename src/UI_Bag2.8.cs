@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.rendavio.util;
-using Config;
 using UnityEngine;
 
 
@@ -190,45 +188,45 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkp);
+                            mCharacterBag.Sort(CompareBySnAscending);
                         else
-                            mCharacterBag.Sort(dkq);
+                            mCharacterBag.Sort(CompareBySnDescending);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dlb);
+                            mCharacterBag.Sort(CompareByRarityDescending);
                         else
-                            mCharacterBag.Sort(dlc);
+                            mCharacterBag.Sort(CompareByRarityAscending);
                         break;
                     case 4:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkv);
+                            mCharacterBag.Sort(CompareByCharData1Descending);
                         else
-                            mCharacterBag.Sort(dkw);
+                            mCharacterBag.Sort(CompareByCharData1Ascending);
                         break;
                     case 5:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkx);
+                            mCharacterBag.Sort(CompareByCharData2Descending);
                         else
-                            mCharacterBag.Sort(dky);
+                            mCharacterBag.Sort(CompareByCharData2Ascending);
                         break;
                     case 6:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkz);
+                            mCharacterBag.Sort(CompareByCharData3Descending);
                         else
-                            mCharacterBag.Sort(dla);
+                            mCharacterBag.Sort(CompareByCharData3Ascending);
                         break;
                     case 7:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkt);
+                            mCharacterBag.Sort(CompareByCharData0Descending);
                         else
-                            mCharacterBag.Sort(dku);
+                            mCharacterBag.Sort(CompareByCharData0Ascending);
                         break;
                     case 8:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkr);
+                            mCharacterBag.Sort(CompareByLevelDescending);
                         else
-                            mCharacterBag.Sort(dks);
+                            mCharacterBag.Sort(CompareByLevelAscending);
                         break;
                 }
                 break;
@@ -238,28 +236,28 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(dld);
+                            mEquipWeaponBag.Sort(CompareWeaponBySnAscending);
                         else
-                            mEquipWeaponBag.Sort(dle);
+                            mEquipWeaponBag.Sort(CompareWeaponBySnDescending);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(dlj);
+                            mEquipWeaponBag.Sort(CompareWeaponByRarityDescending);
                         else
-                            mEquipWeaponBag.Sort(dlk);
+                            mEquipWeaponBag.Sort(CompareWeaponByRarityAscending);
                         break;
                     case 4:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(dlh);
+                            mEquipWeaponBag.Sort(CompareWeaponByAtkDescending);
                         else
-                            mEquipWeaponBag.Sort(dli);
+                            mEquipWeaponBag.Sort(CompareWeaponByAtkAscending);
                         break;
                     // The weapon and armour bags accept kind 9. The character bag does not.
                     case 9:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(dlf);
+                            mEquipWeaponBag.Sort(CompareWeaponByLevelDescending);
                         else
-                            mEquipWeaponBag.Sort(dlg);
+                            mEquipWeaponBag.Sort(CompareWeaponByLevelAscending);
                         break;
                 }
                 break;
@@ -269,27 +267,27 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(dll);
+                            mEquipDefBag.Sort(CompareArmorBySnAscending);
                         else
-                            mEquipDefBag.Sort(dlm);
+                            mEquipDefBag.Sort(CompareArmorBySnDescending);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(dlr);
+                            mEquipDefBag.Sort(CompareArmorByRarityDescending);
                         else
-                            mEquipDefBag.Sort(dls);
+                            mEquipDefBag.Sort(CompareArmorByRarityAscending);
                         break;
                     case 5:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(dlp);
+                            mEquipDefBag.Sort(CompareArmorByDefDescending);
                         else
-                            mEquipDefBag.Sort(dlq);
+                            mEquipDefBag.Sort(CompareArmorByDefAscending);
                         break;
                     case 9:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(dln);
+                            mEquipDefBag.Sort(CompareArmorByLevelDescending);
                         else
-                            mEquipDefBag.Sort(dlo);
+                            mEquipDefBag.Sort(CompareArmorByLevelAscending);
                         break;
                 }
                 break;
@@ -299,15 +297,15 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mOtherBag.Sort(dlt);
+                            mOtherBag.Sort(CompareItemBySnAscending);
                         else
-                            mOtherBag.Sort(dlu);
+                            mOtherBag.Sort(CompareItemBySnDescending);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mOtherBag.Sort(dlv);
+                            mOtherBag.Sort(CompareItemByRarityDescending);
                         else
-                            mOtherBag.Sort(dlw);
+                            mOtherBag.Sort(CompareItemByRarityAscending);
                         break;
                 }
                 break;

@@ -1,4 +1,3 @@
-using DataCenter;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,14 +1,6 @@
 using System;
-using SheetExcelData;
-using UIFunction;
-using Boxs;
-using P31RestKit;
-using Prosecutor;
-using DarkTonic.MasterAudio;
-using eltafen_library;
-using draroZa;
 
-public partial class UI_Bag2 : UIFunction.UISingleton<UI_Bag2>
+public partial class UI_Bag2 : UISingleton<UI_Bag2>
 {
     /// <summary>
     /// Returns why the bag slot at Index cannot be picked in the current mBagKind/mBagState, or

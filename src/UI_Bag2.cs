@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Live2DD;
 public partial class UI_Bag2 : UISingleton<UI_Bag2>
 {
 /// <summary>
@@ -77,7 +76,7 @@ List<int> mExploreBattleMemberAll;
 Dictionary<int, int> mSelectIndex_Count = new Dictionary<int, int>();
 Action mSetEquipmentFunction = null;
 ushort mItemQuantity_Count = 0;
-TItemData mItemQuantity_SelectItem = null;
+TItemData mItemQuantity_SelectItem = default(TItemData);
 byte mItemQuantity_NowKind = 0;
 bool mCheckSavePage = false;
 bool mChkFriendSkillEff = false;
@@ -93,12 +92,12 @@ Dictionary<ushort, Texture2D> mDic_EquipmentTexture2D_Save = new Dictionary<usho
 Dictionary<ushort, Texture2D> mDic_ItemTexture2D_Save = new Dictionary<ushort, Texture2D>();
 #endregion
 #region
-TCharacterData mPort_Character = null;
-TWeaponData mPort_Weapon = null;
-TArmorData mPort_Armor = null;
+TCharacterData mPort_Character = default(TCharacterData);
+TWeaponData mPort_Weapon = default(TWeaponData);
+TArmorData mPort_Armor = default(TArmorData);
 byte mPort_ArmorKind;
 #endregion
-TBattleTeam mBattleSettingTeam = null;
+TBattleTeam mBattleSettingTeam = default(TBattleTeam);
 TBattleItemData[] mBattleItem;
 byte mChooseMember = 0;
 ushort mOutTaskIndex = 0;
@@ -151,4 +150,79 @@ GameObject SellObjectB_NoButton;
 GameObject SellObjectB_OkButton;
 UILabel SellObjectB_CharWearText;
 UILabel SellObjectB_3StartUpText;
+/// <summary>
+/// What the bag is open for; decides which entries can be picked and what a pick does.
+/// </summary>
+public enum E_BagState
+{
+Normal,
+Sell,
+SpeedWear,
+WAO_BattleChoose,
+Strengthen1,
+Strengthen2,
+EqEnhance,
+EqReform,
+WpReorder,
+WpRecast,
+WpForging,
+WpSwap,
+WpReinforce,
+Infirmary,
+Evolution,
+CharBattleSetting,
+CharExploreBattleSetting,
+Morale,
+Tip,
+SwapSkill,
+SetEquipment,
+ResetChar,
+ItemQuantity,
+ChooseCharacter,
+ChooseCharacterChoose,
+ChooseCharCommon,
+CharSpecialState,
+ChangeChar,
+ChangeCP
+}
+/// <summary>
+/// Slot layout of the list; Number is the four-column grid.
+/// </summary>
+enum ig
+{
+Number
+}
+/// <summary>
+/// Tab numbers of the top page row: child "Item" + number under TopPageS; 0 means no tab.
+/// </summary>
+static class ConstTopPage
+{
+public const byte CharacterBag = 1;
+public const byte EquipmentBag_Atk = 2;
+public const byte EquipmentBag_Def = 3;
+public const byte OtherItemBag = 4;
+}
+/// <summary>
+/// The child widgets of one grid slot, looked up once when the slot is created.
+/// </summary>
+struct ie
+{
+public GameObject rootObject;
+public UISprite rarFrame;
+public UILabel sortText;
+public UISprite lockSprite;
+public UISprite jobSprite;
+public UITexture mainCharTexture;
+public GameObject countObject;
+public UILabel countText;
+public GameObject stateBarObject;
+public UILabel stateBarLab;
+public UISprite maskSprite;
+public UILabel maskLab;
+public UISprite selectSprite;
+public GameObject specialRootObject;
+public UISprite specialSpriteObject;
+public UILabel specialTextObject;
+public UISprite mLiftingIcon;
+}
 }

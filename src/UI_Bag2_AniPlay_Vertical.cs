@@ -2,8 +2,6 @@ using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 public partial class UI_Bag2: UISingleton<UI_Bag2>
 {
@@ -29,11 +27,11 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
         {
             case E_BagState.Morale:
 
-                Get_SaveCharData = GFunction.FindCharacterByIndex((int)GData.CommanderPublic.CharIndex);
+                Get_SaveCharData = GFunction.FindCharacterByIndex((int)mCharacterBag[StringUtil.ToInt(AA.name)].Index);
 
                 // The title frame is closed before the new morale character is set, so the frame
                 // is not left showing the previous choice.
-                Info_SetCharacterTitleFrame_Close();
+                Info_SetEquipmentFrame_Close(null);
                 UI_Home.SetMoraleChar(mCharacterBag[StringUtil.ToInt(AA.name)]);
                 break;
             case E_BagState.Sell:
@@ -368,7 +366,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
 
                             // During the novice tutorial step, the tutorial takes over the tap,
                             // and the selection and tip are skipped.
-                            if (UI_NoviceTeaching.CheckNovice(AddNoviceDataPage.NOVICE_PAGE_3_BAG, AddNoviceDataPage.NOVICE_PAGE_3_BAG_3, Get_SaveCharData))
+                            if (UI_NoviceTeaching.CheckNovice(203, 310, Get_SaveCharData))
                             {
                                 return;
                             }
@@ -458,7 +456,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                 // The loop variable is never used; every pass reads the same tapped slot. In
                 // effect, the code runs once when the tapped character's npcID matches the DPS
                 // target, and otherwise loops without effect.
-                for (int i = 0; i < mCharacterBag.Length; i++)
+                for (int i = 0; i < mCharacterBag.Count; i++)
                 {
 
                     TCharacterData mTCharacterData = mCharacterBag[StringUtil.ToInt(AA.name)];
@@ -489,7 +487,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                 // the character in ar4s_form instead of Get_SaveCharData.
                 ushort chooseNpcId = (ushort)ar3s.npcID;
 
-                for (int i = 0; i < mCharacterBag.Length; i++)
+                for (int i = 0; i < mCharacterBag.Count; i++)
                 {
 
                     TCharacterData mTCharacterData = mCharacterBag[StringUtil.ToInt(AA.name)];
@@ -612,7 +610,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                         case E_BagKind.EquipmentBag_Atk:
                             if (Box_CheckBoxMask(StringUtil.ToInt(AA.name)) == false)
                             {
-                                UI_EqReinforce.SetWeapon(mEquipWeaponBag[StringUtil.ToInt(AA.name)].Index);
+                                UI_EqEnhance.SetEquip(mEquipWeaponBag[StringUtil.ToInt(AA.name)].Index, -1);
                             }
                             break;
 
@@ -652,7 +650,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                 {
                     case E_BagKind.CharacterBag:
 
-                        TCharacterData Get_SaveCharData = mCharacterBag[StringUtil.ToInt(AA.name)];
+                        Get_SaveCharData = mCharacterBag[StringUtil.ToInt(AA.name)];
 
                         // Healing is offered only for living characters, and only in single-cost
                         // mode; other states ignore the tap.
@@ -669,7 +667,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                                 // lifeTime × missing × param2/100; with lifeTime 3, 40 missing and
                                 // param2 80, that gives 3×40×0.8 = 96. The facility level 3 lookup
                                 // supplies param2.
-                                uint lifeCost = mTCharLvData.lifeCost * (BattleData.lifeVal - Get_SaveCharData.life);
+                                uint lifeCost = (uint)(mTCharLvData.lifeCost * (BattleData.lifeVal - Get_SaveCharData.life));
                                 double lifeTime = (((int)mTCharLvData.lifeTime) * (BattleData.lifeVal - Get_SaveCharData.life)) * ((mTFacilityLevel.param2) / 100f);
 
                                 // The cost is stored statically so Evt_MsgBoxDo can charge the
@@ -796,4 +794,120 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
 
     }
 
+    /// <summary>
+    /// Infirmary price mode; only single-character healing is offered.
+    /// </summary>
+    enum E_InfirmaryCost
+    {
+        Single
+    }
+
+    /// <summary>
+    /// Source of the data shown by OpenOtherItem_SetFrame.
+    /// </summary>
+    enum OtherDataType
+    {
+        Bag2DataMake
+    }
+
+    E_InfirmaryCost mE_InfirmaryCost = E_InfirmaryCost.Single;
+
+    /// <summary>
+    /// Team member looked for by ChooseCharacter and ChooseCharacterChoose; set by the opener.
+    /// </summary>
+    public static TBattleCharData Dps_BattleData;
+    public static TBattleCharData ar3s;
+    public static TCharacterData ar4s_form;
+
+    /// <summary>
+    /// Yes on the infirmary cost box: the character kept in Get_SaveCharData goes to the infirmary
+    /// when the coins cover Static_Infimary_CostMoney.
+    /// </summary>
+    void Evt_MsgBoxDo(params int[] praAy)
+    {
+        if (GFunction.IsCoinEnough(Static_Infimary_CostMoney))
+        {
+            SendServerInfirmary(Get_SaveCharData);
+        }
+    }
+
+    /// <summary>
+    /// Hands the chosen character index back to the page that opened the bag.
+    /// </summary>
+    void OnSelectChangeChar(int charIndex)
+    {
+        Get_SelectIndex = charIndex;
+        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+    }
+
+    /// <summary>
+    /// Hands the chosen character back to the page that opened the bag.
+    /// </summary>
+    void Info_CharacterSpecialStatus_AddCharData(TCharacterData charData)
+    {
+        Get_SaveCharData = charData;
+        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+    }
+
+    void OpenOtherItem_SetFrame(OtherDataType dataType)
+    {
+        MonoSingleton<UI_CommonUI>.Inst.Value_OpenDetail_Index(EItemHintKind.Item, (int)mItemQuantity_SelectItem.Index, null);
+    }
+}
+
+/// <summary>
+/// The screens below take a character picked in the bag: it is kept in UI_Bag2.Get_SaveCharData
+/// and the bag page closes, so the page that opened it reads the choice when it shows again.
+/// </summary>
+public static class UI_Bag2_Adventure
+{
+    public static void OnClick_BagCharacter(TCharacterData charData)
+    {
+        UI_Bag2.Get_SaveCharData = charData;
+        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+    }
+}
+
+public static class UI_DpsFrame
+{
+    public static void UpdateData()
+    {
+        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+    }
+}
+
+public static class UI_ChangeCP
+{
+    public static void SetChar(TCharacterData charData)
+    {
+        UI_Bag2.Get_SaveCharData = charData;
+        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+    }
+}
+
+public static class UI_ResetCharacter
+{
+    public static void SetChar(TCharacterData charData)
+    {
+        UI_Bag2.Get_SaveCharData = charData;
+        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+    }
+}
+
+public static class UI_ChooseCharacterCommon
+{
+    public static void SelectCharacter(TCharacterData charData)
+    {
+        UI_Bag2.Get_SaveCharData = charData;
+        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+    }
+}
+
+public static class UI_SwapSkill
+{
+    public static void SetChar(TCharacterData charData)
+    {
+        UI_Bag2.Get_SaveCharData = charData;
+        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+    }
 }

@@ -191,7 +191,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
                 this.mInfo_ItemBoxMsg.itemRarFrame.spriteName = GFunction.GetRarityFrame(6, false);
 
-                this.mInfo_ItemBoxMsg.itemCountLabel.text = UIStr.GetUIStr(etUIStr.GetItem) + itemCount.ToString();
+                this.mInfo_ItemBoxMsg.itemCountLabel.text = GFunction.GetUIStr(etUIStr.GetItem) + itemCount.ToString();
 
                 this.mInfo_ItemBoxMsg.contentMsg.text = GFunction.GetCommStr(kind == 1 ? 111001 : 111012);
 
@@ -207,7 +207,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
                 this.mInfo_ItemBoxMsg.itemRarFrame.spriteName = GFunction.GetRarityFrame(6, false);
 
-                this.mInfo_ItemBoxMsg.itemCountLabel.text = UIStr.GetUIStr(etUIStr.GetItem) + itemCount.ToString();
+                this.mInfo_ItemBoxMsg.itemCountLabel.text = GFunction.GetUIStr(etUIStr.GetItem) + itemCount.ToString();
 
                 this.mInfo_ItemBoxMsg.contentMsg.text = GFunction.GetCommStr(kind == 2 ? 111008 : 111013);
 
@@ -229,7 +229,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
                 this.mInfo_ItemBoxMsg.itemRarFrame.spriteName = GFunction.GetRarityFrame(6, false);
 
-                this.mInfo_ItemBoxMsg.itemCountLabel.text = UIStr.GetUIStr(etUIStr.GetItem) + itemCount.ToString();
+                this.mInfo_ItemBoxMsg.itemCountLabel.text = GFunction.GetUIStr(etUIStr.GetItem) + itemCount.ToString();
 
                 this.mInfo_ItemBoxMsg.contentMsg.text = GFunction.GetCommStr(kind == 21 ? 111001 : 111008);
 
@@ -289,7 +289,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     /// Layout 1 hides the second message and countdown and raises the main text; layout 2 shows
     /// both and moves the text down to make room.
     /// </summary>
-    private void TipUseItemMsg_ControlLKind(byte kind, UI_Battle.iu Boxobject)
+    private void TipUseItemMsg_ControlLKind(byte kind, UI_Battle.ItemBoxMsgInfo Boxobject)
 
     {
 
@@ -411,7 +411,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
         {
 
-            UI_Battle.iw chatEntry = this.mChatQueue[objIdx].Dequeue();
+            UI_Battle.ChatPictureData chatEntry = this.mChatQueue[objIdx].Dequeue();
 
             this.ShowChatStart(objIdx, chatEntry.colorKind, chatEntry.name, chatEntry.picID);
 
@@ -456,4 +456,61 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
     }
 
+
+    /// <summary>
+    /// The answers of one TipUseItemMsg_Open prompt: each closes the prompt and its countdown,
+    /// then runs the caller's action.
+    /// </summary>
+    private sealed class jf
+    {
+        public System.Action connectCloseFunction;
+
+        public System.Action yesFunction;
+
+        public System.Action noFunction;
+
+        public UI_Battle dps;
+
+        // The countdown of kind 21 ran out.
+        public void dpt()
+        {
+            if (this.connectCloseFunction != null)
+                this.connectCloseFunction();
+        }
+
+        // The countdown of kind 22 ran out.
+        public void dpu()
+        {
+            if (this.connectCloseFunction != null)
+                this.connectCloseFunction();
+        }
+
+        public void dpv(GameObject go)
+        {
+            this.Close();
+            if (this.yesFunction != null)
+                this.yesFunction();
+        }
+
+        public void dpw(GameObject go)
+        {
+            this.Close();
+            if (this.noFunction != null)
+                this.noFunction();
+        }
+
+        private void Close()
+        {
+            this.dps.mItemUseMsgTimeRunSwi = false;
+            this.dps.mCloseFunction_Connect = null;
+            GameObjectUtil.SetGobjActive(this.dps.mInfo_ItemBoxMsg.rootObject, false);
+        }
+    }
+}
+
+/// <summary> UI string ids (GFunction.GetUIStr) the battle screen names. </summary>
+public static class etUIStr
+{
+    // The held-count label, next to 1031-1033 for cards, weapons and equipment.
+    public const int GetItem = 1034;
 }

@@ -205,7 +205,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
         }
     }
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    private void SystemTextAddData(UI_Battle.it data)    {
+    private void SystemTextAddData(UI_Battle.SystemMsgData data)    {
         mSystemLabelData.Add(data);
         // Adding a message shows it at once if the panel is idle; otherwise it waits for the
         // current one to expire.
@@ -216,5 +216,36 @@ public partial class UI_Battle : UISingleton<UI_Battle>
         // The banner is rotated 180 degrees for the enemy team so it faces the other side.
         mInfo_RushMode.transform.localRotation = Quaternion.Euler(0f, 0f, !isMyTeam ? 180 : 0);
         GameObjectUtil.SetGobjActive(mInfo_RushMode, swi);
+    }
+
+    /// <summary>
+    /// The routine of BackGroundSet: it runs _WaitFrame_SetBG for the background id it carries.
+    /// </summary>
+    private sealed class iy : IEnumerator
+    {
+        public ushort backgroundId;
+
+        public ushort dog;
+
+        public UI_Battle doh;
+
+        private IEnumerator mRoutine;
+
+        public object Current
+        {
+            get { return (mRoutine != null) ? mRoutine.Current : null; }
+        }
+
+        public bool MoveNext()
+        {
+            if (mRoutine == null)
+                mRoutine = doh._WaitFrame_SetBG(dog);
+            return mRoutine.MoveNext();
+        }
+
+        public void Reset()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using BattleTeamProto;
 using DG.Tweening;
 using CodeStage.AntiCheat.ObscuredTypes;
-using PROTOCOL.GAME;
-using ProtoBuf;
 
 //-----戰鬥UI-----
 
@@ -166,7 +163,7 @@ public partial class UI_Battle : UISingleton< UI_Battle >
 			GameObjectUtil.SetGobjActive( mRoundObject_We , false );
 			// When the round banner hides, the side that moves first decides the next state: our
 			// side opens the turn timer, the enemy side hides it.
-			if ( OneWhoFirstRound == BattleDataControlCenter.enum_whoRound.We )
+			if ( OneWhoFirstRound == UI_Battle.WhoRound_We )
 			{
 				BattleStateControl( BattleControlState.Rire_Time );
 				UIport_Switch_AttackCheck( false );
@@ -347,6 +344,18 @@ public partial class UI_Battle : UISingleton< UI_Battle >
 				CoroutineManager.StartCoroutineEx( Texture2DSet( texname , charId , uiTex ) , true );
 			}
 		}
+	}
+
+	/// <summary>
+	/// Loads a portrait for Texture2D_CharSet and caches it, unless the texture was meanwhile asked
+	/// for another portrait.
+	/// </summary>
+	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
+	private System.Collections.IEnumerator Texture2DSet( string texname , ushort charId , UITexture uiTex )
+	{
+		yield return GTextureSys.SetTexture( uiTex , texname );
+		if ( uiTex != null && uiTex.mWhatINeed == texname && uiTex.mainTexture is Texture2D )
+			mDic_CharTexture2D_Save[ charId ] = ( Texture2D )uiTex.mainTexture;
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]

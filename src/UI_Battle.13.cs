@@ -58,7 +58,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
         uILabel.text = BattleSys.nowWave.ToString();
         UILabel uILabel2 = mWave_Max;
         uILabel2.text = BattleSys.maxWave.ToString();
-        StartCoroutine(IE_WaveStart(HaveBoss));
+        StartCoroutine(_WaitFrame_BossTimmingAndFire(HaveBoss));
     }
 
     private void OpenBossEffect()
@@ -71,6 +71,48 @@ public partial class UI_Battle : UISingleton<UI_Battle>
         // The music drops to 30% of its current level, e.g. 0.8 becomes 0.24.
         MonoSingleton<AudioSys>.Inst.BGMVol = MonoSingleton<AudioSys>.Inst.BGMVol * 0.3f;
         StartCoroutine(IE_BossEffect());
+    }
+
+    /// <summary>
+    /// The victory conditions stay up for Time_VictoryConditions; fire opens by itself if the panel
+    /// was not tapped by then.
+    /// </summary>
+    private System.Collections.IEnumerator IE_Start_Control()
+    {
+        yield return new WaitForSeconds(Time_VictoryConditions);
+        if (mInfo_Start1_VictoryConditions.activeSelf)
+        {
+            OpenFireStartEffect(gameObject);
+        }
+    }
+
+    /// <summary>
+    /// Hides the start effect after Time_StartFireEffect. A battle of one wave goes on from here;
+    /// longer ones already went on to the wave banner in OpenFireStartEffect.
+    /// </summary>
+    private System.Collections.IEnumerator IE_OpenFireStartEffect()
+    {
+        yield return new WaitForSeconds(Time_StartFireEffect);
+        GameObjectUtil.SetGobjActive(mInfo_Start2_FightingBeganEffects, false);
+        if (BattleSys.maxWave <= 1)
+        {
+            UIport_WaveControl(mOneWaveHaveBoss);
+        }
+    }
+
+    /// <summary>
+    /// Ends the boss effect after Time_BossTime and puts the music back. In a battle of one wave
+    /// the first round starts here; otherwise the wave banner started it.
+    /// </summary>
+    private System.Collections.IEnumerator IE_BossEffect()
+    {
+        yield return new WaitForSeconds(Time_BossTime);
+        GameObjectUtil.SetGobjActive(mInfo_BossEffects, false);
+        MonoSingleton<AudioSys>.Inst.BGMVol = mLastBGM_Vol;
+        if (BattleSys.maxWave <= 1)
+        {
+            FirstDoFire();
+        }
     }
 
     private void FirstDoFire()

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using GALMEZA;
-using PGCommonDefine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 

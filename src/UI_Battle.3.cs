@@ -12,7 +12,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	}
 	public void UIport_PrintSimpleAvg(int CardId, string Text)
 	{
-		UI_Battle.SSimpleAvgTalkInfo item = new UI_Battle.SSimpleAvgTalkInfo(true);
+		UI_Battle.NoviceTutorialContent item = new UI_Battle.NoviceTutorialContent(true);
 		item.CharHeadId = (ushort)CardId;
 		item.ContentText = Text;
 		this.SimpleAvgTalkSave.Add(item);
@@ -212,7 +212,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	{
 		// The dictionary holds both sides. Keys at or above MAX_PEOPLE_NUM are enemies, and lower
 		// keys are allies.
-		foreach (KeyValuePair<byte, UI_Battle.SEnemyHpInfo> current in this.mEnemyHpS)
+		foreach (KeyValuePair<byte, UI_Battle.TargetHpInfo> current in this.mEnemyHpS)
 		{
 			if (isEnemy)
 			{
@@ -231,7 +231,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	{
 		if (this.mEnemyHpS.ContainsKey((byte)Member))
 		{
-			UI_Battle.SEnemyHpInfo sEnemyHpInfo = this.mEnemyHpS[(byte)Member];
+			UI_Battle.TargetHpInfo sEnemyHpInfo = this.mEnemyHpS[(byte)Member];
 			if (Member >= (int)BattleConst.MAX_PEOPLE_NUM)
 			{
 				byte b = BattleSys.modelToTeamIdx((byte)Member);
@@ -285,7 +285,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 		}
 		else
 		{
-			UI_Battle.SEnemyHpInfo value = this.mEnemyHpS[member1];
+			UI_Battle.TargetHpInfo value = this.mEnemyHpS[member1];
 			this.mEnemyHpS[member1] = this.mEnemyHpS[member2];
 			this.mEnemyHpS[member2] = value;
 		}

@@ -197,7 +197,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 		// Put the child back at the recorded spot with a tiny vertical jitter. Random.Range over
 		// ints excludes the maximum, so the offset is -5..29 times 0.0001.
 		GameObjectUtil.FindChildGameObjectByName(gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(16866)).transform.position = vector + Vector3.up * Random.Range(-5, 30) * 0.0001f;
-		RenderOrderUtil.ModifyRenderOrder(gameObject, ERenderLayer.StarDust, BattleSys.mOriginPos[standIdx].y);
+		RenderOrderUtil.ModifyRenderOrder(gameObject.GetComponent<UIPanel>(), ERenderLayer.StarDust, BattleSys.mOriginPos[standIdx].y);
 		// Crystal is removed after 3s whether or not its move has finished.
 		Object.Destroy(gameObject, 3f);
 		// Crystal flies toward a point on the collecting member's character box.
@@ -260,6 +260,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void UIport_BackGroundControl(ushort backgroundId)
 	{
+		BattleStageData.battleBgType = backgroundId;
 		// Background switch runs as a coroutine, so it may complete over later frames.
 		CoroutineManager.StartCoroutineEx(BackGroundSet(backgroundId), false);
 	}
@@ -277,7 +278,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 		// one slot keep their order.
 		if (mChatShowTime[mChatObjIdx] > 0.0 || mChatQueue[mChatObjIdx].Count > 0)
 		{
-			mChatQueue[mChatObjIdx].Enqueue(new Info_Chat
+			mChatQueue[mChatObjIdx].Enqueue(new ChatPictureData
 			{
 				name = name,
 				colorKind = colorKind,
@@ -300,5 +301,25 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	public void UIport_CloseAllWindow()
 	{
 		UIport_CloseAllInfo();
+	}
+
+	/// <summary>
+	/// Keeps one printer while its tweens run; the fade callbacks hide it again.
+	/// </summary>
+	private sealed class DamagePrintHolder
+	{
+		public DamagePrint hp_print;
+
+		public void OnCriticalFadeComplete()
+		{
+			GameObjectUtil.SetGobjActive(hp_print.Critical1.gameObject, false);
+			GameObjectUtil.SetGobjActive(hp_print.Critical2.gameObject, false);
+			OnNormalFadeComplete();
+		}
+
+		public void OnNormalFadeComplete()
+		{
+			GameObjectUtil.SetGobjActive(hp_print.rootObject, false);
+		}
 	}
 }

@@ -89,7 +89,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
                 // The player bar starts hidden; the enemy bar below starts shown.
                 GameObjectUtil.SetGobjActive(player_HpBar, false);
 
-                UI_Battle.iv tmpHpInfo = new UI_Battle.iv();
+                UI_Battle.TargetHpInfo tmpHpInfo = new UI_Battle.TargetHpInfo();
 
                 tmpHpInfo.componentClass = player_HpBar.AddComponent<Com_AutoClose>();
                 tmpHpInfo.rootObject = player_HpBar;
@@ -127,7 +127,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
                     HpBar_obj.transform.localScale = Vector3.one;
                     HpBar_obj.transform.localPosition = Vector3.zero;
 
-                    UI_Battle.iv tmpHpInfo = new UI_Battle.iv();
+                    UI_Battle.TargetHpInfo tmpHpInfo = new UI_Battle.TargetHpInfo();
 
                     tmpHpInfo.componentClass = HpBar_obj.AddComponent<Com_AutoClose>();
                     tmpHpInfo.rootObject = HpBar_obj;

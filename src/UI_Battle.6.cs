@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Core.Enums;
 
 using Random = UnityEngine.Random;
 public partial class UI_Battle : UISingleton<UI_Battle>

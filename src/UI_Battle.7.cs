@@ -18,7 +18,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 				return;
 			}
 			GameObjectUtil.SetGobjActive(this.mChange_MainPicture, true);
-			this.mChange_MainPicture.transform.position = this.mMainCamera.ScreenToWorldPoint(Input.mousePosition);
+			this.mChange_MainPicture.transform.position = mMainCamera.ScreenToWorldPoint(Input.mousePosition);
 			this.mChange_MainPicture.GetComponent<UITexture>().mainTexture = GameObjectUtil.FindChildGameObjectByName(changeObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(9348)).GetComponent<UITexture>().mainTexture;
 			this.Change_BoxDataClean(changeObject, ref this.mChangeBuffState[changeIndex]);
 			if (this.mChange_BattleData_Battle[changeIndex].IsNpc)
@@ -44,7 +44,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
 		this.Change_MemberChooseMask(null);
 		GameObjectUtil.SetGobjActive(this.mChange_MainPicture, false);
-		Vector3 origin = this.mMainCamera.ScreenToWorldPoint(Input.mousePosition);
+		Vector3 origin = mMainCamera.ScreenToWorldPoint(Input.mousePosition);
 		// The ray starts at z = -5 and runs along +z, so it has to begin in front of the slot
 		// colliders to hit them.
 		origin.z = -5f;

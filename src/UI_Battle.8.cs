@@ -1,9 +1,3 @@
-using CallLib.FuncTool;
-using Cute;
-using DataTable;
-using Framework;
-using Framework.EventProcess;
-using ResourceUpdate;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -47,7 +41,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void Change_BoxDataClean(GameObject CharacterBox, ref im buffPrint)
+	private void Change_BoxDataClean(GameObject CharacterBox, ref BuffStateData buffPrint)
 	{
 		UISprite component = ComponentUtil.GetChildComponentByName<UISprite>(CharacterBox, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(9324));
 		GameObject gameObject = GameObjectUtil.FindChildGameObjectByName(CharacterBox, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(17210));
@@ -72,7 +66,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void Change_BoxDataUpdate(GameObject CharacterBox, ref im buffPrint, TCharacter_BattleData Character, TCharacter_BattleData[] myTeam, TCharacter_BattleData[] enemyTeam)
+	private void Change_BoxDataUpdate(GameObject CharacterBox, ref BuffStateData buffPrint, TCharacter_BattleData Character, TCharacter_BattleData[] myTeam, TCharacter_BattleData[] enemyTeam)
 	{
 		// An Index of -1 marks an empty slot. Its box is blanked instead of filled with data.
 		if ((int)Character.Index == -1)
@@ -318,4 +312,59 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 		CoroutineManager.StartCoroutineEx(GTextureSys.SetTexture(GameObjectUtil.FindChildGameObjectByName(gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8900)).GetComponent<UITexture>(), GFunction.GetItemHeadPicName((ushort)(int)itemData.ItemId)), false);
 		GameObjectUtil.FindChildGameObjectByName(gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8924)).GetComponent<UISprite>().spriteName = GFunction.GetRarityFrame((int)GFunction.GetItemData((ushort)(int)itemData.ItemId).rareVal, true);
 	}
+
+	/// <summary>
+	/// Page 3 shows the selected item and the members it can be used on.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void UseItemObject_OpenPage3()
+	{
+		UseItemObject_ItemDataUpdate();
+		UseItemObject_ItemDataContentUpdate();
+		UseItemObject_CharacterDataUpdate();
+	}
+
+	/// <summary>
+	/// One box per battle bag slot under the content box, named by slot number. Filled slots show
+	/// their count and icon, and a tap selects the item.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void UseItemObject_UpdateItemBoxdata()
+	{
+		for (int i = 0; i < BattleSys.mBattleItemBag.Length; i++)
+		{
+			GameObject box = GameObjectUtil.FindChildGameObjectByName(mUseItemObject_ContentBox, i.ToString());
+			if (box == null)
+			{
+				continue;
+			}
+			TItemData itemData = BattleSys.mBattleItemBag[i];
+			bool hasItem = (int)itemData.ItemId > 0;
+			GameObjectUtil.SetGobjActive(box, hasItem);
+			if (!hasItem)
+			{
+				continue;
+			}
+			GameObjectUtil.FindChildGameObjectByName(box, "Info_ItemCount").GetComponent<UILabel>().text = itemData.ItemCount.ToString();
+			CoroutineManager.StartCoroutineEx(GTextureSys.SetTexture(GameObjectUtil.FindChildGameObjectByName(box, "Info_ItemIcon").GetComponent<UITexture>(), GFunction.GetItemHeadPicName((ushort)(int)itemData.ItemId)), false);
+			UIEventListener.Get(box).onClick = UseItemObject_SelectItem;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void UseItemObject_SelectItem(GameObject AA)
+	{
+		mUseItemObject_NowSelectIndex = StringUtil.ToInt(AA.name);
+		mUseItemObject_NowSelect = BattleSys.mBattleItemBag[mUseItemObject_NowSelectIndex];
+		GameObjectUtil.FindChildGameObjectByName(mUseItemObject_ItemName, "Info_OpenItemName").GetComponent<UILabel>().text = mUseItemObject_NowSelect.Name;
+		ButtonMaskControl(mUseItemObject_UseButton, BattleSys.isItemCanUse((byte)mUseItemObject_NowSelectIndex));
+	}
+}
+
+/// <summary> TItemTarget.state as the item bag reads it (see BattleSys.getItemTarget). </summary>
+public static class TItemTargetState
+{
+	public const byte _NONE = 0;
+	public const byte _SUCCESS = 1;
+	public const byte _CONFLICT = 2;
 }

@@ -46,7 +46,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void BuffStatePrintClear(ref im buffPrint)
+	private void BuffStatePrintClear(ref BuffStateData buffPrint)
 	{
 		buffPrint.BuffStateRunCheck = false;
 		if (buffPrint.BuffBackObj != null)
@@ -64,7 +64,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	/// that list changes.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void BuffStatePrintControl(TCharacter_BattleData charData, ref im buffPrint)
+	private void BuffStatePrintControl(TCharacter_BattleData charData, ref BuffStateData buffPrint)
 	{
 		BuffStateSpriteReset(ref buffPrint);
 		// When every buff fits in the sprite slots, the icons are shown still and cycling stays
@@ -118,14 +118,14 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	/// nothing unless paging was turned on.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void BuffState_DynamicDisplay(TCharacter_BattleData charData, ref im buffPrint)
+	private void BuffState_DynamicDisplay(TCharacter_BattleData charData, ref BuffStateData buffPrint)
 	{
 		buffPrint.BuffState_ChangeTime -= Time.deltaTime;
 		StyleBuff(2, charData, ref buffPrint);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void StyleBuff(int Style, TCharacter_BattleData charData, ref im buffPrint)
+	private void StyleBuff(int Style, TCharacter_BattleData charData, ref BuffStateData buffPrint)
 	{
 		// This must match the 2f set in BuffStatePrintControl, or the alpha ratios drift out of
 		// the 0 to 1 range.
@@ -232,7 +232,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void BuffStateRowChange(TCharacter_BattleData charData, ref im buffPrint)
+	private void BuffStateRowChange(TCharacter_BattleData charData, ref BuffStateData buffPrint)
 	{
 		int spriteCount = buffPrint.BuffStateSprite.Count;
 		// Wraps to row 0 once the next row would start at or past the last buff, e.g. 4 sprites
@@ -263,7 +263,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void BuffStateSpriteReset(ref im buffPrint)
+	private void BuffStateSpriteReset(ref BuffStateData buffPrint)
 	{
 		for (int j = 0; j < buffPrint.BuffStateSprite.Count; j++)
 		{

@@ -396,9 +396,99 @@ public partial class UI_Battle : UISingleton<UI_Battle>
         // Messages sent before the UI is ready are dropped, not queued.
         if( mSetReady == false ) return;
 
-        UI_Battle.it itData = new UI_Battle.it();
+        UI_Battle.SystemMsgData itData = new UI_Battle.SystemMsgData();
         itData.content = contentLabel;
         itData.DisappearanceTime = DisappearanceTime;
         SystemTextAddData( itData );
     }
+
+    /// <summary>
+    /// The battle end is still being shown: a big attack cut-in or the finish view's timer runs.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public bool BattleEnd()
+    {
+        return BigAttack_Object_Active || mBattleGameFinish_TimeRun;
+    }
+
+    /// <summary>
+    /// The result shows the models alone: the member boxes and the enemy HP bars are hidden.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void UIport_ResultRoleHide()
+    {
+        GameObjectUtil.SetGobjActive( mPlayerHpBar_P, false );
+        EnemyHpBarActivityAll( false );
+    }
+
+    /// <summary>
+    /// Names the attack of a character in the system label; an empty text shows nothing.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void UIport_AttackCharacterShow( byte Index, string text )
+    {
+        if ( string.IsNullOrEmpty( text ) )
+            return;
+        UIport_SystemLabel( text, BattleConst.WORD_SHOW_TIME );
+    }
+
+    /// <summary>
+    /// Marks whether a skill effect is playing; the end of a turn waits while it is.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void UIport_Switch_SkillEffectCheck( bool isPlaying )
+    {
+        MonoSingleton<BasicInfo>.Inst.isSkillEffecting = isPlaying;
+    }
+
+    /// <summary>
+    /// Redraws the state of one character: the member box for the player's side, the HP bar for
+    /// an enemy.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void UIport_SetCharState( byte Index )
+    {
+        if ( Index < BattleConst.MAX_PEOPLE_NUM )
+            UIport_UpdateBoxData_One( Index );
+        else
+            UIport_EnemyHpBarControl_One( Index );
+    }
+
+    /// <summary>
+    /// Shows or hides the skill animation backdrop.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void skillAni_Control( bool isOn )
+    {
+        GameObjectUtil.SetGobjActive( mBigAttackParent, isOn );
+    }
+
+    public void myTurnEffect()
+    {
+        UIport_Print_Round( WhoRound_We );
+    }
+
+    public void enemyTurnEffect()
+    {
+        UIport_Print_Round( WhoRound_Enemy );
+    }
+
+    /// <summary>
+    /// The round banner now shown (the enemy's while it is up, else the player's).
+    /// </summary>
+    public GameObject eff_TurnStart
+    {
+        get { return mRoundObject_Enemy.activeSelf ? mRoundObject_Enemy : mRoundObject_We; }
+    }
+
+    /// <summary>
+    /// The stage as the battle screen shows it: battleBgType is the background set last
+    /// (UIport_BackGroundControl).
+    /// </summary>
+    public struct TBattleStageData
+    {
+        public ushort battleBgType;
+    }
+
+    public TBattleStageData BattleStageData;
 }

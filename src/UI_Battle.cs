@@ -1,4 +1,3 @@
-using PROTOCOL;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -78,9 +77,9 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     //--------------
     // Battle_Item object and call.
     //--------------
-    private im[] mItemBuffState = new im[UI_Battle.BUFF_MAX_COUNT]; // 物品造成的狀態
+    private BuffStateData[] mItemBuffState = new BuffStateData[UI_Battle.BUFF_MAX_COUNT]; // 物品造成的狀態
 
-    private im[] mChangeBuffState = new im[UI_Battle.BUFF_MAX_COUNT]; // 交換造成的狀態
+    private BuffStateData[] mChangeBuffState = new BuffStateData[UI_Battle.BUFF_MAX_COUNT]; // 交換造成的狀態
     //--------------
 
     //--------------
@@ -89,7 +88,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     private float mLastBGM_Vol; // 暫停戰鬥音樂時 用來記錄播放前的數值.
     private System.Action mCloseFunction_Connect; // 用來關閉連線彈出視窗的使用.
 
-    private List<it> mSystemLabelData = new List<it>();
+    private List<SystemMsgData> mSystemLabelData = new List<SystemMsgData>();
 
     //---------
     // 回合事件
@@ -147,7 +146,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     /// <summary>
     /// 存取語音背景文字
     /// </summary>
-    private List<io> SimpleAvgTalkSave; // 透過SimpleAvgTalk來製造一個由上往下跑的簡易劇情演出.(魔人對話)
+    private List<NoviceTutorialContent> SimpleAvgTalkSave; // 透過SimpleAvgTalk來製造一個由上往下跑的簡易劇情演出.(魔人對話)
     //---------
     // 按鈕
     //---------
@@ -221,7 +220,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     /// <summary>
     /// Keyed by enemy slot, 0 to 8.
     /// </summary>
-    private Dictionary<byte, iv> mEnemyHpS; // 個人的血量管理 用中括號帶0~8來取得.
+    private Dictionary<byte, TargetHpInfo> mEnemyHpS; // 個人的血量管理 用中括號帶0~8來取得.
 
     private GameObject mInfo_DamageHp_New; // 浮游殘血表示新模型
     private GameObject mDamageHp_Text_New; // 浮游殘血表示新模型的文字
@@ -231,7 +230,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     //----------
     // 連擊
     //----------
-    private ip ConnectAttackSup; // 連擊補助工具.
+    private ChatMsgInfo ConnectAttackSup; // 連擊補助工具.
     //---------
     // 單一行動
     //---------
@@ -287,7 +286,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     
     //Combo用
     private int mComboCount;
-    private iq Info_Combo;
+    private HitCountPrint Info_Combo;
     
     //---------
     // 選單用
@@ -340,7 +339,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
     private GameObject mUseItemObject_Page3; // 使用道具時出現的第三個頁面.
 
-    private TItemData mUseItemObject_NowSelect = null; // 使用道具時用來存取目前選到的使用道具.
+    private TItemData mUseItemObject_NowSelect = default(TItemData); // 使用道具時用來存取目前選到的使用道具.
 
     private int mUseItemObject_NowSelectIndex; // 使用道具時用來存取目前的道具的資料.
     private GameObject mUseItemObject_BackButton; // 使用道具時的返回按鈕.
@@ -390,12 +389,12 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     private bool mBattleGameFinish_TimeRun; // 判定戰鬥結束後 統計到完成 有多10秒的時間.
     private float mBattleGameFinish_Time;
 
-    private iu mInfo_ItemBoxMsg; // 用來顯示訊息用
+    private ItemBoxMsgInfo mInfo_ItemBoxMsg; // 用來顯示訊息用
 
     //-----------
     // 黑幕訊息用
     //-----------
-    private ir mInfo_SystemLabel; // 戰鬥前用來顯示提示文字更詳盡
+    private SystemMsgInfo mInfo_SystemLabel; // 戰鬥前用來顯示提示文字更詳盡
 
     //----------
     // 連戰提示用
@@ -406,7 +405,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     private GameObject mChatWindowObj; // 聊天視窗.
     private GameObject[] mChatShowObj; // 顯示的聊天訊息.
 
-    private Queue<iw>[] mChatQueue;
+    private Queue<ChatPictureData>[] mChatQueue;
 
     private int mChatObjIdx;
 

@@ -301,7 +301,7 @@ public class UI_BattleFinish : UISingleton<UI_BattleFinish>
     {
         if (isShow)
         {
-            CoroutineManager.StartCoroutineEx(StartPreparePic(), _predict: false);
+            CoroutineManager.StartCoroutineEx(StartPreparePic(), false);
         }
     }
 
@@ -524,9 +524,9 @@ public class UI_BattleFinish : UISingleton<UI_BattleFinish>
         MonoSingleton<UI_BattleFinish>.DestroyInst();
     }
 
-    private void StartToClose() { GameObjectUtil.SetGobjActive(mUIDieTip, active: false); GameObjectUtil.SetGobjActive(mPlayerLevelUpEf, active: false); }
+    private void StartToClose() { GameObjectUtil.SetGobjActive(mUIDieTip, false); GameObjectUtil.SetGobjActive(mPlayerLevelUpEf, false); }
 
-    private void CloseAllPage() { TransformUtil.SetChildActive(PageS, active: false); }
+    private void CloseAllPage() { TransformUtil.SetChildActive(PageS, false); }
 
     private void Swi_TouchObject(bool Swi) { GameObjectUtil.SetGobjActive(TouchObject.transform.parent.gameObject, Swi); }
 

@@ -123,3 +123,13 @@ public class UI_CharacterCreate : UISingleton<UI_CharacterCreate>
         yield return false;
     }
 }
+
+/// <summary>
+/// Message kinds of the character creation: the server checks the name and answers 2/2
+/// (SODProtocol.NetMsg_002_002).
+/// </summary>
+public enum PacketType : byte
+{
+    MAIN_CHARACTER = 2,
+    SCS_MAIN_CHARACTER_DATA_REQ = 2,
+}

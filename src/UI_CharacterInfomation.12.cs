@@ -376,42 +376,4 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 			throw new NotSupportedException();
 		}
 	}
-	private sealed partial class LoadEquipIconsRoutine : IDisposable, IEnumerator, IEnumerator<object>
-	{
-		internal TWeaponData weaponData;
-		internal TArmorData headData;
-		internal TArmorData bodyData;
-		internal TArmorData pantsData;
-		internal TArmorData handData;
-		internal TArmorData accData;
-		internal string weaponPic;
-		internal string headPic;
-		internal string bodyPic;
-		internal string pantsPic;
-		internal string handPic;
-		internal string accPic;
-		internal int state;
-		internal object current;
-		internal UI_CharacterInfomation owner;
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		public LoadEquipIconsRoutine()
-		{
-		}
-		object IEnumerator<object>.Current
-		{
-			[MethodImpl(MethodImplOptions.NoInlining), DebuggerHidden]
-			get
-			{
-				return this.current;
-			}
-		}
-		object IEnumerator.Current
-		{
-			[MethodImpl(MethodImplOptions.NoInlining), DebuggerHidden]
-			get
-			{
-				return this.current;
-			}
-		}
-	}
 }

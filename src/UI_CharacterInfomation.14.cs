@@ -152,6 +152,42 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 
 	private sealed partial class jz : IEnumerator, IDisposable, IEnumerator<object>
 	{
+		internal THometownTalkData talkData;
+
+		internal ushort iCharId;
+
+		internal THometownTalkData dxc;
+
+		internal ResObj dxd;
+
+		internal string dxe;
+
+		internal GameObject dxf;
+
+		internal Vector3 dxg;
+
+		internal GameObject dxh;
+
+		internal int dxi;
+
+		internal object dxj;
+
+		internal UI_CharacterInfomation dxm;
+
+		object IEnumerator<object>.Current {
+			[DebuggerHidden]
+			get {
+				return this.dxj;
+			}
+		}
+
+		object IEnumerator.Current {
+			[DebuggerHidden]
+			get {
+				return this.dxj;
+			}
+		}
+
 		/// <summary>
 		/// Portrait loader: dxc holds a clone of the talk data, dxd holds the loaded resource, and
 		/// the state goes 1 after the resource load, 2 after the Live2D load, 3 after the
@@ -408,41 +444,6 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		public void Reset ()
 		{
 			throw new NotSupportedException ();
-		}
-	}
-
-	[CompilerGenerated]
-	private sealed partial class kc : IEnumerator, IDisposable, IEnumerator<object>
-	{
-
-		internal byte dyf;
-
-		internal PacketData dyg;
-
-		internal ushort dyh;
-
-		internal TCharacterData dyi;
-
-		internal TCharacterData dyj;
-
-		internal int dyk;
-
-		internal object dyl;
-
-		internal UI_CharacterInfomation dym;
-
-		object IEnumerator<object>.Current {
-			[DebuggerHidden]
-			get {
-				return this.dyl;
-			}
-		}
-
-		object IEnumerator.Current {
-			[DebuggerHidden]
-			get {
-				return this.dyl;
-			}
 		}
 	}
 }

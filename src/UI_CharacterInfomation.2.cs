@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 
@@ -19,17 +18,12 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
         // The flag is set before the bag page opens; the button handlers that open the bag page
         // all set it.
         mIsToSkipSend = true;
-        // The first callback resets the item popup and binds it to the bag root's attack, defence,
-        // ranking and HP/MP panels; the second tells the action popup to go to other items, with
-        // false here for a weapon.
+        // The bag opens on the weapons with the shown character's weapon slot (slot 0) as the one
+        // to replace.
         MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.BAG, () =>
         {
-            UI_ItemPopup.Inst.OpenAniIfNotOpend();
-            UI_ItemPopup.Inst.Close();
-            UI_BagRootFrame root = UI_BagContent.Inst.RootFrame;
-
-            UI_ItemPopup.Inst.Set(root.mAtkSlider.AniPanelObj, root.mDefSlider.AniPanelObj, root.mRankingItemList, root.mHpMpAniPanelObj);
-        },  () => { MonoSingleton<UI_BagActionPopup>.Inst.ToGoOthers(false); },
+            MonoSingleton<UI_Bag2>.Inst.Value_WeaponSetBag(mDataList[mCurrentIdx], (int)mDataList[mCurrentIdx].EquipmentIndex[0]);
+        },  () => { UISingleton<UI_Bag2>.CloseAndDestroy(); },
             string.Empty, true, 1);
     }
     // 방어구 장착 이벤트
@@ -79,18 +73,14 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
     /// <param name="iGO"></param>
     void OnClickArmorEvent(byte kind)
     {
-        // Each armour button passes its slot kind from 1 to 5, though the shown body uses it
-        // nowhere.
+        // Each armour button passes its slot kind from 1 to 5, which is also its equipment slot.
         mIsToSkipSend = true;
         MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.BAG,
             () =>
             {
-                UI_ItemPopup.Inst.OpenAniIfNotOpend();
-                UI_ItemPopup.Inst.Close();
-                UI_BagRootFrame root = UI_BagContent.Inst.RootFrame;
-                UI_ItemPopup.Inst.Set(root.mAtkSlider.AniPanelObj, root.mDefSlider.AniPanelObj, root.mRankingItemList, root.mHpMpAniPanelObj);
+                MonoSingleton<UI_Bag2>.Inst.Value_ArmorSetBag(mDataList[mCurrentIdx], (int)mDataList[mCurrentIdx].EquipmentIndex[kind], kind);
             }, 
-            () => { MonoSingleton<UI_BagActionPopup>.Inst.ToGoOthers(true); }, 
+            () => { UISingleton<UI_Bag2>.CloseAndDestroy(); }, 
             string.Empty, true, 1);
     }
     /// <summary>
@@ -283,11 +273,11 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
         MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.BAG, 
             () =>
             {
-                // The quick upgrade popup opens once the bag page is shown.
-                UI_ItemUpgrPopup.Inst.openLogic();
+                // The bag opens in quick-wear mode for the shown character.
+                MonoSingleton<UI_Bag2>.Inst.Value_SpeedWear(mDataList[mCurrentIdx]);
             }, 
             () => {
-                MonoSingleton<UI_BagActionPopup>.Inst.ToGoOthers(false);
+                UISingleton<UI_Bag2>.CloseAndDestroy();
             },
             string.Empty, true, 1);
     }

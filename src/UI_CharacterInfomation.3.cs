@@ -5,6 +5,23 @@ using DG.Tweening;
 
 public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation>
 {
+    /// <summary>
+    /// Close function of the map page opened from a skill hint, filled once from DestroyMapInst.
+    /// </summary>
+    private static Action duz;
+
+    /// <summary>
+    /// The stage of a skill hint; dys opens the map page at that stage.
+    /// </summary>
+    private class kf
+    {
+        public int stageId;
+
+        public void dys()
+        {
+            MonoSingleton<UI_Map_M>.Inst.OpenMap(stageId);
+        }
+    }
 
     /// <summary>
     /// 押されたボタンに対応するスキルのプレビューを再生する
@@ -61,7 +78,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
         int aSkillResult = 0;   // スキルの習得チェック結果
         ushort aNpcId = 0;  // キャラのNPC ID
         TBattleCharData aBaseData;
-        TCharacterData aChara = null;
+        TCharacterData aChara = default(TCharacterData);
         int aSlotSel;   // スロット選択結果
 
         for (; aSlotNo < mSkillInfoBoxAy.Length; aSlotNo++)
@@ -196,7 +213,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
                 mapId = GFunction.GetMapID(aParam.stageId);
                 // duz is filled from dvj only when it is empty and is then reused on later calls.
                 if (duz == null)
-                    duz = dvj;
+                    duz = DestroyMapInst;
                 MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Map, aParam.dys, duz, GFunction.GetMapName(mapId), true, 1);
                 break;
 
@@ -345,7 +362,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
         {
             mToChangeIdx += mDataList.Count;
         }
-        CoroutineManager.StartCoroutineEx(ChangeChar(), false);
+        CoroutineManager.StartCoroutineEx(ChangeCharacterCoroutine(), false);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -365,7 +382,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
         {
             mToChangeIdx -= mDataList.Count;
         }
-        CoroutineManager.StartCoroutineEx(ChangeChar(), false);
+        CoroutineManager.StartCoroutineEx(ChangeCharacterCoroutine(), false);
     }
 
     /// <summary>

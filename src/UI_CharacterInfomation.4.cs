@@ -136,9 +136,9 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private jw CreateNewInfoBox()
+    private SkillInfo CreateNewInfoBox()
     {
-        jw result = default(jw);
+        SkillInfo result = default(SkillInfo);
         result.mSkillName = UnityEngine.Object.Instantiate(mSkillNameTemplate.gameObject).GetComponent<UILabel>();
         result.mSkillText = UnityEngine.Object.Instantiate(mSkillTextTemplate.gameObject).GetComponent<UILabel>();
         result.mSkillTypeBtn = UnityEngine.Object.Instantiate(mSkillTypeBtnTemplate.gameObject).GetComponent<UIButton>();

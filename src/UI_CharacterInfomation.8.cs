@@ -17,7 +17,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 
             if (mTouch.mCurrentTouch.touchBegan)
             {
-                int layerMask = LayerMask.GetMask(Define.LAYER_LIVE2D_HIT);
+                int layerMask = mLive2DCamera.cullingMask;
                 Vector3 touchPos = mLive2DCamera.ScreenToWorldPoint(new Vector3(mTouch.mCurrentTouch.pos.x, mTouch.mCurrentTouch.pos.y, 0f));
                 var hits = Physics2D.OverlapPointAll(new Vector2(touchPos.x, touchPos.y), layerMask);
                 // A touch that lands on any tracking-key collider is left to that key, so no
@@ -25,7 +25,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
                 foreach (Collider2D h in hits)
                 {
                     var gameObject = h.gameObject;
-                    if (gameObject.name.Contains(Define.NAME_TRACKING_KEY_SUFFIX))
+                    if (gameObject.name.Contains("BaseMesh"))
                     {
                         return;
                     }
@@ -60,7 +60,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
                 foreach (Collider2D h in hits)
                 {
                     var gameObject = h.gameObject;
-                    if (gameObject.name.Contains(Define.NAME_TRACKING_KEY_SUFFIX))
+                    if (gameObject.name.Contains("BaseMesh"))
                     {
                         mLive2DModel.SetTrakcing(false, false, false);
                         return;

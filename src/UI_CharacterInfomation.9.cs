@@ -152,7 +152,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
             GameObjectUtil.SetGobjActive(mSkillTypeSpriteTemplate.gameObject, false);
             // Nine info boxes are built up front and all start at the template position, so at
             // most nine skill entries can be shown at once.
-            mSkillInfoBoxAy = new SkillInfoBox[9];
+            mSkillInfoBoxAy = new SkillInfo[9];
             for (int skill_info_iter = 0; skill_info_iter < mSkillInfoBoxAy.Length; ++skill_info_iter)
             {
                 mSkillInfoBoxAy[skill_info_iter] = CreateNewInfoBox();

@@ -97,7 +97,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 	private UILabel mSkillConsumeTextTemplate;
 	private UILabel mSkillType2Template;
 	private UISprite mSkillTypeSpriteTemplate;
-	private UI_CharacterInfomation.SkillInfoBox[] mSkillInfoBoxAy;
+	private UI_CharacterInfomation.SkillInfo[] mSkillInfoBoxAy;
 	private GameObject mSkillPreviewRoot;
 	private UIPanel mSkillPreviewCharStand;
 	private UIPanel mSkillPreviewTargetStand;

@@ -44,7 +44,7 @@ public class UI_CharacterInfomationMini : UISingleton<UI_CharacterInfomationMini
 	private T2DModel           mTouch2DModel           = null;
 	private L2DTouch           mTouch                  = null;
 	private UITexture          mBackground             = null;
-	private THometownTalkData  mTalkData               = null;
+	private THometownTalkData  mTalkData               = default(THometownTalkData);
 	private bool               mIsLoading              = false;
 	private bool               mIsLoadingChar          = false;
 	private float              mL2DBlushTimer          = 0;

@@ -270,7 +270,7 @@ public class UI_CharacterStrengthen : UISingleton<UI_CharacterStrengthen>
         }, () =>
         {
             MonoSingleton<UI_Bag2>.DestroyInst();
-        }, bHideHelp: true);
+        });
     }
 	
 	/// <summary>
@@ -290,7 +290,7 @@ public class UI_CharacterStrengthen : UISingleton<UI_CharacterStrengthen>
             }, () =>
             {
                 MonoSingleton<UI_Bag2>.DestroyInst();
-            }, bHideHelp : true);
+            });
 	}
 	#endregion
 	
@@ -728,6 +728,17 @@ public class UI_CharacterStrengthen : UISingleton<UI_CharacterStrengthen>
 	public static void ChangeState(CharStrengthenState_Back backState)
 	{
 		UIState_Back = backState;
+	}
+
+	/// <summary>
+	/// The bag hands the chosen main character over here; closing the bag page shows this screen
+	/// again, which then takes it through Do_BagBack_MainChar.
+	/// </summary>
+	public static void SetEquip(TCharacterData charData)
+	{
+		UI_Bag2.Get_SelectIndex = charData.Index;
+		ChangeState(CharStrengthenState_Back.BagBack_MainChar);
+		MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
 	}
 	
 	//延伸之後可用於他處的設定

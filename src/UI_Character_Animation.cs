@@ -251,7 +251,7 @@ public class UI_Character_Animation : UISingleton<UI_Character_Animation>
         mExpRun_CS_Success.width = mExpRun_CS_Success.GetAtlasSprite().width;
         mExpRun_CS_Success.height = mExpRun_CS_Success.GetAtlasSprite().height;
 
-        mExpRun_LevelNow.text = GFunction.GetCharLevel() + mBeforeMember.Level; // 等級設定
+        mExpRun_LevelNow.text = GDefine.LV_HEAD + mBeforeMember.Level; // 等級設定
         // On a rank gain the max level is moved to the second label, so the first label shows
         // nothing.
         if ((byte)mBeforeMember.Rank < (byte)mAfterMember.Rank)
@@ -384,7 +384,7 @@ public class UI_Character_Animation : UISingleton<UI_Character_Animation>
                 }
                 GameObjectUtil.SetGobjActive(mExpRun_LvUpEff, false);
                 GameObjectUtil.SetGobjActive(mExpRun_LvUpEff, true);
-                mExpRun_LevelNow.text = GFunction.GetCharLevel() + mRunExpNowLevel;
+                mExpRun_LevelNow.text = GDefine.LV_HEAD + mRunExpNowLevel;
                 MonoSingleton<AudioSys>.Inst.PlaySound(8); // + 音效
                 // Stats are raised by level only here; the rank bonus is applied separately in
                 // SetBonusLabels.
@@ -567,7 +567,7 @@ public class UI_Character_Animation : UISingleton<UI_Character_Animation>
         // 直接到達上限
         mRunExpNowLevel = mAfterMember.Level;
         mExpRun_ExpPercent.text = (int)((mExpRun_ExpBar.fillAmount + mRunExpNowLevel - (ushort)mBeforeMember.Level - (float)mBeforeMember.Exp / GFunction.GetCharLevelExp((ushort)mBeforeMember.Level)) * 100f) + "%";
-        mExpRun_LevelNow.text = GFunction.GetCharLevel() + mAfterMember.Level;
+        mExpRun_LevelNow.text = GDefine.LV_HEAD + mAfterMember.Level;
     }
     #endregion
 
@@ -655,7 +655,7 @@ public class UI_Character_Animation : UISingleton<UI_Character_Animation>
 
         GameObjectUtil.SetGobjActive(mInfo_StarUpPrint, true);
         // 數值
-        mStartUpPrint_NowLevel.text = GFunction.GetCharLevel() + mBeforeMember.Level;
+        mStartUpPrint_NowLevel.text = GDefine.LV_HEAD + mBeforeMember.Level;
 
         mStartUpPrint_MaxLevel_1.text = GFunction.GetCharLevelMax((byte)mBeforeMember.BattleData().rareVal, (byte)mBeforeMember.Rank).ToString();
         mStartUpPrint_MaxLevel_2.text = string.Empty;
@@ -829,7 +829,7 @@ public class UI_Character_Animation : UISingleton<UI_Character_Animation>
                                     StopAllWaitEvent();
                                     mRunExpNowLevel = mAfterMember.Level;
                                     mExpRun_ExpPercent.text = (int)((mExpRun_ExpBar.fillAmount + mRunExpNowLevel - (ushort)mBeforeMember.Level - (float)mBeforeMember.Exp / GFunction.GetCharLevelExp((ushort)mBeforeMember.Level)) * 100f) + "%";
-                                    mExpRun_LevelNow.text = GFunction.GetCharLevel() + mAfterMember.Level;
+                                    mExpRun_LevelNow.text = GDefine.LV_HEAD + mAfterMember.Level;
                                     // Called with mCheck_RunFinish already true, so it moves
                                     // straight on to the rank stage.
                                     RunExpFinish();

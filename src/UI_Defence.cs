@@ -5,6 +5,8 @@ using System.Collections.Generic;
 public class UI_Defence : UISingleton<UI_Defence> {
 	private const int BOARD_RANK_OBJ_HIGH = 110;
 	private const int BOARD_RANK_REFRESH_TIME = 60;  // 秒
+	private const string COLON_SYMBOL = ":";
+
 
 
 	#region Main
@@ -682,4 +684,49 @@ public class UI_Defence : UISingleton<UI_Defence> {
 		GData.mSODSocket.StartWaitServer( (byte)NetCmd.CS_BATTLE, (byte)CS_BATTLE.BATTLE_GET_SELF_DEFENCE_POINT, sendPacket );
 	}
 	#endregion
+}
+
+/// <summary> Common string ids of the defence texts. </summary>
+public static class COMMON_TEXT
+{
+	public const int TEXT_130007 = 130007;
+	public const int TEXT_130010 = 130010;
+	public const int TEXT_130011 = 130011;
+	public const int TEXT_130012 = 130012;
+	public const int ALL_CLEAR_REWARD = 130013;
+	public const int DEFENCE_REWARD = 130014;
+	public const int DEFENCE_END_DESC = 130015;
+}
+
+/// <summary> Sprite names of the defence AP points. </summary>
+public static class SPRITE_NAME
+{
+	public const string COMMON_AP_POINT_2 = "common_ap_point_2";	// filled
+	public const string COMMON_AP_POINT_3 = "common_ap_point_3";	// empty
+}
+
+/// <summary> Signs that GFunction.GetSignString returns. </summary>
+public enum SIGN_INDEX
+{
+	SIGN_6 = 6		// placeholder for a missing rank
+}
+
+/// <summary> Main kinds of the defence requests. </summary>
+public enum NetCmd : byte
+{
+	CS_HERO_WORD = 15,
+	CS_BATTLE = 19
+}
+
+/// <summary> Sub kind of the main team request; its reply is SODProtocol.NetMsg_015_026. </summary>
+public enum CS_HERO_WORD : byte
+{
+	GET_MAIN_TEAM = 26
+}
+
+/// <summary> Sub kinds of the defence boards: guild ranks (NetMsg_019_003) and player points (NetMsg_019_005). </summary>
+public enum CS_BATTLE : byte
+{
+	BATTLE_DEFENCE_GET_RANK = 3,
+	BATTLE_GET_SELF_DEFENCE_POINT = 5
 }

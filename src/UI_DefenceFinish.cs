@@ -32,6 +32,15 @@ public class UI_DefenceFinish : UISingleton< UI_DefenceFinish >
     private int mRewardPoint;
     private TCommItemData mReward;
 
+    /// <summary>
+    /// The loaded screen: LoadUI clones it under this object and names the clone ResName.
+    /// </summary>
+    private GameObject ResObject
+    {
+        get { return GameObjectUtil.FindChildGameObjectByName(gameObject, ResName); }
+    }
+
+
     private void openDefenceFinish()
     {
         mBattlePointLabel.text = mBattlePoint.ToString();
@@ -153,4 +162,16 @@ public class UI_DefenceFinish : UISingleton< UI_DefenceFinish >
 
         GData.mSODSocket.StartWaitServer( (byte)NET_SC_ID.SC_DEFENCE, (byte)NET_SC_SUB_ID.DEFENCE_MAIN_RES, packet );
     }
+}
+
+/// <summary> Main kind of the defence page request. </summary>
+public enum NET_SC_ID : byte
+{
+    SC_DEFENCE = 19
+}
+
+/// <summary> Sub kind of the defence page request; its reply opens the page (SODProtocol.NetMsg_019_004). </summary>
+public enum NET_SC_SUB_ID : byte
+{
+    DEFENCE_MAIN_RES = 4
 }

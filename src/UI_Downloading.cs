@@ -101,7 +101,7 @@ public class UI_Downloading : UISingleton<UI_Downloading>
 
             if (MonoSingleton<CameraEff>.Inst.IsNoScreen)
             {
-                MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.FadeIn, 1.0f, Color.white);
+                MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.FadeIn, 1.0f, Color.white, null, 0);
             }
         }
         else
@@ -171,4 +171,12 @@ public class UI_Downloading : UISingleton<UI_Downloading>
         }
     }
     #endregion
+}
+
+public static class Consts
+{
+    public const string G_NULL_STR = "";
+    public const string G_NEXT_LINE_STR = "\n";
+    // The download percentage after the title, e.g. "45%".
+    public const string G_RETRIVE_PASSWORD_TIPSTR = "{0:F0}%";
 }

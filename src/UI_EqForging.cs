@@ -4,6 +4,14 @@ using UnityEngine;
 
 public class UI_EqForging : UISingleton<UI_EqForging>
 {
+	/// <summary>
+	/// Event kinds for AddBtnEvent.
+	/// </summary>
+	private static class EVENT_CLICK
+	{
+		public const int BTN = (int)EBtnEvtType.Click;
+	}
+
 	private struct ItemSlot
 	{
 		public GameObject itemObj;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Asset.FullClass;
 using System.Collections.Generic;
 
 /// <summary>

@@ -133,7 +133,7 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
         GData.mTeamUseFriendCardID = mFriendCardId;
         TeamSNUse = (byte)(GData.mRoleData.BattleTeamUse + 1);
 
-        PacketData cToSendPacket = new PacketData();
+        PacketData cToSendPacket = new PacketData(true);
 
         // The room owner sends a create-room packet (120, 2) and others a join packet (120, 5);
         // the two use different field orders, so each must match its own message.

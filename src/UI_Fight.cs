@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using UnityEngine.Serialization;
 
 // PVP小遊戲
 public class UI_Fight : UISingleton<UI_Fight> 
@@ -762,7 +761,8 @@ public class UI_Fight : UISingleton<UI_Fight>
         UISprite tmp = ComponentUtil.GetChildComponentByName<UISprite>(itemObj, "ItemRating");
         UITexture tex = ComponentUtil.GetChildComponentByName<UITexture>(itemObj, "ItemIcon");
         UILabel label = ComponentUtil.GetChildComponentByName<UILabel>(obj, "Num");
-        G_EventLongClick longClickScript;
+        Com_LongClick longClickScript;
+
         TRobItem robItemData = GFunction.GetRobItemData(matID);
 
         if (tmp != null)

@@ -170,3 +170,18 @@ public class UI_FirstCharge : UISingleton<UI_FirstCharge>
         }
 	}
 }
+
+/// <summary>
+/// Message kinds of the first charge reward: 14/8 takes it, 14/9 lists it
+/// (SODProtocol.NetMsg_014_008 and NetMsg_014_009).
+/// </summary>
+public enum EMsgCmd : byte
+{
+    ActionCmd = 14,
+}
+
+public enum EMsgSubCmdActionEx : byte
+{
+    GetFirstChargeReward = 8,
+    GetFirstChargeRewardList = 9,
+}

@@ -1,4 +1,3 @@
-using BasicCommon;
 using DG.Tweening;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -920,6 +919,32 @@ public partial class UI_Frontier : UISingleton<UI_Frontier>
         private Vector3 mEndPos;
         private readonly Vector3 START_POS   = new Vector3(112, -2, 0);
         private readonly Vector3 RESTART_POS = new Vector3(112, -2, 0);
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public PlayerBox(GameObject aObj)
+        {
+            mObj = aObj;
+
+            // Markers for ranks 1, 2, 3 and one shared by rank 4 and above (see SetRank).
+            mRank = new GameObject[4];
+            for (int i = 0; i < mRank.Length; i++)
+                mRank[i] = GameObjectUtil.FindChildGameObjectByName(aObj, "Rank" + (i + 1));
+
+            playerNameL = ComponentUtil.GetChildComponentByName<UILabel>(aObj, "PlayerName");
+            playerLvL = ComponentUtil.GetChildComponentByName<UILabel>(aObj, "PlayerLv");
+            playerPtL = ComponentUtil.GetChildComponentByName<UILabel>(aObj, "PlayerPoint");
+            playerRank = ComponentUtil.GetChildComponentByName<UILabel>(aObj, "PlayerRank");
+            playerMessagePanel = ComponentUtil.GetChildComponentByName<UIPanel>(aObj, "MessagePanel");
+            playerMessageL = ComponentUtil.GetChildComponentByName<UILabel>(aObj, "Message");
+            cardRarityS = ComponentUtil.GetChildComponentByName<UISprite>(aObj, "CardRarity");
+            cardLvL = ComponentUtil.GetChildComponentByName<UILabel>(aObj, "CardLv");
+            cardProfessionS = ComponentUtil.GetChildComponentByName<UISprite>(aObj, "CardProfession");
+            cardT = ComponentUtil.GetChildComponentByName<UITexture>(aObj, "CardTexture");
+
+            // The message scrolls along the line it starts on; SetRunText sets only the x of the end point.
+            mEndPos = START_POS;
+        }
+
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetPlayerRankData(TFrontierPlayerRank playerData)

@@ -340,6 +340,45 @@ public partial class UI_Gashapon: UISingleton<UI_Gashapon>
 
 	#region 通用方法
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	void RecycleGacha()																						//回收卡池
+	{
+		// Every shown pool goes back to its queue with its steps, targets and orders; the order
+		// copies made for the button row are destroyed.
+		for(int i = 0; i < mGachaList.Count; i++)
+		{
+			TGacha gacha = mGachaList[i];
+			gacha.RecoverName();
+			for(int j = 0; j < gacha.StepAy.Length; j++)
+			{
+				if(gacha.StepAy[j].StepObj != null)
+				{
+					gacha.StepAy[j].StepObj.SetActive(false);
+					mStepQueue.Enqueue(gacha.StepAy[j].StepObj);
+				}
+			}
+			for(int j = 0; j < gacha.TargetAy.Length; j++)
+			{
+				gacha.TargetAy[j].TargetObj.SetActive(false);
+				mTargetQueue.Enqueue(gacha.TargetAy[j].TargetObj);
+			}
+			for(int j = 0; j < gacha.OrderList.Count; j++)
+			{
+				gacha.OrderList[j].OrderObj.SetActive(false);
+				mOrderQueue.Enqueue(gacha.OrderList[j].OrderObj);
+			}
+			for(int j = 0; j < gacha.TempObj.Length; j++)
+			{
+				if(gacha.TempObj[j] != null)
+				{
+					Destroy(gacha.TempObj[j]);
+				}
+			}
+			gacha.GachaObj.SetActive(false);
+			mGachaQueue.Enqueue(gacha.GachaObj);
+		}
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	void RefreshGacha(System.DateTime dateTime)																//刷新卡池
 	{
 		// 65535 is the home page marker; any other ID reloads that pool's detail view.

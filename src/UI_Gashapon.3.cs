@@ -8,6 +8,15 @@ using Random = UnityEngine.Random;
 /// </summary>
 public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 {
+    private void RecycleResult()
+    {
+        for (int i = 0; i < mResultList.Count; i++)
+        {
+            mResultList[i].ResultObj.SetActive(false);
+            mResultQueue.Enqueue(mResultList[i].ResultObj);
+        }
+    }
+
     private void SetResult(List<TCharacterData> hireList, List<TCommItemData> rewardList)
     {
         // Earlier results go back to the pool before mResultList is cleared, so pooled objects are

@@ -190,12 +190,29 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
     CoroutineManager.StartCoroutineEx(ShowResult(), false);
   }
 
+  /// <summary>
+  /// After the touch, one pair of resume effects is lit per result (each plays the hit sound when
+  /// enabled), then the animation closes as the skip button closes it.
+  /// </summary>
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  private System.Collections.IEnumerator ShowResult()
+  {
+    mTouchResume.SetActive(false);
+    for (int i = 0; i < mLeftResume.Length && i < mResultList.Count; ++i)
+    {
+      mLeftResume[i].SetActive(true);
+      mRightResume[i].SetActive(true);
+      yield return new WaitForSeconds(0.1f);
+    }
+    B_SkipElectric();
+  }
+
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void B_Step(GameObject gObj)
   {
     ushort result;
     if (ushort.TryParse(gObj.name, out result))
-      ConfirmGacha((int) result, UI_Gashapon.ERecuritType.Step);
+      ConfirmGacha(result, UI_Gashapon.ERecuritType.Step);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -209,7 +226,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
     if (UI_NoviceTeaching.CheckNovice(202, 204))
       DoRecurit(new int[2]{ (int) result, 1 });
     else
-      ConfirmGacha((int) result, UI_Gashapon.ERecuritType.OneGacha);
+      ConfirmGacha(result, UI_Gashapon.ERecuritType.OneGacha);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -217,7 +234,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
   {
     ushort result;
     if (ushort.TryParse(((Object) gObj).name.Split('_')[0], out result))
-      ConfirmGacha((int) result, UI_Gashapon.ERecuritType.TenGacha);
+      ConfirmGacha(result, UI_Gashapon.ERecuritType.TenGacha);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -225,7 +242,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
   {
     ushort result;
     if (ushort.TryParse(((Object) gObj).name, out result))
-      ConfirmGacha((int) result, UI_Gashapon.ERecuritType.PublicNormal);
+      ConfirmGacha(result, UI_Gashapon.ERecuritType.PublicNormal);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -233,7 +250,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
   {
     ushort result;
     if (ushort.TryParse(((Object) gObj).name, out result))
-      ConfirmGacha((int) result, UI_Gashapon.ERecuritType.PublicRare);
+      ConfirmGacha(result, UI_Gashapon.ERecuritType.PublicRare);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -241,7 +258,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
   {
     ushort result;
     if (ushort.TryParse(((Object) gObj).name, out result))
-      ConfirmGacha((int) result, UI_Gashapon.ERecuritType.PrivateNormal);
+      ConfirmGacha(result, UI_Gashapon.ERecuritType.PrivateNormal);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -249,7 +266,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
   {
     ushort result;
     if (ushort.TryParse(((Object) gObj).name, out result))
-      ConfirmGacha((int) result, UI_Gashapon.ERecuritType.PrivateRare);
+      ConfirmGacha(result, UI_Gashapon.ERecuritType.PrivateRare);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]

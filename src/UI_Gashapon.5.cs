@@ -105,6 +105,28 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 		mElectricCoroutine = CoroutineManager.StartCoroutineEx(ShowEletric(), false);
 	}
 
+	/// <summary>
+	/// Plays the electric draw animation with the effect of the best rarity drawn; when it has run
+	/// its length the touch area waits for the tap that shows the results.
+	/// </summary>
+	private System.Collections.IEnumerator ShowEletric()
+	{
+		byte maxRarity = GetMaxRarity();
+		SetEF(maxRarity);
+		SetCV(maxRarity);
+		for (int i = 0; i < mLeftResume.Length; i++)
+		{
+			mLeftResume[i].SetActive(false);
+			mRightResume[i].SetActive(false);
+		}
+		TransformUtil.SetLocalPositionX(mGashponEletric.transform, 0f);
+		mGashponEletric.SetActive(true);
+		mEletricAni.SetActive(true);
+		mSkipEletricBtn.SetActive(true);
+		yield return new WaitForSeconds(mElectricTime);
+		mTouchResume.SetActive(true);
+	}
+
 	public void SetGachaID(ushort gachaID)
 	{
 		mCurGachaID = gachaID;
@@ -234,6 +256,27 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 		public GameObject GachaObj;
 
 		public GameObject[] TempObj;
+
+		public TGacha(GameObject gachaObj)
+		{
+			GachaObj = gachaObj;
+			BannerTexture = GameObjectUtil.FindChildGameObjectByName(gachaObj, "Banner").GetComponent<UITexture>();
+			TitleLabel = GameObjectUtil.FindChildGameObjectByName(gachaObj, "Label-Title").GetComponent<UILabel>();
+			ScheduleLabel = GameObjectUtil.FindChildGameObjectByName(gachaObj, "Label-Schedule").GetComponent<UILabel>();
+			DescriptLabel = GameObjectUtil.FindChildGameObjectByName(gachaObj, "Label-Descript").GetComponent<UILabel>();
+			RemainObj = GameObjectUtil.FindChildGameObjectByName(gachaObj, "Remain");
+			RemainLabel = GameObjectUtil.FindChildGameObjectByName(RemainObj, "Label-Remain").GetComponent<UILabel>();
+			RemainSprite = GameObjectUtil.FindChildGameObjectByName(RemainObj, "Sprite-Remain").GetComponent<UISprite>();
+			BackSprite = GameObjectUtil.FindChildGameObjectByName(gachaObj, "Sprite-Back").GetComponent<UISprite>();
+			FrameSprite = GameObjectUtil.FindChildGameObjectByName(gachaObj, "Sprite-Frame").GetComponent<UISprite>();
+			// The same child names that RecoverName restores.
+			UpHire = new THire[2] { new THire(GameObjectUtil.FindChildGameObjectByName(gachaObj, "Up_0")), new THire(GameObjectUtil.FindChildGameObjectByName(gachaObj, "Up_1")) };
+			BottomHire = new THire[2] { new THire(GameObjectUtil.FindChildGameObjectByName(gachaObj, "Bottom_0")), new THire(GameObjectUtil.FindChildGameObjectByName(gachaObj, "Bottom_1")) };
+			OrderList = new List<TOrder>();
+			StepAy = new TStep[0];
+			TargetAy = new TTarget[0];
+			TempObj = new GameObject[0];
+		}
 
 		public int GetFrameHeight()
 		{

@@ -364,5 +364,127 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
         private UIButton StepBtn;
         
         public GameObject StepObj;
+        
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public TStep(GameObject stepObj)
+        {
+            StepObj = stepObj;
+            TextSprite = GameObjectUtil.FindChildGameObjectByName(stepObj, "Sprite-Text").GetComponent<UISprite>();
+            CurrencySprite = GameObjectUtil.FindChildGameObjectByName(stepObj, "Sprite-Stone").GetComponent<UISprite>();
+            TitleSprite = GameObjectUtil.FindChildGameObjectByName(stepObj, "Sprite-Title").GetComponent<UISprite>();
+            CurrencyLabel = GameObjectUtil.FindChildGameObjectByName(stepObj, "Label-Stone").GetComponent<UILabel>();
+            HireTimesLabel = GameObjectUtil.FindChildGameObjectByName(stepObj, "Label-Times").GetComponent<UILabel>();
+            ContentLabel = GameObjectUtil.FindChildGameObjectByName(stepObj, "Label-Content").GetComponent<UILabel>();
+            StepBtn = stepObj.GetComponent<UIButton>();
+        }
+        
+        /// <summary>
+        /// Shows one step row: its draw count and price in the machine's currency. Only the current
+        /// step can be pressed.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void SetStep(TGachaStep gachaStep, string currencySpriteName, bool isCurrent)
+        {
+            CurrencySprite.spriteName = currencySpriteName;
+            CurrencyLabel.text = gachaStep.Price.ToString();
+            HireTimesLabel.text = gachaStep.GachaNum.ToString();
+            StepBtn.isEnabled = isCurrent;
+            StepObj.SetActive(true);
+        }
+    }
+    
+    /// <summary>
+    /// One machine button of the left list.
+    /// </summary>
+    public class TBtn
+    {
+        private UILabel BtnLabel;
+        
+        private UISprite BtnSprite;
+        
+        private UIButton Btn;
+        
+        public GameObject BtnObj;
+        
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public TBtn(GameObject btnObj)
+        {
+            BtnObj = btnObj;
+            BtnLabel = GameObjectUtil.FindChildGameObjectByName(btnObj, "Label").GetComponent<UILabel>();
+            BtnSprite = GameObjectUtil.FindChildGameObjectByName(btnObj, "Sprite").GetComponent<UISprite>();
+            Btn = btnObj.GetComponent<UIButton>();
+        }
+        
+        public void SetLabel(string labelStr) { BtnLabel.text = labelStr; }
+        
+        public void SetSprite(string spriteName) { BtnSprite.spriteName = spriteName; Btn.normalSprite = spriteName; }
+        
+        public void SetParent(Transform parent)
+        {
+            BtnObj.transform.parent = parent;
+            BtnObj.transform.localScale = Vector3.one;
+            BtnObj.transform.localRotation = Quaternion.identity;
+        }
+        
+        /// <summary>
+        /// Placing a button also shows it, since clones of the hidden template start hidden.
+        /// </summary>
+        public void SetPosition(Vector3 localPos)
+        {
+            BtnObj.transform.localPosition = localPos;
+            BtnObj.SetActive(true);
+        }
+        
+        public void EnableBtn(bool isEnable) { Btn.isEnabled = isEnable; }
+    }
+    
+    /// <summary>
+    /// One tile of the draw result: a recruited character or a bonus item.
+    /// </summary>
+    public class TResult
+    {
+        private const float INIT_X = -280f;
+        
+        private const float INIT_Y = 120f;
+        
+        private const float GAP = 140f;
+        
+        private const int ROW_COUNT = 5;
+        
+        public GameObject ResultObj;
+        
+        public TCharacterData CharacterData;
+        
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public TResult(GameObject resultObj)
+        {
+            ResultObj = resultObj;
+        }
+        
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void SetResult(int resultIdx, TCharacterData characterData)
+        {
+            CharacterData = characterData;
+            GFunction.SetReward(ResultObj, (byte)ECommItmKind.Character, characterData.CardID, 1, 1, true);
+            SetPosition(resultIdx);
+        }
+        
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void SetResult(int resultIdx, TCommItemData commItemData)
+        {
+            GFunction.SetReward(ResultObj, commItemData, true);
+            SetPosition(resultIdx);
+        }
+        
+        /// <summary>
+        /// Tiles fill rows of five from the top left, e.g. index 7 is the third tile of the second
+        /// row.
+        /// </summary>
+        private void SetPosition(int resultIdx)
+        {
+            ResultObj.transform.localScale = Vector3.one;
+            ResultObj.transform.localPosition = new Vector3(INIT_X + resultIdx % ROW_COUNT * GAP, INIT_Y - resultIdx / ROW_COUNT * GAP, 0f);
+            ResultObj.SetActive(true);
+        }
     }
 }

@@ -1,8 +1,40 @@
 public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 {
+	private System.Collections.IEnumerator PreWarmElectric(string resName)
+	{
+		return new nm { eys = this, resName = resName };
+	}
 
 	private sealed partial class nm : System.Collections.IEnumerator, System.IDisposable, System.Collections.Generic.IEnumerator<object>
 	{
+		internal UI_Gashapon eys;
+
+		internal string resName;
+
+		internal int eyp;
+
+		internal object eyq;
+
+		internal UnityEngine.Object eyn;
+
+		internal int eyo;
+
+		object System.Collections.Generic.IEnumerator<object>.Current
+		{
+			get
+			{
+				return eyq;
+			}
+		}
+
+		object System.Collections.IEnumerator.Current
+		{
+			get
+			{
+				return eyq;
+			}
+		}
+
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool MoveNext()
 		{
@@ -78,6 +110,14 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 			// This sequence cannot be restarted; a new instance is needed to load again.
 			throw new System.NotSupportedException();
 		}
+	}
+
+	/// <summary>
+	/// Tutorial lessons checked by this screen; 202 is the recruit lesson (CheckNovice(202, ...)).
+	/// </summary>
+	private static class EMissionStep
+	{
+		public const int GachaRookie = 202;
 	}
 
 	public enum EConsumeType

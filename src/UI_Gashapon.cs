@@ -391,7 +391,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
             temp_btn.SetParent(mBtnPanel.transform);
             temp_btn.SetSprite(gacha_machine.GachaBtnIconName);
             temp_btn.SetPosition(new Vector3(BTN_INIT_X, btn_y, 0));
-            target_stage = gacha_machine.StageFin;
+            target_stage = (int)gacha_machine.StageFin;
             // A StageFin of 0 means the machine has no stage requirement. Any other value enables
             // the button only once that stage is fully cleared.
             temp_btn.EnableBtn(target_stage == 0 || GFunction.ChkStageAllClear(target_stage));
@@ -417,7 +417,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
             // The two IDs are promoted to int before they are subtracted, so the difference cannot
             // wrap. The buttons end up in ascending ID order no matter how the dictionary
             // enumerates.
-            return x._wGachaID - y._wGachaID;
+            return x.GachaID - y.GachaID;
         });
 
         // The hint is pulled back under this object and hidden before the buttons are reused.
@@ -447,7 +447,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
             temp_btn.SetSprite(gacha_machine.GachaBtnIconName);
             temp_btn.SetPosition(new Vector3(BTN_INIT_X, btn_y, 0));
 
-            target_stage = gacha_machine.StageFin;
+            target_stage = (int)gacha_machine.StageFin;
 
             temp_btn.EnableBtn(target_stage == 0 || GFunction.ChkStageAllClear(target_stage));
             // Each button sits BTN_GAP below the previous one. For example, the third button is at

@@ -62,18 +62,68 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		GData.mSODSocket.StartWaitServer(18, 41);
 	}
 
+	// Approving an applicant is answered by 18/37 (ReciveApplyMember).
+	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+	private void SendServerApplyMember(uint playerId)
+	{
+		PacketData packetData = new PacketData();
+		packetData.Push(playerId);
+		packetData.SendMsg(18, 37);
+		GData.mSODSocket.StartWaitServer(18, 37);
+	}
+
+	// Refusing is answered by 18/47 (result, player id, flag).
+	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+	private void SendServerRefuseMember(uint playerId)
+	{
+		PacketData packetData = new PacketData();
+		packetData.Push(playerId);
+		packetData.SendMsg(18, 47);
+		GData.mSODSocket.StartWaitServer(18, 47);
+	}
+
+	// Kicking is answered by 18/40 (ReciveOutMember).
+	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+	private void SendServerOutMember(uint playerId)
+	{
+		PacketData packetData = new PacketData();
+		packetData.Push(playerId);
+		packetData.SendMsg(18, 40);
+		GData.mSODSocket.StartWaitServer(18, 40);
+	}
+
+	// The friend request of the friend screen (15/3), answered to ReciveAddFriend.
+	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+	private void SendServerAddFriend(uint playerId)
+	{
+		PacketData packetData = new PacketData();
+		packetData.Push(playerId);
+		packetData.SendMsg(15, 3);
+		GData.mSODSocket.StartWaitServer(15, 3);
+	}
+
+	// The main team of a player (15/26, as the defence screen asks it), answered to ReciveMemberTeam.
+	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+	private void SendServerTeamData(uint playerId)
+	{
+		PacketData packetData = new PacketData();
+		packetData.Push(playerId);
+		packetData.SendMsg(15, 26);
+		GData.mSODSocket.StartWaitServer(15, 26);
+	}
+
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	[System.Diagnostics.DebuggerHidden]
 	private static IEnumerator WaitListSpacingTime()
 	{
-		return new nv();
+		return ResetGuildMemberDataFlag();
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	[System.Diagnostics.DebuggerHidden]
 	private static IEnumerator WaitApplyListSpacingTime()
 	{
-		return new nw();
+		return ResetApplyListDataFlag();
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
@@ -89,7 +139,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 			if (mGuildBase[num4].baseObj == null)
 			{
 				GameObject buildObj = CreateObject(mBuildSample, mList, num4 + 1, BUILD_BOX_SPACING);
-				mGuildBase[num4] = new nq(buildObj);
+				mGuildBase[num4] = new UI_ProgressBase(buildObj);
 			}
 			mGuildBase[num4].SetBaseData(GData.mGuildFacilityDataDic[(byte)(num4 + 1)], GData.mSelfGuildData, num4 + 1);
 			// Rows stack downward from BUILD_INIT_POS_Y; with a spacing of 100, slot 2 sits 200
@@ -155,7 +205,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		}
 		else
 		{
-			mBackPage = ns.MAIN;
+			mBackPage = Step.MAIN;
 		}
 		// Every page is hidden here; ShowUI itself only changes the title bar and does not toggle
 		// these objects.
@@ -168,7 +218,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-	private void ShowUI(ns showPage)
+	private void ShowUI(Step showPage)
 	{
 		// The current page is pushed only when moving forward to a page not already in the
 		// history, so going back does not push it again and no page is stored twice.
@@ -179,8 +229,8 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		mShowPage = showPage;
 		switch (showPage)
 		{
-		case ns.MAIN:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50167), isText: true, delegate
+		case Step.MAIN:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50167), isBlackScreen: true, delegate
 			{
 				// The apply list is fetched first when it is marked stale; otherwise the cached
 				// list is shown at once.
@@ -190,78 +240,78 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 				}
 				else
 				{
-					ShowUI(ns.APPLYLIST);
+					ShowUI(Step.APPLYLIST);
 				}
 			}, delegate
 			{
-				ShowUI(ns.BASE);
+				ShowUI(Step.BASE);
 			});
 			break;
-		case ns.APPLYLIST:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50172), isText: true, delegate
+		case Step.APPLYLIST:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50172), isBlackScreen: true, delegate
 			{
-				ShowUI(ns.MAIN);
+				ShowUI(Step.MAIN);
 			}, delegate
 			{
-				ShowUI(ns.MEMBERLIST);
+				ShowUI(Step.MEMBERLIST);
 			});
 			break;
-		case ns.BASE:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50175), isText: true, delegate
+		case Step.BASE:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50175), isBlackScreen: true, delegate
 			{
-				ShowUI(ns.MEMBERLIST);
+				ShowUI(Step.MEMBERLIST);
 			}, delegate
 			{
-				ShowUI(ns.SETJOB_LIST);
+				ShowUI(Step.SETJOB_LIST);
 			});
 			break;
-		case ns.SETJOB_LIST:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isText: true, delegate
+		case Step.SETJOB_LIST:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isBlackScreen: true, delegate
 			{
-				ShowUI(ns.MEMBERLIST);
+				ShowUI(Step.MEMBERLIST);
 			}, delegate
 			{
-				ShowUI(ns.SETJOB_LIST);
+				ShowUI(Step.SETJOB_LIST);
 			});
 			break;
-		case ns.DEFEND_BATTLE:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(0), isText: true, delegate
+		case Step.DEFEND_BATTLE:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(0), isBlackScreen: true, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
 			}, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
 			});
 			break;
-		case ns.JOB_SET:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isText: true, delegate
+		case Step.JOB_SET:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isBlackScreen: true, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
 			}, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
 			});
 			break;
-		case ns.MEMBERLIST:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50173), isText: true, delegate
+		case Step.MEMBERLIST:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50173), isBlackScreen: true, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
 			}, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
 			});
 			break;
 		}
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-	private void SetUI(ns showPage)
+	private void SetUI(Step showPage)
 	{
 		ShowMask(isShow: false, base.gameObject);
-		GameObjectUtil.SetGobjActive(mMain, showPage == ns.MAIN);
-		GameObjectUtil.SetGobjActive(mMember, showPage == ns.MEMBERLIST || showPage == ns.APPLYLIST || showPage == ns.SETJOB_LIST);
-		GameObjectUtil.SetGobjActive(mBase, showPage == ns.BASE);
-		GameObjectUtil.SetGobjActive(mSetJob, showPage == ns.JOB_SET);
+		GameObjectUtil.SetGobjActive(mMain, showPage == Step.MAIN);
+		GameObjectUtil.SetGobjActive(mMember, showPage == Step.MEMBERLIST || showPage == Step.APPLYLIST || showPage == Step.SETJOB_LIST);
+		GameObjectUtil.SetGobjActive(mBase, showPage == Step.BASE);
+		GameObjectUtil.SetGobjActive(mSetJob, showPage == Step.JOB_SET);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
@@ -299,7 +349,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void B_MessageEdit()
 	{
-		OpenOrCloseEditUI(open: true);
+		OpenOrCloseEditUI(isOpen: true);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
@@ -307,7 +357,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		if (!mIsNeedGetApplyListData)
 		{
-			ShowUI(ns.APPLYLIST);
+			ShowUI(Step.APPLYLIST);
 		}
 		else
 		{
@@ -320,7 +370,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(50135, delegate
 		{
-			SendServerRequestExitGuild();
+			SendServerQuitGuild();
 		});
 	}
 
@@ -329,26 +379,26 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(50129, delegate
 		{
-			SendServerDimissGuild();
+			SendServerDisbandGuild();
 		});
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void B_MemberList()
 	{
-		ShowUI(ns.MEMBERLIST);
+		ShowUI(Step.MEMBERLIST);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void B_JobSet()
 	{
-		ShowUI(ns.JOB_SET);
+		ShowUI(Step.JOB_SET);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void B_Contribution()
 	{
-		ShowUI(ns.BASE);
+		ShowUI(Step.BASE);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
@@ -372,7 +422,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, delegate
 		{
-			ShowUI(ns.DEFEND_BATTLE);
+			ShowUI(Step.DEFEND_BATTLE);
 		}, delegate
 		{
 		});
@@ -387,7 +437,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		{
 			// The cleaned text is written back to the input field first, so the field shows what
 			// was sent.
-			mEditMessageInput.value = GFunction.ReplaceDirtyWord(mEditMessageInput.value.Replace("<unreadable>", string.Empty), isDirty: false);
+			mEditMessageInput.value = GFunction.ReplaceDirtyWord(mEditMessageInput.value.Replace("<unreadable>", string.Empty), isName: false);
 			SendServerGuildMessage(mEditMessageInput.value);
 			return;
 		}
@@ -404,7 +454,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		// This length check only runs while the main page is shown; on other pages input of any
 		// length is left alone.
-		if (mShowPage == ns.MAIN && mEditMessageInput.value.Length > MESSAGE_STR_COUNT)
+		if (mShowPage == Step.MAIN && mEditMessageInput.value.Length > MESSAGE_STR_COUNT)
 		{
 			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50183, delegate
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -71,6 +72,119 @@ public partial class UI_Guild : UISingleton<UI_Guild>
     }
 
     /// <summary>
+    /// Fills the member rows for the page shown: applicants on APPLYLIST, members otherwise. At most
+    /// seven rows exist; ListOnDragEvent recycles them while scrolling.
+    /// </summary>
+    private void SetList()
+    {
+        mGuildMemberList.Clear();
+        if (mShowPage == Step.APPLYLIST)
+        {
+            mGuildMemberList.AddRange(GData.mGuildApplyMemberDataList.Values);
+        }
+        else
+        {
+            mGuildMemberList.AddRange(GData.mGuildMemberDataList.Values);
+        }
+        mGuildMemberCount = mGuildMemberList.Count;
+        mGuildMemberIdx = 0;
+        mMoveSpacing = BOX_SPACING;
+        mGuildMemberListCountL.text = mGuildMemberCount + GUILD_MEMBER_STR + GData.mSelfGuildData.guildMemberMaxCount;
+        mListPanel.clipOffset = Vector2.zero;
+        mListPanel.transform.localPosition = Vector3.zero;
+        for (int i = mGuildMemberObjList.Count; i < Math.Min(mGuildMemberCount, 7); i++)
+        {
+            UI_GuildMember memberObj = new UI_GuildMember(CreateObject(mGuildmemberSample, mListPanel.gameObject, i, BOX_SPACING));
+            UIEventListener.Get(memberObj.guildMemberObj).onClick = B_GuildBox;
+            mGuildMemberObjList.Add(memberObj);
+        }
+        for (int i = 0; i < mGuildMemberObjList.Count; i++)
+        {
+            TransformUtil.SetLocalPositionY(mGuildMemberObjList[i].guildMemberObj.transform, -(BOX_SPACING * i));
+            PreSetMemberObj(mGuildMemberObjList[i], i);
+        }
+        TransformUtil.SetLocalPositionY(mBottomObj.transform, -(BOX_SPACING * mGuildMemberCount));
+    }
+
+    /// <summary>
+    /// Shows member idx in a row; rows past the list are hidden. On the job list the master and the
+    /// player are masked, since their rank cannot be set there.
+    /// </summary>
+    private void PreSetMemberObj(UI_GuildMember memberObj, int idx)
+    {
+        if (idx >= mGuildMemberList.Count)
+        {
+            GameObjectUtil.SetGobjActive(memberObj.guildMemberObj, false);
+            return;
+        }
+        TGuildMemberData memberData = mGuildMemberList[idx];
+        memberObj.SetMemberData(memberData, mShowPage);
+        memberObj.ShowMemberMask(mShowPage == Step.SETJOB_LIST && (GFunction.IsMe(memberData.playerId) || memberData.guildRank == (byte)eGUILDRANK.MASTER));
+        GameObjectUtil.SetGobjActive(memberObj.guildMemberObj, true);
+    }
+
+    /// <summary>
+    /// The row is named by its index (B_GuildBox and B_OpenContribution read it) and placed idx
+    /// spacings below the list origin.
+    /// </summary>
+    private GameObject CreateObject(GameObject sampleObj, GameObject parentObj, int idx, float spacing)
+    {
+        GameObject newObj = UnityEngine.Object.Instantiate<GameObject>(sampleObj);
+        TransformUtil.SetParent(newObj, parentObj);
+        newObj.name = idx.ToString();
+        newObj.transform.localScale = Vector3.one;
+        newObj.transform.localPosition = new Vector3(0f, -(spacing * idx), 0f);
+        GameObjectUtil.SetGobjActive(newObj, true);
+        return newObj;
+    }
+
+    private TGuildMemberData GetGuildMaster()
+    {
+        foreach (TGuildMemberData memberData in GData.mGuildMemberDataList.Values)
+        {
+            if (memberData.guildRank == (byte)eGUILDRANK.MASTER)
+            {
+                return memberData;
+            }
+        }
+        return new TGuildMemberData(true);
+    }
+
+    /// <summary>
+    /// Shows the cached team of a member or applicant, asking the server first when it is not
+    /// cached. Applicants can be refused or approved; the master can kick a member, and anyone can
+    /// send a member a friend request.
+    /// </summary>
+    private void OpenTeamInfo(uint playerId)
+    {
+        bool isApply = mShowPage == Step.APPLYLIST;
+        Dictionary<uint, List<TTeamInfoData>> teamDic = isApply ? mGuildApplyMemberTeamData : mGuildMemberTeamData;
+        if (!teamDic.ContainsKey(playerId))
+        {
+            SendServerTeamData(playerId);
+            return;
+        }
+        TGuildMemberData memberData = isApply ? GFunction.GetGuildApplyMemberData(playerId) : GFunction.GetGuildMemberData(playerId);
+        UI_TeamInfo.mBtnClickEvent leftEvt = null;
+        UI_TeamInfo.mBtnClickEvent rightEvt = null;
+        if (isApply)
+        {
+            leftEvt = new UI_TeamInfo.mBtnClickEvent(RefuseApplyMemberEvt(playerId));
+            rightEvt = new UI_TeamInfo.mBtnClickEvent(ApplyMemberEvt(playerId));
+        }
+        else if (!GFunction.IsMe(playerId))
+        {
+            if (mSelfRank == (byte)eGUILDRANK.MASTER)
+            {
+                leftEvt = new UI_TeamInfo.mBtnClickEvent(KickMemberEvt(playerId, memberData));
+            }
+            rightEvt = new UI_TeamInfo.mBtnClickEvent(AddFriendEvt(playerId));
+        }
+        MonoSingleton<UI_TeamInfo>.Inst.SetData((byte)mFrinedIdx, (byte)mLeaderIdx, teamDic[playerId]);
+        MonoSingleton<UI_TeamInfo>.Inst.ShowPlayerTeamInfo(memberData.playerName, true, string.Empty, leftEvt, true, string.Empty, rightEvt);
+    }
+
+    /// <summary>
     /// 利用表單點選的個別物件做對應
     /// </summary>
     private void B_GuildBox(GameObject aObj)
@@ -96,7 +210,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         }
         switch (mShowPage)
         {
-            case ns.APPLYLIST:
+            case Step.APPLYLIST:
                 // Use cached team data when present; otherwise request it from the server, which
                 // fills the cache.
                 if (mGuildApplyMemberTeamData.ContainsKey(mMemberData.playerId))
@@ -108,7 +222,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                     SendServerTeamData(mMemberData.playerId);
                 }
                 break;
-            case ns.MEMBERLIST:
+            case Step.MEMBERLIST:
                 if (mGuildMemberTeamData.ContainsKey(mMemberData.playerId))
                 {
                     OpenTeamInfo(mMemberData.playerId);
@@ -118,7 +232,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                     SendServerTeamData(mMemberData.playerId);
                 }
                 break;
-            case ns.SETJOB_LIST:
+            case Step.SETJOB_LIST:
                 {
                     mMsg = string.Empty;
                     //紀錄要設定的職位
@@ -147,10 +261,10 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                     MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(mMsg, (y) =>
                     {
                         //按確定發送設定給Server
-                        SendServerSetRank(mMemberData.playerId, mRank);
+                        SendServerSetJob(mMemberData.playerId, mRank);
                         //返回成員清單
-                        ShowUI(ns.MEMBERLIST);
-                    }, null, bCloseTimer: true);
+                        ShowUI(Step.MEMBERLIST);
+                    }, null, isClose: true);
                 }
                 break;
             default:
@@ -166,7 +280,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         //設定要設定的職位與目前頁面的狀態
         mSetRank = (byte)eGUILDRANK.MASTER;
         // SETJOB_LIST clicks read mSetRank, so it must be set before the page is shown.
-        ShowUI(UI_Guild.ns.SETJOB_LIST);
+        ShowUI(UI_Guild.Step.SETJOB_LIST);
     }
 
     /// <summary>
@@ -176,7 +290,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
     {
         //設定要設定的職位與目前頁面的狀態
         mSetRank = (byte)eGUILDRANK.VICE_MASTER;
-        ShowUI(UI_Guild.ns.SETJOB_LIST);
+        ShowUI(UI_Guild.Step.SETJOB_LIST);
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using P31RestKit;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,7 +54,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
         CoroutineManager.StartCoroutineEx(WaitApplyListSpacingTime(), false);
 
-        ShowUI(ns.APPLYLIST);
+        ShowUI(Step.APPLYLIST);
     }
 
     // 伺服器送回公會訊息
@@ -66,13 +65,13 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         {
             case 0:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50131, ezx);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50131, HandleConfirmInput);
 
                     break;
                 }
             case 1:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50124, ezy);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50124, HandleCancelInput);
 
                     break;
                 }
@@ -118,17 +117,10 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                 {
                     // The confirm callback captures this applicant record and sends its id
                     // together with the currently chosen player id and own guild id.
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50161), _data.playerName), () =>
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50161), _data.playerName), p =>
                     {
-                        PacketData _Packet = new PacketData(1113);
-
-                        _Packet.Add(mChoosePlayerId);
-
-                        _Packet.Add(GData.mSelfGuildData.guildId);
-
-                        _Packet.Add(_data.playerId);
-
-                        _Packet.Send();
+                        // The applicant is now a member, so the member list is asked for again.
+                        SendServerGuildMemberData();
                     });
 
                     break;
@@ -145,7 +137,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                 }
             case 3:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50180, () => { mShowPage = ns.MAIN; SetMain(); });
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50180, p => { mShowPage = Step.MAIN; SetMain(); });
                     break;
                 }
             case 4:
@@ -170,42 +162,42 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         {
             case 0:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50006), _memberData.playerName), ezz);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50006), _memberData.playerName), HandleRealize);
                     break;
                 }
             case 1:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50007), _memberData.playerName), faa);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50007), _memberData.playerName), HandleWarfare);
                     break;
                 }
             case 2:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50008), _memberData.playerName), fab);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50008), _memberData.playerName), HandleTroopAss);
                     break;
                 }
             case 3:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50009), _memberData.playerName), fac);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50009), _memberData.playerName), HandleSendGuildMessage);
                     break;
                 }
             case 4:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50010), fad);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50010), HandleQuitMessage);
                     break;
                 }
             case 5:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50011), _memberData.playerName), fae);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50011), _memberData.playerName), HandleApprove);
                     break;
                 }
             case 6:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50012), faf);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50012), HandleKickOut);
                     break;
                 }
             case 7:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50013), fag);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50013), HandleHire);
                     break;
                 }
         }
@@ -225,19 +217,12 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         {
             case 0:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50137), _member.playerName), () =>
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50137), _member.playerName), p =>
                     {
-                        PacketData _Packet = new PacketData(1187);
+                        // The kicked member leaves the list before it is drawn again.
+                        GData.mGuildMemberDataList.Remove(_playerId);
 
-                        _Packet.Add(mChoosePlayerId);
-
-                        _Packet.Add(GData.mSelfGuildData.guildId);
-
-                        // The page and list are reset only after the kick result command has
-                        // arrived, so the list reflects the removal.
-                        _Packet.SendAndWaitUntil((int)Command.KickoutGuildMemberResult);
-
-                        mShowPage = ns.MEMBERLIST;
+                        mShowPage = Step.MEMBERLIST;
 
                         SetList();
                     });
@@ -307,12 +292,12 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
         // Team data is cached per player and per page; a player already cached keeps the earlier
         // list and this reply's list is dropped.
-        if (mShowPage == ns.MEMBERLIST){
+        if (mShowPage == Step.MEMBERLIST){
 
             if(!mGuildMemberTeamData.ContainsKey(mChoosePlayerId))
                 mGuildMemberTeamData.Add(mChoosePlayerId, _teamData);
 
-        }else if (mShowPage == ns.APPLYLIST)
+        }else if (mShowPage == Step.APPLYLIST)
         {
             if (!mGuildApplyMemberTeamData.ContainsKey(mChoosePlayerId))
                 mGuildApplyMemberTeamData.Add(mChoosePlayerId, _teamData);
@@ -436,11 +421,11 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
                     GData.mGuildMemberDataList[_playerId].guildRank = _rank;
 
-                    if (mShowPage == ns.MAIN)
+                    if (mShowPage == Step.MAIN)
                     {
                         SetMain();
                     }
-                    else if (mShowPage == ns.SETJOB_LIST)
+                    else if (mShowPage == Step.SETJOB_LIST)
                     {
                         // After a handover only the former master is sent back to the main page,
                         // since the job list no longer applies to them; other promotions just
@@ -449,7 +434,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                         {
                             if (GFunction.IsMe(oldPresident.playerId))
                             {
-                                ShowUI(ns.MAIN);
+                                ShowUI(Step.MAIN);
                             }
                         }
                         else

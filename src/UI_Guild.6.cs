@@ -113,7 +113,22 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
 	private class UI_GuildMember
 	{
-		public void SetMemberData(TGuildMemberData memberData, UI_Guild.PageType nowPage)
+		public UI_GuildMember(GameObject memberObj)
+		{
+			this.guildMemberObj = memberObj;
+			this.memberMask = GameObjectUtil.FindChildGameObjectByName(memberObj, "Mask");
+			this.rarityS = ComponentUtil.GetChildComponentByName<UISprite>(memberObj, "Rarity");
+			this.professionS = ComponentUtil.GetChildComponentByName<UISprite>(memberObj, "Profession");
+			this.cardLvL = ComponentUtil.GetChildComponentByName<UILabel>(memberObj, "CardLv");
+			this.cardPic = ComponentUtil.GetChildComponentByName<UITexture>(memberObj, "CardPic");
+			this.memberRank = ComponentUtil.GetChildComponentByName<UILabel>(memberObj, "Rank");
+			this.memberPoint = ComponentUtil.GetChildComponentByName<UILabel>(memberObj, "Point");
+			this.memberName = ComponentUtil.GetChildComponentByName<UILabel>(memberObj, "Name");
+			this.memberLv = ComponentUtil.GetChildComponentByName<UILabel>(memberObj, "Lv");
+			this.memberLastOnline = ComponentUtil.GetChildComponentByName<UILabel>(memberObj, "LastOnline");
+		}
+
+		public void SetMemberData(TGuildMemberData memberData, UI_Guild.Step nowPage)
 		{
 			this.playerId = memberData.playerId;
 			GTextureSys.SetCharHeadTexEX(this.cardPic, memberData.leaderId);
@@ -230,7 +245,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 			this.mBtnLabel.text = btnStr;
 		}
 
-		public void SetBtnEvent(UI_Guild.dEvtBtnEvt btnAct)
+		public void SetBtnEvent(UI_Guild.myFunc btnAct)
 		{
 			this.mBtnEvt = btnAct;
 		}
@@ -243,7 +258,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
 		private UILabel mBtnLabel;
 
-		public UI_Guild.dEvtBtnEvt mBtnEvt;
+		public UI_Guild.myFunc mBtnEvt;
 	}
 
 	private partial struct UI_ProgressBase

@@ -1,11 +1,10 @@
 using System;
 using System.Collections;
-using DevelopCommon;
 using UnityEngine;
 
 public partial class UI_Guild : UISingleton<UI_Guild>
 {
-	partial struct nq
+	partial struct UI_ProgressBase
 	{
 		private IEnumerator PlayBaseLvUpEffect()
 		{
@@ -58,10 +57,10 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
 	public static void OpenPage(bool isGoGuild = true)
 	{
-		MainInstance.StartCoroutine(OpenPageAsyn(isGoGuild));
+		CoroutineManager.StartCoroutineEx(GetGuildData(isGoGuild));
 	}
 
-	private static IEnumerator OpenPageAsyn(bool isGoGuild = true)
+	public static IEnumerator GetGuildData(bool isGoGuild = true)
 	{
 		UI_Guild.mIsGoGuildPage = isGoGuild;
 		if (mIsNeedGetGuildMemberData)
@@ -93,7 +92,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		}
 		else if (MonoSingleton<UI_Guild>.IsExist)
 		{
-			MonoSingleton<UI_Guild>.Inst.SetUI(ns.MAIN);
+			MonoSingleton<UI_Guild>.Inst.SetUI(Step.MAIN);
 			MonoSingleton<UI_Guild>.Inst.SetMain();
 		}
 		else
@@ -165,7 +164,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		GameObjectUtil.SetGobjActive(mContributionUI, isOpen);
 	}
 
-	private Action ShowPageAction(ns showPage)
+	private Action ShowPageAction(Step showPage)
 	{
 		return delegate
 		{
@@ -174,7 +173,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		};
 	}
 
-	private Action ShowListPageAction(ns showPage)
+	private Action ShowListPageAction(Step showPage)
 	{
 		return delegate
 		{
@@ -183,7 +182,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		};
 	}
 
-	private Action SetPageAction(ns showPage)
+	private Action SetPageAction(Step showPage)
 	{
 		return delegate
 		{

@@ -24,4 +24,20 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	}
 
 	private delegate void myFunc();
+
+	// Guild ranks as TGuildMemberData.guildRank holds them: 1 the master (one only), 2 a vice master, 0 a member.
+	private enum eGUILDRANK : byte
+	{
+		MASTER = 1,
+		VICE_MASTER = 2
+	}
+
+	// Facility slots 1 to 4, in the order of UI_ProgressBase.SetBaseData.
+	private enum eGUILDFACILITY
+	{
+		GVG_OUT = 1,
+		ATTACK = 2,
+		DEFENSE = 3,
+		ENERGY = 4
+	}
 }

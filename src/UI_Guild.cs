@@ -88,9 +88,9 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
     }
 
     private bool mIsShowLog;
-    private GuildPage mShowPage;
-    private GuildPage mBackPage;
-    private Stack<GuildPage> mBeforePage;
+    private Step mShowPage;
+    private Step mBackPage;
+    private Stack<Step> mBeforePage;
     private GameObject mMain;
     private GameObject mMember;
     private GameObject mBase;
@@ -116,13 +116,13 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
     private GameObject mEditGuildMessageBtn;
     private UIButton mOpenApply;
     private UISprite mOpenApplyS;
-    private NeedPermissionBtn mMemberApplyBtn;
-    private NeedPermissionBtn mQuitGuildBtn;
-    private NeedPermissionBtn mDisbandBtn;
-    private NeedPermissionBtn mMemberListBtn;
-    private NeedPermissionBtn mJobSetBtn;
-    private NeedPermissionBtn mContributionBtn;
-    private NeedPermissionBtn mDefendBattleBtn;
+    private UI_GuildButton mMemberApplyBtn;
+    private UI_GuildButton mQuitGuildBtn;
+    private UI_GuildButton mDisbandBtn;
+    private UI_GuildButton mMemberListBtn;
+    private UI_GuildButton mJobSetBtn;
+    private UI_GuildButton mContributionBtn;
+    private UI_GuildButton mDefendBattleBtn;
     private UILabel mGuildNameL;
     private UILabel mGuildRankL;
     private UILabel mGuildPointL;
@@ -151,10 +151,10 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
     private UIPanel mListPanel;
     private UILabel mGuildMemberListCountL;
     private List<TGuildMemberData> mGuildMemberList;
-    private List<GuildMemberBox> mGuildMemberObjList;
+    private List<UI_GuildMember> mGuildMemberObjList;
     private Dictionary<uint, List<TTeamInfoData>> mGuildMemberTeamData;
     private Dictionary<uint, List<TTeamInfoData>> mGuildApplyMemberTeamData;
-    private GuildMemberBox mTempObj;
+    private UI_GuildMember mTempObj;
     private int mGuildMemberCount;
     private int mGuildMemberIdx;
     private float mMoveSpacing;
@@ -173,7 +173,7 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
     private UILabel mContributionValueL;
     private UILabel mInfoL;
     private UILabel mSelfMoneyL;
-    private GuildFacilityBox[] mGuildBase;
+    private UI_ProgressBase[] mGuildBase;
 
     private int mChooseFacilityIdx;
     private int mRecordAddCount;
@@ -407,10 +407,10 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
 
         UI_MainBottom.Inst.openLvAPage(EPage.PAGE_HOMETOWN, ()=>
             {
-                UI_MainBottom.Inst.LeavePage();
+                ShowHome();
             }, ()=>
             {
-                UI_MainBottom.Inst.LeavePage();
+                CloseHome();
             }, GFunction.GetHometownNameByStageClear(), true, 1);
     }
 

@@ -6,14 +6,14 @@ public partial class UI_Home : UISingleton<UI_Home>
 {
 	/// <summary>
 	/// Handles the first side-menu entry; what it opens depends on the facility scene returned by
-	/// fkc(). A locked entry does nothing, except in the info center, where a value of 0 shows an
+	/// GetActiveScene(). A locked entry does nothing, except in the info center, where a value of 0 shows an
 	/// unlock hint.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnClickMenu0_1(GameObject iGO)
 	{
-		TFacilityLevel tfacilityLevel = null;
-		UI_Home.EHomeScene ehomeScene = this.fkc();
+		TFacilityLevel tfacilityLevel = default(TFacilityLevel);
+		UI_Home.EHomeScene ehomeScene = this.GetActiveScene();
 		switch (ehomeScene)
 		{
 		case UI_Home.EHomeScene.Lounge:
@@ -25,7 +25,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 			// The tutorial check runs before the page opens, so a pending step can start on top of
 			// the battle setting page.
 			UI_NoviceTeaching.CheckNovice(203, 305, new object[0]);
-			this.CheckInfirmaryState();
+			GFunction.CheckInfirmaryState();
 			this.StopCurrentLive2DVoice();
 			// Static battle setting data is cleared before the page opens, so it starts from an
 			// empty state instead of reusing the last selection.
@@ -35,11 +35,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			// the same delegate instances to openLvAPage.
 			if (UI_Home.fht == null)
 			{
-				UI_Home.fht = new Action(fkw);
+				UI_Home.fht = new Action(OpenBattleSetting);
 			}
 			if (UI_Home.fhu == null)
 			{
-				UI_Home.fhu = new Action(fkx);
+				UI_Home.fhu = new Action(CloseBattleSetting);
 			}
 			inst.openLvAPage(EPage.ePage_BattleSetting, UI_Home.fht, UI_Home.fhu, string.Empty, true, 1);
 			break;
@@ -49,17 +49,17 @@ public partial class UI_Home : UISingleton<UI_Home>
 			// and the tap does nothing.
 			if (this.IsFacilityActive(UI_Home.EHomeScene.InfoCenter, 1) == 1)
 			{
-				// Switches the home screen to the conquer war scene in place. fkd must run before
-				// the fkc() calls below, because background, character, extra menu and title all
+				// Switches the home screen to the conquer war scene in place. SetNowScene must run before
+				// the GetActiveScene() calls below, because background, character, extra menu and title all
 				// read the new scene.
 				this.mCurrentSelection0 = 1;
 				this.SetLeftMenu0Display(false, this.mCurrentSelection0);
 				this.SetTalkBoxDisplay(false, 0f);
-				this.fkd(UI_Home.EHomeScene.ConquerWar);
-				this.SetHomeBg(this.fkc());
-				this.SetLive2DChar(this.fkc());
+				this.SetNowScene(UI_Home.EHomeScene.ConquerWar);
+				this.SetHomeBg(this.GetActiveScene());
+				this.SetLive2DChar(this.GetActiveScene());
 				this.SetExtraMenuDisplay(this.mNowScene);
-				MonoSingleton<UI_MainBottom>.Inst.changePageTitle(this.GetFacilityName(this.fkc()), false, null, null);
+				MonoSingleton<UI_MainBottom>.Inst.changePageTitle(this.GetFacilityName(this.GetActiveScene()), false, null, null);
 			}
 			else if (this.IsFacilityActive(UI_Home.EHomeScene.InfoCenter, 1) == 0)
 			{
@@ -88,11 +88,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fhv == null)
 			{
-				UI_Home.fhv = new Action(fky);
+				UI_Home.fhv = new Action(OpenMaker);
 			}
 			if (UI_Home.fhw == null)
 			{
-				UI_Home.fhw = new Action(fkz);
+				UI_Home.fhw = new Action(CloseMaker);
 			}
 			inst2.openLvAPage(EPage.ePage_Laboratory, UI_Home.fhv, UI_Home.fhw, string.Empty, true, 1);
 			break;
@@ -103,7 +103,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 			// prevents overlapping reloads.
 			if (this.IsFacilityActive(UI_Home.EHomeScene.Main, 3) == 2 && !this.isLoading)
 			{
-				CoroutineManager.StartCoroutineEx(this.ReloadRandomL2D(22), false);
+				CoroutineManager.StartCoroutineEx(this.GetRandomHometownTalkGroupID(22), false);
 			}
 			break;
 		case UI_Home.EHomeScene.ExploreTeam:
@@ -116,11 +116,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst3 = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fhx == null)
 			{
-				UI_Home.fhx = new Action(fla);
+				UI_Home.fhx = new Action(OpenExploreBattleSetting);
 			}
 			if (UI_Home.fhy == null)
 			{
-				UI_Home.fhy = new Action(flb);
+				UI_Home.fhy = new Action(CloseExploreBattleSetting);
 			}
 			inst3.openLvAPage(EPage.ePage_BattleSetting, UI_Home.fhx, UI_Home.fhy, string.Empty, true, 1);
 			// Here the voice is stopped after the page is opened, whereas the lounge and
@@ -137,8 +137,8 @@ public partial class UI_Home : UISingleton<UI_Home>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnClickMenu0_2(GameObject iGO)
 	{
-		TFacilityLevel tfacilityLevel = null;
-		UI_Home.EHomeScene ehomeScene = this.fkc();
+		TFacilityLevel tfacilityLevel = default(TFacilityLevel);
+		UI_Home.EHomeScene ehomeScene = this.GetActiveScene();
 		switch (ehomeScene)
 		{
 		case UI_Home.EHomeScene.Lounge:
@@ -147,7 +147,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 			{
 				return;
 			}
-			this.CheckInfirmaryState();
+			GFunction.CheckInfirmaryState();
 			this.StopCurrentLive2DVoice();
 			// Resets the strengthen page's state before it opens, so it does not resume a previous
 			// flow.
@@ -155,11 +155,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fhz == null)
 			{
-				UI_Home.fhz = new Action(flc);
+				UI_Home.fhz = new Action(OpenCharacterStrengthen);
 			}
 			if (UI_Home.fia == null)
 			{
-				UI_Home.fia = new Action(fld);
+				UI_Home.fia = new Action(CloseCharacterStrengthen);
 			}
 			inst.openLvAPage(EPage.ePage_CharacterStrengthen, UI_Home.fhz, UI_Home.fia, string.Empty, true, 1);
 			break;
@@ -194,11 +194,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fid == null)
 			{
-				UI_Home.fid = new Action(flg);
+				UI_Home.fid = new Action(OpenEqEnhance);
 			}
 			if (UI_Home.fie == null)
 			{
-				UI_Home.fie = new Action(flh);
+				UI_Home.fie = new Action(CloseEqEnhance);
 			}
 			inst2.openLvAPage(EPage.ePage_EqEnhance, UI_Home.fid, UI_Home.fie, string.Empty, true, 1);
 			break;
@@ -212,11 +212,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst3 = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fib == null)
 			{
-				UI_Home.fib = new Action(fle);
+				UI_Home.fib = new Action(OpenPvpReportPage2);
 			}
 			if (UI_Home.fic == null)
 			{
-				UI_Home.fic = new Action(flf);
+				UI_Home.fic = new Action(ClosePvpReportPage2);
 			}
 			inst3.openLvAPage(EPage.ePage_ExploreTeam, UI_Home.fib, UI_Home.fic, string.Empty, true, 1);
 			this.StopCurrentLive2DVoice();
@@ -228,14 +228,14 @@ public partial class UI_Home : UISingleton<UI_Home>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnClickMenu0_3(GameObject iGO)
 	{
-		UI_Home.EHomeScene ehomeScene = this.fkc();
+		UI_Home.EHomeScene ehomeScene = this.GetActiveScene();
 		switch (ehomeScene)
 		{
 		// The infirmary state is checked before the unlock test, so it runs even when the star-up
 		// entry is locked.
 		case UI_Home.EHomeScene.Lounge:
 		{
-			this.CheckInfirmaryState();
+			GFunction.CheckInfirmaryState();
 			if (this.IsFacilityActive(UI_Home.EHomeScene.Lounge, 3) != 1)
 			{
 				return;
@@ -245,11 +245,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fif == null)
 			{
-				UI_Home.fif = new Action(fli);
+				UI_Home.fif = new Action(OpenCharacterStarUp);
 			}
 			if (UI_Home.fig == null)
 			{
-				UI_Home.fig = new Action(flj);
+				UI_Home.fig = new Action(CloseCharacterStarUp);
 			}
 			inst.openLvAPage(EPage.ePage_CharacterStarUp, UI_Home.fif, UI_Home.fig, string.Empty, true, 1);
 			break;
@@ -272,11 +272,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fih == null)
 			{
-				UI_Home.fih = new Action(flk);
+				UI_Home.fih = new Action(OpenEqMachining);
 			}
 			if (UI_Home.fii == null)
 			{
-				UI_Home.fii = new Action(fll);
+				UI_Home.fii = new Action(CloseEqMachining);
 			}
 			inst2.openLvAPage(EPage.ePage_EqMachining, UI_Home.fih, UI_Home.fii, string.Empty, true, 1);
 			break;
@@ -298,11 +298,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			this.mCurrentSelection0 = 3;
 			this.SetLeftMenu0Display(false, this.mCurrentSelection0);
 			this.SetTalkBoxDisplay(false, 0f);
-			this.fkd(UI_Home.EHomeScene.BountyMission);
-			this.SetHomeBg(this.fkc());
-			this.SetLive2DChar(this.fkc());
+			this.SetNowScene(UI_Home.EHomeScene.BountyMission);
+			this.SetHomeBg(this.GetActiveScene());
+			this.SetLive2DChar(this.GetActiveScene());
 			this.SetExtraMenuDisplay(this.mNowScene);
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(this.GetFacilityName(this.fkc()), false, null, null);
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(this.GetFacilityName(this.GetActiveScene()), false, null, null);
 			break;
 		}
 	}
@@ -310,7 +310,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnClickMenu0_4(GameObject iGO)
 	{
-		UI_Home.EHomeScene ehomeScene = this.fkc();
+		UI_Home.EHomeScene ehomeScene = this.GetActiveScene();
 		switch (ehomeScene)
 		{
 		case UI_Home.EHomeScene.Lounge:
@@ -319,18 +319,18 @@ public partial class UI_Home : UISingleton<UI_Home>
 			{
 				return;
 			}
-			this.CheckInfirmaryState();
+			GFunction.CheckInfirmaryState();
 			// Morale character state is reset before the morale page opens.
 			this.ResetMoraleChar();
 			this.StopCurrentLive2DVoice();
 			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fij == null)
 			{
-				UI_Home.fij = new Action(flm);
+				UI_Home.fij = new Action(OpenMoraleBag);
 			}
 			if (UI_Home.fik == null)
 			{
-				UI_Home.fik = new Action(fln);
+				UI_Home.fik = new Action(CloseMoraleBag);
 			}
 			inst.openLvAPage(EPage.ePage_CharacterMorale, UI_Home.fij, UI_Home.fik, string.Empty, true, 1);
 			break;
@@ -350,11 +350,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fil == null)
 			{
-				UI_Home.fil = new Action(flo);
+				UI_Home.fil = new Action(OpenEqForging);
 			}
 			if (UI_Home.fim == null)
 			{
-				UI_Home.fim = new Action(flp);
+				UI_Home.fim = new Action(CloseEqForging);
 			}
 			inst2.openLvAPage(EPage.ePage_EqForging, UI_Home.fil, UI_Home.fim, string.Empty, true, 1);
 			break;
@@ -368,11 +368,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst3 = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fin == null)
 			{
-				UI_Home.fin = new Action(flq);
+				UI_Home.fin = new Action(OpenExploreTeamHelp);
 			}
 			if (UI_Home.fio == null)
 			{
-				UI_Home.fio = new Action(flr);
+				UI_Home.fio = new Action(CloseExploreTeamHelp);
 			}
 			inst3.openLvAPage(EPage.ePage_ExploreRecord, UI_Home.fin, UI_Home.fio, string.Empty, true, 1);
 			break;
@@ -383,7 +383,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnClickMenu0_5(GameObject iGO)
 	{
-		UI_Home.EHomeScene ehomeScene = this.fkc();
+		UI_Home.EHomeScene ehomeScene = this.GetActiveScene();
 		switch (ehomeScene)
 		{
 		case UI_Home.EHomeScene.Laboratory:
@@ -396,11 +396,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fir == null)
 			{
-				UI_Home.fir = new Action(flu);
+				UI_Home.fir = new Action(OpenSellWaoBag);
 			}
 			if (UI_Home.fis == null)
 			{
-				UI_Home.fis = new Action(flv);
+				UI_Home.fis = new Action(CloseSellWaoBag);
 			}
 			inst.openLvAPage(EPage.ePage_EqDecompose, UI_Home.fir, UI_Home.fis, string.Empty, true, 1);
 			break;
@@ -408,7 +408,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 		// As with star-up, the infirmary check runs before the dorm unlock test.
 		case UI_Home.EHomeScene.Lounge:
 		{
-			this.CheckInfirmaryState();
+			GFunction.CheckInfirmaryState();
 			if (this.IsFacilityActive(UI_Home.EHomeScene.Lounge, 5) != 1)
 			{
 				return;
@@ -417,11 +417,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
 			if (UI_Home.fip == null)
 			{
-				UI_Home.fip = new Action(fls);
+				UI_Home.fip = new Action(OpenSellCharacterBag);
 			}
 			if (UI_Home.fiq == null)
 			{
-				UI_Home.fiq = new Action(flt);
+				UI_Home.fiq = new Action(CloseSellCharacterBag);
 			}
 			inst2.openLvAPage(EPage.ePage_LoungeDorm, UI_Home.fip, UI_Home.fiq, string.Empty, true, 1);
 			break;

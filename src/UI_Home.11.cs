@@ -1,4 +1,3 @@
-using AdvancedTouch;
 using System.Collections;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -14,7 +13,7 @@ public partial class UI_Home : UISingleton<UI_Home>
         int msgStr = 0;
         int searchType = 0;
 
-        switch (GetCurrentScene())
+        switch (GetActiveScene())
         {
             case EHomeScene.ConquerWar:        // 쟁탈전 입장
                 if (IsFacilityActive(EHomeScene.ConquerWar, 0) == 1)
@@ -24,8 +23,8 @@ public partial class UI_Home : UISingleton<UI_Home>
 
                     StopCurrentLive2DVoice();
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.CONQUERWAR,
-                        OnMenu1_0ConquerPageOpen,
-                        OnMenu1_0ConquerPageClose,
+                        OpenFight,
+                        CloseFight,
                         string.Empty, true, 1);
                 }
                 break;
@@ -56,7 +55,7 @@ public partial class UI_Home : UISingleton<UI_Home>
                 if (GData.mExploreBattleTeam.charIdx[GData.mExploreBattleTeam.leaderIdx] == -1)
                 {
                     UI_BattleSetting.ClearStaticData();
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50047, OnMenu1_0ExploreNoLifeMsg);
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50047, OpenExploreBattlePage);
                 }
                 else
                 {
@@ -108,9 +107,9 @@ public partial class UI_Home : UISingleton<UI_Home>
     void OnClickMenu1_1(GameObject iGO)
     {
         // Infirmary state is refreshed first so the team-setting page shows current unit status.
-        CheckInfirmaryState();
+        GFunction.CheckInfirmaryState();
 
-        switch (GetCurrentScene())
+        switch (GetActiveScene())
         {
             case EHomeScene.ConquerWar:        // 쟁탈전 입장
                 if (IsFacilityActive(EHomeScene.ConquerWar, 1) == 1)
@@ -120,8 +119,8 @@ public partial class UI_Home : UISingleton<UI_Home>
                     UI_BattleSetting.ClearStaticData();
                     // 팀 설정화면으로 이동
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.TEAM_SETTING,
-                        OnMenu1_1ConquerPageOpen,
-                        OnMenu1_1ConquerPageClose,
+                        OpenFightBattleSetting,
+                        CloseFightBattleSetting,
                         string.Empty, true, 1);
                     StopCurrentLive2DVoice();
                 }
@@ -135,8 +134,8 @@ public partial class UI_Home : UISingleton<UI_Home>
                     UI_BattleSetting.ClearStaticData();
                     // 팀 설정화면으로 이동
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.TEAM_SETTING,
-                        OnMenu1_1RankPageOpen,
-                        OnMenu1_1RankPageClose,
+                        OpenRankBattleSetting,
+                        CloseRankBattleSetting,
                         string.Empty, true, 1);
                     StopCurrentLive2DVoice();
                 }
@@ -146,8 +145,8 @@ public partial class UI_Home : UISingleton<UI_Home>
                 {
                     UI_BattleSetting.ClearStaticData();
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.TEAM_SETTING,
-                        OnMenu1_1ExplorePageOpen,
-                        OnMenu1_1ExplorePageClose,
+                        OpenExploreBattleSettingSecond,
+                        CloseExploreBattleSettingSecond,
                         string.Empty, true, 1);
                     StopCurrentLive2DVoice();
                 }
@@ -165,14 +164,14 @@ public partial class UI_Home : UISingleton<UI_Home>
     [MethodImpl(MethodImplOptions.NoInlining)]
     void OnClickMenu1_2(GameObject iGO)
     {
-        switch (GetCurrentScene())
+        switch (GetActiveScene())
         {
             case EHomeScene.ConquerWar:        // 쟁탈전 입장
                 if (IsFacilityActive(EHomeScene.ConquerWar, 2) == 1)
                 {
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.STAGE_SELECT,
-                        OnMenu1_2ConquerPageOpen,
-                        OnMenu1_2ConquerPageClose,
+                        OpenPvpReportPage3,
+                        ClosePvpReportPage3,
                         string.Empty, true, 1);
                     StopCurrentLive2DVoice();
                 }
@@ -181,8 +180,8 @@ public partial class UI_Home : UISingleton<UI_Home>
                 if (IsFacilityActive(EHomeScene.RankWar, 2) == 1)
                 {
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.STAGE_SELECT,
-                        OnMenu1_2RankPageOpen,
-                        OnMenu1_2RankPageClose,
+                        OpenPvpReportPage1,
+                        ClosePvpReportPage1,
                         string.Empty, true, 1);
                     StopCurrentLive2DVoice();
                 }
@@ -191,8 +190,8 @@ public partial class UI_Home : UISingleton<UI_Home>
                 if (IsFacilityActive(EHomeScene.ExploreTeam, 2) == 1)
                 {
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.STAGE_SELECT,
-                        OnMenu1_2ExplorePageOpen,
-                        OnMenu1_2ExplorePageClose,
+                        OpenPvpReportPage2Second,
+                        ClosePvpReportPage2Second,
                         string.Empty, true, 1);
                     StopCurrentLive2DVoice();
                 }
@@ -203,15 +202,15 @@ public partial class UI_Home : UISingleton<UI_Home>
     [MethodImpl(MethodImplOptions.NoInlining)]
     void OnClickMenu1_3(GameObject iGO)
     {
-        switch (GetCurrentScene())
+        switch (GetActiveScene())
         {
             case EHomeScene.ConquerWar:        // 쟁탈전 입장
                 if (IsFacilityActive(EHomeScene.ConquerWar, 3) == 1)
                 {
                     StopCurrentLive2DVoice();
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.STORE,
-                        OnMenu1_3ConquerPageOpen,
-                        OnMenu1_3ConquerPageClose,
+                        OpenFightHelp,
+                        CloseFightHelp,
                         string.Empty, true, 1);
                 }
                 break;
@@ -220,8 +219,8 @@ public partial class UI_Home : UISingleton<UI_Home>
                 {
                     StopCurrentLive2DVoice();
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.RANKLIST,
-                        OnMenu1_3RankPageOpen,
-                        OnMenu1_3RankPageClose,
+                        OpenPvpClassRewards,
+                        ClosePvpClass,
                         string.Empty, true, 1);
                 }
                 break;
@@ -239,7 +238,7 @@ public partial class UI_Home : UISingleton<UI_Home>
     [MethodImpl(MethodImplOptions.NoInlining)]
     void OnClickMenu1_4(GameObject iGO)
     {
-        switch (GetCurrentScene())
+        switch (GetActiveScene())
         {
             case EHomeScene.ConquerWar:        // 쟁탈전 입장
                 if (IsFacilityActive(EHomeScene.ConquerWar, 4) == 1)
@@ -259,8 +258,8 @@ public partial class UI_Home : UISingleton<UI_Home>
                 if (IsFacilityActive(EHomeScene.ExploreTeam, 4) == 1)
                 {
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.STORE,
-                        OnMenu1_4ExplorePageOpen,
-                        OnMenu1_4ExplorePageClose,
+                        OpenExploreTeamHelpSecond,
+                        CloseExploreTeamHelpSecond,
                         string.Empty, true, 1);
                 }
                 break;
@@ -270,7 +269,7 @@ public partial class UI_Home : UISingleton<UI_Home>
     [MethodImpl(MethodImplOptions.NoInlining)]
     void OnClickMenu1_5(GameObject iGO)
     {
-        switch (GetCurrentScene())
+        switch (GetActiveScene())
         {
             case EHomeScene.ConquerWar:        // 쟁탈전 입장
                 if (IsFacilityActive(EHomeScene.ConquerWar, 5) == 1)
@@ -283,8 +282,8 @@ public partial class UI_Home : UISingleton<UI_Home>
                 {
                     StopCurrentLive2DVoice();
                     MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.STORE,
-                        OnMenu1_5RankPageOpen,
-                        OnMenu1_5RankPageClose,
+                        OpenRankHelp,
+                        CloseRankHelp,
                         string.Empty, true, 1);
                 }
                 break;
@@ -328,95 +327,10 @@ public partial class UI_Home : UISingleton<UI_Home>
     void OnClickChatBtn()
     {
         // 채팅 페이지를 연다
-        MonoSingleton<UI_MainBottom>.Inst.openLvBPage(EPage.CHAT,
-            () =>
-            {
-                // The page is read from LvB_CurPage when each callback runs, so a page with no
-                // UI_Chat component is skipped instead of being called.
-                UI_Chat chat = MonoSingleton<UI_MainBottom>.Inst.LvB_CurPage.GetComponent<UI_Chat>();
-                if (chat != null)
-                {
-                    chat.OpenPage();
-                }
-            },
-            () =>
-            {
-                UI_Chat chat = MonoSingleton<UI_MainBottom>.Inst.LvB_CurPage.GetComponent<UI_Chat>();
-                if (chat != null)
-                {
-                    chat.ClosePage();
-                }
-                
-            }
-        );
+        MonoSingleton<UI_MainBottom>.Inst.openLvBPage(EPage.CHAT, OpenChat, CloseChat);
         return;
     }
 
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    IEnumerator ReloadRandomL2D(ushort groupID = 0)
-    {
-        // Waiting one frame lets the scene switch settle before the character is rebuilt, so
-        // mNowScene is read after it has been updated.
-        yield return null;
-        const string ANIM_MOTION_NAME = "Stapp";
-        const string ANIM_MODE_HOME = "HOME";
-        const string ANIM_MODE_SECRET = "SECRET";
-
-        ushort nowClass = (ushort)GData.mIsPvPClassOpen;
-        ushort groupMax = (ushort)L2DBase.Inst.GetGroupMaxUnitCnt(nowClass);
-        // randGroup is drawn from 0 up to the group count for the current class; the secret-code
-        // branch below overrides it.
-        ushort randGroup = (ushort)GFunction.RandomRange(0, (int)groupMax);
-
-        // 이 HomeScene에서는 씬의 전부분에서 공용 LIVE2D를 사용함
-        // 차후 PveExploreMgr등에서 사용하는것과 같이 모드나 클래스별로 사용할 LIVE2D가 바뀌는 경우가 생기면
-        // 적절하게 오브젝트를 사용/미사용 처리할 필요가 있을 수 있음
-        string curAnimMotionName = ANIM_MOTION_NAME;
-        string curAnimModeName = string.Empty;
-
-        if (groupID == (ushort)ESecretCode.NUM1)            // 비밀코드를 입력했으면 L2D id 고정
-        {
-            // The secret group is fixed to one below GROUPS_L2D.ORG because the array index is
-            // zero-based while the group numbering has one extra group before God Mode.
-            randGroup = (ushort)((ushort)GData.GROUPS_L2D.ORG - 1);   // 배열 첨자와 God Mode 사이에 그룹 하나 있으니 -1
-            mLive2DDataIdx = (ushort)groupID;
-            curAnimModeName = ANIM_MODE_SECRET;
-        }
-        else
-        {
-            // Only ConquerWar, RankWar, BountyMission, ExploreTeam and Morale set mLive2DDataIdx
-            // and the mode name; any other scene keeps the previous data index and an empty mode
-            // name.
-            switch (mNowScene)
-            {
-                case EHomeScene.ConquerWar:
-                case EHomeScene.RankWar:
-                case EHomeScene.BountyMission:
-                    // 비밀 코드가 입력되지 않았던 경우에는 씬에 전달된 매개변수로 그룹 지정
-                    mLive2DDataIdx = groupID;
-                    curAnimModeName = ANIM_MODE_HOME;
-                    break;
-
-                case EHomeScene.ExploreTeam:    // 원정 관련
-                    mLive2DDataIdx = (ushort)EHomeScene.ExploreTeam;
-                    curAnimModeName = ANIM_MODE_HOME;
-                    break;
-
-                // The Morale scene reuses the BountyMission Live2D data index.
-                case EHomeScene.Morale:     // 임무 (CHALLENGE) 관련
-                    mLive2DDataIdx = (ushort)EHomeScene.BountyMission;
-                    curAnimModeName = ANIM_MODE_HOME;
-                    break;
-            }
-        }
-
-        // The class comes from mIsPvPClassOpen, so the character set follows whether the class
-        // season is open.
-        L2DHelper.SetNewChar(mLive02, nowClass, randGroup, (ushort)mLive2DDataIdx, curAnimMotionName, curAnimModeName);
-        // Cloth color is refreshed after SetNewChar so it applies to the newly built character.
-        mLive02.UpdateClothColor();
-    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     void openCloseClassMain(bool isOpen)
@@ -446,11 +360,11 @@ public partial class UI_Home : UISingleton<UI_Home>
         mCurrentSelection0 = 2;
         SetLeftMenu0Display(false, mCurrentSelection0);
         SetTalkBoxDisplay(false);
-        SetCurrentScene(EHomeScene.RankWar);
+        SetNowScene(EHomeScene.RankWar);
 
         // 배경이미지 설정
-        SetHomeBg(GetCurrentScene());
-        SetLive2DChar(GetCurrentScene());
+        SetHomeBg(GetActiveScene());
+        SetLive2DChar(GetActiveScene());
         SetExtraMenuDisplay(mNowScene);
 
         // mIsSkipChangeTitle skips the title update for one call only; it is cleared right after
@@ -458,10 +372,49 @@ public partial class UI_Home : UISingleton<UI_Home>
         if (!mIsSkipChangeTitle)
         {
             // 타이틀 라벨 설정
-            MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GetFacilityName(GetCurrentScene()));
+            MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GetFacilityName(GetActiveScene()));
         }
 
         mIsSkipChangeTitle = false;
     }
 
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void UpdateClass()
+    {
+        mClassTitleLabel.text = GFunction.GetCommStr(15065);
+        UpdateClassAP();
+        mClassRankLabel.text = GFunction.GetCommStr(80003) + ":" + GData.mPvpData.rank.ToString();
+        mClassPointLabel.text = GFunction.GetCommStr(80004) + ":" + GData.mPvpData.point.ToString();
+        mClassWinLabel.text = GFunction.GetCommStr(80005) + ":" + GData.mPvpData.winVal.ToString();
+        mClassLoseLabel.text = GFunction.GetCommStr(80006) + ":" + (GData.mPvpData.playVal - GData.mPvpData.winVal).ToString();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    void UpdateClassAP()
+    {
+        mClassApLabel.text = GFunction.GetClassAPString();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    void classApEmpty()
+    {
+        if (GFunction.IsWaitServer())
+            return;
+
+        // Out of AP: offer the class AP product, as the class entrance does.
+        GFunction.CheckAskProduct(EProductType.PvPAP, () =>
+        {
+            string szPayDesc = string.Format(GFunction.GetCommStr(80024), GFunction.GetStoreSave(EProductType.PvPAP).Price);
+            GFunction.BuyStoreProduct(EProductType.PvPAP, szPayDesc);
+        });
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    void openChallengePage()
+    {
+        if (GFunction.IsWaitServer())
+            return;
+
+        MonoSingleton<UI_PvpClass>.Inst.clickOpenChallenge();
+    }
 }

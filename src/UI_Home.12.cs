@@ -51,7 +51,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 			// keeps playing.
 			if (action.act != 0 || action.emo != 0 || action.actA != 0 || action.emoA != 0)
 			{
-				mLive2DModelMorale.PlayMotionQueue(action.act, action.emo, action.actA, action.emoA);
+				mLive2DModelMorale.PlayMotionQueue(action.act, action.emo, action.actA, action.emoA, 1);
 			}
 
 			// A voice above 0 plays that voice, -1 stops the current one, and any other value
@@ -372,6 +372,82 @@ public partial class UI_Home : UISingleton<UI_Home>
 		}
 
 		HappyEffect(pos, type);
+	}
+
+	private void SetActionRoutineAnchorNextPoint()
+	{
+		// A tap on the screen ends the playing item when it may be cut short; the next one starts
+		// on the following frame.
+		if (mActionRoutine.Count > 0 && mActionRoutine[0].isPlaying && mActionRoutine[0].isInteruptible)
+		{
+			mActionRoutineTimer = float.MaxValue;
+		}
+	}
+
+	public void PlayActionRoutine(TActionRoutineData routineData)
+	{
+		mActionRoutineTimer = 0.0f;
+		mActionRoutine.Clear();
+
+		for (int i = 0; i < routineData.routineItems.Count; i++)
+		{
+			// Items are cloned so marking them as playing leaves the shared routine data unchanged.
+			mActionRoutine.Add(routineData.routineItems[i].Clone());
+		}
+	}
+
+	private void SetTalkBox(string iName, string iMsg)
+	{
+		mTalkPanelName.text = iName;
+
+		SetTalkBoxMessage(iMsg);
+	}
+
+	public void RefreshMoraleInfo()
+	{
+		UpdateMoraleInfo();
+
+		UpdateMoraleCount();
+	}
+
+	private void UpdateMoraleInfo()
+	{
+		// Card ID 0 means no morale character is chosen.
+		if ((ushort)mMoraleChar.CardID == 0)
+		{
+			return;
+		}
+
+		TCardCollectData collectData = GFunction.GetCardCollectData((ushort)mMoraleChar.BattleData().npcID);
+
+		int kizunaLv = GFunction.GetKizunaLevel(collectData.kizuna);
+
+		int moraleLv = GFunction.GetMoraleLevel(mMoraleChar.Morale);
+
+		mMoraleCharNameLabel.text = mMoraleChar.Name;
+
+		mMoraleKizunaSprite.spriteName = GFunction.GetKizunaSpriteName(kizunaLv);
+
+		mMoraleKizunaLabel.text = GFunction.GetKizunaName(kizunaLv);
+
+		mMoraleMoraleSprite.spriteName = GFunction.GetMoraleSpriteName(moraleLv);
+
+		mMoraleMoraleLabel.text = GFunction.GetMoraleName(moraleLv);
+	}
+
+	private void UpdateMoraleCount()
+	{
+		// Sessions left today: the lounge allowance plus the sessions bought, less those used.
+		TFacilityLevel facilityLevelData = GFunction.GetFacilityLevelData(1, GData.LoungeLevel);
+
+		int remain = facilityLevelData.param1 + GData.mMoraleCountPurchased - GData.mMoraleCount;
+
+		mMoraleCountLabel.text = Mathf.Max(0, remain).ToString();
+	}
+
+	private void ResetMoraleChar()
+	{
+		mMoraleChar = new TCharacterData(true);
 	}
 
 	#endregion

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using CodeStage.AntiCheat.Detectors;
-using DirectorExtension;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -158,7 +157,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 
         if (mLive2DModelMorale != null)
         {
-            mLive2DModelMorale.PlayMotionQueue(0, 0, 0, exp);
+            mLive2DModelMorale.PlayMotionQueue(0, 0, 0, exp, 0);
 
             mLive2DModelMorale.PlayRandomIdle();
         }
@@ -168,36 +167,6 @@ public partial class UI_Home : UISingleton<UI_Home>
     private IEnumerator DoSkinshipEndCoroutine()
     {
         OnSkinshipEnd();
-
-        yield return null;
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private IEnumerator DoSkinshipSuccCoroutine()
-    {
-        // Only a SUCC state plays the morale motion and resets the AI; any other state goes
-        // straight to restoring the UI.
-        if (mSkinshipAi.CurrentState == SkinshipAiState.SUCC)
-        {
-            mSkinshipAi.Clear();
-            
-            // Yielding on the motion waits until it finishes before the AI restarts.
-            yield return mLive2DModelMorale.PlayMotion2(MorMotionGroup.MOR_MOTION_MORALE);
-            
-            mSkinshipAi.Init(Vector2.zero);
-            
-            yield return null;
-        }
-        
-        GFunction.UI_SetButtonMask(mMoraleStartBtn.gameObject, true);
-        
-        SetLeftMenu1Display(true);
-        
-        MonoSingleton<UI_MainBottom>.Inst.Show(true);
-        
-        MonoSingleton<UI_MainTop>.Inst.Show(true);
-        
-        mMoraleStartBtn.enabled = true;
 
         yield return null;
     }

@@ -151,12 +151,12 @@ public partial class UI_Home : UISingleton<UI_Home>
 		case 1:
 		{
 			byte mapID = GFunction.GetMapID(3011000);
-			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.RAIDCALL, fmv, fmw, GFunction.GetMapName(mapID), true, 1);
+			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.RAIDCALL, OpenMap, CloseMap, GFunction.GetMapName(mapID), true, 1);
 			break;
 		}
 		case 2:
 			MonoSingleton<UI_Gashapon>.Inst.SetGachaID(1);
-			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GASHAPON, fmx, fmy, string.Empty, true, 1);
+			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GASHAPON, OpenGashapon, CloseGashapon, string.Empty, true, 1);
 			break;
 		case 3:
 		{
@@ -232,12 +232,12 @@ public partial class UI_Home : UISingleton<UI_Home>
 		if (clickType == 0)
 		{
 			UI_TeamFightSetting.resetParms();
-			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.TEAMFIGHT_SETTING, fmz, fna, string.Empty, true, 1);
+			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.TEAMFIGHT_SETTING, OpenTeamFightSetting, CloseTeamFightSetting, string.Empty, true, 1);
 		}
 		else if (clickType == 1)
 		{
 			UI_TeamFightSearch.resetSearch();
-			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.TEAMFIGHT_SEARCH, fnb, fnc, string.Empty, true, 1);
+			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.TEAMFIGHT_SEARCH, OpenTeamFightSearch, CloseTeamFightSearch, string.Empty, true, 1);
 		}
 	}
 
@@ -264,6 +264,14 @@ public partial class UI_Home : UISingleton<UI_Home>
 		packetData.Push<uint>(GData.mRoleData.guildId, false);
 		packetData.SendMsg(18, 31, false);
 		GData.mSODSocket.StartWaitServer(18, 31);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void SendServerGetFriendList()
+	{
+		PacketData packetData = new PacketData();
+		packetData.SendMsg(15, 6, false);
+		GData.mSODSocket.StartWaitServer(15, 6, packetData, null);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -332,13 +340,13 @@ public partial class UI_Home : UISingleton<UI_Home>
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void fkf(int[] values)
+	private void OnLeftMenu0BagFullMsg(int[] values)
 	{
 		OnClickGiftBox(null);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void fkg(int[] values)
+	private void OnLeftMenu1BagFullMsg(int[] values)
 	{
 		OnClickGiftBox(null);
 	}
@@ -380,44 +388,44 @@ public partial class UI_Home : UISingleton<UI_Home>
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fkn()
+	private static void OnGuildPageEnter()
 	{
 		MonoSingleton<UI_GuildMenu>.Inst.OpenGuildMenu();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fko()
+	private static void OnGuildPageLeave()
 	{
 		UISingleton<UI_GuildMenu>.CloseAndDestroy();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fkp()
+	private static void OnMoralePageEnter()
 	{
 		MonoSingleton<UI_Bag2>.Inst.Value_Morale();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fkq()
+	private static void OnMoralePageLeave()
 	{
 		UISingleton<UI_Bag2>.CloseAndDestroy();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fkr()
+	private static void OnMissionPageEnter()
 	{
 		MonoSingleton<UI_Bag2>.Inst.Value_OpenNomalBag_Character();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fks()
+	private static void OnMissionPageLeave()
 	{
 		UISingleton<UI_Bag2>.CloseAndDestroy();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fkt(int[] array)
+	private static void OnNoLeaderMsgClosed(int[] array)
 	{
-		MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.SHOP, fnd, fne, string.Empty, true, 1);
+		MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.SHOP, OpenExploreBattleSettingThird, CloseExploreBattleSettingThird, string.Empty, true, 1);
 	}
 }

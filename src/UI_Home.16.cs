@@ -3,22 +3,6 @@ using UnityEngine;
 
 public partial class UI_Home : UISingleton<UI_Home>
 {
-    public enum EHomeScene
-    {
-        None = -1,
-        Main = 0,
-        RankWar = 1,
-        ConquerWar = 2,
-        Laboratory = 3,
-        Morale = 4,
-        Lounge = 5,
-        InfoCenter = 6,
-        Infirmary = 7,
-        BountyMission = 8,
-        MailRoom = 9,
-        ExploreTeam = 10,
-    }
-
     /// <summary>
     /// Runs as a coroutine; each yield hands control back to the frame loop, so the loading effect
     /// started below stays up until the final step ends it.
@@ -122,9 +106,9 @@ public partial class UI_Home : UISingleton<UI_Home>
         resObj.DelObj();
 
         // Characters load only after all backgrounds, using the scene chosen at the start.
-        yield return LoadSceneL2D(GetCurrentScene(), false);
+        yield return LoadLive2D(GetActiveScene(), false);
         resObj = null;
-        yield return SetMoraleL2D();
+        yield return LoadMoraleChar();
 
         // The guild opens only at or above the guild level; below it the new-application hint is
         // not touched.
@@ -226,7 +210,7 @@ public partial class UI_Home : UISingleton<UI_Home>
         // mCurrentSelection0 picks the entry inside the second left menu. Rank war instead
         // suppresses the title change and asks the server for class info, and the mail room
         // changes no menu.
-        switch (GetCurrentScene())
+        switch (GetActiveScene())
         {
             case EHomeScene.None:
             case EHomeScene.Main:
@@ -291,7 +275,7 @@ public partial class UI_Home : UISingleton<UI_Home>
         SetHomeBg(mNowScene);
         SetLive2DChar(mNowScene);
         SetExtraMenuDisplay(mNowScene);
-        CheckInfirmaryState();
+        GFunction.CheckInfirmaryState();
         ChkSearchState();
         // The initialized flag is raised before the loading effect ends, after every server reply
         // and UI update above.

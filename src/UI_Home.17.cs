@@ -17,7 +17,7 @@ public partial class UI_Home : UISingleton<UI_Home> {
                     // is tested again before a load is started.
                     this.CheckDuplicateL2DModel(scene);
                     if (this.mLive2DModelMain == null) {
-                        yield return this.LoadSceneL2D(this.fkc(), false);
+                        yield return this.LoadLive2D(this.GetActiveScene(), false);
                     }
                 }
                 this.mLive2DCurrent = this.mLive2DModelMain;
@@ -27,7 +27,7 @@ public partial class UI_Home : UISingleton<UI_Home> {
                 if (this.mLive2DModelLounge == null) {
                     this.CheckDuplicateL2DModel(scene);
                     if (this.mLive2DModelLounge == null) {
-                        yield return this.LoadSceneL2D(this.fkc(), false);
+                        yield return this.LoadLive2D(this.GetActiveScene(), false);
                     }
                 }
                 this.mLive2DCurrent = this.mLive2DModelLounge;
@@ -43,7 +43,7 @@ public partial class UI_Home : UISingleton<UI_Home> {
                 if (this.mLive2DModelInfoCenter == null) {
                     this.CheckDuplicateL2DModel(scene);
                     if (this.mLive2DModelInfoCenter == null) {
-                        yield return this.LoadSceneL2D(this.fkc(), false);
+                        yield return this.LoadLive2D(this.GetActiveScene(), false);
                     }
                 }
                 this.mLive2DCurrent = this.mLive2DModelInfoCenter;
@@ -53,7 +53,7 @@ public partial class UI_Home : UISingleton<UI_Home> {
                 if (this.mLive2DModelLaboratory == null) {
                     this.CheckDuplicateL2DModel(scene);
                     if (this.mLive2DModelLaboratory == null) {
-                        yield return this.LoadSceneL2D(this.fkc(), false);
+                        yield return this.LoadLive2D(this.GetActiveScene(), false);
                     }
                 }
                 this.mLive2DCurrent = this.mLive2DModelLaboratory;
@@ -63,7 +63,7 @@ public partial class UI_Home : UISingleton<UI_Home> {
                 if (this.mLive2DModelInfirmary == null) {
                     this.CheckDuplicateL2DModel(scene);
                     if (this.mLive2DModelInfirmary == null) {
-                        yield return this.LoadSceneL2D(this.fkc(), false);
+                        yield return this.LoadLive2D(this.GetActiveScene(), false);
                     }
                 }
                 this.mLive2DCurrent = this.mLive2DModelInfirmary;
@@ -91,16 +91,16 @@ public partial class UI_Home : UISingleton<UI_Home> {
         // Hidden again because loading may have made a new model visible.
         this.HideAllL2DModel();
         this.mLive2DCurrent.Visible = true;
-        // The scene may have changed during the waits and loads above. fkc() is compared again so
-        // that a stale coroutine shows the model for fkc() rather than firing a touch on the wrong
+        // The scene may have changed during the waits and loads above. GetActiveScene() is compared again so
+        // that a stale coroutine shows the model for GetActiveScene() rather than firing a touch on the wrong
         // room.
-        if (this.fkc() == scene) {
+        if (this.GetActiveScene() == scene) {
             yield return new WaitForSeconds(MENU_DISPLAY_TRANSITION_TIME);
             this.OnTouchEvent(256);
         }
         else {
             this.HideAllL2DModel();
-            this.SetLive2DCharVisibility(this.fkc());
+            this.SetLive2DCharVisibility(this.GetActiveScene());
         }
     }
 }

@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.UI;
-using GarvobexLib;
-using ResouceDefine;
 
 public partial class UI_Home : UISingleton<UI_Home>
 {

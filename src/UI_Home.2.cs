@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 
 public partial class UI_Home : UISingleton<UI_Home>
@@ -58,7 +57,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 		ResetLeftMenu();
 		// Runs after every timer is reset to -1, which marks it inactive, so setup starts from a
 		// known state.
-		CoroutineManager.StartCoroutineEx(SetUpHome(GFunction.GetHometownIdByStageClear()), false);
+		CoroutineManager.StartCoroutineEx(InitHome(GFunction.GetHometownIdByStageClear()), false);
 	}
 
 	public static void ResetState()
@@ -334,9 +333,9 @@ public partial class UI_Home : UISingleton<UI_Home>
 	{
 		// Clearing the scene first lets the back handler leave a sub-room. Calling this while
 		// already in the main room does nothing.
-		if (GetCurrentScene() != EHomeScene.Main)
+		if (GetActiveScene() != EHomeScene.Main)
 		{
-			SetCurrentScene(EHomeScene.None);
+			SetNowScene(EHomeScene.None);
 			OnClickMenuBack(null);
 		}
 	}

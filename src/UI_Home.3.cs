@@ -26,7 +26,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 
 		// Morale mode uses the skinship touch path; other modes use normal home touch and
 		// expressions.
-		if( GetHomeScene() == EHomeScene.Morale )
+		if( GetActiveScene() == EHomeScene.Morale )
 		{
 			UpdateSkinshipInfo();
 			UpdateActionRoutine();
@@ -307,11 +307,11 @@ public partial class UI_Home : UISingleton<UI_Home>
 			// success.
 			if (mSkinshipAi.SatisfyValue >= 100.0f)
 			{
-				CoroutineManager.StartCoroutineEx(DoSkinshipSuccCoroutine(), false);
+				CoroutineManager.StartCoroutineEx(PlaySkinshipSuccessEffect(), false);
 			}
 			else if (mSkinshipTimer <= 0.0f)
 			{
-				CoroutineManager.StartCoroutineEx(DoSkinshipEndCoroutine(), false);
+				CoroutineManager.StartCoroutineEx(PlaySkinshipEndEffect(), false);
 			}
 		}
 

@@ -5,6 +5,11 @@ using DG.Tweening;
 
 public partial class UI_Home : UISingleton<UI_Home>
 {
+    private static class U3D
+    {
+        // Every widget of this screen is named with this prefix.
+        public const string UI = "UI_";
+    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     void UpdateTouch()
@@ -226,7 +231,7 @@ public partial class UI_Home : UISingleton<UI_Home>
             if (mBackgroundOutTimer < 0)
             {
                 mBackgroundInTimer = MENU_DISPLAY_TRANSITION_TIME;
-                SetHomeBgTexture(fkc());
+                SetHomeBgTexture(GetActiveScene());
             }
         }
     }

@@ -152,14 +152,14 @@ public partial class UI_Home : UISingleton<UI_Home>
                             UI_NoviceTeaching.CheckNovice(203, 313);
                         }
                     }
-                    else if (GetHomeScene() == EHomeScene.Laboratory)
+                    else if (GetActiveScene() == EHomeScene.Laboratory)
                     {
                         if (UI_NoviceTeaching.CheckFirstTimeTeachCompletion(210) && GData.mIsInFirstTime)
                         {
                             UI_NoviceTeaching.CheckFirstTimeTeach(211, 1102);
                         }
                     }
-                    else if (GetHomeScene() == EHomeScene.ExploreTeam)
+                    else if (GetActiveScene() == EHomeScene.ExploreTeam)
                     {
                         // The search-time label and slot [1, 1] of FACILITY_FUNTION_ACTIVE_STATE
                         // both follow GFunction.ChkIsStartSearch: the label shows while a search
@@ -282,9 +282,9 @@ public partial class UI_Home : UISingleton<UI_Home>
                     // coroutine starts. With no selection, menu 0 is shown again.
                     if (mCurrentSelection1 != -1)
                     {
-                        if (GetHomeScene() == EHomeScene.Morale)
+                        if (GetActiveScene() == EHomeScene.Morale)
                         {
-                            CoroutineManager.StartCoroutineEx(DoSkinshipStartCoroutine(), false);
+                            CoroutineManager.StartCoroutineEx(PlaySkinshipStartEffect(), false);
                         }
                     }
                     else
@@ -337,12 +337,12 @@ public partial class UI_Home : UISingleton<UI_Home>
                     LockMenu(false);
 
                     // The RankWar scene reopens the class main view when menu 1 finishes showing.
-                    if (GetHomeScene() == EHomeScene.RankWar)
+                    if (GetActiveScene() == EHomeScene.RankWar)
                     {
                         openCloseClassMain(true);
                         UI_NoviceTeaching.CheckFirstTimeTeachCompletion(215);
                     }
-                    else if (GetHomeScene() == EHomeScene.Morale)
+                    else if (GetActiveScene() == EHomeScene.Morale)
                     {
                         UI_NoviceTeaching.CheckFirstTimeTeachCompletion(218);
                     }

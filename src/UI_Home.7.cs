@@ -5,7 +5,7 @@ using DG.Tweening;
 
 public partial class UI_Home : UISingleton<UI_Home> {
     [MethodImpl(MethodImplOptions.NoInlining)]
-	private void SetLeftMenu1Display(bool iShow, int iSelection) {
+	private void SetLeftMenu1Display(bool iShow, int iSelection = -1) {
 		if (iShow)
 		{
 			// The login reward request goes out only when no server reply is pending and the
@@ -255,5 +255,98 @@ public partial class UI_Home : UISingleton<UI_Home> {
 	{
 		GameObjectUtil.SetGobjActive(mBtnFirstChargeObj, GFunction.ChkShowFirstChargeBtn());
 		GameObjectUtil.SetGobjActive(mFirstChargeHintObj, GFunction.ChkShowFirstChargeHint());
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private int IsFacilityActive(EHomeScene iScene, int iIndex)
+	{
+		// The main menu reads the facility state of panel iIndex; each facility reads its row of
+		// FACILITY_FUNTION_ACTIVE_STATE, in the panel order of mCurrentSelection.
+		switch (iScene)
+		{
+		case EHomeScene.None:
+		case EHomeScene.Main:
+			return FACILITY_ACTIVE_STATE[iIndex];
+		case EHomeScene.Lounge:
+			return FACILITY_FUNTION_ACTIVE_STATE[0, iIndex];
+		case EHomeScene.InfoCenter:
+		case EHomeScene.ExploreTeam:
+			return FACILITY_FUNTION_ACTIVE_STATE[1, iIndex];
+		case EHomeScene.Laboratory:
+			return FACILITY_FUNTION_ACTIVE_STATE[2, iIndex];
+		case EHomeScene.Infirmary:
+			return FACILITY_FUNTION_ACTIVE_STATE[3, iIndex];
+		default:
+			return 1;
+		}
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private string GetFacilityName(EHomeScene iScene)
+	{
+		if (iScene == EHomeScene.None || iScene == EHomeScene.Main)
+		{
+			return GFunction.GetHometownNameByStageClear();
+		}
+		return GFunction.GetUIStr(FACILITY_NAME_UISTR + (int)iScene);
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void SetExtraMenuDisplay(EHomeScene iScene)
+	{
+		// The morale block and its help button belong to the morale room, the team battle AP to the
+		// bounty mission.
+		GameObjectUtil.SetGobjActive(mMoraleRoot, iScene == EHomeScene.Morale);
+		GameObjectUtil.SetGobjActive(mSkinshipHelpBtn.gameObject, iScene == EHomeScene.Morale && !mIsInSkinship);
+		openCloseConnectBattle(iScene == EHomeScene.BountyMission);
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void UpdateExtraMenu()
+	{
+		SetExtraMenuDisplay(mNowScene);
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void UpdateBtnNames()
+	{
+		// Sub menu names are UI strings numbered by room and button: base + scene * 10 + button.
+		int iScene = (int)GetActiveScene();
+		for (int i = 0; i < mLeftMenu0LabelAy.Length; i++)
+		{
+			mLeftMenu0LabelAy[i].text = GFunction.GetUIStr(MENU0_NAME_UISTR + iScene * 10 + i);
+		}
+		for (int j = 0; j < mLeftMenu1LabelAy.Length; j++)
+		{
+			mLeftMenu1LabelAy[j].text = GFunction.GetUIStr(MENU1_NAME_UISTR + iScene * 10 + j);
+		}
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void UpdateHint()
+	{
+		// The gift box counts unread mail and packages, as the bottom menu does; novices do not see it.
+		int count = GData.PlayerUnreadMailCount + GData.PlayerPackageCount;
+		GameObjectUtil.SetGobjActive(mGiftBoxCollider.gameObject, !GData.mIsNovice);
+		GameObjectUtil.SetGobjActive(mGiftBoxHint, count > 0);
+		mGiftBoxHintLabel.text = (count < 100) ? count.ToString() : "99+";
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void UpdateMsgNum()
+	{
+		if (GData.mIsNovice)
+		{
+			GameObjectUtil.SetGobjActive(mChatHintObj, false);
+			return;
+		}
+		GameObjectUtil.SetGobjActive(mChatHintObj, true);
+		// While chat is open, its badge is hidden because the messages are being read.
+		if (UISingleton<UI_Chat>.ExistAndVisible)
+		{
+			GameObjectUtil.SetGobjActive(mChatMsgObj, false);
+			return;
+		}
+		int num = GFunction.GetMsgNum();
+		mMsgNumLabel.text = (num > 50) ? "50" : num.ToString();
+		GameObjectUtil.SetGobjActive(mChatMsgObj, num != 0);
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void UpdateEventEntry()
+	{
+		GameObjectUtil.SetGobjActive(mEventEntryBtn.gameObject, !GData.mIsNovice);
 	}
 }

@@ -1,5 +1,3 @@
-using MessagePackLib;
-using LitJson;
 using UnityEngine;
 using System;
 
@@ -133,7 +131,7 @@ public partial class UI_Home : UISingleton<UI_Home>
         }
         else
         {
-            CoroutineManager.StartCoroutineEx(CheckSceneL2D(GetHelperLive2DModel()), false);
+            CoroutineManager.StartCoroutineEx(ChangeLive2D(iScene), false);
         }
     }
 
@@ -358,13 +356,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 
         UI_Mail.ResetState();
 
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageMail, () =>
-        {
-            QuestManager.Instance.SendMailListProtocol(MailManager.MailPageId, true);
-        }, () =>
-        {
-
-        });
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageMail, fkh, fki);
     }
 
     /// <summary>
@@ -384,13 +376,7 @@ public partial class UI_Home : UISingleton<UI_Home>
         {
             UI_Mail.ResetState();
 
-            MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageMail, () =>
-            {
-                QuestManager.Instance.SendMailListProtocol(MailManager.MailPageId, true);
-            }, () =>
-            {
-
-            });
+            MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageMail, fkj, fkk);
         }
     }
 
@@ -403,21 +389,7 @@ public partial class UI_Home : UISingleton<UI_Home>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void OnClickEventEntry(GameObject iGO)
     {
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageEntry, () =>
-        {
-            HelperManager.SendSyncListProtocol();
-
-            string tMsg = GFunction.GetL2DRandomMessageWithVoice(15);
-            if (tMsg != null)
-            {
-                // The first comma-separated field of the random message is read as the voice id.
-                string[] tSplit = tMsg.Split(',');
-                PlayCurrentLive2DVoice(Convert.ToInt32(tSplit[0]));
-            }
-        }, () =>
-        {
-            SubPageEntry.SendTime();
-        });
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageEntry, fkl, fkm);
     }
 
     /// <summary>

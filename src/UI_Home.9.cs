@@ -25,7 +25,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 		SetHomeBg (GetActiveScene ());
 		SetLive2DChar (GetActiveScene ());
 		SetExtraMenuDisplay (mNowScene);
-		CheckInfirmaryState ();
+		GFunction.CheckInfirmaryState();
 		MonoSingleton<UI_MainBottom>.Inst.changePageTitle (GetFacilityName (GetActiveScene ()));
 	}
 
@@ -48,7 +48,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 		SetHomeBg (GetActiveScene ());
 		SetLive2DChar (GetActiveScene ());
 		SetExtraMenuDisplay (mNowScene);
-		CheckInfirmaryState ();
+		GFunction.CheckInfirmaryState();
 		MonoSingleton<UI_MainBottom>.Inst.changePageTitle (GetFacilityName (GetActiveScene ()));
 	}
 
@@ -72,7 +72,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 		SetHomeBg (GetActiveScene ());
 		SetLive2DChar (GetActiveScene ());
 		SetExtraMenuDisplay (mNowScene);
-		CheckInfirmaryState ();
+		GFunction.CheckInfirmaryState();
 		MonoSingleton<UI_MainBottom>.Inst.changePageTitle (GetFacilityName (GetActiveScene ()));
 	}
 
@@ -125,7 +125,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 	{
 		// Infirmary state is refreshed before leaving any scene, including the Morale case that
 		// reopens a page.
-		CheckInfirmaryState ();
+		GFunction.CheckInfirmaryState();
 		EHomeScene _active = GetActiveScene ();
 		switch (_active)
 		{
@@ -177,7 +177,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 			if (IsFacilityActive (EHomeScene.Lounge, 0) != 1)
 				return;
 			UI_NoviceTeaching.CheckNovice (204, 406);
-			CheckInfirmaryState ();
+			GFunction.CheckInfirmaryState();
 			StopCurrentLive2DVoice ();
 			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.UI_Mission, OnMissionPageEnter, OnMissionPageLeave, string.Empty, true, 1);
 			break;
@@ -185,7 +185,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 			if (IsFacilityActive (EHomeScene.Laboratory, 0) != 1)
 				return;
 			StopCurrentLive2DVoice ();
-			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.UI_EliteLv, OnEliteLvPageEnter, OnEliteLvPageLeave, string.Empty, true, 1);
+			MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.UI_EliteLv, OpenNormalBag, CloseNormalBag, string.Empty, true, 1);
 			break;
 		case EHomeScene.Infirmary:
 			// This guard tests the Infirmary facility as seen from the Main scene and needs the
@@ -197,7 +197,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 			// start an overlapping reload.
 			if (isLoading)
 				return;
-			CoroutineManager.StartCoroutineEx(ReloadRandomL2D(0), false);
+			CoroutineManager.StartCoroutineEx(GetRandomHometownTalkGroupID(0), false);
 			break;
 		case EHomeScene.ExploreTeam:
 			// The leader slot must hold a character; -1 means empty, and the team cannot be sent
@@ -251,6 +251,69 @@ public partial class UI_Home : UISingleton<UI_Home>
 				SendGoSearch (_handler.sendtype);
 			}
 			break;
+		}
+	}
+
+	private EHomeScene GetActiveScene()
+	{
+		return mNowScene;
+	}
+
+	private void SetNowScene(EHomeScene iScene)
+	{
+		// The scene left behind is kept, so SetHomeBg knows whether a fade is already running.
+		mLastScene = mNowScene;
+		mNowScene = iScene;
+	}
+
+	/// <summary>
+	/// Sends the explore team search: 8/11 with 0 starts a search, 1 stops the running one.
+	/// </summary>
+	private void SendGoSearch(int iSendType)
+	{
+		PacketData data = new PacketData();
+		data.Push((byte)iSendType);
+		data.SendMsg(8, 11);
+		GData.mSODSocket.StartWaitServer(8, 11, data);
+	}
+
+	/// <summary>
+	/// Asks the server for the state of the last search started; 8/15 answers the time left and the
+	/// reward.
+	/// </summary>
+	private void ChkSearchState()
+	{
+		if (GData.mSearchStartTicks < 0)
+			return;
+		PacketData data = new PacketData();
+		data.SendMsg(8, 15);
+	}
+
+	private void UpdateSearchType()
+	{
+		// Team setting (slot [1, 1]) is greyed while a search runs, as UpdateLeftMenu0Pos sets it.
+		bool isStartSearch = GFunction.ChkIsStartSearch();
+		FACILITY_FUNTION_ACTIVE_STATE[1, 1] = (byte)(isStartSearch ? 0 : 1);
+		if (GetActiveScene() == EHomeScene.ExploreTeam)
+		{
+			GameObjectUtil.SetGobjActive(mSearchTimeL.gameObject, isStartSearch);
+			UpdateActiveStateColor();
+		}
+	}
+
+	private void UpdateSearchTime()
+	{
+		mSearchTimeL.text = GFunction.GetFullTime((uint)Math.Max(0d, Math.Floor(GData.mNowSearchTime)));
+	}
+
+	private class GoSearchMsgHandler
+	{
+		public UI_Home home;
+		public int sendtype;
+
+		public void OnMsgBoxResult(params int[] praAy)
+		{
+			home.SendGoSearch(sendtype);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
@@ -5,6 +6,243 @@ using System.Runtime.CompilerServices;
 
 public partial class UI_Home : UISingleton<UI_Home> 
 {
+	private const float TALK_DISPLAY_TIME = 10.5f;
+	private const float MESSAGE_STEP_GAP = 0.080f;
+	private const float MENU_DISPLAY_TRANSITION_TIME = 0.5f;
+	private const float MENU_DISPLAY_TRANSITION_TIME_2 = 0.2f;
+	private const float MENU_DISPLAY_DELAY_TIME = 0.05f;
+	private static readonly Vector3 MENU_HIDE_POS = new Vector3(-400f, 0f, 0f);
+	private static readonly Vector3 MENU_SHOW_ROT = Vector3.zero;
+	private const int BACKBUTTON_NAME = 39900;
+	// UI string ids of the room names (+ scene) and of the sub menu buttons (+ scene * 10 + button).
+	private const int FACILITY_NAME_UISTR = 9000;
+	private const int MENU0_NAME_UISTR = 9100;
+	private const int MENU1_NAME_UISTR = 9300;
+
+	// Main menu panels: 0 lounge, 1 info center, 2 laboratory, 3 infirmary, 4 guild.
+	private byte[] FACILITY_ACTIVE_STATE = new byte[5];
+	// Sub menu buttons per main panel (0, 1 shown; other values hidden).
+	private byte[,] FACILITY_FUNTION_ACTIVE_STATE = new byte[5, 6] {
+		{ 1, 1, 1, 1, 1, 1 },
+		{ 1, 1, 1, 1, 1, 1 },
+		{ 1, 1, 1, 1, 1, 1 },
+		{ 1, 1, 1, 1, 1, 1 },
+		{ 1, 1, 1, 1, 1, 1 },
+	};
+	private static readonly byte[] SECRET_CODE = new byte[] { 0, 1, 2, 3 };
+
+	private static EHomeScene mStateSave = EHomeScene.None;
+	private static TCharacterData mMoraleChar = new TCharacterData(true);
+
+	private static Action fht, fhu, fhv, fhw, fhx, fhy, fhz, fia, fib, fic, fid, fie, fif, fig, fih, fii, fij, fik, fil, fim, fin, fio, fip, fiq, fir, fis;
+	private static Action fka, fkb;
+
+	private bool mInitailized;
+	private bool isLoading;
+	private EHomeScene mNowScene;
+	private EHomeScene mLastScene;
+	private THometownData mHomeData;
+	private THometownTalkData mTalkData;
+	private TTalkMessage mCurrentTalkMessage;
+	private string mTalkCharNameCache;
+
+	private Camera mLive2DCamera;
+	private L2DRender mLive2DRender;
+	private L2DTouch mTouch;
+	private Transform mLive2DRoot;
+	private Vector3 mL2DShowPos;
+	private Vector3 mL2DHidePos;
+	private float mL2DSlideInTime;
+	private float mL2DSlideOutTime;
+	private Dictionary<ushort, L2DModel> mL2DDic;
+	private L2DModel mLive2DCurrent;
+	private L2DModel mLive2DModelMain;
+	private L2DModel mLive2DModelLounge;
+	private L2DModel mLive2DModelInfoCenter;
+	private L2DModel mLive2DModelLaboratory;
+	private L2DModel mLive2DModelInfirmary;
+	private L2DModel mLive2DModelMorale;
+	private T2DModel mTouch2DModelMorale;
+	private L2DCharacterizedModel mSkinshipAi;
+	private bool mIsT2D;
+
+	private UITexture mBackground;
+	private Texture mMainBg;
+	private Texture mLoungeBg;
+	private Texture mInfoCenterBg;
+	private Texture mLaboratoryBg;
+	private Texture mInfirmaryBg;
+	private float mBackgroundOutTimer;
+	private float mBackgroundInTimer;
+
+	private UISprite mTalkPanel;
+	private UILabel mTalkPanelName;
+	private UILabel mTalkPanelWord;
+	private bool mTalkBoxFunction;
+	private float mTalkDisplayTimer;
+	private float mVoice2Timer;
+	private float mL2DForcePlayTime;
+	private float mL2DBlushTimer;
+	private float mCharSlideInTimer;
+	private float mCharSlideOutTimer;
+	private int OppaiContinueTouchCount;
+	private string mStringToShow;
+	private int mStringNowStartIndex;
+	private int mStringNowShowIndex;
+	private float mStringStepTimer;
+	private bool mIsSkipStepping;
+
+	private UIButton[] mLeftMenuPanelAy;
+	private UISprite[] mLeftMenuSpriteAy;
+	private Vector3[] mLeftMenuOriginalPosAy;
+	private UISprite[] mLeftMenuIconAy;
+	private UILabel[] mLeftMenuLabelAy;
+	private Tween[] mLeftMenuTweenAy;
+	private BoxCollider[] mLeftMenuColliderAy;
+	private GameObject mLeftMenuHint_0;
+	private GameObject mLeftMenuHint_1;
+	private GameObject mLeftMenuHint_4;
+	private UIPanel mLeftMenuBackPanel;
+	private UIButton mLeftMenuBackButton;
+	private UISprite mLeftMenuBackSprite;
+	private UILabel mLeftMenuBackLabel;
+	private UISprite mLeftMenuBackIcon;
+	private BoxCollider mLeftMenuBackCollider;
+	private Tweener mLeftMenuBackTween;
+
+	private UIScrollView mLeftMenu0Panel;
+	private BoxCollider mLeftMenu0BackPanel;
+	private UIButton[] mLeftMenu0ButtonAy;
+	private UISprite[] mLeftMenu0SpriteAy;
+	private Vector3[] mLeftMenu0OriginalPosAy;
+	private UILabel[] mLeftMenu0LabelAy;
+	private Tween[] mLeftMenu0TweenAy;
+	private BoxCollider[] mLeftMenu0ColliderAy;
+	private GameObject mLeftMenu0_4HintObj;
+	private UILabel mLeftMenu0_4HintLabel;
+
+	private UIScrollView mLeftMenu1Panel;
+	private BoxCollider mLeftMenu1BackPanel;
+	private UIButton[] mLeftMenu1ButtonAy;
+	private UISprite[] mLeftMenu1SpriteAy;
+	private Vector3[] mLeftMenu1OriginalPosAy;
+	private UILabel[] mLeftMenu1LabelAy;
+	private Tween[] mLeftMenu1TweenAy;
+	private BoxCollider[] mLeftMenu1ColliderAy;
+
+	private int mMenuState;
+	private int mMenu0State;
+	private int mMenu1State;
+	private float mMenuDisplayTimer;
+	private float mMenu0SlideTimer;
+	private float mMenu1SlideTimer;
+	private bool mMenuLocked;
+	private bool mIsJumpMenu;
+	private bool mIsCheckPackage;
+	private int mCurrentSelection;
+	private int mCurrentSelection0;
+	private int mCurrentSelection1;
+	private int mStartTweenIndex;
+	private int mStartTweenIndex1;
+	private int mSecretCodeProgress;
+	private bool mIsSkipChangeTitle;
+	private byte mClickConnectBattleBtn;
+
+	private BoxCollider mGiftBoxCollider;
+	private GameObject mGiftBoxHint;
+	private UILabel mGiftBoxHintLabel;
+
+	private GameObject mClassMainObj;
+	private UILabel mClassTitleLabel;
+	private UILabel mClassApLabel;
+	private UILabel mClassRankLabel;
+	private UILabel mClassPointLabel;
+	private UILabel mClassWinLabel;
+	private UILabel mClassLoseLabel;
+	private GameObject mClassTimeObj;
+	private UILabel mClassTimeTitleLabel;
+	private UILabel mClassTimeLabel;
+
+	private GameObject mMoraleRoot;
+	private Vector3 mMoraleOriginalPos;
+	private Tweener mMoraleTween;
+	private UILabel mSearchTimeL;
+	private BoxCollider mMoraleStartBtn;
+	private UISprite mMoraleKizunaSprite;
+	private UISprite mMoraleMoraleSprite;
+	private UILabel mMoraleCharNameLabel;
+	private UILabel mMoraleKizunaLabel;
+	private UILabel mMoraleMoraleLabel;
+	private UILabel mMoraleCountLabel;
+	private BoxCollider mMoraleScreenBtn;
+	private TChatRoutineData mMoraleData;
+	private List<TActionRoutineItem> mActionRoutine;
+	private float mActionRoutineTimer;
+
+	private GameObject mSkinshipInfoRoot;
+	private UILabel mSkinshipTimeLabel;
+	private UISprite mSkinshipSatisfyBar;
+	private GameObject mSkinshipMask;
+	private BoxCollider mSkinshipHelpBtn;
+	private bool mIsInSkinship;
+	private float mSkinshipTimer;
+	private byte mSkinshipResSave;
+	private ParticleSystem mHappyEf;
+	private ParticleSystem mNoEf;
+	private ParticleSystem mSkinshipStartEf;
+	private ParticleSystem mSkinshipEndEf;
+	private ParticleSystem mSkinshipSuccEf;
+	private ParticleSystem mSkinshipSweetPointEf;
+	private float mHappyEfSoundPlayTime;
+	private float mNoEfSoundPlayTime;
+
+	private GameObject mChatHintObj;
+	private GameObject mChatMsgObj;
+	private UILabel mMsgNumLabel;
+
+	private GameObject mConnectBattleObj;
+	private UILabel mConnectBattleApResTimeLabel;
+	private UISprite mConnectBattleApSprite;
+
+	private GameObject mBannerRoot;
+	private UIScrollView mBannerScrollView;
+	private BoxCollider[] mBannerTabAy;
+	private UISprite[] mBannerTabSpriteAy;
+	private UITexture[] mBannerScrollViewContentAy;
+	private BoxCollider[] mBannerScrollViewContentColliderAy;
+	private UITexture mBannerScrollViewContentLeftWrap;
+	private UITexture mBannerScrollViewContentRightWrap;
+	private List<TBannerData> mBannerDataList;
+	private int mCurrentBannerCount;
+	private int mCurrentBannerIdx;
+	private float mAutoScrollTimer;
+	private bool mIsWrap;
+	private bool mIsBannerScrollViewMoving;
+
+	private BoxCollider mFirstWeekBonusBtn;
+	private GameObject mFirstWeekBonusHint;
+	private UILabel mFirstWeekBonusHintLabel;
+	private UILabel mFirstWeekBonusDayLabel;
+	private GameObject mFirstWeekBonusBox1;
+	private GameObject mFirstWeekBonusBox2;
+	private bool mIsUpdateFirstWeekBonus;
+	private bool mIsShowFirstWeekBonus;
+
+	private BoxCollider mEventEntryBtn;
+	private GameObject mEventEntryHint;
+	private UILabel mEventEntryHintLabel;
+	private GameObject mEventEntry1;
+	private GameObject mEventEntry2;
+
+	private GameObject mBtnFirstChargeObj;
+	private GameObject mFirstChargeHintObj;
+
+	private UIButton mPayBagBtn;
+	private UILabel mPayBagTimeL;
+	private GameObject mPayBagEventHint;
+
+	private GameObject mShortCutIconBackSprite;
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	protected override void OnLoadComplete()
 	{
@@ -206,7 +444,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 		mChatHintObj = GameObjectUtil.FindChildGameObjectByName (gameObject, "UI_Chat");
 		// The chat click is routed through AddClickEvent by child name instead of a direct
 		// UIEventListener.
-		AddClickEvent (mChatHintObj, this, "UI_Chat_Collider", string.Empty);
+		AddClickEvent (mChatHintObj, this, "OnClickChatBtn", "UI_Chat_Collider");
 		mChatMsgObj = GameObjectUtil.FindChildGameObjectByName (mChatHintObj, "UI_EventIcon");
 		mMsgNumLabel = GameObjectUtil.FindChildGameObjectByName (mChatMsgObj, "UI_Label").GetComponent<UILabel>();
 		// The chat shortcut is hidden only after its children are found, because the lookups run
@@ -290,9 +528,8 @@ public partial class UI_Home : UISingleton<UI_Home>
 		mPayBagBtn = ComponentUtil.GetChildComponentByName<UIButton> (gameObject, "UI_PayBag");
 		mPayBagTimeL = ComponentUtil.GetChildComponentByName<UILabel>(mPayBagBtn.gameObject, "UI_Label");
 		mPayBagEventHint = GameObjectUtil.FindChildGameObjectByName (mPayBagBtn.gameObject, "UI_EventIcon");
-		// The pay bag's click is wired through AddBtnEvent under the "UI_PayBag_Btn" name with
-		// argument 0.
-		AddBtnEvent (mPayBagBtn.gameObject, "UI_PayBag_Btn", 0);
+		// The pay bag's click is wired through AddBtnEvent to ClickPayBag with argument 0.
+		AddBtnEvent (mPayBagBtn.gameObject, "ClickPayBag", 0);
 
 		// Character models are cached by a ushort key; the cache starts empty on each load.
 		mL2DDic                 = new Dictionary<ushort, L2DModel> ();	

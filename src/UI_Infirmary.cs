@@ -6,7 +6,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 using DG.Tweening;
-using P31RestKit;
 
 public partial class UI_Infirmary : UISingleton<UI_Infirmary>
 {
@@ -24,6 +23,14 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
         private UILabel timeL;
         private UILabel lifeL;
         private UITexture charT;
+
+        public InfirmaryBed(GameObject aBedObj)
+        {
+            bedObj = aBedObj;
+            timeL = ComponentUtil.GetChildComponentByName<UILabel>(aBedObj, "lb_time");
+            lifeL = ComponentUtil.GetChildComponentByName<UILabel>(aBedObj, "lb_life");
+            charT = ComponentUtil.GetChildComponentByName<UITexture>(aBedObj, "tx_char");
+        }
 
         /// <summary>
         /// bedState 0 marks an empty bed. cardId and restoreTime are ignored then. charMaxLife 0
@@ -160,6 +167,35 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
         }
     }
 
+    private enum PACKET_SECTOR : byte
+    {
+        SECTOR_INFIRMARY = 5,
+        SECTOR_PRODUCT = 14
+    }
+
+    private enum PacketINFI_PROTOCOL : byte
+    {
+        STATE_CHANGE = 35,
+        GET_MSG = 37
+    }
+
+    private enum ProductPacket : byte
+    {
+        OUTPUT_RESOURCE = 14
+    }
+
+    /// <summary>
+    /// Text ids of the infirmary's own messages (the 5005x block of the common strings).
+    /// </summary>
+    private enum InfirmaryMiscKey
+    {
+        INSTANT = 50052,
+        CHAR_CURECOST = 50055,
+        OBTAIN = 50057,
+        SPACE = 50059,
+        SPACE_COUNT = 50060
+    }
+
     private const string DEFAULT_ICON_ID = "CS10000";
 
     private const float SPEED = 0.2f;
@@ -181,8 +217,8 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
 
     private bool mIsStart = false;
 
-    private List<InfirmaryBed> mBedObjList;
-    private List<int> mCharIdxList;
+    private List<InfirmaryBed> mBedObjList = new List<InfirmaryBed>();
+    private List<int> mCharIdxList = new List<int>();
 
     GameObject mSampleBed;
     GameObject mListObj;
@@ -209,7 +245,7 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
         InfirmaryBed bedData;
         GameObject tempBedObj;
 
-        TFacilityLevel facData = GFunction.GetFacilityLevelData((int)EFacilityType.INFIRMARY, GData.InfirmaryLevel);
+        TFacilityLevel facData = GFunction.GetFacilityLevelData(3, GData.InfirmaryLevel);
         mBedCount = facData.param1;
 
         mCharIdxList.Clear();
@@ -230,7 +266,7 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
 
                 bedData = new InfirmaryBed(tempBedObj);
 
-                AddBtnEvent(bedData.bedObj, "OnClickInfirmaryBedEvent", 0);
+                AddBtnEvent(bedData.bedObj, "BetEvent", 0);
 
                 mBedObjList.Add(bedData);
             }
@@ -473,7 +509,7 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
         if (isShow)
         {
             GetServerInfirmaryData();
-            UI_NoviceTeaching.CheckFirstTimeTeachCompletion((int)GDE.Data.NOVICE_TEACHING.TYPE.INFIRMERY);
+            UI_NoviceTeaching.CheckFirstTimeTeachCompletion(212);
         }
     }
     #endregion

@@ -240,8 +240,8 @@ public class UI_LoadingLong : UISingleton<UI_LoadingLong>
         mBarTransform = GameObjectUtil.FindChildGameObjectByName(gameObject, "Bar").transform;
         mTipLabel = ComponentUtil.GetComponent<UILabel>(ResName + "Text");
         mTweenAlpha = ComponentUtil.GetComponent<TweenAlpha>(ResName + "/" + ResName);
-        AddBtnEvent(ResName + "Left", ui_event_types.PRESS, 0);
-        AddBtnEvent(ResName + "Right", ui_event_types.PRESS, 0);
+        AddBtnEvent(ResName + "Left", "B_Left", 0);
+        AddBtnEvent(ResName + "Right", "B_Right", 0);
     }
 
     protected override void OnShow(bool isShow)

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Tiny;
 using UnityEngine;
-using Utils;
 
 public class UI_Login : UISingleton<UI_Login>
 {
@@ -577,7 +576,7 @@ public class UI_Login : UISingleton<UI_Login>
             return;
         }
 
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Stage, delegate
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.HOME, delegate
         {
             MonoSingleton<UI_Home>.Inst.Show();
         }, UISingleton<UI_Home>.CloseAndDestroy, GFunction.GetHometownNameByStageClear(),true);

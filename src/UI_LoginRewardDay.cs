@@ -240,3 +240,9 @@ public class UI_LoginRewardDay : UISingleton<UI_LoginRewardDay>
         Show(true);
     }
 }
+
+public enum eITEM_RARITY
+{
+    // The highest rarity that GFunction.GetRarityFrame knows (1 to 6).
+    LEGEND = 6,
+}

@@ -48,7 +48,7 @@ public class UI_LoginRewardEvent : UISingleton<UI_LoginRewardEvent>
 
 		List<TCommItemData> rewardList = new List<TCommItemData>();
 
-		if (reward.itemKind == (byte)eITEM_KIND.LUCKY_BAG)
+		if (reward.itemKind == (byte)ECommItmKind.GachaItem)
 		{
 			// The first item parameter is taken as the lucky bag ID.
 			var luckyBag = GFunction.GetLuckyBagData((ushort)reward.itemPraAy[0]);

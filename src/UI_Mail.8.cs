@@ -278,6 +278,18 @@ public partial class UI_Mail : UISingleton<UI_Mail>
                 break;
         }
     }
+
+    /// <summary>
+    /// Tab badges: packages waiting and mails unread, each hidden at zero.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void UpdateTabHint()
+    {
+        GameObjectUtil.SetGobjActive(mTabPackageHint, GData.PlayerPackageCount > 0);
+        mTabPackageHintLabel.text = GData.PlayerPackageCount.ToString();
+        GameObjectUtil.SetGobjActive(mTabMailHint, GData.PlayerUnreadMailCount > 0);
+        mTabMailHintLabel.text = GData.PlayerUnreadMailCount.ToString();
+    }
     
     /// <summary>
     /// 패키지 수령 패널 업데이트

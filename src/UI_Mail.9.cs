@@ -286,7 +286,7 @@ public partial class UI_Mail : UISingleton<UI_Mail> {
         }
     }
 
-    public IEnumerator ReqGetPackageList() {
+    public static IEnumerator UpdateDataFromServer() {
         // The byte pushed here is 1 when the local package box count differs from the known count,
         // and 0 when they match. Both branches send the same message and wait the same way.
         if (GData.PlayerPackageCount != GData.PlayerPackageBox.Count) {

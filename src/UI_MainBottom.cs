@@ -1087,7 +1087,7 @@ public class UI_MainBottom : UISingleton<UI_MainBottom>
 	{
 		mBackFunc = setBackFunc;
 	}
-	public void changePageTitle (string title, bool isBlackScreen, System.Action actFunc = null, System.Action newBackFunc = null)
+	public void changePageTitle (string title, bool isBlackScreen = false, System.Action actFunc = null, System.Action newBackFunc = null)
 	{
 		if (newBackFunc != null) {
 			mBackFunc = newBackFunc;
@@ -1218,4 +1218,10 @@ public class UI_MainBottom : UISingleton<UI_MainBottom>
 		byte nomalFreeGachaGuide = (byte)GFunction.GetBit0_7 (aSave, 0);
 		GameObjectUtil.SetGobjActive (mGachaHintObj, nomalFreeGachaGuide == 0);
 	}
+}
+
+public static class XDevelopSetting
+{
+	// Left empty, as the other web pages of GDefine (WEB_HELP, WEB_NEWS, ...).
+	public const string SPECIAL_CONTRACT_DETAIL_URL = "";
 }

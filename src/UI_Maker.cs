@@ -46,7 +46,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 
 	private bool mSort_Other_HS;
 
-	private UI_Maker.E_BagKind mBagKind;
+	private E_BagKind mBagKind;
 
 	private bool Check_SelectCanMake;
 
@@ -119,13 +119,13 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		List<TMakerData> dataList;
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			dataList = this.mWeaponData;
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			dataList = this.mArmorData;
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			dataList = this.mOtherData;
 			break;
 		default:
@@ -152,19 +152,19 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		TMakerData tmakerData;
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			tmakerData = this.mWeaponData[index];
 			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(50298)).GetComponent<UISprite>().spriteName = GFunction.GetWeaponRarityPic(tmakerData.MakerId);
 			GTextureSys.SetWeaponHeadTexEX(GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15328)).GetComponent<UITexture>(), tmakerData.MakerId);
 			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15354)).GetComponent<UILabel>().text = GFunction.GetWeaponName(tmakerData.MakerId);
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			tmakerData = this.mArmorData[index];
 			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(50298)).GetComponent<UISprite>().spriteName = GFunction.GetArmorRarityPic(tmakerData.MakerId);
 			GTextureSys.SetArmorHeadTexEX(GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15328)).GetComponent<UITexture>(), tmakerData.MakerId);
 			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15354)).GetComponent<UILabel>().text = GFunction.GetArmorName(tmakerData.MakerId);
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			tmakerData = this.mOtherData[index];
 			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(50298)).GetComponent<UISprite>().spriteName = GFunction.GetItemRarityPic(tmakerData.MakerId);
 			GTextureSys.SetItemHeadTexEX(GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15328)).GetComponent<UITexture>(), tmakerData.MakerId);
@@ -180,6 +180,32 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			costPrefix = cw.D75ygOBQH(5158);
 		}
 		GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(50322)).GetComponent<UILabel>().text = costPrefix + tmakerData.Cost.ToString();
+	}
+
+	/// <summary>
+	/// Fills the material slots under materialRoot, one child per slot, with the material's picture
+	/// and the owned/needed count. Slots from the first zero id on are hidden.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void BoxDataMaterialUpdate(GameObject materialRoot, ushort[] materialId, ushort[] materialCount)
+	{
+		bool isEnd = false;
+		for (int i = 0; i < materialRoot.transform.childCount; i++)
+		{
+			GameObject slotObject = materialRoot.transform.GetChild(i).gameObject;
+			if (isEnd || i >= materialId.Length || materialId[i] == 0)
+			{
+				isEnd = true;
+				GameObjectUtil.SetGobjActive(slotObject, false);
+				continue;
+			}
+			GameObjectUtil.SetGobjActive(slotObject, true);
+			GTextureSys.SetItemHeadTexEX(GameObjectUtil.FindChildGameObjectByName(slotObject, cw.D75ygOBQH(15328)).GetComponent<UITexture>(), materialId[i]);
+			ushort ownCount = (ushort)GFunction.SearchItemInBagByItemID(materialId[i]).ItemCount;
+			// Same prefixes as the coin cost: the second one marks a shortage.
+			string countPrefix = (ownCount < materialCount[i]) ? cw.D75ygOBQH(5158) : cw.D75ygOBQH(5138);
+			GameObjectUtil.FindChildGameObjectByName(slotObject, "CountLabel").GetComponent<UILabel>().text = countPrefix + ownCount + "/" + materialCount[i];
+		}
 	}
 
 	/// <summary>
@@ -253,13 +279,13 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		int count;
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			count = this.mWeaponData.Count;
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			count = this.mArmorData.Count;
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			count = this.mOtherData.Count;
 			break;
 		default:
@@ -343,7 +369,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	{
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			if (filterList == null)
 			{
 				filterList = this.mFilter_Weapon;
@@ -391,7 +417,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			}
 			break;
 		// The armour and other tabs always read their stored filter, whatever argument is passed.
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			filterList = this.mFilter_Armor;
 			this.mArmorData.Clear();
 			list = new List<ushort>();
@@ -432,7 +458,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 				}
 			}
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			filterList = this.mFilter_Other;
 			this.mOtherData.Clear();
 			list = new List<ushort>();
@@ -488,7 +514,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	{
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			switch (this.mSort_Weapon)
 			{
 			case 1:
@@ -551,7 +577,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 				break;
 			}
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			switch (this.mSort_Armor)
 			{
 			case 1:
@@ -614,7 +640,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 				break;
 			}
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			switch (this.mSort_Other)
 			{
 			case 1:
@@ -698,15 +724,15 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private bool CheckBagFull()
 	{
-		if (this.mBagKind == UI_Maker.E_BagKind.EquipmentBag_Atk)
+		if (this.mBagKind == E_BagKind.EquipmentBag_Atk)
 		{
 			return GFunction.ChkBagFullEX(EBagType.Weapon, 0, 1);
 		}
-		if (this.mBagKind == UI_Maker.E_BagKind.EquipmentBag_Def)
+		if (this.mBagKind == E_BagKind.EquipmentBag_Def)
 		{
 			return GFunction.ChkBagFullEX(EBagType.Armor, 0, 1);
 		}
-		return this.mBagKind == UI_Maker.E_BagKind.OtherItemBag && GFunction.ChkBagFullEX(EBagType.Other, this.ItemQuantity_SelectItem.MakerId, (int)this.itemQuantity_Count);
+		return this.mBagKind == E_BagKind.OtherItemBag && GFunction.ChkBagFullEX(EBagType.Other, this.ItemQuantity_SelectItem.MakerId, (int)this.itemQuantity_Count);
 	}
 
 	/// <summary>
@@ -741,13 +767,13 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	{
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			MonoSingleton<UI_FilterSortCommon>.Inst.Value_OpenUI(ESortPage.Bag_Weapon_Maker, UI_FilterSortCommon.GetSortData(ESortPage.Bag_Weapon_Maker, default(TSortFilterDataSave)), false, null);
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			this.mFilterSortControl_Armor.OpenFilterSort_Info(this.mFilter_Armor, this.mSort_Armor, null, null);
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			this.mFilterSortControl_Other.OpenFilterSort_Info(this.mFilter_Other, this.mSort_Other, null, null);
 			break;
 		}
@@ -869,7 +895,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		TMakerData data = new TMakerData(true);
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			data = this.mWeaponData[index];
 			empty = string.Concat(new object[]
 			{
@@ -879,17 +905,17 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 				GFunction.GetWeaponData(data.MakerId).maxAtk
 			});
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			data = this.mArmorData[index];
 			empty = GFunction.GetCommStr(20012) + GFunction.GetArmorData(data.MakerId).maxDef;
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			data = this.mOtherData[index];
 			break;
 		}
 		GameObjectUtil.FindChildGameObjectByName(this.Info_CheckInfo, cw.D75ygOBQH(50348)).GetComponent<UILabel>().text = empty;
 		GameObjectUtil.SetGobjActive(this.Info_CheckInfo, true);
-		this.CheckInfo_MaterialUpdate(this.CheckInfo_MaterialS, data.MaterialId, data.MaterialCount);
+		this.BoxDataMaterialUpdate(this.CheckInfo_MaterialS, data.MaterialId, data.MaterialCount);
 		this.BoxDataMainUpdate(this.Info_CheckInfo, index);
 		if (!this.Check_CanMake(data, (int)this.itemQuantity_Count, true))
 		{
@@ -897,7 +923,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			GFunction.UI_SetButtonMask(this.CheckInfo_YesButton, false);
 			return;
 		}
-		this.Open_Info_ItemQuantity(this.mBagKind == UI_Maker.E_BagKind.OtherItemBag);
+		this.Open_Info_ItemQuantity(this.mBagKind == E_BagKind.OtherItemBag);
 		GFunction.UI_SetButtonMask(this.CheckInfo_YesButton, true);
 	}
 
@@ -928,15 +954,15 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		}
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			// Weapons and armour are always crafted one at a time; only other items send the
 			// chosen quantity.
 			CoroutineManager.StartCoroutineEx(this.SendServer(this.ItemQuantity_SelectItem.MakerId, 1), false);
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			CoroutineManager.StartCoroutineEx(this.SendServer(this.ItemQuantity_SelectItem.MakerId, 1), false);
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			CoroutineManager.StartCoroutineEx(this.SendServer(this.ItemQuantity_SelectItem.MakerId, this.itemQuantity_Count), false);
 			break;
 		}
@@ -957,13 +983,13 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		List<TMakerData> list = new List<TMakerData>();
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			list = this.mWeaponData;
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			list = this.mArmorData;
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			list = this.mOtherData;
 			break;
 		}
@@ -985,7 +1011,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	/// sorted list by index.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void Open_MakerList(UI_Maker.E_BagKind kind)
+	private void Open_MakerList(E_BagKind kind)
 	{
 		this.mBagKind = kind;
 		this.FilterCard(null);
@@ -997,11 +1023,11 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	/// When no recipe matches, this returns an empty recipe.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private TMakerData FindMakerById(ushort Id, UI_Maker.E_BagKind kind)
+	private TMakerData FindMakerById(ushort Id, E_BagKind kind)
 	{
 		switch (kind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			for (int i = 0; i < GData.mMaker_Weapon.Count; i++)
 			{
 				if (Id == GData.mMaker_Weapon[i].MakerId)
@@ -1010,7 +1036,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 				}
 			}
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			for (int j = 0; j < GData.mMaker_Armor.Count; j++)
 			{
 				if (Id == GData.mMaker_Armor[j].MakerId)
@@ -1019,7 +1045,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 				}
 			}
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			for (int k = 0; k < GData.mMaker_Other.Count; k++)
 			{
 				if (Id == GData.mMaker_Other[k].MakerId)
@@ -1035,7 +1061,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void Do_OpenMaker()
 	{
-		this.Open_MakerList(UI_Maker.E_BagKind.EquipmentBag_Atk);
+		this.Open_MakerList(E_BagKind.EquipmentBag_Atk);
 		this.TopPageColorControl(this.mTopPageS.transform.GetChild(0).gameObject);
 	}
 
@@ -1056,21 +1082,21 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		TMakerData data;
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			packet = new PacketData();
 			packet.Push<byte>(2, false);
 			packet.Push<ushort>(Id, false);
 			packet.Push<ushort>(1, false);
-			data = this.FindMakerById(Id, UI_Maker.E_BagKind.EquipmentBag_Atk);
+			data = this.FindMakerById(Id, E_BagKind.EquipmentBag_Atk);
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			packet = new PacketData();
 			packet.Push<byte>(3, false);
 			packet.Push<ushort>(Id, false);
 			packet.Push<ushort>(1, false);
-			data = this.FindMakerById(Id, UI_Maker.E_BagKind.EquipmentBag_Def);
+			data = this.FindMakerById(Id, E_BagKind.EquipmentBag_Def);
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			if (itemCount <= 0)
 			{
 				yield break;
@@ -1079,7 +1105,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			packet.Push<byte>(4, false);
 			packet.Push<ushort>(Id, false);
 			packet.Push<ushort>(itemCount, false);
-			data = this.FindMakerById(Id, UI_Maker.E_BagKind.OtherItemBag);
+			data = this.FindMakerById(Id, E_BagKind.OtherItemBag);
 			break;
 		default:
 			yield break;
@@ -1131,7 +1157,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		TCommItemData itemInfo = new TCommItemData(true);
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			itemInfo.itemKind = 14;
 			itemInfo.itemRarity = GFunction.GetWeaponData(this.ItemQuantity_SelectItem.MakerId).rareVal;
 			itemInfo.itemPraAy[0] = this.ItemQuantity_SelectItem.MakerId;
@@ -1139,14 +1165,14 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			// Mission progress counts one per equipment craft and the full quantity for items.
 			GMissionMgr.UpdateMissionCond(EMissionCond.MakeWpID, (uint)this.ItemQuantity_SelectItem.MakerId, 1u);
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			itemInfo.itemKind = 15;
 			itemInfo.itemRarity = GFunction.GetArmorData(this.ItemQuantity_SelectItem.MakerId).rareVal;
 			itemInfo.itemPraAy[0] = this.ItemQuantity_SelectItem.MakerId;
 			UI_LuckyBag.AddData(itemInfo);
 			GMissionMgr.UpdateMissionCond(EMissionCond.MakeArID, (uint)this.ItemQuantity_SelectItem.MakerId, 1u);
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			itemInfo.itemKind = 6;
 			itemInfo.itemRarity = GFunction.GetItemRarity(this.ItemQuantity_SelectItem.MakerId);
 			itemInfo.itemPraAy[0] = this.ItemQuantity_SelectItem.MakerId;
@@ -1190,7 +1216,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		}
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			if (index >= this.mWeaponData.Count)
 			{
 				return;
@@ -1212,7 +1238,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			this.ItemQuantity_SelectItem = this.mWeaponData[StringUtil.ToInt(AA.name)];
 			this.Info_CheckInfo_Open(StringUtil.ToInt(AA.name));
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			if (index >= this.mArmorData.Count)
 			{
 				return;
@@ -1238,7 +1264,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			this.ItemQuantity_SelectItem = this.mArmorData[StringUtil.ToInt(AA.name)];
 			this.Info_CheckInfo_Open(StringUtil.ToInt(AA.name));
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			if (index >= this.mOtherData.Count)
 			{
 				return;
@@ -1273,13 +1299,13 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		}
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			MonoSingleton<UI_CommonUI>.Inst.Value_OpenDetail_ID(EItemHintKind.Weapon, this.mWeaponData[index].MakerId, null);
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			MonoSingleton<UI_CommonUI>.Inst.Value_OpenDetail_ID(EItemHintKind.Armor, this.mArmorData[index].MakerId, null);
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			MonoSingleton<UI_CommonUI>.Inst.Value_OpenDetail_ID(EItemHintKind.Item, this.mOtherData[index].MakerId, null);
 			break;
 		}
@@ -1293,6 +1319,18 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	/// <summary>
 	/// Switching to the tab that is already open does nothing, so its scroll position is kept.
 	/// </summary>
+	/// <summary>
+	/// Marks AA as the chosen tab of mTopPageS and the other tabs as not chosen.
+	/// </summary>
+	private void TopPageColorControl(GameObject AA)
+	{
+		for (int i = 0; i < this.mTopPageS.transform.childCount; i++)
+		{
+			GameObject tabObject = this.mTopPageS.transform.GetChild(i).gameObject;
+			tabObject.GetComponent<UISprite>().spriteName = (tabObject == AA) ? GConst.TAB_SELECTED_PIC : GConst.TAB_UNSELECT_PIC;
+		}
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnClick_TopPage(GameObject AA)
 	{
@@ -1303,25 +1341,25 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		}
 		if (pageName == cw.D75ygOBQH(39326))
 		{
-			if (this.mBagKind != UI_Maker.E_BagKind.EquipmentBag_Atk)
+			if (this.mBagKind != E_BagKind.EquipmentBag_Atk)
 			{
-				this.Open_MakerList(UI_Maker.E_BagKind.EquipmentBag_Atk);
+				this.Open_MakerList(E_BagKind.EquipmentBag_Atk);
 				this.TopPageColorControl(AA);
 			}
 		}
 		else if (pageName == cw.D75ygOBQH(39332))
 		{
-			if (this.mBagKind != UI_Maker.E_BagKind.EquipmentBag_Def)
+			if (this.mBagKind != E_BagKind.EquipmentBag_Def)
 			{
-				this.Open_MakerList(UI_Maker.E_BagKind.EquipmentBag_Def);
+				this.Open_MakerList(E_BagKind.EquipmentBag_Def);
 				this.TopPageColorControl(AA);
 			}
 		}
 		else if (pageName == cw.D75ygOBQH(39338))
 		{
-			if (this.mBagKind != UI_Maker.E_BagKind.OtherItemBag)
+			if (this.mBagKind != E_BagKind.OtherItemBag)
 			{
-				this.Open_MakerList(UI_Maker.E_BagKind.OtherItemBag);
+				this.Open_MakerList(E_BagKind.OtherItemBag);
 				this.TopPageColorControl(AA);
 			}
 		}
@@ -1336,34 +1374,34 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	{
 		switch (this.mBagKind)
 		{
-		case UI_Maker.E_BagKind.EquipmentBag_Atk:
+		case E_BagKind.EquipmentBag_Atk:
 			MonoSingleton<UI_FilterSortCommon>.Inst.Value_OpenUI(ESortPage.Bag_Weapon_Maker, UI_FilterSortCommon.GetSortData(ESortPage.Bag_Weapon_Maker, default(TSortFilterDataSave)), false, delegate
 			{
 				TSortFilterDataSave sortData = UI_FilterSortCommon.GetSortData(ESortPage.Bag_Weapon_Maker, default(TSortFilterDataSave));
 				this.mFilter_Weapon = sortData.FilterData;
 				this.mSort_Weapon = sortData.SortKind;
 				this.mSort_Weapon_HS = sortData.SortHS;
-				this.Open_MakerList(UI_Maker.E_BagKind.EquipmentBag_Atk);
+				this.Open_MakerList(E_BagKind.EquipmentBag_Atk);
 			});
 			break;
-		case UI_Maker.E_BagKind.EquipmentBag_Def:
+		case E_BagKind.EquipmentBag_Def:
 			MonoSingleton<UI_FilterSortCommon>.Inst.Value_OpenUI(ESortPage.Bag_Armor_Maker, UI_FilterSortCommon.GetSortData(ESortPage.Bag_Armor_Maker, default(TSortFilterDataSave)), false, delegate
 			{
 				TSortFilterDataSave sortData = UI_FilterSortCommon.GetSortData(ESortPage.Bag_Armor_Maker, default(TSortFilterDataSave));
 				this.mFilter_Armor = sortData.FilterData;
 				this.mSort_Armor = sortData.SortKind;
 				this.mSort_Armor_HS = sortData.SortHS;
-				this.Open_MakerList(UI_Maker.E_BagKind.EquipmentBag_Def);
+				this.Open_MakerList(E_BagKind.EquipmentBag_Def);
 			});
 			break;
-		case UI_Maker.E_BagKind.OtherItemBag:
+		case E_BagKind.OtherItemBag:
 			MonoSingleton<UI_FilterSortCommon>.Inst.Value_OpenUI(ESortPage.Bag_Other_Maker, UI_FilterSortCommon.GetSortData(ESortPage.Bag_Other_Maker, default(TSortFilterDataSave)), false, delegate
 			{
 				TSortFilterDataSave sortData = UI_FilterSortCommon.GetSortData(ESortPage.Bag_Other_Maker, default(TSortFilterDataSave));
 				this.mFilter_Other = sortData.FilterData;
 				this.mSort_Other = sortData.SortKind;
 				this.mSort_Other_HS = sortData.SortHS;
-				this.Open_MakerList(UI_Maker.E_BagKind.OtherItemBag);
+				this.Open_MakerList(E_BagKind.OtherItemBag);
 			});
 			break;
 		}

@@ -2,27 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using Config;
-using EDAdvanceData;
-using ED;
 using DG.Tweening;
-using LobbyData;
-
-public enum EMeetType
-{
-    /// <summary>
-    /// 無
-    /// </summary>
-    None = 0,
-    /// <summary>
-    /// 集卡
-    /// </summary>
-    Maximum,
-    /// <summary>
-    /// 抽卡
-    /// </summary>
-    Gacha,
-}
 
 /// <summary>
 /// UI_Meet 的摘要描述
@@ -41,6 +21,10 @@ public class UI_Meet : UISingleton<UI_Meet>
     /// 特效編號"new"
     /// </summary>
     private const int NEW_EFT_ID = 1022;
+    /// <summary>
+    /// 已播放角色清單存檔
+    /// </summary>
+    private const string PATH_MEET_SAVE = "MeetPlayedList.sav";
 
     #region Value
 
@@ -252,7 +236,7 @@ public class UI_Meet : UISingleton<UI_Meet>
                     for (int i = 0; i < itemList.Count; i++)
                     {
                         TCommItemData itemData = itemList[i];
-                        if (itemData.itemKind == (byte)Config.ECommItemKind.BAT_CHAR)
+                        if (itemData.itemKind == (byte)ECommItmKind.Character)
                         {
                             // Only battle-character items count, keyed by the first item
                             // parameter; a second item for the same card is ignored.
@@ -1103,4 +1087,12 @@ public class UI_Meet : UISingleton<UI_Meet>
 
     #endregion
     #endregion
+}
+
+/// <summary>
+/// Common sound ids of this screen.
+/// </summary>
+public static class ECommonSound
+{
+    public const int meet_per_cha_vo = 8;
 }

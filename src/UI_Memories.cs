@@ -33,11 +33,11 @@ public partial class UI_Memories : UISingleton<UI_Memories>
 	UIScrollView mBannerScrollView;
 	UIScrollView mEpisodeScrollView;
 
-	BetterList<ushort> mCurEpisodeAVGList;
+	BetterList<ushort> mCurEpisodeAVGList = new BetterList<ushort>();
 
-	Dictionary<byte, Transform> mBannerDic;
-	BetterList<EpisodeItem> mEpisodeList;
-	Queue<GameObject> mEpisodeObjQueue;
+	Dictionary<byte, Transform> mBannerDic = new Dictionary<byte, Transform>();
+	BetterList<EpisodeItem> mEpisodeList = new BetterList<EpisodeItem>();
+	Queue<GameObject> mEpisodeObjQueue = new Queue<GameObject>();
 
 	void LoadEpisode(TEpisodeData episodedata, int posIdx)
 	{
@@ -60,7 +60,19 @@ public partial class UI_Memories : UISingleton<UI_Memories>
 		mEpisodeList.Add(re);
 	}
 
+	void RecycleEpisode()
+	{
+		// The rows are hidden and kept for reuse by LoadEpisode.
+		for (int i = 0; i < mEpisodeList.Count; i++)
+		{
+			mEpisodeList[i].SetActive(false);
+			mEpisodeObjQueue.Enqueue(mEpisodeList[i].EpisodeObject);
+		}
+		mEpisodeList.Clear();
+	}
+
 	void SetEpisodeList(List<TEpisodeData> episodeList)
+
 	{
 		RecycleEpisode();
 

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using DG.Tweening;
-using ShineExtensions;
-using GameDB;
 using System.Linq;
 
 /// <summary>
@@ -349,7 +347,18 @@ public class UI_Menu : UISingleton<UI_Menu> {
         }
     }
 
+    //버튼 이벤트 인식: Btn01 .. Btn07 in the index order of mBtnAy (BTN_PLAYERINFO 0, BTN_SETTINGS 4, BTN_HELP 5).
+    void SetEventOnButtons(Transform menuRoot) {
+        string[] funcAy = { "BtnPlayerInfoClick", "BtnFriendClick", "BtnMemoriesClick", "BtnCollectionClick",
+                            "BtnSettingsClick", "BtnHelpClick", "BtnExchanceClick" };
+
+        for (int btnI = 0; btnI < funcAy.Length; btnI++) {
+            AddBtnEvent(GameObjectUtil.FindChildGameObjectByName(menuRoot.gameObject, "Btn" + (btnI + 1).ToString("00")), funcAy[btnI]);
+        }
+    }
+
     void BtnSysMsgClick() {
+
     }
     #region Menu버튼 Class 오픈
     void BtnPlayerInfoClick() {

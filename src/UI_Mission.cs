@@ -1,6 +1,3 @@
-using Deploy; 
-using EPPlusExtension;
-using GameEvent; 
 using System;
 using UnityEngine;
 
@@ -1021,6 +1018,26 @@ public partial class UI_Mission : UISingleton<UI_Mission>
         public byte mIdx;                   //索引值
         public ushort mID;                  //任務ID
         public double endTimeUNIX;          //任務期限
+
+        public re(bool boolFlag)
+        {
+            // Two reward slots per row: Reward{row}_1 and Reward{row}_2.
+            rewardObjAy = new GameObject[2];
+        }
     }
+
     #endregion
+}
+
+/// <summary> Main kind of the mission messages (SODProtocol.NetMsg_006_*). </summary>
+public enum PCategory : byte
+{
+    Mission = 6
+}
+
+/// <summary> Sub kinds of the mission requests: the claim (answered by NetMsg_006_003) and the list (NetMsg_006_004). </summary>
+public enum SCategory : byte
+{
+    AddItem_Mission = 3,
+    UpdateMissionData = 4
 }

@@ -367,3 +367,13 @@ public class UI_MsgBox : UISingleton<UI_MsgBox>
         }
     }
 }
+
+/// <summary>
+/// Common string ids of the message box button labels.
+/// </summary>
+public static class UIStrID
+{
+    public const int OK = 6;
+    public const int YES = 7;
+    public const int NO = 8;
+}

@@ -1,8 +1,6 @@
-using Proto;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 {
@@ -115,7 +113,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
     public IEnumerator Step602_000()
     {
         // Waits for the texture to load before showing it, so the talk box never appears empty.
-        yield return GTextureSys.SetTexture(mTalkBoxContentTexture, WDT.getDataString(184));
+        yield return GTextureSys.SetTexture(mTalkBoxContentTexture, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(184));
         GameObjectUtil.SetGobjActive(mTalkBoxContentTexture.gameObject, true);
         GameObjectUtil.SetGobjActive(mMaskBlock.gameObject, false);
     }

@@ -282,12 +282,51 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
         }
     }
 
-    public static IEnumerator WaitAPAndEnterStage(int stageID)
+    /// <summary>
+    /// Lifts a step target above the mask: the target's panel (a new one when it has none) is drawn
+    /// just over the mask's panel. Each change is kept in mRestoreList for ResetMaskRect.
+    /// </summary>
+    void SetMaskRect( GameObject target )
     {
-        // Wait before entering the stage, so that the stage entry starts only after the delay.
-        yield return new DWWaitForSeconds(2.5f);
+        STEP_NEW_INTO info = new STEP_NEW_INTO();
+        UIPanel panel = target.GetComponent<UIPanel>();
+        info.mIsNewPanel = ( panel == null );
+        if( info.mIsNewPanel )
+        {
+            panel = target.AddComponent<UIPanel>();
+        }
+        info.mPanelSave = panel;
+        info.mObjSave = target;
+        info.mOriginalDepth = panel.depth;
+        info.mOriginalOrder = panel.sortingOrder;
 
-        yield return CoroutineManager.StartCoroutineEx(NStageMgr.STG_Impl_Enter(stageID, new CharacterPickInfo(0, (int)ECharacterPickReason.None), Application.loadedLevelName, UI_NoviceTeaching.EndStage), false);
+        UIPanel maskPanel = mMaskAll.GetComponentInParent<UIPanel>();
+        panel.depth = maskPanel.depth + 1;
+        panel.sortingOrder = maskPanel.sortingOrder;
+        mRestoreList.Add( info );
+    }
+
+    void ResetMaskRect()
+    {
+        for( int i = 0; i < mRestoreList.Count; ++i )
+        {
+            STEP_NEW_INTO info = mRestoreList[ i ];
+            // The target may have gone with its screen.
+            if( info.mPanelSave == null )
+            {
+                continue;
+            }
+            if( info.mIsNewPanel )
+            {
+                UnityEngine.Object.Destroy( info.mPanelSave );
+            }
+            else
+            {
+                info.mPanelSave.depth = info.mOriginalDepth;
+                info.mPanelSave.sortingOrder = info.mOriginalOrder;
+            }
+        }
+        mRestoreList.Clear();
     }
 
     public static void StartStage()

@@ -384,6 +384,9 @@ public partial class UI_NoviceTeaching :  UISingleton< UI_NoviceTeaching >
             case 100:
                 MonoSingleton<UI_NoviceTeaching>.Inst.Step200_001();
                 break;
+            case 101:
+                MonoSingleton<UI_NoviceTeaching>.Inst.Step200_002();
+                break;
             case 102:
                 MonoSingleton<UI_NoviceTeaching>.Inst.Step200_003();
                 break;

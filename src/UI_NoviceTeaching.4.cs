@@ -42,7 +42,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 		titemData.BagOrder = 0;
 		titemData.BagIndex = 1;
 		titemData.ItemCount = 1;
-		titemData.Index = GFunction.GetCardIndex((int)((byte)titemData.BagOrder), (int)((byte)titemData.BagIndex));
+		titemData.Index = GFunction.GetCardIndex((byte)titemData.BagOrder, (byte)titemData.BagIndex);
 		GFunction.Bag_AddItemData(titemData);
 	}
 
@@ -58,7 +58,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 		tcharacterData.BagOrder = 0;
 		// Bag slots are offset by one from team slots, so team slot 2 holds bag slot 3.
 		tcharacterData.BagIndex = (byte)(idx + 1);
-		tcharacterData.Index = GFunction.GetCardIndex((int)((byte)tcharacterData.BagOrder), (int)((byte)tcharacterData.BagIndex));
+		tcharacterData.Index = GFunction.GetCardIndex((byte)tcharacterData.BagOrder, (byte)tcharacterData.BagIndex);
 		GFunction.Bag_AddCharacterData(tcharacterData);
 		// The team entry stores the bag index, not the card ID, so the character must be in the
 		// bag before it is referenced here.
@@ -287,17 +287,17 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 					UI_NoviceTeaching.mCurrentStep = 605;
 					UI_NoviceTeaching.mCurrentSubStep--;
 					GameObjectUtil.SetGobjActive(this.mMaskBlock.gameObject, true);
-					CoroutineManager.StartCoroutineEx(this.DoNoviceNoApExceptionCoroutine(), false);
+					CoroutineManager.StartCoroutineEx(this.Step116_002(), false);
 				}
 			}
 			else
 			{
-				CoroutineManager.StartCoroutineEx(this.DoNoviceNoApExceptionCoroutine(), false);
+				CoroutineManager.StartCoroutineEx(this.Step116_002(), false);
 			}
 		}
 		else
 		{
-			CoroutineManager.StartCoroutineEx(this.DoNoviceNoApExceptionCoroutine(), false);
+			CoroutineManager.StartCoroutineEx(this.Step116_002(), false);
 		}
 	}
 }

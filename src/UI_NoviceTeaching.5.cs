@@ -1,22 +1,30 @@
-using com.P31Studio.Gameproject;
 using DG.Tweening;
-using LuaInterface;
-using P31RestKit.Evt;
-using P31RestKit.ObjectManager;
-using RestInterface;
-using UI.AvgCommon;
-using UI.Style;
-using UI.Utils;
 using UnityEngine;
 using UnityEngine.Assertions;
-using UnityEngine.Events;
-using UnityEngine.UI;
 
 /// <summary>
 /// UI_新手教学ビューワー
 /// </summary>
 public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 {
+    /// <summary>
+    /// Returns true when the novice tutorial is finished (Step203_015 clears GData.mIsNovice). With
+    /// isStart, an unfinished tutorial is started from its first step, as Main.DoEnterGame does.
+    /// </summary>
+    public static bool CheckNoviceCompletion(bool isStart)
+    {
+        if (!GData.mIsNovice)
+        {
+            return true;
+        }
+
+        if (isStart)
+        {
+            CoroutineManager.StartCoroutineEx(MonoSingleton<UI_NoviceTeaching>.Inst.WaitForUiLoading(MonoSingleton<UI_NoviceTeaching>.Inst.Step200_000, -1));
+        }
+        return false;
+    }
+
     /// <summary>
     /// Returns true when chapter id needs no action now: its flag is set, it is already the current
     /// chapter, or id is not one of 207 to 219. Returns false only after it has started that

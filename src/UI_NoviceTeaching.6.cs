@@ -9,7 +9,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 	public void Step200_002(params object[] objList)
 	{
 		UI_NoviceTeaching.mCurrentStep = 102;
-		this.SendNoviceFlag(1, byte.MaxValue);
+		SendNoviceFlag(1, byte.MaxValue);
 		CoroutineManager.StartCoroutineEx(MonoSingleton<UI_AvgMode>.Inst.PlayAvg(101, EAvgType.Normal, false), false);
 	}
 
@@ -22,7 +22,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 			return;
 		}
 		UI_NoviceTeaching.mCurrentStep = 0;
-		this.SetData(GData.mNoviceTeachData[201]);
+		SetData(GData.mNoviceTeachData[201]);
 		this.Step201_000(new object[0]);
 	}
 
@@ -133,7 +133,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 		UI_NoviceTeaching.mCurrentStep = 201008;
 		// The first argument must be a boxed float, used as the timer length; any other type
 		// throws here.
-		CoroutineManager.StartCoroutineEx(this.StepFirstBattle_007Timer((float)objList[0]), false);
+		CoroutineManager.StartCoroutineEx(this.Step803_000((float)objList[0]), false);
 	}
 
 	private void StepFirstBattle_008(params object[] objList)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Runtime.CompilerServices;
 using DG.Tweening;
-using UnityEngine.SceneManagement;
 public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 {
     /// <summary>

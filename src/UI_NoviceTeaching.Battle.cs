@@ -68,8 +68,8 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 
             MonoSingleton<UI_MainBottom>.Inst.openLvAPage(
                 EPage.Gacha,
-                gnd,
-                gne,
+                OpenMapView,
+                DestroyMapView,
                 GFunction.GetMapName(1),
                 true);
         }
@@ -150,8 +150,8 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 
         MonoSingleton<UI_MainBottom>.Inst.openLvAPage(
             EPage.Gacha,
-            gnf,
-            gng,
+            ReopenMapView,
+            DestroyReopenedMapView,
             GFunction.GetMapName(1),
             true);
     }
@@ -315,7 +315,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 
         MonoSingleton<UI_MainBottom>.Inst.openLvAPage(
             EPage.Home,
-            gnh,
+            ShowHome,
             UI_Home.CloseAndDestroy,
             GFunction.GetHometownNameByStageClear(),
             true);

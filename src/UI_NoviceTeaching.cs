@@ -1,15 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using FormulaBase;
-using DataTable;
-using Elements;
-using RedDotNS;
-using CanvasOrderNS;
-using StringResource;
-using CallbackDef;
-using HanerbackNS;
-using StageNS;
 
 public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 {
@@ -55,7 +46,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 
     private bool mIsInitialized = false;
 
-    private List<rj> mRestoreList = null;
+    private List<STEP_NEW_INTO> mRestoreList = null;
     #endregion
 
     #region  ### [NO.02]------------------Static------------------
@@ -67,6 +58,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
     public static int mCurrentPictureIndex;
     public static StepFunction mNextStepFunction;
     public static string mNameCache;
+    private static Action gmz;
 
     #endregion
 
@@ -311,7 +303,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
         UIEventListener.Get(mInfoLeftBtn.gameObject).onClick = OnLeftBtnClickEvent;
         UIEventListener.Get(mInfoRightBtn.gameObject).onClick = OnRightBtnClickEvent;
 
-        mRestoreList = new List<rj>();
+        mRestoreList = new List<STEP_NEW_INTO>();
         // The block mask is turned off before HideAll so that no input is stopped until a step
         // turns it on.
         GameObjectUtil.SetGobjActive(mMaskBlock.gameObject, false);

@@ -418,7 +418,7 @@ public partial class UI_NoviceTeaching
         StartBattle();
     }
 
-    private System.Collections.IEnumerator RestoreNewbieState( int resetTo, StepFunction onEnd )
+    public System.Collections.IEnumerator WaitForUiLoading( StepFunction onEnd, int resetTo )
     {
         // -1 means keep the current newbie state; any other value waits for SetNewbieState to
         // finish before the view is shown.
@@ -439,4 +439,16 @@ public partial class UI_NoviceTeaching
         // here.
         onEnd( new object[0] );
     }
+}
+
+/// <summary>
+/// Novice flag indices of the first-time lessons, as CheckFirstTimeTeachCompletion reads them
+/// (215: 11, 217: 12, 218: 13, 219: 14).
+/// </summary>
+public static class NoviceFlagIndex
+{
+    public const byte NFI_FIRST_HOME = 11;
+    public const byte NFI_STAGE_FINISH_NAME = 12;
+    public const byte NFI_GACHA = 13;
+    public const byte NFI_GACHA_DOTH = 14;
 }

@@ -443,14 +443,14 @@ public class UI_PvpClass : UISingleton<UI_PvpClass> {
 		if (rarity != null) {
 			// Looked up per sprite; a null result leaves the frame's prior sprite unchanged.
 			cardData = GFunction.GetBattleCharData( cardID );
-			if(cardData != null){
+			if(cardData.charID != 0){
 				rarity.spriteName = GFunction.GetRarityFrame((int)cardData.rareVal, true);
 			}
 		}
 		profession = ComponentUtil.GetChildComponentByName<UISprite>(cardObj, "LB_hp");
 		if (profession != null) {
 			cardData = GFunction.GetBattleCharData( cardID );
-			if(cardData != null){
+			if(cardData.charID != 0){
 				profession.spriteName = GFunction.GetProfessionPic((byte)cardData.occuType);
 			}
 		}
@@ -509,4 +509,34 @@ public class UI_PvpClass : UISingleton<UI_PvpClass> {
 		Show (true);
 	}
 
+}
+
+/// <summary> Main kind of the class (rank war) messages. </summary>
+public enum SockServerMsgID : byte
+{
+	SOCK_SERVER_CLASS = 8
+}
+
+/// <summary> Sub kinds of the class messages (SODProtocol.NetMsg_008_002, NetMsg_008_004). </summary>
+public enum ESubClass : byte
+{
+	CLASSRankData = 2,
+	CLASSInfo = 4
+}
+
+/// <summary> Opponent choice sent with the class battle start (8/5). </summary>
+public enum EPvpDifficulty : byte
+{
+	Easy,
+	Normal,
+	Hard
+}
+
+/// <summary> Common string ids of the class labels. </summary>
+public static class ECommStrID
+{
+	public const int Level = 80001;
+	public const int Point = 80004;
+	public const int WinVal = 80005;
+	public const int LoseVal = 80006;
 }

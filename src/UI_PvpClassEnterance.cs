@@ -251,9 +251,10 @@ public class UI_PvpClassEnterance : UISingleton<UI_PvpClassEnterance>
         }
         else if (GData.mPvpData.classAP > 0)
         {
-            if (GFunction.ChkBattleTeamLife(GData.mPvpData.atkTeamIdx))
+            if (GFunction.ChkBattleTeamLife(GData.mPvpData.atkTeamIdx, false))
             {
-                if (GFunction.ChkBattleTeamInfirmary(GData.mPvpData.atkTeamIdx))
+                if (GFunction.ChkBattleTeamInfirmary(GData.mPvpData.atkTeamIdx, false))
+
                 {
                     // A pending server request blocks a second challenge request.
                     if (GFunction.IsWaitServer())
@@ -488,4 +489,29 @@ public class UI_PvpClassEnterance : UISingleton<UI_PvpClassEnterance>
         MonoSingleton<UI_TeamInfo>.Inst.ShowPlayerTeamInfo(userName);
     }
 
+}
+
+/// <summary> Novice teaching chapter of the class entrance (UI_NoviceTeaching lesson 215). </summary>
+public static class EFunDescType
+{
+    public const int EnteranceChallenge = 215;
+}
+
+/// <summary> Novice teaching steps checked on the class entrance. </summary>
+public static class EGuideId
+{
+    public const int Battle_521 = 521;
+    public const int Exercise_1510 = 1510;
+}
+
+/// <summary> Main kind of the attack team request; its reply is SODProtocol.NetMsg_015_027. </summary>
+public enum Entrance : byte
+{
+    Pvp = 15
+}
+
+/// <summary> Sub kinds of the class entrance requests. </summary>
+public enum PvpClassSubCmd : byte
+{
+    AskAtkTeamInfo = 27
 }

@@ -446,7 +446,7 @@ public class UI_QuestEntrance : UISingleton<UI_QuestEntrance>
             mMainTexture[i] = ComponentUtil.GetChildComponentByName<UITexture>(mQuestBtn[i], "Logo");
             mAPTimeLabel[i].text = string.Empty;
 
-            AddBtnEvent(mQuestBtn[i], "SubmenuBtn" + i, 0);
+            AddBtnEvent(mQuestBtn[i], "B" + i, 0);
         }
     }
 

@@ -161,3 +161,16 @@ public class UI_Reward : UISingleton<UI_Reward>
 
 
 }
+
+/// <summary>
+/// Tutorial ids this screen reports to UI_NoviceTeaching; the current tutorial data has no step
+/// under them, so the check passes nothing on.
+/// </summary>
+public static class CommonEnum
+{
+    public enum emNoviceStep
+    {
+        EXPLORE_REWARD2,
+        EXPLORE_READ_MISSION
+    }
+}

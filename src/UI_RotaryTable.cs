@@ -1183,3 +1183,31 @@ public class UI_RotaryTable : UISingleton<UI_RotaryTable>
     }
 #endregion
 }
+
+/// <summary> Main kinds of the wheel messages: ROTARY on the game socket (SODProtocol.NetMsg_014_022-024), ENTER on the MFC socket (the lobby whose broadcasts are MFCProtocol.NetMsg_130_001). </summary>
+public enum ECommandGroup : byte
+{
+    ROTARY = 14,
+    ENTER = 130
+}
+
+/// <summary> Sub kinds of the wheel requests. </summary>
+public enum EROTARY_CMD : byte
+{
+    ENTER = 22,
+    ROLLET_START = 23,
+    ROLLET_CHANGE = 24
+}
+
+/// <summary> Bit indexes of TRoleData.playerFlag2. </summary>
+public enum EPlayerFlag2
+{
+    ROLLET_USED = 4
+}
+
+/// <summary> Background music ids. </summary>
+public enum EMusic
+{
+    UI = 2,
+    BATTLE = 16
+}

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Table;
 using UnityEngine;
 using System.Timers;
 using Ray = UnityEngine.Ray;

@@ -73,7 +73,7 @@ public partial class UI_Store : UISingleton<UI_Store>
         void UpdateCountLabel()
         {
             bool isCrystalEnough = false;
-            TStoreData currentStoreData = null;
+            TStoreData currentStoreData = default(TStoreData);
             uint price = 0;
 
             // Exchange mode has no store price; affordability comes from IsPossessEnough on the
@@ -133,6 +133,17 @@ public partial class UI_Store : UISingleton<UI_Store>
         UILabel NumLabel, PriceLabel, BonusLabel, TotalLabel;
         UISprite CryatalSprite, BackSprite;
         public GameObject CrystalObj;
+
+        public sy(GameObject crystalObj)
+        {
+            CrystalObj = crystalObj;
+            NumLabel = ComponentUtil.GetChildComponentByName<UILabel>(CrystalObj, "Num");
+            PriceLabel = ComponentUtil.GetChildComponentByName<UILabel>(CrystalObj, "Price");
+            BonusLabel = ComponentUtil.GetChildComponentByName<UILabel>(CrystalObj, "Bonus");
+            TotalLabel = ComponentUtil.GetChildComponentByName<UILabel>(CrystalObj, "Total");
+            CryatalSprite = ComponentUtil.GetChildComponentByName<UISprite>(CrystalObj, "Crystal");
+            BackSprite = ComponentUtil.GetChildComponentByName<UISprite>(CrystalObj, "Back");
+        }
 
         // ガチャジュエルの種類データをセットする
         public void SetCrystal(TCrystalData crystalData, int posIdx)
@@ -265,7 +276,7 @@ public partial class UI_Store : UISingleton<UI_Store>
                 mLive2DModel.EyeLightVal = 1f;
                 mLive2DModel.YandereVal = 0f;
 
-                if (mEntryType == EntryType.ENTRY_TYPE_STORE)
+                if (mEntryType == EEntryType.Store)
                 {
                     // Only when entering as the store itself does the character react on load.
                     OnTouchEvent(256);

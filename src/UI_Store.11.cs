@@ -36,6 +36,27 @@ public partial class UI_Store : UISingleton<UI_Store>
 		Coin
 	}
 
+	// Sort kinds of the filter window (UI_FilterSortCommon): the store pages unlock 1, 2 and 4 (weapon) or 5 (armor).
+	private enum SortDivision
+	{
+		Normal = 1,
+		Rarity = 2,
+		ATK = 4,
+		DEF = 5
+	}
+
+	// Common text ids; the exchange countdown uses the store countdown's prefix.
+	private enum ECommTextData
+	{
+		Exchange_Remain_Time = 15017
+	}
+
+	// Store sub ids; 14/19 answers with the exchange countdowns as 14/17 does for the products.
+	private enum StoreSubID
+	{
+		LobbyDataExt = 19
+	}
+
 	private struct SortingInfo
 	{
 		public TL2DSellData sellDataCache;
@@ -45,6 +66,46 @@ public partial class UI_Store : UISingleton<UI_Store>
 
 	private sealed partial class tf : IEnumerator<object>
 	{
+		internal UI_Store hay;
+
+		internal THometownTalkData talkData;
+
+		internal int hav;
+
+		internal object haw;
+
+		internal string han;
+
+		internal THometownTalkData hao;
+
+		internal THometownTalkData hap;
+
+		internal ResObj haq;
+
+		internal string har;
+
+		internal GameObject has;
+
+		internal Vector3 hat;
+
+		internal THometownTalkData hau;
+
+		object IEnumerator<object>.Current
+		{
+			get
+			{
+				return haw;
+			}
+		}
+
+		object IEnumerator.Current
+		{
+			get
+			{
+				return haw;
+			}
+		}
+
 		/// <summary>
 		/// Resumable loader: state 0 starts the resource load, 1 instantiates the model, 2 places
 		/// it; any other state ends the iteration.
@@ -169,6 +230,16 @@ public partial class UI_Store : UISingleton<UI_Store>
 		}
 	}
 
+	private static IEnumerator WaitForServerResponse(System.Action onResponse)
+	{
+		return new WaitServerRoutine { onResponse = onResponse };
+	}
+
+	private IEnumerator LoadHelperL2DRoutine(THometownTalkData talkData, ushort iCharId)
+	{
+		return new tf { hay = this, talkData = talkData };
+	}
+
 	private sealed class WaitServerRoutine : IEnumerator<object>
 	{
 		internal System.Action onResponse;
@@ -254,4 +325,10 @@ public partial class UI_Store : UISingleton<UI_Store>
 			UI_Store.BuyProduct(Kind, callBack, cancelBack);
 		}
 	}
+}
+
+// Main message kinds of the game server.
+public enum MainProtocol
+{
+	Store = 14
 }

@@ -32,19 +32,19 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         for (index = 0; index < storeDataList.Count; index++)
         {
-            if (mStorePage == StorePage.Weapon)
+            if (mStorePage == EStorePage.Weapon)
             {
                 TWeapon weapon = GFunction.GetWeaponData(storeDataList[index].RewardItem.itemPraAy[0]);
                 // Weapon kinds are grouped by tens, so kinds 21 and 27 both give 2 and match the
                 // same filter entry.
                 sortPara = (byte)weapon.weaponKind / 10;
             }
-            else if (mStorePage == StorePage.Armor)
+            else if (mStorePage == EStorePage.Armor)
             {
                 TArmor armor = GFunction.GetArmorData(storeDataList[index].RewardItem.itemPraAy[0]);
                 sortPara = (byte)armor.armorKind;
             }
-            else if (mStorePage == StorePage.Item)
+            else if (mStorePage == EStorePage.Item)
             {
                 TItemData itemData = GFunction.GetItemDatabyCardID((ushort)storeDataList[index].RewardItem.itemPraAy[0]);
                 sortPara = itemData.KindItem;
@@ -163,7 +163,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     /// <param name="posIdx"></param>
     void LoadItem(TStoreData storeData, int posIdx)
     {
-        StoreItem storeItem = null;
+        StoreUnit storeItem = null;
         GameObject storeItemObj = null;
         DateTime nowData;
 
@@ -183,7 +183,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         // Each view gets a fresh StoreItem wrapper, stamped with the current time for any
         // countdown it shows.
-        storeItem = new StoreItem(storeItemObj);
+        storeItem = new StoreUnit(storeItemObj);
         nowData = DateTime.Now;
         storeItem.SetItem(storeData, nowData.Ticks, posIdx);
 
@@ -225,27 +225,27 @@ public partial class UI_Store : UISingleton<UI_Store>
     /// <param name="storePage"></param>
     /// <param name="pageMark"></param>
     /// <returns></returns>
-    int GetConsumeTypeID(StorePage storePage, PageMark pageMark)
+    int GetConsumeTypeID(EStorePage storePage, EExchange pageMark)
     {
         int consumeTypeID = 0;
 
-        if (storePage == StorePage.Coin)
+        if (storePage == EStorePage.Coin)
         {
             // Coin uses the page value alone; the other pages add the sub-tab value to form the
             // store type ID matched in GetItemList. Unlisted pages give 0.
             consumeTypeID = (int)storePage;
         }
-        else if (storePage == StorePage.Item)
+        else if (storePage == EStorePage.Item)
         {
             // 卡片
             consumeTypeID = (int)storePage + (int)pageMark;
         }
-        else if (storePage == StorePage.Weapon)
+        else if (storePage == EStorePage.Weapon)
         {
             // 武器
             consumeTypeID = (int)storePage + (int)pageMark;
         }
-        else if (storePage == StorePage.Armor)
+        else if (storePage == EStorePage.Armor)
         {
             // 防具
             consumeTypeID = (int)storePage + (int)pageMark;
@@ -260,7 +260,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     /// <param name="storePage"></param>
     /// <param name="pageMark"></param>
     /// <returns></returns>
-    List<TStoreData> GetItemList(StorePage storePage, PageMark pageMark)
+    List<TStoreData> GetItemList(EStorePage storePage, EExchange pageMark)
     {
         int consumeTypeID = 0;
         List<TStoreData> storeDataList = new List<TStoreData>();
@@ -417,7 +417,7 @@ public partial class UI_Store : UISingleton<UI_Store>
             return; 
         }
 
-        foreach (ExchangeItem exchangeItem in mExchangeItemList)
+        foreach (sv exchangeItem in mExchangeItemList)
         {
             // The view object is queued for reuse and hidden; the item wrappers themselves are
             // discarded.
@@ -436,7 +436,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         // Switches the page to Exchange before checking, so calling this from the timer also moves
         // the screen to the exchange page.
-        mStorePage = StorePage.Exchange;
+        mStorePage = EStorePage.Exchange;
         if (HasTimeLimitItem(mStorePage) == true)
         {
             outData = new PacketData();
@@ -457,7 +457,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     /// </summary>
     void RefreshExchangeSave()
     {
-        SetPage(StorePage.Exchange);
+        SetPage(EStorePage.Exchange);
         LoadExchangeItem(true);
         OpenExpandList(false);
         mItemQuantity.Show(false);
@@ -514,23 +514,23 @@ public partial class UI_Store : UISingleton<UI_Store>
     {
         byte rarity = 0;
 
-        if (exchangeData.ExchangeItem.itemKind == (byte)ECashItemKind.Weapon)
+        if (exchangeData.ExchangeItem.itemKind == (byte)ECommItmKind.Weapon)
         {
             TWeapon weapon = GFunction.GetWeaponData(exchangeData.ExchangeItem.itemPraAy[0]);
             rarity = weapon.rareVal;
         }
-        else if (exchangeData.ExchangeItem.itemKind == (byte)ECashItemKind.Armor)
+        else if (exchangeData.ExchangeItem.itemKind == (byte)ECommItmKind.Armor)
         {
             TArmor armor = GFunction.GetArmorData(exchangeData.ExchangeItem.itemPraAy[0]);
             rarity = armor.rareVal;
         }
-        else if (exchangeData.ExchangeItem.itemKind == (byte)ECashItemKind.Character)
+        else if (exchangeData.ExchangeItem.itemKind == (byte)ECommItmKind.Character)
         {
             TBattleCharData charData = GFunction.GetBattleCharData((ushort)exchangeData.ExchangeItem.itemPraAy[0]);
             // Character rarity is narrowed to a byte.
             rarity = (byte)charData.rareVal;
         }
-        else if (exchangeData.ExchangeItem.itemKind == (byte)ECashItemKind.Item || exchangeData.ExchangeItem.itemKind == (byte)ECashItemKind.HybridItem)
+        else if (exchangeData.ExchangeItem.itemKind == (byte)ECommItmKind.Item || exchangeData.ExchangeItem.itemKind == (byte)ECommItmKind.CollectItem)
         {
             rarity = GFunction.GetItemRarity(exchangeData.ExchangeItem.itemPraAy[0]);
         }

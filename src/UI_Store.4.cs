@@ -83,7 +83,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         exchangeObj = mExchangeObjQueue.Dequeue();
 
-        UI_Store.ExchangeItemView exchangeItem = new UI_Store.ExchangeItemView(exchangeObj);
+        UI_Store.sv exchangeItem = new UI_Store.sv(exchangeObj);
 
         exchangeItem.SetExchange(exchangeData, System.DateTime.Now.Ticks, posIdx);
 
@@ -240,7 +240,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     private bool IsPossessEnough(int countNum = 1)
     {
         int i = 0;
-        TExchangeData tempExData = mExchangeInfo.GetExchangeData();
+        TExchangeData tempExData = mExchangeInfo.exchangeData;
 
         // Every required item must be held countNum times. An empty requirement list passes.
         for (; i < tempExData.RequireItemAy.Length; i++)
@@ -257,7 +257,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     // 수정 리스트 요소 객체 재활용
     private void RecycleCrystal()
     {
-        foreach (UI_Store.CrystalItemView item in mCrystalItemList)
+        foreach (UI_Store.sy item in mCrystalItemList)
         {
             mCrystalObjQueue.Enqueue(item.CrystalObj);
             // Pooled objects are hidden until LoadCrystalItem reuses them.
@@ -369,12 +369,12 @@ public partial class UI_Store : UISingleton<UI_Store>
             // next.
             crystalList.Sort((a, b) =>
             {
-                if (0 != a.mCrystalRarityID.CompareTo(b.mCrystalRarityID)) return 0 - a.mCrystalRarityID.CompareTo(b.mCrystalRarityID);
-                if (0 != a.mProductPrice.CompareTo(b.mProductPrice)) return 0 - a.mProductPrice.CompareTo(b.mProductPrice);
-                if (0 != a.mProductBonus.CompareTo(b.mProductBonus)) return 0 - a.mProductBonus.CompareTo(b.mProductBonus);
-                if (0 != a.mProductNum.CompareTo(b.mProductNum))     return 0 - a.mProductNum.CompareTo(b.mProductNum);
+                if (0 != a.RarityID.CompareTo(b.RarityID)) return 0 - a.RarityID.CompareTo(b.RarityID);
+                if (0 != a.CurrencyPrice.CompareTo(b.CurrencyPrice)) return 0 - a.CurrencyPrice.CompareTo(b.CurrencyPrice);
+                if (0 != a.CrystalBonus.CompareTo(b.CrystalBonus)) return 0 - a.CrystalBonus.CompareTo(b.CrystalBonus);
+                if (0 != a.CrystalNum.CompareTo(b.CrystalNum))     return 0 - a.CrystalNum.CompareTo(b.CrystalNum);
 
-                return a.mProductID.CompareTo(b.mProductID);
+                return a.ProductID.CompareTo(b.ProductID);
             });
         }
 
@@ -412,7 +412,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         crystalObj = mCrystalObjQueue.Dequeue();
 
-        UI_Store.CrystalItemView crystalItem = new UI_Store.CrystalItemView(crystalObj);
+        UI_Store.sy crystalItem = new UI_Store.sy(crystalObj);
 
         crystalItem.SetCrystal(crystalData, posIdx);
 
@@ -469,7 +469,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
                     // Each resume after a frame yield checks that both singletons still exist,
                     // because the coroutine can outlive the store screen.
-                    if (!Main.IsInst() || !UI_Store.IsInst())
+                    if (!Main.IsInst() || !UI_Store.IsExist)
                     {
                         yield break;
                     }
@@ -490,7 +490,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
             yield return null;
 
-            if (!Main.IsInst() || !UI_Store.IsInst())
+            if (!Main.IsInst() || !UI_Store.IsExist)
             {
                 yield break;
             }
@@ -508,7 +508,7 @@ public partial class UI_Store : UISingleton<UI_Store>
             {
                 yield return null;
 
-                if (!Main.IsInst() || !UI_Store.IsInst())
+                if (!Main.IsInst() || !UI_Store.IsExist)
                 {
                     yield break;
                 }
@@ -540,7 +540,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
             yield return null;
 
-            if (!Main.IsInst() || !UI_Store.IsInst())
+            if (!Main.IsInst() || !UI_Store.IsExist)
             {
                 yield break;
             }

@@ -350,7 +350,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     public void AskHelper()//助手请求数据
     {
         PacketData request;
-        mStorePage = tb.Helper;
+        mStorePage = EStorePage.Helper;
         request = new PacketData();
         request.SendMsg(14, 30, false);
         GData.mSODSocket.StartWaitServer(14, 30, request, null);

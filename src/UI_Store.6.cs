@@ -8,7 +8,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 	{
 		// The page is stored before sending so that RefreshHelper returns to the helper page after
 		// the server replies.
-		this.mStorePage = UI_Store.tb.Helper;
+		this.mStorePage = UI_Store.EStorePage.Helper;
 		PacketData packetData = new PacketData();
 		packetData.Push(data.sellId);
 		packetData.Push(data.sellCurrency);
@@ -38,6 +38,12 @@ public partial class UI_Store : UISingleton<UI_Store>
 		UI_MsgBox.Inst.ShowOneBtnMsg(56758, this.gze, new int[0]);
 	}
 
+	private void gze(params int[] praAy)
+	{
+		// As on the set-helper screen, a failed purchase asks for the owned list again.
+		this.AskHelperPreserved();
+	}
+
 	public void SetCurrentDisplayHelperIndex(int idx)
 	{
 		if (this.mHelperDisplayData.Count <= 0)
@@ -55,7 +61,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 			idx = 0;
 		}
 		this.mCurrentHelperDisplayIndex = idx;
-		UI_Store.sz szInfo = this.mHelperDisplayData[this.mCurrentHelperDisplayIndex];
+		UI_Store.SortingInfo szInfo = this.mHelperDisplayData[this.mCurrentHelperDisplayIndex];
 		this.mHelperTalkData = GFunction.GetHometownTalkDataById(szInfo.sellDataCache.groupId);
 		this.LoadHelperL2D(this.mHelperTalkData, this.mHelperTalkData.charId);
 		for (int i = 0; i < this.mHelperIconObjectList.Count; i++)
@@ -128,19 +134,19 @@ public partial class UI_Store : UISingleton<UI_Store>
 
 	private void RefreshHelperData()
 	{
-		this.mHelperDisplayData = new List<UI_Store.sz>();
+		this.mHelperDisplayData = new List<UI_Store.SortingInfo>();
 		for (int i = 0; i < GData.mL2DHelperInStoreList.Count; i++)
 		{
-			int iSellID = GData.mL2DHelperInStoreList[i];
+			ushort iSellID = GData.mL2DHelperInStoreList[i];
 			TL2DSellData l2DSellData = GFunction.GetL2DSellData(iSellID);
 			// Sell ids that resolve to sellId 0 are skipped, so the display list can be shorter
 			// than the store list.
 			if (l2DSellData.sellId != 0)
 			{
-				UI_Store.sz item = default(UI_Store.sz);
+				UI_Store.SortingInfo item = default(UI_Store.SortingInfo);
 				// saveIdx is 1-based. A saveIdx of 3 reads bit 2 of the preserved flag, and a set
 				// bit marks the helper as owned.
-				if (GFunction.GetBit0_n((int)GData.mL2DHelperPreservedFlag, (int)(l2DSellData.saveIdx - 1)) == 1)
+				if (GFunction.GetBit0_n(GData.mL2DHelperPreservedFlag, (int)(l2DSellData.saveIdx - 1)) == 1)
 				{
 					item.isBought = true;
 				}
@@ -179,7 +185,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 		{
 			UI_Store.ta taInfo2 = this.mHelperIconObjectList[i];
 			GameObjectUtil.SetGobjActive(taInfo2.iconObj, true);
-			UI_Store.sz szInfo = this.mHelperDisplayData[i];
+			UI_Store.SortingInfo szInfo = this.mHelperDisplayData[i];
 			if (szInfo.isBought)
 			{
 				taInfo2.SetMaskState(true, GFunction.GetCommStr(60128));

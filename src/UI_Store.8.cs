@@ -13,7 +13,7 @@ public partial class UI_Store : UISingleton<UI_Store>
         // and hides every sub panel; otherwise the whole store page is closed.
         if (mEntryType == default(EEntryType) || mIsInStore)
         {
-            SetPage(tb.Home);
+            SetPage(EStorePage.Home);
             OnBuyHelperClose();
             RecycleExchange();
             RecycleItem();
@@ -49,12 +49,12 @@ public partial class UI_Store : UISingleton<UI_Store>
 
     private void B_BuyCoin()
     {
-        AskItem(tb.Coin);
+        AskItem(EStorePage.Coin);
     }
 
     private void B_BuyItem()
     {
-        AskItem(tb.Item);
+        AskItem(EStorePage.Item);
     }
 
     private void B_BuyStoreItem(GameObject gObj)
@@ -70,7 +70,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
     private void B_BuyStoreItemQuantity(GameObject gObj)
     {
-        ConfirmBuyStoreItemQuantity(mItemQuantity.gzw());
+        ConfirmBuyStoreItemQuantity(mItemQuantity.commDataID);
     }
 
     private void B_ExchangeDetail(GameObject gObj)
@@ -103,13 +103,13 @@ public partial class UI_Store : UISingleton<UI_Store>
             return;
         }
 
-        TExchangeData exchangeData = mExchangeInfo.gzs();
+        TExchangeData exchangeData = mExchangeInfo.exchangeData;
         if (!CanExchange(exchangeData.ExchangeID))
         {
             return;
         }
 
-        mItemQuantity.SetItemQuantity(mExchangeInfo.gzs());
+        mItemQuantity.SetItemQuantity(mExchangeInfo.exchangeData);
     }
 
     private void B_AddQuantity(GameObject gObj)
@@ -131,7 +131,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     {
         // The owned amount is checked against the chosen quantity here, because it may have
         // changed since the quantity panel opened with a check for just one.
-        if (!IsPossessEnough(mItemQuantity.gzv()))
+        if (!IsPossessEnough(mItemQuantity.count))
         {
             MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(10035, null, new int[0]);
             return;
@@ -144,9 +144,9 @@ public partial class UI_Store : UISingleton<UI_Store>
         // Field order is ushort id, byte quantity, then item data; the receiving side reads them
         // in this order.
         PacketData packet = new PacketData();
-        packet.Push<ushort>(mItemQuantity.gzw(), false);
-        packet.Push<byte>(mItemQuantity.gzv(), false);
-        packet.Push<TCommItemData>(mItemQuantity.gzx(), false);
+        packet.Push<ushort>(mItemQuantity.commDataID, false);
+        packet.Push<byte>(mItemQuantity.count, false);
+        packet.Push<TCommItemData>(mItemQuantity.commItemData, false);
         packet.SendMsg(14, 18, false);
 
         // Waits on the same 14/18 pair that was just sent; AskExchange runs only after the
@@ -174,7 +174,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
     private void B_BuySpace()
     {
-        SetPage(tb.Expand);
+        SetPage(EStorePage.Expand);
         OpenExpandList(true);
     }
 
@@ -241,12 +241,12 @@ public partial class UI_Store : UISingleton<UI_Store>
     private void B_Page0()
     {
         // Re-selecting the current page does nothing, which avoids reloading it.
-        if (mPageMark == td.Coin)
+        if (mPageMark == EExchange.Coin)
         {
             return;
         }
 
-        mPageMark = td.Coin;
+        mPageMark = EExchange.Coin;
         // The page button is highlighted only when the reload succeeds.
         if (ResetItem(false))
         {
@@ -256,12 +256,12 @@ public partial class UI_Store : UISingleton<UI_Store>
 
     private void B_Page1()
     {
-        if (mPageMark == td.Crystal)
+        if (mPageMark == EExchange.Crystal)
         {
             return;
         }
 
-        mPageMark = td.Crystal;
+        mPageMark = EExchange.Crystal;
         if (ResetItem(false))
         {
             ActivePageBtn(mPageMark);
@@ -270,12 +270,12 @@ public partial class UI_Store : UISingleton<UI_Store>
 
     private void B_BuyWeapon()
     {
-        AskItem(tb.Weapon);
+        AskItem(EStorePage.Weapon);
     }
 
     private void B_BuyArmor()
     {
-        AskItem(tb.Armor);
+        AskItem(EStorePage.Armor);
     }
 
     private void B_Sort()
@@ -318,20 +318,35 @@ public partial class UI_Store : UISingleton<UI_Store>
         MonoSingleton<UI_MainBottom>.Inst.openLvBPage(EPage.LvPresent, gzf, gzg, string.Empty);
     }
 
+    private static void gzf()
+    {
+        MonoSingleton<UI_LvPresent>.Inst.OpenLvPresent(GData.mIsBuyLvPresent, GData.mNowLvPresent);
+    }
+
+    private static void gzg()
+    {
+        UISingleton<UI_LvPresent>.CloseAndDestroy();
+    }
+
     private void OnClickBuyHelperEvent(GameObject obj)
     {
         MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(60125, gzh, null, true, new int[0]);
+    }
+
+    private void gzh(params int[] praAy)
+    {
+        OnConfirmBuyHelper();
     }
 
     private void OnConfirmBuyHelper()
     {
         // The price is read from the helper being shown at this moment, so this must be called
         // after the index is set.
-        sz helperData = mHelperDisplayData[mCurrentHelperDisplayIndex];
+        SortingInfo helperData = mHelperDisplayData[mCurrentHelperDisplayIndex];
         uint price = helperData.sellDataCache.param3;
         // When crystals are short, the purchase stops here and the insufficient-crystal flow is
         // left to IsCrystalEnough.
-        if (!GFunction.IsCrystalEnough(price, gzi, gzj, EProductType.All, string.Empty))
+        if (!GFunction.IsCrystalEnough(price, null, null, EProductType.All, string.Empty))
         {
             return;
         }

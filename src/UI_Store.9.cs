@@ -25,6 +25,23 @@ public partial class UI_Store : UISingleton<UI_Store>
         public UILabel TimeLabel; //剩餘時間
         public GameObject CardObj;
         public GameObject StoreObj;
+
+        public StoreUnit(GameObject storeObj)
+        {
+            StoreObj = storeObj;
+            NameLabel = ComponentUtil.GetChildComponentByName<UILabel>(StoreObj, "Name");
+            NumLabel = ComponentUtil.GetChildComponentByName<UILabel>(StoreObj, "Num");
+            PriceLabel = ComponentUtil.GetChildComponentByName<UILabel>(StoreObj, "Price");
+            DiscountLabel = ComponentUtil.GetChildComponentByName<UILabel>(StoreObj, "Discount");
+            InfoLabel = ComponentUtil.GetChildComponentByName<UILabel>(StoreObj, "Info");
+            TimeLabel = ComponentUtil.GetChildComponentByName<UILabel>(StoreObj, "Time");
+            HintSprite = ComponentUtil.GetChildComponentByName<UISprite>(StoreObj, "Hint");
+            CurrencySprite = ComponentUtil.GetChildComponentByName<UISprite>(StoreObj, "Currency");
+            BuyBtn = StoreObj.GetComponent<BoxCollider>();
+            DeleteObj = GameObjectUtil.FindChildGameObjectByName(StoreObj, "Delete");
+            MaskObj = GameObjectUtil.FindChildGameObjectByName(StoreObj, "Mask");
+            CardObj = GameObjectUtil.FindChildGameObjectByName(StoreObj, "Card");
+        }
     }
     #region Func - UI外部呼叫 - BottomControl用-OpenShop
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -39,10 +56,10 @@ public partial class UI_Store : UISingleton<UI_Store>
         {
             // Menu and Search have no page of their own and land on the Exchange page.
             case EEntryType.Menu:
-            case EEntryType.Search: mStorePage = StorePageEnum.Exchange; break;
+            case EEntryType.Search: mStorePage = EStorePage.Exchange; break;
             // Any other entry type maps straight onto the page enum through its byte value, so the
             // two enums must keep matching values for those entries.
-            default: mStorePage = (StorePageEnum)(byte)mEntryType; break;
+            default: mStorePage = (EStorePage)(byte)mEntryType; break;
         }
         mIsHideTitleEff = true;
         // If the store is already open and visible only the product data is refreshed; otherwise
@@ -62,13 +79,13 @@ public partial class UI_Store : UISingleton<UI_Store>
     public void OnResult()
     {
         // The exchange panel is only open on the Exchange page, so it only needs closing there.
-        if(mStorePage == StorePageEnum.Exchange)
+        if(mStorePage == EStorePage.Exchange)
         {
             mExchangeInfo.Show(false);
         }
         mItemQuantity.Show(false);
         List<TCommItemData> desc = new List<TCommItemData>();
-        desc.Add(mItemQuantity.GetCommItemData());
+        desc.Add(mItemQuantity.commItemData);
         MonoSingleton<UI_Meet>.Inst.Meet(EMeetType.Store, null, desc);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -90,15 +107,15 @@ public partial class UI_Store : UISingleton<UI_Store>
     {
         switch(mStorePage)
         {
-            case StorePageEnum.Home: return GFunction.GetCommStr(30001);
-            case StorePageEnum.Item: return GFunction.GetCommStr(15020);
-            case StorePageEnum.Weapon: return GFunction.GetCommStr(20021);
-            case StorePageEnum.Armor: return GFunction.GetCommStr(20022);
-            case StorePageEnum.Coin: return GFunction.GetCommStr(1);
-            case StorePageEnum.Expand: return GFunction.GetCommStr(15021);
-            case StorePageEnum.Exchange: return GFunction.GetCommStr(30004);
-            case StorePageEnum.Crystal: return GFunction.GetCommStr(2);
-            case StorePageEnum.Helper: return GFunction.GetCommStr(60123);
+            case EStorePage.Home: return GFunction.GetCommStr(30001);
+            case EStorePage.Item: return GFunction.GetCommStr(15020);
+            case EStorePage.Weapon: return GFunction.GetCommStr(20021);
+            case EStorePage.Armor: return GFunction.GetCommStr(20022);
+            case EStorePage.Coin: return GFunction.GetCommStr(1);
+            case EStorePage.Expand: return GFunction.GetCommStr(15021);
+            case EStorePage.Exchange: return GFunction.GetCommStr(30004);
+            case EStorePage.Crystal: return GFunction.GetCommStr(2);
+            case EStorePage.Helper: return GFunction.GetCommStr(60123);
             default: return string.Empty;
         }
     }
@@ -119,7 +136,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     {
         // The page is switched to Crystal before the request is sent, so the reply refreshes the
         // Crystal page.
-        mStorePage = StorePageEnum.Crystal;
+        mStorePage = EStorePage.Crystal;
         PacketData lvPresentPacket = new PacketData();
         lvPresentPacket.SendMsg((byte)14, (byte)20, false);
         GData.mSODSocket.StartWaitServer((byte)14, (byte)20, lvPresentPacket, null);

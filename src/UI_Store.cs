@@ -50,7 +50,7 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private int mStringNowStartIndex;
     private int mStringNowShowIndex;
     private string mStringToShow;
-    private PageMark mPageMark;
+    private EExchange mPageMark;
     private GameObject mItemParent;
     private GameObject mItemListParent;
     private GameObject mItemTemplate;
@@ -59,7 +59,7 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private UISprite[] mPageSprite;
     private UIPanel mItemPanel;
     private UIScrollView mItemScrollView;
-    private List<StoreItemInfo> mStoreItemList;
+    private List<StoreUnit> mStoreItemList;
     private Queue<GameObject> mItemObjQueue;
     private GameObject mCrystalParent;
     private GameObject mCrystalListParent;
@@ -69,7 +69,7 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private ushort[] mCrystalBonus;
     private UIPanel mCrystalPanel;
     private UIScrollView mCrystalScrollView;
-    private List<CrystalItemInfo> mCrystalItemList;
+    private List<sy> mCrystalItemList;
     private Queue<GameObject> mCrystalObjQueue;
     private int mCurGroupIdx;
     private GameObject mExchangeParent;
@@ -80,21 +80,21 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private UILabel mExchangeGroupLabel;
     private UIPanel mExchangePanel;
     private UIScrollView mExchangeScrollView;
-    private ExchangeInfo mExchangeInfo;
-    private QuantitySelector mItemQuantity;
+    private sw mExchangeInfo;
+    private sx mItemQuantity;
     private List<byte> mGroupIDList;
-    private List<ExchangeItemInfo> mExchangeItemList;
+    private List<sv> mExchangeItemList;
     private Queue<GameObject> mExchangeObjQueue;
     private BoxCollider mRotaryBtn;
     private GameObject mHelperParent;
     private bool mIsLoadingHelper;
     private bool mIsHelperL2DneedReload;
     private L2DModel mHelperL2DModel;
-    private List<HelperDisplayInfo> mHelperDisplayData;
+    private List<SortingInfo> mHelperDisplayData;
     private GameObject mHelperLeftBtn;
     private GameObject mHelperRightBtn;
     private int mCurrentHelperDisplayIndex;
-    private List<HelperIconInfo> mHelperIconObjectList;
+    private List<ta> mHelperIconObjectList;
     private UIScrollView mHelperIconScrollView;
     private BoxCollider mBuyHelperBtn;
     private GameObject mBuyPriceRoot;
@@ -114,9 +114,9 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private float mProductScrollValue;
     private string mCurTitleStr;
     private EEntryType mEntryType;
-    private StorePageType mStorePage;
+    private EStorePage mStorePage;
     private UILabel mSortLabel;
-    private Dictionary<StorePageType, TSortFilterDataSave> mSortDataDic;
+    private Dictionary<EStorePage, TSortFilterDataSave> mSortDataDic;
 
     private static Action mCallBack;
 
@@ -153,27 +153,27 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private void RefreshProductSave() {
         // Reloads only the page currently shown, so bought counts and limits reflect the fresh
         // product save. Pages not listed here are left unchanged.
-        StorePageType sorTb = mStorePage;
+        EStorePage sorTb = mStorePage;
         switch (sorTb) {
-            case StorePageType.Home:
+            case EStorePage.Home:
                 AskItem();
                 break;
-            case StorePageType.Coin:
-            case StorePageType.Item:
-            case StorePageType.Weapon:
-            case StorePageType.Armor:
+            case EStorePage.Coin:
+            case EStorePage.Item:
+            case EStorePage.Weapon:
+            case EStorePage.Armor:
                 AskItem(mStorePage);
                 break;
-            case StorePageType.Expand:
+            case EStorePage.Expand:
                 B_BuySpace();
                 break;
-            case StorePageType.Helper:
+            case EStorePage.Helper:
                 AskHelper();
                 break;
-            case StorePageType.Exchange:
+            case EStorePage.Exchange:
                 AskExchange();
                 break;
-            case StorePageType.Crystal:
+            case EStorePage.Crystal:
                 AskBonus();
                 break;
         }
@@ -344,7 +344,7 @@ public partial class UI_Store : UISingleton<UI_Store> {
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void ConfirmBuyStoreItemQuantity(ushort productID) {
         TStoreData storeData = GFunction.GetStoreData(productID);
-        int tmpQuantity = mItemQuantity.GetQuantity();
+        int tmpQuantity = mItemQuantity.count;
         mIsOverLimit = IsOverLimit(storeData, tmpQuantity);
         string msg = GetConfirmMessage(storeData, tmpQuantity);
         int[] tmpAy = new int[] { storeData.ProductID, tmpQuantity };

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public partial class UI_Store : UISingleton<UI_Store>
-{private partial class su
+{private partial class StoreUnit
 {
 #region publicFunc 公有方法
 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

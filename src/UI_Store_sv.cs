@@ -26,6 +26,23 @@ public GameObject TargetObj;
 public GameObject ExchangeObj;
 #endregion
 
+public sv(GameObject exchangeObj)
+{
+    ExchangeObj=exchangeObj;
+    NameLabel=ComponentUtil.GetChildComponentByName<UILabel>(ExchangeObj,"Name");
+    NumLabel=ComponentUtil.GetChildComponentByName<UILabel>(ExchangeObj,"Num");
+    TimeLabel=ComponentUtil.GetChildComponentByName<UILabel>(ExchangeObj,"Time");
+    TargetObj=GameObjectUtil.FindChildGameObjectByName(ExchangeObj,"Target");
+    // One slot per entry of TExchangeData.RequireItemAy; the label is the number that SetReward fills.
+    NeedObj=new GameObject[6];
+    RequireLabel=new UILabel[NeedObj.Length];
+    for (int idx = 0; idx < NeedObj.Length; idx++)
+    {
+        NeedObj[idx]=GameObjectUtil.FindChildGameObjectByName(ExchangeObj,"Need"+idx);
+        RequireLabel[idx]=ComponentUtil.GetChildComponentByName<UILabel>(NeedObj[idx],X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8290));
+    }
+}
+
 #region publicFunc 公有方法
 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 public void SetExchange(TExchangeData exchangeData,long nowTicks,int posIdx)

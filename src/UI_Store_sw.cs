@@ -29,6 +29,22 @@ public TExchangeData exchangeData
 }
 #endregion
 
+public sw(GameObject exchangeInfoObj)
+{
+    ExchangeInfoObj=exchangeInfoObj;
+    NameLabel=ComponentUtil.GetChildComponentByName<UILabel>(ExchangeInfoObj,"Name");
+    EqInfoLabel=ComponentUtil.GetChildComponentByName<UILabel>(ExchangeInfoObj,"EqInfo");
+    NumLabel=ComponentUtil.GetChildComponentByName<UILabel>(ExchangeInfoObj,"Num");
+    TargetObj=GameObjectUtil.FindChildGameObjectByName(ExchangeInfoObj,"Target");
+    NeedObj=new GameObject[6];
+    PossessLabel=new UILabel[NeedObj.Length];
+    for (int idx = 0; idx < NeedObj.Length; idx++)
+    {
+        NeedObj[idx]=GameObjectUtil.FindChildGameObjectByName(ExchangeInfoObj,"Need"+idx);
+        PossessLabel[idx]=ComponentUtil.GetChildComponentByName<UILabel>(NeedObj[idx],"Possess");
+    }
+}
+
 #region publicFunc 公有方法
 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 public void SetExchangeInfo(TExchangeData exchangeData)

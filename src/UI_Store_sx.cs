@@ -53,6 +53,19 @@ public TCommItemData commItemData
 }
 #endregion
 
+public sx(GameObject itemQuantityObj)
+{
+    ItemQuantityObj=itemQuantityObj;
+    NameLabel=ComponentUtil.GetChildComponentByName<UILabel>(ItemQuantityObj,"Name");
+    CountLabel=ComponentUtil.GetChildComponentByName<UILabel>(ItemQuantityObj,"Count");
+    PriceLabel=ComponentUtil.GetChildComponentByName<UILabel>(ItemQuantityObj,"Price");
+    CurrencySprite=ComponentUtil.GetChildComponentByName<UISprite>(ItemQuantityObj,"Currency");
+    TargetObj=GameObjectUtil.FindChildGameObjectByName(ItemQuantityObj,"Target");
+    PriceObj=GameObjectUtil.FindChildGameObjectByName(ItemQuantityObj,"PriceRoot");
+    AddButtonObj=GameObjectUtil.FindChildGameObjectByName(ItemQuantityObj,"AddBtn");
+    ReduceButtonObj=GameObjectUtil.FindChildGameObjectByName(ItemQuantityObj,"ReduceBtn");
+}
+
 #region publicFunc 公有方法
 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 public void SetItemQuantity(TExchangeData exchangeData)

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BrireFen.DOTweenPro;
-using BrireFen;
 using System;
-using GarbageFree;
 using DG.Tweening;
 
 public class UI_SystemAnnouncement : UISingleton<UI_SystemAnnouncement>

@@ -9,7 +9,8 @@ public class UI_TeamFightResult : UISingleton<UI_TeamFightResult>
 	private UIInput mPasswordLabel;
 
 	private GameObject mResultObj;
-	private GameObject[] mResultObjAry;
+	private GameObject[] mResultObjAry = new GameObject[10];	// rooms shown per search
+
 
 	private int mResultSelect;
 	private int mPassword;
@@ -337,6 +338,9 @@ public class UI_TeamFightResult : UISingleton<UI_TeamFightResult>
 		}
 
 		UI_Friend.ChkPartnerListTime();
+		// The room's stage, for the waiting room and the stage missions.
+		GData.mConnectStageID = mResultData[mResultSelect].battleID;
+
 		MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Friend, () =>
 		    {
 			    UI_Friend.SetConnectBattleData(false, mResultData[mResultSelect].roomID,

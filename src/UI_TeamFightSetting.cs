@@ -360,7 +360,11 @@ public class UI_TeamFightSetting: UISingleton<UI_TeamFightSetting> {
 
         UI_Friend.ChkPartnerListTime();
 
+        // The room's stage, for the waiting room and the stage missions.
+        GData.mConnectStageID = mStageID;
+
         MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.TEAM_HALL, ()=> 
+
             {
                 UI_Friend.SetConnectBattleData(true, 0, mStageID, (byte)mLvLimit, mMessage, pwstr);
                 MonoSingleton<UI_Friend>.Inst.OpenFriendConnectBattle();
@@ -401,5 +405,13 @@ public class UI_TeamFightSetting: UISingleton<UI_TeamFightSetting> {
                 UpdateMsgNum();
             }, ""
             );
+    }
+}
+
+/// <summary> Shared text pieces of the team fight screens. </summary>
+public static class GCommon {
+    public static class msgStr {
+        // Appended to a capped count, e.g. "50+".
+        public const string Symbol_Plus = "+";
     }
 }

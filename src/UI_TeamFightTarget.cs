@@ -83,7 +83,8 @@ public class UI_TeamFightTarget : UISingleton<UI_TeamFightTarget>
 		{
 			// Each win kind has its own format string at 41000 plus its value, filled with
 			// winKindProp1.
-			mWinKindLabel.text = string.Format(GFunction.GetCommStr((uint)(41000 + connectBattle.winKind)), connectBattle.winKindProp1);
+			mWinKindLabel.text = string.Format(GFunction.GetCommStr((int)(41000 + connectBattle.winKind))
+, connectBattle.winKindProp1);
 		}
 		if (mCostAPLabel != null)
 		{

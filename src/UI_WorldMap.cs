@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using DataTable;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class UI_WorldMap : UISingleton<UI_WorldMap>
@@ -675,4 +674,18 @@ public class UI_WorldMap : UISingleton<UI_WorldMap>
             return result;
         }
     }
+}
+
+/// <summary> Main kind of the world map's defence requests (SODProtocol.NetMsg_019_*). </summary>
+public enum EOdinSystem : byte
+{
+    CGPROTO_UI = 19
+}
+
+/// <summary> Sub kinds of the world map's defence requests: the detail opens the defence page (NetMsg_019_004). </summary>
+public enum UI_CGPROTO : byte
+{
+    REQ_DEFENCE_DETAIL_INFO = 4,
+    GET_DEFENCE_ICON = 6,
+    GET_DEFENCE_VISIBLE = 7
 }

@@ -113,8 +113,8 @@ public partial class UI_Store : UISingleton<UI_Store>
         mExchangeGroupLabel = GameObjectUtil.FindChildGameObjectByName(mExchangeParent, "LabGroup").GetComponent<UILabel>();
 
         // Built before Show(false) so the quantity popup exists but starts hidden.
-        mItemQuantity = new sItemPurchase(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "UI_ItemPurchase"));
-        mExchangeInfo = new sExchangeInformation(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExchangeInformation"));
+        mItemQuantity = new sx(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "UI_ItemPurchase"));
+        mExchangeInfo = new sw(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExchangeInformation"));
         mItemQuantity.Show(false);
 
         mExchangeParent.SetActive(false);
@@ -149,12 +149,12 @@ public partial class UI_Store : UISingleton<UI_Store>
             // Only the single "HelperIconMask" child is registered, so mHelperIconObjectList
             // always starts with exactly one entry here.
             GameObject item = GameObjectUtil.FindChildGameObjectByName(mHelperIconScrollView.gameObject, "HelperIconMask");
-            mHelperIconObjectList = new List<sHelperIconObject>();
+            mHelperIconObjectList = new List<ta>();
             {
                 // Set directly on UIEventListener rather than through AddClickEvent, so the
                 // handler is given the clicked object.
                 UIEventListener.Get(item).onClick = OnClickHelperIcon;
-                sHelperIconObject helperIconObj = default(sHelperIconObject);
+                ta helperIconObj = default(ta);
                 helperIconObj.iconObj = item;
                 mHelperIconObjectList.Add(helperIconObj);
             }
@@ -184,11 +184,11 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         // Each sort category gets its default data once at load; the Exchange entry is filled
         // after SetGroupIDList has run.
-        SetSortData(eSortType.Coin);
-        SetSortData(eSortType.Item);
-        SetSortData(eSortType.Armor);
-        SetSortData(eSortType.Weapon);
-        SetSortData(eSortType.Exchange);
+        SetSortData(EStorePage.Coin);
+        SetSortData(EStorePage.Item);
+        SetSortData(EStorePage.Armor);
+        SetSortData(EStorePage.Weapon);
+        SetSortData(EStorePage.Exchange);
         // Started only after the sort data and product arrays are set up, so the talk coroutine
         // can rely on them.
         CoroutineManager.StartCoroutineEx(SetUpTalk(), false);

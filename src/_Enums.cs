@@ -10,7 +10,8 @@ public enum E_BagKind
 	CharacterBag,
 	EquipmentBag_Atk,
 	EquipmentBag_Def,
-	OtherItemBag
+	OtherItemBag,
+	Character = CharacterBag
 }
 
 public enum ETerrain
@@ -245,7 +246,10 @@ public enum ECounterChkType
 public enum EDataLoadType
 {
 	Resource,
-	Asset
+	Asset,
+	StreamingAssets,
+	Online,
+	Assets_wwwLoad = Resource
 }
 
 public enum EDefencePage
@@ -265,7 +269,8 @@ public enum EDownLoadStep
 	DownloadOver,
 	ResMagDLOver,
 	EnterGame,
-	SvrListOk
+	SvrListOk,
+	None = SomeError
 }
 
 public enum EEffType
@@ -352,7 +357,10 @@ public enum EBattle
 	Robbery,
 	Connect,
 	ConnectOut,
-	Defence
+	Defence,
+	Off,
+	Quest = Normal,
+	Story = Normal
 }
 
 public enum EBattleState
@@ -504,7 +512,9 @@ public enum ESkillAnimation
 	Ability_3,
 	Ability_4,
 	Ability_5,
-	Skill_1 = 51
+	Skill_1 = 51,
+	Damage = Hit,
+	Normal0 = Attack_1
 }
 
 public enum ESortPage
@@ -542,6 +552,7 @@ public enum ESortPage
 	/// The trailing comma is valid C# and adds no member.
 	/// </summary>
 	Character_Collect,
+	CharacterSort = Bag_Character_Nomal
 }
 
 public enum EStageBasicEvtType
@@ -599,7 +610,8 @@ public enum EStageEvtKind
 	Chance,
 	SelChance,
 	Transmission,
-	Preview
+	Preview,
+	None
 }
 
 public enum EStageKind
@@ -686,7 +698,12 @@ public enum EProductType
 	MaxChar,
 	MaxWeapon,
 	MaxEquip,
-	MaxFriend
+	MaxFriend,
+	Null,
+	CharExpand_Max = MaxChar,
+	WeaponExpand_Max = MaxWeapon,
+	EquipExpand_Max = MaxEquip,
+	FriendExpand_Max = MaxFriend
 }
 
 public enum EPage
@@ -762,7 +779,105 @@ public enum EPage
 	MISSION,
 	ROLLET,
 	ROLLETREWARD,
-	SET_HELPER
+	SET_HELPER,
+	ACTIVITY,
+	AUTO,
+	BAG,
+	Bag,
+	Bag2,
+	CHARACTER_BAG,
+	CONQUERWAR,
+	Ch36_3,
+	ConnectBattleResult,
+	DefenceMission,
+	Enchant_Weapon,
+	EquipBag,
+	ExploreBattle,
+	ExploreSetting,
+	FIGHT,
+	GAME,
+	GUILD_BATTLE,
+	GUILD_COPY,
+	LV_MAIN_QUEST,
+	LV_STAGE,
+	LeftSetting,
+	LvASubPageEntry,
+	MONEYEVENT,
+	Map,
+	PAGE_HOMETOWN,
+	PARTNER_SELECT,
+	PVP_CLASS,
+	PlayTeach,
+	PvpClass,
+	PvpClassReward,
+	RAIDCALL,
+	RANKLIST,
+	ROOM_SEARCH,
+	SELECT,
+	STAGE_SELECT,
+	TEAMFIGHT_SEARCH,
+	TEAMFIGHT_SETTING,
+	TEAM_FIGHT_MAIN,
+	TEAM_HALL,
+	TEAM_SETTING,
+	UI_CommonRewardList,
+	UI_EliteLv,
+	UI_Morale,
+	WCS_BackPackPage,
+	WORLD_MAP,
+	WORLD_MAP_SUB,
+	WeaponBag,
+	ePage_CharacterMorale,
+	ePage_EqDecompose,
+	ePage_ExploreRecord,
+	ePage_ExploreTeam,
+	ePage_Laboratory,
+	ePage_LoungeDorm,
+	modeBag,
+	modeEquipSel,
+	좌화면_교환,
+	// Other names the screens use for the pages above.
+	CHAR_INFO = CHARACTER_INFO,
+	CLASSWORLD_REPOR = PVP_REPORT,
+	CLASSWORLD_REWARDMENU = PVP_CLASS_REWARD_MENU,
+	CharInfo = CHARACTER_INFO,
+	CharPage = CHARACTER_INFO,
+	CharacterInfomation = CHARACTER_INFO,
+	Character_Info = CHARACTER_INFO,
+	Friend = FRIEND,
+	Frontier = FRONTIER_INFO,
+	GASHAPON = HIRE,
+	Gacha = HIRE,
+	Gashapon = HIRE,
+	Guild = GUILD,
+	Home = HOME,
+	Lv = HOME,
+	LvASubPageMail = MAIL,
+	Mail = MAIL,
+	LvPresent = LV_PRESENT,
+	Mission = MISSION,
+	PVPREPORT = PVP_REPORT,
+	PvpRankBoard = PVP_CLASS_RANK_BOARD,
+	ROTARY_REWARD_LIST = ROLLETREWARD,
+	STORE = SHOP,
+	Stage = HOME,
+	UI_DefenceGuildRank = DEFENCE_RANK_GUILD,
+	UI_DefencePersonRank = DEFENCE_RANK_PLAYER,
+	UI_FriendMain = FRIEND,
+	UI_GuildList = GUILD,
+	UI_Mission = MISSION,
+	eInvite = INVITE,
+	ePage_BattleSetting = BATTLE_SETTING,
+	ePage_CharacterStarUp = CHARACTER_STARUP,
+	ePage_CharacterStrengthen = CHARACTER_STRENGTHEN,
+	ePage_EqEnhance = EQUIP_ENHANCE,
+	ePage_EqForging = EQUIP_FORGING,
+	ePage_EqMachining = EQUIP_MACHINING,
+	friend_select = FRIEND_SELECT_MAIL_WRITE,
+	mail_write = MAIL_WRITE,
+	modeEquipMachining = EQUIP_MACHINING,
+	좌화면_설정 = SETTING,
+	좌화면_플레이어 = PLAYER_INFO
 }
 
 public enum EClassPage
@@ -909,7 +1024,8 @@ public enum EMissionCond
 	AccuRankWarNoDie,
 	AccuDefWarNum,
 	AccuFrontierNum,
-	AccuBossWarNum
+	AccuBossWarNum,
+	UPDATE_FRIEND_KIZUNA = CharLoveRank
 }
 
 public enum EMsgKind
@@ -941,4 +1057,46 @@ public enum ENewCamEffect
 	SimpleBlackIn,
 	SquareOut,
 	SquareIn
+}
+
+/// <summary>
+/// Guild facility ids, in the order of the guild data blocks and TGuildData's levels.
+/// </summary>
+public enum GuildFacilityId : byte
+{
+	GuildBase = 1,
+	WeaponFactory,
+	AmorFactory,
+	MedicTruck
+}
+
+/// <summary>
+/// Main protocol of the card and infirmary requests (5/x).
+/// </summary>
+public enum eProtCode : byte
+{
+	enUserCmd_Req = 5
+}
+
+/// <summary>
+/// The infirmary state request, answered by 5/37.
+/// </summary>
+public enum cGamePlayCode : byte
+{
+	Stub_ChkInfirmaryState = 37
+}
+
+public enum EStageMapKind : byte
+{
+	STAGE_MAP_TOWER = 255
+}
+
+public enum EActStringKind
+{
+	Raid_Title = 400
+}
+
+public enum EOstoryString
+{
+	StoryMap1001 = 1001
 }

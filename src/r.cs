@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using System;
-using Evvotor;
 
 public struct TChallenge
 {

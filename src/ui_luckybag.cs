@@ -570,3 +570,20 @@ public class UI_LuckyBag : UISingleton<UI_LuckyBag>
 		}
 	}
 }
+
+/// <summary>
+/// First-time teaching ids this screen reports to UI_NoviceTeaching; the current teaching data has
+/// no step under them, so the check passes nothing on.
+/// </summary>
+public static class TeachProcess
+{
+	public static class TypeID
+	{
+		public const int Process_Reward = 0;
+	}
+
+	public static class ActionID
+	{
+		public const int Action_Reward_ShowLuckyBar = 0;
+	}
+}

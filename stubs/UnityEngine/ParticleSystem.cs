@@ -66,5 +66,19 @@ namespace UnityEngine
 			mParticles = new Particle[Math.Min(size, particles.Length)];
 			Array.Copy(particles, mParticles, mParticles.Length);
 		}
+
+		// Emitted particles start at the system's origin, up to maxParticles in all.
+		public void Emit(int count)
+		{
+			int size = Math.Min(mParticles.Length + Math.Max(count, 0), maxParticles);
+			Particle[] particles = new Particle[Math.Max(size, mParticles.Length)];
+			Array.Copy(mParticles, particles, mParticles.Length);
+			mParticles = particles;
+		}
+
+		public void Clear()
+		{
+			mParticles = new Particle[0];
+		}
 	}
 }

@@ -36,7 +36,7 @@ namespace WelbeTec.DesignPattern {
             }
         }
         // 이 옵저버블 객체를 관찰할 옵저버들의 리스트
-        private List<IObserver<T>> mObservers;
+        private List<IObserver<T>> mObservers = new List<IObserver<T>>();
 
         /// <summary>
         /// 이 객체를 관찰할 옵저버 추가 (관찰중이면 추가하지 않는다)

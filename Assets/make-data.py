@@ -1,0 +1,253 @@
+#!/usr/bin/env python3
+# Writes the data the client ships (Assets/StreamingAssets) and the data server stand-in's files
+# (stubs/GameServer/data_tw) from the literals below. Run from anywhere: python3 Assets/make-data.py
+#
+# Layout (start-and-network.md, section 11):
+# - a bundle is one asset per bundle, named in the resource map as {name: {AstbdlName, FolderPath}};
+#   shipped, it is the directory FolderPath/AstbdlName.pkg holding the asset as a file
+#   (<name>.bytes a TextAsset, <name>.prefab a blank placeholder object, <name>.png a blank texture);
+# - the client reads a file from persistentDataPath when it is there, else from StreamingAssets, and
+#   once the tables are loaded (GData.mIsLoaded) only from persistentDataPath: so every bundle the
+#   game opens after the table load is on the data server's file lists and is downloaded at login;
+# - the data server keeps those bundles as the client downloads them: a zip of the entries,
+#   zlib-compressed (RMSDownLoad inflates every downloaded .pkg and checks the MD5 of the result).
+import hashlib, io, json, os, shutil, struct, zipfile, zlib
+
+ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
+SHIP = os.path.join(ROOT, 'Assets', 'StreamingAssets')
+SERVER = os.path.join(ROOT, 'stubs', 'GameServer', 'data_tw')
+
+# ---- fields, little-endian as PacketData reads them --------------------------------------------
+def u8(v): return struct.pack('<B', v)
+def u16(v): return struct.pack('<H', v)
+def i32(v): return struct.pack('<i', v)
+def u32(v): return struct.pack('<I', v)
+def str8(s):  # a string read with isUTF8 = true: u16 byte count + UTF-8
+	b = s.encode('utf-8')
+	return u16(len(b)) + b
+
+def texts(rows, key=i32):  # one LoadStructData section of (id, text) records
+	return i32(len(rows)) + b''.join(key(k) + str8(v) for k, v in sorted(rows.items()))
+
+EMPTY = b''     # a table read "while data remains": nothing to read
+NONE = i32(0)   # a section with a zero record count
+
+# ---- text tables --------------------------------------------------------------------------------
+COMMON_STR = {  # CommonStr: GFunction.GetCommStr(id), every message box
+	100: 'Message from the server: {0}',
+	101: 'The server is being updated.',
+	109: 'A new version of the game is available. Please update it.',
+	151: 'Please sign in with your linked account again.',
+	300: 'Connection error ({0}).',
+	301: 'The connection could not be started.',
+	302: 'Could not connect to the game server.',
+	303: 'Could not send data to the game server.',
+	304: 'The game server did not answer in time.',
+	305: 'Could not get the file list.',
+	306: 'Could not download the game data.',
+	307: 'Could not load the game data.',
+	308: 'Could not get the resource list.',
+	309: 'The connection to the game server was lost.',
+	310: 'Could not save the downloaded data.',
+	311: 'Could not check the game version.',
+	312: 'Could not get the server list.',
+	313: 'No network connection. Please check your network.',
+	314: 'The co-op server did not answer in time.',
+	10037: 'New game data is available and will be downloaded.',
+	10040: 'Downloading game data',
+	10041: 'Loading game data',
+	10051: 'Reconnect',
+	10057: 'h',
+	10058: 's',
+	10059: 'Expired',
+	15067: 'Quit the game?',
+	15068: 'You have been away for a long time. Please restart the game.',
+	50019: 'Leave',
+	50089: 'd',
+	50091: 'min',
+	50200: 'The account could not be linked.',
+	60027: 'The name contains characters that cannot be used.',
+	60064: 'Welcome home. This is where your days begin.',
+	60065: 'Please enter a name.',
+	60066: 'This name cannot be used: ',
+	60073: '{0} min left',
+	60074: '{0} h left',
+	60075: '{0} d left',
+	60076: 'Less than a minute left',
+	70003: 'Account name and password must be 4 to 30 letters or digits.',
+	70004: 'The passwords do not match.',
+	70005: 'This account name is already taken.',
+	70007: 'Wrong password.',
+}
+UI_STR = {}  # UIStr: labels marked @id@ in screen prefabs; the placeholder prefabs have none
+
+TEXT_DATA = {  # TextData (TDemoTextData: i32 id, str text, u16 talk time): the AVG lines
+	1001: 'The city is quiet under a grey morning sky.',
+	1002: 'Word has come that the guild is looking for a new commander.',
+	1003: 'You answer the call and walk through the gate.',
+	1004: 'Before anything else, they will want my name.',
+}
+
+PLAYER_LV = [  # LvUp (TPlayerLvData): lv, exp to the next level, AP max, friend max, resource up, bp
+	(1, 30, 10, 10, 0, 10),
+	(2, 60, 11, 10, 0, 11),
+]
+
+# ---- every table the client loads (jobs.md 4.2-4.4), under the name its loader reads ----------
+TABLES = {
+	'UIStr': texts(UI_STR),
+	'CommonStr': texts(COMMON_STR),
+	'TextData': i32(len(TEXT_DATA)) + b''.join(i32(k) + str8(v) + u16(0) for k, v in sorted(TEXT_DATA.items())),
+	'server/data/charlv': u32(len(PLAYER_LV)) + b''.join(u16(a) + u32(b) + u16(c) + u16(d) + u8(e) + u16(f) for a, b, c, d, e, f in PLAYER_LV) + u32(0) + u32(0),
+	# struct and text tables (LoadStructData): one zero-count section per dictionary
+	**{name: NONE for name in [
+		'Defence_C', 'Reform', 'ActLoginReward_C', 'TeamFight_C', 'LoadingChar', 'TipStr', 'ItemStr',
+		'MailboxStr', 'GachaStr', 'SkillStr', 'StoreStr', 'EffectStr', 'CityNameStr', 'MemoryStr',
+		'NpcTeamStr', 'packageword', 'DirtyStr', 'ChanceEvtStr', 'StageNameStr', 'LuckyBagStr',
+		'StrengthenStr', 'RandomNameStr', 'Live2Dword', 'NpcTalkStr', 'LoginNewsStr', 'TeamFightStr',
+		'DefenceStr', 'EventStr', 'MissionStr', 'package_C', 'StageBonus_C', 'L2Dsell_C']},
+	'EquipmentStr': NONE + NONE,   # weapons, then armor
+	'ExchangeStr': NONE + NONE,    # items, then groups
+	# the named loaders: a zero count for each section, or nothing where they read while data remains
+	'server/data/ai': NONE,
+	'server/data/battle_fix': NONE,
+	'server/data/charani': EMPTY,
+	'Item_C': u32(0) * 6,
+	'EQUIP_TABLE': u32(0) * 2,
+	'Gacha_C': u32(0) * 3,
+	'Store_C': u32(0),
+	'Exchange_C': u32(0),
+	'EquipmentPrice': NONE + NONE,
+	'LoginReward': u32(0),
+	'LvPresent_C': u32(0),
+	'PayBag_C': u32(0),
+	'CharSkill': NONE + NONE,     # version, count
+	'WeaponSkeleton': u32(0),
+	'Assets/res/txt_astasset/config.pack.data.bytes': EMPTY,  # read by four loaders, each its own way
+	'2094555538GuildData.dat': EMPTY,
+	'2001238828MemoryData.dat': EMPTY,
+	'4101545086DefenceReward.dat': EMPTY,
+	'2094555958FrontierReward.dat': NONE,
+	'2094560368DailyBonus.dat': NONE,
+	# names the code hides behind the string accessor, under the id its stand-in returns
+	'101796': EMPTY,         # map points
+	'101868': NONE,          # story cities
+	'102218': u32(0),        # hometowns
+	'102238': EMPTY,         # hometown talks
+	'102266': NONE,          # Live2D action sets
+	'102294': u32(0),        # touch areas
+	'102630': NONE,          # lucky bags
+	'102654': NONE + NONE,   # maker
+	'102684': NONE + NONE,   # login news banners
+	'102706': EMPTY,         # tutorial steps
+	'102762': NONE,          # equipment growth
+	'102788': NONE,          # forging
+	'103018': NONE,          # class rewards
+	'103048': u32(0),        # card collection
+	'103070': u32(0),        # card collection display
+	'100242': u32(0),        # character names
+	'103140': NONE,          # robbery
+	'103156': EMPTY,         # facility levels
+	'103176': EMPTY,         # help
+	'103240': NONE,          # help keywords
+	'103272': NONE,          # NPC messages
+	'103304': EMPTY,         # morale routines
+	'103328': NONE,          # event stages
+	'34374': u32(0),         # banners
+}
+
+# ---- the opening story (GData.LoadAvgData): u16 id, bg, bgm, actors, events {u16 event, kind, params}
+TALK, END = 1, 0xFFFF   # EAvgEffType
+def avg(avg_id, bg, bgm, actors, events):
+	data = u16(avg_id) + u16(bg) + u16(bgm) + u16(len(actors)) + b''.join(u16(a) for a in actors) + u16(len(events))
+	for n, (kind, params) in enumerate(events, 1):
+		data += u16(n) + u16(kind) + u16(len(params)) + b''.join(i32(p) for p in params)
+	return data
+
+A_0100 = avg(100, 1, 0, [], [
+	(TALK, [0, 0, 1001, 1003, 0]),   # narrator (actor 0), normal balloon, lines 1001-1003
+	(TALK, [2, 0, 1004, 1004, 0]),   # inner voice (actor 2)
+])
+
+# ---- screens: a UISingleton loads the prefab named after its class ------------------------------
+BOOT_SCREENS = ['UI_LoadingShort', 'UI_Login', 'UI_Connect', 'UI_MsgBox', 'UI_Downloading']
+GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_CharacterCreate',
+	'UI_Home', 'UI_MainBottom', 'UI_MainTop']
+BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
+
+# ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
+BUNDLES = []
+def add(name, folder, ext, data, ship, serve, version=1):
+	BUNDLES.append((name, folder, name + ext, data, ship, serve, version))
+
+for name in BOOT_SCREENS:
+	add(name, 'ui', '.prefab', b'', True, True)
+for name in GAME_SCREENS:
+	add(name, 'ui', '.prefab', b'', False, True)
+add('model/ui/pop_up_label_obj', 'model/ui', '.prefab', b'', True, False)
+add('A_0100', 'avg', '.bytes', A_0100, False, True)
+for bg in BACKGROUNDS:
+	add(bg, 'bg', '.png', b'', False, True)
+for name, data in TABLES.items():
+	# CommonStr is newer on the server than the shipped copy (the local file list says version 1)
+	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 2 if name == 'CommonStr' else 1)
+SHIPPED_LIST = ['UIStr', 'CommonStr']  # versions of shipped files, in the shipped local file list
+
+# Read by path, not through the resource map (RMS.PreLoadCommonAB): the font and the UI effect atlas
+COMMON_AB = {'font/beLvFont01.u3dex': 'beLvFont01.prefab', 'particle/uiat01.u3dex': 'uiat01.prefab'}
+
+# ---- data server files --------------------------------------------------------------------------
+# The client skips the first character of the server list; the header line is skipped either way.
+SERVER_LIST = '#id,name,ip\n1,Local,127.0.0.1\n0,MFC,127.0.0.1\n'
+VERSION = '1.0.7309.19194'   # compared verbatim: no line break
+MAINTAIN = ''                # no maintenance
+
+# ---- writing ------------------------------------------------------------------------------------
+def bundle_name(name):
+	return os.path.basename(name).lower().replace('.bytes', '')
+
+def zipped(files):  # a bundle as downloaded: a zip of its entries, fixed dates, so MD5s stay put
+	out = io.BytesIO()
+	with zipfile.ZipFile(out, 'w', zipfile.ZIP_DEFLATED) as z:
+		for path, data in sorted(files.items()):
+			z.writestr(zipfile.ZipInfo(path, (1980, 1, 1, 0, 0, 0)), data)
+	return out.getvalue()
+
+def write(path, data):
+	os.makedirs(os.path.dirname(path), exist_ok=True)
+	with open(path, 'wb') as f:
+		f.write(data.encode('utf-8') if isinstance(data, str) else data)
+
+def main():
+	for entry in os.listdir(SHIP):
+		if entry != 'DataServerIP.txt':
+			path = os.path.join(SHIP, entry)
+			shutil.rmtree(path) if os.path.isdir(path) else os.remove(path)
+	shutil.rmtree(SERVER, ignore_errors=True)
+
+	res_map, server_list, shipped_list = {}, [], []
+	for name, folder, entry, data, ship, serve, version in BUNDLES:
+		bundle = folder + '/' + bundle_name(name)
+		assert not any(v['FolderPath'] + '/' + v['AstbdlName'] == bundle for v in res_map.values()), bundle
+		res_map[name] = {'AstbdlName': bundle_name(name), 'FolderPath': folder}
+		md5 = hashlib.md5(zipped({entry: data})).hexdigest().upper()
+		if ship:
+			write(os.path.join(SHIP, bundle + '.pkg', entry), data)
+		if serve:
+			write(os.path.join(SERVER, bundle + '.pkg'), zlib.compress(zipped({entry: data}), 9))
+			server_list.append('%s.pkg,%d,%s\n' % (bundle, version, md5))
+		if name in SHIPPED_LIST:
+			shipped_list.append('%s.pkg,1,%s\n' % (bundle, md5))
+	for path, entry in COMMON_AB.items():
+		write(os.path.join(SHIP, path, entry), b'')
+
+	# ResMagData.txt: UTF-8 JSON, every byte XOR 134
+	write(os.path.join(SHIP, 'ResMagData.txt'), bytes(b ^ 134 for b in json.dumps(res_map, separators=(',', ':')).encode('utf-8')))
+	write(os.path.join(SHIP, 'FileListData.txt'), ''.join(shipped_list))
+	write(os.path.join(SERVER, 'FileListData.txt'), ''.join(server_list))
+	write(os.path.join(SERVER, 'LightFileData.txt'), ''.join(line.split(',')[0] + '\n' for line in server_list))
+	write(os.path.join(SERVER, 'SERVER_LIST_FILE'), SERVER_LIST)
+	write(os.path.join(SERVER, 'version.txt'), VERSION)
+	write(os.path.join(SERVER, 'maintain.txt'), MAINTAIN)
+
+main()
