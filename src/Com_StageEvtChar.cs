@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-using PRCSys;
 using DG.Tweening;
 
 /// <summary>
@@ -45,6 +44,9 @@ public class Com_StageEvtChar : Com_StageEvtComp
     public MecanimController mCharCtrl;
     //
     public static bool mIsNeedResort = true;
+    // Whether the character is fighting.
+    public bool mIsInBattle;
+    List<ushort> mFollowItemList = new List<ushort>();
 
     // 장애물 여부 체크
     bool CanPassObs()
@@ -543,7 +545,7 @@ public class Com_StageEvtChar : Com_StageEvtComp
             {
                 // A single shared looping walk sound is created once and afterwards only paused
                 // and resumed.
-                GStageAdvMgr.mMoveSound = MonoSingleton<AudioSys>.Inst.PlaySound((int)ECommonAudio.SFX_WALK);
+                GStageAdvMgr.mMoveSound = MonoSingleton<AudioSys>.Inst.PlaySound(GConst.SE_MOVE);
                 GStageAdvMgr.mMoveSound.Loop(true);
             }
             else
@@ -606,7 +608,7 @@ public class Com_StageEvtChar : Com_StageEvtComp
 
         mGobj.name = "Stage_Char_" + charID;
 
-        mGobj.layer = EGameLayer.STAGE;
+        mGobj.layer = Layers.ui_2d;
 
         mGobj.transform.parent = parentTrans;
 
@@ -632,7 +634,7 @@ public class Com_StageEvtChar : Com_StageEvtComp
     void UnloadAndDestroy()
     {
         // 현재 오브젝트 메모리 제거
-        Destroy(mGobj);
+        UnityEngine.Object.Destroy(mGobj);
     }
 
     public IEnumerator Init(int cmpID, TStageEvtComp cmpData, Transform parentTrans)
@@ -657,6 +659,17 @@ public class Com_StageEvtChar : Com_StageEvtComp
         Visible = GFunction.GetBit0_7(cmpData.blockFlag, 0) == 1;
 
         mCharType = 1;
+    }
+
+    // Makes a character that already has its model the player.
+    public void Init()
+    {
+        mBlkEvt.battleData.npcType = 0;
+        mBlkEvt.battleData.moveRange = 1;
+
+        Visible = true;
+
+        mCharType = 0;
     }
 
     public IEnumerator Init(int posX, int posY, byte dirKind, Transform parentTrans)
@@ -863,9 +876,21 @@ public class Com_StageEvtChar : Com_StageEvtComp
         get { return mTargetPos; }
     }
 
-    public TPoint LastNowPos
+    public ref TPoint LastNowPos
     {
-        get { return mLastNowPos; }
+        get { return ref mLastNowPos; }
+    }
+
+    // A character whose event can still be set off: enabled and shown.
+    public bool IsEvtUsable
+    {
+        get { return Actable; }
+    }
+
+    // Its tiles per move.
+    public int Speed
+    {
+        get { return mBlkEvt.battleData.moveRange; }
     }
 
     public override bool Visible
@@ -885,6 +910,23 @@ public class Com_StageEvtChar : Com_StageEvtComp
                 mIsNeedResort = true;
             }
         }
+    }
+
+    // Places the model on its tile again and shows it as the fields now stand.
+    public override void UpdateAll()
+    {
+        if (mCharCtrl != null)
+        {
+            mCharCtrl.AttachTo(GStageAdvMgr.mInst.GetLocalPosFromXY((int)mNowPos.pX, (int)mNowPos.pY, 0, -18), DirKind);
+        }
+
+        Visible = mVisible;
+    }
+
+    // Items that the character carries.
+    public void FollowItemAdd(ushort itemID)
+    {
+        mFollowItemList.Add(itemID);
     }
 
     public void SetPos(int posX, int posY, byte dirKind)

@@ -146,6 +146,14 @@ public class Com_StageEvtComp
 			, fadeTo, 0.5f, 0f, Ease.Linear, callBack);
 	}
 
+	/// <summary>
+	/// Shows the component again as its fields now stand, after they were set from outside.
+	/// </summary>
+	public virtual void UpdateAll()
+	{
+		Visible = mVisible;
+	}
+
 	[ System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining) ]
 	public virtual void Clear()
 	{
@@ -162,7 +170,11 @@ public class Com_StageEvtComp
 		get
 		{
 			return mID;
-		}		
+		}
+		set
+		{
+			mID = value;
+		}
 	}
 
 	public virtual bool Visible
@@ -212,12 +224,12 @@ public class Com_StageEvtComp
 		}
 	}
 
-	public TPoint NowPos
+	public ref TPoint NowPos
 	{
 		[ System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining) ]
 		get
 		{
-			return mNowPos;
+			return ref mNowPos;
 		}
 	}
 
@@ -231,12 +243,12 @@ public class Com_StageEvtComp
 		}
 	}
 
-	public TClientBlockEvt BlkEvt
+	public ref TClientBlockEvt BlkEvt
 	{
 		[ System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining) ]
 		get
 		{
-			return mBlkEvt;
+			return ref mBlkEvt;
 		}
 	}
 

@@ -14,7 +14,7 @@ public class Com_StageMap : MonoBehaviour
     private GameObject mMapMaskObj;
     private GameObject mMapGameObj;
 
-    private TStageMap mMapData;
+    private TStageMap mMapData = new TStageMap();
 
     private Camera mMapCam;
 	private UIDraggableCamera mDraggableCam;
@@ -36,7 +36,7 @@ public class Com_StageMap : MonoBehaviour
 	private Transform mBlkBakTrans;
 
     //場景區塊
-    private Dictionary<string, BlockItem> mStageBlockDic;
+    private Dictionary<string, BlockItem> mStageBlockDic = new Dictionary<string, BlockItem>();
 
     //背景圖片
     private UITexture mBgPic;
@@ -802,7 +802,7 @@ public class Com_StageMap : MonoBehaviour
         int posY = 0;
 
         // Clicks on objects whose name is not a position key are ignored.
-        if (true == GFunction.GetPosFromStr(gObj.name, out posX, out posY))
+        if (true == GFunction.GetPosFromStr(gObj.name, ref posX, ref posY))
         {
             GStageAdvMgr.mInst.TrigEvt(posX, posY);
         }
@@ -843,6 +843,13 @@ public class Com_StageMap : MonoBehaviour
 
         // Map input is unlocked only once the map is built.
         GameObjectUtil.SetGobjActive(mMapMaskObj, false);
+    }
+
+    /** Drops the previous stage's map before another stage's map is loaded. */
+    public void TransMapInit()
+    {
+        mMapData.Clear();
+        ClearMap();
     }
 
     public void UnLoadStageMap()
@@ -1034,7 +1041,7 @@ public class Com_StageMap : MonoBehaviour
 
 		foreach (string keyStr in pathDic.Keys)
 		{
-			if (true == GFunction.GetPosFromStr(keyStr, out posX, out posY))
+			if (true == GFunction.GetPosFromStr(keyStr, ref posX, ref posY))
 			{
 				PlayEvtEff(posX, posY, EStageEvtKind.Preview, (byte)0, null);
 			}
@@ -1121,4 +1128,35 @@ public class Com_StageMap : MonoBehaviour
         }
     }
     #endregion
+}
+
+/** Sound IDs of the map effects (the stage sounds of GConst). */
+public static class Audio
+{
+    public static class S_NUM
+    {
+        public const int BOXOPEN = GConst.SE_REWARDBOX_OPEN;
+        public const int REWARD = GConst.SE_REWARDBOX;
+        public const int COIN = GConst.SE_MONSTER;
+        public const int CHANCE = GConst.SE_BUFF;
+        public const int YOUCHANCE = GConst.SE_DEBUFF;
+        public const int MAGICWARP = GConst.SE_MOVE;
+        public const int MAPOPEN = GConst.SE_OBS;
+    }
+}
+
+/** Resource names of the map images, preloaded through RMS. */
+public static class RMSPath
+{
+    public const string MAP = "map";
+    public const string MAP_MAP = "map_map";
+    public const string MAP_OBJ = "map_obj";
+    public const string UI_MAP_GRD = "ui_map_grd";
+    public const string UI_MAP_NORMAL = "ui_map_normal";
+}
+
+/** Render layers of the map. */
+public static class Layers
+{
+    public static readonly int ui_2d = LayerMask.NameToLayer("UI");
 }

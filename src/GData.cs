@@ -292,6 +292,26 @@ public partial class GData
 	public static Dictionary<ushort, TGachaSave> mGachaSaveDic;
 	public static Dictionary<ushort, TStoreSave> mStoreSaveDic;
 	public static Dictionary<ushort, TProductSave> mProductSaveDic;
+	/// <summary>
+	/// The head that every crystal product id shares; the store reads the character after it as
+	/// the product's price digit.
+	/// </summary>
+	public static string PRODUCT_HEAD
+	{
+		get
+		{
+			string[] productIds = GDefine.ProductID;
+			string head = productIds[0];
+			for (int i = 1; i < productIds.Length; i++)
+			{
+				while (!productIds[i].StartsWith(head, StringComparison.Ordinal))
+				{
+					head = head.Substring(0, head.Length - 1);
+				}
+			}
+			return head;
+		}
+	}
 	public static Dictionary<ushort, TExchangeSave> mExchangeSaveDic;
 	public static byte mGachaFlag;
 	public static double mRookieRemainTime;
@@ -442,4 +462,10 @@ public partial class GData
 	/// </summary>
 	public static SODSocket mSODSocket;
 	public static SODSocket mMFCSocket;
+
+	// Names of the GStageAdvMgr methods that its effects call back through Invoke.
+	public const string FUNC_DELAY_DO_PROC_EVT_NAME = "DoProcEvt";
+	public const string FUNC_DELAY_DO_BATTLE_TRANS = "LoadBattle";
+	public const string FUNC_DELAY_BOX_OPEN_SOUND = "PlayBoxOpenSound";
+	public const string FUNC_DELAY_DO_BREAK_OBJ_EFF = "RemoveObs";
 }

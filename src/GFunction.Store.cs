@@ -4,6 +4,18 @@ using UnityEngine;
 
 public partial class GFunction
 {
+	// Texts of the store's bag-expansion dialogs, hidden in the client: each stands under its
+	// hidden name, as the string accessors' stand-ins return hidden strings as they are.
+	public static readonly string TmUNu_102 = "TmUNu_102";
+	public static readonly string Gdcr022 = "Gdcr022";
+	public static readonly string NCR022 = "NCR022";
+	public static readonly string Kcfzz115 = "Kcfzz115";
+
+	/// <summary>
+	/// First character of a wait code in the store helper's talk text: "**" + milliseconds + "***".
+	/// </summary>
+	public const char Line_String = '*';
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static void Info_Details_TopDetailsUpdate(GameObject rootObject, int itemIndex, EItemHintKind kind, bool itemlock)
 	{

@@ -152,6 +152,15 @@ public partial class GStageAdvMgr : MonoBehaviour
         Invoke("FlipAllFogBlock", effTime);
     }
 
+    void FlipAllFogBlock()
+    {
+        // The tiles walked so far are turned over, then the view goes to the next main event.
+        foreach (TPoint walkedPos in mWalkedListDic.Values)
+            mStageMap.FlipBlock((int)walkedPos.pX, (int)walkedPos.pY);
+
+        ViewNextMainEvt();
+    }
+
     float GetNexMainEvtTime()
     {
         // Time to pan to the next main event plus half a second, or 1 s when there is none.

@@ -39,23 +39,21 @@ public partial class GStageAdvMgr : MonoBehaviour
 
         // Cases that return early advance the index themselves before rescheduling, because the
         // shared increment at the bottom is skipped.
-        switch ((ProcEvtType)procEvt.procType)
+        switch ((EProcType)procEvt.procType)
         {
-            case ProcEvtType.PlayAvg:
-            case ProcEvtType.NpcPlayAvg:
+            case EProcType.Avg:
                 ShowMap(false, true);
                 CoroutineManager.StartCoroutineEx(MonoSingleton<UI_AvgMode>.Inst.PlayAvg((UInt16)procEvt.procPra1,
                     EAvgType.StageStory, false), false);
                 break;
-            case ProcEvtType.SelBattleStart:
-            case ProcEvtType.NpcBattleStart:
+            case EProcType.Battle:
                 ShowMap(false, true);
                 GStageMgr.SendBattleStart((UInt16)procEvt.procPra1);
                 // The second novice check runs only when the first one reports it did not start.
-                if (GData.mIsNovice && !UI_NoviceTeaching.CheckNovice(Define.ENoviceType.Cloth, 529))
-                    UI_NoviceTeaching.CheckNovice(Define.ENoviceType.Cloth, 20504201);
+                if (GData.mIsNovice && !UI_NoviceTeaching.CheckNovice(205, 529))
+                    UI_NoviceTeaching.CheckNovice(205, 20504201);
                 break;
-            case ProcEvtType.BattleLoseChk:
+            case EProcType.AfterBattle:
                 // A result of 2 is handled as a loss; it stops the list here instead of advancing.
                 if (GStageMgr.mBattleWinLose == 2)
                 {
@@ -65,19 +63,19 @@ public partial class GStageAdvMgr : MonoBehaviour
                 mNowProcEvtIdx++;
                 DelayDoProcEvt();
                 return;
-            case ProcEvtType.SetClear:
+            case EProcType.StageClear:
                 QuickLoadingEff.LoadingEnd();
                 if (HasAdvMap)
                     mInst.ShowMap(true, false);
                 GStageMgr.SendStageClear();
                 break;
-            case ProcEvtType.ReturnToMap:
+            case EProcType.BackAdvMap:
                 // The index moves before the map is shown, so the next call starts after this
                 // step.
                 mNowProcEvtIdx++;
                 ShowMap(true, true);
                 return;
-            case ProcEvtType.ChanceEvt:
+            case EProcType.Chance:
                 // Kind 7 grants a temporary buff from the first parameter instead of an item; a
                 // zero parameter grants nothing.
                 if (7 == procEvt.itemData.itemKind)
@@ -94,32 +92,32 @@ public partial class GStageAdvMgr : MonoBehaviour
                 }
                 MonoSingleton<UI_Explore>.Inst.OpenChanceEvt(procEvt.procPra1, procEvt.procPra2, procEvt.itemData);
                 break;
-            case ProcEvtType.PlayerMove:
+            case EProcType.PlayerWalkTo:
                 PlayerWalkTo(procEvt.procPra1, procEvt.procPra2, DelayDoProcEvt);
                 break;
-            case ProcEvtType.MainEvt:
+            case EProcType.PlayMainEvtEff:
                 PlayMainEvtEff1();
                 break;
-            case ProcEvtType.NpcCome:
+            case EProcType.PlayNpcEvtEff:
                 PlayNpcEff(procEvt.procPra1, procEvt.procPra2);
                 break;
-            case ProcEvtType.RewardBox:
+            case EProcType.PlayRewardBoxEff:
                 PlayRewardBoxEff();
                 break;
-            case ProcEvtType.ChanceEff:
+            case EProcType.PlayChanceEvtEff:
                 PlayChanceEvtEff();
                 break;
-            case ProcEvtType.MoveNpcToPlayer:
+            case EProcType.NpcWalkTo:
                 if (GFunction.ChkIdxInBetterList(mNowNpcIdx, mEvtNpcList))
                     mEvtNpcList[mNowNpcIdx].WalkTo(procEvt.procPra1, procEvt.procPra2, DelayDoProcEvt);
                 break;
-            case ProcEvtType.NpcBreakObs:
+            case EProcType.NpcBreakObs:
                 PlayNpcBreakObs();
                 break;
-            case ProcEvtType.MoveToCompPos:
+            case EProcType.MoveView:
                 mStageMap.MoveViewPos(procEvt.procPra1, procEvt.procPra2, DelayDoProcEvt);
                 break;
-            case ProcEvtType.PlayerTalkEvt:
+            case EProcType.Talk:
                 // Component IDs passed here are offset by 100; zero means the bubble is placed on
                 // the player.
                 if (0 != procEvt.procPra1)
@@ -129,10 +127,10 @@ public partial class GStageAdvMgr : MonoBehaviour
 
                 mStageMap.PlayTalk((int)targetPos.pX, (int)targetPos.pY, procEvt.procPra2);
                 break;
-            case ProcEvtType.SelSureToStart:
+            case EProcType.PlayerPK:
                 DoPlayerPKAsk();
                 break;
-            case ProcEvtType.SelWinLoseComState:
+            case EProcType.AfterPlayerPK:
                 if (GStageMgr.mBattleWinLose == 1)
                 {
                     keyStr = GFunction.GetFormatCommStr(10031,
@@ -163,7 +161,7 @@ public partial class GStageAdvMgr : MonoBehaviour
                 MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(keyStr, PlayerPKResult);
                 ShowMap(true, true);
                 break;
-            case ProcEvtType.SelCloneReward:
+            case EProcType.SelChance:
                 keyStr = GFunction.GetKeyStr(procEvt.procPra1, procEvt.procPra2, 0);
 
                 if (mEvtCompDic.ContainsKey(keyStr))
@@ -171,15 +169,15 @@ public partial class GStageAdvMgr : MonoBehaviour
                 else
                     DelayDoProcEvt();
                 break;
-            case ProcEvtType.ShowObsComp:
+            case EProcType.ShowObs:
                 mStageMap.ShowObsComp(procEvt.procPra1, procEvt.procPra2);
                 mNowProcEvtIdx++;
                 DelayDoProcEvt();
                 return;
-            case ProcEvtType.PlayerGoLastPos:
+            case EProcType.PlayerGoLastPos:
                 PlayerGoLastPos();
                 break;
-            case ProcEvtType.SetNowTrig:
+            case EProcType.SetTrigInfo:
                 mNowTrigType = (EStageEvtCmpType)procEvt.procPra1;
 
                 // Only an NPC trigger takes the index from the second parameter; any other
@@ -192,7 +190,7 @@ public partial class GStageAdvMgr : MonoBehaviour
                 mNowProcEvtIdx++;
                 DelayDoProcEvt();
                 return;
-            case ProcEvtType.RemoveTrigComp:
+            case EProcType.RemoveEvtComp:
                 mNowTrigType = (EStageEvtCmpType)procEvt.procPra1;
 
                 // NPC and main-event triggers keep their component; other non-zero kinds remove
@@ -208,22 +206,22 @@ public partial class GStageAdvMgr : MonoBehaviour
                 mNowProcEvtIdx++;
                 DelayDoProcEvt();
                 return;
-            case ProcEvtType.NpcPlayEvtTalkAni:
+            case EProcType.NpcPlayEvtTalkAni:
                 PlayAni(procEvt.procPra1 + 100, (ESkillAnimation)procEvt.procPra2);
                 break;
-            case ProcEvtType.NpcShowSelTalk:
+            case EProcType.NpcShowSelTalk:
                 ShowCompByID(procEvt.procPra1 + 100, (0 != procEvt.procPra2), DelayDoProcEvt);
                 break;
-            case ProcEvtType.NpcAddReward:
+            case EProcType.NpcAddReward:
                 AddGotItem((byte)mPlayer.NowPos.pX, (byte)mPlayer.NowPos.pY, procEvt.itemData, procEvt.procPra1, -1, true);
                 // The granted amount is scaled by mExploreBonus, so a base of 10 with a bonus of 2
                 // shows 20.
                 UI_Reward.SetReward1(procEvt.itemData.itemKind, procEvt.itemData.itemRarity, procEvt.itemData.itemPraAy[0], procEvt.itemData.itemPraAy[1] * mExploreBonus);
                 UI_Reward.SetCallBack(DoProc);
                 MonoSingleton<UI_Reward>.Inst.Show(true);
-                UI_NoviceTeaching.CheckNovice(Define.ENoviceType.Cloth, 525);
+                UI_NoviceTeaching.CheckNovice(205, 525);
                 break;
-            case ProcEvtType.NpcTakeReward:
+            case EProcType.NpcTakeReward:
                 NpcTakeRewardBox(procEvt.procPra1 + 100);
                 break;
         }

@@ -237,7 +237,7 @@ public partial class GStageAdvMgr : MonoBehaviour
 
         // Loading continues in a coroutine, so true only means the restore has started, not that
         // it has finished.
-        CoroutineManager.StartCoroutineEx(LoadSaveAdv(readData));
+        CoroutineManager.StartCoroutineEx(LoadStepData(readData));
 
         return true;
     }
@@ -246,7 +246,7 @@ public partial class GStageAdvMgr : MonoBehaviour
     private IEnumerator LoadSaveAdv(PacketData saveData)
     {
         PacketData readData = saveData;
-        UI_Explore.SetMoving(false);
+        MonoSingleton<UI_Explore>.Inst.Lock();
 
         // The Stage level is loaded before any saved value is applied to the map objects.
         yield return StartCoroutine(GTransitionMgr.LoadLevelAsync("Stage", 1.0f, 1.0f, true));
@@ -257,7 +257,7 @@ public partial class GStageAdvMgr : MonoBehaviour
 
         // Every Get reads the next value in the stream, so the order of these reads decides which
         // field each value goes into.
-        mPlayer.SetPosition(readData.Get<byte>(), readData.Get<byte>());
+        mPlayer.SetPos(readData.Get<byte>(), readData.Get<byte>(), mPlayer.DirKind);
         mNowMainEvtIdx = readData.Get<int>();
         EStageSaveState saveState = (EStageSaveState)readData.Get<byte>();
         mOldResAy[0] = (ObscuredInt)(readData.Get<int>() + CHECK_PLUS);
@@ -307,7 +307,7 @@ public partial class GStageAdvMgr : MonoBehaviour
                             var tmpBattleAy = blk.battleData;
                             // The Monster battle data is rebuilt from the first event parameter
                             // after the saved IDs are applied.
-                            TResManager.SetBattleData(EBattleSceneSetType.Boss, ref tmpBattleAy, blk.evtPraAy[0], false);
+                            TResManager.SetBattleData(EBattleSceneSetType.Boss, ref tmpBattleAy, blk.praVal1, false);
                         }
                         else if (readType == (byte)EStageEvtKind.RewardBox)
                         {
@@ -365,11 +365,11 @@ public partial class GStageAdvMgr : MonoBehaviour
                 }
                 else if (readType == (byte)EStageEvtKind.Chance)
                 {
-                    evtBlk.itemDataAy[0].rewardItem = readData.Get<byte>();
+                    evtBlk.itemDataAy[0].rewardItem = readData.Get<TCommItemData>(evtBlk.itemDataAy[0].rewardItem);
                 }
                 else
                 {
-                    evtBlk.itemDataAy[0].rewardItem = readData.Get<ushort>();
+                    evtBlk.itemDataAy[0].rewardItem = readData.Get<TCommItemData>(evtBlk.itemDataAy[0].rewardItem);
                 }
 
                 // A type of 0 marks a fixed event, which is looked up by ID. A RewardBox type
@@ -395,7 +395,7 @@ public partial class GStageAdvMgr : MonoBehaviour
         }
 
         int trigType;
-        TEvtComp tmpEvtComp;
+        Com_StageEvtComp tmpEvtComp;
         mProcEvtList.Clear();
         dataCnt = readData.Get<ushort>();
         for (var i = 0; i < dataCnt; i++)
@@ -405,7 +405,7 @@ public partial class GStageAdvMgr : MonoBehaviour
             int param2 = readData.Get<int>();
             ulong parInt64 = readData.Get<ulong>();
 
-            if (trigType == (int)EStageEvtProcType.SelectEvt) //선택지 이벤트 등록
+            if (trigType == (int)EProcType.SelChance) //선택지 이벤트 등록
             {
                 int tmpType = param1;
                 tmpEvtComp = GetRndRewardForced();
@@ -420,30 +420,30 @@ public partial class GStageAdvMgr : MonoBehaviour
                 {
                     continue;
                 }
-                AddProcEvt((EStageEvtProcType)trigType, tmpType, tmpEvtComp.BlkEvt.itemDataAy[0].praID, tmpEvtComp.BlkEvt);
+                AddProcEvt((EProcType)trigType, tmpType, tmpEvtComp.BlkEvt.itemDataAy[0].praID, tmpEvtComp.BlkEvt);
             }
-            else if (trigType == (int)EStageEvtProcType.LockItem) //아이템 GET
+            else if (trigType == (int)EProcType.Chance) //아이템 GET
             {
                 // An item-lock step records the current process index and gives the player the
                 // item from param2.
-                var tmpPlLock = new TPClientlock(GStageEvtBlockMgr.mEvtProcIdx, param1, parInt64);
+                var tmpPlLock = new TPClientlock(mNowProcEvtIdx, param1, parInt64);
                 mPlayer.FollowItemAdd((ushort)param2);
-                AddProcEvt((EStageEvtProcType)trigType, tmpPlLock);
+                AddProcEvt((EProcType)trigType, tmpPlLock);
             }
-            else if (trigType == (int)EStageEvtProcType.Recovery)
+            else if (trigType == (int)EProcType.InitAdvMap)
             {
                 // A Recovery step resets the events and stops reading any further pending steps.
-                InitEvt();
+                ClearProcEvtList();
                 break;
             }
             else
             {
-                AddProcEvt((EStageEvtProcType)trigType, param1, param2, parInt64);
+                AddProcEvt((EProcType)trigType, param1, param2, parInt64);
             }
         }
 
 
-        mBattleWinLose = readData.Get<byte>();
+        GStageMgr.mBattleWinLose = readData.Get<byte>();
         dataCnt = readData.Get<ushort>();
         for (var i = 0; i < dataCnt; i++)
         {
@@ -466,7 +466,7 @@ public partial class GStageAdvMgr : MonoBehaviour
         }
         else
         {
-            MonoSingleton<UI_Explore>.Inst.ShowMove(true, false);
+            MonoSingleton<UI_Explore>.Inst.Show(true);
         }
     }
 
@@ -492,14 +492,14 @@ public partial class GStageAdvMgr : MonoBehaviour
 
         PoolManager.InitAspPool(StageDB.CHAR_STAGE_MAX, StageDB.CHAR_STAGE_MAX);
 
-        // Adventure-only collections and chapter data are created only on the adventure map. This
-        // uses StageID - 1 because chapClearAy is zero-based, so StageID must be at least 1.
+        // Adventure-only collections and the stage's resource data are created only on the
+        // adventure map.
         if (GStageMgr.mNowInAdvMap)
         {
             _mgr.mEvtCompDic = new Dictionary<string, Com_StageEvtComp>();
             _mgr.mProcEvtList = new BetterList<TProcEvt>();
 
-            _mgr.mRoleStageData = GData.mChapData.chapClearAy[GStageMgr.StageID - 1];
+            _mgr.mRoleStageData = new TRoleStageData(true);
             _mgr.mWalkedListDic = new Dictionary<string, TPoint>();
             _mgr.mStageMap.TransMapInit(); // 각 무대 맵 정보를 로드함
             _mgr.mItemGotList = new BetterList<TStageGotReward>();
@@ -514,15 +514,14 @@ public partial class GStageAdvMgr : MonoBehaviour
         {
             yield return _mgr.StartCoroutine(TStageAdvFunc.InitAdvEventConfig(_mgr));
 
-            // Old and current resources both start from the player's resources. Restoring a save
-            // may overwrite them afterward.
-            _mgr.mOldResAy[0] = GData.mPlayerData.resAy[0];
-            _mgr.mOldResAy[1] = GData.mPlayerData.resAy[1];
-            _mgr.mRoleStageData.resNowAy[0] = GData.mPlayerData.resAy[0];
-            _mgr.mRoleStageData.resNowAy[1] = GData.mPlayerData.resAy[1];
+            // Old and current resources both start from the stage's resource quota. Restoring a
+            // save may overwrite them afterward.
+            _mgr.mOldResAy[0] = GStageMgr.GetResMaxBonus(0);
+            _mgr.mOldResAy[1] = GStageMgr.GetResMaxBonus(1);
+            _mgr.mRoleStageData.resNowAy[0] = GStageMgr.GetResMaxBonus(0);
+            _mgr.mRoleStageData.resNowAy[1] = GStageMgr.GetResMaxBonus(1);
 
-            MonoSingleton<UI_StageInfo>.Inst.UpdateResAy();
-            MonoSingleton<UI_Explore>.Inst.UpdTurnCnt();
+            MonoSingleton<UI_Explore>.Inst.UpdateUI();
 
             yield return MonoSingleton<UI_StageInfo>.Inst.StartCoroutine(MonoSingleton<UI_StageInfo>.Inst.SetMedalData());
             // When allowed, the previous progress is restored. Otherwise a fresh AdvMap save is
@@ -571,7 +570,9 @@ public partial class GStageAdvMgr : MonoBehaviour
         // The Stage level must finish loading before the adventure stage is set up.
         yield return StartCoroutine(GTransitionMgr.LoadLevelAsync("Stage", 1.0f, 1.0f, true));
 
-        yield return StartCoroutine(GStageAdvMgr.LoadAdvStage(mapID, bgID, isPlayChapter));
+        yield return StartCoroutine(LoadMapRes(mapID, bgID, isPlayChapter));
+
+        LoadAdvOpenMap();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -594,5 +595,189 @@ public partial class GStageAdvMgr : MonoBehaviour
     public bool ChkIsObs(int posX, int posY)
     {
         return mStageMap.ChkIsObs(posX, posY);
+    }
+
+    // Set when a stage is resumed, so Init restores the saved map instead of saving a fresh one.
+    static bool allowInit = false;
+
+    // The reward box that GetRndRewardForced hands out next.
+    Com_StageEvtComp mForceRndRewardBox;
+
+    /// <summary>
+    /// With move set, a character is placed again on its tile. Otherwise a fixed component takes
+    /// its stage data from its ID (stage event IDs are offset by 100) and the image of its tile.
+    /// </summary>
+    void SetStageBlock(Com_StageEvtComp comp, bool? move)
+    {
+        if (move == true && comp is Com_StageEvtChar)
+        {
+            Com_StageEvtChar evtChar = comp as Com_StageEvtChar;
+            evtChar.SetPos((int)evtChar.NowPos.pX, (int)evtChar.NowPos.pY, evtChar.DirKind);
+            return;
+        }
+
+        int stageEvtIdx = comp.ID - 100;
+        if (!GFunction.ChkIdxInAyRange(stageEvtIdx, GStageMgr.mStageStepData.stageEvtCompAy))
+        {
+            return;
+        }
+
+        TStageEvtComp cmpData = GStageMgr.mStageStepData.stageEvtCompAy[stageEvtIdx];
+        comp.Init(comp.ID, cmpData, mStageMap.GetBlockEvtImg(cmpData.posX, cmpData.posY));
+    }
+
+    /// <summary>
+    /// Gives a new component an empty block event, with one item slot per selection, so that its
+    /// saved fields can be filled in.
+    /// </summary>
+    void SetStageCompBlock(Com_StageEvtComp comp, bool isRndEvt)
+    {
+        TClientBlockEvt blkEvt = new TClientBlockEvt(true);
+        blkEvt.evtType = (byte)(isRndEvt ? EStageEvtKind.Chance : EStageEvtKind.Normal);
+        blkEvt.SetItemDataAy(2);
+        comp.Init(comp.ID, (int)comp.NowPos.pX, (int)comp.NowPos.pY, blkEvt, null);
+    }
+
+    /// <summary>
+    /// Prepares a reward box holding the stage step's random reward at rndIdx.
+    /// </summary>
+    void AddForceRndRewardBox(byte rndIdx)
+    {
+        TClientBlockEvt blkEvt = new TClientBlockEvt(true);
+        blkEvt.evtType = (byte)EStageEvtKind.RewardBox;
+        blkEvt.SetItemDataAy(1);
+        if (GFunction.ChkIdxInAyRange(rndIdx, GStageMgr.mStageStepData.rndRewardBoxAy))
+        {
+            blkEvt.itemDataAy[0].rewardItem = GStageMgr.mStageStepData.rndRewardBoxAy[rndIdx];
+        }
+
+        mForceRndRewardBox = new Com_StageEvtComp();
+        mForceRndRewardBox.Init(0, -1, -1, blkEvt, null);
+    }
+
+    Com_StageEvtComp GetRndRewardForced()
+    {
+        if (mForceRndRewardBox == null)
+        {
+            AddForceRndRewardBox(0);
+        }
+
+        Com_StageEvtComp rewardBox = mForceRndRewardBox;
+        mForceRndRewardBox = null;
+        return rewardBox;
+    }
+
+    // Restored steps go back on the step list; a selection step carries the reward of its block
+    // event and an item step the item it locks.
+    void AddProcEvt(EProcType procType, int procPra1, ushort praID, TClientBlockEvt blkEvt)
+    {
+        AddProc((int)procType, procPra1, praID, blkEvt.itemDataAy[0].rewardItem);
+    }
+
+    void AddProcEvt(EProcType procType, TPClientlock lockData)
+    {
+        AddProc((int)procType, lockData.procIdx, lockData.itemID);
+    }
+
+    void AddProcEvt(EProcType procType, int procPra1, int procPra2, ulong parInt64)
+    {
+        AddProc((int)procType, procPra1, procPra2);
+    }
+
+    /// <summary>
+    /// An item locked by a step: the index of that step and the item.
+    /// </summary>
+    struct TPClientlock
+    {
+        public int procIdx;
+        public int itemID;
+        public ulong lockKey;
+
+        public TPClientlock(int procIdx, int itemID, ulong lockKey)
+        {
+            this.procIdx = procIdx;
+            this.itemID = itemID;
+            this.lockKey = lockKey;
+        }
+    }
+
+    enum EBattleSceneSetType
+    {
+        Normal,
+        Boss
+    }
+
+    /// <summary>
+    /// The battles of the stage step's random encounters.
+    /// </summary>
+    static class TResManager
+    {
+        // Takes the battle and move range of random encounter rndIdx; a boss keeps its own
+        // character.
+        public static void SetBattleData(EBattleSceneSetType setType, ref TStageBattle battleData, int rndIdx, bool isSetChar)
+        {
+            if (!GFunction.ChkIdxInAyRange(rndIdx, GStageMgr.mStageStepData.rndBattleAy))
+            {
+                return;
+            }
+
+            TStageBattle rndBattle = GStageMgr.mStageStepData.rndBattleAy[rndIdx];
+            battleData.battleID = rndBattle.battleID;
+            battleData.moveRange = rndBattle.moveRange;
+            if (isSetChar || setType != EBattleSceneSetType.Boss)
+            {
+                battleData.charID = rndBattle.charID;
+                battleData.npcType = rndBattle.npcType;
+            }
+        }
+    }
+
+    static class StageDB
+    {
+        // Most characters, the player included, on one adventure map (the save keeps the count
+        // in a byte).
+        public const int CHAR_STAGE_MAX = byte.MaxValue;
+    }
+
+    /// <summary>
+    /// Sizes of the adventure map's character and component lists.
+    /// </summary>
+    static class PoolManager
+    {
+        public static int mCharPoolSize;
+        public static int mCompPoolSize;
+
+        public static void InitAspPool(int charPoolSize, int compPoolSize)
+        {
+            mCharPoolSize = charPoolSize;
+            mCompPoolSize = compPoolSize;
+        }
+    }
+
+    /// <summary>
+    /// The two set-up steps of Init: the map of the stage step, then its events.
+    /// </summary>
+    static class TStageAdvFunc
+    {
+        public static IEnumerator InitMapReady(GStageAdvMgr mgr)
+        {
+            if (!GStageMgr.mNowInAdvMap)
+            {
+                yield break;
+            }
+
+            yield return mgr.StartCoroutine(mgr.mStageMap.LoadStageMap(GStageMgr.mStageStepData.advMapID, GStageMgr.mStageStepData.advBgID));
+        }
+
+        public static IEnumerator InitAdvEventConfig(GStageAdvMgr mgr)
+        {
+            if (!GStageMgr.mNowInAdvMap)
+            {
+                yield break;
+            }
+
+            yield return mgr.StartCoroutine(mgr.LoadEvtComp());
+            mgr.InitAdvMapEvt();
+        }
     }
 }

@@ -198,7 +198,7 @@ public partial class GStageAdvMgr
             }
 
             // 임시로 캐릭터 인덱스만 가져옴
-            charIdx = GData.BattleTeam[GData.mRoleData.BattleTeamUse].charIdx[team_i];
+            charIdx = (ushort)GData.BattleTeam[GData.mRoleData.BattleTeamUse].charIdx[team_i];
 
             // 임시로 캐릭터 데이터를 가져옴
             charDat = GFunction.FindCharacterByIndex(charIdx);
@@ -438,4 +438,15 @@ public partial class GStageAdvMgr
         ProcSpecialEff(spItemData.skillEffID, spItemData.skillPar);
     }
     #endregion
+}
+
+// The purchase message (14/14); product 1 fills both map resources (SODProtocol NetMsg_014_014).
+enum PACKET_KIND : byte
+{
+    REQ = 14
+}
+
+enum ACTION_KIND : byte
+{
+    TSH_ITEM_BUY = 14
 }

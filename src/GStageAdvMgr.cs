@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -11,17 +12,17 @@ public partial class GStageAdvMgr : MonoBehaviour
 
 	private Com_StageMap mStageMap;
 
-	private Dictionary<string, TPoint> mWalkedListDic;
+	private Dictionary<string, TPoint> mWalkedListDic = new Dictionary<string, TPoint>();
 
 	private Com_StageEvtChar mPlayer;
 
-	private Dictionary<string, Com_StageEvtComp> mEvtCompDic;
+	private Dictionary<string, Com_StageEvtComp> mEvtCompDic = new Dictionary<string, Com_StageEvtComp>();
 
 	private BetterList<Com_StageEvtChar> mEvtNpcList = new BetterList<Com_StageEvtChar>();
 
-	private Dictionary<string, TClientBlockEvt> mAdvBlockEvtDic;
+	private Dictionary<string, TClientBlockEvt> mAdvBlockEvtDic = new Dictionary<string, TClientBlockEvt>();
 
-	private BetterList<TProcEvt> mProcEvtList;
+	private BetterList<TProcEvt> mProcEvtList = new BetterList<TProcEvt>();
 
 	private int mNowProcEvtIdx;
 
@@ -47,19 +48,19 @@ public partial class GStageAdvMgr : MonoBehaviour
 
 	private ObscuredInt mErrorCount;
 
-	public BetterList<TStageGotReward> mItemGotList;
+	public BetterList<TStageGotReward> mItemGotList = new BetterList<TStageGotReward>();
 
-	public BetterList<TStageBuff> mBuffList;
+	public BetterList<TStageBuff> mBuffList = new BetterList<TStageBuff>();
 
-	public BetterList<TStageBuff> mDeBuffList;
+	public BetterList<TStageBuff> mDeBuffList = new BetterList<TStageBuff>();
 
 	private bool mIsAddRes;
 
-	private ObscuredInt[] mOldResAy;
+	private ObscuredInt[] mOldResAy = new ObscuredInt[2];
 
 	private bool mIsFail;
 
-	private TRoleStageData mRoleStageData;
+	private TRoleStageData mRoleStageData = new TRoleStageData(true);
 
 	private int mUseItemID;
 
@@ -278,6 +279,24 @@ public partial class GStageAdvMgr : MonoBehaviour
 	private void StartUnload()
 	{
 		CoroutineManager.StartCoroutineEx(UnLoadStageMap(), false);
+	}
+
+	private IEnumerator UnLoadStageMap()
+	{
+		// The map and its objects go first; then a cleared stage shows its result and a failed
+		// one returns to the stage map.
+		ShowMap(false, false);
+		mStageMap.UnLoadStageMap();
+		Clear();
+		yield return null;
+		if (mIsFail)
+		{
+			yield return GStageMgr.OpenMapM(true);
+		}
+		else
+		{
+			GStageMgr.OpenClearUI();
+		}
 	}
 
 	private void Clear()

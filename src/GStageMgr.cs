@@ -23,6 +23,7 @@ public class GStageMgr
     public static bool mIsStageOver = false;    //關卡是否結束
     public static string mNowPKName = string.Empty; //對戰對手名稱
     public static ushort mNowGetPoint = 0;          //拿學習點使用
+    public static int mTestMode = -1;               // negative: normal play, the map runs its events and saves
 
     #region STAGE_PROC
     static void ClearProcEvtList()
@@ -530,7 +531,7 @@ public class GStageMgr
         PacketData rdata = new PacketData();
         int sendNum = 0;
 
-        rdata.Push((uint)mStageID);
+        rdata.Push((uint)(int)mStageID);
         rdata.Push(mStageSN);
 
         if (GStageAdvMgr.mInst.HasAdvMap)
@@ -561,7 +562,7 @@ public class GStageMgr
         PacketData rdata = new PacketData();
         rdata.Push(battleID);
         rdata.Push((byte)2);
-        rdata.Push((uint)mStageID);
+        rdata.Push((uint)(int)mStageID);
         GStageAdvMgr.mInst.PushBuffMsg(rdata);
         rdata.SendMsg(7, 10);
         // SendBattleFail is passed as the failure callback; it marks the battle lost and runs the
@@ -572,13 +573,24 @@ public class GStageMgr
     public static void SendPlayerPK(byte posX, byte posY)
     {
         PacketData rdata = new PacketData();
-        rdata.Push((uint)mStageID);
+        rdata.Push((uint)(int)mStageID);
         rdata.Push(posX);
         rdata.Push(posY);
         GStageAdvMgr.mInst.PushBuffMsg(rdata);
 
         rdata.SendMsg(8, 12);
         GData.mSODSocket.StartWaitServer(8, 12, rdata, null);
+    }
+
+    /// <summary>
+    /// Takes the stage data and the step data of the stage being played.
+    /// </summary>
+    public static IEnumerator LoadChapMasterInfo()
+    {
+        mStageData = GFunction.GetStageData((int)mStageID);
+        if (GFunction.ChkIdxInAyRange<TStageStepData>(mStageStep, mStageData.stageStepDataAy))
+            mStageStepData = mStageData.stageStepDataAy[mStageStep];
+        yield break;
     }
 
     public static IEnumerator OpenMapM(bool isOpen = true)
@@ -713,7 +725,7 @@ public class GStageMgr
             GMissionMgr.UpdateMissionCond(EMissionCond.FinStageType, 1, 1);
         }
 
-        GMissionMgr.UpdateMissionCond(EMissionCond.FinStageID, (uint)mStageID, 1);
+        GMissionMgr.UpdateMissionCond(EMissionCond.FinStageID, (uint)(int)mStageID, 1);
     }
 
     /// <summary>

@@ -1,22 +1,10 @@
-using Assets.Scripts.Logic.Extension;
-using SEZResource;
 
 using System.Collections.Generic;
 
 using UnityEngine;
 
-using Live2D;
-using Live2D.Cubism;
-using Assets.Scripts.Logic.Define;
-using Logic.Define;
 using DG.Tweening;
 using System.Collections;
-using Assets.Scripts.Logic.UI.General.Window;
-using AssetBundles;
-using Assets.Scripts.Logic.Template;
-using Assets.Scripts.Logic.Global;
-using Assets.Scripts.Logic.ConstVar;
-using Assets.Scripts.Logic.Define.Lang;
 
 public partial class L2DCharacterizedModel : MonoBehaviour
 {
@@ -110,7 +98,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         {
 			// Every load is started before the single wait below, so the ten effects load side by
 			// side instead of one after another.
-			MonoSingleton<MMS>.Inst.PreLoadParticleAsync(EftID[i].GetEftName());
+			MonoSingleton<MMS>.Inst.PreLoadParticleAsync(GFunction.GetEftName(EftID[i]));
         }
         yield return MonoSingleton<MMS>.Inst.WaitPreLoadAsync();
     }

@@ -16,8 +16,8 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         if (mSensorHistory.ContainsKey(areaId))
         {
             // The entry is read into a local, changed, and stored back at the end, so the change
-            // holds even when TouchEventData is a value type.
-            TouchEventData touchEventData = mSensorHistory[areaId];
+            // holds even when SensorRecord is a value type.
+            SensorRecord touchEventData = mSensorHistory[areaId];
             // Only Touch and Brush bump a count and accumulate addValue here; a Tap adds nothing
             // to any counter and is recorded only in typeList.
             switch (type)
@@ -40,7 +40,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 
         // Every call is logged in order, including areas without a sensor entry, which keeps
         // mTouchHistory a full record of raw touches.
-        TouchData touchData = new TouchData();
+        STouchConfig touchData = new STouchConfig();
         touchData.areaId = areaId;
         touchData.type = type;
         touchData.addValue = addValue;
@@ -50,6 +50,64 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         // Runs after both histories are written, so the cooldown check sees this touch already
         // counted.
         CheckSensorGroupInCooldown(areaId,addValue);
+    }
+
+    /// <summary>
+    /// Both hands and arms, both legs, and the neck with the shoulders each share one cooldown;
+    /// other areas and held objects stand alone. Gains and losses cool down apart.
+    /// </summary>
+    private static int GetCooldownKey(int areaId, bool isNegative)
+    {
+        int groupId = areaId;
+        if (areaId >= TouchArea_UpperArm_R && areaId <= TouchArea_Hand_L)
+            groupId = TouchArea_UpperArm_R;
+        else if (areaId == TouchArea_Leg_L)
+            groupId = TouchArea_Leg_R;
+        else if (areaId == TouchArea_Shoulder_R || areaId == TouchArea_Shoulder_L)
+            groupId = TouchArea_Neck;
+
+        return isNegative ? -groupId - 1 : groupId;
+    }
+
+    /// <summary>
+    /// Adds a touch's value to its sensor group. A group that has taken SINGLE_GROUP_ADD_VALUE_MAX
+    /// cools down: for VALUE_REACH_MAX_COOLDOWN seconds its touches count VALUE_REACH_MAX_FACTOR.
+    /// </summary>
+    private void CheckSensorGroupInCooldown(int areaId, float addValue)
+    {
+        int key = GetCooldownKey(areaId, addValue < 0f);
+        CacheValueInfo info;
+        if (!mTouchCooldownDic.TryGetValue(key, out info))
+            info.factor = 1f;
+
+        // Nothing adds up while the group is cooling down.
+        if (info.factor < 1f)
+            return;
+
+        info.currentTotal += Mathf.Abs(addValue);
+        if (info.currentTotal >= SINGLE_GROUP_ADD_VALUE_MAX)
+        {
+            info.currentTotal = 0f;
+            info.timeStart = mInternalTimer;
+            info.factor = VALUE_REACH_MAX_FACTOR;
+        }
+        mTouchCooldownDic[key] = info;
+    }
+
+    private float GetSensorGroupCooldownFactor(int areaId, bool isNegative)
+    {
+        int key = GetCooldownKey(areaId, isNegative);
+        CacheValueInfo info;
+        if (!mTouchCooldownDic.TryGetValue(key, out info) || info.factor >= 1f)
+            return 1f;
+
+        if (mInternalTimer - info.timeStart >= VALUE_REACH_MAX_COOLDOWN)
+        {
+            info.factor = 1f;
+            mTouchCooldownDic[key] = info;
+            return 1f;
+        }
+        return info.factor;
     }
 
     /// <summary>
@@ -67,7 +125,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
             if (!mSensorHistory.ContainsKey(areaId))
                 return -1;
 
-            TouchEventData objectHis = mSensorHistory[areaId];
+            SensorRecord objectHis = mSensorHistory[areaId];
             // A type not listed here falls through to the area switch below.
             switch (type)
             {
@@ -108,42 +166,42 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 
                             if (mSensorHistory.ContainsKey(TouchArea_Hand_L))
                             {
-                                TouchEventData handHis = mSensorHistory[TouchArea_Hand_L];
+                                SensorRecord handHis = mSensorHistory[TouchArea_Hand_L];
                                 sum += handHis.typeList.Count;
                                 hasHand = true;
                             }
 
                             if (mSensorHistory.ContainsKey(TouchArea_Hand_R))
                             {
-                                TouchEventData handHis = mSensorHistory[TouchArea_Hand_R];
+                                SensorRecord handHis = mSensorHistory[TouchArea_Hand_R];
                                 sum += handHis.typeList.Count;
                                 hasHand = true;
                             }
 
                             if (mSensorHistory.ContainsKey(TouchArea_UpperArm_R))
                             {
-                                TouchEventData handHis = mSensorHistory[TouchArea_UpperArm_R];
+                                SensorRecord handHis = mSensorHistory[TouchArea_UpperArm_R];
                                 sum += handHis.typeList.Count;
                                 hasHand = true;
                             }
 
                             if (mSensorHistory.ContainsKey(TouchArea_UpperArm_L))
                             {
-                                TouchEventData handHis = mSensorHistory[TouchArea_UpperArm_L];
+                                SensorRecord handHis = mSensorHistory[TouchArea_UpperArm_L];
                                 sum += handHis.typeList.Count;
                                 hasHand = true;
                             }
 
                             if (mSensorHistory.ContainsKey(TouchArea_LowerArm_L))
                             {
-                                TouchEventData handHis = mSensorHistory[TouchArea_LowerArm_L];
+                                SensorRecord handHis = mSensorHistory[TouchArea_LowerArm_L];
                                 sum += handHis.typeList.Count;
                                 hasHand = true;
                             }
 
                             if (mSensorHistory.ContainsKey(TouchArea_LowerArm_R))
                             {
-                                TouchEventData handHis = mSensorHistory[TouchArea_LowerArm_R];
+                                SensorRecord handHis = mSensorHistory[TouchArea_LowerArm_R];
                                 sum += handHis.typeList.Count;
                                 hasHand = true;
                             }
@@ -164,7 +222,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 
                                 if (mSensorHistory.ContainsKey(TouchArea_Hand_L))
                                 {
-                                    TouchEventData handHis = mSensorHistory[TouchArea_Hand_L];
+                                    SensorRecord handHis = mSensorHistory[TouchArea_Hand_L];
                                     // The chained conditional picks touchCount for Touch, tapCount
                                     // for Tap and brushCount for anything else, which here can
                                     // only be Brush.
@@ -174,35 +232,35 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 
                                 if (mSensorHistory.ContainsKey(TouchArea_Hand_R))
                                 {
-                                    TouchEventData handHis = mSensorHistory[TouchArea_Hand_R];
+                                    SensorRecord handHis = mSensorHistory[TouchArea_Hand_R];
                                     sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
                                     hasHand = true;
                                 }
 
                                 if (mSensorHistory.ContainsKey(TouchArea_UpperArm_R))
                                 {
-                                    TouchEventData handHis = mSensorHistory[TouchArea_UpperArm_R];
+                                    SensorRecord handHis = mSensorHistory[TouchArea_UpperArm_R];
                                     sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
                                     hasHand = true;
                                 }
 
                                 if (mSensorHistory.ContainsKey(TouchArea_UpperArm_L))
                                 {
-                                    TouchEventData handHis = mSensorHistory[TouchArea_UpperArm_L];
+                                    SensorRecord handHis = mSensorHistory[TouchArea_UpperArm_L];
                                     sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
                                     hasHand = true;
                                 }
 
                                 if (mSensorHistory.ContainsKey(TouchArea_LowerArm_L))
                                 {
-                                    TouchEventData handHis = mSensorHistory[TouchArea_LowerArm_L];
+                                    SensorRecord handHis = mSensorHistory[TouchArea_LowerArm_L];
                                     sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
                                     hasHand = true;
                                 }
 
                                 if (mSensorHistory.ContainsKey(TouchArea_LowerArm_R))
                                 {
-                                    TouchEventData handHis = mSensorHistory[TouchArea_LowerArm_R];
+                                    SensorRecord handHis = mSensorHistory[TouchArea_LowerArm_R];
                                     sum += type == TouchType.Touch ? handHis.touchCount : type == TouchType.Tap ? handHis.tapCount : handHis.brushCount;
                                     hasHand = true;
                                 }
@@ -227,7 +285,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 
                     if (mSensorHistory.ContainsKey(6))
                     {
-                        TouchEventData partHis = mSensorHistory[6];
+                        SensorRecord partHis = mSensorHistory[6];
                         // Any type other than the four listed adds nothing but still marks the
                         // part as present.
                         switch (type)
@@ -250,7 +308,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 
                     if (mSensorHistory.ContainsKey(7))
                     {
-                        TouchEventData partHis = mSensorHistory[7];
+                        SensorRecord partHis = mSensorHistory[7];
                         switch (type)
                         {
                             case TouchType.Tap:
@@ -284,7 +342,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 
                     if (mSensorHistory.ContainsKey(8))
                     {
-                        TouchEventData partHis = mSensorHistory[8];
+                        SensorRecord partHis = mSensorHistory[8];
                         switch (type)
                         {
                             case TouchType.Tap:
@@ -305,7 +363,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 
                     if (mSensorHistory.ContainsKey(9))
                     {
-                        TouchEventData partHis = mSensorHistory[9];
+                        SensorRecord partHis = mSensorHistory[9];
                         switch (type)
                         {
                             case TouchType.Tap:
@@ -326,7 +384,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 
                     if (mSensorHistory.ContainsKey(TouchArea_Shoulder_L))
                     {
-                        TouchEventData partHis = mSensorHistory[TouchArea_Shoulder_L];
+                        SensorRecord partHis = mSensorHistory[TouchArea_Shoulder_L];
                         switch (type)
                         {
                             case TouchType.Tap:
@@ -362,7 +420,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                     if (!mSensorHistory.ContainsKey(areaId))
                         return -1;
 
-                    TouchEventData areaHis = mSensorHistory[areaId];
+                    SensorRecord areaHis = mSensorHistory[areaId];
                     switch (type)
                     {
                         case TouchType.Touch:

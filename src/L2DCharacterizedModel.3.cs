@@ -18,7 +18,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
             {
                 return 0f;
             }
-            L2DCharacterizedModel.ut objectHistory = mSensorHistory[areaId];
+            L2DCharacterizedModel.SensorRecord objectHistory = mSensorHistory[areaId];
             switch (type)
             {
                 case L2DCharacterizedModel.TouchType.Total:
@@ -52,7 +52,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                         // area apart from one touched with zero value.
                         return -1f;
                     }
-                    L2DCharacterizedModel.ut areaHistory = mSensorHistory[areaId];
+                    L2DCharacterizedModel.SensorRecord areaHistory = mSensorHistory[areaId];
                     switch (type)
                     {
                         case L2DCharacterizedModel.TouchType.Touch:
@@ -80,7 +80,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                         {
                             continue;
                         }
-                        L2DCharacterizedModel.ut history = mSensorHistory[key];
+                        L2DCharacterizedModel.SensorRecord history = mSensorHistory[key];
                         switch (type)
                         {
                             case L2DCharacterizedModel.TouchType.Total:
@@ -116,7 +116,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                         {
                             continue;
                         }
-                        L2DCharacterizedModel.ut history = mSensorHistory[key];
+                        L2DCharacterizedModel.SensorRecord history = mSensorHistory[key];
                         switch (type)
                         {
                             case L2DCharacterizedModel.TouchType.Total:
@@ -160,7 +160,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                         {
                             continue;
                         }
-                        L2DCharacterizedModel.ut history = mSensorHistory[key];
+                        L2DCharacterizedModel.SensorRecord history = mSensorHistory[key];
                         switch (type)
                         {
                             case L2DCharacterizedModel.TouchType.Total:

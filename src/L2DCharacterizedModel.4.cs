@@ -1,4 +1,4 @@
-using PureAviationBlueLimit.Data;
+using System.Collections.Generic;
 using UnityEngine;
 
 public partial class L2DCharacterizedModel : MonoBehaviour
@@ -133,6 +133,40 @@ public partial class L2DCharacterizedModel : MonoBehaviour
             return this.mT2DModel.GetTouchIndex(iCamera, iXPos, iYPos, out oIdx);
         }
         return this.mModel.GetTouchIndex(iCamera, iXPos, iYPos, out oIdx);
+    }
+
+    /// <summary>
+    /// Shows the hotspot on a random body area of the model until the next one may appear.
+    /// </summary>
+    private void SetRandomSweetPoint()
+    {
+        List<int> areaList = new List<int>();
+        if (this.mIsT2D)
+        {
+            for (int i = 0; i < this.mT2DModel.mSensorList.Count; i++)
+            {
+                areaList.Add(this.mT2DModel.mSensorList[i].sensorId);
+            }
+        }
+        else
+        {
+            for (int i = 0; i < this.mModel.mSensorList.Count; i++)
+            {
+                areaList.Add(this.mModel.mSensorList[i].sensorId);
+            }
+        }
+        // Held objects are not part of the body.
+        areaList.RemoveAll(areaId => areaId >= TouchArea_PositiveObject_Start);
+        if (areaList.Count == 0)
+        {
+            return;
+        }
+        this.SetSweetPoint(areaList[Random.Range(0, areaList.Count)], SWEET_POINT_GENERATE_TIME_MIN);
+    }
+
+    private void SetSweetPointGenerateTimer()
+    {
+        this.mSweetPointGenerateTimer = Random.Range(SWEET_POINT_GENERATE_TIME_MIN, SWEET_POINT_GENERATE_TIME_MAX);
     }
 
     public void OnStartSkinship()
@@ -334,8 +368,8 @@ public partial class L2DCharacterizedModel : MonoBehaviour
     {
         float num = 5f;
         this.mLastAdd = num;
-        this.AffectionValue += num;
-        this.IntimacyValue += num;
+        this.SetAffection(this.GetAffection() + num);
+        this.SetHappyValue(this.GetHappyValue() + num);
         this.SatisfyValue += num;
         if (this.mIsT2D)
         {

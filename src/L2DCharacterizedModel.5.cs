@@ -3,8 +3,6 @@ using System.Runtime.CompilerServices;
 using live2d;
 using UnityEngine;
 using live2d.framework;
-using dsd;
-using P31RestKit;
 
 public partial class L2DCharacterizedModel : MonoBehaviour
 {
@@ -184,13 +182,13 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 		float addValue = GetAddValue(areaId, TouchType.Brush);
 		// Mood is sampled before this touch is applied, so a touch that lifts mood past -20 does
 		// not yet raise affection.
-		bool moodAboveLimit = GetMood() >= -20f;
+		bool moodAboveLimit = GetHappyValue() >= -20f;
 		float cooldownFactor = GetSensorGroupCooldownFactor(areaId, false);
 		// The cooldown factor scales the gain, so repeated touches to the same sensor group add
 		// less.
 		addValue *= cooldownFactor;
 		mLastAdd = addValue;
-		SetMood(GetMood() + addValue);
+		SetHappyValue(GetHappyValue() + addValue);
 		if (moodAboveLimit)
 		{
 			SetAffection(GetAffection() + addValue);
@@ -250,11 +248,11 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 	private void OnTouchHead(int areaId)
 	{
 		float addValue = GetAddValue(areaId, TouchType.Touch);
-		bool moodAboveLimit = GetMood() >= -20f;
+		bool moodAboveLimit = GetHappyValue() >= -20f;
 		float cooldownFactor = GetSensorGroupCooldownFactor(areaId, false);
 		addValue *= cooldownFactor;
 		mLastAdd = addValue;
-		SetMood(GetMood() + addValue);
+		SetHappyValue(GetHappyValue() + addValue);
 		if (moodAboveLimit)
 		{
 			SetAffection(GetAffection() + addValue);

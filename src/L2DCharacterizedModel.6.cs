@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using Live2D;
 
 /// <summary>
 /// ユーザーの行動から変化する姿勢を差分管理するクラス
@@ -25,8 +24,8 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         // The signed, cooldown-scaled value is kept as the last change before it is applied to
         // pose, mood and satisfaction.
         mLastAdd = add;
-        SetBodyAngleAdd(GetBodyAngleAdd() + add);
-        SetMoodAdd(GetMoodAdd() + add);
+        SetHappyValue(GetHappyValue() + add);
+        SetAffection(GetAffection() + add);
         SatisfyValue += add;
         AddTouchHistory(areaId, L2DCharacterizedModel.TouchType.Brush, add);
 
@@ -75,8 +74,8 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         if (!isLongTouch)
             add = -add;
         mLastAdd = add;
-        SetBodyAngleAdd(GetBodyAngleAdd() + add);
-        SetMoodAdd(GetMoodAdd() + add);
+        SetHappyValue(GetHappyValue() + add);
+        SetAffection(GetAffection() + add);
         SatisfyValue += add;
         AddTouchHistory(areaId, L2DCharacterizedModel.TouchType.Touch, add);
 
@@ -134,8 +133,8 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         float theta = GetSensorGroupCooldownFactor(id, false);
         add *= theta;
         mLastAdd = add;
-        SetBodyAngleAdd(GetBodyAngleAdd() + add);
-        SetMoodAdd(GetMoodAdd() + add);
+        SetHappyValue(GetHappyValue() + add);
+        SetAffection(GetAffection() + add);
         SatisfyValue += add;
         AddTouchHistory(id, L2DCharacterizedModel.TouchType.Brush, add);
 
@@ -171,8 +170,8 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         float theta = GetSensorGroupCooldownFactor(_areaId, false);
         add *= theta;
         mLastAdd = add;
-        SetBodyAngleAdd(GetBodyAngleAdd() + add);
-        SetMoodAdd(GetMoodAdd() + add);
+        SetHappyValue(GetHappyValue() + add);
+        SetAffection(GetAffection() + add);
         SatisfyValue += add;
         AddTouchHistory(_areaId, L2DCharacterizedModel.TouchType.Touch, add);
 
@@ -207,13 +206,13 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         float add = GetAddValue(areaId, L2DCharacterizedModel.TouchType.Brush);
         // The mood-gating direction is sampled before this touch moves the body angle, so a stroke
         // that carries the angle across -20 still uses the old side.
-        bool direction = GetBodyAngleAdd() >= -20f;
+        bool direction = GetHappyValue() >= -20f;
         float theta = GetSensorGroupCooldownFactor(areaId, false);
         add *= theta;
         mLastAdd = add;
-        SetBodyAngleAdd(GetBodyAngleAdd() + add);
+        SetHappyValue(GetHappyValue() + add);
         if (direction)
-            SetMoodAdd(GetMoodAdd() + add);
+            SetAffection(GetAffection() + add);
         SatisfyValue += add;
         AddTouchHistory(areaId, L2DCharacterizedModel.TouchType.Brush, add);
 

@@ -12,19 +12,19 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         float num = GetAddValue(areaId, TouchType.Touch);
         // The mood threshold is read before the score is added, so the gate reflects the mood the
         // touch arrived in, not the updated one.
-        bool flag = hkb() >= -20f;
+        bool flag = GetHappyValue() >= -20f;
         float factor = GetSensorGroupCooldownFactor(areaId, false);
         // Hand touches pass false to the cooldown lookup, while chest touches pass true and belly
         // brushes pass true only when unsatisfied.
         num *= factor;
         mLastAdd = num;
         // Mood always moves by the scaled score, even when the method returns early below.
-        hkc(hkb() + num);
+        SetHappyValue(GetHappyValue() + num);
         if (flag)
         {
-            hke(hkd() + num);
+            SetAffection(GetAffection() + num);
             // When the prior mood was at or above -20 and hkf() is false, the touch stops here,
-            // after the hke update but before satisfaction, history and any reaction.
+            // after the SetAffection update but before satisfaction, history and any reaction.
             if (!hkf())
             {
                 return;
@@ -37,7 +37,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         while (!mIsT2D)
         {
             CheckDefaultIdle();
-            ut history = mSensorHistory[areaId];
+            SensorRecord history = mSensorHistory[areaId];
             // A history with exactly one entry counts as a first touch and gets the short gesture.
             // Longer histories get the mood-dependent full action.
             if (history.typeList.Count != 1)
@@ -124,12 +124,12 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         float factor = GetSensorGroupCooldownFactor(areaId, true);
         num *= factor;
         mLastAdd = num;
-        hkc(hkb() + num);
+        SetHappyValue(GetHappyValue() + num);
         while (true)
         {
-            // hke accumulates the magnitude, so negative scores still add to it. For example, a
-            // score of -4 adds 4.
-            hke(hkd() + Mathf.Abs(num));
+            // SetAffection accumulates the magnitude, so negative scores still add to it. For
+            // example, a score of -4 adds 4.
+            SetAffection(GetAffection() + Mathf.Abs(num));
             SatisfyValue += num;
             AddTouchHistory(areaId, TouchType.Brush, num);
             // Without mIsT2D the loop exits to the gesture path. With it, the loop repeats only
@@ -167,7 +167,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
             return;
         }
         CheckDefaultIdle();
-        ut history = mSensorHistory[areaId];
+        SensorRecord history = mSensorHistory[areaId];
         // A first brush gets the small flinch at every mood. Only repeated brushes escalate to the
         // stronger reactions.
         if (history.typeList.Count == 1)
@@ -228,8 +228,8 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         float factor = GetSensorGroupCooldownFactor(areaId, true);
         num *= factor;
         mLastAdd = num;
-        hkc(hkb() + num);
-        hke(hkd() + Mathf.Abs(num));
+        SetHappyValue(GetHappyValue() + num);
+        SetAffection(GetAffection() + Mathf.Abs(num));
         SatisfyValue += num;
         AddTouchHistory(areaId, TouchType.Touch, num);
         // When hkg() holds, all bookkeeping still happens but no reaction plays.
@@ -264,7 +264,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
             mPoseChangeTimer -= Time.deltaTime;
             CheckDefaultIdle();
         }
-        ut history = mSensorHistory[areaId];
+        SensorRecord history = mSensorHistory[areaId];
         if (history.typeList.Count == 1)
         {
             // If hkf() stays false, this repeats the same gesture with no change to mood, so it
@@ -335,8 +335,8 @@ public partial class L2DCharacterizedModel : MonoBehaviour
             mLastAdd = num;
             while (true)
             {
-                hkc(hkb() + num);
-                hke(hkd() + Mathf.Abs(num));
+                SetHappyValue(GetHappyValue() + num);
+                SetAffection(GetAffection() + Mathf.Abs(num));
                 SatisfyValue += num;
                 AddTouchHistory(areaId, TouchType.Brush, num);
                 if (!mIsT2D)
@@ -345,21 +345,21 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                     CheckDefaultIdle();
                     if (flag)
                     {
-                        // This method bands reactions on hkb(), read after the update, while the
+                        // This method bands reactions on GetHappyValue(), read after the update, while the
                         // hand and chest reactions band on mHappy.
-                        if (hkb() < -80f)
+                        if (GetHappyValue() < -80f)
                         {
                             PlayAction(0, 0, 0, 14, 1.5f, 0, 0, 0, 6, 1.5f, true);
                         }
-                        else if (hkb() < -20f)
+                        else if (GetHappyValue() < -20f)
                         {
                             PlayAction(0, 0, 0, 1, 1.5f, 0, 0, 0, 6, 1.5f, true);
                         }
-                        else if (hkb() < 20f)
+                        else if (GetHappyValue() < 20f)
                         {
                             PlayAction(0, 0, 0, 2, 1.5f, 0, 0, 0, 1, 1.5f, true);
                         }
-                        else if (hkb() < 60f)
+                        else if (GetHappyValue() < 60f)
                         {
                             PlayAction(0, 0, 0, 5, 1.5f, 0, 0, 0, 2, 1.5f, true);
                         }
@@ -368,15 +368,15 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                             mModel.PlayEmo(5);
                         }
                     }
-                    else if (hkb() < -20f)
+                    else if (GetHappyValue() < -20f)
                     {
                         PlayAction(2, 14, 0, 0, 2f, 0, 0, 0, 6, 1.5f);
                     }
-                    else if (hkb() < 20f)
+                    else if (GetHappyValue() < 20f)
                     {
                         PlayAction(0, 0, 0, 9, 1.5f, 0, 0, 0, 1, 1.5f, true);
                     }
-                    else if (hkb() < 60f)
+                    else if (GetHappyValue() < 60f)
                     {
                         PlayAction(0, 0, 0, 9, 1.5f, 0, 0, 0, 2, 1.5f, true);
                     }
@@ -392,7 +392,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                 {
                     break;
                 }
-                if (hkb() < -20f)
+                if (GetHappyValue() < -20f)
                 {
                     if (hkf())
                     {
@@ -400,7 +400,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                     }
                     return;
                 }
-                if (hkb() < 60f)
+                if (GetHappyValue() < 60f)
                 {
                     PlayExpression(T2DExpression.Happy);
                     return;
@@ -411,12 +411,12 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                     return;
                 }
             }
-            if (hkb() < -20f)
+            if (GetHappyValue() < -20f)
             {
                 PlayExpression(T2DExpression.Scared);
                 return;
             }
-            if (hkb() < 60f)
+            if (GetHappyValue() < 60f)
             {
                 PlayExpression(T2DExpression.Shouganai);
                 return;
@@ -426,6 +426,113 @@ public partial class L2DCharacterizedModel : MonoBehaviour
             {
                 return;
             }
+        }
+    }
+
+    /// <summary>
+    /// A belly touch, welcome like a belly brush only when satisfaction is already at 80 or more.
+    /// </summary>
+    private void OnTouchBelly(int areaId)
+    {
+        float num = GetAddValue(areaId, TouchType.Touch);
+        bool flag = mSatisfyValue >= 80f;
+        num *= GetSensorGroupCooldownFactor(areaId, !flag);
+        if (!flag)
+        {
+            num = 0f - num;
+        }
+        mLastAdd = num;
+        SetHappyValue(GetHappyValue() + num);
+        SetAffection(GetAffection() + Mathf.Abs(num));
+        SatisfyValue += num;
+        AddTouchHistory(areaId, TouchType.Touch, num);
+        if (mIsT2D)
+        {
+            if (!flag)
+            {
+                PlayExpression(GetHappyValue() < -20f ? T2DExpression.Scared : (GetHappyValue() < 60f ? T2DExpression.Shouganai : T2DExpression.Question));
+            }
+            else
+            {
+                PlayExpression(GetHappyValue() < -20f ? T2DExpression.Question : (GetHappyValue() < 60f ? T2DExpression.Happy : T2DExpression.Like));
+            }
+            return;
+        }
+        mPoseChangeTimer -= Time.deltaTime;
+        CheckDefaultIdle();
+        if (!flag)
+        {
+            PlayNegativeAction();
+        }
+        else if (GetHappyValue() < -20f)
+        {
+            PlayAction(0, 0, 0, 1, 1.5f, 0, 0, 0, 6, 1.5f, true);
+        }
+        else if (GetHappyValue() < 20f)
+        {
+            PlayAction(0, 0, 0, 2, 1.5f, 0, 0, 0, 1, 1.5f, true);
+        }
+        else if (GetHappyValue() < 60f)
+        {
+            PlayAction(0, 0, 0, 5, 1.5f, 0, 0, 0, 2, 1.5f, true);
+        }
+        else
+        {
+            mModel.PlayEmo(5);
+        }
+    }
+
+    /// <summary>
+    /// The groin is never welcome: touches and brushes there count against the character like
+    /// chest touches.
+    /// </summary>
+    private void OnTouchGroin(int areaId)
+    {
+        OnGroin(areaId, TouchType.Touch);
+    }
+
+    private void OnBrushGroin(int areaId)
+    {
+        OnGroin(areaId, TouchType.Brush);
+    }
+
+    private void OnGroin(int areaId, TouchType type)
+    {
+        float num = 0f - GetAddValue(areaId, type);
+        num *= GetSensorGroupCooldownFactor(areaId, true);
+        mLastAdd = num;
+        SetHappyValue(GetHappyValue() + num);
+        SetAffection(GetAffection() + Mathf.Abs(num));
+        SatisfyValue += num;
+        AddTouchHistory(areaId, type, num);
+        if (mIsT2D)
+        {
+            PlayExpression(GetHappyValue() < -20f ? T2DExpression.Angry : (GetHappyValue() < 60f ? T2DExpression.Scared : T2DExpression.Surprised));
+            return;
+        }
+        mPoseChangeTimer -= Time.deltaTime;
+        CheckDefaultIdle();
+        PlayNegativeAction();
+    }
+
+    // The reaction to an unwelcome touch, by mood band, as the chest handlers play it.
+    private void PlayNegativeAction()
+    {
+        if (GetHappyValue() < -20f)
+        {
+            PlayAction(2, 14, 0, 0, 2f, 0, 0, 0, 6, 1.5f);
+        }
+        else if (GetHappyValue() < 20f)
+        {
+            PlayAction(0, 0, 0, 9, 1.5f, 0, 0, 0, 1, 1.5f, true);
+        }
+        else if (GetHappyValue() < 60f)
+        {
+            PlayAction(0, 0, 0, 9, 1.5f, 0, 0, 0, 2, 1.5f, true);
+        }
+        else
+        {
+            PlayAction(0, 0, 0, 10, 1.5f, 0, 0, 0, 5, 1.5f, true);
         }
     }
 }

@@ -31,6 +31,53 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 		}
 	}
 
+	// Mood, kept in mHappy.
+	private float GetHappyValue()
+	{
+		return mHappiness;
+	}
+
+	private void SetHappyValue(float value)
+	{
+		mHappiness = value;
+	}
+
+	// Affection, kept in mShy; it shows as the Live2D model's blush.
+	private float GetAffection()
+	{
+		return mShyness;
+	}
+
+	private void SetAffection(float value)
+	{
+		mShyness = value;
+	}
+
+	/// <summary>
+	/// Affection after a touch: the last gain counts only while the mood, already updated by the
+	/// touch, is at least -20, the limit the other touch handlers use.
+	/// </summary>
+	private float CalculateShyValue()
+	{
+		if (GetHappyValue() >= -20f)
+		{
+			return GetAffection() + mLastAdd;
+		}
+		return GetAffection();
+	}
+
+	// Branch conditions with a fixed result, kept as calls by the handlers in the .7 and .8
+	// files: hkf always holds and hkg never does.
+	private bool hkf()
+	{
+		return true;
+	}
+
+	private bool hkg()
+	{
+		return false;
+	}
+
 	private void OnTouchPositive(int areaId)
 	{
 		// The raw gain is scaled by the group cooldown factor before use, so repeated touches on
@@ -41,7 +88,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 		mLastAdd = num;
 		SetHappyValue(GetHappyValue() + num);
 		// Shy is recalculated after happy is set, so it sees the updated mood.
-		SetShyValue(CalculateShyValue());
+		SetAffection(CalculateShyValue());
 		SatisfyValue += num;
 		AddTouchHistory(areaId, TouchType.Touch, num);
 		// T2D models only swap an expression by mood band and skip idle handling and actions; the
@@ -123,7 +170,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 		num *= num2;
 		mLastAdd = num;
 		SetHappyValue(GetHappyValue() + num);
-		SetShyValue(CalculateShyValue());
+		SetAffection(CalculateShyValue());
 		SatisfyValue += num;
 		AddTouchHistory(areaId, TouchType.Brush, num);
 		if (mIsT2D)
@@ -193,7 +240,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 		num *= num2;
 		mLastAdd = num;
 		SetHappyValue(GetHappyValue() + num);
-		SetShyValue(CalculateShyValue());
+		SetAffection(CalculateShyValue());
 		SatisfyValue += num;
 		AddTouchHistory(areaId, TouchType.Touch, num);
 		if (mIsT2D)

@@ -82,13 +82,13 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 	private int mQuadrantCache					= 0;
 	private float mSatisfyValue					= 0.0f;
 	private float mLastAdd						= 0.0f;
-	private List<SingleTouchInfo> mTouchHistory	= null;
-	private Dictionary<int, SingleSensorInfo> mSensorHistory = null;
+	private List<STouchConfig> mTouchHistory	= null;
+	private Dictionary<int, SensorRecord> mSensorHistory = null;
 	
 	private float mHappy						= 0.0f;
 	private float mShy							= 0.0f;
 	private float mInternalTimer				= 0.0f;
-	private Dictionary<int, TouchCooldownInfo> mTouchCooldownDic = null;
+	private Dictionary<int, CacheValueInfo> mTouchCooldownDic = null;
 
 	public bool mIsSkirt						= false;
 	private float mSkirtVal						= 0.0f;
@@ -129,16 +129,16 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 	
 	public void Init(Vector2 coord)
 	{
-		mTouchHistory		= new List<SingleTouchInfo>();
-		mSensorHistory		= new Dictionary<int, SingleSensorInfo>();
-		mTouchCooldownDic	= new Dictionary<int, TouchCooldownInfo>();
+		mTouchHistory		= new List<STouchConfig>();
+		mSensorHistory		= new Dictionary<int, SensorRecord>();
+		mTouchCooldownDic	= new Dictionary<int, CacheValueInfo>();
 		if(mIsT2D == true)
 		{
 			// Each sensor id gets one history entry. A duplicate sensorId makes Dictionary.Add
 			// throw.
 			for(int i = 0; i < mT2DModel.mSensorList.Count; ++i)
 			{
-				SingleSensorInfo tInfo = new SingleSensorInfo(true);
+				SensorRecord tInfo = new SensorRecord(true);
 				mSensorHistory.Add(mT2DModel.mSensorList[i].sensorId, tInfo);
 			}
 		}
@@ -146,7 +146,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 		{
 			for(int i = 0; i < mModel.mSensorList.Count; ++i)
 			{
-				SingleSensorInfo tInfo = new SingleSensorInfo(true);
+				SensorRecord tInfo = new SensorRecord(true);
 				mSensorHistory.Add(mModel.mSensorList[i].sensorId, tInfo);
 			}
 		}

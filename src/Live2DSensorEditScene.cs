@@ -28,7 +28,7 @@ public class Live2DSensorEditScene : MonoBehaviour
         // edit screen never runs against an uninitialised runtime.
         live2d.Live2D.init();
 
-        yield return GData.LoadStructData<ushort, TCharStrData>(100242, true, GData.mCharStrDic);
+        yield return GData.LoadStructData<ushort, TCharStrData>(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(100242), true, GData.mCharStrDic);
 
         yield return GData.LoadHomeTownTalkData();
 

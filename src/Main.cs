@@ -727,7 +727,7 @@ public class Main : MonoBehaviour
 
 		yield return MonoSingleton<MMS>.Inst.InitData();
 
-		yield return GStageAdvMgr.Init();
+		yield return GStageAdvMgr.LoadRes();
 
 		//--- 梅丹佐活動 ---------------------
 		yield return EffectPopUpLabel.PreLoadRewardLbl();

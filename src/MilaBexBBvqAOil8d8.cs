@@ -278,6 +278,15 @@ public struct TStageGotReward
         this.selIdx = -1;
         this.itemReward = new TCommItemData(true);
     }
+
+    public TStageGotReward(byte posX, byte posY, int evtIdx, int selIdx, TCommItemData itemReward)
+    {
+        this.posX = posX;
+        this.posY = posY;
+        this.evtIdx = evtIdx;
+        this.selIdx = selIdx;
+        this.itemReward = itemReward;
+    }
 }
 public class TStageBuff
 {

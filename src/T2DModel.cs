@@ -1,4 +1,3 @@
-using ralronix;
 using System;
 using System.Collections;
 using System.Collections.Generic;

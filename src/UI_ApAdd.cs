@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using P31;
 
 public class UI_ApAdd : UISingleton<UI_ApAdd>
 {
@@ -34,7 +33,7 @@ public class UI_ApAdd : UISingleton<UI_ApAdd>
         // as empty.
         if (GData.mRoleData.apWater10 > 0)
         {
-            mInfoSprite.spriteName = GFunction.GetRewardPicName((int)ERewardTypes.ActionPoint, 1, false);
+            mInfoSprite.spriteName = GFunction.GetRewardPicName((int)ECommItmKind.EnergyCharge, 1, false);
             mInfoTitleLabel.text = GFunction.GetCommStr(12);
             mInfoLabel.text = GFunction.GetCommStr(100001);
 
@@ -88,7 +87,7 @@ public class UI_ApAdd : UISingleton<UI_ApAdd>
     {
         if (GData.mRoleData.apWaterMax > 0)
         {
-            mInfoSprite.spriteName = GFunction.GetRewardPicName((int)ERewardTypes.ActionPoint, 2, false);
+            mInfoSprite.spriteName = GFunction.GetRewardPicName((int)ECommItmKind.EnergyCharge, 2, false);
             mInfoTitleLabel.text = GFunction.GetCommStr(13);
             mInfoLabel.text = GFunction.GetCommStr(100002);
 
@@ -141,7 +140,7 @@ public class UI_ApAdd : UISingleton<UI_ApAdd>
         if (!GFunction.HasStoreSave(EProductType.APRecover))
             return;
 
-        mInfoSprite.spriteName = GFunction.GetRewardPicName((int)ERewardTypes.Crystal, 0, false);
+        mInfoSprite.spriteName = GFunction.GetRewardPicName((int)ECommItmKind.Money, 0, false);
         mInfoTitleLabel.text = GFunction.GetCommStr(2);
 
         TStoreSave tStoreSave = GFunction.GetStoreSave(EProductType.APRecover);
@@ -294,5 +293,16 @@ public class UI_ApAdd : UISingleton<UI_ApAdd>
         mUseFunc = useFunc;
         mCancelFunc = cancelFunc;
         MonoSingleton<UI_ApAdd>.Inst.Show(true);
+    }
+
+    // The AP potion request: main 2, sub 10 (answered by NetMsg_002_010).
+    private enum MsgTypes : byte
+    {
+        CM_ROLE = 2
+    }
+
+    private enum CMsgRole : byte
+    {
+        EUse_IncreaseApWater10 = 10
     }
 }

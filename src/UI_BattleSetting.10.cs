@@ -4,13 +4,14 @@ using UnityEngine;
 public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 {
     /// <summary>
-    /// Four kinds of team the battle setup screen can be configured for.
+    /// Kinds of team the battle setup screen can be configured for.
     /// </summary>
     private enum SettingType
     {
         NORMAL_TEAM,
         EXPLORE_TEAM,
         RANK_TEAM,
-        FIGHT_TEAM
+        FIGHT_TEAM,
+        BESIEGE_TEAM
     }
 }

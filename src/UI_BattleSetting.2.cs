@@ -93,7 +93,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         {
             mTeam[teamNum].teamMember[stateIdx].SetRange( isInRange( tTeamData.charIdx[stateIdx], (short)stateIdx, teamNum ) );
 
-            if( mSettingType == jl.RANK_TEAM || mSettingType == jl.FIGHT_TEAM )
+            if( mSettingType == SettingType.RANK_TEAM || mSettingType == SettingType.FIGHT_TEAM )
             {
                 // In rank and fight setups, slots 6 to 9 and the friend slot are masked; only
                 // slots 0 to 5 other than the friend stay unmasked.
@@ -118,7 +118,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     [MethodImpl(MethodImplOptions.NoInlining)]
     void UpdateLeaderAndFriend()
     {
-        if( mSettingType == jl.EXPLORE_TEAM )
+        if( mSettingType == SettingType.EXPLORE_TEAM )
         {
             // Exploration always uses team 0 with the friend fixed at slot 9, whatever team number
             // is current.
@@ -186,7 +186,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
             mTeam[0].teamMember[stateIdx].SetRange( isInRange( tTeamData.charIdx[stateIdx], (short)stateIdx, 0 ) );
 
             // In exploration, slots 6 to 9 are masked; lower slots keep their mask state as it is.
-            if( mSettingType == jl.EXPLORE_TEAM && stateIdx >= 6 )
+            if( mSettingType == SettingType.EXPLORE_TEAM && stateIdx >= 6 )
             {
                 mTeam[0].teamMember[stateIdx].SetMask( true, true );
             }
@@ -219,7 +219,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         int teamNumCalc;
 
         // Exploration shows one fixed title instead of a team number.
-        if ( mSettingType == jl.EXPLORE_TEAM )
+        if ( mSettingType == SettingType.EXPLORE_TEAM )
         {
             mNowTeamNumL.text = GFunction.GetCommStr(31202);
             return;

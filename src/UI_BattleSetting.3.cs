@@ -1,6 +1,4 @@
-using _2dxFX_Unused;
 using DG.Tweening;
-using P31RestKit;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -229,7 +227,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
     void SendAtkDefTeamNum()
     {
-        if (mSettingType != jl.RANK_TEAM && mSettingType != jl.FIGHT_TEAM)
+        if (mSettingType != SettingType.RANK_TEAM && mSettingType != SettingType.FIGHT_TEAM)
             return;
 
         // The chosen numbers are copied to the static fields before sending, so they persist for
@@ -252,7 +250,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     {
         PacketData tPD;
 
-        if (mSettingType != jl.EXPLORE_TEAM)
+        if (mSettingType != SettingType.EXPLORE_TEAM)
         {
             // The main team is sent only when it differs from the server-side role data. This
             // avoids a redundant packet.

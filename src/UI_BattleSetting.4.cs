@@ -7,7 +7,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void GetTeamData()
     {
-        if (TBattleSettingType.EXPLORE_TEAM == mSettingType)
+        if (SettingType.EXPLORE_TEAM == mSettingType)
         {
             this.mNowTeamNumber = 0;
             // A value other than -1 means the screen is being re-entered, so the lineup comes from
@@ -46,13 +46,13 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
                 // counters, fight restores only the two counters.
                 mNowTeamNumber = mStaticNowTeamNumber;
 
-                if (mSettingType == TBattleSettingType.RANK_TEAM)
+                if (mSettingType == SettingType.RANK_TEAM)
                 {
                     mTacticsNum = mstaticTacticsNumber;
                     mChallengeNumber = mstaticChallengeNumber;
                     mDefendNumber = mstaticDefendNumber;
                 }
-                else if (mSettingType == TBattleSettingType.FIGHT_TEAM)
+                else if (mSettingType == SettingType.FIGHT_TEAM)
                 {
                     mChallengeNumber = mstaticChallengeNumber;
                     mDefendNumber = mstaticDefendNumber;
@@ -126,7 +126,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
         // If the explore leader's slot is empty (negative), the leader moves to a slot with a
         // positive index. The loop does not break, so the highest such slot is chosen.
-        if (mSettingType == TBattleSettingType.EXPLORE_TEAM && mTeamData[0].charIdx[(int)mTeamData[0].leaderIdx] < 0)
+        if (mSettingType == SettingType.EXPLORE_TEAM && mTeamData[0].charIdx[(int)mTeamData[0].leaderIdx] < 0)
         {
             for (int k = 0; k < 10; ++k)
             {
@@ -233,7 +233,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
                 dsm.SetMask(hitMember.MemberIdx + 1, true);
                 dsm.SetMask(dropMember.MemberIdx + 1, false);
 
-                if (dsm.mSettingType == TBattleSettingType.RANK_TEAM)
+                if (dsm.mSettingType == SettingType.RANK_TEAM)
                 {
                     dsm.mTeamData[dsm.mNowTeamNumber].charIdx[hitIdx] = dsm.mTeamData[dsm.mNowTeamNumber].charIdx[dropIdx];
                     dsm.mTeamData[dsm.mNowTeamNumber].charIdx[dropIdx] = dsm.mTeamData[dsm.mNowTeamNumber].charIdx[hitIdx];
@@ -327,12 +327,18 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         });
     }
 
+    // Applies the masking that the friend's slot calls for, as after a swap.
+    private void SetMask(bool isOpen)
+    {
+        SetMask(mFriend + 1, isOpen);
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void SetMask(int aIdx, bool isOpen)
     {
         // In besiege mode the friend and leader slots and slots 6 to 9 mask each other. Opening
         // one side masks the other side.
-        if (mSettingType == TBattleSettingType.BESIEGE_TEAM)
+        if (mSettingType == SettingType.BESIEGE_TEAM)
         {
             if (aIdx == mFriend + 1 || aIdx == mLeader + 1)
             {
@@ -358,7 +364,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
             }
         }
 
-        if (mSettingType == TBattleSettingType.RANK_TEAM || mSettingType == TBattleSettingType.FIGHT_TEAM)
+        if (mSettingType == SettingType.RANK_TEAM || mSettingType == SettingType.FIGHT_TEAM)
         {
             // Only rank and fight modes mask the slot itself, at index aIdx - 1.
             mTeam[mNowTeamNumber].teamMember[aIdx - 1].SetMask(isOpen, true);

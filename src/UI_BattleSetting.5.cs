@@ -48,9 +48,9 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
         // In explore, rank and fight teams slots above 6 are never picked up, so range, hint and
         // mask changes are skipped for them.
-        if ((mSettingType == UI_BattleSetting.jl.EXPLORE_TEAM
-            || mSettingType == UI_BattleSetting.jl.RANK_TEAM
-            || mSettingType == UI_BattleSetting.jl.FIGHT_TEAM) && n > 6)
+        if ((mSettingType == UI_BattleSetting.SettingType.EXPLORE_TEAM
+            || mSettingType == UI_BattleSetting.SettingType.RANK_TEAM
+            || mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM) && n > 6)
         {
             return;
         }
@@ -118,7 +118,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         });
         if (int.TryParse(dropParts[1], out dropNumber))
         {
-            if (mSettingType == default(UI_BattleSetting.jl))
+            if (mSettingType == default(UI_BattleSetting.SettingType))
             {
                 SetMask(dropNumber, false);
             }
@@ -145,7 +145,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
             dropMember.SetRange(isInRange(mTeamData[mNowTeamNumber].charIdx[(int)backIdx], backIdx, mNowTeamNumber));
             ChkMemberState(mTeamData[mNowTeamNumber], dropMember, (int)backIdx);
             ChkOtherMemberRange(mTeamData[mNowTeamNumber], backIdx);
-            if (mSettingType == UI_BattleSetting.jl.RANK_TEAM || mSettingType == UI_BattleSetting.jl.FIGHT_TEAM)
+            if (mSettingType == UI_BattleSetting.SettingType.RANK_TEAM || mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM)
             {
                 if (dropNumber == mFriend + 1)
                 {
@@ -186,7 +186,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         }
 
         // In explore teams the target is masked first, and a target above slot 6 rejects the drop.
-        if (mSettingType == UI_BattleSetting.jl.EXPLORE_TEAM)
+        if (mSettingType == UI_BattleSetting.SettingType.EXPLORE_TEAM)
         {
             SetMask(targetNumber, true);
             if (targetNumber > 6)
@@ -198,7 +198,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
                 return;
             }
         }
-        else if (mSettingType == UI_BattleSetting.jl.RANK_TEAM || mSettingType == UI_BattleSetting.jl.FIGHT_TEAM)
+        else if (mSettingType == UI_BattleSetting.SettingType.RANK_TEAM || mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM)
         {
             // In rank and fight teams only the friend card may land on a slot above 6.
             if (dropNumber != mFriend + 1 && targetNumber > 6)
@@ -227,7 +227,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
             ChkMemberState(mTeamData[mNowTeamNumber], teamMember, targetNumber - 1);
             ChkOtherMemberRange(mTeamData[mNowTeamNumber], dropNumber - 1);
             ChkOtherMemberRange(mTeamData[mNowTeamNumber], targetNumber - 1);
-            if (mSettingType == UI_BattleSetting.jl.RANK_TEAM || mSettingType == UI_BattleSetting.jl.FIGHT_TEAM)
+            if (mSettingType == UI_BattleSetting.SettingType.RANK_TEAM || mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM)
             {
                 SetMask(targetNumber, true);
                 if (targetNumber > 6)
@@ -257,7 +257,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
             return;
         }
 
-        if (mSettingType == UI_BattleSetting.jl.RANK_TEAM || mSettingType == UI_BattleSetting.jl.FIGHT_TEAM)
+        if (mSettingType == UI_BattleSetting.SettingType.RANK_TEAM || mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM)
         {
             if (dropNumber == mFriend + 1)
             {

@@ -158,16 +158,16 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         mStaticSaveExploreTeam = new TBattleTeam(true);
         // Team state is copied to static fields so the setup can be restored when this page
         // returns from the character bag.
-        if (mSettingType == UI_BattleSetting.ESettingType.DEFENCE_TEAM || mSettingType == UI_BattleSetting.ESettingType.RANK_TEAM || mSettingType == UI_BattleSetting.ESettingType.FIGHT_TEAM)
+        if (mSettingType == UI_BattleSetting.SettingType.NORMAL_TEAM || mSettingType == UI_BattleSetting.SettingType.RANK_TEAM || mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM)
             mStaticSaveTeam = mTeamData;
-        else if (mSettingType == UI_BattleSetting.ESettingType.EXPLORE_TEAM)
+        else if (mSettingType == UI_BattleSetting.SettingType.EXPLORE_TEAM)
             mStaticSaveExploreTeam = mTeamData[0];
 
         // For slots 3 to 5 the flag says whether the slot three places before is filled: fight and
         // rank teams need an index above 0, other types anything but -1.
         if (mStaticMemberLineUp >= 3 && mStaticMemberLineUp < 6)
         {
-            if (mSettingType == UI_BattleSetting.ESettingType.FIGHT_TEAM || mSettingType == UI_BattleSetting.ESettingType.RANK_TEAM)
+            if (mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM || mSettingType == UI_BattleSetting.SettingType.RANK_TEAM)
                 tIsChkFrontRow = mTeamData[mNowTeamNumber].charIdx[mStaticMemberLineUp - 3] > 0;
             else
                 tIsChkFrontRow = mTeamData[mNowTeamNumber].charIdx[mStaticMemberLineUp - 3] != -1;
@@ -175,12 +175,12 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
         // The friend slot cannot be edited, and explore, rank and fight teams also block slots
         // above 6; the saved statics are cleared so nothing stale is restored.
-        if (mSettingType != UI_BattleSetting.ESettingType.EXPLORE_TEAM && tCharaStaticIdx - 1 == mFriend)
+        if (mSettingType != UI_BattleSetting.SettingType.EXPLORE_TEAM && tCharaStaticIdx - 1 == mFriend)
         {
             ClearStaticData();
             return;
         }
-        if (mSettingType == UI_BattleSetting.ESettingType.EXPLORE_TEAM || mSettingType == UI_BattleSetting.ESettingType.RANK_TEAM || mSettingType == UI_BattleSetting.ESettingType.FIGHT_TEAM)
+        if (mSettingType == UI_BattleSetting.SettingType.EXPLORE_TEAM || mSettingType == UI_BattleSetting.SettingType.RANK_TEAM || mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM)
         {
             if (tCharaStaticIdx - 1 == mFriend || tCharaStaticIdx > 6)
             {
@@ -190,7 +190,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         }
 
         mStaticGoToPage = 0;
-        if (mSettingType == UI_BattleSetting.ESettingType.DEFENCE_TEAM || mSettingType == UI_BattleSetting.ESettingType.RANK_TEAM || mSettingType == UI_BattleSetting.ESettingType.FIGHT_TEAM)
+        if (mSettingType == UI_BattleSetting.SettingType.NORMAL_TEAM || mSettingType == UI_BattleSetting.SettingType.RANK_TEAM || mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM)
         {
             UI_NoviceTeaching.CheckNovice(203, 308);
             MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.CHARACTER_BAG, delegate()
@@ -198,13 +198,23 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
                 OnCharacterBagOpened(tChkLeaderSkill, tChkFriendSkill, tIsChkFrontRow);
             }, delegate() { }, string.Empty, true, 1);
         }
-        else if (mSettingType == UI_BattleSetting.ESettingType.EXPLORE_TEAM)
+        else if (mSettingType == UI_BattleSetting.SettingType.EXPLORE_TEAM)
         {
             MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.CHARACTER_BAG, delegate()
             {
                 OnCharacterBagOpened(tChkLeaderSkill, tChkFriendSkill, tIsChkFrontRow);
             }, delegate() { }, string.Empty, true, 1);
         }
+    }
+
+    // Page-enter of the character bag: the bag fills slot mStaticMemberLineUp of the team saved
+    // before it opened.
+    void OnCharacterBagOpened(bool chkLeaderSkill, bool chkFriendSkill, bool isChkFrontRow)
+    {
+        if (mSettingType == UI_BattleSetting.SettingType.EXPLORE_TEAM)
+            MonoSingleton<UI_Bag2>.Inst.Value_ExploreBattleSettingBag(mStaticSaveExploreTeam, (byte)mStaticMemberLineUp, chkLeaderSkill, chkFriendSkill, isChkFrontRow);
+        else
+            MonoSingleton<UI_Bag2>.Inst.Value_BattleSettingBag(mStaticSaveTeam[mStaticNowTeamNumber], (byte)mStaticMemberLineUp, chkLeaderSkill, chkFriendSkill, isChkFrontRow);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -217,7 +227,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         if (mTeam[mstaticMainTeamNumber].teamObj != null)
         {
             mTeam[mstaticMainTeamNumber].leaderL.effectColor = ORI_EFFECT_COLOR;
-            mTeam[mstaticMainTeamNumber].leaderL.text = CHARACTER_NU.letterL + mLeaderStr;
+            mTeam[mstaticMainTeamNumber].leaderL.text = "" + mLeaderStr;
         }
         mstaticMainTeamNumber = mNowTeamNumber;
         ChkMainBtnState();
@@ -243,7 +253,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         mTeam[mNowTeamNumber].teamMember[mFriend].SetMask(true, false);
         mLeaderDepth.sortingOrder = 0;
 
-        if (mSettingType == UI_BattleSetting.ESettingType.FIGHT_TEAM || mSettingType == UI_BattleSetting.ESettingType.RANK_TEAM)
+        if (mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM || mSettingType == UI_BattleSetting.SettingType.RANK_TEAM)
         {
             mTacticsBtn.SetBtnState(false, true);
             mDefendBtn.SetBtnState(false, true);

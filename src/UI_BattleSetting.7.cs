@@ -35,13 +35,13 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         if (arrNumber - 1 == mFriend)
             return;
 
-        if (mSettingType == default(jl) || mSettingType == jl.RANK_TEAM || mSettingType == jl.FIGHT_TEAM)
+        if (mSettingType == default(SettingType) || mSettingType == SettingType.RANK_TEAM || mSettingType == SettingType.FIGHT_TEAM)
         {
             // The whole team array is held by reference, not copied, so later edits to mTeamData
             // show up here too.
             mStaticSaveTeam = mTeamData;
         }
-        else if (mSettingType == jl.EXPLORE_TEAM)
+        else if (mSettingType == SettingType.EXPLORE_TEAM)
         {
             // Explore mode keeps only the first team.
             mStaticSaveExploreTeam = mTeamData[0];
@@ -76,7 +76,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         UI_CharacterInfomation.ResetPageState();
         UI_CharacterInfomation.SetData(infoCharacterData, selectedLineUp);
 
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.CHAR_INFO, drt, dru, string.Empty, true, 1);
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.CHAR_INFO, ShowInformation, CloseInformation, string.Empty, true, 1);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -86,7 +86,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         GameObjectUtil.SetGobjActive(mOKBtn, false);
         mSetLeader.SetBtnState(true, true);
 
-        if (mSettingType != jl.EXPLORE_TEAM)
+        if (mSettingType != SettingType.EXPLORE_TEAM)
         {
             GameObjectUtil.SetGobjActive(mSwitchTeamRBtn, true);
             GameObjectUtil.SetGobjActive(mSwitchTeamLBtn, true);
@@ -98,7 +98,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         mTeam[mNowTeamNumber].teamMember[mFriend].SetMask(false, true);
         mLeaderDepth.sortingOrder = 6;
 
-        if (mSettingType == jl.FIGHT_TEAM || mSettingType == jl.RANK_TEAM)
+        if (mSettingType == SettingType.FIGHT_TEAM || mSettingType == SettingType.RANK_TEAM)
         {
             mTacticsBtn.SetBtnState(true, true);
             ChkAtkDefBtnState();                            // 공/수 활성화 체크.
@@ -111,7 +111,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
             mTeam[mNowTeamNumber].teamMember[i].ProfSprite.color = OPEN_COLOR;
             mTeam[mNowTeamNumber].teamMember[i].SetMask(false, true);            // 팀원선택 마스크 비활성화
 
-            if (mSettingType == jl.EXPLORE_TEAM || mSettingType == jl.RANK_TEAM || mSettingType == jl.FIGHT_TEAM)
+            if (mSettingType == SettingType.EXPLORE_TEAM || mSettingType == SettingType.RANK_TEAM || mSettingType == SettingType.FIGHT_TEAM)
             {
                 // Slots 6 to 9 stay masked in these modes, so only the first six can be chosen.
                 if (i >= 6)
@@ -123,7 +123,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
             // Rank and fight teams mask the friend slot too; this runs after the general masking
             // above and overrides it.
-            if (mSettingType == jl.RANK_TEAM || mSettingType == jl.FIGHT_TEAM)
+            if (mSettingType == SettingType.RANK_TEAM || mSettingType == SettingType.FIGHT_TEAM)
             {
                 if (i >= 6 || i == mFriend)
                     mTeam[mNowTeamNumber].teamMember[i].SetMask(true, true);
@@ -137,7 +137,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
         // The friend slot is masked again after the loop because the leader-change step unmasked
         // it before the loop.
-        if (mSettingType == jl.RANK_TEAM || mSettingType == jl.FIGHT_TEAM)
+        if (mSettingType == SettingType.RANK_TEAM || mSettingType == SettingType.FIGHT_TEAM)
         {
             mTeam[mNowTeamNumber].teamMember[mFriend].SetMask(true, true);
         }

@@ -1,5 +1,4 @@
 using System;
-using UI_MainMap;
 using UnityEngine;
 
 public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
@@ -13,8 +12,8 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 	{
 		this.mMainCamera = GameObject.Find("UI_Background/CameraShot").GetComponent<Camera>();
 		this.mOutHintObj = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "OutLayer");
-		UIEventListener.Get(this.mOutHintObj).onDragOut += new UIEventListener.VoidDelegate(this.OnDragOutHBox);
-		UIEventListener.Get(this.mOutHintObj).onDragOver += new UIEventListener.VoidDelegate(this.OnDragOverHBox);
+		UIEventListener.Get(this.mOutHintObj).onDragOut += new UIEventListener.VoidDelegate(this.OnDragMemberHint);
+		UIEventListener.Get(this.mOutHintObj).onDragOver += new UIEventListener.VoidDelegate(this.OnDropMemberHint);
 		GameObjectUtil.SetGobjActive(this.mOutHintObj, false);
 		this.mSwitchTeamLBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Btn_BattleTeamSwitchLeft");
 		this.mSwitchTeamRBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Btn_BattleTeamSwitchRight");
@@ -38,14 +37,14 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 		this.mDragBox = ComponentUtil.GetChildComponentByName<Collider>(base.gameObject, "Collider");
 		// The exploration screen has a single team, so drag-to-switch between teams is only hooked
 		// up for the other setting types.
-		if (this.mSettingType != UI_BattleSetting.ESettingType.EXPLORE_TEAM)
+		if (this.mSettingType != UI_BattleSetting.SettingType.EXPLORE_TEAM)
 		{
 			UIEventListener.Get(this.mDragBox.gameObject).onDrag = new UIEventListener.VectorDelegate(this.OnDragTeam);
-			UIEventListener.Get(this.mDragBox.gameObject).onDragEnd += new UIEventListener.VoidDelegate(this.OnDragEndTeam);
+			UIEventListener.Get(this.mDragBox.gameObject).onDragEnd += new UIEventListener.VoidDelegate(this.OnUnluckyDrog);
 		}
 		// Only ranked and battle setups have the PVP tactics panel; the three tactics rows are
 		// cloned from one template item and stacked 205 units apart, at y = 205, 0 and -205.
-		if (this.mSettingType == UI_BattleSetting.ESettingType.RANK_TEAM || this.mSettingType == UI_BattleSetting.ESettingType.FIGHT_TEAM)
+		if (this.mSettingType == UI_BattleSetting.SettingType.RANK_TEAM || this.mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM)
 		{
 			this.mTacticsBox = GameObjectUtil.FindChildGameObjectByName(this.mPvpSetting, "Tactics_Item");
 			GameObject gameObject2 = GameObjectUtil.FindChildGameObjectByName(this.mPvpSetting, "Grid");
@@ -67,11 +66,11 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 		GameObjectUtil.SetGobjActive(this.mTeamSampleObj, false);
 		// Five team slots for normal, ranked and battle setups, one for exploration; mTeam is
 		// sized from this count, so any other setting type leaves it at its default.
-		if (this.mSettingType == UI_BattleSetting.ESettingType.NORMAL_TEAM || this.mSettingType == UI_BattleSetting.ESettingType.RANK_TEAM || this.mSettingType == UI_BattleSetting.ESettingType.FIGHT_TEAM)
+		if (this.mSettingType == UI_BattleSetting.SettingType.NORMAL_TEAM || this.mSettingType == UI_BattleSetting.SettingType.RANK_TEAM || this.mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM)
 		{
 			this.mTeamObjNumber = 5;
 		}
-		else if (this.mSettingType == UI_BattleSetting.ESettingType.EXPLORE_TEAM)
+		else if (this.mSettingType == UI_BattleSetting.SettingType.EXPLORE_TEAM)
 		{
 			this.mTeamObjNumber = 1;
 		}
@@ -111,7 +110,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 		// shown; exploration always uses team 0 whatever was carried over.
 		if (UI_BattleSetting.mStaticNowTeamNumber == -1)
 		{
-			if (this.mSettingType == UI_BattleSetting.ESettingType.EXPLORE_TEAM)
+			if (this.mSettingType == UI_BattleSetting.SettingType.EXPLORE_TEAM)
 			{
 				this.mNowTeamNumber = 0;
 			}
@@ -120,7 +119,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 				this.mNowTeamNumber = GData.mRoleData.BattleTeamUse;
 			}
 		}
-		else if (this.mSettingType == UI_BattleSetting.ESettingType.EXPLORE_TEAM)
+		else if (this.mSettingType == UI_BattleSetting.SettingType.EXPLORE_TEAM)
 		{
 			this.mNowTeamNumber = 0;
 		}
@@ -128,7 +127,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 		{
 			this.mNowTeamNumber = UI_BattleSetting.mStaticNowTeamNumber;
 		}
-		if (this.mSettingType == UI_BattleSetting.ESettingType.EXPLORE_TEAM)
+		if (this.mSettingType == UI_BattleSetting.SettingType.EXPLORE_TEAM)
 		{
 			// Exploration fixes the friend slot at 9 instead of reading it from the team data.
 			this.mFriend = 9;
@@ -149,7 +148,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 			this.SetExploreTeamMemberData();
 			this.SetTeamNumLebal(this.mNowTeamNumber);
 		}
-		else if (this.mSettingType == UI_BattleSetting.ESettingType.NORMAL_TEAM)
+		else if (this.mSettingType == UI_BattleSetting.SettingType.NORMAL_TEAM)
 		{
 			// The main team is read from the role data only when no earlier visit left one in the
 			// static field.
@@ -166,7 +165,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 			this.mLeaderStr = this.mTeam[this.mNowTeamNumber].leaderL.text;
 			this.ChkMainBtnState();
 		}
-		else if (this.mSettingType == UI_BattleSetting.ESettingType.RANK_TEAM || this.mSettingType == UI_BattleSetting.ESettingType.FIGHT_TEAM)
+		else if (this.mSettingType == UI_BattleSetting.SettingType.RANK_TEAM || this.mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM)
 		{
 			this.mFriend = this.mTeamData[this.mNowTeamNumber].friendIdx;
 			this.mLeader = this.mTeamData[this.mNowTeamNumber].leaderIdx;
@@ -197,7 +196,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 			this.mLeaderStr = this.mTeam[this.mNowTeamNumber].leaderL.text;
 			this.ChkMainBtnState();
 			// Only ranked play has defence tactics, so only it shows the tactics button.
-			if (this.mSettingType == UI_BattleSetting.ESettingType.RANK_TEAM)
+			if (this.mSettingType == UI_BattleSetting.SettingType.RANK_TEAM)
 			{
 				if (UI_BattleSetting.mStaticGoToPage == -1)
 				{
@@ -211,14 +210,14 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 		this.mSetLeader.SetBtnState(this.mTeamData[this.mNowTeamNumber].charIdx[this.mLeader] != -1, true);
 		// The static carry-over values are cleared once they have been used, so the next open
 		// starts fresh unless they are set again.
-		this.ClearStaticData();
+		ClearStaticData();
 		this.SetSkillTextTeamNum(this.mNowTeamNumber);
 		// In the novice flow, teaching step 203011 is started only when step 306 does not fire.
-		if (GData.mIsNovice && !UI_NoviceTeaching.CheckNovice(UI_TeachCheckControl.eTCType.EXPLORE, 306, new object[0]))
+		if (GData.mIsNovice && !UI_NoviceTeaching.CheckNovice(203, 306, new object[0]))
 		{
-			UI_NoviceTeaching.CheckNovice(UI_TeachCheckControl.eTCType.EXPLORE, 203011, new object[0]);
+			UI_NoviceTeaching.CheckNovice(203, 203011, new object[0]);
 		}
-		UI_NoviceTeaching.CheckFirstTimeTeach(UI_TeachCheckControl.eTCType.BATTLE_SETTING, 1505, new object[0]);
+		UI_NoviceTeaching.CheckFirstTimeTeach(215, 1505, new object[0]);
 	}
 
 	/// <summary>

@@ -38,6 +38,18 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
             SetRange( true );
         }
 
+        // Index of the slot in its team; the object's name ends in the one-based slot number.
+        public int MemberIdx
+        {
+            get
+            {
+                string[] nameParts = MemberObj.name.Split( '_' );
+                int slot = 0;
+                int.TryParse( nameParts[ nameParts.Length - 1 ], out slot );
+                return slot - 1;
+            }
+        }
+
         public void SetMemberObj( TMember teamMember )
         {
             GameObjectUtil.SetGobjActive( MemberObj, true );
@@ -253,7 +265,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
             // Exploration teams use their own request; other types send only the changed team
             // numbers.
-            if( mSettingType == BattleSettingType.EXPLORE_TEAM )
+            if( mSettingType == SettingType.EXPLORE_TEAM )
             {
                 SendExploreTeamServer();
             }
@@ -271,28 +283,28 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
     public void OpenBattleSetting()
     {
-        mSettingType    = BattleSettingType.NORMAL_TEAM;
+        mSettingType    = SettingType.NORMAL_TEAM;
 
         Show();
     }
 
     public void OpenExploreBattleSetting()
     {
-        mSettingType    = BattleSettingType.EXPLORE_TEAM;
+        mSettingType    = SettingType.EXPLORE_TEAM;
         
         Show();
     }
     
     public void OpenRankBattleSetting()
     {
-        mSettingType    = BattleSettingType.RANK_TEAM;
+        mSettingType    = SettingType.RANK_TEAM;
 
         Show();
     }
 
     public void OpenFightBattleSetting()
     {
-        mSettingType    = BattleSettingType.FIGHT_TEAM;
+        mSettingType    = SettingType.FIGHT_TEAM;
 
         Show();
     }

@@ -44,7 +44,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     public static int mstaticDefendNumber = -1;
     public static int mstaticTacticsNumber = -1;
     public static int mstaticMainTeamNumber = -1;
-    private UI_BattleSetting.jl mSettingType;
+    private UI_BattleSetting.SettingType mSettingType;
     private Collider mDragBox;
     private GameObject mTeamSampleObj;
     private GameObject mSwitchTeamLBtn;
@@ -58,11 +58,11 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     private GameObject mTacticsBox;
     private GameObject mPvpSetting;
     private UI_BattleSetting.TMember mDragMember;
-    private UI_BattleSetting.jm mTacticsBtn;
-    private UI_BattleSetting.jm mSetMain;
-    private UI_BattleSetting.jm mSetLeader;
-    private UI_BattleSetting.jm mChallengBtn;
-    private UI_BattleSetting.jm mDefendBtn;
+    private UI_BattleSetting.TButton mTacticsBtn;
+    private UI_BattleSetting.TButton mSetMain;
+    private UI_BattleSetting.TButton mSetLeader;
+    private UI_BattleSetting.TButton mChallengBtn;
+    private UI_BattleSetting.TButton mDefendBtn;
     private UILabel[] mTacticsBoxInfoL;
     private UILabel[] mTacticsBoxTitleL;
     private UILabel mNowTeamNumL;
@@ -187,7 +187,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
         // For FIGHT_TEAM and RANK_TEAM a front slot of 0 or less counts as empty, so the back
         // member is exposed and in range; other modes treat only -1 as empty.
-        if (mSettingType == UI_BattleSetting.jl.FIGHT_TEAM || mSettingType == UI_BattleSetting.jl.RANK_TEAM)
+        if (mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM || mSettingType == UI_BattleSetting.SettingType.RANK_TEAM)
             return mTeamData[teamNum].charIdx[standIdx - 3] <= 0;
 
         return mTeamData[teamNum].charIdx[standIdx - 3] == -1;
@@ -284,7 +284,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
         // The empty-slot rule mirrors isInRange: FIGHT_TEAM and RANK_TEAM skip only negative
         // indexes, other modes skip 0 as well.
-        if (mSettingType == UI_BattleSetting.jl.FIGHT_TEAM || mSettingType == UI_BattleSetting.jl.RANK_TEAM)
+        if (mSettingType == UI_BattleSetting.SettingType.FIGHT_TEAM || mSettingType == UI_BattleSetting.SettingType.RANK_TEAM)
         {
             if (teamData.charIdx[otherIdx] < 0)
                 return;
@@ -330,6 +330,28 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         float posX = teamNum * TEAM_OBJ_SPACING;
         mTeam[teamNum].teamObj.transform.localPosition = new Vector2(posX, 0f);
         mCreateMemberCount++;
+    }
+
+    // The drag handlers of one member slot.
+    private sealed class jn
+    {
+        public UI_BattleSetting.TMember member;
+        public UI_BattleSetting dsg;
+
+        internal void dsh(GameObject go, Vector2 delta)
+        {
+            dsg.OnDragMember(member);
+        }
+
+        internal void dsi(GameObject go)
+        {
+            dsg.DragMemberStart(member);
+        }
+
+        internal void dsj(GameObject go)
+        {
+            dsg.DragMemberEnd(member);
+        }
     }
 
     private GameObject CreateTeamObject(GameObject aObj)

@@ -67,7 +67,7 @@ public partial class UI_Chat : UISingleton<UI_Chat>
     private GameObject mScrollEndObject;
     private UIScrollView mStickerScrollView;
     private kw[] mStickerObjAy;
-    private List<String> mStickerList;
+    private List<String> mStickerList = new List<String>();
 
     private Byte ChannelKind
     {
@@ -875,6 +875,20 @@ public partial class UI_Chat : UISingleton<UI_Chat>
         public Int32 CurrentIndex;
         public GameObject ChatObj;
 
+        /// <summary>
+        /// Each row is a copy of the template, placed under the template's parent.
+        /// </summary>
+        public kv(GameObject chatTemplate)
+        {
+            ChatObj = UnityEngine.Object.Instantiate(chatTemplate);
+            ChatObj.transform.parent = chatTemplate.transform.parent;
+            ChatObj.transform.localScale = chatTemplate.transform.localScale;
+            ContentLabel = GameObjectUtil.FindChildGameObjectByName(ChatObj, "Content").GetComponent<UILabel>();
+            NameLabel = GameObjectUtil.FindChildGameObjectByName(ChatObj, "Name").GetComponent<UILabel>();
+            SticketTexture = GameObjectUtil.FindChildGameObjectByName(ChatObj, "Sticker").GetComponent<UITexture>();
+            Collider = ChatObj.GetComponent<BoxCollider>();
+        }
+
         public void SetChat(EChatPage chatPage, float posY, Int32 curIdx = -1)
         {
             if (curIdx > -1)
@@ -983,6 +997,12 @@ public partial class UI_Chat : UISingleton<UI_Chat>
         public GameObject StickerObj;
         private UITexture SticketTexture;
 
+        public kw(GameObject stickerObj)
+        {
+            StickerObj = stickerObj;
+            SticketTexture = StickerObj.GetComponent<UITexture>();
+        }
+
         public void SetSticker(Int32 curIdx, Vector3 newPos, bool isShow)
         {
             if (isShow)
@@ -1000,5 +1020,12 @@ public partial class UI_Chat : UISingleton<UI_Chat>
         {
             GameObjectUtil.SetGobjActive(StickerObj, isShow);
         }
+    }
+
+    // The tab sprites, the pair the store's page tabs swap (selected, not selected).
+    private static class SU_etc
+    {
+        public static readonly string ICON_TAB_ON = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15196);
+        public static readonly string ICON_TAB_OFF = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15172);
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using KnightBattle;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 

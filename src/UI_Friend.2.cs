@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 
 using UnityEngine;
 
-using NORNELIA_FrameWork_Input;
 
 public partial class UI_Friend : UISingleton<UI_Friend>
 {

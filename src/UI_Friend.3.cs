@@ -111,7 +111,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
       return flag;
     }
 
-    private GameObject CreateObject(GameObject mObj, GameObject parentObj, int idx)
+    private GameObject CreateObject(GameObject mObj, GameObject parentObj, int idx = 0)
     {
       // The row's name is its index as a string. Row n sits n * BOX_SPACING below the list origin.
       GameObject gameObject = Object.Instantiate<GameObject>(mObj);
@@ -187,7 +187,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
             mObj = this.CreateObject(mfriendObj, this.mListObj, index);
           else
             mObj = this.CreateObject(mguestObj, this.mListObj, index);
-          UI_Friend.mv mv = new UI_Friend.mv(this.mPage, mObj);
+          UI_Friend.FriendItem mv = new UI_Friend.FriendItem(this.mPage, mObj);
           this.mFriendObjList.Add(mv);
           if (this.mPage == UI_Friend.EFriendPage.FRIEND_CHECK)
           {
@@ -213,7 +213,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
       GameObject mObj = this.CreateObject(this.mFriendSample, this.mListObj, 0);
       // The partner row is shifted 40 units below row 0 so it stands apart from the list.
       mObj.transform.localPosition = (Vector3) new Vector2(mObj.transform.localPosition.x, mObj.transform.localPosition.y - 40f);
-      UI_Friend.mv mv = new UI_Friend.mv(this.mPage, mObj);
+      UI_Friend.FriendItem mv = new UI_Friend.FriendItem(this.mPage, mObj);
       byte partnerLv = 0;
       ushort num = 0;
       ushort leftCardIndex = 0;
@@ -263,7 +263,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
       return (int) num > 0;
     }
 
-    private void DoPreSetFriendBoxData(UI_Friend.mv nextObj, int objIdx, byte kind)
+    private void DoPreSetFriendBoxData(UI_Friend.FriendItem nextObj, int objIdx, byte kind)
     {
       // Level is the default label. The ATK, DEF, HEAL and HP sorts replace it with that stat, so
       // the shown value matches the sort key.

@@ -40,7 +40,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
             mFriendObjList[i].SetType(mPage, mFriendDataList[i].friendType, false, mFriendDataList[i].isGetFriendPoint == 1);
             // Only the friend list and partner pages pass true here, and those are the pages where
             // the switch button can be enabled.
-            mFriendObjList[i].SwitchShowType(mv.EFriendShowType.TypeA,mPage == EFriendPage.FRIEND_LIST || mPage == EFriendPage.SET_PARTNER);
+            mFriendObjList[i].SwitchShowType(FriendItem.EFriendShowType.TypeA,mPage == EFriendPage.FRIEND_LIST || mPage == EFriendPage.SET_PARTNER);
 
             if (mPage == EFriendPage.SET_PARTNER)
             {
@@ -326,12 +326,12 @@ public partial class UI_Friend : UISingleton<UI_Friend>
                     {
                         // The first callback restores detail info for the friend screen, and the
                         // second slides the panel out and then returns home.
-                        GetDetailInfoBack(EDetailInfoCallback.Friend);
+                        OnFriendListShowUI();
                     }, () =>
                     {
                         MoveTweenOut(mFriendUI.transform, () =>
                         {
-                            MonoSingleton<UI_Main>.Inst.OnWindowHome();
+                            OnFriendListClosePage();
                         });
                     });
                 }

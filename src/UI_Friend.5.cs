@@ -25,7 +25,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
             mFriendMessagePanel.depth = mSetMessageDepth;
         }
         OpenBoxTween(mFriendMessage);
-        mFriendIdLabel.text = CCommDefine.Common._FRIEND_CODE + tFriendIdStr;
+        mFriendIdLabel.text = FRIEND_ID_STR + tFriendIdStr;
 
         // The preview item is created once and reused by later calls; only the first call offsets
         // it by (-20, -40) from the sample position.
@@ -42,7 +42,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         }
 
         mSearchFriendObj.SetFriendId(fData.friendId);
-        mSearchFriendObj.SetFriendData(aPage, fData.friendName, fData.friendLv, fData.friendMessage, fData.lastOnline, CCommDefine.Common._TEXT_LV + fData.friendLeaderLv.ToString(), fData.friendLeaderId, fData.isOpenSkill);
+        mSearchFriendObj.SetFriendData(aPage, fData.friendName, fData.friendLv, fData.friendMessage, fData.lastOnline, LV_STR + fData.friendLeaderLv.ToString(), fData.friendLeaderId, fData.isOpenSkill);
         mSearchFriendObj.SetFriendIcon(fData.friendLeaderId);
         mSearchFriendObj.SetDepth(25);
         mSearchFriendObj.SetCollider(false);
@@ -93,7 +93,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         mRemoveCheck.transform.localScale = Vector2.zero;
         GameObjectUtil.SetGobjActive(mRemoveCheck, true);
         OpenBoxTween(mRemoveCheck);
-        mFriendIdLabel.text = CCommDefine.Common._FRIEND_CODE + tFriendIdStr;
+        mFriendIdLabel.text = FRIEND_ID_STR + tFriendIdStr;
 
         // As with the message preview, the removal preview item is built once, and only the first
         // build shifts it up by 50.
@@ -111,7 +111,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 
         mRemoveFriendObj.SetFriendId(fData.friendId);
         // This passes the screen's current page, not aPage, unlike the message preview.
-        mRemoveFriendObj.SetFriendData(mPage, fData.friendName, fData.friendLv, fData.friendMessage, fData.lastOnline, CCommDefine.Common._TEXT_LV + fData.friendLeaderLv.ToString(), fData.friendLeaderId, fData.isOpenSkill);
+        mRemoveFriendObj.SetFriendData(mPage, fData.friendName, fData.friendLv, fData.friendMessage, fData.lastOnline, LV_STR + fData.friendLeaderLv.ToString(), fData.friendLeaderId, fData.isOpenSkill);
         mRemoveFriendObj.SetFriendIcon(fData.friendLeaderId);
         mRemoveFriendObj.SetDepth(25);
         mRemoveFriendObj.SetCollider(false);
@@ -138,7 +138,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    private void SetMessageBtn(string canelBtnNameStr, string okBtnNameStr, MessageBtnEvt canelEvt = null, MessageBtnEvt okEvt = null)
+    private void SetMessageBtn(string canelBtnNameStr, string okBtnNameStr, SimpleCallback canelEvt = null, SimpleCallback okEvt = null)
     {
         mMessageBtn1L.text = canelBtnNameStr;
         mMessageBtn2L.text = okBtnNameStr;
@@ -147,7 +147,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    private void SetRemoveBtn(string canelBtnNameStr, string okBtnNameStr, RemoveBtnEvt canelEvt = null, RemoveBtnEvt okEvt = null)
+    private void SetRemoveBtn(string canelBtnNameStr, string okBtnNameStr, SimpleCallback canelEvt = null, SimpleCallback okEvt = null)
     {
         mRemoveBtn1L.text = canelBtnNameStr;
         mRemoveBtn2L.text = okBtnNameStr;
@@ -169,7 +169,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         if (mPage == EFriendPage.ADD_PARNTER)
             mFriendMsgCallBack();
         else
-            DOTweentUtil.LocalSize(closeObj.transform, 0.0f, 0.1f, Ease.Linear, OnCloseBoxTweenEnd);
+            DOTweentUtil.LocalSize(closeObj.transform, 0.0f, 0.1f, Ease.Linear, OnFriendPopupClosed);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -298,11 +298,11 @@ public partial class UI_Friend : UISingleton<UI_Friend>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private IEnumerator WaitListSpacingTime()
     {
-        // The screen is hidden only after WAIT_LIST_SPACING seconds, and the spacing flag is
-        // cleared after that.
-        yield return SpecialTools.GetWaitForSeconds(WAIT_LIST_SPACING);
-        SetActive(false);
-        mIsListSpacingTime = false;
+        // The check list is not asked for again until GET_FRIENDCHECK_SPACING_TIME seconds have
+        // passed.
+        mIsNeedGetFriendChkList = false;
+        yield return new WaitForSeconds(GET_FRIENDCHECK_SPACING_TIME);
+        mIsNeedGetFriendChkList = true;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -355,5 +355,69 @@ public partial class UI_Friend : UISingleton<UI_Friend>
     {
         // The list slides out first, and the explore setting opens only when the slide ends.
         MoveTweenOut(mListObj.transform, () => { ShowExploreSetting(friendId, cardId); });
+    }
+
+    /// <summary>
+    /// Hands the chosen partner to the setting screen of the battle this page was opened for.
+    /// </summary>
+    private void ShowExploreSetting(uint friendId, ushort cardId)
+    {
+        if (mIsConnectBattle)
+            MonoSingleton<UI_ExploreSetting>.Inst.OpenConnectBattleSetting(mIsRoomMaster, friendId, cardId, mStageId, mRoomSN, mLvLimit, mRoomMsg, mRoomPw);
+        else if (mIsDefendBattle)
+            MonoSingleton<UI_ExploreSetting>.Inst.OpenDefendBattleSetting(mStageId, friendId, cardId);
+        else
+            MonoSingleton<UI_ExploreSetting>.Inst.OpenExploreSetting(mStageId, friendId, cardId);
+    }
+
+    // The buttons of the message box (a friend's card, or a searched player to add) and of the
+    // remove box (removing a friend, refusing a request); each runs once the box has closed.
+    private void OnMessageCancel()
+    {
+    }
+
+    private void OnMessageOk()
+    {
+        RemoveFriend(EFriendPage.FRIEND_REMOVE, GFunction.GetFriendDataFromId(mSearchFriendObj.friendId));
+    }
+
+    private void OnAddCancel()
+    {
+        if (mPage == EFriendPage.ADD_PARNTER)
+        {
+            UISingleton<UI_Friend>.CloseAndDestroy();
+        }
+    }
+
+    private void OnAddOk()
+    {
+        AddFriend(GFunction.GetLongId(mSearchFriendObj.friendId, (uint)GData.mPlayerLoginInfo.serverGroupID));
+    }
+
+    private void OnRemoveCancel()
+    {
+    }
+
+    private void OnRemoveOk()
+    {
+        // Answered by 15/5, which drops the friend and reloads the list.
+        PacketData packetData = new PacketData();
+        packetData.Push(mRemoveFriendObj.friendId);
+        packetData.SendMsg(15, 5);
+        GData.mSODSocket.StartWaitServer(15, 5);
+    }
+
+    private void OnRefuseCancel()
+    {
+    }
+
+    private void OnRefuseOk()
+    {
+        // The answer to a request as B_Agree sends it, with answer 0 for a refusal.
+        PacketData packetData = new PacketData();
+        packetData.Push((byte)0);
+        packetData.Push(mRemoveFriendObj.friendId);
+        packetData.SendMsg(15, 4);
+        GData.mSODSocket.StartWaitServer(15, 4);
     }
 }

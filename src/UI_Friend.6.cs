@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using NetWorkDefine;
 using DG.Tweening;
 
 public partial class UI_Friend : UISingleton<UI_Friend>
@@ -212,7 +211,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 
 	private void B_Switch()
 	{
-		mv.EFriendShowType eFriendShowType;
+		FriendItem.EFriendShowType eFriendShowType;
 		if (mIsListMoving)
 		{
 			return;
@@ -221,7 +220,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 		{
 			// The new display mode is the opposite of the first box's mode, so every box toggles
 			// together even if they were out of step.
-			eFriendShowType = ((mFriendObjList[0].friendObjShowType != 0) ? mv.EFriendShowType.TypeA : mv.EFriendShowType.TypeB);
+			eFriendShowType = ((mFriendObjList[0].friendObjShowType != 0) ? FriendItem.EFriendShowType.TypeA : FriendItem.EFriendShowType.TypeB);
 			for (int i = 0; i < mFriendObjList.Count; i++)
 			{
 				mFriendObjList[i].SwitchShowType(eFriendShowType, mPage == EFriendPage.FRIEND_LIST || mPage == EFriendPage.SET_PARTNER);

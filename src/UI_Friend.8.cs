@@ -273,7 +273,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 			this.SendServerGetParnterList();
 			return;
 		}
-		MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50022), true, new Action(this.OnPartnerTitleRefresh), new Action(this.OnPartnerTitleBack));
+		MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50022), true, new Action(this.OnTitleOpenSetPantner), new Action(this.OnSetPantnerBack));
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnOpenFriendCheckTweenDone()
@@ -287,14 +287,14 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 			this.SendServerGetFriendCheckList();
 			return;
 		}
-		MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50020), true, new Action(this.OnCheckTitleRefresh), new Action(this.OnCheckTitleBack));
+		MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50020), true, new Action(this.OnTitleOpenFriendCheck), new Action(this.OnTitleOpenFriendCheckBack));
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnOpenFriendListTweenDone()
 	{
 		if (this.mIsNeedChangeTitle)
 		{
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50021), true, new Action(this.OnListTitleRefresh), new Action(this.OnListTitleBack));
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50021), true, new Action(this.OnTitleOpenFriendList), new Action(this.OnTitleOpenFriendListBack));
 		}
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -306,7 +306,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 		{
 			this.SendServerGetFriendList();
 		}
-		MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50022), true, new Action(this.OnFriendListTitleRefresh), new Action(this.OnFriendListTitleBack));
+		MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50022), true, new Action(this.OnTitleOpenFriendList), new Action(this.OnGetFriendListBack));
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnGetFriendListBack()
@@ -352,7 +352,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void OnMoveListOut(int[] a)
 	{
-		this.MoveTweenOut(this.mListObj.transform, new TweenCallback(this.OnListTweenOutDone));
+		this.MoveTweenOut(this.mListObj.transform, new TweenCallback(this.OnTweenFriendToListDone));
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static void OnEmptyMsgBoxEvt(int[] a)
@@ -444,6 +444,47 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 		if (this.mPage == UI_Friend.EFriendPage.ADD_PARNTER)
 		{
 			UISingleton<UI_Friend>.CloseAndDestroy();
+		}
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void OnEvent_CallBack_PartnerListFull(int[] a)
+	{
+		if (this.mPage == UI_Friend.EFriendPage.ADD_PARNTER)
+		{
+			UISingleton<UI_Friend>.CloseAndDestroy();
+		}
+	}
+	/// <summary>
+	/// Carries an answered friend request to the end of the list's slide-out: the request leaves
+	/// the check list, which is drawn again, and the friend list is asked for anew.
+	/// </summary>
+	private class AgreeOrRefuseState
+	{
+		public uint friendId;
+
+		public UI_Friend owner;
+
+		public void OnTweenOut()
+		{
+			GData.mChkFriendDataList.RemoveAll(x => x.friendId == friendId);
+			UI_Friend.mIsNeedGetFriendList = true;
+			owner.ClearFriendList();
+			owner.OpenFriendCheck();
+		}
+	}
+	/// <summary>
+	/// Carries a removed friend to the end of the list's slide-out, where the list is drawn again.
+	/// </summary>
+	private class ReloadListState
+	{
+		public uint friendId;
+
+		public UI_Friend owner;
+
+		public void OnTweenOut()
+		{
+			owner.ClearFriendList();
+			owner.OpenFriendList();
 		}
 	}
 }

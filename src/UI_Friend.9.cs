@@ -139,6 +139,39 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         private readonly Vector3 RESTART_POS;
 
         /// <summary>
+        /// Finds the parts of one friend card. A scrolling text starts at the left edge of its
+        /// 455-wide window and restarts from the right edge.
+        /// </summary>
+        public FriendItem(UI_Friend.EFriendPage aPage, GameObject fObj)
+        {
+            friendObj = fObj;
+            friendCardObj = GameObjectUtil.FindChildGameObjectByName(fObj, "Card");
+            agreeBtn = GameObjectUtil.FindChildGameObjectByName(fObj, "Btn_Agree");
+            refuseBtn = GameObjectUtil.FindChildGameObjectByName(fObj, "Btn_Refuse");
+            labelPanel = ComponentUtil.GetChildComponentByName<UIPanel>(fObj, "LabelPanel");
+            normalPoint = GameObjectUtil.FindChildGameObjectByName(fObj, "NormalPoint");
+            guestPoint = GameObjectUtil.FindChildGameObjectByName(fObj, "GuestPoint");
+            normalBak = GameObjectUtil.FindChildGameObjectByName(fObj, "NormalBak");
+            guestBak = GameObjectUtil.FindChildGameObjectByName(fObj, "GuestBak");
+            stateBar = GameObjectUtil.FindChildGameObjectByName(fObj, "StateBar");
+            raritySprite = ComponentUtil.GetChildComponentByName<UISprite>(fObj, "Rarity");
+            professionSprite = ComponentUtil.GetChildComponentByName<UISprite>(fObj, "Profession");
+            charHeadPic = ComponentUtil.GetChildComponentByName<UITexture>(fObj, "CharHead");
+            leaderLvL = ComponentUtil.GetChildComponentByName<UILabel>(fObj, "LeaderLv");
+            friendNameL = ComponentUtil.GetChildComponentByName<UILabel>(fObj, "Name");
+            friendMessageL = ComponentUtil.GetChildComponentByName<UILabel>(labelPanel.gameObject, "Message");
+            friendLvL = ComponentUtil.GetChildComponentByName<UILabel>(fObj, "Lv");
+            lastOnlineL = ComponentUtil.GetChildComponentByName<UILabel>(fObj, "LastOnline");
+            skillTitleL = ComponentUtil.GetChildComponentByName<UILabel>(fObj, "SkillTitle");
+            skillTextL = ComponentUtil.GetChildComponentByName<UILabel>(labelPanel.gameObject, "SkillText");
+            atkRangeL = ComponentUtil.GetChildComponentByName<UILabel>(fObj, "AtkRange");
+            objCollider = fObj.GetComponent<BoxCollider>();
+            START_POS = new Vector3(END_POS_X, friendMessageL.transform.localPosition.y, 0f);
+            RESTART_POS = new Vector3(END_POS_X + 455f, START_POS.y, 0f);
+            mEndPos = START_POS;
+        }
+
+        /// <summary>
         /// Adds to the current depths rather than setting them, so calling this twice on one entry
         /// raises the depths twice.
         /// </summary>

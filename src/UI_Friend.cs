@@ -177,19 +177,19 @@ public partial class UI_Friend : UISingleton<UI_Friend> {
 	
 	private UIWidget[] mFilterUI;
 	
-	private mv mTempObj;
+	private FriendItem mTempObj;
 	
-	private mv mSearchFriendObj;
+	private FriendItem mSearchFriendObj;
 	
-	private mv mRemoveFriendObj;
+	private FriendItem mRemoveFriendObj;
 	
-	private List<TFriendData> mFriendDataList;
+	private List<TFriendData> mFriendDataList = new List<TFriendData>();
 	
-	private List<mv> mFriendObjList;
+	private List<FriendItem> mFriendObjList = new List<FriendItem>();
 	
-	private List<TFriendData> mTempSortList;
+	private List<TFriendData> mTempSortList = new List<TFriendData>();
 	
-	private List<string> mSortStrList;
+	private List<string> mSortStrList = new List<string>();
 	
 	private UIPanel mFriendPanel;
 	
@@ -197,17 +197,17 @@ public partial class UI_Friend : UISingleton<UI_Friend> {
 	
 	private UIPanel mFriendRemovePanel;
 
-	private mx mFriendMsgBtn1EvtCallBack;
+	private SimpleCallback mFriendMsgBtn1EvtCallBack;
 
-	private mx mFriendMsgBtn2EvtCallBack;
+	private SimpleCallback mFriendMsgBtn2EvtCallBack;
 
-	private my mFriendRemoveBtn1EvtCallBack;
+	private SimpleCallback mFriendRemoveBtn1EvtCallBack;
 
-	private my mFriendRemoveBtn2EvtCallBack;
+	private SimpleCallback mFriendRemoveBtn2EvtCallBack;
 
-	private mx mFriendMsgCallBack;
+	private SimpleCallback mFriendMsgCallBack;
 
-	private my mFriendRemoveCallBack;
+	private SimpleCallback mFriendRemoveCallBack;
 
 	private FriendCallbackEvt mFriendCallBack;
 

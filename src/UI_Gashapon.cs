@@ -78,7 +78,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
     /// <summary>
     /// BTN的佇列
     /// </summary>
-    private Queue<TBtn> mBtnQueue;
+    private Queue<TBtn> mBtnQueue = new Queue<TBtn>();
 
     /// <summary>
     /// 是否為新手轉蛋機
@@ -128,23 +128,23 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
     /// <summary>
     /// 轉蛋機Obj的佇列
     /// </summary>
-    private Queue<GameObject> mGachaQueue;
+    private Queue<GameObject> mGachaQueue = new Queue<GameObject>();
     /// <summary>
     /// 補助Obj 
     /// </summary>
-    private Queue<GameObject> mOrderQueue;
+    private Queue<GameObject> mOrderQueue = new Queue<GameObject>();
     /// <summary>
     /// 目標Obj
     /// </summary>
-    private Queue<GameObject> mTargetQueue;
+    private Queue<GameObject> mTargetQueue = new Queue<GameObject>();
     /// <summary>
     /// 官等晉升Obj
     /// </summary>
-    private Queue<GameObject> mStepQueue;
+    private Queue<GameObject> mStepQueue = new Queue<GameObject>();
     /// <summary>
     /// 轉蛋機的List
     /// </summary>
-    private BetterList<TGacha> mGachaList;
+    private BetterList<TGacha> mGachaList = new BetterList<TGacha>();
 
     /// <summary>
     /// 轉蛋機按鈕樣板
@@ -250,11 +250,11 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
     /// <summary>
     /// 轉蛋結果每一格會有近轉的特效
     /// </summary>
-    private GameObject[] mLeftResume;
+    private GameObject[] mLeftResume = new GameObject[10];
     /// <summary>
     /// 轉蛋結果每一格會有近轉的特效
     /// </summary>
-    private GameObject[] mRightResume;
+    private GameObject[] mRightResume = new GameObject[10];
     /// <summary>
     /// 電擊的CD
     /// </summary>
@@ -296,11 +296,11 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
     /// <summary>
     /// 結果的佇列
     /// </summary>
-    private Queue<GameObject> mResultQueue;
+    private Queue<GameObject> mResultQueue = new Queue<GameObject>();
     /// <summary>
     /// 結果的資料集合
     /// </summary>
-    private BetterList<TResult> mResultList;
+    private BetterList<TResult> mResultList = new BetterList<TResult>();
 
     /// <summary>
     /// 新手轉蛋機進行中時更新轉蛋機的時間

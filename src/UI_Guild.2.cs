@@ -147,7 +147,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 			TransformUtil.SetLocalPositionY(mGuildBase[num4].baseObj.transform, BUILD_INIT_POS_Y - BUILD_BOX_SPACING * (float)num4);
 			// This runs on every SetBase call, even for reused rows, so repeated calls may
 			// register the handler again.
-			AddBtnEvent(mGuildBase[num4].baseContribution.mBtnObj, "<unreadable>", 0);
+			AddBtnEvent(mGuildBase[num4].baseContribution.mBtnObj, "B_OpenContribution", 0);
 		}
 	}
 

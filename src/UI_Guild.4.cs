@@ -108,37 +108,37 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
         //membercontrol
         #region
-        AddBtnEvent(mMemberListBtn.mBtnObj, "GuildMemberListBtn");
-        AddBtnEvent(mMemberApplyBtn.mBtnObj, "GuildCheckBtn");
+        AddBtnEvent(mMemberListBtn.mBtnObj, "B_MemberList");
+        AddBtnEvent(mMemberApplyBtn.mBtnObj, "B_MemberApply");
 
-        AddBtnEvent(mQuitGuildBtn.mBtnObj, "GuildOutBtn");
-        AddBtnEvent(mDisbandBtn.mBtnObj, "GuildDissolveBtn");
+        AddBtnEvent(mQuitGuildBtn.mBtnObj, "B_QuitGuild");
+        AddBtnEvent(mDisbandBtn.mBtnObj, "B_Disband");
 
-        AddBtnEvent(mContributionBtn.mBtnObj, "GuildContributeBtn");
-        AddBtnEvent(mJobSetBtn.mBtnObj, "GuildEmployBtn");
-        AddBtnEvent(mDefendBattleBtn.mBtnObj, "DefendBattle");
+        AddBtnEvent(mContributionBtn.mBtnObj, "B_Contribution");
+        AddBtnEvent(mJobSetBtn.mBtnObj, "B_JobSet");
+        AddBtnEvent(mDefendBattleBtn.mBtnObj, "B_Defend");
 
 
-        AddBtnEvent(mGuildMessageOKBtn, "CreateConfirmBtn_Close");
-        AddBtnEvent(mEditGuildMessageBtn, "Create_Guild_Announcement");
+        AddBtnEvent(mGuildMessageOKBtn, "B_MessageEditOK");
+        AddBtnEvent(mEditGuildMessageBtn, "B_MessageEdit");
         EventDelegate.Add(mEditMessageInput.onSubmit, I_GuildMessageInput);
 
 
-        AddBtnEvent(mOpenApply.gameObject, "GuildApply");
+        AddBtnEvent(mOpenApply.gameObject, "B_OpenApply");
         // The checkmark sprite sits under the apply toggle and shows whether the guild accepts
         // join requests.
         mOpenApplyS = ComponentUtil.GetChildComponentByName<UISprite>(mOpenApply.gameObject, "SpriteCheckmark");
 
 
-        AddBtnEvent(mMasterBtn, "LeaderBtn");
-        AddBtnEvent(mSubMasterBtn, "SupportBtn");
+        AddBtnEvent(mMasterBtn, "B_Master");
+        AddBtnEvent(mSubMasterBtn, "B_SubMaster");
 
-        AddBtnEvent(mCanelBtn, "Privilege_Cancel");
-        AddBtnEvent(mOkBtn, "Privilege_OK");
+        AddBtnEvent(mCanelBtn, "B_ContributionCanel");
+        AddBtnEvent(mOkBtn, "B_ContributionOK");
 
         // Both buttons register the same "Add" event name, so a single handler serves both taps.
-        AddBtnEvent(mReduceValueBtn, "Add");
-        AddBtnEvent(mAddValueBtn, "Add");
+        AddBtnEvent(mReduceValueBtn, "B_ContributionValue");
+        AddBtnEvent(mAddValueBtn, "B_ContributionValue");
         #endregion
     }
 

@@ -114,8 +114,18 @@ public class UI_GuildInfo : UISingleton<UI_GuildInfo>
 		mGuildData.guildEnergyBaseLv = pData.Get<ushort>(false);
 		// The server does not send the member limit; it comes from the base level's facility
 		// value.
-		mGuildData.guildMemberMaxCount = GFunction.GetGuildFacilityValue((int)UseFacilityOption.MEMBERLIMIT, mGuildData.guildBaseLv);
+		mGuildData.guildMemberMaxCount = GFunction.GetGuildFacilityValue((byte)GuildFacilityId.GuildBase, mGuildData.guildBaseLv);
 		
 		Show(true);
+	}
+
+	// The guild info request: main kind 18, sub 31 (answered by NetMsg_018_031).
+	private static class ServerInfo
+	{
+		public enum ServerCmdGuild : byte
+		{
+			GUILD = 18,
+			SC_REQ_GUILD_INFO = 31
+		}
 	}
 }

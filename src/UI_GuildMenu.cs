@@ -57,9 +57,9 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
     private GameObject mSearch;
 
     // 快取公會數據
-    private List<TGuildData> mCacheGuildData;
+    private List<TGuildData> mCacheGuildData = new List<TGuildData>();
     // 公會盒List
-    private List<TGuildBoxObj> mGuildBoxDic;
+    private List<TGuildBoxObj> mGuildBoxDic = new List<TGuildBoxObj>();
     // 公會ListBox
     private GameObject mSampleGuildBox;
     // 查詢鈕
@@ -97,7 +97,7 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
     // 花費款項
     private UILabel mCostMoneyL;
     // 快取公會圖片
-    private Dictionary<ushort, Texture> mCachePicDic;
+    private Dictionary<ushort, Texture> mCachePicDic = new Dictionary<ushort, Texture>();
     // 圖片編號
     private ushort mGuildPicID;
     // 花費鑽數
@@ -167,7 +167,7 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
                 GameObject guildBoxObj = CreateBox(i, mCacheGuildData[i].guildID, mListPanel.gameObject);
                 TGuildBoxObj newBoxObj = new TGuildBoxObj(guildBoxObj);
                 mGuildBoxDic.Add(newBoxObj);
-                AddBtnEvent(newBoxObj.guildBox, "[a]B_GuildBox");
+                AddBtnEvent(newBoxObj.guildBox, "B_GuildBox");
             }
             TransformUtil.SetLocalPositionY(mBottomObj.transform, guildBoxPosY);
             TransformUtil.SetLocalPositionY(mTopObj.transform, guildTopPosY);
@@ -205,7 +205,7 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
                 TGuildBoxObj newBoxObj = new TGuildBoxObj(guildBoxObj); // 新公會盒物件
                 mGuildBoxDic.Add(newBoxObj);
                 UIEventListener.Get(mGuildBoxDic[i].guildBox).onDrag = ListOnDragEvent;
-                AddBtnEvent(newBoxObj.guildBox, "[a]B_GuildBox");
+                AddBtnEvent(newBoxObj.guildBox, "B_GuildBox");
             }
             TransformUtil.SetLocalPositionY(mBottomObj.transform, guildBoxPosY);
             TransformUtil.SetLocalPositionY(mTopObj.transform, guildTopPosY);
@@ -832,9 +832,9 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
         // mCachePicDic.
         CoroutineManager.StartCoroutineEx(PreLoadGuildPic());
 
-        AddBtnEvent(mLeftBtn, "[a]B_Left");
-        AddBtnEvent(mRightBtn, "[a]B_Right");
-        AddBtnEvent(mCreateGuildBtn, "[a]B_CreateGuild");
+        AddBtnEvent(mLeftBtn, "B_SwitchGuildPic");
+        AddBtnEvent(mRightBtn, "B_SwitchGuildPic");
+        AddBtnEvent(mCreateGuildBtn, "B_CreateGuild");
         EventDelegate.Add(mGuildNameInput.onSubmit, I_GuildNameInput);
 
         mCancelBtn = GameObjectUtil.FindChildGameObjectByName(mApply, "B_Cancel");
@@ -842,11 +842,11 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
         mGuildApplyInfo = ComponentUtil.GetChildComponentByName<UILabel>(mApply, "Num");
         mGuildMessage = ComponentUtil.GetChildComponentByName<UILabel>(mApply, "Message");
 
-        AddBtnEvent(mCancelBtn, "[a]B_Canel");
-        AddBtnEvent(mApplyBtn, "[a]B_Apply");
-        AddBtnEvent(bCreate, "[a]B_MenuEvt");
-        AddBtnEvent(bSearch, "[a]B_MenuEvt");
-        AddBtnEvent(bCheck, "[a]B_MenuEvt");
+        AddBtnEvent(mCancelBtn, "B_Canel");
+        AddBtnEvent(mApplyBtn, "B_Apply");
+        AddBtnEvent(bCreate, "B_MenuEvt");
+        AddBtnEvent(bSearch, "B_MenuEvt");
+        AddBtnEvent(bCheck, "B_MenuEvt");
     }
 
     /// <summary>
@@ -894,7 +894,7 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
             tempGData.guildEnergyBaseLv = aMsg.Get<ushort>();
             // The member cap is not sent; it comes from the base level through the MEMBER_LEVEL
             // facility table.
-            tempGData.guildMemberMaxCount = GFunction.GetGuildFacilityValue(GuildFacilityLevel.MEMBER_LEVEL, tempGData.guildBaseLv);
+            tempGData.guildMemberMaxCount = GFunction.GetGuildFacilityValue((byte)GuildFacilityId.GuildBase, tempGData.guildBaseLv);
             GData.mSearchGuildDataList.Add(tempGData);
             idx++;
         }
@@ -929,7 +929,7 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
             tempGData.guildDefBaseLv = guildDefBaseLv;
             ushort guildEnergyBaseLv = aMsg.Get<ushort>();
             tempGData.guildEnergyBaseLv = guildEnergyBaseLv;
-            tempGData.guildMemberMaxCount = GFunction.GetGuildFacilityValue(GuildFacilityLevel.MEMBER_LEVEL, tempGData.guildBaseLv);
+            tempGData.guildMemberMaxCount = GFunction.GetGuildFacilityValue((byte)GuildFacilityId.GuildBase, tempGData.guildBaseLv);
             GData.mCheckGuildDataList.Add(tempGData);
             idx++;
         }
@@ -957,7 +957,7 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
         mTempGuildData.guildDefBaseLv = aMsg.Get<ushort>();
         mTempGuildData.guildEnergyBaseLv = aMsg.Get<ushort>();
         mTempGuildData.guildMessage = aMsg.Get<string>();
-        mTempGuildData.guildMemberMaxCount = GFunction.GetGuildFacilityValue(GuildFacilityLevel.MEMBER_LEVEL, mTempGuildData.guildBaseLv);
+        mTempGuildData.guildMemberMaxCount = GFunction.GetGuildFacilityValue((byte)GuildFacilityId.GuildBase, mTempGuildData.guildBaseLv);
         // The APPLY page reads mTempGuildData in SetApply, so this has to be filled before ShowUI.
         ShowUI(UIPage.APPLY);
     }
@@ -1155,22 +1155,22 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
         {
             // Each facility shows "MAX" instead of its number once GFunction reports it at top
             // level.
-            if (GFunction.ChkIsFacilityLvMax(GuildFacility.BASE, gData))
+            if (GFunction.ChkIsFacilityLvMax((byte)GuildFacilityId.GuildBase, gData))
                 guildBaseLvL.text = GFunction.GetCommStr(GUILD_BASE_STR_ID) + BASE_LVMAX_STR;
             else
                 guildBaseLvL.text = GFunction.GetCommStr(GUILD_BASE_STR_ID) + gData.guildBaseLv;
 
-            if (GFunction.ChkIsFacilityLvMax(GuildFacility.ATK_BASE, gData))
+            if (GFunction.ChkIsFacilityLvMax((byte)GuildFacilityId.WeaponFactory, gData))
                 guildAtkBaseLvL.text = GFunction.GetCommStr(GUILD_ATKBASE_STR_ID) + BASE_LVMAX_STR;
             else
                 guildAtkBaseLvL.text = GFunction.GetCommStr(GUILD_ATKBASE_STR_ID) + gData.guildAtkBaseLv;
 
-            if (GFunction.ChkIsFacilityLvMax(GuildFacility.DEF_BASE, gData))
+            if (GFunction.ChkIsFacilityLvMax((byte)GuildFacilityId.AmorFactory, gData))
                 guildDefBaseLvL.text = GFunction.GetCommStr(GUILD_DEFBASE_STR_ID) + BASE_LVMAX_STR;
             else
                 guildDefBaseLvL.text = GFunction.GetCommStr(GUILD_DEFBASE_STR_ID) + gData.guildDefBaseLv;
 
-            if (GFunction.ChkIsFacilityLvMax(GuildFacility.ENERGY_BASE, gData))
+            if (GFunction.ChkIsFacilityLvMax((byte)GuildFacilityId.MedicTruck, gData))
                 guildEnergyBaseLvL.text = GFunction.GetCommStr(GUILD_ENERGYBASE_STR_ID) + BASE_LVMAX_STR;
             else
                 guildEnergyBaseLvL.text = GFunction.GetCommStr(GUILD_ENERGYBASE_STR_ID) + gData.guildEnergyBaseLv;
@@ -1209,5 +1209,56 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
         SEARCH = 3,
         CHECK = 4,
         APPLY = 5,
+    }
+
+    /// <summary>
+    /// Main message kind of the guild requests.
+    /// </summary>
+    private static class PacketCmd
+    {
+        public const byte GUILD = 18;
+    }
+
+    /// <summary>
+    /// Guild sub ids, each answered under the same id (SODProtocol NetMsg_018_xxx).
+    /// </summary>
+    private enum GuildEvent : byte
+    {
+        FRIENDCHECK = 0,
+        REJECT = 1,
+        SEARCH = 30,
+        VIEW = 31,
+        APPLY = 33,
+        CREATE = 34,
+    }
+
+    /// <summary>
+    /// Result byte of 18/34, in the order the reply is checked.
+    /// </summary>
+    private enum GuildCreateStatus : byte
+    {
+        YC_TIMER,
+        CREATED,
+        NOT_ENOUGH_GOLD,
+        BE_OK,
+        ERR_GC,
+        INVALID,
+        NOT_ENOUGH_LV,
+        HAVE_IN_GUILD,
+    }
+
+    /// <summary>
+    /// Result byte of 18/33, in the order the reply is checked.
+    /// </summary>
+    private enum GuildApply : byte
+    {
+        REQUEST,
+        HAVE_APPLY,
+        GUILD_FULL,
+        NOT_GUILD,
+        NOT_ENOUGH_LV,
+        ERR_OP,
+        ALREADY_IN_GUILD,
+        NOT_OPEN,
     }
 }

@@ -1,4 +1,3 @@
-using DOTNetDll;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,12 +1,7 @@
 using UnityEngine;
-using UnityEngine.UI;
-using Facebook.MiniJSON;
 using System;
 using System.Runtime.CompilerServices;
-using SimpleDebugMode;
 using DG.Tweening;
-using UnityEngine.EventSystems;
-using UnityEngine.UI.Extensions;
 
 public partial class UI_Mail : UISingleton<UI_Mail>
 {
@@ -71,7 +66,7 @@ public partial class UI_Mail : UISingleton<UI_Mail>
         if (curMail.isReceivedContent == true)
         {
             MonoSingleton<UI_MainBottom>.Inst.openLvAPage(
-                UI_MainBottom.EPage.Mail,
+                EPage.MAIL_CONTENT,
                 delegate
                 {
                     _ = new PacketData();
@@ -112,7 +107,7 @@ public partial class UI_Mail : UISingleton<UI_Mail>
 
         {
             MonoSingleton<UI_MainBottom>.Inst.openLvAPage(
-                UI_MainBottom.EPage.Mail,
+                EPage.MAIL_CONTENT,
                 delegate
                 {
                     _ = new PacketData();

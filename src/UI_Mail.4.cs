@@ -205,9 +205,6 @@ public partial class UI_Mail : UISingleton<UI_Mail>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private IEnumerator OnShowCoroutine()
 	{
-		return new OnShowCoroutineIterator
-		{
-			owner = this
-		};
+		return Show();
 	}
 }

@@ -1,4 +1,3 @@
-using FastBuf;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -55,8 +54,8 @@ public partial class UI_Mail : UISingleton<UI_Mail>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnClickMailWriteReceiverBtn(GameObject obj)
     {
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.friend_select, new System.Action(this.OnFriendSelectPageOpen), 
-            new System.Action(UI_Mail.OnFriendSelectPageClose), string.Empty, true, 1);
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.friend_select, new System.Action(this.OnClickIconSender), 
+            new System.Action(UI_Mail.OnClickRecvClose), string.Empty, true, 1);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnSelectReceiverCallback(TFriendData fData)
@@ -215,8 +214,8 @@ public partial class UI_Mail : UISingleton<UI_Mail>
         this.SetReplyMode(false);
         this.ResetWriteContent();
         this.ResetWriteReceiver();
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.mail_write, new System.Action(UI_Mail.OnMailWritePageOpen), 
-            new System.Action(UI_Mail.OnMailWritePageClose), string.Empty, true, 1);
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.mail_write, new System.Action(UI_Mail.OnClickWriteOpen), 
+            new System.Action(UI_Mail.OnClickWriteClose), string.Empty, true, 1);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnClickMailDeleteMode(GameObject obj)
@@ -248,6 +247,122 @@ public partial class UI_Mail : UISingleton<UI_Mail>
     private void OnMailDeleteComfirm(params int[] praAy)
     {
         this.SendDeleteSeletedMailProtocol();
+    }
+    private void ResetWriteContent()
+    {
+        this.mMailWriteTitleText.value = string.Empty;
+        this.mMailWriteContentText.value = string.Empty;
+    }
+    private void ResetWriteReceiver()
+    {
+        this.mMailWriteReceiverData = new TFriendData();
+        this.mMailWriteReceiverText.text = string.Empty;
+    }
+    private void OnClickTabPackage(GameObject obj)
+    {
+        this.mState = UIMailState.Package;
+        mLastState = this.mState;
+        this.UpdateTabDisplay();
+        this.UpdateSharedInfo();
+    }
+    private void OnClickTabMail(GameObject obj)
+    {
+        this.mState = UIMailState.Mail;
+        mLastState = this.mState;
+        this.UpdateTabDisplay();
+        this.UpdateSharedInfo();
+    }
+    /// <summary>
+    /// Shows the page of the current state: the two list tabs (the chosen one in the active look),
+    /// the content page or the write page; while loading none of them.
+    /// </summary>
+    private void UpdateTabDisplay()
+    {
+        bool isList = this.mState == UIMailState.Package || this.mState == UIMailState.Mail;
+        GameObjectUtil.SetGobjActive(this.mTabButtonPackage.gameObject, isList);
+        GameObjectUtil.SetGobjActive(this.mTabButtonMail.gameObject, isList);
+        GameObjectUtil.SetGobjActive(this.mTabBackground, isList);
+        GameObjectUtil.SetGobjActive(this.mPackageRoot, this.mState == UIMailState.Package);
+        GameObjectUtil.SetGobjActive(this.mMailRoot, this.mState == UIMailState.Mail);
+        GameObjectUtil.SetGobjActive(this.mMailContentRoot, this.mState == UIMailState.MailContent);
+        GameObjectUtil.SetGobjActive(this.mMailWriteRoot, this.mState == UIMailState.MailWrite);
+        bool isPackage = this.mState == UIMailState.Package;
+        this.mTabButtonPackageLabel.color = isPackage ? this.mActiveLabelColor : this.mInactiveLabelColor;
+        this.mTabButtonPackageSprite.spriteName = isPackage ? this.mActiveTabSpriteName : this.mInactiveTabSpriteName;
+        this.mTabButtonMailLabel.color = isPackage ? this.mInactiveLabelColor : this.mActiveLabelColor;
+        this.mTabButtonMailSprite.spriteName = isPackage ? this.mInactiveTabSpriteName : this.mActiveTabSpriteName;
+    }
+    /// <summary>
+    /// Fills the content page with the mail being read (mCurrentViewIndex).
+    /// </summary>
+    private void UpdateMailContent()
+    {
+        if (this.mCurrentViewIndex < 0 || this.mCurrentViewIndex >= this.mMailList.Count)
+        {
+            return;
+        }
+        UI_Mail.TextMail textMail = this.mMailList[this.mCurrentViewIndex];
+        this.mMailContentSourceNameLabel.text = textMail.sourceName;
+        this.mMailContentTitleLabel.text = textMail.title;
+        this.mMailContentTimeLabel.text = this.GetTimeString(textMail.sendTime);
+        this.mMailContentContentLabel.text = textMail.contents;
+        TBattleCharData battleCharData = GFunction.GetBattleCharData(Convert.ToUInt16(textMail.sourceCharId));
+        this.mMailContentRaritySprite.spriteName = GFunction.GetRarityFrame((byte)battleCharData.rareVal, true);
+        this.mMailContentProfessionSprite.spriteName = GFunction.GetProfessionPic((byte)battleCharData.occuType);
+        CoroutineManager.StartCoroutineEx(GTextureSys.SetTexture(this.mMailContentMainTexture, GFunction.GetCharHeadPicName(Convert.ToUInt16(textMail.sourceCharId))), false);
+    }
+    /// <summary>
+    /// Replying writes to the sender of the mail being read, under its title.
+    /// </summary>
+    private void OnClickMailContentReplyBtn(GameObject obj)
+    {
+        UI_Mail.TextMail textMail = this.mMailList[this.mCurrentViewIndex];
+        this.SetReplyMode(true);
+        this.ResetWriteContent();
+        this.mMailWriteReceiverData = new TFriendData();
+        this.mMailWriteReceiverData.friendId = (uint)textMail.sourceId;
+        this.mMailWriteReceiverData.friendName = textMail.sourceName;
+        this.mMailWriteTitleText.value = textMail.title;
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.mail_write, new System.Action(UI_Mail.OnClickWriteOpen), 
+            new System.Action(UI_Mail.OnClickWriteClose), string.Empty, true, 1);
+    }
+    /// <summary>
+    /// Deletes the mail being read, through the same confirm box as the list's delete mode.
+    /// </summary>
+    private void OnClickMailContentDeleteBtn(GameObject obj)
+    {
+        this.ResetMailSelection();
+        this.mMailSelectionList.Add(this.mCurrentViewIndex);
+        MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(GFunction.GetCommStr(60020), new UI_MsgBox.MsgBoxEvt(this.OnMailDeleteComfirm), null, true, new int[0]);
+    }
+    /// <summary>
+    /// Selects or unselects a package to receive, at most MAX_PACKAGE_SELECT at a time.
+    /// </summary>
+    private void OnClickPackageIcon(GameObject obj)
+    {
+        int num = StringUtil.ToInt(obj.transform.parent.name);
+        int num2 = num % 6;
+        UI_Mail.PackageMail packageMail = this.mPackageList[num];
+        if (this.mPackageSelectionList.Contains(num))
+        {
+            packageMail.isChecked = false;
+            this.mPackageSelectionList.Remove(num);
+        }
+        else
+        {
+            if (this.mPackageSelectionList.Count >= MAX_PACKAGE_SELECT)
+            {
+                return;
+            }
+            packageMail.isChecked = true;
+            this.mPackageSelectionList.Add(num);
+        }
+        if (num >= this.mPackageCurrentStartIndex && num < this.mPackageCurrentStartIndex + 6)
+        {
+            this.mPackageObjectAy[num2].SetCheck(packageMail.isChecked);
+        }
+        this.mPackageList[num] = packageMail;
+        this.UpdatePackageReceivePanel();
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnMailDragStart()

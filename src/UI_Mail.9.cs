@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameStruct;
-using LitJson;
 using System.Collections;
 using System.Collections.Generic;
 using System;
@@ -274,7 +272,7 @@ public partial class UI_Mail : UISingleton<UI_Mail> {
     /// This coroutine sends nothing itself. It only waits out a request that is already in flight
     /// and then invokes the callback, which may be null.
     /// </summary>
-    public IEnumerator ReqGetMailList(Action onResponse) {
+    public IEnumerator WaitForServerResponse(Action onResponse) {
         // This yields once per frame until no server request is pending. onResponse then runs even
         // if no request was started, so it also runs when nothing was waiting.
         while (GFunction.IsWaitServer()) {
@@ -331,4 +329,20 @@ public partial class UI_Mail : UISingleton<UI_Mail> {
     }
 
     #endregion server.
+
+    // Mail message kinds: main 12; 12/1 answers with the package box (its first byte the replace
+    // flag pushed here), 12/11 with the text mails.
+    private static class Protocol {
+        public enum EProtocol : byte {
+            MAIL_SERVICE = 12
+        }
+    }
+
+    private enum EMSProtocol : byte {
+        EMSPROT_S_GET_MAIL_CONT = 1
+    }
+
+    private enum EGNet : byte {
+        EGNET_REQUEST_CHARINFO = 11
+    }
 }

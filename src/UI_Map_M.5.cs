@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CyroMex;
-using mygame;
 
 public partial class UI_Map_M : UISingleton<UI_Map_M> {
 

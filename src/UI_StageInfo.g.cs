@@ -120,6 +120,13 @@ public class UI_StageInfo : UISingleton<UI_StageInfo>
 
 
 
+    // Takes the stage being played as the one the panel shows.
+    public System.Collections.IEnumerator SetMedalData()
+    {
+        mStageId = GStageMgr.StageID;
+        yield break;
+    }
+
     //打开该界面的方法
     public void OpenStageInfo(int stageId)
     {

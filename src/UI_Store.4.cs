@@ -295,7 +295,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     {
         // The price is the single character right after PRODUCT_HEAD. If that character is not a
         // digit, the price is 0.
-        string price = StringUtil.GetSubString(productId, GData.PRODUCT_HEAD.Length, 1);
+        string price = productId.Substring(GData.PRODUCT_HEAD.Length, 1);
         ushort outshort;
 
         if (!ushort.TryParse(price, out outshort))

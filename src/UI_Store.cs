@@ -54,13 +54,13 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private GameObject mItemParent;
     private GameObject mItemListParent;
     private GameObject mItemTemplate;
-    private GameObject[] mPageBtn;
-    private UILabel[] mPageLabel;
-    private UISprite[] mPageSprite;
+    private GameObject[] mPageBtn = new GameObject[2];
+    private UILabel[] mPageLabel = new UILabel[2];
+    private UISprite[] mPageSprite = new UISprite[2];
     private UIPanel mItemPanel;
     private UIScrollView mItemScrollView;
-    private List<StoreUnit> mStoreItemList;
-    private Queue<GameObject> mItemObjQueue;
+    private List<StoreUnit> mStoreItemList = new List<StoreUnit>();
+    private Queue<GameObject> mItemObjQueue = new Queue<GameObject>();
     private GameObject mCrystalParent;
     private GameObject mCrystalListParent;
     private GameObject mCrystalTemplate;
@@ -69,8 +69,8 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private ushort[] mCrystalBonus;
     private UIPanel mCrystalPanel;
     private UIScrollView mCrystalScrollView;
-    private List<sy> mCrystalItemList;
-    private Queue<GameObject> mCrystalObjQueue;
+    private List<sy> mCrystalItemList = new List<sy>();
+    private Queue<GameObject> mCrystalObjQueue = new Queue<GameObject>();
     private int mCurGroupIdx;
     private GameObject mExchangeParent;
     private GameObject mExchangeListParent;
@@ -82,9 +82,9 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private UIScrollView mExchangeScrollView;
     private sw mExchangeInfo;
     private sx mItemQuantity;
-    private List<byte> mGroupIDList;
-    private List<sv> mExchangeItemList;
-    private Queue<GameObject> mExchangeObjQueue;
+    private List<byte> mGroupIDList = new List<byte>();
+    private List<sv> mExchangeItemList = new List<sv>();
+    private Queue<GameObject> mExchangeObjQueue = new Queue<GameObject>();
     private BoxCollider mRotaryBtn;
     private GameObject mHelperParent;
     private bool mIsLoadingHelper;
@@ -116,7 +116,7 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private EEntryType mEntryType;
     private EStorePage mStorePage;
     private UILabel mSortLabel;
-    private Dictionary<EStorePage, TSortFilterDataSave> mSortDataDic;
+    private Dictionary<EStorePage, TSortFilterDataSave> mSortDataDic = new Dictionary<EStorePage, TSortFilterDataSave>();
 
     private static Action mCallBack;
 

@@ -18,38 +18,38 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         //按鈕開關
         mExchange = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Exchange");
-        AddClickEvent(mExchange, "OnClickExchangeEvent");
+        AddClickEvent(mExchange, "B_Exchange");
         mBuyCoin = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyCoin");
-        AddClickEvent(mBuyCoin, "OnClickBuyCoinEvent");
+        AddClickEvent(mBuyCoin, "B_BuyCoin");
         mBuyItem = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyItem");
-        AddClickEvent(mBuyItem, "OnClickBuyItemEvent");
+        AddClickEvent(mBuyItem, "B_BuyItem");
         mBuySpace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuySpace");
-        AddClickEvent(mBuySpace, "OnClickBuySpaceEvent");
+        AddClickEvent(mBuySpace, "B_BuySpace");
         mBuyWeapon = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyWeapon");
-        AddClickEvent(mBuyWeapon, "OnClickBuyWeaponEvent");
+        AddClickEvent(mBuyWeapon, "B_BuyWeapon");
         mBuyArmor = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyArmor");
-        AddClickEvent(mBuyArmor, "OnClickBuyArmorEvent");
+        AddClickEvent(mBuyArmor, "B_BuyArmor");
         mBuyFriendSpace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyFriendSpace");
-        AddClickEvent(mBuyFriendSpace, "OnClickBuyFriendSpaceEvent");
+        AddClickEvent(mBuyFriendSpace, "B_BuyFriendSpace");
         mBuyAP = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyAP");
-        AddClickEvent(mBuyAP, "OnClickBuyAPEvent");
+        AddClickEvent(mBuyAP, "B_BuyAP");
         mBuyCrystal = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyCrystal");
-        AddClickEvent(mBuyCrystal, "OnClickBuyCrystalEvent");
+        AddClickEvent(mBuyCrystal, "B_BuyCrystal");
 
         //排序
         mSortBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "OnClickSortBtn");
-        AddClickEvent(mSortBtn, "OnClickSortBtn");
+        AddClickEvent(mSortBtn, "B_Sort");
         mSortLabel = ComponentUtil.GetChildComponentByName<UILabel>(mSortBtn, "Text");
         // Sort, back and expand buttons start hidden and are shown only by the pages that use
         // them.
         mSortBtn.SetActive(false);
 
         mBackBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BackBtn");
-        AddClickEvent(mBackBtn, "OnClickBackEvent");
+        AddClickEvent(mBackBtn, "B_Back");
         mBackBtn.SetActive(false);
 
         mBuyHelper = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyHelper");
-        AddClickEvent(mBuyHelper, "OnClickBuyHelper");
+        AddClickEvent(mBuyHelper, "B_BuyHelper");
 
         mTalkPanel = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "TalkPanel");
         mTalkPanelName = GameObjectUtil.FindChildGameObjectByName(mTalkPanel, "Name").GetComponent<UILabel>();
@@ -71,11 +71,11 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         mExpandBtnParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExpandBtnParent");
         mBuyCharSpace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyCharSpace");
-        AddClickEvent(mBuyCharSpace, "OnClickBuyCharSpaceEvent");
+        AddClickEvent(mBuyCharSpace, "B_BuyCharSpace");
         mBuyWeaponSpace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyWeaponSpace");
-        AddClickEvent(mBuyWeaponSpace, "OnClickBuyWeaponSpaceEvent");
+        AddClickEvent(mBuyWeaponSpace, "B_BuyWeaponSpace");
         mBuyEquipSpace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "BuyEquipSpace");
-        AddClickEvent(mBuyEquipSpace, "OnClickBuyEquipSpaceEvent");
+        AddClickEvent(mBuyEquipSpace, "B_BuyEquipSpace");
         mExpandBtnParent.SetActive(false);
 
         mProductParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ProductParent");
@@ -90,7 +90,7 @@ public partial class UI_Store : UISingleton<UI_Store>
         for (int i = 0; i < mPageBtn.Length; i++)
         {
             mPageBtn[i] = GameObjectUtil.FindChildGameObjectByName(mItemParent, "Page" + i);
-            AddClickEvent(mPageBtn[i], this, "Page" + i, string.Empty);
+            AddClickEvent(mPageBtn[i], this, "B_Page" + i, string.Empty);
             mPageLabel[i] = GameObjectUtil.FindChildGameObjectByName(mPageBtn[i], "Text" + i).GetComponent<UILabel>();
             mPageSprite[i] = GameObjectUtil.FindChildGameObjectByName(mPageBtn[i], "Up" + i).GetComponent<UISprite>();
         }
@@ -104,9 +104,9 @@ public partial class UI_Store : UISingleton<UI_Store>
         mExchangeParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExchangeParent");
         mExchangeListParent = GameObjectUtil.FindChildGameObjectByName(mExchangeParent, "Panel");
         mNextGroupBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "RightBtn");
-        AddClickEvent(mNextGroupBtn, "OnClickNextGroup");
+        AddClickEvent(mNextGroupBtn, "B_NextGroup");
         mLastGroupBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "LeftBtn");
-        AddClickEvent(mLastGroupBtn, "OnClickLastGroup");
+        AddClickEvent(mLastGroupBtn, "B_PreviousGroup");
         mExchangeTemplate = GameObjectUtil.FindChildGameObjectByName(mExchangeParent, "ItemTemplate");
         mExchangePanel = mExchangeListParent.GetComponent<UIPanel>();
         mExchangeScrollView = mExchangeListParent.GetComponent<UIScrollView>();
@@ -137,7 +137,7 @@ public partial class UI_Store : UISingleton<UI_Store>
         // search from the root, so they resolve to the same object only while that name is unique
         // under the store.
         mRotaryBtn = GameObjectUtil.FindChildGameObjectByName(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ProductParent"), "RotaryBtn").GetComponent<BoxCollider>();
-        AddClickEvent(mRotaryBtn.gameObject, "OnClickBuyRotaryEvent");
+        AddClickEvent(mRotaryBtn.gameObject, "B_Rotary");
 
         //helper
         mHelperParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "HelperParent");
@@ -172,8 +172,8 @@ public partial class UI_Store : UISingleton<UI_Store>
         GameObjectUtil.SetGobjActive(mHelperParent, false);
         // Assigned through UIEventListener so OnClickBuyHelperEvent receives the button's object.
         UIEventListener.Get(mBuyHelperBtn.gameObject).onClick = OnClickBuyHelperEvent;
-        AddClickEvent(mHelperLeftBtn, "OnClickHelperLeftBtn");
-        AddClickEvent(mHelperRightBtn, "OnClickHelperRightBtn");
+        AddClickEvent(mHelperLeftBtn, "B_HelperLeft");
+        AddClickEvent(mHelperRightBtn, "B_HelperRight");
 
         // The title string is cached once at load.
         mCurTitleStr = GetTitleStr();

@@ -674,7 +674,11 @@ public enum EProcType
 	ShowObs,
 	PlayerGoLastPos,
 	SetTrigInfo,
-	RemoveEvtComp
+	RemoveEvtComp,
+	NpcPlayEvtTalkAni,
+	NpcShowSelTalk,
+	NpcAddReward,
+	NpcTakeReward
 }
 
 public enum EProductType

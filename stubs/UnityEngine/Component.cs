@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component and UnityEngine.Behaviour: a part attached to a GameObject.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -24,10 +23,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-
-		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
@@ -40,16 +35,8 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_GameObject.BroadcastMessage(methodName, parameter, options);
-		}
 
 		// Removes this component now, with OnDisable/OnDestroy for scripts.
 		internal virtual void DestroyNow()

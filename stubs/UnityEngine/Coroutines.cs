@@ -54,19 +54,15 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
-		internal IEnumerator m_Routine;
-		internal string m_MethodName;
 		internal bool m_Done;
 		readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		object m_Wait;
 		int m_WaitFrame;
 		float m_WaitUntil;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			m_Owner = owner;
-			m_Routine = routine;
-			m_MethodName = methodName;
 			m_Stack.Push(routine);
 		}
 

@@ -60,8 +60,6 @@ namespace UnityEngine
 
 		public string tag { get; set; } = "Untagged";
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
 		public bool activeSelf { get { return m_ActiveSelf; } }
 
 		public bool activeInHierarchy { get { return !m_IsAsset && ActiveChain(); } }
@@ -105,8 +103,7 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (t != null && Find(t) == null) AddComponent(t);
+				if (Find(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = NewComponent(componentType);
 			if (c is MonoBehaviour mb && activeInHierarchy) mb.Activate();
 			return c;
@@ -151,13 +148,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-				if (c.GetType().Name == type) return c;
-			return null;
-		}
 
 		public T[] GetComponents<T>()
 		{
@@ -204,33 +194,12 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			foreach (GameObject go in SelfAndChildren())
-				if (go.ActiveChain()) any |= go.Deliver(methodName, parameter);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		List<GameObject> SelfAndChildren()
-		{
-			List<GameObject> list = new List<GameObject> { this };
-			for (int i = 0; i < list.Count; i++)
-				foreach (Transform child in list[i].m_Transform.m_Children) list.Add(child.m_GameObject);
-			return list;
 		}
 
 		// Calls the named method (any visibility, no or one parameter) on each script of this object.
@@ -338,7 +307,6 @@ namespace UnityEngine
 		internal void DestroyNow()
 		{
 			if (m_Destroyed) return;
-			if (activeInHierarchy) HierarchyChanged(false);
 			DestroyTree();
 			m_Transform.Detach();
 		}

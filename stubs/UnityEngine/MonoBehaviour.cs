@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.MonoBehaviour: the script base, with its lifecycle, coroutines and Invoke.
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -36,7 +35,7 @@ namespace UnityEngine
 		internal void Deactivate()
 		{
 			RefreshEnabled();
-			StopAllCoroutines();
+			PlayerLoop.StopCoroutines(this);
 		}
 
 		internal void TearDown()
@@ -47,7 +46,7 @@ namespace UnityEngine
 				PlayerLoop.Call(this, "OnDisable");
 			}
 			if (m_Awoken) PlayerLoop.Call(this, "OnDestroy");
-			StopAllCoroutines();
+			PlayerLoop.StopCoroutines(this);
 			CancelInvoke();
 		}
 
@@ -59,41 +58,11 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return PlayerLoop.Start(new Coroutine(this, routine, null));
+			return PlayerLoop.Start(new Coroutine(this, routine));
 		}
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time); }
 
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = PlayerLoop.FindMethod(GetType(), methodName, value != null);
-			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { value });
-			Coroutine c = StartCoroutine(routine);
-			if (c != null) c.m_MethodName = methodName;
-			return c;
-		}
-
-		public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutines(this, c => c.m_Routine == routine); }
-
-		public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutines(this, c => c == routine); }
-
-		public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutines(this, c => c.m_MethodName == methodName); }
-
-		public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this, c => true); }
-
-		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
-
-		public void CancelInvoke() { PlayerLoop.CancelInvokes(this, null); }
-
-		public void CancelInvoke(string methodName) { PlayerLoop.CancelInvokes(this, methodName); }
-
-		public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
+		public void CancelInvoke() { PlayerLoop.CancelInvokes(this); }
 	}
 }

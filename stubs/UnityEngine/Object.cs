@@ -65,13 +65,8 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
+			Object[] all = FindObjectsOfType(typeof(T));
+			return all.Length > 0 ? (T)all[0] : null;
 		}
 
 		// Active objects of the scene only, as Unity returns them.

@@ -24,7 +24,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour target;
 			public string method;
-			public float time, repeat;
+			public float time;
 		}
 
 		// Game clock seconds per real second: tests run faster than real time.
@@ -40,8 +40,6 @@ namespace UnityEngine
 		}
 
 		internal static double Clock() { return s_ClockBase + (s_Watch.Elapsed.TotalSeconds - s_WatchBase) * s_ClockFactor; }
-
-		public static bool isQuitting { get { return s_Quit; } }
 
 		public static void Quit() { s_Quit = true; }
 
@@ -199,37 +197,26 @@ namespace UnityEngine
 				if (!c.m_Done && c.WaitsFor(done)) c.Step();
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine c in s_Coroutines)
-				if (c.m_Owner == owner && match(c)) c.m_Done = true;
+				if (c.m_Owner == owner) c.m_Done = true;
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour target, string method, float time)
 		{
-			s_Invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time, repeat = repeat });
+			s_Invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time });
 		}
 
-		internal static void CancelInvokes(MonoBehaviour target, string method)
+		internal static void CancelInvokes(MonoBehaviour target)
 		{
-			s_Invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return s_Invokes.Exists(i => i.target == target && i.method == method);
+			s_Invokes.RemoveAll(i => i.target == target);
 		}
 
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry i in s_Invokes.ToArray())
-			{
-				if (i.time > Time.time || !s_Invokes.Contains(i)) continue;
-				if (i.repeat > 0f) i.time += i.repeat;
-				else s_Invokes.Remove(i);
-				if (i.target.m_Destroyed) s_Invokes.Remove(i);
-				else Call(i.target, i.method);
-			}
+				if (i.time <= Time.time && s_Invokes.Remove(i) && !i.target.m_Destroyed) Call(i.target, i.method);
 		}
 
 		internal static void QueueDestroy(Object obj, float delay)

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Transform: parent, children and local/world position, rotation and scale.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -93,20 +92,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_Children[index]; }
 
-		public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : 0; }
-
-		public void SetSiblingIndex(int index)
-		{
-			if (m_Parent == null) return;
-			List<Transform> list = m_Parent.m_Children;
-			list.Remove(this);
-			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
 		public bool IsChildOf(Transform parent)
 		{
 			for (Transform t = this; t != null; t = t.m_Parent)
@@ -163,12 +148,6 @@ namespace UnityEngine
 			set { m_LocalRotation = m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale
 		{
 			get { return m_Parent != null ? Vector3.Scale(m_Parent.lossyScale, m_LocalScale) : m_LocalScale; }
@@ -179,10 +158,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.right; }
 			set { rotation = FromTo(Vector3.right, value.normalized); }
 		}
-
-		public Vector3 up { get { return rotation * Vector3.up; } }
-
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		// The shortest rotation taking unit vector a onto unit vector b.
 		static Quaternion FromTo(Vector3 a, Vector3 b)
@@ -214,12 +189,6 @@ namespace UnityEngine
 			Vector3 p = m_Parent != null ? m_Parent.InverseTransformPoint(position) : position;
 			p = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
 			return new Vector3(Div(p.x, m_LocalScale.x), Div(p.y, m_LocalScale.y), Div(p.z, m_LocalScale.z));
-		}
-
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			Vector3 v = m_LocalRotation * Vector3.Scale(m_LocalScale, vector);
-			return m_Parent != null ? m_Parent.TransformVector(v) : v;
 		}
 
 		public Vector3 InverseTransformVector(Vector3 vector)
