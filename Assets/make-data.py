@@ -34,6 +34,9 @@ NONE = i32(0)   # a section with a zero record count
 
 # ---- text tables --------------------------------------------------------------------------------
 COMMON_STR = {  # CommonStr: GFunction.GetCommStr(id), every message box
+	6: 'OK',    # UIStrID: the message box buttons
+	7: 'Yes',
+	8: 'No',
 	100: 'Message from the server: {0}',
 	101: 'The server is being updated.',
 	109: 'A new version of the game is available. Please update it.',

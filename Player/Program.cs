@@ -6,7 +6,7 @@ using System.Text;
 using System.Threading;
 using UnityEngine;
 
-class Program
+public class Program
 {
 	static readonly ConcurrentQueue<string> s_Commands = new ConcurrentQueue<string>();
 
@@ -14,21 +14,32 @@ class Program
 	{
 		// persistentDataPath keeps Application's own per-user folder.
 		Application.streamingAssetsPath = Path.Combine(FindCheckout(), "Assets", "StreamingAssets");
+		BuildScene();
+		new Thread(ReadCommands) { IsBackground = true }.Start();
+		PlayerLoop.Run(RunCommands);
+		return 0;
+	}
 
-		// The start scene: the NGUI root with its camera, and Main.
+	// The start scene: the NGUI root with its camera, and Main.
+	public static void BuildScene()
+	{
 		GameObject uiRoot = new GameObject("UI Root (2D)");
 		GameObject camera = new GameObject("Camera");
 		camera.transform.parent = uiRoot.transform;
 		camera.AddComponent<Camera>();
 		camera.AddComponent<UICamera>();
+		// The Live2D camera that screens show characters through (Com_L2DCamera.mInst).
+		Type l2dCamera = Type.GetType("Com_L2DCamera, Game");
+		if (l2dCamera != null)
+		{
+			GameObject l2d = new GameObject("L2DCamera");
+			l2d.AddComponent<Camera>();
+			l2d.AddComponent(l2dCamera);
+		}
 		// Main is reached by name, so that this program builds while src/Main.cs does not.
 		Type main = Type.GetType("Main, Game");
 		if (main != null) new GameObject("Main").AddComponent(main);
 		else Console.Error.WriteLine("missing type Main");
-
-		new Thread(ReadCommands) { IsBackground = true }.Start();
-		PlayerLoop.Run(RunCommands);
-		return 0;
 	}
 
 	// The checkout holds Game.sln; look up from the working folder, then from the program's folder.
@@ -53,7 +64,8 @@ class Program
 		{
 			try
 			{
-				RunCommand(line.Trim());
+				Console.Out.Write(RunCommand(line.Trim()));
+				Console.Out.Flush();
 			}
 			catch (Exception e)
 			{
@@ -63,10 +75,11 @@ class Program
 		return false;
 	}
 
-	static void RunCommand(string line)
+	// One command; returns what it prints (the dump), errors go to standard error.
+	public static string RunCommand(string line)
 	{
 		string[] parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-		if (parts.Length == 0) return;
+		if (parts.Length == 0) return "";
 		string arg = parts.Length > 1 ? parts[1] : null;
 		switch (parts[0])
 		{
@@ -95,9 +108,7 @@ class Program
 				else
 					foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
 						if (t.parent == null) Dump(t, 0, sb);
-				Console.Out.Write(sb.ToString());
-				Console.Out.Flush();
-				break;
+				return sb.ToString();
 			case "quit":
 				PlayerLoop.Quit();
 				break;
@@ -105,6 +116,7 @@ class Program
 				Console.Error.WriteLine("unknown command: " + line);
 				break;
 		}
+		return "";
 	}
 
 	static GameObject Find(string path)

@@ -43,7 +43,7 @@ public class CoroutineManager : MonoBehaviour {
     public static readonly WaitForSeconds waitTF025 = new WaitForSeconds(0.25f);
     public static readonly WaitForSeconds waitTF100 = new WaitForSeconds(1.00f);
     public class CoroutineEx {
-        internal Stack<IEnumerator> _stack;
+        internal Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal UnityEngine.Coroutine _crout;
         internal IEnumerator _enmtor;
         internal CoroutineResNotify _notify;

@@ -580,6 +580,16 @@ public partial class GFunction
 		return (stageID > 1000000);
 	}
 
+	// The open condition kind of an event stage: that of its first condition, 0 when it has none.
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static byte GetActivityType(int stageID)
+	{
+		TStageData stageData = GetStageData(stageID);
+		if (stageData.openCondAy.Length == 0)
+			return 0;
+		return stageData.openCondAy[0].openCond;
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static bool ChkFreeStage(int stageID)
 	{

@@ -388,6 +388,17 @@ public partial class GFunction
 		return string.Empty;
 	}
 
+	// The stat line of a reward taken away: its name and the amount lost.
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static string GetMinusRewardStr(int itemKind, int itemPra1, int itemPra2)
+	{
+		TCommItemData commItemData = new TCommItemData(true);
+		commItemData.itemKind = (byte)itemKind;
+		commItemData.itemPraAy[0] = itemPra1;
+		commItemData.itemPraAy[1] = itemPra2;
+		return GetCommItemName(commItemData) + " -" + itemPra2;
+	}
+
 	//检测道具数量
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static bool CheckCommItemPossessEnough(TCommItemData commItemData, int num = 1)

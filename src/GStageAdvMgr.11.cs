@@ -72,14 +72,14 @@ public partial class GStageAdvMgr : MonoBehaviour {
 		mStageMap.SetViewPos(startComp.posX, startComp.posY);
 
 		mPlayer = new Com_StageEvtChar();
-		StartCoroutine(mPlayer.Init(startComp.posX, startComp.posY, 0, mStageMap.mPanParentTrans));
+		CoroutineManager.StartCoroutineEx(mPlayer.Init(startComp.posX, startComp.posY, 0, mStageMap.mPanParentTrans), false);
 
 		// Stage event IDs are offset by 100, as in LoadStepData.
 		for (int i = 0; i < GStageMgr.mStageStepData.stageEvtCompAy.Length; i++) {
 			TStageEvtComp cmpData = GStageMgr.mStageStepData.stageEvtCompAy[i];
 			if ((EStageEvtCmpType)cmpData.compType == EStageEvtCmpType.Npc) {
 				Com_StageEvtChar evtNpc = new Com_StageEvtChar();
-				StartCoroutine(evtNpc.Init(i + 100, cmpData, mStageMap.mPanParentTrans));
+				CoroutineManager.StartCoroutineEx(evtNpc.Init(i + 100, cmpData, mStageMap.mPanParentTrans), false);
 				mEvtNpcList.Add(evtNpc);
 			} else {
 				Com_StageEvtComp evtComp = new Com_StageEvtComp();
@@ -96,7 +96,7 @@ public partial class GStageAdvMgr : MonoBehaviour {
 			GFunction.GetPosFromStr(blkEvt.Key, ref posX, ref posY);
 			if ((EStageEvtKind)blkEvt.Value.evtType == EStageEvtKind.Monster) {
 				Com_StageEvtChar evtNpc = new Com_StageEvtChar();
-				StartCoroutine(evtNpc.Init(compIdx + 200, posX, posY, blkEvt.Value, mStageMap.mPanParentTrans));
+				CoroutineManager.StartCoroutineEx(evtNpc.Init(compIdx + 200, posX, posY, blkEvt.Value, mStageMap.mPanParentTrans), false);
 				mEvtNpcList.Add(evtNpc);
 			} else {
 				Com_StageEvtComp evtComp = new Com_StageEvtComp();

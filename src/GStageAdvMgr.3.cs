@@ -259,7 +259,7 @@ public partial class GStageAdvMgr : MonoBehaviour {
 			AddProc( (int)(EProcType.PlayRewardBoxEff) , 0 , 0 );
 			// Reward boxes do not set the stop flag, so the walk continues past them; only the
 			// first reward item is used.
-			AddProc( (int)EProcType.Chance , -1 , 0 , blkEvt.itemDataAy[ 0 ].rewardItem );
+			AddProc( (int)EProcType.NpcAddReward , -1 , 0 , blkEvt.itemDataAy[ 0 ].rewardItem );
 			break;
 		case EStageEvtKind.Chance:
 				// Whether a chance event halts movement depends on the reward being a stopping

@@ -422,7 +422,7 @@ public partial class GStageAdvMgr : MonoBehaviour
                 }
                 AddProcEvt((EProcType)trigType, tmpType, tmpEvtComp.BlkEvt.itemDataAy[0].praID, tmpEvtComp.BlkEvt);
             }
-            else if (trigType == (int)EProcType.Chance) //아이템 GET
+            else if (trigType == (int)EProcType.NpcAddReward) //아이템 GET
             {
                 // An item-lock step records the current process index and gives the player the
                 // item from param2.

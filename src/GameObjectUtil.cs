@@ -51,8 +51,14 @@ public static class GameObjectUtil
 				}
 			}
 		}
-		Transform found = parent.transform.Find(name);
-		return found != null ? found.gameObject : null;
+		// Else a path under the object or under one of its children.
+		foreach( Transform _t in childT ){
+			Transform found = _t.Find(name);
+			if( found != null ){
+				return found.gameObject;
+			}
+		}
+		return null;
 	}
 
 	[MethodImpl (MethodImplOptions.NoInlining)]

@@ -46,10 +46,10 @@ public class UI_AvgMode : UISingleton<UI_AvgMode>
 	UILabel mLblTalkerName = null;
 	BetterList<GameObject> mChatGObjList = new BetterList<GameObject>();
 
-	EffectPos[] mEffPosAy = null;
+	EffectPos[] mEffPosAy = new EffectPos[Com_AvgActorController.mActorPosAy.Length];
 	GameObject mGObjPanSelect = null;
-	GameObject[] mGobjBtnSelAy = null;
-	UILabel[] mLblSelAy = null;
+	GameObject[] mGobjBtnSelAy = new GameObject[GConst.MAX_SELECT_NUM];
+	UILabel[] mLblSelAy = new UILabel[GConst.MAX_SELECT_NUM];
 	UITexture mImgSpecial = null;
 	UIWidget mNextTalkEff = null;
 	EAvgType mAvgType;

@@ -163,7 +163,7 @@ public class UI_Explore : UISingleton<UI_Explore>
         mLblStageName.text = GFunction.GetStageName(GStageMgr.StageID);
              
         SetResImgBar();
-        mLblAPMax.text = GData.SysWordData[1760].content + GData.mRoleData.maxAct.ToString();
+        mLblAPMax.text = GFunction.GetUIStr(1760) + GData.mRoleData.maxAct.ToString();
         UpdateAP();
 
         mLblCoin.text = GData.mRoleData.gameCoin.ToString();
@@ -176,7 +176,7 @@ public class UI_Explore : UISingleton<UI_Explore>
     {
         {
             mLblFood.text = GStageAdvMgr.mInst.GetResNow(EResKind.Food).ToString();
-            mLblFoodMax.text = GData.SysWordData[1760].content + GStageAdvMgr.mInst.GetResMax(EResKind.Food).ToString();
+            mLblFoodMax.text = GFunction.GetUIStr(1760) + GStageAdvMgr.mInst.GetResMax(EResKind.Food).ToString();
             mImgBarFood.fillAmount = GStageAdvMgr.mInst.GetResPercent(EResKind.Food);
 
             SetImgBarClrByFillAmount(mImgBarFood, mImgFlashFood, mTAFlashFood);
@@ -184,7 +184,7 @@ public class UI_Explore : UISingleton<UI_Explore>
 
         { // For Water
             mLblWater.text = GStageAdvMgr.mInst.GetResNow(EResKind.Water).ToString();
-            mLblWaterMax.text = GData.SysWordData[1760].content + GStageAdvMgr.mInst.GetResMax(EResKind.Water).ToString();
+            mLblWaterMax.text = GFunction.GetUIStr(1760) + GStageAdvMgr.mInst.GetResMax(EResKind.Water).ToString();
             mImgBarWater.fillAmount = GStageAdvMgr.mInst.GetResPercent(EResKind.Water);
 
             SetImgBarClrByFillAmount(mImgBarWater, mImgFlashWater, mTAFlashWater);
@@ -343,7 +343,7 @@ public class UI_Explore : UISingleton<UI_Explore>
 
             // A stat line is shown when isAdd is 1 or the reward is a buff. Any other reward is
             // shown in the item slot instead.
-            if (isAdd == 1 || itemData.itemKind == (int)EItemKind.Buff)
+            if (isAdd == 1 || itemData.itemKind == (int)ECommItmKind.Buff)
             {
                 if (mNowL2DModel != null && mNowL2DModel.Visible)
                 {
@@ -356,7 +356,7 @@ public class UI_Explore : UISingleton<UI_Explore>
                 GameObjectUtil.SetGobjActive(mObjGetItem, false);
                 GameObjectUtil.SetGobjActive(mObjStat, true);
 
-                if (itemData.itemKind == (int)EItemKind.Buff)
+                if (itemData.itemKind == (int)ECommItmKind.Buff)
                 {
                     // For a buff, itemPraAy[0] is read as the buff ID. A turn count of -1 is
                     // passed because the buff has not started yet.
@@ -649,11 +649,11 @@ public class UI_Explore : UISingleton<UI_Explore>
         {
             // A buff option is kept as a temporary buff. Other kinds, except None, are recorded as
             // gotten items. None grants nothing.
-            if(mTempSelChanceEvt.itemDataAy[mSelEvtIdx].rewardItem.itemKind == (int)EItemKind.Buff)
+            if(mTempSelChanceEvt.itemDataAy[mSelEvtIdx].rewardItem.itemKind == (int)ECommItmKind.Buff)
             {
                 GStageAdvMgr.mInst.SetTempBuff(mTempSelChanceEvt.itemDataAy[mSelEvtIdx].rewardItem.itemPraAy[0], mSelEvtIdx);
             }
-            else if (mTempSelChanceEvt.itemDataAy[mSelEvtIdx].rewardItem.itemKind != (int)EItemKind.None)
+            else if (mTempSelChanceEvt.itemDataAy[mSelEvtIdx].rewardItem.itemKind != (int)ECommItmKind.None)
             {
                 GStageAdvMgr.mInst.AddGotItemFromSel(mTempSelChanceEvt.itemDataAy[mSelEvtIdx], mSelEvtIdx);
             }
@@ -1177,4 +1177,15 @@ public class UI_Explore : UISingleton<UI_Explore>
         mTAStageName.PlayForward();
     }
     #endregion
+}
+
+// Leaving a stage: the stage message 7/8, answered by NetMsg_007_008.
+enum EGameProtocols : byte
+{
+    GAME_STAGE = 7
+}
+
+enum ELowerGameProtocols : byte
+{
+    LGAME_EXIT = 8
 }

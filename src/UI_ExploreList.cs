@@ -234,7 +234,7 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 
 			GameObjectUtil.SetGobjActive(doubleEff.gameObject, isBouns);
 			costResS.gameObject.transform.parent.gameObject.SetActive(false);
-			GameObjectUtil.SetGobjActive(rewardSkill, sData.clearReward.itemKind == (byte)TFW.ItemData.Item.EItemKind.EKind_Equip);
+			GameObjectUtil.SetGobjActive(rewardSkill, sData.clearReward.itemKind == (byte)ECommItmKind.CharSkill);
 			GameObjectUtil.SetGobjActive(chestS.gameObject, !rewardSkill.activeSelf);
 
 			if(stageData.TopTipSprite == 0) {
@@ -259,6 +259,11 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 			else if(stageData.Event == 1) {
 				stageTypeS.spriteName = MISSION_1_STR;
 			}
+		}
+
+		// The ban mark shows on a stage that limits the professions it takes.
+		public void SetClassBan(int stageId) {
+			GameObjectUtil.SetGobjActive(banObj, GFunction.GetStageData(stageId).classLimitFlag != 0);
 		}
 
 		public void SetProgress(ExploreList stageData) {
@@ -1542,4 +1547,22 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 		}
 	}
 	
+}
+
+// Stage messages of this screen: the stage list of a point (7/5, or 16/0 for an event city,
+// answered by NetMsg_007_005 and NetMsg_016_000) and entering an event stage (16/3).
+enum SFS2XGame : byte
+{
+	GETULSTAGEDATA = 0,
+	NORMALMODE = 3,
+	CHKCITYCOUNTOK = 5,
+	CITY = 7,
+	MAP = 16
+}
+
+// Open condition kinds of an event stage after ClearStage (1) and GetCharacter (2) of
+// EStageOpenCond: open for a span of days, with no countdown.
+enum ActConditionType : byte
+{
+	ACTCOND_TIMECONTINUE = 3
 }

@@ -197,7 +197,7 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 		//次のスキルを表示するために後ろへ
 		targetPos.x = -this.RESTART_POS.x - mSkillText.printedSize.x;
 
-		mMoveTween = DOTweentUtil.LocalMove(((Component)mSkillText).transform, targetPos, 7f, delaySecs, Ease.Linear, OnSkillTextMoveComplete);
+		mMoveTween = DOTweentUtil.LocalMove(((Component)mSkillText).transform, targetPos, 7f, delaySecs, Ease.Linear, OnSkillTextFinished);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -373,4 +373,13 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 	{
 		mStaticItemIdx = -1;
 	}
+}
+
+// Text of the explore setup screen: the opening bracket of a skill title, as UI_BattleSetting
+// writes it, and the count shown on an item slot.
+static class UIStringTable
+{
+	public const string LANG_SKIL_NAME_NORMAL = "[";
+	public const string LANG_UI_exploresetting_2 = "[";
+	public const string LANG_X_X = "x{0}";
 }

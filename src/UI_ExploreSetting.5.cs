@@ -73,11 +73,11 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
             // prev becomes the current team before the data and item icons are refreshed, since
             // those calls read mNowTeamNumber.
             mNowTeamNumber = prev;
-            PushTeamData(mNowTeamNumber);
+            PreSetTeamData(mNowTeamNumber);
             SetItemIcon();
             abtn = null;
 
-            UI_MainBottom.Inst.SetBatBtnState();
+            ChkMainBtnState();
 
             SetTeamObj(mNowTeamNumber);
             for (int i = 0; i < mTeam.Length; i++)
@@ -296,7 +296,7 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
         mStaticItemIdx = temp;
         mStaticItemData = mItemData;
 
-        UI_NoviceTeaching.CheckNovice(205, NoviceEvent.UI_NOVICE_CHANGEITEM_BACK);
+        UI_NoviceTeaching.CheckNovice(205, 513);
 
         MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Enchant_Weapon, () => { CloseItem(); }, () => { CloseItem(); });
     }

@@ -267,7 +267,7 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 			TItem item=new TItem(target);
 			mItem[i]=item;
 			AddBtnEvent(mItem[i].cardObj, "CardTriggerButtonClickEvent", 0);
-			UIEventListener.Get(item.cardObj).onDrag+=(go,delta)=>CardTriggerDrag(item,delta);
+			UIEventListener.Get(item.cardObj).onDrag+=(go,delta)=>CardTriggerDragMove(item);
 			UIEventListener.Get(item.cardObj).onDragStart+=go=>CardTriggerDragStart(item);
 			UIEventListener.Get(item.cardObj).onDragEnd+=go=>CardTriggerDragEnd(item);
 		}

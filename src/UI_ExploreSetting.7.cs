@@ -193,6 +193,13 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting> {
             break;
         }
     }
+
+    // The friend's skill text loops the same way.
+    void OnFriendSkillTextMoveComplete()
+    {
+        mFriendSkillText.transform.localPosition = RESTART_POS;
+        MoveFriendSkillText(0);
+    }
     
     //------------------------------------------------------------------------
     //[Setting]

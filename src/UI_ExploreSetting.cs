@@ -146,7 +146,7 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 		{
             //当小队产生拖动时
 			UIEventListener.Get(mDragbox).onDrag	 = OnDragTeam;
-			UIEventListener.Get(mDragbox).onDragEnd	+= OnDragExit;
+			UIEventListener.Get(mDragbox).onDragEnd	+= OnDragTeamEnd;
 		}	
 		#endregion
 

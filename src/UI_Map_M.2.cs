@@ -137,12 +137,12 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 
 			switch( point.pEvent ) {
 				//バトル
-				case MapPoint.EPointEvent.Battle:
+				case EPointState.EPointEvent.Battle:
 				curHostiData.hintS.spriteName = "ef_hint_point_02";
 				break;
 
 				//探索
-				case MapPoint.EPointEvent.Explore:
+				case EPointState.EPointEvent.Explore:
 				if( GFunction.ChkStageHasMap(point.PointId) ) {
 					curHostiData.hintS.spriteName = "ef_hint_point_04";
 				} else {
@@ -151,13 +151,13 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 				break;
 
 				//宝箱
-				case MapPoint.EPointEvent.Treasure:
+				case EPointState.EPointEvent.Treasure:
 				curHostiData.hintS.spriteName = "ef_hint_point_05";
 				// Treasure points show no AP cost, overriding the text set above.
 				curHostiData.apCostL.text = string.Empty;
 				break;
 
-				case MapPoint.EPointEvent.Normal:
+				case EPointState.EPointEvent.Non:
 				curHostiData.hintS.spriteName = "ef_hint_point_01";
 				break;
 			}
@@ -175,7 +175,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	void SetStoryHint() {
-		MapPoint hintMapPointData = default(MapPoint);
+		EPointState hintMapPointData = default(EPointState);
 		int cityID = GFunction.GetCityIdForStageId(GData.mNowStoryStageID);
 		byte destMapID = GFunction.GetMapID(cityID);
 

@@ -12,10 +12,10 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 	{
 		// If no point matches, this stays the default value and PointObject is null, so the hint
 		// is left where it was.
-		UI_Map_M.MapPointItem actPoint = default(UI_Map_M.MapPointItem);
+		UI_Map_M.EPointState actPoint = default(UI_Map_M.EPointState);
 		int actCityId = GFunction.GetActCityId(this.mCurMapId);
 		// No break, so the last matching point wins if an id repeats.
-		foreach (UI_Map_M.MapPointItem point in this.mMapPointList)
+		foreach (UI_Map_M.EPointState point in this.mMapPointList)
 		{
 			if (point.PointId == actCityId)
 			{
@@ -45,7 +45,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		// Rebuilt from scratch each call, so each city id is added once as long as mMapPointList
 		// holds it once; a repeat would make Add throw.
 		this.mCityStageCountDic.Clear();
-		foreach (UI_Map_M.MapPointItem point in this.mMapPointList)
+		foreach (UI_Map_M.EPointState point in this.mMapPointList)
 		{
 			if (GFunction.ChkIsCity(point.PointId))
 			{
@@ -216,30 +216,36 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 			&& hintPos.x < bottomRight.x && hintPos.y > bottomRight.y;
 	}
 
+	// The four corners of the story hint's view box, the box ChkStoyrHintPosInView tests.
+	private void GetStoyrHintPosInView(ref Vector2 leftUp, ref Vector2 rightUp, ref Vector2 leftDown, ref Vector2 rightDown)
+	{
+		Vector2 range = this.STORY_VIEW_RANGE;
+		Vector2 clipOffset = this.mCurPanel.clipOffset;
+		leftUp = new Vector2(clipOffset.x - range.x / 2f, clipOffset.y + range.y / 2f);
+		rightUp = new Vector2(clipOffset.x + range.x / 2f, clipOffset.y + range.y / 2f);
+		leftDown = new Vector2(clipOffset.x - range.x / 2f, clipOffset.y - range.y / 2f);
+		rightDown = new Vector2(clipOffset.x + range.x / 2f, clipOffset.y - range.y / 2f);
+	}
+
 	[DebuggerHidden]
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private IEnumerator WaitLock()
 	{
-		UI_Map_M.WaitLockIterator iterator = new UI_Map_M.WaitLockIterator();
-		return iterator;
+		return ScreenLockWait();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	[DebuggerHidden]
 	private IEnumerator WaitFastClickLock()
 	{
-		UI_Map_M.WaitFastClickLockIterator i = new UI_Map_M.WaitFastClickLockIterator();
-		i.owner = this;
-		return i;
+		return ReleaseLockDelay();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	[DebuggerHidden]
 	private IEnumerator AskServer()
 	{
-		UI_Map_M.AskServerIterator j = new UI_Map_M.AskServerIterator();
-		j.owner = this;
-		return j;
+		return SendFirstPointAndWait();
 	}
 
 	private void AskStageBouns()
@@ -270,7 +276,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		ushort nowPointId = 0;
 		int index = 0;
 		int firstIndex = 0;
-		foreach (UI_Map_M.MapPointItem point in this.mMapPointList)
+		foreach (UI_Map_M.EPointState point in this.mMapPointList)
 		{
 			if (point.PointId == GData.mMapDic[this.mCurMapId].MapPoint[0].PointId)
 			{
@@ -320,7 +326,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 			TModelInfo tmodelInfo = new TModelInfo(charID, weaponUID, this.mCharObj, new Action<MecanimController>(this.PlayIdle), null);
 			MonoSingleton<MMS>.Inst.InitNewInGameModel(tmodelInfo);
 		}
-		this.SpringCurrentPanel(new SpringPanel.OnFinished(this.OnSpringFinished), new SpringPanel.OnUpdate(this.OnSpringUpdate));
+		this.SpringCurrentPanel(new SpringPanel.OnFinished(this.ReleaseBattleReturnLock), new SpringPanel.OnUpdate(this.UpdateStoryHintArrow1));
 	}
 
 	private void PlayIdle(MecanimController mecaCtrl)
@@ -338,8 +344,8 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 
 	private Vector2 GetBackPointPos(ushort aId)
 	{
-		UI_Map_M.MapPointItem qf = default(UI_Map_M.MapPointItem);
-		foreach (UI_Map_M.MapPointItem qf2 in this.mMapPointList)
+		UI_Map_M.EPointState qf = default(UI_Map_M.EPointState);
+		foreach (UI_Map_M.EPointState qf2 in this.mMapPointList)
 		{
 			if (qf2.PointId == aId)
 			{

@@ -10,9 +10,9 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	private void CharacterMove1(Vector2 tPos)
 	{
-		MapPoint curPoint = null;
+		EPointState curPoint = default(EPointState);
 		// If several points share the target pivot, the last one in the list wins.
-		foreach(MapPoint point in mMapPointList)
+		foreach (EPointState point in mMapPointList)
 		{
 			if (point.PivotPos != tPos)
 				continue;
@@ -20,7 +20,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		}
 		Vector2 pos = this.mCharObj.transform.localPosition;
 		Vector2 scale = this.mCharObj.transform.localScale;
-		bool isRoute = curPoint.pType == MapPoint.EPointType.RoadPoint;
+		bool isRoute = curPoint.pType == EPointState.EPointType.RoadPoint;
 
 		if(isRoute)
 		{
@@ -75,8 +75,8 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	private void CharacterMove(Vector2 tPos)
 	{
-		MapPoint curPoint = null;
-		foreach (MapPoint point in mMapPointList)
+		EPointState curPoint = default(EPointState);
+		foreach (EPointState point in mMapPointList)
 		{
 			if (point.PivotPos != tPos)
 				continue;
@@ -150,7 +150,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		}
 
 		// Runs every call, so the map follows the figure on every walking frame.
-		this.SpringCurrentPanel(null, OnMapPanelUpdate);
+		this.SpringCurrentPanel(null, UpdateStoryHintArrow2);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -267,6 +267,12 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		yield return 0;
 	}
 
+	// The map panel is idle while no spring is moving it.
+	private bool IsIdlePanel
+	{
+		get { return mSpringPanel == null || !mSpringPanel.enabled; }
+	}
+
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	private IEnumerator SetCharacter()
 	{
@@ -274,13 +280,13 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 			yield break;
 
 		mIsWaitingForClick = true;
-		MapPoint point = GData.mMapDic[GData.mMapDic[mCurMapId].NowMapId].PrevPoint;
-		// With no stored point (0), the figure starts on the current map's PrevPoint.
+		TMapPointData point = GData.mMapDic[GData.mMapDic[mCurMapId].MapId].MapPoint[0];
+		// With no stored point (0), the figure starts on the current map's first point.
 		if (mNowPoint <= 0)
 			mNowPoint = point.PointId;
-		this.mCharObj.transform.localPosition = GData.mMapDic[GData.mMapDic[mCurMapId].NowMapId].Point[mNowPoint].PivotPos;
+		this.mCharObj.transform.localPosition = GetBackPointPos((ushort)mNowPoint);
 		SpringCurrentPanel();
-		if( IsTutorial == false )
+		if( IsTutorial() == false )
 			this.mModelController.Play(ESkillAnimation.Idle);
 	}
 	
@@ -288,7 +294,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 	private IEnumerator LoadFrontierMap()
 	{
 		// Frontier data is requested only once every point of map 3 is open.
-		if (GData.mMapDic[3].MaxOpenId == GData.mMapDic[3].GetMapMaxId())
+		if (GData.mMapDic[3].MapPoint.TrueForAll(point => GData.mMapPointState.ContainsKey(point.PointId) && (byte)GData.mMapPointState[point.PointId] == 1))
 		{
 			this.SendServerFrontier();
 		}
@@ -306,10 +312,10 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 	private void AutoMove()
 	{
 		ushort nowPoint = GData.mMapDic[mCurMapId].NowPointId;
-		MapPoint tMover = null;
+		EPointState tMover = default(EPointState);
 		ushort tBiggest = 0;
 		GameObjectUtil.SetGobjActive(mMask, false);
-		foreach (MapPoint point in this.mMapPointList)
+		foreach (EPointState point in this.mMapPointList)
 		{
 			// Finds the point whose open requirement is the current point. tBiggest keeps the last
 			// matching key, even if no map point has that id.
@@ -329,7 +335,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		// Only points with id 1000 or above, of node type, get an automatic walk.
 		if (tMover.PointId >= 1000)
 		{
-			if (GAME_DEF.eMapPointType_Node == tMover.pType)
+			if (EPointState.EPointType.RoadPoint == tMover.pType)
 			{
 				Vector2 pos = this.mCharObj.transform.localPosition;
 				Vector2 scale = this.mCharObj.transform.localScale;
@@ -356,7 +362,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	private IEnumerator CheckFacilityLevel()
 	{
-		MsgBoxUI.ChkFacilityLvMsg(this.OnFacilityLevelMsgChecked);
+		yield return MapOpenProcess();
 
 		// Waits until OnFacilityLevelMsgChecked clears the flag. _isPopup is reset only after
 		// that.
@@ -383,21 +389,36 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 			delegate
 			{
 				// mapID is cast straight to EPage, so map ids must match their page values.
-				LoadingMain.Inst.appendLoadList(typeof(UI_Map_M), (EPage)mapID);
+				MonoSingleton<UI_Map_M>.Inst.OpenMap(mapID);
 			},
 			() =>
 			{
 				// Bottom UI shuffle and the next scene load are skipped while a popup is flagged.
 				if( ConfigData.GetInstance()._isPopup == false )
 				{
-					MonoSingleton<UI_MainBottom>.Inst.StartCoroutine(MonoSingleton<UI_MainBottom>.Inst.ShuffleAndlockUIBottom());
-					LoadingTello.Inst.loadNextScene();
+					MonoSingleton<UI_MainBottom>.Inst.ScreenLock(false);
+					UISingleton<UI_Map_M>.CloseAndDestroy();
 				}
 			},
 			GFunction.GetMapName(mapID),
 			true,
-			EFindEffect.Find
+			1
 		);
 	}
 #endregion
+
+	// Whether a notice popup is up over the map; the map switch waits for it to close.
+	class ConfigData
+	{
+		private static ConfigData mInst;
+
+		public bool _isPopup;
+
+		public static ConfigData GetInstance()
+		{
+			if (mInst == null)
+				mInst = new ConfigData();
+			return mInst;
+		}
+	}
 }

@@ -29,9 +29,9 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
             }, () =>
             {
                 DzSDKMgr.GetInstance().TDAnalysticsEvent("ui_" + GFunction.GetMapName(mCurMapId));
-                QuickLoadingEff.LoadingStart(() =>
+                QuickLoadingEff.LoadingClear(() =>
                 {
-                    MonoSingleton<UI_MainBottom>.Inst.ScreenUnLock();
+                    MonoSingleton<UI_MainBottom>.Inst.ScreenLock(false);
                     // mNowPoint must be set before OpenMap, because the map id is derived from it.
                     mNowPoint = cityId;
                     OpenMap((byte)GFunction.GetMapID(mNowPoint));
@@ -41,14 +41,14 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
                     }
                     else
                     {
-                        UI_ExploreList.CloseList();
+                        UISingleton<UI_ExploreList>.CloseAndDestroy();
                     }
                 });
             }, GFunction.GetCityNameStr(cityId));
         }
         else
         {
-            SendServer(cityId, false, isReconnect);
+            SendServer(cityId, 0, isReconnect);
         }
     }
 
@@ -171,7 +171,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
 
     public void RecieveActivity()
     {
-        MapPoint tMapPoint = default(MapPoint);
+        EPointState tMapPoint = default(EPointState);
         // No break, so the last matching point wins; with no match tMapPoint stays default and the
         // later PointNameL access depends on that default.
         foreach (var v in mMapPointList)
@@ -211,7 +211,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
 
     public void RecievePoint(int kind, ushort pointID, ushort stageID = 0)
     {
-        MapPoint tMapPoint = default(MapPoint);
+        EPointState tMapPoint = default(EPointState);
 
         if (mChkLock != null)
         {
@@ -318,9 +318,9 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
                     {
                         DzSDKMgr.GetInstance().TDAnalysticsEvent("ui_" + stageName);
 
-                        if (UI_ExploreList.InstanceExist == false)
+                        if (MonoSingleton<UI_ExploreList>.IsExist == false)
                         {
-                            MonoSingleton<UI_MainBottom>.Inst.ScreenLock();
+                            MonoSingleton<UI_MainBottom>.Inst.ScreenLock(true);
                         }
 
                         ChkStage(tMapPoint.PointId);
@@ -383,8 +383,8 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
             {
                 DzSDKMgr.GetInstance().TDAnalysticsEvent("ui_" + GFunction.GetMapName(mCurMapId));
 
-                MonoSingleton<UI_MainBottom>.Inst.ScreenLock();
-                SendServer(mNowPoint, false);
+                MonoSingleton<UI_MainBottom>.Inst.ScreenLock(true);
+                SendServer((ushort)mNowPoint, 0);
             }, GFunction.GetMapName(mCurMapId), true, 1);
 
             return;
@@ -428,7 +428,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
         {
             MonoSingleton<UI_MainBottom>.Inst.setLvAPage(page, () =>
             {
-                EffectManager.DelLoadingEff();
+                QuickLoadingEff.LoadingEnd();
                 MonoSingleton<UI_MainBottom>.Inst.ScreenLock(false);
 
                 DzSDKMgr.GetInstance().TDAnalysticsEvent("ui_" + GFunction.GetMapName(mCurMapId));
@@ -439,21 +439,18 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
         {
             QuickLoadingEff.LoadingStart();
 
-            UI_MainBottom.Inst.SetPage(EPage.HOME, () =>
+            UI_MainBottom.Inst.openLvAPage(EPage.Home, () =>
             {
-                MonoSingleton<UI_Header>.Inst.DisplayHeader();
-                MonoSingleton<ShrinkController>.Inst.DisplayShrink();
+                MonoSingleton<UI_MainTop>.Inst.Show(true);
+                MonoSingleton<UI_MainBottom>.Inst.Show(true);
 
                 IsTutorial();
-            }, null, false);
+            }, null, string.Empty, false);
         }
         , () =>
         {
-            CommonDialogPopup.Create("", new List<CommonDialogPopup.CommonDialogPopupButtonParams>()
-            {
-                new CommonDialogPopup.CommonDialogPopupButtonParams("はい", new Action(ReturnToHome), new Color32(155, 200, 160, 255), false),
-                new CommonDialogPopup.CommonDialogPopupButtonParams("いいえ", new Action(() => { }), new Color32(200, 155, 155, 255), false),
-            }, "You leave the story?", 30, new Vector3(0.5f, 0.4f, 0f));
+            MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg("You leave the story?", true, "はい", "いいえ",
+                (int[] praAy) => ReturnToHome(), (int[] praAy) => { });
         }
         , GFunction.GetMapName(mCurMapId));
 
@@ -465,6 +462,18 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
 
         mIsStageBack = true;
         CoroutineManager.StartCoroutineEx(SetCharacter(), false);
+    }
+
+    // Back to the home screen, as GStageMgr does when a saved stage is given up.
+    void ReturnToHome()
+    {
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Home, () => MonoSingleton<UI_Home>.Inst.Show(true), UISingleton<UI_Home>.CloseAndDestroy, GFunction.GetHometownNameByStageClear(), true, 1);
+    }
+
+    // Whether the novice tutorial is running.
+    bool IsTutorial()
+    {
+        return GData.mIsNovice;
     }
 
     public void OpenMap(byte mapID)
@@ -490,5 +499,16 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
 
     public void OpenMapAndStageList(ushort cityId)
     {
+    }
+}
+
+/// <summary>
+/// The topic screen of the collaboration city (point 5002), opened from the stage map.
+/// </summary>
+public class UI_Collabo2Topic : UISingleton<UI_Collabo2Topic>
+{
+    public static UI_Collabo2Topic Instance
+    {
+        get { return MonoSingleton<UI_Collabo2Topic>.Inst; }
     }
 }

@@ -50,18 +50,18 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
             if (GData.mIsNovice)
             {
                 if (UI_NoviceTeaching.CheckNovice(
-                    UI_NoviceTeaching.TUTORIAL_ID.TUTORIAL1_START,
-                    UI_NoviceTeaching.TUTORIAL_TAPID.TUTORIAL_START))
+                    205,
+                    503))
                 {
                 }
                 else if (UI_NoviceTeaching.CheckNovice(
-                    UI_NoviceTeaching.TUTORIAL_ID.TUTORIAL4,
-                    UI_NoviceTeaching.TUTORIAL_TAPID.TUTORIAL4_TAPFACILITY))
+                    205,
+                    504))
                 {
                 }
                 else if (UI_NoviceTeaching.CheckNovice(
-                    UI_NoviceTeaching.TUTORIAL_ID.TUTORIAL2,
-                    UI_NoviceTeaching.TUTORIAL_TAPID.TUTORIAL2_FIRST_MAP))
+                    206,
+                    601))
                 {
                 }
             }
@@ -212,7 +212,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
         }
     }
 
-    IEnumerator PlayCityOpenEffect(qf aPoint, qf nextPoint)
+    IEnumerator PlayCityOpenEffect(EPointState aPoint, EPointState nextPoint)
     {
         mCityOpenEff.transform.localPosition = new Vector3(0f, -100f, 0f);
         GameObjectUtil.SetGobjActive(mCityOpenEffObj, true);
@@ -270,8 +270,8 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 
     IEnumerator LoadFrontierCharacter()
     {
-        ResObj resObj = LoadFrontierMap();
-        yield return resObj;
+        ResObj resObj = new ResObj();
+        yield return LoadFrontierMap();
 
         SetFrontierInfo();
 
@@ -284,15 +284,15 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
         }
         else
         {
-            resObj = MonoSingleton<MMS>.Inst.LoadSimpleModel((ushort)cardID);
+            yield return MonoSingleton<MMS>.Inst.LoadSimpleModel((ushort)cardID, 0, null, true, false, null);
         }
         yield return resObj;
 
         if (cardID > 0)
         {
-            testChara = resObj.mLoadObj;
+            testChara = MMS.mLoadedCtrl.gameObject;
 
-            bool xFrip = (GData.mReceiveData[CardDefine.TABLENUM.BATTLE_CHAR][(ushort)cardID] as TBattleCharData).IsXflip();
+            bool xFrip = mCharObj.transform.localScale.x < 0f;
             MCSpriteAnimation mcA = testChara.GetComponent<MCSpriteAnimation>();
             if (mcA != null)
             {
@@ -318,5 +318,30 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
         yield return null;
         // The mask is hidden one frame after the character is attached to it.
         GameObjectUtil.SetGobjActive(mMask,false);
+    }
+
+    // The card of the frontier map's character; 0 shows the hint window instead.
+    int cardID = 0;
+
+    // Point states and special points of the map, and the map character's scale.
+    static class MapDefine
+    {
+        public enum STATE
+        {
+            PERFECT = 1
+        }
+
+        public enum SpecialPoint
+        {
+            NONE = 0
+        }
+
+        public const float DEFAULT_SCALE = 1f;
+    }
+
+    // The scale preset of the frontier map's character.
+    static class MD_Map_M_Data
+    {
+        public static MCSpriteAnimation.SCALE mTestCharacterScale = MCSpriteAnimation.SCALE.NONE;
     }
 }

@@ -253,11 +253,11 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
     /// <summary>
     /// 地圖點列表
     /// </summary>
-    private List<Mapitem> mMapPointList;
+    private List<EPointState> mMapPointList;
     /// <summary>
     /// 提示列表
     /// </summary>
-    private List<HintSend> mHintList;
+    private List<HintData> mHintList;
 
     /// <summary> 開啟的點atlas裡面的圖片顏色 </summary>
     private readonly Color OPEN_COLOR = new Color(140 / 255f, 181 / 255f, 68 / 255f, 1f);
@@ -286,7 +286,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
     /// <summary>
     /// 取得的獎勵
     /// </summary>
-    public TCommItemData mGetReward = null;
+    public TCommItemData mGetReward = new TCommItemData(true);
 
     /// <summary>
     /// 是否是首次開啟該地圖
@@ -306,7 +306,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
     #region 點擊座標位置
     private void OnClick_MapBoxTouch(GameObject aPoint)
     {
-        Mapitem mapItem = new Mapitem();
+        EPointState mapItem = new EPointState();
         string pointName = "";
 
         // Taps are ignored while the return-from-battle lock or the fast-click lock is held.
@@ -334,9 +334,9 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
                 pointName = aPoint.transform.parent.name;
             }
 
-            // If no point matches, mapItem stays a new default Mapitem and none of the move
+            // If no point matches, mapItem stays a new default EPointState and none of the move
             // branches below should run for it.
-            foreach (Mapitem item in mMapPointList)
+            foreach (EPointState item in mMapPointList)
             {
                 if (pointName == item.PointObject.name)
                 {
@@ -369,7 +369,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
                 return;
             }
 
-            if (mapItem.pType == Mapitem.EPointType.Point)
+            if (mapItem.pType == EPointState.EPointType.CityPoint)
             {
                 // Plain points can be walked to only in state 1, and road points only in state 2.
                 if (mapItem.PointState == 1)
@@ -380,7 +380,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
                     UI_NoviceTeaching.CheckNovice(205, 506);
                 }
             }
-            else if (mapItem.pType == Mapitem.EPointType.RoadPoint)
+            else if (mapItem.pType == EPointState.EPointType.RoadPoint)
             {
                 if (mapItem.PointState == 2)
                 {
@@ -567,11 +567,43 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
     }
 
     /// <summary>
+    /// Builds the point list of the shown map from its data and the states OpenID set; each
+    /// point's object is the child of the map object named after the point id.
+    /// </summary>
+    private void SetPoint()
+    {
+        mMapPointList.Clear();
+        if (!mMapObjDic.ContainsKey(mCurMapId)) return;
+
+        foreach (KeyValuePair<ushort, TMapPointData> item in mMapData)
+        {
+            GameObject pointObj = GameObjectUtil.FindChildGameObjectByName(mMapObjDic[mCurMapId], item.Key.ToString());
+            if (pointObj == null) continue;
+
+            EPointState point = new EPointState();
+            point.PointObject = pointObj;
+            point.PointId = item.Key;
+            point.MapId = item.Value.MapId;
+            point.pType = (EPointState.EPointType)item.Value.PointType;
+            point.pEvent = (EPointState.EPointEvent)item.Value.eventType;
+            point.BackPointId = item.Value.BackPointId;
+            point.OpenRequireId = item.Value.PointCond.CondPar;
+            point.PointState = mPointState[item.Key];
+            point.PivotPos = pointObj.transform.localPosition;
+            point.PointS = pointObj.GetComponent<UISprite>();
+            point.PointBgS = ComponentUtil.GetChildComponentByName<UISprite>(pointObj, "PointBg");
+            point.PointNameS = ComponentUtil.GetChildComponentByName<UISprite>(pointObj, "NameBg");
+            point.PointNameL = ComponentUtil.GetChildComponentByName<UILabel>(pointObj, "Name");
+            mMapPointList.Add(point);
+        }
+    }
+
+    /// <summary>
     /// 設置地圖點狀態
     /// </summary>
     private void SetPointState()
     {
-        foreach (Mapitem item in mMapPointList)
+        foreach (EPointState item in mMapPointList)
         {
             // 當前開啟狀態
             ushort openState = item.PointState;
@@ -596,7 +628,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
             }
             
             // 是否為普通座標點
-            if (item.pType == Mapitem.EPointType.Point)
+            if (item.pType == EPointState.EPointType.CityPoint)
             {
                 // 標誌根據開啟狀態制定atlas
                 item.PointBgS.spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(50534) + item.MapId +
@@ -619,7 +651,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 
             }
             // 否則是路
-            else if (item.pType == Mapitem.EPointType.RoadPoint)
+            else if (item.pType == EPointState.EPointType.RoadPoint)
             {
                 item.PointS.spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(50558) + openState;
             }

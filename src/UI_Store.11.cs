@@ -330,5 +330,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 // Main message kinds of the game server.
 public enum MainProtocol
 {
-	Store = 14
+	Store = 14,
+	// Friend and partner card details (15/2, SODProtocol NetMsg_015_002).
+	TEAM = 15
 }

@@ -217,25 +217,35 @@ namespace UnityEngine
 			return found;
 		}
 
-		// "a/b/c" is a path from a root of the scene; a plain name matches any active object.
+		// "/a/b" is a path from a root of the scene, "a/b" a path from any active object named a, as in
+		// Unity; a plain name matches any active object. Objects that exist win; then placeholders grow
+		// the missing children, and a name that begins with an instantiated placeholder's name (as a
+		// screen's child names begin with the screen's) is made under that placeholder.
 		public static GameObject Find(string name)
 		{
-			if (name.IndexOf('/') >= 0)
-			{
-				string path = name.TrimStart('/');
-				int slash = path.IndexOf('/');
-				string first = slash < 0 ? path : path.Substring(0, slash);
-				foreach (GameObject root in s_Scene.ToArray())
+			bool rooted = name.StartsWith("/");
+			string[] parts = name.Trim('/').Split('/');
+			string rest = string.Join("/", parts, 1, parts.Length - 1);
+			for (int grow = 0; grow < 2; grow++)
+				foreach (GameObject go in s_Scene.ToArray())
 				{
-					if (root.m_Transform.m_Parent != null || root.m_Destroyed || root.m_Name != first || !root.m_ActiveSelf) continue;
-					Transform t = slash < 0 ? root.m_Transform : root.m_Transform.Find(path.Substring(slash + 1));
+					if (go.m_Name != parts[0] || go.m_Destroyed || !go.activeInHierarchy || rooted && go.m_Transform.m_Parent != null) continue;
+					Transform t = grow == 1 ? go.m_Transform.Find(rest) : Walk(go.m_Transform, parts);
 					if (t != null && t.m_GameObject.activeInHierarchy) return t.m_GameObject;
 				}
-				return null;
-			}
+			GameObject holder = null;
 			foreach (GameObject go in s_Scene.ToArray())
-				if (go.m_Name == name && !go.m_Destroyed && go.activeInHierarchy) return go;
-			return null;
+				if (go.m_Placeholder && !go.m_Destroyed && go.activeInHierarchy && (go.m_Transform.m_Parent == null || !go.m_Transform.m_Parent.m_GameObject.m_Placeholder)
+					&& parts[0].StartsWith(go.m_Name) && (holder == null || go.m_Name.Length > holder.m_Name.Length)) holder = go;
+			return rooted || holder == null ? null : holder.m_Transform.Find(name.Trim('/')).m_GameObject;
+		}
+
+		// The existing object at parts[1..] under t, or null.
+		static Transform Walk(Transform t, string[] parts)
+		{
+			for (int i = 1; i < parts.Length && t != null; i++)
+				t = parts[i].Length == 0 ? t : t.m_Children.Find(c => c.m_GameObject.m_Name == parts[i]);
+			return t;
 		}
 
 		// Instantiate: a copy of this hierarchy with its components; references inside it point into the copy.

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Analytics events of the screens. No analytics SDK ships with this client, so an event is
+/// written to the log.
+/// </summary>
+public class DzSDKMgr
+{
+	private static DzSDKMgr mInst;
+
+	public static DzSDKMgr GetInstance()
+	{
+		if (mInst == null)
+		{
+			mInst = new DzSDKMgr();
+		}
+		return mInst;
+	}
+
+	public void TDAnalysticsEvent(string eventId)
+	{
+		Debug.Log("TDAnalysticsEvent " + eventId);
+	}
+}

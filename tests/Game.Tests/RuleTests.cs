@@ -1,0 +1,146 @@
+// Tests of the rules the start rests on: frames, payloads, tables, file lists.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+public class RuleTests
+{
+	// 1/9 echoing 0x01020304 as it is on the wire (start-and-network.md 10.2), and 1/9 echoing 5.
+	static readonly byte[] Echo = { 0xAE, 0xE3, 0x79, 0x73, 0x72, 0x7A, 0x77, 0x70, 0x71, 0x72 };
+	static readonly byte[] Echo5 = { 0xAE, 0xE3, 0x79, 0x73, 0x72, 0x7A, 0x76, 0x73, 0x73, 0x73 };
+
+	// The game socket unmasks what it reads, takes a frame only when it is whole, drops its whole
+	// buffer on a wrong marker, splits several frames out of one read, and masks what it sends.
+	[Fact]
+	public void SocketFrames() => Client.Fresh(() =>
+	{
+		Application.persistentDataPath = Directory.CreateTempSubdirectory("game-tests-").FullName;
+		Application.streamingAssetsPath = Path.Combine(Client.Root, "Assets", "StreamingAssets");
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		GData.InitSocket();
+		GData.mSODSocket.SocketConnect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+		Assert.True(PlayerLoop.Run(() => listener.Pending(), 10));
+		using TcpClient server = listener.AcceptTcpClient();
+		NetworkStream stream = server.GetStream();
+		PlayerLoop.Run(() => GData.mSODSocket.Connected, 10);
+
+		stream.Write(Echo, 0, 7);
+		PlayerLoop.Run(null, 0.5);
+		Assert.Equal(0, server.Available);
+		stream.Write(Echo, 7, 3);
+		Assert.Equal(Echo, Read(server, 10));
+
+		stream.Write(new byte[] { 0x73, 0x73 }.Concat(Echo).ToArray());
+		PlayerLoop.Run(null, 0.5);
+		Assert.Equal(0, server.Available);
+
+		stream.Write(Echo.Concat(Echo5).ToArray());
+		Assert.Equal(Echo.Concat(Echo5), Read(server, 20));
+		listener.Stop();
+	});
+
+	static byte[] Read(TcpClient client, int count)
+	{
+		PlayerLoop.Run(() => client.Available >= count, 10);
+		var bytes = new byte[client.Available];
+		client.GetStream().ReadExactly(bytes);
+		return bytes;
+	}
+
+	// Payload fields (10.3): declaration order, little-endian, arrays sized by PJS without a prefix,
+	// strings UTF-16 or UTF-8 by flag; a string or a value that runs past the end reads as empty.
+	[Fact]
+	public void PayloadReads()
+	{
+		var p = new PacketData();
+		p.PushBytes(new byte[] { 7, 1, 0, 0, 0, 2, 0, 0, 0, 2, 0, 0x41, 0, 0x42, 0, 3, 0, 0xE4, 0xB8, 0xAD, 5, 0, 0x41 });
+		TMissionCondition condition = p.Get(new TMissionCondition(true));
+		Assert.Equal(7, condition.kind);
+		Assert.Equal(new uint[] { 1, 2 }, condition.Pras);
+		Assert.Equal("AB", p.Get<string>());
+		Assert.Equal("中", p.Get<string>(true));
+		Assert.Equal("", p.Get<string>());
+		Assert.Equal(22, p.Index);
+		Assert.Equal(0u, p.Get<uint>());
+		Assert.True(p.IsGetError);
+		Assert.Equal(22, p.Index);
+	}
+
+	// A table (jobs.md 4.2) found through the resource map (XOR 134 + JSON) in a downloaded bundle:
+	// one count-prefixed section per dictionary, keyed by the first field, the first record wins.
+	[Fact]
+	public void TableLoad() => Client.Fresh(() =>
+	{
+		string data = Directory.CreateTempSubdirectory("game-tests-").FullName;
+		Application.persistentDataPath = data;
+		Application.streamingAssetsPath = Path.Combine(Client.Root, "Assets", "StreamingAssets");
+		byte[] map = Encoding.UTF8.GetBytes("{\"TestTable\":{\"AstbdlName\":\"testtable\",\"FolderPath\":\"test\"}}");
+		File.WriteAllBytes(Path.Combine(data, "ResMagData.txt"), map.Select(b => (byte)(b ^ 134)).ToArray());
+		var table = new Script.Writer();
+		foreach (string v in new[] { "i32:3", "i32:1", "str8:one", "i32:1", "str8:uno", "i32:2", "str8:two", "i32:1", "i32:5", "str8:five" })
+			table.Value(v);
+		Directory.CreateDirectory(Path.Combine(data, "test"));
+		using (var zip = ZipFile.Open(Path.Combine(data, "test", "testtable.pkg"), ZipArchiveMode.Create))
+		using (Stream entry = zip.CreateEntry("TestTable.bytes").Open())
+			entry.Write(table.ToArray());
+
+		var first = new Dictionary<int, TTextData>();
+		var second = new Dictionary<int, TTextData>();
+		Assert.True(Client.Wait(GData.LoadStructData("TestTable", true, first, second)));
+		Assert.Equal(new[] { "one", "two" }, first.Values.Select(t => t.textStr));
+		Assert.Equal(2, first[2].textID);
+		Assert.Equal("five", second[5].textStr);
+	});
+
+	// The file lists (11.1): an entry is fetched when the local list lacks it or has it older; an
+	// unreadable version is skipped, a repeated path keeps its newest version, the MD5 is checked
+	// on the inflated bytes (empty skips it), and the local list then records what was written.
+	[Fact]
+	public void FileLists() => Client.Fresh(() =>
+	{
+		string root = Directory.CreateTempSubdirectory("game-tests-").FullName;
+		string remote = Path.Combine(root, "stubs", "GameServer", "data_tw");
+		string data = Directory.CreateDirectory(Path.Combine(root, "data")).FullName;
+		Application.persistentDataPath = data;
+		Application.streamingAssetsPath = Path.Combine(Client.Root, "Assets", "StreamingAssets");
+		string[] names = { "sound/bgm/bgm100.pkg", "sound/bgm/bgm110.pkg", "sound/bgm/bgm048.pkg", "boot/fat_fullresize.pkg", "boot/fth_fullresize.pkg", "boot/pitayabg_model.pkg" };
+		foreach (string name in names)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(remote, name)));
+			var packed = new MemoryStream();
+			using (var z = new ZLibStream(packed, CompressionLevel.Optimal))
+				z.Write(Encoding.UTF8.GetBytes(name));
+			File.WriteAllBytes(Path.Combine(remote, name), packed.ToArray());
+		}
+		string Md5(string name) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(name)));
+		File.WriteAllText(Path.Combine(remote, "LightFileData.txt"), "sound/bgm/bgm100.pkg\n");
+		File.WriteAllText(Path.Combine(remote, "FileListData.txt"),
+			$"sound/bgm/bgm100.pkg,2,{Md5(names[0])}\nsound/bgm/bgm110.pkg,3,{Md5(names[1])}\nsound/bgm/bgm048.pkg,1,\n" +
+			$"boot/fat_fullresize.pkg,1,{Md5("other")}\nboot/fth_fullresize.pkg,x,\nboot/pitayabg_model.pkg,1,\nboot/pitayabg_model.pkg,2,\n");
+		File.WriteAllText(Path.Combine(data, "FileListData.txt"), $"sound/bgm/bgm100.pkg,2,{Md5(names[0])}\nsound/bgm/bgm110.pkg,2,{Md5(names[1])}\n");
+		using var server = new Server(root, Path.Combine(Client.Root, "stubs", "GameServer", "script.txt"));
+		server.Start();
+
+		Assert.True(Client.Wait(RMSGlobal.LoadDataServerURL()));
+		Assert.True(Client.Wait(RMSDownLoad.LoadDataList()));
+		Assert.Equal(EDownLoadStep.GetListOver, RMSDownLoad.DownloadStep);
+		Assert.True(Client.Wait(RMSDownLoad.DownloadFstPack()));
+		Assert.Equal(new[] { false, true, true, false, false, true }, names.Select(n => File.Exists(Path.Combine(data, n))));
+		Assert.Equal(names[1], File.ReadAllText(Path.Combine(data, names[1])));
+		Assert.Equal(EDownLoadStep.SomeError, RMSDownLoad.DownloadStep);
+		string saved = File.ReadAllText(Path.Combine(data, "FileListData.txt"));
+		Assert.Contains("sound/bgm/bgm110.pkg,3,", saved);
+		Assert.Contains("boot/pitayabg_model.pkg,2,", saved);
+		Assert.DoesNotContain("fat_fullresize", saved);
+	});
+}
