@@ -89,6 +89,8 @@ TEXT_DATA = {  # TextData (TDemoTextData: i32 id, str text, u16 talk time): the 
 	1002: 'Word has come that the guild is looking for a new commander.',
 	1003: 'You answer the call and walk through the gate.',
 	1004: 'Before anything else, they will want my name.',
+	1005: 'The clerk writes your name into the guild book.',
+	1006: 'Your first assignment is already waiting outside the city.',
 }
 
 PLAYER_LV = [  # LvUp (TPlayerLvData): lv, exp to the next level, AP max, friend max, resource up, bp
@@ -160,7 +162,7 @@ TABLES = {
 }
 
 # ---- the opening story (GData.LoadAvgData): u16 id, bg, bgm, actors, events {u16 event, kind, params}
-TALK, END = 1, 0xFFFF   # EAvgEffType
+TALK = 1   # EAvgEffType
 def avg(avg_id, bg, bgm, actors, events):
 	data = u16(avg_id) + u16(bg) + u16(bgm) + u16(len(actors)) + b''.join(u16(a) for a in actors) + u16(len(events))
 	for n, (kind, params) in enumerate(events, 1):
@@ -171,9 +173,12 @@ A_0100 = avg(100, 1, 0, [], [
 	(TALK, [0, 0, 1001, 1003, 0]),   # narrator (actor 0), normal balloon, lines 1001-1003
 	(TALK, [2, 0, 1004, 1004, 0]),   # inner voice (actor 2)
 ])
+A_0101 = avg(101, 1, 0, [], [      # after the name entry
+	(TALK, [0, 0, 1005, 1006, 0]),
+])
 
 # ---- screens: a UISingleton loads the prefab named after its class ------------------------------
-BOOT_SCREENS = ['UI_LoadingShort', 'UI_Login', 'UI_Connect', 'UI_MsgBox', 'UI_Downloading']
+BOOT_SCREENS = ['UI_LoadingShort', 'UI_Login', 'UI_Connect', 'UI_MsgBox', 'UI_Downloading', 'UI_BackGround']
 GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_CharacterCreate',
 	'UI_Home', 'UI_MainBottom', 'UI_MainTop']
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
@@ -188,7 +193,11 @@ for name in BOOT_SCREENS:
 for name in GAME_SCREENS:
 	add(name, 'ui', '.prefab', b'', False, True)
 add('model/ui/pop_up_label_obj', 'model/ui', '.prefab', b'', True, False)
+add('103530', 'stage', '.prefab', b'', True, False)          # the stage map object (GStageAdvMgr.LoadRes)
+for name in ['controllerRunTime', 'controllerDriveMecanim']:  # MMS.LoadAnimatorController (ResPath)
+	add(name, 'model', '.controller', b'', True, False)
 add('A_0100', 'avg', '.bytes', A_0100, False, True)
+add('A_0101', 'avg', '.bytes', A_0101, False, True)
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 for name, data in TABLES.items():

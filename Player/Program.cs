@@ -109,6 +109,12 @@ public class Program
 					foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
 						if (t.parent == null) Dump(t, 0, sb);
 				return sb.ToString();
+			case "pause":
+				PlayerLoop.Pause(true);
+				break;
+			case "resume":
+				PlayerLoop.Pause(false);
+				break;
 			case "quit":
 				PlayerLoop.Quit();
 				break;

@@ -17,7 +17,7 @@ public partial class GData
 		int compCount = 0;
 		int praCount = 0;
 		int subCount = 0;
-		yield return packet.LoadTextAstData("");
+		yield return packet.LoadTextAstData(GConst.FILE_NAME_STAGE_DATA);
 		// Clearing first means a reload replaces the old table rather than merging into it.
 		mStageDic.Clear();
 		if (packet.Size > 0)

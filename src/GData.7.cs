@@ -14,7 +14,7 @@ public partial class GData
 	public static IEnumerator LoadBattleCharData()
 	{
 		PacketData pPD = new PacketData();
-		yield return pPD.LoadTextAstData("");
+		yield return pPD.LoadTextAstData(GConst.FILE_NAME_CHAR_DATA);
 
 		// The dictionary is cleared even when the load returns no data, so an empty asset leaves
 		// the table empty rather than stale.
@@ -154,7 +154,7 @@ public partial class GData
 	public static IEnumerator LoadCharExceedData()
 	{
 		PacketData pPD = new PacketData();
-		yield return pPD.LoadTextAstData("");
+		yield return pPD.LoadTextAstData(GConst.FILE_NAME_EXCEED_DATA);
 
 		mCharExceedDic.Clear();
 		
@@ -200,7 +200,7 @@ public partial class GData
     public static IEnumerator LoadSkillData()
     {
         PacketData pPD = new PacketData();
-        yield return pPD.LoadTextAstData("");
+        yield return pPD.LoadTextAstData(GConst.FILE_NAME_SKILL_DATA);
 
         mSkillDic.Clear();
 

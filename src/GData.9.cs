@@ -202,7 +202,7 @@ public partial class GData
         yield return pd.LoadTextAstData("server/data/town");
 
         // This loader neither checks Size nor clears the Hometown dictionary, so running it twice
-        // throws on the first repeated townID.
+        // throws on the first repeated homeId.
         uint allCount = pd.Get<uint>();
         while (allCount > 0)
         {

@@ -16,13 +16,13 @@ public partial class L2DCharacterizedModel : MonoBehaviour
     void OnBrushMouse(int areaId)
     {
         float add = GetAddValue(areaId, L2DCharacterizedModel.TouchType.Brush);
-        // Brushing the mouth always subtracts, so it lowers body angle, mood and satisfaction by
+        // Brushing the mouth always subtracts, so it lowers mood, affection and satisfaction by
         // the scaled amount.
         add = -add;
         float theta = GetSensorGroupCooldownFactor(areaId, true);
         add *= theta;
         // The signed, cooldown-scaled value is kept as the last change before it is applied to
-        // pose, mood and satisfaction.
+        // mood, affection and satisfaction.
         mLastAdd = add;
         SetHappyValue(GetHappyValue() + add);
         SetAffection(GetAffection() + add);
@@ -68,7 +68,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         // cooldown is asked for with true as well.
         float theta = GetSensorGroupCooldownFactor(areaId, !isLongTouch);
         add *= theta;
-        // Below 80 satisfaction a mouth touch lowers body angle, mood and satisfaction; at or
+        // Below 80 satisfaction a mouth touch lowers mood, affection and satisfaction; at or
         // above it the same value raises them. For example, an add of 3 scaled by 0.5 becomes -1.5
         // when not long, +1.5 when long.
         if (!isLongTouch)
@@ -204,8 +204,8 @@ public partial class L2DCharacterizedModel : MonoBehaviour
     void OnBrushHand(int areaId)
     {
         float add = GetAddValue(areaId, L2DCharacterizedModel.TouchType.Brush);
-        // The mood-gating direction is sampled before this touch moves the body angle, so a stroke
-        // that carries the angle across -20 still uses the old side.
+        // The mood-gating direction is sampled before this touch moves the mood, so a stroke
+        // that carries the mood across -20 still uses the old side.
         bool direction = GetHappyValue() >= -20f;
         float theta = GetSensorGroupCooldownFactor(areaId, false);
         add *= theta;

@@ -15,7 +15,7 @@ public class UI_AvgMode : UISingleton<UI_AvgMode>
 
 #endregion
 #region 变量
-	TAvgData mTempAvgData = null;
+	TAvgData mTempAvgData = new TAvgData();
 
 	int mAvgNowStep = 0;
 	int mAvgNowSubStep = 0;

@@ -841,9 +841,9 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
     }
 
     /// <summary>
-    /// Hands the chosen character back to the page that opened the bag.
+    /// Hands the chosen character back to the page that opened the bag; the screens below do the same.
     /// </summary>
-    void Info_CharacterSpecialStatus_AddCharData(TCharacterData charData)
+    internal static void Info_CharacterSpecialStatus_AddCharData(TCharacterData charData)
     {
         Get_SaveCharData = charData;
         MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
@@ -863,8 +863,7 @@ public static class UI_Bag2_Adventure
 {
     public static void OnClick_BagCharacter(TCharacterData charData)
     {
-        UI_Bag2.Get_SaveCharData = charData;
-        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+        UI_Bag2.Info_CharacterSpecialStatus_AddCharData(charData);
     }
 }
 
@@ -880,8 +879,7 @@ public static class UI_ChangeCP
 {
     public static void SetChar(TCharacterData charData)
     {
-        UI_Bag2.Get_SaveCharData = charData;
-        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+        UI_Bag2.Info_CharacterSpecialStatus_AddCharData(charData);
     }
 }
 
@@ -889,8 +887,7 @@ public static class UI_ResetCharacter
 {
     public static void SetChar(TCharacterData charData)
     {
-        UI_Bag2.Get_SaveCharData = charData;
-        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+        UI_Bag2.Info_CharacterSpecialStatus_AddCharData(charData);
     }
 }
 
@@ -898,8 +895,7 @@ public static class UI_ChooseCharacterCommon
 {
     public static void SelectCharacter(TCharacterData charData)
     {
-        UI_Bag2.Get_SaveCharData = charData;
-        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+        UI_Bag2.Info_CharacterSpecialStatus_AddCharData(charData);
     }
 }
 
@@ -907,7 +903,6 @@ public static class UI_SwapSkill
 {
     public static void SetChar(TCharacterData charData)
     {
-        UI_Bag2.Get_SaveCharData = charData;
-        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+        UI_Bag2.Info_CharacterSpecialStatus_AddCharData(charData);
     }
 }

@@ -164,7 +164,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void CloseBoxTween(GameObject closeObj)
     {
-        // On the add-partner page the box is not scaled down and OnCloseBoxTweenEnd is not called;
+        // On the add-partner page the box is not scaled down and OnFriendPopupClosed is not called;
         // the stored callback takes over closing instead.
         if (mPage == EFriendPage.ADD_PARNTER)
             mFriendMsgCallBack();
@@ -298,11 +298,8 @@ public partial class UI_Friend : UISingleton<UI_Friend>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private IEnumerator WaitListSpacingTime()
     {
-        // The check list is not asked for again until GET_FRIENDCHECK_SPACING_TIME seconds have
-        // passed.
-        mIsNeedGetFriendChkList = false;
-        yield return new WaitForSeconds(GET_FRIENDCHECK_SPACING_TIME);
-        mIsNeedGetFriendChkList = true;
+        // The check list is not asked for again until the delay has passed.
+        return DelayFriendCheckListRequest();
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

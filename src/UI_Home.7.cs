@@ -328,21 +328,7 @@ public partial class UI_Home : UISingleton<UI_Home> {
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void UpdateMsgNum()
 	{
-		if (GData.mIsNovice)
-		{
-			GameObjectUtil.SetGobjActive(mChatHintObj, false);
-			return;
-		}
-		GameObjectUtil.SetGobjActive(mChatHintObj, true);
-		// While chat is open, its badge is hidden because the messages are being read.
-		if (UISingleton<UI_Chat>.ExistAndVisible)
-		{
-			GameObjectUtil.SetGobjActive(mChatMsgObj, false);
-			return;
-		}
-		int num = GFunction.GetMsgNum();
-		mMsgNumLabel.text = (num > 50) ? "50" : num.ToString();
-		GameObjectUtil.SetGobjActive(mChatMsgObj, num != 0);
+		UI_TeamFightSetting.UpdateMsgNum(mChatHintObj, mChatMsgObj, mMsgNumLabel);
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void UpdateEventEntry()

@@ -22,7 +22,7 @@ public class UI_Meet : UISingleton<UI_Meet>
     /// </summary>
     private const int NEW_EFT_ID = 1022;
     /// <summary>
-    /// 已播放角色清單存檔
+    /// Save file of the characters whose meeting was already played
     /// </summary>
     private const string PATH_MEET_SAVE = "MeetPlayedList.sav";
 

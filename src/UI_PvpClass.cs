@@ -441,7 +441,7 @@ public class UI_PvpClass : UISingleton<UI_PvpClass> {
 		}
 		rarity = ComponentUtil.GetChildComponentByName<UISprite>(cardObj, "frame");
 		if (rarity != null) {
-			// Looked up per sprite; a null result leaves the frame's prior sprite unchanged.
+			// Looked up per sprite; an unknown card (charID 0) leaves the frame's prior sprite unchanged.
 			cardData = GFunction.GetBattleCharData( cardID );
 			if(cardData.charID != 0){
 				rarity.spriteName = GFunction.GetRarityFrame((int)cardData.rareVal, true);

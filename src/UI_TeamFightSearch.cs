@@ -5,9 +5,6 @@ using UnityEngine;
 /// (the reply fills UI_TeamFightResult), and leads to the room setting page.
 /// </summary>
 public class UI_TeamFightSearch : UISingleton<UI_TeamFightSearch> {
-    private readonly Color COLOR_CHOOSE = new Color(0f / 255, 0 / 255, 0 / 255);
-    private readonly Color COLOR_DISABLE = new Color(255f / 255, 255 / 255, 255 / 255);
-
     // Search kind sent first: 0 looks for one room by number (120/1 answers with state 0 and that
     // room), 1 to 3 list the rooms of that difficulty (mMode).
     private const byte SEARCH_ROOM = 0;
@@ -19,7 +16,7 @@ public class UI_TeamFightSearch : UISingleton<UI_TeamFightSearch> {
     private UIInput mRoomLabel;
 
     private static int mRoomID = 0;
-    private static byte mMode = 1;     // mMode:1簡單2普通3困難
+    private static byte mMode = 1;     // 1 easy, 2 normal, 3 hard
 
     private UILabel mMsgNumLabel;
     private GameObject mChatMsgObj;
@@ -61,58 +58,22 @@ public class UI_TeamFightSearch : UISingleton<UI_TeamFightSearch> {
         }
     }
 
-    //外部初使化資料
+    // Reset by the pages that open the search.
     public static void resetSearch() {
         mRoomID = 0;
 
         mMode = 1;
     }
 
-    //更新訊息數
     public void UpdateMsgNum() {
-        int msgNum;
-
-        if (GData.mIsNovice) {
-            GameObjectUtil.SetGobjActive(mChatHintObj, false);
-
-            return;
-        }
-
-        GameObjectUtil.SetGobjActive(mChatHintObj, true);
-
-        if (UISingleton<UI_Chat>.ExistAndVisible) {
-            GameObjectUtil.SetGobjActive(mChatMsgObj, false);
-
-            return;
-        }
-
-        msgNum = GFunction.GetMsgNum();
-
-        if (msgNum > 50) {
-            mMsgNumLabel.text = 50 + GCommon.msgStr.Symbol_Plus;
-        }
-        else {
-            mMsgNumLabel.text = msgNum.ToString();
-        }
-
-        GameObjectUtil.SetGobjActive(mChatMsgObj, msgNum != 0);
-    }
-
-    //若選擇button是選中狀態，則設定為亮色；否則設定為暗色
-    private void setButton(UIButton button, bool isChoose) {
-        button.defaultColor = isChoose ? COLOR_CHOOSE : COLOR_DISABLE;
-
-        UILabel label = ComponentUtil.GetChildComponentByName<UILabel>(button.gameObject, "Label");
-        if (label != null) {
-            label.color = isChoose ? COLOR_CHOOSE : COLOR_DISABLE;
-        }
+        UI_TeamFightSetting.UpdateMsgNum(mChatHintObj, mChatMsgObj, mMsgNumLabel);
     }
 
     private void setMode(byte mode) {
         mMode = mode;
-        setButton(mEasyButton, mode == 1);
-        setButton(mNormalButton, mode == 2);
-        setButton(mHardButton, mode == 3);
+        UI_TeamFightSetting.setButton(mEasyButton, mode == 1);
+        UI_TeamFightSetting.setButton(mNormalButton, mode == 2);
+        UI_TeamFightSetting.setButton(mHardButton, mode == 3);
     }
 
     private void clickedEasy(GameObject obj) {
@@ -143,7 +104,7 @@ public class UI_TeamFightSearch : UISingleton<UI_TeamFightSearch> {
         }
     }
 
-    //有房號時查那一間，否則查所選難度的房間
+    // With a room number only that room is looked up, else the rooms of the chosen difficulty.
     private void clickSearchRoom(GameObject obj) {
         if (GFunction.IsWaitServer()) {
             return;

@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 public class UI_TeamFightSetting: UISingleton<UI_TeamFightSetting> {
-    private readonly Color COLOR_CHOOSE = new Color(0f / 255, 0 / 255, 0 / 255);
-    private readonly Color COLOR_DISABLE = new Color(255f / 255, 255 / 255, 255 / 255);
+    private static readonly Color COLOR_CHOOSE = new Color(0f / 255, 0 / 255, 0 / 255);
+    private static readonly Color COLOR_DISABLE = new Color(255f / 255, 255 / 255, 255 / 255);
 
     private UIButton mEasyButton;
     private UIButton mNormalButton;
@@ -132,6 +132,11 @@ public class UI_TeamFightSetting: UISingleton<UI_TeamFightSetting> {
 
     //更新訊息數
     public void UpdateMsgNum() {
+        UpdateMsgNum(mChatHintObj, mChatMsgObj, mMsgNumLabel);
+    }
+
+    // Also serves the chat buttons of the search and waiting rooms and the home screen.
+    public static void UpdateMsgNum(GameObject mChatHintObj, GameObject mChatMsgObj, UILabel mMsgNumLabel) {
         int msgNum;
 
         if (GData.mIsNovice) {
@@ -161,7 +166,7 @@ public class UI_TeamFightSetting: UISingleton<UI_TeamFightSetting> {
     }
 
     //若選擇button是選中狀態，則設定為亮色；否則設定為暗色
-    private void setButton(UIButton button, bool isChoose) {
+    internal static void setButton(UIButton button, bool isChoose) {
         button.defaultColor = isChoose ? COLOR_CHOOSE : COLOR_DISABLE;
 
         UILabel label = ComponentUtil.GetChildComponentByName<UILabel>(button.gameObject, "Label");

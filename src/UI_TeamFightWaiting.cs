@@ -55,34 +55,8 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         }
     }
 
-    //更新訊息數
     public void UpdateMsgNum() {
-        int msgNum;
-
-        if (GData.mIsNovice) {
-            GameObjectUtil.SetGobjActive(mChatHintObj, false);
-
-            return;
-        }
-
-        GameObjectUtil.SetGobjActive(mChatHintObj, true);
-
-        if (UISingleton<UI_Chat>.ExistAndVisible) {
-            GameObjectUtil.SetGobjActive(mChatMsgObj, false);
-
-            return;
-        }
-
-        msgNum = GFunction.GetMsgNum();
-
-        if (msgNum > 50) {
-            mMsgNumLabel.text = 50 + GCommon.msgStr.Symbol_Plus;
-        }
-        else {
-            mMsgNumLabel.text = msgNum.ToString();
-        }
-
-        GameObjectUtil.SetGobjActive(mChatMsgObj, msgNum != 0);
+        UI_TeamFightSetting.UpdateMsgNum(mChatHintObj, mChatMsgObj, mMsgNumLabel);
     }
 
     private void setAllMember() {
@@ -239,7 +213,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
     #endregion
 
     #region MFC
-    //離開房間 (120/8)
+    // Leave the room (120/8).
     public static void sendLeaveRoom() {
         if (GData.mConnectRoomID <= 0) {
             return;
@@ -251,7 +225,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         GData.mMFCSocket.StartWaitServer(120, 8, pData, null);
     }
 
-    //建立房間成功: 自己是房主
+    // Room created: we are the host.
     public static void getHostData(int playerID, ushort memberLv) {
         clearRoom();
 
@@ -261,7 +235,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         openWaitPage();
     }
 
-    //加入房間成功: room, host, then the members [player, index, level, name, ready]
+    // Room joined: room, host, then the members [player, index, level, name, ready]
     public static void getGuestData(PacketData aMsg) {
         clearRoom();
 
@@ -291,7 +265,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         openWaitPage();
     }
 
-    //房間成員加入
+    // A member joined the room.
     public static void joinRoom(int roomID, uint playerID, byte memberIdx, ushort memberLv, string playerName) {
         GData.mConnectRoomID = roomID;
 
@@ -303,7 +277,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         refresh();
     }
 
-    //成員離開房間
+    // A member left the room.
     public static void leaveRoom(uint playerID, int leaveInfo) {
         if (playerID == GData.mPlayerLoginInfo.playerID) {
             // Our own leave: the page was left by whoever sent it (back, a main button, the battle).
@@ -321,7 +295,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         refresh();
     }
 
-    //被房主踢出房間
+    // Kicked out by the host.
     public static void getKickByHost(PacketData aMsg) {
         clearRoom();
 
@@ -334,7 +308,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         }
     }
 
-    //房主移交
+    // The host changed.
     public static void getChangeHost(uint playerID) {
         setHost(playerID);
 
@@ -344,7 +318,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         refresh();
     }
 
-    //準備狀態
+    // A member's ready state.
     public static void setPlayerReady(uint playerID, bool isReady) {
         int idx = findMember(playerID);
         if (idx < 0) {
@@ -355,7 +329,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         refresh();
     }
 
-    //回到房間後取回隊友狀態: count, then [player, ready]
+    // The members' ready states on coming back to the room: count, then [player, ready]
     public static void getReadyState(PacketData aMsg) {
         byte memberNum = aMsg.Get<byte>();
 
@@ -372,7 +346,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         refresh();
     }
 
-    //隊伍資訊 (120/7): opens the view only for the member that was clicked
+    // Team data (120/7): opens the view only for the member that was clicked
     public static void ViewPlayerTeam(bool isSelf, uint playerID, uint friendID, ushort cardId) {
         if (playerID != mAskTeamPlayerID) {
             refresh();
@@ -392,7 +366,7 @@ public class UI_TeamFightWaiting : UISingleton<UI_TeamFightWaiting> {
         );
     }
 
-    //戰鬥結束後回到房間: the room stays, everyone gets ready again
+    // Back in the room after the battle: the room stays, everyone gets ready again
     public static void connectBattleReturn() {
         for (int i = 0; i < GData.mConnectMemberInfo.Length; i++) {
             GData.mConnectMemberInfo[i].isReady = false;

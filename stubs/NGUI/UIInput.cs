@@ -29,10 +29,4 @@ public class UIInput : MonoBehaviour
 		get { return mSelected; }
 		set { mSelected = value; }
 	}
-
-	// The Enter key: runs onSubmit.
-	public void Submit()
-	{
-		EventDelegate.Execute(onSubmit);
-	}
 }

@@ -60,8 +60,6 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 
-		public static string loadedLevelName { get; set; } = "";
-
 		// The player loop runs at about this many frames a second.
 		public static int targetFrameRate { get; set; } = 60;
 

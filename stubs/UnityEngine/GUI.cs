@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle): it compiles; OnGUI is never called.
+// Stand-in for UnityEngine's immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle): OnGUI runs once a frame and nothing is drawn.
 namespace UnityEngine
 {
 	public enum TextAnchor

@@ -163,9 +163,20 @@ namespace UnityEngine
 		{
 			T[] all = GetComponentsInChildren<T>(includeInactive);
 			if (all.Length > 0) return all[0];
-			// A placeholder holds what the code looks for, on itself.
-			if (m_Placeholder && (includeInactive || ActiveChain())) return GetComponent<T>();
-			return default(T);
+			// A placeholder (this object or the first one below it) holds what the code looks for, on itself.
+			GameObject holder = includeInactive || ActiveChain() ? FirstPlaceholder(includeInactive) : null;
+			return holder != null ? holder.GetComponent<T>() : default(T);
+		}
+
+		GameObject FirstPlaceholder(bool includeInactive)
+		{
+			if (m_Placeholder) return this;
+			foreach (Transform child in m_Transform.m_Children)
+			{
+				GameObject found = includeInactive || child.m_GameObject.m_ActiveSelf ? child.m_GameObject.FirstPlaceholder(includeInactive) : null;
+				if (found != null) return found;
+			}
+			return null;
 		}
 
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

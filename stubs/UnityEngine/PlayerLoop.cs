@@ -18,7 +18,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
 		static readonly Stopwatch s_Watch = Stopwatch.StartNew();
 		static double s_ClockBase, s_WatchBase, s_LastFrameClock, s_ClockFactor = 1;
-		static bool s_Quit;
+		static bool s_Quit, s_Paused;
 
 		class InvokeEntry
 		{
@@ -68,9 +68,21 @@ namespace UnityEngine
 				double wait = (next - Clock()) / s_ClockFactor;
 				if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
 				next = Math.Max(next + 1.0 / FrameRate(), Clock());
-				RunFrame();
+				if (!s_Paused) RunFrame();
 			}
 			return until != null && until();
+		}
+
+		// The app goes to the background (true: no frames run) or comes back (false); every script
+		// gets OnApplicationPause, as Unity sends it.
+		public static void Pause(bool paused)
+		{
+			s_Paused = paused;
+			foreach (MonoBehaviour b in s_Behaviours.ToArray())
+			{
+				MethodInfo m = b.m_OnEnableCalled && !b.m_Destroyed ? FindMethod(b.GetType(), "OnApplicationPause", true) : null;
+				if (m != null) Call(b, m, paused);
+			}
 		}
 
 		// One frame.
@@ -104,6 +116,8 @@ namespace UnityEngine
 				if (!c.m_Done && c.Ready()) c.Step();
 			s_Coroutines.RemoveAll(c => c.m_Done);
 			ForEachActive("LateUpdate");
+			// After rendering, once a frame (the repaint event); the GUI draws nothing.
+			ForEachActive("OnGUI");
 			foreach (Coroutine c in s_Coroutines.ToArray())
 				if (!c.m_Done && c.waitsForEndOfFrame) c.Step();
 			s_Coroutines.RemoveAll(c => c.m_Done);
@@ -134,7 +148,7 @@ namespace UnityEngine
 			Time.s_Time = Time.s_DeltaTime = Time.s_UnscaledDeltaTime = 0f;
 			Time.s_FrameCount = 0;
 			Time.timeScale = 1f;
-			s_Quit = false;
+			s_Quit = s_Paused = false;
 		}
 
 		// Finds a method by name, any visibility, on the type or its bases; with a value, one taking a parameter is preferred.

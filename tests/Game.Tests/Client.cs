@@ -22,14 +22,15 @@ sealed class Client : IDisposable
 
 	static string Here([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
 
-	// script: a file under tests/Game.Tests, else the server's default; data: a persistentDataPath to reuse.
-	public Client(string script = null, string data = null)
+	// script: a file under tests/Game.Tests, else the server's default; serverRoot: a checkout
+	// whose stubs/GameServer/data_tw and Assets/StreamingAssets the data server serves.
+	public Client(string script = null, string serverRoot = null)
 	{
-		Data = data ?? Directory.CreateTempSubdirectory("game-tests-").FullName;
+		Data = Directory.CreateTempSubdirectory("game-tests-").FullName;
 		Application.persistentDataPath = Data;
 		Application.streamingAssetsPath = Path.Combine(Root, "Assets", "StreamingAssets");
 		PlayerLoop.clockFactor = 4;
-		Server = new Server(Root, script == null ? Path.Combine(Root, "stubs", "GameServer", "script.txt") : Path.Combine(Here(), script));
+		Server = new Server(serverRoot ?? Root, script == null ? Path.Combine(Root, "stubs", "GameServer", "script.txt") : Path.Combine(Here(), script));
 		Server.Start();
 		Program.BuildScene();
 	}
@@ -38,14 +39,23 @@ sealed class Client : IDisposable
 
 	public string Do(string command) { return Program.RunCommand(command); }
 
+	// Runs frames until a label on the screen shows the common string id (GFunction.GetCommStr).
+	public bool Shows(int id)
+	{
+		return Run(() => GFunction.GetCommStr(id) is string text && text != "" && Do("dump UI Root (2D)").Contains(text));
+	}
+
 	// Runs frames until a coroutine of the client's own ends.
 	public static bool Wait(IEnumerator routine, double maxSeconds = 30)
 	{
 		CoroutineManager.CoroutineEx c = CoroutineManager.StartCoroutineEx(routine);
-		return PlayerLoop.Run(() => !c.IsRunning, maxSeconds);
+		bool ended = PlayerLoop.Run(() => !c.IsRunning, maxSeconds);
+		Assert.Null(c.error);
+		return ended;
 	}
 
-	public Msg[] Sent(int main, int sub) { return Server.Received.Where(m => m.Main == main && m.Sub == sub).ToArray(); }
+	// What the client sent on the game socket.
+	public Msg[] Sent(int main, int sub) { return Server.Received.Where(m => m.Port == Server.GamePort && m.Main == main && m.Sub == sub).ToArray(); }
 
 	public void Dispose()
 	{
@@ -58,7 +68,6 @@ sealed class Client : IDisposable
 	public static void Fresh(Action body)
 	{
 		var context = new Isolated();
-		var log = new StreamWriter("/tmp/tests-log-" + body.Method.Name + ".txt") { AutoFlush = true }; Console.SetOut(log); Console.SetError(log); // DEBUG
 		using (context.EnterContextualReflection())
 		{
 			MethodInfo m = body.Method;

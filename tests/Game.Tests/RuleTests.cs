@@ -14,34 +14,36 @@ using Xunit;
 
 public class RuleTests
 {
-	// 1/9 echoing 0x01020304 as it is on the wire (start-and-network.md 10.2), and 1/9 echoing 5.
+	// S->C 1/1 and 1/9 echoing 0x01020304 as they are on the wire (start-and-network.md 10.2), and 1/9 echoing 5.
+	static readonly byte[] Hello = { 0xAE, 0xE3, 0x75, 0x73, 0x72, 0x72 };
 	static readonly byte[] Echo = { 0xAE, 0xE3, 0x79, 0x73, 0x72, 0x7A, 0x77, 0x70, 0x71, 0x72 };
 	static readonly byte[] Echo5 = { 0xAE, 0xE3, 0x79, 0x73, 0x72, 0x7A, 0x76, 0x73, 0x73, 0x73 };
 
-	// The game socket unmasks what it reads, takes a frame only when it is whole, drops its whole
-	// buffer on a wrong marker, splits several frames out of one read, and masks what it sends.
+	// The game socket, at the title screen, connected to a raw server: it unmasks what it reads,
+	// takes a frame only when it is whole, drops its whole buffer on a wrong marker, splits several
+	// frames out of one read, and masks what it sends.
 	[Fact]
 	public void SocketFrames() => Client.Fresh(() =>
 	{
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game-tests-").FullName;
-		Application.streamingAssetsPath = Path.Combine(Client.Root, "Assets", "StreamingAssets");
+		using var c = new Client();
+		Assert.True(c.Run(() => UISingleton<UI_Login>.ExistAndVisible));
 		var listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
-		GData.InitSocket();
 		GData.mSODSocket.SocketConnect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-		Assert.True(PlayerLoop.Run(() => listener.Pending(), 10));
+		Assert.True(c.Run(() => listener.Pending()));
 		using TcpClient server = listener.AcceptTcpClient();
 		NetworkStream stream = server.GetStream();
-		PlayerLoop.Run(() => GData.mSODSocket.Connected, 10);
+		stream.Write(Hello);
+		Assert.True(c.Run(() => !GData.mSODSocket.IsWaitServer));
 
 		stream.Write(Echo, 0, 7);
-		PlayerLoop.Run(null, 0.5);
+		c.Run(null, 0.5);
 		Assert.Equal(0, server.Available);
 		stream.Write(Echo, 7, 3);
 		Assert.Equal(Echo, Read(server, 10));
 
 		stream.Write(new byte[] { 0x73, 0x73 }.Concat(Echo).ToArray());
-		PlayerLoop.Run(null, 0.5);
+		c.Run(null, 0.5);
 		Assert.Equal(0, server.Available);
 
 		stream.Write(Echo.Concat(Echo5).ToArray());
@@ -76,14 +78,14 @@ public class RuleTests
 		Assert.Equal(22, p.Index);
 	}
 
-	// A table (jobs.md 4.2) found through the resource map (XOR 134 + JSON) in a downloaded bundle:
+	// A table (jobs.md 4.2) found through a resource map (XOR 134 + JSON) in a downloaded bundle:
 	// one count-prefixed section per dictionary, keyed by the first field, the first record wins.
 	[Fact]
 	public void TableLoad() => Client.Fresh(() =>
 	{
-		string data = Directory.CreateTempSubdirectory("game-tests-").FullName;
-		Application.persistentDataPath = data;
-		Application.streamingAssetsPath = Path.Combine(Client.Root, "Assets", "StreamingAssets");
+		using var c = new Client();
+		Assert.True(c.Run(() => UISingleton<UI_Login>.ExistAndVisible));
+		string data = c.Data;
 		byte[] map = Encoding.UTF8.GetBytes("{\"TestTable\":{\"AstbdlName\":\"testtable\",\"FolderPath\":\"test\"}}");
 		File.WriteAllBytes(Path.Combine(data, "ResMagData.txt"), map.Select(b => (byte)(b ^ 134)).ToArray());
 		var table = new Script.Writer();
@@ -94,6 +96,7 @@ public class RuleTests
 		using (Stream entry = zip.CreateEntry("TestTable.bytes").Open())
 			entry.Write(table.ToArray());
 
+		Assert.True(Client.Wait(MonoSingleton<RMS>.Inst.ReLoadRD()));
 		var first = new Dictionary<int, TTextData>();
 		var second = new Dictionary<int, TTextData>();
 		Assert.True(Client.Wait(GData.LoadStructData("TestTable", true, first, second)));
@@ -102,17 +105,23 @@ public class RuleTests
 		Assert.Equal("five", second[5].textStr);
 	});
 
-	// The file lists (11.1): an entry is fetched when the local list lacks it or has it older; an
-	// unreadable version is skipped, a repeated path keeps its newest version, the MD5 is checked
-	// on the inflated bytes (empty skips it), and the local list then records what was written.
+	// The file lists (11.1) as the boot downloads the first files: an entry is fetched when the
+	// local list lacks it or has it older; an unreadable version is skipped, a repeated path keeps
+	// its newest version, the MD5 is checked on the inflated bytes (empty skips it) and a mismatch
+	// stops the start with message 306; the local list records what was written.
 	[Fact]
 	public void FileLists() => Client.Fresh(() =>
 	{
 		string root = Directory.CreateTempSubdirectory("game-tests-").FullName;
 		string remote = Path.Combine(root, "stubs", "GameServer", "data_tw");
-		string data = Directory.CreateDirectory(Path.Combine(root, "data")).FullName;
-		Application.persistentDataPath = data;
-		Application.streamingAssetsPath = Path.Combine(Client.Root, "Assets", "StreamingAssets");
+		foreach (string file in Directory.GetFiles(Path.Combine(Client.Root, "stubs", "GameServer", "data_tw"), "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(remote, Path.GetRelativePath(Path.Combine(Client.Root, "stubs", "GameServer", "data_tw"), file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		Directory.CreateDirectory(Path.Combine(root, "Assets"));
+		Directory.CreateSymbolicLink(Path.Combine(root, "Assets", "StreamingAssets"), Path.Combine(Client.Root, "Assets", "StreamingAssets"));
 		string[] names = { "sound/bgm/bgm100.pkg", "sound/bgm/bgm110.pkg", "sound/bgm/bgm048.pkg", "boot/fat_fullresize.pkg", "boot/fth_fullresize.pkg", "boot/pitayabg_model.pkg" };
 		foreach (string name in names)
 		{
@@ -123,22 +132,16 @@ public class RuleTests
 			File.WriteAllBytes(Path.Combine(remote, name), packed.ToArray());
 		}
 		string Md5(string name) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(name)));
-		File.WriteAllText(Path.Combine(remote, "LightFileData.txt"), "sound/bgm/bgm100.pkg\n");
-		File.WriteAllText(Path.Combine(remote, "FileListData.txt"),
+		File.AppendAllText(Path.Combine(remote, "FileListData.txt"),
 			$"sound/bgm/bgm100.pkg,2,{Md5(names[0])}\nsound/bgm/bgm110.pkg,3,{Md5(names[1])}\nsound/bgm/bgm048.pkg,1,\n" +
 			$"boot/fat_fullresize.pkg,1,{Md5("other")}\nboot/fth_fullresize.pkg,x,\nboot/pitayabg_model.pkg,1,\nboot/pitayabg_model.pkg,2,\n");
-		File.WriteAllText(Path.Combine(data, "FileListData.txt"), $"sound/bgm/bgm100.pkg,2,{Md5(names[0])}\nsound/bgm/bgm110.pkg,2,{Md5(names[1])}\n");
-		using var server = new Server(root, Path.Combine(Client.Root, "stubs", "GameServer", "script.txt"));
-		server.Start();
 
-		Assert.True(Client.Wait(RMSGlobal.LoadDataServerURL()));
-		Assert.True(Client.Wait(RMSDownLoad.LoadDataList()));
-		Assert.Equal(EDownLoadStep.GetListOver, RMSDownLoad.DownloadStep);
-		Assert.True(Client.Wait(RMSDownLoad.DownloadFstPack()));
-		Assert.Equal(new[] { false, true, true, false, false, true }, names.Select(n => File.Exists(Path.Combine(data, n))));
-		Assert.Equal(names[1], File.ReadAllText(Path.Combine(data, names[1])));
-		Assert.Equal(EDownLoadStep.SomeError, RMSDownLoad.DownloadStep);
-		string saved = File.ReadAllText(Path.Combine(data, "FileListData.txt"));
+		using var c = new Client(serverRoot: root);
+		File.WriteAllText(Path.Combine(c.Data, "FileListData.txt"), $"sound/bgm/bgm100.pkg,2,{Md5(names[0])}\nsound/bgm/bgm110.pkg,2,{Md5(names[1])}\n");
+		Assert.True(c.Shows(306));
+		Assert.Equal(new[] { false, true, true, false, false, true }, names.Select(n => File.Exists(Path.Combine(c.Data, n))));
+		Assert.Equal(names[1], File.ReadAllText(Path.Combine(c.Data, names[1])));
+		string saved = File.ReadAllText(Path.Combine(c.Data, "FileListData.txt"));
 		Assert.Contains("sound/bgm/bgm110.pkg,3,", saved);
 		Assert.Contains("boot/pitayabg_model.pkg,2,", saved);
 		Assert.DoesNotContain("fat_fullresize", saved);
