@@ -38,7 +38,6 @@ COMMON_STR = {  # CommonStr: GFunction.GetCommStr(id), every message box
 	7: 'Yes',
 	8: 'No',
 	100: 'Message from the server: {0}',
-	101: 'The server is being updated.',
 	109: 'A new version of the game is available. Please update it.',
 	151: 'Please sign in with your linked account again.',
 	300: 'Connection error ({0}).',
@@ -103,7 +102,9 @@ TABLES = {
 	'UIStr': texts(UI_STR),
 	'CommonStr': texts(COMMON_STR),
 	'TextData': i32(len(TEXT_DATA)) + b''.join(i32(k) + str8(v) + u16(0) for k, v in sorted(TEXT_DATA.items())),
-	'server/data/charlv': u32(len(PLAYER_LV)) + b''.join(u16(a) + u32(b) + u16(c) + u16(d) + u8(e) + u16(f) for a, b, c, d, e, f in PLAYER_LV) + u32(0) + u32(0),
+	'server/data/charlv':   # player levels, then character levels and character experience (none)
+		u32(len(PLAYER_LV)) + b''.join(u16(a) + u32(b) + u16(c) + u16(d) + u8(e) + u16(f) for a, b, c, d, e, f in PLAYER_LV)
+		+ u32(0) + u32(0),
 	# struct and text tables (LoadStructData): one zero-count section per dictionary
 	**{name: NONE for name in [
 		'Defence_C', 'Reform', 'ActLoginReward_C', 'TeamFight_C', 'LoadingChar', 'TipStr', 'ItemStr',
@@ -114,6 +115,10 @@ TABLES = {
 	'EquipmentStr': NONE + NONE,   # weapons, then armor
 	'ExchangeStr': NONE + NONE,    # items, then groups
 	# the named loaders: a zero count for each section, or nothing where they read while data remains
+	'Character_C': u32(0),
+	'Exceed_C': NONE,
+	'Skill': NONE,
+	'StageData_C': EMPTY,
 	'server/data/ai': NONE,
 	'server/data/battle_fix': NONE,
 	'server/data/charani': EMPTY,
@@ -178,12 +183,15 @@ A_0101 = avg(101, 1, 0, [], [      # after the name entry
 ])
 
 # ---- screens: a UISingleton loads the prefab named after its class ------------------------------
+# BOOT_SCREENS open before the table load (shipped, and on the server for later); GAME_SCREENS open
+# after it (on the server only). A job's screens go into GAME_SCREENS.
 BOOT_SCREENS = ['UI_LoadingShort', 'UI_Login', 'UI_Connect', 'UI_MsgBox', 'UI_Downloading', 'UI_BackGround']
 GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_CharacterCreate',
 	'UI_Home', 'UI_MainBottom', 'UI_MainTop']
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
+# A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []
 def add(name, folder, ext, data, ship, serve, version=1):
 	BUNDLES.append((name, folder, name + ext, data, ship, serve, version))

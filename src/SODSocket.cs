@@ -601,6 +601,10 @@ public class SODSocket : MonoBehaviour
         mConnectIP      = gsIp;
         mConnectPort    = gsPort;
 
+        // The previous socket is closed before the wait starts, since closing it ends any wait.
+        if (mSocket != null)
+            DisConnect();
+
         // 게임서버 연결 상황을 화면에 표시한다.
         StartWaitServer(1, 1);
 

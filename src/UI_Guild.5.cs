@@ -115,8 +115,6 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         {
             case 0:
                 {
-                    // The confirm callback captures this applicant record and sends its id
-                    // together with the currently chosen player id and own guild id.
                     MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50161), _data.playerName), p =>
                     {
                         // The applicant is now a member, so the member list is asked for again.

@@ -98,8 +98,8 @@ public partial class UI_Home : UISingleton<UI_Home>
 			break;
 		}
 		case UI_Home.EHomeScene.Infirmary:
-			// This checks the main scene's third facility, not the infirmary, and reloads a random
-			// Live2D character only when that returns 2 and no load is already running. This
+			// This checks the main scene's third facility, not the infirmary, and loads the visitor of
+			// talk group 22 only when that returns 2 and no load is already running. This
 			// prevents overlapping reloads.
 			if (this.IsFacilityActive(UI_Home.EHomeScene.Main, 3) == 2 && !this.isLoading)
 			{

@@ -138,13 +138,51 @@ namespace UnityEngine
 			return null;
 		}
 
-		// On a placeholder a missing component is added, as the real prefab would hold it.
+		// On a placeholder a missing component is added, as the real prefab would hold it; not one
+		// that code adds itself at run time (AddComponent<T> in its assembly), which no prefab holds.
 		public Component GetComponent(Type type)
 		{
 			Component c = Find(type);
-			if (c == null && m_Placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			if (c == null && m_Placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !AddedByCode(type))
 				c = AddComponent(type);
 			return c;
+		}
+
+		static readonly Dictionary<Assembly, HashSet<Type>> s_AddedByCode = new Dictionary<Assembly, HashSet<Type>>();
+
+		// The types T of the AddComponent<T> / AddMissingComponent<T> calls in the IL of the type's assembly.
+		static bool AddedByCode(Type type)
+		{
+			HashSet<Type> added;
+			lock (s_AddedByCode)
+				if (!s_AddedByCode.TryGetValue(type.Assembly, out added))
+				{
+					s_AddedByCode[type.Assembly] = added = new HashSet<Type>();
+					const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
+					Type[] types;
+					try { types = type.Assembly.GetTypes(); }
+					catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
+					foreach (Type t in types)
+					{
+						List<MethodBase> methods = new List<MethodBase>(t.GetMethods(all));
+						methods.AddRange(t.GetConstructors(all));
+						foreach (MethodBase m in methods)
+						{
+							byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+							// call / callvirt with a MethodSpec token (table 0x2B): a generic method instance.
+							for (int i = 0; il != null && i + 4 < il.Length; i++)
+								if ((il[i] == 0x28 || il[i] == 0x6F) && il[i + 4] == 0x2B)
+								{
+									MethodBase called = null;
+									try { called = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1), t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null); }
+									catch (Exception) { }
+									if (called != null && called.IsGenericMethod && (called.Name == "AddComponent" || called.Name == "AddMissingComponent"))
+										added.Add(called.GetGenericArguments()[0]);
+								}
+						}
+					}
+				}
+			return added.Contains(type);
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

@@ -22,17 +22,33 @@ sealed class Client : IDisposable
 
 	static string Here([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
 
-	// script: a file under tests/Game.Tests, else the server's default; serverRoot: a checkout
-	// whose stubs/GameServer/data_tw and Assets/StreamingAssets the data server serves.
-	public Client(string script = null, string serverRoot = null)
+	// script: a file under tests/Game.Tests, else the server's default; serverFiles: the data
+	// server's files, else its own (stubs/GameServer/data_tw).
+	public Client(string script = null, string serverFiles = null)
 	{
 		Data = Directory.CreateTempSubdirectory("game-tests-").FullName;
 		Application.persistentDataPath = Data;
 		Application.streamingAssetsPath = Path.Combine(Root, "Assets", "StreamingAssets");
 		PlayerLoop.clockFactor = 4;
-		Server = new Server(serverRoot ?? Root, script == null ? Path.Combine(Root, "stubs", "GameServer", "script.txt") : Path.Combine(Here(), script));
+		Server = new Server(serverFiles == null ? Root : Path.GetFullPath(Path.Combine(serverFiles, "..", "..", "..")), script == null ? Path.Combine(Root, "stubs", "GameServer", "script.txt") : Path.Combine(Here(), script));
 		Server.Start();
 		Program.BuildScene();
+	}
+
+	// A copy of the data server's files, to change for a test; the shipped data stays shared.
+	public static string ServerFiles()
+	{
+		string root = Directory.CreateTempSubdirectory("game-tests-").FullName;
+		string from = Path.Combine(Root, "stubs", "GameServer", "data_tw"), to = Path.Combine(root, "stubs", "GameServer", "data_tw");
+		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(to, Path.GetRelativePath(from, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		Directory.CreateDirectory(Path.Combine(root, "Assets"));
+		Directory.CreateSymbolicLink(Path.Combine(root, "Assets", "StreamingAssets"), Path.Combine(Root, "Assets", "StreamingAssets"));
+		return to;
 	}
 
 	public bool Run(Func<bool> until, double maxSeconds = 30) { return PlayerLoop.Run(until, maxSeconds); }

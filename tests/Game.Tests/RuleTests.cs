@@ -112,16 +112,7 @@ public class RuleTests
 	[Fact]
 	public void FileLists() => Client.Fresh(() =>
 	{
-		string root = Directory.CreateTempSubdirectory("game-tests-").FullName;
-		string remote = Path.Combine(root, "stubs", "GameServer", "data_tw");
-		foreach (string file in Directory.GetFiles(Path.Combine(Client.Root, "stubs", "GameServer", "data_tw"), "*", SearchOption.AllDirectories))
-		{
-			string copy = Path.Combine(remote, Path.GetRelativePath(Path.Combine(Client.Root, "stubs", "GameServer", "data_tw"), file));
-			Directory.CreateDirectory(Path.GetDirectoryName(copy));
-			File.Copy(file, copy);
-		}
-		Directory.CreateDirectory(Path.Combine(root, "Assets"));
-		Directory.CreateSymbolicLink(Path.Combine(root, "Assets", "StreamingAssets"), Path.Combine(Client.Root, "Assets", "StreamingAssets"));
+		string remote = Client.ServerFiles();
 		string[] names = { "sound/bgm/bgm100.pkg", "sound/bgm/bgm110.pkg", "sound/bgm/bgm048.pkg", "boot/fat_fullresize.pkg", "boot/fth_fullresize.pkg", "boot/pitayabg_model.pkg" };
 		foreach (string name in names)
 		{
@@ -136,7 +127,7 @@ public class RuleTests
 			$"sound/bgm/bgm100.pkg,2,{Md5(names[0])}\nsound/bgm/bgm110.pkg,3,{Md5(names[1])}\nsound/bgm/bgm048.pkg,1,\n" +
 			$"boot/fat_fullresize.pkg,1,{Md5("other")}\nboot/fth_fullresize.pkg,x,\nboot/pitayabg_model.pkg,1,\nboot/pitayabg_model.pkg,2,\n");
 
-		using var c = new Client(serverRoot: root);
+		using var c = new Client(serverFiles: remote);
 		File.WriteAllText(Path.Combine(c.Data, "FileListData.txt"), $"sound/bgm/bgm100.pkg,2,{Md5(names[0])}\nsound/bgm/bgm110.pkg,2,{Md5(names[1])}\n");
 		Assert.True(c.Shows(306));
 		Assert.Equal(new[] { false, true, true, false, false, true }, names.Select(n => File.Exists(Path.Combine(c.Data, n))));
