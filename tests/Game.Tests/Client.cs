@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
+using System.Security.Cryptography;
+using System.Text;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -35,6 +37,16 @@ sealed class Client : IDisposable
 		Program.BuildScene();
 	}
 
+	// A login 1/1 as the client's own reader reads it: version, account, password.
+	public static (int, string, string) Login(byte[] payload)
+	{
+		var p = new PacketData();
+		p.PushBytes(payload);
+		return (p.Get<int>(), p.Get<string>(), p.Get<string>());
+	}
+
+	public static string Md5(string text) { return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text))); }
+
 	// A copy of the data server's files, to change for a test; the shipped data stays shared.
 	public static string ServerFiles()
 	{
@@ -54,6 +66,22 @@ sealed class Client : IDisposable
 	public bool Run(Func<bool> until, double maxSeconds = 30) { return PlayerLoop.Run(until, maxSeconds); }
 
 	public string Do(string command) { return Program.RunCommand(command); }
+
+	// Runs frames until the title screen shows its start button.
+	public bool TitleShown()
+	{
+		return Run(() => UISingleton<UI_Login>.ExistAndVisible && Do("dump UI Root (2D)").Contains("GameObj_StartBtn"));
+	}
+
+	public void ClickStart() { Do("click UI Root (2D)/Camera/UI_Login/UI_Login/Logo_Game/GameObj_StartBtn"); }
+
+	// Title screen, start, and the server's 2/1 handled.
+	public void LogIn()
+	{
+		Assert.True(TitleShown());
+		ClickStart();
+		Assert.True(Run(() => GData.mIsLoginServer));
+	}
 
 	// Runs frames until a label on the screen shows the common string id (GFunction.GetCommStr).
 	public bool Shows(int id)

@@ -1,12 +1,10 @@
-// Tests of the rules the start rests on: frames, payloads, tables, file lists.
-using System;
+// Tests of the rules, branches and error paths the start rests on.
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Text;
 using GameServer;
 using UnityEngine;
@@ -30,8 +28,7 @@ public class RuleTests
 		var listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
 		GData.mSODSocket.SocketConnect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-		Assert.True(c.Run(() => listener.Pending()));
-		using TcpClient server = listener.AcceptTcpClient();
+		using TcpClient server = Accept(c, listener);
 		NetworkStream stream = server.GetStream();
 		stream.Write(Hello);
 		Assert.True(c.Run(() => !GData.mSODSocket.IsWaitServer));
@@ -53,8 +50,8 @@ public class RuleTests
 
 	static byte[] Read(TcpClient client, int count)
 	{
-		PlayerLoop.Run(() => client.Available >= count, 10);
-		var bytes = new byte[client.Available];
+		Assert.True(PlayerLoop.Run(() => client.Available >= count, 10));
+		var bytes = new byte[count];
 		client.GetStream().ReadExactly(bytes);
 		return bytes;
 	}
@@ -122,13 +119,12 @@ public class RuleTests
 				z.Write(Encoding.UTF8.GetBytes(name));
 			File.WriteAllBytes(Path.Combine(remote, name), packed.ToArray());
 		}
-		string Md5(string name) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(name)));
 		File.AppendAllText(Path.Combine(remote, "FileListData.txt"),
-			$"sound/bgm/bgm100.pkg,2,{Md5(names[0])}\nsound/bgm/bgm110.pkg,3,{Md5(names[1])}\nsound/bgm/bgm048.pkg,1,\n" +
-			$"boot/fat_fullresize.pkg,1,{Md5("other")}\nboot/fth_fullresize.pkg,x,\nboot/pitayabg_model.pkg,1,\nboot/pitayabg_model.pkg,2,\n");
+			$"sound/bgm/bgm100.pkg,2,{Client.Md5(names[0])}\nsound/bgm/bgm110.pkg,3,{Client.Md5(names[1])}\nsound/bgm/bgm048.pkg,1,\n" +
+			$"boot/fat_fullresize.pkg,1,{Client.Md5("other")}\nboot/fth_fullresize.pkg,x,\nboot/pitayabg_model.pkg,1,\nboot/pitayabg_model.pkg,2,\n");
 
 		using var c = new Client(serverFiles: remote);
-		File.WriteAllText(Path.Combine(c.Data, "FileListData.txt"), $"sound/bgm/bgm100.pkg,2,{Md5(names[0])}\nsound/bgm/bgm110.pkg,2,{Md5(names[1])}\n");
+		File.WriteAllText(Path.Combine(c.Data, "FileListData.txt"), $"sound/bgm/bgm100.pkg,2,{Client.Md5(names[0])}\nsound/bgm/bgm110.pkg,2,{Client.Md5(names[1])}\n");
 		Assert.True(c.Shows(306));
 		Assert.Equal(new[] { false, true, true, false, false, true }, names.Select(n => File.Exists(Path.Combine(c.Data, n))));
 		Assert.Equal(names[1], File.ReadAllText(Path.Combine(c.Data, names[1])));
@@ -136,5 +132,103 @@ public class RuleTests
 		Assert.Contains("sound/bgm/bgm110.pkg,3,", saved);
 		Assert.Contains("boot/pitayabg_model.pkg,2,", saved);
 		Assert.DoesNotContain("fat_fullresize", saved);
+	});
+	// The server list (11.1): the first row of an id wins, row 0 names the MFC server; a version the
+	// client does not know stops the start with message 109, before the title screen.
+	[Fact]
+	public void ServerListAndVersion() => Client.Fresh(() =>
+	{
+		string files = Client.ServerFiles();
+		File.WriteAllText(Path.Combine(files, "SERVER_LIST_FILE"), "#id,name,ip\n2,Other,127.0.0.9\n1,Local,127.0.0.1\n1,Again,127.0.0.8\n0,MFC,127.0.0.7\n");
+		File.WriteAllText(Path.Combine(files, "version.txt"), "1.0.7309.19195");
+		using var c = new Client(serverFiles: files);
+		Assert.True(c.Shows(109));
+		Assert.Equal("127.0.0.1", GDefine.GAME_SERVER_IP);
+		Assert.Equal("127.0.0.7", GDefine.MFC_SERVER_IP);
+		Assert.False(MonoSingleton<UI_Login>.IsExist);
+	});
+
+	// A maintenance text shows in a box whose one button quits, over the title screen.
+	[Fact]
+	public void Maintenance() => Client.Fresh(() =>
+	{
+		string files = Client.ServerFiles();
+		File.WriteAllText(Path.Combine(files, "maintain.txt"), "Back at noon.");
+		using var c = new Client(serverFiles: files);
+		Assert.True(c.TitleShown());
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)").Contains("Back at noon.")));
+		c.Run(null, 2);
+		c.Do("click UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		c.Run(null, 5);
+		int frames = Time.frameCount;
+		c.Run(null, 1);
+		Assert.Equal(frames, Time.frameCount);   // the app quit: no frame runs any more
+	});
+
+	// Login results other than success (start-and-network.md 4.4) from a raw game server: 3 has the
+	// login sent again, a new account under a new name; 2 stores the account it names and moves to
+	// IP #1 of the saved server, where the client logs in again with the stored account.
+	[Fact]
+	public void LoginRetryAndRedirect() => Client.Fresh(() =>
+	{
+		using var c = new Client();
+		Assert.True(c.TitleShown());
+		c.Server.Dispose();
+		var listener = new TcpListener(IPAddress.Loopback, Server.GamePort);
+		listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+		listener.Start();
+		c.ClickStart();
+		using TcpClient first = Accept(c, listener);
+		first.GetStream().Write(Hello);
+		var (_, name, _) = Client.Login(ReadFrame(first, 1, 1));
+		first.GetStream().Write(Frame(1, 0, 3));
+		var (_, again, password) = Client.Login(ReadFrame(first, 1, 1));
+		Assert.NotEqual(name, again);
+		Assert.Equal(Client.Md5(again)[^6..], password);
+		var redirect = new Script.Writer();
+		foreach (string v in new[] { "u8:2", "u32:0", "u16:1", "str:87654321", "str:ABCDEF" })
+			redirect.Value(v);
+		first.GetStream().Write(Frame(1, 0, redirect.ToArray()));
+		using TcpClient second = Accept(c, listener);
+		second.GetStream().Write(Hello);
+		Assert.Equal((20103, "87654321", "ABCDEF"), Client.Login(ReadFrame(second, 1, 1)));
+		Assert.False(MonoSingleton<UI_Login>.IsExist);
+		listener.Stop();
+	});
+
+	static TcpClient Accept(Client c, TcpListener listener)
+	{
+		Assert.True(c.Run(() => listener.Pending()));
+		return listener.AcceptTcpClient();
+	}
+
+	static byte[] Frame(byte main, byte sub, params byte[] payload)
+	{
+		return new byte[] { 0xDD, 0x90, (byte)(6 + payload.Length), 0, main, sub }.Concat(payload).Select(b => (byte)(b ^ 0x73)).ToArray();
+	}
+
+	// The client's next frame, which must be main/sub: its payload.
+	static byte[] ReadFrame(TcpClient client, byte main, byte sub)
+	{
+		byte[] head = Read(client, 6).Select(b => (byte)(b ^ 0x73)).ToArray();
+		Assert.Equal(new byte[] { 0xDD, 0x90, main, sub }, new[] { head[0], head[1], head[4], head[5] });
+		return Read(client, (head[2] | head[3] << 8) - 6).Select(b => (byte)(b ^ 0x73)).ToArray();
+	}
+
+	// A server that never answers the cross-day 14/1: the wait runs out, three silent reconnects
+	// log in again and send it again, then the fourth time-out shows message 304, whose button
+	// reconnects.
+	[Fact]
+	public void ServerSilent() => Client.Fresh(() =>
+	{
+		using var c = new Client("silent.txt");
+		c.LogIn();
+		c.Server.Push(Server.GamePort, 1, 11, new byte[0]);
+		Assert.True(c.Shows(304));
+		Assert.Equal(4, c.Sent(1, 1).Length);
+		Assert.Equal(4, c.Sent(14, 1).Length);
+		c.Run(null, 2);
+		c.Do("click UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		Assert.True(c.Run(() => c.Sent(1, 1).Length == 5));
 	});
 }
