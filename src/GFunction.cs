@@ -37,6 +37,11 @@ public partial class GFunction
 		GData.mSODSocket.StartWaitServer(1, 0);
 	}
 
+	public static void ExitGame()
+	{
+		Main.mInst.QuitGame();
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static void UpdateGameSec(float deltaTime)
 	{

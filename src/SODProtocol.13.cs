@@ -55,6 +55,11 @@ public partial class SODProtocol : MonoBehaviour {
         UI_MainBottom.Inst.closeLvAPage(1);
     }
 
+    // The empty explore report page's notice closes with nothing more, as the rank report's does (8/3)
+    private static void hwn(params int[] p)
+    {
+    }
+
     private static void ReceiveSpecialApproach(int[] p)
     {
         GData.mIsShowHint = false;

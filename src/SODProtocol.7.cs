@@ -224,7 +224,7 @@ public partial class SODProtocol : MonoBehaviour
         {
             if (hvj == null)
             {
-                hvj = new UI_MsgBox.MsgBoxEvt(delegate { });
+                hvj = new UI_MsgBox.MsgBoxEvt(hwn);
             }
             MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50043), hvj, new int[0]);
             return;

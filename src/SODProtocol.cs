@@ -49,7 +49,7 @@ public partial class SODProtocol : MonoBehaviour
                 {
                     MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(151, para =>
                     {
-                        Main.mInst.QuitGame();
+                        GFunction.ExitGame();
                     });
                     break;
                 }
