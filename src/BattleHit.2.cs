@@ -274,7 +274,7 @@ public partial class BattleHit : MonoBehaviour {
 
         yield return null;
 
-        yield return checkHitEnd( idx );
+        BattleSys.mMecaCtrlDic[ idx ].onHit( idx );
     }
 
     public static IEnumerator onDown ( byte idx ) {
@@ -284,7 +284,7 @@ public partial class BattleHit : MonoBehaviour {
 
         yield return null;
 
-        yield return checkDownEnd( idx );
+        BattleSys.mMecaCtrlDic[ idx ].onDown( idx );
     }
 
     /// <summary>
@@ -292,7 +292,7 @@ public partial class BattleHit : MonoBehaviour {
     /// split into a new one (checkSplit); otherwise it shows its drop. The battle end is then
     /// checked for the unit's side, and onHitCheck is cleared for idx.
     /// </summary>
-    private static IEnumerator checkDownEnd ( byte idx ) {
+    internal static IEnumerator checkDownEnd ( byte idx ) {
         do {
             yield return null;
         }

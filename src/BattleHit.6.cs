@@ -99,7 +99,7 @@ public partial class BattleHit : MonoBehaviour
 	/// Coroutine: waits at least one frame, then until idx's model has stopped playing and is no
 	/// longer flying, before settling the hit; clears onHitCheck for idx when done.
 	/// </summary>
-	private static IEnumerator checkHitEnd(byte idx)
+	internal static IEnumerator checkHitEnd(byte idx)
 	{
 		do
 		{

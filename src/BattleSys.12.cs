@@ -414,10 +414,15 @@ public partial class BattleSys : MonoBehaviour
             isRun == false)  // 非逃跑造成
         {
             // 可提示, 復活水不夠用
-            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(111007);
+            TBattleData battleData = new TBattleData();
+            // Wave counts from 1, so wave 1 reads mBData[0].
+            battleData = GData.mStorySetting.mBData[(int)MonoSingleton<UI_Battle>.Inst.Wave - 1];
+
+            // At most 5 enemies are shown.
+            GData.mHUI.mBattleExhausted.doOpen(battleData.previewMonsterID, Mathf.Min(5, (int)battleData.badguy));
         }
 
-        yield return CoroutineManager.StartCoroutineEx(BattleEnd(isWin, isRun));
+        yield return CoroutineManager.StartCoroutineEx(onBattleLose(isWin, isRun));
     }
 
     #endregion

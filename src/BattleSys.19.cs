@@ -597,8 +597,8 @@ public partial class BattleSys : MonoBehaviour
 			return true;
 
 		ushort weaponID = (myTeamIdx < (byte)BattleConst.MAX_PEOPLE_NUM) ? (ushort)myTeam[myTeamIdx].weaponID : (ushort)enemyTeam[modelToTeamIdx(myTeamIdx)].weaponID;
-		// Every weapon reaches at least the facing front row.
-		return range <= Mathf.Max(1, (byte)GFunction.GetWeaponData(weaponID).atkRange);
+		// The weapon's attack range counts rows, as on the team screens (UI_Friend.GetRangeValue).
+		return range <= (byte)GFunction.GetWeaponData(weaponID).atkRange;
 	}
 
 	/// <summary> Whether any opponent is within reach. </summary>

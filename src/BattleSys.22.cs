@@ -280,4 +280,55 @@ public partial class BattleSys : MonoBehaviour
          throw new System.NotSupportedException();
       }
    }
+
+   private sealed partial class IdListRoutine : System.Collections.IEnumerator, System.IDisposable, System.Collections.Generic.IEnumerator<object>
+   {
+      internal byte idx;
+      internal System.Collections.Generic.List<ushort> idList;
+      internal byte listIdx;
+      internal int state;
+      internal object current;
+
+      object System.Collections.Generic.IEnumerator<object>.Current
+      {
+         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+         [System.Diagnostics.DebuggerHiddenAttribute]
+         get
+         {
+            return current;
+         }
+      }
+
+      object System.Collections.IEnumerator.Current
+      {
+         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+         [System.Diagnostics.DebuggerHiddenAttribute]
+         get
+         {
+            return current;
+         }
+      }
+   }
+
+   // IdListRoutine's steps stand in no file and nothing starts it: it ends at once.
+   private sealed partial class IdListRoutine
+   {
+      public bool MoveNext()
+      {
+         state = -1;
+         return false;
+      }
+
+      [System.Diagnostics.DebuggerHiddenAttribute]
+      public void Dispose()
+      {
+         state = -1;
+      }
+
+      [System.Diagnostics.DebuggerHiddenAttribute]
+      public void Reset()
+      {
+         throw new System.NotSupportedException();
+      }
+   }
 }

@@ -13,7 +13,7 @@ public partial class BattleSys : MonoBehaviour
     /// otherwise), waits for it to finish, hides the battle UI, reports the result for the current
     /// mode and tears down.
     /// </summary>
-    static IEnumerator BattleEnd(bool isWin, bool isRun)
+    static IEnumerator onBattleLose(bool isWin, bool isRun)
     {
         MonoSingleton<AudioSys>.Inst.PlaySound(162);
         if (battleMode == EBattle.Defence)

@@ -6,6 +6,76 @@ using UnityEngine;
 
 public partial class BattleSys : MonoBehaviour
 {
+	private sealed partial class bg : IEnumerator, IDisposable, IEnumerator<object>
+	{
+		public bool MoveNext()
+		{
+			// The state is read and set to -1 before dispatch, so an unknown state or an exception
+			// thrown mid-step leaves the routine finished rather than resuming.
+			uint num = (uint)ang;
+			ang = -1;
+			switch (num)
+			{
+			case 0U:
+				break;
+			case 1U:
+				// Polls once per frame until the character is neither playing, moving nor flying.
+				// Only then is it set idle, so idling never cuts an animation or a move short.
+				if (BattleSys.mMecaCtrlDic[idx].IsPlaying() || BattleSys.mMecaCtrlDic[idx].IsOnMove || BattleSys.mMecaCtrlDic[idx].isOnFly)
+				{
+					break;
+				}
+				BattleSys.setCharIdle(idx);
+				ang = -1;
+				return false;
+			default:
+				return false;
+			}
+			anh = null;
+			ang = 1;
+			return true;
+		}
+
+		[DebuggerHidden]
+		public void Dispose()
+		{
+			ang = -1;
+		}
+
+		[DebuggerHidden]
+		public void Reset()
+		{
+			throw new NotSupportedException();
+		}
+	}
+	// The fields and Current that bg's MoveNext uses.
+	private sealed partial class bg
+	{
+		internal int ang;
+
+		internal object anh;
+
+		internal byte idx;
+
+		object IEnumerator<object>.Current
+		{
+			[DebuggerHidden]
+			get
+			{
+				return anh;
+			}
+		}
+
+		object IEnumerator.Current
+		{
+			[DebuggerHidden]
+			get
+			{
+				return anh;
+			}
+		}
+	}
+
 	private sealed class bh : IEnumerator, IDisposable, IEnumerator<object>
 	{
 		internal bool isEnemy;
@@ -302,6 +372,53 @@ public partial class BattleSys : MonoBehaviour
 		public void Dispose()
 		{
 			state = -1;
+		}
+
+		[DebuggerHidden]
+		public void Reset()
+		{
+			throw new NotSupportedException();
+		}
+	}
+
+	private sealed partial class bj : IEnumerator, IDisposable, IEnumerator<object>
+	{
+		internal int anw;
+
+		internal object anx;
+
+		object IEnumerator<object>.Current
+		{
+			[DebuggerHidden]
+			get
+			{
+				return anx;
+			}
+		}
+
+		object IEnumerator.Current
+		{
+			[DebuggerHidden]
+			get
+			{
+				return anx;
+			}
+		}
+	}
+
+	// bj's steps stand in no file and nothing starts it: it ends at once.
+	private sealed partial class bj
+	{
+		public bool MoveNext()
+		{
+			anw = -1;
+			return false;
+		}
+
+		[DebuggerHidden]
+		public void Dispose()
+		{
+			anw = -1;
 		}
 
 		[DebuggerHidden]

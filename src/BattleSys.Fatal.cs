@@ -11,7 +11,7 @@ public partial class BattleSys : MonoBehaviour
 	/// Waits until the fighter is idle, then returns it to its starting spot and calls
 	/// OnFatalDashBack; a fighter already at the spot skips the walk and gets the callback at once.
 	/// </summary>
-	static IEnumerator DashFatalMove(byte idx)
+	static IEnumerator FatalSkillEndFunc(byte idx)
 	{
 		// Polls once per frame; the warning repeats every frame the fighter stays busy, animating,
 		// moving or airborne.
@@ -39,9 +39,9 @@ public partial class BattleSys : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Same wait-and-return as DashFatalMove, but ends in OnSpecialDashBack.
+	/// Same wait-and-return as FatalSkillEndFunc, but ends in OnSpecialDashBack.
 	/// </summary>
-	static IEnumerator FatalPlayDash(byte idx)
+	static IEnumerator SpecialSkillEndFunc(byte idx)
 	{
 		while (mMecaCtrlDic[idx].IsPlaying() || mMecaCtrlDic[idx].IsOnMove || mMecaCtrlDic[idx].isOnFly)
 		{
@@ -67,7 +67,7 @@ public partial class BattleSys : MonoBehaviour
 	/// its effect targets until the attack ends, and other types restore input right after the
 	/// banner.
 	/// </summary>
-	public static IEnumerator FatalSkillProcess(byte idx, TFatalConsume fatalSkillConsume, byte target)
+	public static IEnumerator FatalSkillPic(byte idx, byte target, TFatalConsume fatalSkillConsume)
 	{
 		// Always holds the attacker, so it stays visible and unpaused while others are hidden.
 		List<byte> failTargetIdx = new List<byte>();

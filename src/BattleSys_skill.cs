@@ -95,7 +95,7 @@ public partial class BattleSys : MonoBehaviour
 		MonoSingleton<UI_Battle>.Inst.UIport_Switch_AttackCheck(true);
 		setBossBar();
 		mAtkLockCount = 0f;
-		CoroutineManager.StartCoroutineEx(FatalSkillProcess(idx, fatalSkillID, (byte)num), false);
+		CoroutineManager.StartCoroutineEx(FatalSkillPic(idx, (byte)num, fatalSkillID), false);
 		if (GData.mIsNovice && !UI_NoviceTeaching.CheckNovice(201, 18, new object[0]) && !UI_NoviceTeaching.CheckNovice(205, 205045, new object[0]))
 		{
 			UI_NoviceTeaching.CheckNovice(205, 205047, new object[0]);
@@ -105,7 +105,7 @@ public partial class BattleSys : MonoBehaviour
 	[method: MethodImpl(MethodImplOptions.NoInlining)]
 	private static void FatalSkillEnd(byte idx)
 	{
-		CoroutineManager.StartCoroutineEx(DashFatalMove(idx), false);
+		CoroutineManager.StartCoroutineEx(FatalSkillEndFunc(idx), false);
 	}
 
 	[method: MethodImpl(MethodImplOptions.NoInlining)]
@@ -283,6 +283,6 @@ public partial class BattleSys : MonoBehaviour
 	[method: MethodImpl(MethodImplOptions.NoInlining)]
 	private static void SpecialSkillEnd(byte idx)
 	{
-		CoroutineManager.StartCoroutineEx(FatalPlayDash(idx), false);
+		CoroutineManager.StartCoroutineEx(SpecialSkillEndFunc(idx), false);
 	}
 }

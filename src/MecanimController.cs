@@ -2118,6 +2118,19 @@ public partial class MecanimController : WorldObject2D
 		}
 	}
 
+	/// <summary>
+	/// The battle settles this character's hit once its animation ends; the running check takes
+	/// the place of the one that started it, so a newer hit still stops it.
+	/// </summary>
+	public void onHit(byte idx) {
+		BattleSys.mCharBattleInfo[BattleSys.modelToInfoIdx(idx)].onHitCheck = CoroutineManager.StartCoroutineEx(BattleHit.checkHitEnd(idx), false);
+	}
+
+	/// <summary> The battle settles this character's fall once no attack on it is running. </summary>
+	public void onDown(byte idx) {
+		CoroutineManager.StartCoroutineEx(BattleHit.checkDownEnd(idx), false);
+	}
+
 	public GameObject rootObj;			// the model root (this controller's object)
 	public TCoroutineCall delayCall;	// the call waiting for the current animation to end
 

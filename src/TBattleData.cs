@@ -14,6 +14,10 @@ public struct TBattleData{
 	public ushort bossMusic;
 	/// <summary>戦闘開始時に勝率を表示するかどうか</summary>
 	public byte showWinProp;
+	/// <summary>The monster shown for a wave (StorySetting.mBData)</summary>
+	public ushort previewMonsterID;
+	/// <summary>The number of monsters in a wave (StorySetting.mBData)</summary>
+	public byte badguy;
 
 	/// <summary>
 	/// The map array is allocated with five slots so loaders can index it directly; a
@@ -26,5 +30,7 @@ public struct TBattleData{
 		this.monsterMusic = 0;
 		this.bossMusic = 0;
 		this.showWinProp = 0;
+		this.previewMonsterID = 0;
+		this.badguy = 0;
 	}
 }

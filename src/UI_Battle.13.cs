@@ -33,6 +33,9 @@ public partial class UI_Battle : UISingleton<UI_Battle>
         UIport_WaveControl(mOneWaveHaveBoss);
     }
 
+    /// <summary> The wave being shown, counted from 1. </summary>
+    public uint Wave { get { return BattleSys.nowWave; } }
+
     public void UIport_WaveControl(bool HaveBoss)
     {
         CloseInfoOnChangeTime();
