@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Analytics events of the screens. No analytics SDK ships with this client, so an event is
-/// written to the log.
+/// Analytics events of the screens: each event is written to the log.
 /// </summary>
 public class DzSDKMgr
 {

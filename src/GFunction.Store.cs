@@ -4,8 +4,7 @@ using UnityEngine;
 
 public partial class GFunction
 {
-	// Texts of the store's bag-expansion dialogs, hidden in the client: each stands under its
-	// hidden name, as the string accessors' stand-ins return hidden strings as they are.
+	// Texts of the store's bag-expansion dialogs, hidden in the client under these names.
 	public static readonly string TmUNu_102 = "TmUNu_102";
 	public static readonly string Gdcr022 = "Gdcr022";
 	public static readonly string NCR022 = "NCR022";
@@ -465,7 +464,25 @@ public partial class GFunction
 			return;
 		}
 		// The buy flow continues only after CheckAskProduct calls back.
-		CheckAskProduct(productType, () => ConfirmBuyProduct(productType, callBack, cancelEvt, confirmMsg));
+		CheckAskProduct(productType, () => OnBuyStoreProductChecked(productType, confirmMsg, callBack, cancelEvt));
+	}
+
+	// The buy goes on once the server has answered, and only when its answer holds the product's
+	// save (its price); otherwise it is cancelled.
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	static void OnBuyStoreProductChecked(EProductType productType, string confirmMsg, Action callBack, Action cancelEvt)
+	{
+		OnAskProductAnswered(() =>
+		{
+			if (HasStoreSave(productType))
+			{
+				ConfirmBuyProduct(productType, callBack, cancelEvt, confirmMsg);
+			}
+			else if (cancelEvt != null)
+			{
+				cancelEvt();
+			}
+		});
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -477,11 +494,23 @@ public partial class GFunction
 		packetData.Push<ushort>((ushort)productType, false);
 		packetData.SendMsg(14, 13, false);
 		GData.mSODSocket.StartWaitServer(14, 13, packetData, null);
-		// The callback runs only after the server answers. Without a callback the request is sent
-		// and not followed up here.
+		// The callback runs only after the server answers, through OnAskProductAnswered. Without a
+		// callback the request is sent and not followed up here.
 		if (callBack != null)
 		{
-			CoroutineManager.StartCoroutineEx(WaitForServerResponse(() => callBack()), false);
+			CoroutineManager.StartCoroutineEx(WaitForServerResponse(() => OnAskProductAnswered(callBack)), false);
 		}
+	}
+
+	// Runs the callback once the socket no longer waits for the server's answer.
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	static void OnAskProductAnswered(Action callBack)
+	{
+		if (IsWaitServer())
+		{
+			CoroutineManager.StartCoroutineEx(WaitForServerResponse(() => OnAskProductAnswered(callBack)), false);
+			return;
+		}
+		callBack();
 	}
 }

@@ -346,11 +346,23 @@ public partial class UI_Store : UISingleton<UI_Store>
         uint price = helperData.sellDataCache.param3;
         // When crystals are short, the purchase stops here and the insufficient-crystal flow is
         // left to IsCrystalEnough.
-        if (!GFunction.IsCrystalEnough(price, null, null, EProductType.All, string.Empty))
+        if (!GFunction.IsCrystalEnough(price, gzi, gzj, EProductType.All, string.Empty))
         {
             return;
         }
 
         SendBuyHelperProtocol(mHelperDisplayData[mCurrentHelperDisplayIndex].sellDataCache);
+    }
+
+    // Back from the crystal page, the helper page is asked for again.
+    private void gzi()
+    {
+        AskHelper();
+    }
+
+    // Declined: the helper shown stays, with its talk.
+    private void gzj()
+    {
+        SetCurrentDisplayHelperIndex(mCurrentHelperDisplayIndex);
     }
 }

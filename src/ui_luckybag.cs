@@ -572,8 +572,8 @@ public class UI_LuckyBag : UISingleton<UI_LuckyBag>
 }
 
 /// <summary>
-/// First-time teaching ids this screen reports to UI_NoviceTeaching; the current teaching data has
-/// no step under them, so the check passes nothing on.
+/// First-time teaching ids that the lucky bag page reports to UI_NoviceTeaching when it is hidden;
+/// no teaching chapter is numbered 0, so the report starts no step.
 /// </summary>
 public static class TeachProcess
 {
