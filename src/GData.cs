@@ -158,6 +158,17 @@ public partial class GData
 
 //user info
 	public static TRoleData mRoleData;
+
+	/// <summary>The client's hidden strings, by id, through the string accessor.</summary>
+	public static readonly StrTable mStrTable = new StrTable();
+
+	public class StrTable
+	{
+		public string this[int id]
+		{
+			get { return X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(id); }
+		}
+	}
 	public static TRoleAccuData mRoleAccuData;
 	public static TMoneyEvtAccuData mMoneyEvtAccuData;
 	public static TPvpData mPvpData;

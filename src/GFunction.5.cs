@@ -414,6 +414,22 @@ public partial class GFunction
         return talkTime;
     }
     /// <summary>
+    /// The story index of a map: story maps are keyed by their map number.
+    /// </summary>
+    public static int GetStoryIdxFromKey2(byte mapId)
+    {
+        return mapId;
+    }
+    /// <summary>
+    /// Turns the UI camera's touch input on or off.
+    /// </summary>
+    public static void enableInput(bool isEnable)
+    {
+        UICamera uiCamera = UnityEngine.Object.FindObjectOfType<UICamera>();
+        if (uiCamera != null)
+            uiCamera.enabled = isEnable;
+    }
+    /// <summary>
     /// GetMapID
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -141,6 +141,11 @@ public class L2DModel : MonoBehaviour
 
 	private bool mIsSkirt;
 
+	/// <summary>Touches find no sensor area while this is off.</summary>
+	public bool mCanTouch = true;
+
+	private TTalkMessage mTalkMessage;
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	protected virtual void Start()
 	{
@@ -961,7 +966,7 @@ public class L2DModel : MonoBehaviour
 		UpdateSensorArea();
 		Collider2D[] array = Physics2D.OverlapPointAll(new Vector2(zero.x, zero.y), mask);
 		int num3 = -1;
-		if (array.Length >= 1)
+		if (mCanTouch && array.Length >= 1)
 		{
 			// Starts at -1 so that a priority of 0 can still win.
 			int num2 = -1;
@@ -1203,5 +1208,31 @@ public class L2DModel : MonoBehaviour
 		{
 			return mIsSkirt;
 		}
+	}
+
+	/// <summary>Takes the first message of the talk data as the one the model greets with.</summary>
+	public void SetTalkInfo(THometownTalkData talkData)
+	{
+		mTalkMessage = (talkData.messageList != null && talkData.messageList.Count > 0) ? talkData.messageList[0] : new TTalkMessage();
+	}
+
+	public void StayMotion()
+	{
+		PlayRandomIdle();
+	}
+
+	/// <summary>Plays the greeting's action set with lip sync.</summary>
+	public void StartTalk()
+	{
+		if (mTalkMessage.actionSetId != 0)
+		{
+			PlayMotionQueue(GFunction.GetL2DActionSetById(mTalkMessage.actionSetId));
+		}
+		PlayTalk();
+	}
+
+	public void PlayVoice()
+	{
+		PlayVoice((int)mTalkMessage.voiceId);
 	}
 }

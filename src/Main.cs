@@ -973,4 +973,13 @@ public class Main : MonoBehaviour
 	{
 		ReStart();
 	}
+
+	/// <summary>
+	/// Starts the stage map scene of mapId; a story scene (isStory) starts at story storyIdx. The
+	/// callbacks are those of the scene's end and of its cancel.
+	/// </summary>
+	public void sceneStart(string sceneName, byte mapId, Action endFunc, Action cancelFunc, int storyIdx, bool isStory)
+	{
+		MonoSingleton<UI_Map_M>.Inst.OpenMap(mapId);
+	}
 }

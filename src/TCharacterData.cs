@@ -45,6 +45,12 @@ public struct TCharacterData
 		// 255 is the BagIndex default, while BagOrder starts at 0.
 		BagIndex = 255;
 	}
+	/// <summary>The character's id: its card id.</summary>
+	public ushort ID
+	{
+		get { return CardID; }
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public TBattleCharData BattleData()
 	{

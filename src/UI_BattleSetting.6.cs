@@ -227,7 +227,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         if (mTeam[mstaticMainTeamNumber].teamObj != null)
         {
             mTeam[mstaticMainTeamNumber].leaderL.effectColor = ORI_EFFECT_COLOR;
-            mTeam[mstaticMainTeamNumber].leaderL.text = "" + mLeaderStr;
+            mTeam[mstaticMainTeamNumber].leaderL.text = CHARACTER_NU.letterL + mLeaderStr;
         }
         mstaticMainTeamNumber = mNowTeamNumber;
         ChkMainBtnState();

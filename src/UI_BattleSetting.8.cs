@@ -213,11 +213,11 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 		ClearStaticData();
 		this.SetSkillTextTeamNum(this.mNowTeamNumber);
 		// In the novice flow, teaching step 203011 is started only when step 306 does not fire.
-		if (GData.mIsNovice && !UI_NoviceTeaching.CheckNovice(203, 306, new object[0]))
+		if (GData.mIsNovice && !UI_NoviceTeaching.CheckNovice(UI_TeachCheckControl.eTCType.EXPLORE, 306, new object[0]))
 		{
-			UI_NoviceTeaching.CheckNovice(203, 203011, new object[0]);
+			UI_NoviceTeaching.CheckNovice(UI_TeachCheckControl.eTCType.EXPLORE, 203011, new object[0]);
 		}
-		UI_NoviceTeaching.CheckFirstTimeTeach(215, 1505, new object[0]);
+		UI_NoviceTeaching.CheckFirstTimeTeach(UI_TeachCheckControl.eTCType.BATTLE_SETTING, 1505, new object[0]);
 	}
 
 	/// <summary>

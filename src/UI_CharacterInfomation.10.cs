@@ -314,6 +314,10 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
             // The map page is opened with this screen as the one to return to. Closing the map
             // shows this screen again.
             MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Map, () => {
+                UI_MainBottom.SEvtShow ev = new UI_MainBottom.SEvtShow();
+                ev.objCurrent = null;
+                ev.objOpen = gameObject;
+                MonoSingleton<UI_MainTop>.Inst.OnEvtshow(ev);
                 MonoSingleton<UI_Map_M>.Inst.OpenMap(Convert.ToInt32(npc.unlockInfo[idx - 1].stageId)); },
             () => Show(true),
                                     GFunction.GetMapName(mapId2), true, 1);
@@ -323,6 +327,10 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
             byte mapId = GFunction.GetMapID(
                 Convert.ToInt32(npc.unlockInfo[idx].stageId));
             MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Map, () => {
+                UI_MainBottom.SEvtShow ev = new UI_MainBottom.SEvtShow();
+                ev.objCurrent = null;
+                ev.objOpen = gameObject;
+                MonoSingleton<UI_MainTop>.Inst.OnEvtshow(ev);
                 MonoSingleton<UI_Map_M>.Inst.OpenMap(Convert.ToInt32(npc.unlockInfo[idx].stageId)); },
             () => Show(true),
                                     GFunction.GetMapName(mapId), true, 1);

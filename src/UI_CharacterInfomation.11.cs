@@ -106,11 +106,23 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
             }
 
             byte mapId = GFunction.GetMapID(System.Convert.ToInt32(cardInfo.unlockInfo[idx - 1].stageId));
-            // The callback runs once the game page opens and opens the map at the stage of the
-            // story.
+            // The callback runs once the game page opens: it sets story mode and the story index
+            // before starting the scene, and both scene callbacks destroy the map UI and turn
+            // input back off.
             UI_MainBottom.Inst.openLvAPage(EPage.GAME, () =>
             {
-                MonoSingleton<UI_Map_M>.Inst.OpenMap(System.Convert.ToInt32(cardInfo.unlockInfo[idx - 1].stageId));
+                GFunction.enableInput(true);
+                eWinMode = MM.STORY;
+                MonoSingleton<UI_Stage>.Inst.storyIdx =
+                    GFunction.GetStoryIdxFromKey2(mapId);
+                MonoSingleton<Main>.Inst.sceneStart(
+                    GFunction.GetMapName(mapId),
+                    mapId,
+                    () => { UI_Map_M.DestroyInst(); GFunction.enableInput(false); },
+                    () => { UI_Map_M.DestroyInst(); GFunction.enableInput(false); return; },
+                    GFunction.GetStoryIdxFromKey2(mapId),
+                    true);
+                GFunction.enableInput(true);
             }, () => { UI_Map_M.DestroyInst(); }, GFunction.GetMapName(mapId), true, 1);
         }
         else
@@ -118,7 +130,18 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
             byte mapId = GFunction.GetMapID(System.Convert.ToInt32(cardInfo.unlockInfo[idx].stageId));
             UI_MainBottom.Inst.openLvAPage(EPage.GAME, () =>
             {
-                MonoSingleton<UI_Map_M>.Inst.OpenMap(System.Convert.ToInt32(cardInfo.unlockInfo[idx].stageId));
+                GFunction.enableInput(true);
+                eWinMode = MM.STORY;
+                MonoSingleton<UI_Stage>.Inst.storyIdx =
+                    GFunction.GetStoryIdxFromKey2(mapId);
+                MonoSingleton<Main>.Inst.sceneStart(
+                    GFunction.GetMapName(mapId),
+                    mapId,
+                    () => { UI_Map_M.DestroyInst(); GFunction.enableInput(false); },
+                    () => { UI_Map_M.DestroyInst(); GFunction.enableInput(false); return; },
+                    GFunction.GetStoryIdxFromKey2(mapId),
+                    true);
+                GFunction.enableInput(true);
             }, () => { UI_Map_M.DestroyInst(); }, GFunction.GetMapName(mapId), true, 1);
         }
     }

@@ -376,4 +376,66 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 			throw new NotSupportedException();
 		}
 	}
+	private sealed partial class LoadEquipIconsRoutine : IDisposable, IEnumerator, IEnumerator<object>
+	{
+		internal TWeaponData weaponData;
+		internal TArmorData headData;
+		internal TArmorData bodyData;
+		internal TArmorData pantsData;
+		internal TArmorData handData;
+		internal TArmorData accData;
+		internal string weaponPic;
+		internal string headPic;
+		internal string bodyPic;
+		internal string pantsPic;
+		internal string handPic;
+		internal string accPic;
+		internal int state;
+		internal object current;
+		internal UI_CharacterInfomation owner;
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public LoadEquipIconsRoutine()
+		{
+		}
+		object IEnumerator<object>.Current
+		{
+			[MethodImpl(MethodImplOptions.NoInlining), DebuggerHidden]
+			get
+			{
+				return this.current;
+			}
+		}
+		object IEnumerator.Current
+		{
+			[MethodImpl(MethodImplOptions.NoInlining), DebuggerHidden]
+			get
+			{
+				return this.current;
+			}
+		}
+	}
+
+	// LoadEquipIconsRoutine runs the body of UpdateEquipIcons, whose state it holds.
+	private sealed partial class LoadEquipIconsRoutine
+	{
+		private IEnumerator body;
+		public bool MoveNext()
+		{
+			if (this.body == null)
+			{
+				this.body = this.owner.UpdateEquipIcons();
+			}
+			bool result = this.body.MoveNext();
+			this.current = this.body.Current;
+			return result;
+		}
+		public void Dispose()
+		{
+			this.state = -1;
+		}
+		public void Reset()
+		{
+			throw new NotSupportedException();
+		}
+	}
 }

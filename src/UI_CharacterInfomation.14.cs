@@ -446,4 +446,65 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 			throw new NotSupportedException ();
 		}
 	}
+
+	[CompilerGenerated]
+	private sealed partial class kc : IEnumerator, IDisposable, IEnumerator<object>
+	{
+
+		internal byte dyf;
+
+		internal PacketData dyg;
+
+		internal ushort dyh;
+
+		internal TCharacterData dyi;
+
+		internal TCharacterData dyj;
+
+		internal int dyk;
+
+		internal object dyl;
+
+		internal UI_CharacterInfomation dym;
+
+		object IEnumerator<object>.Current {
+			[DebuggerHidden]
+			get {
+				return this.dyl;
+			}
+		}
+
+		object IEnumerator.Current {
+			[DebuggerHidden]
+			get {
+				return this.dyl;
+			}
+		}
+	}
+
+	// kc runs the body of ChangeCharacterCoroutine, whose state it holds.
+	private sealed partial class kc
+	{
+		private IEnumerator dyn;
+
+		public bool MoveNext ()
+		{
+			if (this.dyn == null) {
+				this.dyn = this.dym.ChangeCharacterCoroutine ();
+			}
+			bool result = this.dyn.MoveNext ();
+			this.dyl = this.dyn.Current;
+			return result;
+		}
+
+		public void Dispose ()
+		{
+			this.dyk = -1;
+		}
+
+		public void Reset ()
+		{
+			throw new NotSupportedException ();
+		}
+	}
 }

@@ -6,6 +6,17 @@ using UnityEngine;
 
 public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation>
 {
+    /// <summary>
+    /// What the screen is showing: its own pages, or a story started from its story buttons.
+    /// </summary>
+    private enum MM
+    {
+        INFO,
+        STORY
+    }
+
+    private MM eWinMode;
+
     public enum EInfoPage
     {
         File = 1,

@@ -18,12 +18,18 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
         // The flag is set before the bag page opens; the button handlers that open the bag page
         // all set it.
         mIsToSkipSend = true;
-        // The bag opens on the weapons with the shown character's weapon slot (slot 0) as the one
-        // to replace.
+        // The first callback resets the item popup and binds it to the bag root's attack, defence,
+        // ranking and HP/MP panels; the second tells the action popup to go to other items, with
+        // false here for a weapon.
         MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.BAG, () =>
         {
+            UI_ItemPopup.Inst.OpenAniIfNotOpend();
+            UI_ItemPopup.Inst.Close();
+            UI_BagRootFrame root = UI_BagContent.Inst.RootFrame;
+
+            UI_ItemPopup.Inst.Set(root.mAtkSlider.AniPanelObj, root.mDefSlider.AniPanelObj, root.mRankingItemList, root.mHpMpAniPanelObj);
             MonoSingleton<UI_Bag2>.Inst.Value_WeaponSetBag(mDataList[mCurrentIdx], (int)mDataList[mCurrentIdx].EquipmentIndex[0]);
-        },  () => { UISingleton<UI_Bag2>.CloseAndDestroy(); },
+        },  () => { MonoSingleton<UI_BagActionPopup>.Inst.ToGoOthers(false); },
             string.Empty, true, 1);
     }
     // 방어구 장착 이벤트
@@ -78,9 +84,13 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
         MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.BAG,
             () =>
             {
+                UI_ItemPopup.Inst.OpenAniIfNotOpend();
+                UI_ItemPopup.Inst.Close();
+                UI_BagRootFrame root = UI_BagContent.Inst.RootFrame;
+                UI_ItemPopup.Inst.Set(root.mAtkSlider.AniPanelObj, root.mDefSlider.AniPanelObj, root.mRankingItemList, root.mHpMpAniPanelObj);
                 MonoSingleton<UI_Bag2>.Inst.Value_ArmorSetBag(mDataList[mCurrentIdx], (int)mDataList[mCurrentIdx].EquipmentIndex[kind], kind);
             }, 
-            () => { UISingleton<UI_Bag2>.CloseAndDestroy(); }, 
+            () => { MonoSingleton<UI_BagActionPopup>.Inst.ToGoOthers(true); }, 
             string.Empty, true, 1);
     }
     /// <summary>
@@ -273,11 +283,12 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
         MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.BAG, 
             () =>
             {
-                // The bag opens in quick-wear mode for the shown character.
+                // The quick upgrade popup opens once the bag page is shown.
+                UI_ItemUpgrPopup.Inst.openLogic();
                 MonoSingleton<UI_Bag2>.Inst.Value_SpeedWear(mDataList[mCurrentIdx]);
             }, 
             () => {
-                UISingleton<UI_Bag2>.CloseAndDestroy();
+                MonoSingleton<UI_BagActionPopup>.Inst.ToGoOthers(false);
             },
             string.Empty, true, 1);
     }

@@ -28,12 +28,18 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		mIsLoadingIcon = false;
 	}
 
-	/// <summary>
-	/// The virtual equipment icons are drawn by UpdateEquipIcons.
-	/// </summary>
 	private IEnumerator UpdateEquipInfoVirtualRoutine()
 	{
-		return UpdateEquipIcons();
+		mIsLoadingIcon = true;
+		yield return null;
+
+		HardFieldEquipmentUnlockData eqUnlockData = HardDataManager.Instance.GetHardFieldEquipmentUnlockData(
+														System.Convert.ToUInt16(mDataList[mCurrentIdx].ID)
+													);
+		// UpdateEquipIcons draws the equipment's frames, levels and icons.
+		yield return UpdateEquipIcons();
+
+		mIsLoadingIcon = false;
 	}
 
 	void UpdateStoryInfo()
@@ -211,13 +217,52 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		CoroutineManager.StartCoroutineEx(LoadL2DRoutine(talkData, iCharId));
 	}
 
-	/// <summary>
-	/// The portrait loader jz unloads the old model, loads the new one and handles a pending
-	/// reload itself.
-	/// </summary>
 	IEnumerator LoadL2DRoutine(THometownTalkData talkData, ushort iCharId)
 	{
-		return new jz { talkData = talkData, iCharId = iCharId, dxm = this };
+		mIsLoading = true;
+		yield return null;
+
+		// The portrait loader jz puts the new model in place and clears mIsLoading; a touch
+		// portrait has no Live2D model to set up further.
+		yield return new jz { talkData = talkData, iCharId = iCharId, dxm = this };
+		if (!mLive2DModel)
+		{
+			yield break;
+		}
+		mIsLoading = true;
+
+		// Touch stays off until the model has been set up and moved to the top UI layer.
+		mLive2DModel.mCanTouch = false;
+		yield return null;
+
+		mLive2DModel.SetTalkInfo(talkData);
+		yield return null;
+
+		mLive2DModel.StayMotion();
+		yield return null;
+
+		mLive2DModel.StartTalk();
+		yield return null;
+
+		mLive2DModel.PlayVoice();
+		yield return null;
+
+		yield return null;
+		U3DUtils.SetRendererLayer(mLive2DModel.gameObject, "P31UITop");
+
+		mLive2DModel.mCanTouch = true;
+
+		mIsLoading = false;
+		yield return null;
+
+		// The reload pass reuses the talkData and iCharId this pass was started with, not those of
+		// the request that set the flag.
+		if (mIsL2DneedReload)
+		{
+			mIsL2DneedReload = false;
+			CoroutineManager.StartCoroutineEx(LoadL2DRoutine(talkData, iCharId));
+		}
+		yield break;
 	}
 
 
@@ -228,20 +273,39 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		CoroutineManager.StartCoroutineEx(LoadBgRoutine());
 	}
 
-	/// <summary>
-	/// The background loader ka picks the picture of the character's home city.
-	/// </summary>
 	IEnumerator LoadBgRoutine()
 	{
-		return new ka { dxu = this };
+		mIsLoadingBg = true;
+		yield return null;
+		// The background loader ka picks the picture of the character's home city.
+		yield return new ka { dxu = this };
+
+		mIsLoadingBg = false;
+		yield return null;
+
+		if (mIsBgNeedReload)
+		{
+			mIsBgNeedReload = false;
+			CoroutineManager.StartCoroutineEx(LoadBgRoutine());
+		}
+		yield break;
 	}
 
-	/// <summary>
-	/// The preview loader kb builds the skill-preview caster and target models.
-	/// </summary>
 	IEnumerator LoadPreviewChar()
 	{
-		return new kb { dyc = this };
+		mIsLoadingChar = true;
+		yield return null;
+		// The preview loader kb builds the skill-preview caster and target models.
+		yield return new kb { dyc = this };
+
+		mIsLoadingChar = false;
+
+		if (mIsCharNeedReload)
+		{
+			mIsCharNeedReload = false;
+			CoroutineManager.StartCoroutineEx(LoadPreviewChar());
+		}
+		yield break;
 	}
 
 	void Update()

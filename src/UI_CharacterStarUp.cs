@@ -128,8 +128,8 @@ public class UI_CharacterStarUp : UISingleton<UI_CharacterStarUp>
 			// "/".
 			if((byte)mainData.Rank > 0)
 			{
-				Main_Level.text = "Lv."+mainData.Level+X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(24806)+GFunction.GetCharLevelMax((byte)mainData.BattleData().rareVal, mainData.Rank).ToString();
-				Main_Level2.text = "Lv."+mainData.Level+X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(24806)+GFunction.GetCharLevelMax((byte)afterData.rareVal, mainData.Rank).ToString();
+				Main_Level.text = "Lv."+mainData.Level+GData.mStrTable[24806]+GFunction.GetCharLevelMax((byte)mainData.BattleData().rareVal, mainData.Rank).ToString();
+				Main_Level2.text = "Lv."+mainData.Level+GData.mStrTable[24806]+GFunction.GetCharLevelMax((byte)afterData.rareVal, mainData.Rank).ToString();
 			}
 		}
 		else
@@ -196,10 +196,10 @@ public class UI_CharacterStarUp : UISingleton<UI_CharacterStarUp>
 		// The prefix changes with sufficiency so that owned and needed counts are shown
 		// differently when materials are short.
 		if(haveCount >= needCount)
-			countLabel.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5138)+haveCount.ToString()+X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(24874)+needCount.ToString();
+			countLabel.text = GData.mStrTable[5138]+haveCount.ToString()+GData.mStrTable[24874]+needCount.ToString();
 		else
 		{
-			countLabel.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(24854)+haveCount.ToString()+X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(24874)+needCount.ToString();
+			countLabel.text = GData.mStrTable[24854]+haveCount.ToString()+GData.mStrTable[24874]+needCount.ToString();
 		}
 	}
 
@@ -214,23 +214,23 @@ public class UI_CharacterStarUp : UISingleton<UI_CharacterStarUp>
 		mainData = GFunction.FindCharacterByIndex(MainCharIndex);
 		exceedData = GFunction.GetCharExceedData(mainData.CardID);
 		//나의 달러
-		HaveDollarS.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5138)+GData.mRoleData.gameCoin.ToString();
+		HaveDollarS.text = GData.mStrTable[5138]+GData.mRoleData.gameCoin.ToString();
 		
 		//캐릭터가 없을 때
 		if(MainCharIndex == -1)
 		{
-			CostDollarS.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(24900)+0;
+			CostDollarS.text = GData.mStrTable[24900]+0;
 			return false;
 		}
 		
 		//캐릭터에 맞는 달러 출력.
 		if( GData.mRoleData.gameCoin < exceedData.costMoney )
 		{
-			CostDollarS.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(24926)+exceedData.costMoney;
+			CostDollarS.text = GData.mStrTable[24926]+exceedData.costMoney;
 			return false;
 		}
 		
-		CostDollarS.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(24900)+exceedData.costMoney;
+		CostDollarS.text = GData.mStrTable[24900]+exceedData.costMoney;
 		return true;
 	}
 	
@@ -285,9 +285,9 @@ public class UI_CharacterStarUp : UISingleton<UI_CharacterStarUp>
 		characterdata = GFunction.FindCharacterByIndex( MainCharIndex );
 		exceeddata = GFunction.GetCharExceedData(characterdata.CardID);
 
-		message = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5138);
-		message += string.Format(GFunction.GetCommStr(55006), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(24952) + exceeddata.costMoney+X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5138));
-		message += X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(24972);
+		message = GData.mStrTable[5138];
+		message += string.Format(GFunction.GetCommStr(55006), GData.mStrTable[24952] + exceeddata.costMoney+GData.mStrTable[5138]);
+		message += GData.mStrTable[24972];
 		message += string.Format(GFunction.GetCommStr(55007), characterdata.BattleData().rareVal.ToString(), GFunction.GetBattleCharData(GFunction.GetCharExceedData(characterdata.CardID).afterID).rareVal.ToString());
 		
 		InfoMsgPrint(message, delegate 

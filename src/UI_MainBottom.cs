@@ -1218,6 +1218,14 @@ public class UI_MainBottom : UISingleton<UI_MainBottom>
 		byte nomalFreeGachaGuide = (byte)GFunction.GetBit0_7 (aSave, 0);
 		GameObjectUtil.SetGobjActive (mGachaHintObj, nomalFreeGachaGuide == 0);
 	}
+	/// <summary>
+	/// A page shown from a screen: the page's own object and the screen it was opened from.
+	/// </summary>
+	public struct SEvtShow
+	{
+		public GameObject objCurrent;
+		public GameObject objOpen;
+	}
 }
 
 public static class XDevelopSetting

@@ -349,4 +349,14 @@ public class UI_MainTop : UISingleton<UI_MainTop>
         setPlayerAPBar();
         setPlayerLvPercentBar();
     }
+
+    /// <summary>
+    /// A page shown from a screen: the screen it was opened from (objOpen) is hidden until the
+    /// page closes, and the page's own object (objCurrent) is shown.
+    /// </summary>
+    public void OnEvtshow(UI_MainBottom.SEvtShow ev)
+    {
+        GameObjectUtil.SetGobjActive(ev.objOpen, false);
+        GameObjectUtil.SetGobjActive(ev.objCurrent, true);
+    }
 }

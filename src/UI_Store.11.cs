@@ -5,7 +5,7 @@ using UnityEngine;
 
 public partial class UI_Store : UISingleton<UI_Store>
 {
-	private enum EStorePage
+	internal enum EStorePage
 	{
 		Home = 0,
 		Coin = 1,
