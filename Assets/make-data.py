@@ -188,6 +188,8 @@ A_0101 = avg(101, 1, 0, [], [      # after the name entry
 BOOT_SCREENS = ['UI_LoadingShort', 'UI_Login', 'UI_Connect', 'UI_MsgBox', 'UI_Downloading', 'UI_BackGround']
 GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_CharacterCreate',
 	'UI_Home', 'UI_MainBottom', 'UI_MainTop']
+# The other starts (Player SCENE) download nothing: their screens ship.
+EDITOR_SCREENS = ['UI_Battle', 'UI_FatalSkillEdit', 'UI_Live2DSensorEdit']
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
@@ -200,6 +202,8 @@ for name in BOOT_SCREENS:
 	add(name, 'ui', '.prefab', b'', True, True)
 for name in GAME_SCREENS:
 	add(name, 'ui', '.prefab', b'', False, True)
+for name in EDITOR_SCREENS:
+	add(name, 'ui', '.prefab', b'', True, False)
 add('model/ui/pop_up_label_obj', 'model/ui', '.prefab', b'', True, False)
 add('103530', 'stage', '.prefab', b'', True, False)          # the stage map object (GStageAdvMgr.LoadRes)
 for name in ['controllerRunTime', 'controllerDriveMecanim']:  # MMS.LoadAnimatorController (ResPath)

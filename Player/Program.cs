@@ -14,14 +14,15 @@ public class Program
 	{
 		// persistentDataPath keeps Application's own per-user folder.
 		Application.streamingAssetsPath = Path.Combine(FindCheckout(), "Assets", "StreamingAssets");
-		BuildScene();
+		BuildScene(args.Length > 0 ? args[0] : "Main");
 		new Thread(ReadCommands) { IsBackground = true }.Start();
 		PlayerLoop.Run(RunCommands);
 		return 0;
 	}
 
-	// The start scene: the NGUI root with its camera, and Main.
-	public static void BuildScene()
+	// A scene: the NGUI root with its camera, and the scene's own object (Main for the start scene;
+	// BattleScene, FatalSkillEditorScene, Live2DSensorEditScene, ChatEditorScene or ParticleViewer).
+	public static void BuildScene(string scene = "Main")
 	{
 		GameObject uiRoot = new GameObject("UI Root (2D)");
 		GameObject camera = new GameObject("Camera");
@@ -36,10 +37,34 @@ public class Program
 			l2d.AddComponent<Camera>();
 			l2d.AddComponent(l2dCamera);
 		}
-		// Main is reached by name, so that this program builds while src/Main.cs does not.
-		Type main = Type.GetType("Main, Game");
-		if (main != null) new GameObject("Main").AddComponent(main);
-		else Console.Error.WriteLine("missing type Main");
+		// The scene's object is reached by name, so that this program builds while its file does not.
+		Type main = Type.GetType(scene + ", Game");
+		if (main == null) { Console.Error.WriteLine("missing type " + scene); return; }
+		GameObject root = new GameObject(scene);
+		// The objects that the scene's code looks up under its own object or by path.
+		if (scene == "ChatEditorScene")
+		{
+			new GameObject("Live2DCamera").AddComponent<Camera>().transform.parent = root.transform;
+			new GameObject("Live2DRoot").transform.parent = root.transform;
+			GameObject talk = new GameObject("TalkPanel");
+			talk.transform.parent = root.transform;
+			talk.AddComponent<UISprite>();
+			new GameObject("TextName").AddComponent<UILabel>().transform.parent = talk.transform;
+			new GameObject("TextTalkB").AddComponent<UILabel>().transform.parent = talk.transform;
+		}
+		else if (scene == "FatalSkillEditorScene")
+			new GameObject("Main Camera").AddComponent<Camera>();
+		else if (scene == "ParticleViewer")
+		{
+			Transform t = null;
+			foreach (string name in "MainUI/Root/AspectRoot/Root2D/2DCamera/EffPos".Split('/'))
+			{
+				Transform child = new GameObject(name).transform;
+				child.parent = t;
+				t = child;
+			}
+		}
+		root.AddComponent(main);
 	}
 
 	// The checkout holds Game.sln; look up from the working folder, then from the program's folder.

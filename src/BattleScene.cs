@@ -16,6 +16,9 @@ public class BattleScene : MonoBehaviour
     //
     void Start()
     {
+        // The battle reads the login state through the game socket, as under Main.
+        GData.InitSocket();
+
         //씬이동해도 지우지 않음.
         DontDestroyOnLoad(gameObject);
 

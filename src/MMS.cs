@@ -63,6 +63,17 @@ public class MMS : MonoSingleton<MMS>
 	{ get { return GetType().ToString(); } }
 	
 	public static int mNeeded = 0;
+
+	protected override void Init()
+	{
+		mSourceDataDic = new Dictionary<string, SourceData>();
+		mWeaponObjNameList = new List<string>();
+		mParticleObjNameList = new List<string>();
+		mClipObjNameList = new List<string>();
+		mModelObjNameList = new List<string>();
+		mLoadQueue = new List<string>();
+		mCMControllerDic = new Dictionary<ushort, MecanimController>();
+	}
 	
 	/// <summary>
 	/// Character IDs below 60000 count as human; 60000 and above do not.

@@ -118,8 +118,8 @@ public class UI_FatalSkillEdit : UISingleton<UI_FatalSkillEdit>
     /// transform.
     /// </summary>
     public GameObject mStandParent;
-	public GameObject[] mStand;
-	UIPanel[] mStandPanel;
+	public GameObject[] mStand = new GameObject[MAX_PEOPLE_NUM * 2];
+	UIPanel[] mStandPanel = new UIPanel[MAX_PEOPLE_NUM * 2];
     GameObject mRuler1;
     GameObject mRuler2;
 

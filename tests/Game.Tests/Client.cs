@@ -25,8 +25,8 @@ sealed class Client : IDisposable
 	static string Here([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
 
 	// script: a file under tests/Game.Tests, else the server's default; serverFiles: the data
-	// server's files, else its own (stubs/GameServer/data_tw).
-	public Client(string script = null, string serverFiles = null)
+	// server's files, else its own (stubs/GameServer/data_tw); scene: the scene that Player builds.
+	public Client(string script = null, string serverFiles = null, string scene = "Main")
 	{
 		Data = Directory.CreateTempSubdirectory("game-tests-").FullName;
 		Application.persistentDataPath = Data;
@@ -34,7 +34,7 @@ sealed class Client : IDisposable
 		PlayerLoop.clockFactor = 4;
 		Server = new Server(serverFiles == null ? Root : Path.GetFullPath(Path.Combine(serverFiles, "..", "..", "..")), script == null ? Path.Combine(Root, "stubs", "GameServer", "script.txt") : Path.Combine(Here(), script));
 		Server.Start();
-		Program.BuildScene();
+		Program.BuildScene(scene);
 	}
 
 	// A login 1/1 as the client's own reader reads it: version, account, password.
