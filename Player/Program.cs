@@ -37,6 +37,12 @@ public class Program
 			l2d.AddComponent<Camera>();
 			l2d.AddComponent(l2dCamera);
 		}
+		// The start scene's sign-in and billing SDK object (Main.PluginInit finds it by name), and the SDK's Java side.
+		if (scene == "Main")
+		{
+			new GameObject("E758SDKController").AddComponent<E758SDKController>();
+			AndroidJavaClass.Register(E758.MewUnityToAndroid.ClassName, new E758.MewUnityToAndroid());
+		}
 		// The scene's object is reached by name, so that this program builds while its file does not.
 		Type main = Type.GetType(scene + ", Game");
 		if (main == null) { Console.Error.WriteLine("missing type " + scene); return; }

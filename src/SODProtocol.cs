@@ -21,6 +21,9 @@ public partial class SODProtocol : MonoBehaviour
                 //是否開啟NetMsg_008_002寶箱回收效果
                 GData.mPlayerLoginInfo.treasureOpen = aMsg.Get<byte>() != 1;
                 GPlayerPrefs.GSIp = GData.mSODSocket.ConnectIp;
+                // A sign-in through the SDK on the login screen: the account is joined to it (2/9), and its answer enters the game.
+                if (GPlayerPrefs.HasLoginBRIVEDEX && MonoSingleton<UI_Login>.IsExist)
+                    UI_Login.IngeritAccount();
                 // The MFC login (MFCProtocol 1/1) sends the player ID received here
                 if (GData.mMFCSocket.Connected == false)
                     GData.mMFCSocket.SocketConnect(GDefine.MFC_SERVER_IP, GDefine.MFC_SERVER_PORT);

@@ -35,7 +35,7 @@ public class UI_MainBottom : UISingleton<UI_MainBottom>
 	private GameObject mQuestHintObj;
 	private GameObject mMenuHintObj;
 	private GameObject mGachaHintObj;
-	private List<MenuButton> mMenuBtnList;
+	private List<MenuButton> mMenuBtnList = new List<MenuButton> ();
 	private UIPlayAnimation mCenterButtonsAnime;
 	private List<EventDelegate> mTitleBarEvent;
 	private TweenPosition mIsTitleBarEvent;
@@ -779,19 +779,22 @@ public class UI_MainBottom : UISingleton<UI_MainBottom>
 	}
 	protected override void OnLoadComplete ()
 	{
-		mHomeButton = transform.Find (ResName + "");
-		mQuestButton = transform.Find (ResName + "");
-		mShopButton = transform.Find (ResName + "");
-		mHireButton = transform.Find (ResName + "");
-		mMenuButton = transform.Find (ResName + "");
-		mCenterButtons = transform.FindChild (ResName + "");
-		mBackground = mCenterButtons.FindChild ("");
-		mBackButton = transform.FindChild (ResName + "");
-		mBackNameText = mBackButton.parent.FindChild ("").GetComponent<UILabel> ();
-		mBackBtnText = mBackButton.FindChild ("").GetComponent<UILabel> ();
-		mScreenLock = transform.FindChild (ResName + "").gameObject;
-		mL2DLock = transform.FindChild (ResName + "").gameObject;
-		mBlackScreen = ComponentUtil.GetChildComponentByName<UISprite> (mScreenLock, "");
+		mHomeButton = transform.Find (ResName + "/Home");
+		mQuestButton = transform.Find (ResName + "/Quest");
+		mShopButton = transform.Find (ResName + "/Shop");
+		mHireButton = transform.Find (ResName + "/Hire");
+		mMenuButton = transform.Find (ResName + "/Menu");
+		mCenterButtons = transform.FindChild (ResName + "/CenterButtons/Buttons");
+		mBackground = mCenterButtons.FindChild ("Background");
+		mBackButton = transform.FindChild (ResName + "/TitleBar/Back");
+		mBackNameText = mBackButton.parent.FindChild ("TitleName").GetComponent<UILabel> ();
+		mBackBtnText = mBackButton.FindChild ("Label").GetComponent<UILabel> ();
+		mScreenLock = transform.FindChild (ResName + "/ScreenLock").gameObject;
+		mL2DLock = transform.FindChild (ResName + "/L2DLock").gameObject;
+		mBlackScreen = ComponentUtil.GetChildComponentByName<UISprite> (mScreenLock, "BlackScreen");
+		// The menu page's buttons, which setEventOnCenterButtons and setMenuBtn bind by name.
+		for (int i = 1; i <= 13; i++)
+			mCenterButtons.FindChild (string.Format ("Button{0:D2}", i));
 		mHintObj = transform.Find (ResName + "/hint_n").gameObject;
 		mMenuHintObj = transform.Find (ResName + "/hint_s").gameObject;
 		mCenterButtonsAnime = mBackground.GetComponent<UIPlayAnimation> ();

@@ -9,7 +9,8 @@ namespace GameServer
 {
 	/// <summary>
 	/// A plain text file, one rule a line ('#' starts a comment):
-	///   account NAME PASSWORD          a registered account
+	///   account NAME PASSWORD [home]   a registered account; home: a player past the tutorial, whose
+	///                                  login gets no 2/1 (the client enters through its 2/9)
 	///   login => M/S VALUES            pushed after a successful login, before 2/1
 	///   M/S => M/S VALUES              a reply to the game server's request M/S
 	///   mfc M/S => M/S VALUES          a reply to the MFC server's request M/S
@@ -20,6 +21,7 @@ namespace GameServer
 	public class Script
 	{
 		public readonly List<(string name, string password)> Accounts = new List<(string, string)>();
+		public readonly HashSet<string> Home = new HashSet<string>();
 		public readonly List<Msg> LoginPushes = new List<Msg>();
 		readonly Dictionary<(bool mfc, byte main, byte sub), List<Msg>> replies = new Dictionary<(bool, byte, byte), List<Msg>>();
 
@@ -50,6 +52,8 @@ namespace GameServer
 			if (words[0] == "account")
 			{
 				Accounts.Add((words[1], words[2]));
+				if (words.Count > 3 && words[3] == "home")
+					Home.Add(words[1]);
 				return;
 			}
 			bool mfc = words[0] == "mfc";

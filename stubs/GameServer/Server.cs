@@ -228,7 +228,8 @@ namespace GameServer
 			Send(client, 1, 0, ok.ToArray());
 			foreach (var push in script.LoginPushes)
 				Send(client, push.Main, push.Sub, push.Payload);
-			Send(client, 2, 1, new byte[0]);
+			if (!script.Home.Contains(account))
+				Send(client, 2, 1, new byte[0]);
 		}
 
 		static string ReadString(BinaryReader reader)

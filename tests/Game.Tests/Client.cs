@@ -83,6 +83,20 @@ sealed class Client : IDisposable
 		Assert.True(Run(() => GData.mIsLoginServer));
 	}
 
+	// The reply script of a returning player, and the prefs that the tutorial's end leaves it.
+	public const string Returning = "../../stubs/GameServer/returning.txt";
+
+	// A returning player from the start to the home screen with its requests answered.
+	public void ToHome()
+	{
+		GPlayerPrefs.AccountName = "12345678";
+		GPlayerPrefs.Password = "3C07AD";
+		GPlayerPrefs.IsCanIngeritBRIVEDEX = true;
+		Assert.True(TitleShown());
+		ClickStart();
+		Assert.True(Run(() => UISingleton<UI_Home>.ExistAndVisible && Sent(14, 7).Length > 0 && !GData.mSODSocket.IsWaitServer && !QuickLoadingEff.NowIsLoading));
+	}
+
 	// Runs frames until a label on the screen shows the common string id (GFunction.GetCommStr).
 	public bool Shows(int id)
 	{
