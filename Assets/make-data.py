@@ -97,6 +97,26 @@ PLAYER_LV = [  # LvUp (TPlayerLvData): lv, exp to the next level, AP max, friend
 	(2, 60, 11, 10, 0, 11),
 ]
 
+# ---- equipment (bag, character info, team edit): GData.LoadEquipData -------------------------
+# weapon: id, kind, model, rarity, range, attack ids x3, growth kind, attack min/max, limit break,
+# 3 effects (skill effect, 3 params), effect name, hit sound, price, crystal kind, crystal count,
+# 7 element factors
+WEAPONS = [(1001, 1, 1, 3, 1, (1, 0, 0), 1, 100, 200, 10, 1000, 1, 5), (1002, 1, 1, 1, 1, (1, 0, 0), 1, 60, 120, 10, 400, 0, 0)]
+# armor: id, kind (1 head ... 5 accessory), model, rarity, growth kind, defence min/max, limit break,
+# 3 effects, price, crystal kind, crystal count, 7 element factors
+ARMORS = [(2001, 1, 1, 2, 1, 50, 100, 5, 500, 0, 0)]
+EQUIP_NAMES = ({1001: 'Steel Sword', 1002: 'Short Sword'}, {2001: 'Iron Helm'})   # EquipmentStr: weapons, then armor
+NO_EFFECTS = (u16(0) * 4) * 3
+def weapon(w):
+	i, kind, model, rare, rng, atk, grow, lo, hi, lb, price, ck, cn = w
+	return (u16(i) + u8(kind) + u16(model) + u8(rare) + u8(rng) + bytes(atk) + u8(grow) + u16(lo) + u16(hi) + u16(lb)
+		+ NO_EFFECTS + str8('') + u16(0) + u32(price) + u8(ck) + u16(cn) + bytes(7))
+def armor(a):
+	i, kind, model, rare, grow, lo, hi, lb, price, ck, cn = a
+	return u16(i) + u8(kind) + u16(model) + u8(rare) + u8(grow) + u16(lo) + u16(hi) + u16(lb) + NO_EFFECTS + u32(price) + u8(ck) + u16(cn) + bytes(7)
+def two_texts(rows):  # TTwoTextData: u16 id, two texts
+	return i32(len(rows)) + b''.join(u16(k) + str8(v) + str8('') for k, v in sorted(rows.items()))
+
 # ---- every table the client loads (jobs.md 4.2-4.4), under the name its loader reads ----------
 TABLES = {
 	'UIStr': texts(UI_STR),
@@ -112,7 +132,7 @@ TABLES = {
 		'NpcTeamStr', 'packageword', 'DirtyStr', 'ChanceEvtStr', 'StageNameStr', 'LuckyBagStr',
 		'StrengthenStr', 'RandomNameStr', 'Live2Dword', 'NpcTalkStr', 'LoginNewsStr', 'TeamFightStr',
 		'DefenceStr', 'EventStr', 'MissionStr', 'package_C', 'StageBonus_C', 'L2Dsell_C']},
-	'EquipmentStr': NONE + NONE,   # weapons, then armor
+	'EquipmentStr': two_texts(EQUIP_NAMES[0]) + two_texts(EQUIP_NAMES[1]),
 	'ExchangeStr': NONE + NONE,    # items, then groups
 	# the named loaders: a zero count for each section, or nothing where they read while data remains
 	'Character_C': u32(0),
@@ -123,7 +143,7 @@ TABLES = {
 	'server/data/battle_fix': NONE,
 	'server/data/charani': EMPTY,
 	'Item_C': u32(0) * 6,
-	'EQUIP_TABLE': u32(0) * 2,
+	'EQUIP_TABLE': u32(len(WEAPONS)) + b''.join(map(weapon, WEAPONS)) + u32(len(ARMORS)) + b''.join(map(armor, ARMORS)),
 	'Gacha_C': u32(0) * 3,
 	'Store_C': u32(0),
 	'Exchange_C': u32(0),
@@ -188,6 +208,7 @@ A_0101 = avg(101, 1, 0, [], [      # after the name entry
 BOOT_SCREENS = ['UI_LoadingShort', 'UI_Login', 'UI_Connect', 'UI_MsgBox', 'UI_Downloading', 'UI_BackGround']
 GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_CharacterCreate',
 	'UI_Home', 'UI_MainBottom', 'UI_MainTop']
+GAME_SCREENS += ['UI_Bag2', 'UI_CommonUI']   # the bag and its item detail
 # The other starts (Player SCENE) download nothing: their screens ship.
 EDITOR_SCREENS = ['UI_Battle', 'UI_FatalSkillEdit', 'UI_Live2DSensorEdit']
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
