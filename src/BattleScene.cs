@@ -101,7 +101,7 @@ public class BattleScene : MonoBehaviour
         yield return e = (object)GData.LoadStructData<ushort, TTwoTextData>("BinDataRepo/StructBin/StrWeapon.bin", true, GData.mWeaponStrDic, GData.mArmorStrDic);
         yield return e = (object)GData.LoadStructData<ushort, TTwoTextData>(GData.mItemStrPath, true, GData.mItemStrDic);
         yield return e = (object)GData.LoadStructData<ushort, TTextUshortIdData>("BinDataRepo/StructBin/strEffect.bin", true, GData.mEffectStrDic);
-        yield return e = (object)GData.LoadWeaponSkeletonData();
+        yield return e = (object)GData.DownWeaponSkeletonModelData(null);
 
         //===================================================
         BattleSys.BattleSysStart();

@@ -85,7 +85,7 @@ public class FatalSkillEditorScene : MonoBehaviour {
 		yield return GData.LoadBattleCharData();
 		yield return GData.LoadEquipData();
 		yield return GData.LoadBattleData();
-		yield return GData.LoadWeaponSkeletonData();
+		yield return GData.DownWeaponSkeletonModelData(null);
 
 		// Fills all nine ally slots with the same default character; only the first six are ever
 		// deployed by showMyTeam.

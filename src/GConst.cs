@@ -535,3 +535,17 @@ public class GConst {
     public const string PageBackSlash = "\\";
     public const string GODEX_SCROLL_VONE_ADD_SUB_V = "Btn_Exchange";
 }
+
+/// <summary>
+/// The table files that the skill and weapon loaders read, by their names in the resource map.
+/// </summary>
+public static class GP
+{
+    public const string CSKILL_DATA_TEXT64_URL = GConst.FILE_NAME_CHAR_SKILL_DATA;
+    public const string WEAPON_DATA_TEXT64_URL = GConst.FILE_NAME_WEAPON_SKELETON_DATA;
+
+    public static string GetFileURL(string fileName)
+    {
+        return fileName;
+    }
+}

@@ -10,13 +10,15 @@ public partial class GData
     #region Char Skill
     //---------------------------CHARACTER SKILL EVENT---------------------------
 
-    public static IEnumerator LoadCharSkillData()
+    public static IEnumerator DownCharSkillData(PacketData packetData)
     {
-        PacketData packetData = new PacketData();
+        // The passed-in reader is replaced with a fresh one, so the caller's instance is never
+        // read; the assignment only changes the local copy.
+        packetData = new PacketData();
 
         // Fields are read strictly in file order below, so every version branch must consume
         // exactly the bytes that version wrote or all later reads shift.
-        yield return packetData.LoadTextAstData(GConst.FILE_NAME_CHAR_SKILL_DATA);
+        yield return packetData.LoadTextAstData(GP.GetFileURL(GP.CSKILL_DATA_TEXT64_URL));
 
         TCharSkillData tCharSkillData;
         // Header is a format version followed by the record count; the version selects which
@@ -246,10 +248,11 @@ public partial class GData
     #region Weapon Skeleton
     //---------------------------WEAPON SKELETON MODEL DIC---------------------------
 
-    public static IEnumerator LoadWeaponSkeletonData()
+    public static IEnumerator DownWeaponSkeletonModelData(PacketData packetData)
     {
-        PacketData packetData = new PacketData();
-        yield return packetData.LoadTextAstData(GConst.FILE_NAME_WEAPON_SKELETON_DATA);
+        // As with the skill data, the argument is replaced with a new reader.
+        packetData = new PacketData();
+        yield return packetData.LoadTextAstData(GP.GetFileURL(GP.WEAPON_DATA_TEXT64_URL));
 
         // The map is cleared before reading so a reload does not hit duplicate keys from an
         // earlier load.

@@ -278,16 +278,16 @@ public partial class GData
             //顯示訊息數據
             var textIdData = new TTextUshortIdData(true);
             //語系文字ID(和語系無關)
-            textIdData.textID = PacketStringID.Get<ushort>();
+            textIdData.StringId = PacketStringID.Get<ushort>();
 
-            // 語系文字ID(和語系無關): read to stay aligned, the table is keyed by the first id
-            PacketStringID.Get<uint>();
+            // 語系文字ID(和語系無關)
+            textIdData.TextID = PacketStringID.Get<uint>();
             // 文字內容
             string text = PacketStringID.Get<string>(true);
 
             // A StringId of 0 is treated as an empty record and logged instead of converted; its
             // fields were still read, so parsing continues with the next record.
-            if (textIdData.textID > 0)
+            if (textIdData.StringId > 0)
                 ConvertXmlText(textIdData, text);
             else
             {

@@ -7,6 +7,40 @@ using UnityEngine;
 
 public partial class GData
 {
+    private sealed partial class fn : IEnumerator, IDisposable, IEnumerator<object>
+    {
+        [MethodImpl (MethodImplOptions.NoInlining)]
+        [DebuggerHidden]
+        public void Dispose ()
+        {
+            this.bza = -1;
+        }
+
+        [MethodImpl (MethodImplOptions.NoInlining)]
+        [DebuggerHidden]
+        public void Reset ()
+        {
+            throw new NotSupportedException ();
+        }
+    }
+
+    // The rest of fn: no file holds the steps of this iterator and nothing creates it, so it
+    // ends at once.
+    private sealed partial class fn
+    {
+        internal int bza;
+
+        object IEnumerator<object>.Current { get { return null; } }
+
+        object IEnumerator.Current { get { return null; } }
+
+        public bool MoveNext ()
+        {
+            this.bza = -1;
+            return false;
+        }
+    }
+
     public static IEnumerator LoadCharStrData () { return new fo (); }
 
     public static IEnumerator LoadRobberyData () { return new fp (); }

@@ -7,7 +7,7 @@ using zlib;
 
 public partial class GData
 {
-//GData.mFirstWeekBonusInfoDic
+	// Fills mFirstWeekBonusInfoDic.
 
 	public static IEnumerator LoadFirstWeekBonusInfo()
 	{
@@ -33,7 +33,7 @@ public partial class GData
 		// per finished table.
 		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
-//GData.mWeaponEffectDic
+	// Fills mWeaponEffectDic.
 
 	public static IEnumerator LoadWeaponEffectData()
 	{
@@ -86,7 +86,7 @@ public partial class GData
 
 
 
-//GData.mMissionDataDic
+	// Fills mMissionDataDic.
 
 	public static IEnumerator LoadMissionData()
 	{
@@ -149,11 +149,7 @@ public partial class GData
 
 
 
-//GData.mRotaryEventDic
-//GData.mRotaryItemDic_First
-//GData.mRotaryItemDic_Second
-//GData.mRotaryItemDic_Third
-//GData.mRotaryItemDic_Normal
+	// Fills mRotaryEventDic, mRotaryItemDic_First, mRotaryItemDic_Second, mRotaryItemDic_Third, mRotaryItemDic_Normal.
 
 	public static IEnumerator LoadRotaryData()
 	{
@@ -268,8 +264,7 @@ public partial class GData
 
 
 
-//GData.mEqRecastPriceAy
-//GData.mEqReformPriceAy
+	// Fills mEqRecastPriceAy, mEqReformPriceAy.
 
 	public static IEnumerator LoadEqPriceData()
 	{
@@ -306,14 +301,14 @@ public partial class GData
 		return priceAy;
 	}
 
-//GData.mPackageDic
+	// Fills mPackageDic.
 
 	public static IEnumerator LoadPackageData()
 	{
 		return LoadStructData<ushort, TPackage>(GConst.FILE_NAME_PACKAGE_DATA, true, mPackageDic);
 	}
 
-//GData.mLoginRewardList
+	// Fills mLoginRewardList.
 
 	public static IEnumerator LoadLoginRewardData()
 	{
@@ -336,14 +331,14 @@ public partial class GData
 		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
 
-//GData.mStageBounsDic
+	// Fills mStageBounsDic.
 
 	public static IEnumerator LoadStageBouns()
 	{
 		return LoadStructData<ushort, TStageBouns>(GConst.FILE_NAME_STAGE_BONUS_DATA, true, mStageBounsDic);
 	}
 
-//GData.mLvPresentDataDic
+	// Fills mLvPresentDataDic.
 
 	public static IEnumerator LoadLvPresent()
 	{
@@ -373,7 +368,7 @@ public partial class GData
 		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
 
-//GData.mPayBagDic
+	// Fills mPayBagDic.
 
 	public static IEnumerator LoadPayBagData()
 	{
@@ -401,18 +396,23 @@ public partial class GData
 		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
 
-//GData.mL2DSellDic
+	// Fills mL2DSellDic.
 
 	public static IEnumerator LoadL2DSellData()
 	{
 		return LoadStructData<ushort, TL2DSellData>(GConst.FILE_NAME_L2DSELL_DATA, true, mL2DSellDic);
 	}
 
-//GData.mExchangeItemStrDic
-//GData.mExchangeGroupStrDic
+	// Fills mExchangeItemStrDic, mExchangeGroupStrDic.
 
 	public static IEnumerator LoadExchangeStrData()
 	{
 		return LoadStructData<ushort, TTextUshortIdData>(GConst.FILE_NAME_EXCHANGESTR_DATA, true, mExchangeItemStrDic, mExchangeGroupStrDic);
 	}
+
+	/// <summary> The player's explore resources (food, water), which a stage's map starts from. </summary>
+	public static TPlayerData mPlayerData = new TPlayerData(true);
+
+	/// <summary> The explore state of each stage, kept while the game runs. </summary>
+	public static TChapData mChapData = new TChapData(true);
 }

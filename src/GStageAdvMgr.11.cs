@@ -19,6 +19,9 @@ public partial class GStageAdvMgr : MonoBehaviour {
 				tmpObj = Instantiate(resObj.loadedObj) as GameObject;
 				mInst = NGUITools.AddMissingComponent<GStageAdvMgr>(tmpObj);
 				mInst.mStageMap = NGUITools.AddMissingComponent<Com_StageMap>(tmpObj);
+				mInst.mItemGotList = new BetterList<TStageGotReward>();
+				mInst.mBuffList = new BetterList<TStageBuff>();
+				mInst.mDeBuffList = new BetterList<TStageBuff>();
 			}
 		}
     }

@@ -49,9 +49,9 @@ public partial class GStageAdvMgr : MonoBehaviour {
 			// An obstacle stops the route here: the player is placed on the tile, plays the hit,
 			// then steps back, and later path entries are never examined.
 			if( ChkIsObs( pathX , pathY ) ){
-				AddProc( (int)(EProcType.PlayerWalkTo) , pathX , pathY );
-				AddProc( (int)(EProcType.ShowObs) , pathX , pathY );
-				AddProc( (int)(EProcType.PlayerGoLastPos) , pathX , pathY );
+				AddProc( (int)(EStageEvtProcIdx.PosSet) , pathX , pathY );
+				AddProc( (int)(EStageEvtProcIdx.ObsHit) , pathX , pathY );
+				AddProc( (int)(EStageEvtProcIdx.ObsBack) , pathX , pathY );
 				break;
 			}
 			
@@ -79,7 +79,7 @@ public partial class GStageAdvMgr : MonoBehaviour {
 			// A PosSet is queued only for the final tile when nothing fired there, so intermediate
 			// plain tiles add no steps.
 			if( autoPathCnt >= autoMovePosAy.Length - 1 ){
-				AddProc( (int)(EProcType.PlayerWalkTo) , pathX , pathY );
+				AddProc( (int)(EStageEvtProcIdx.PosSet) , pathX , pathY );
 			}
 		}
 		
@@ -112,32 +112,32 @@ public partial class GStageAdvMgr : MonoBehaviour {
 			return;
 		}
 
-		AddProc( (int)(EProcType.SetTrigInfo) , 4 , -1 );
-		AddProc( (int)(EProcType.PlayerWalkTo) , (int)GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].posX , (int)GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].posY );
-		AddProc( (int)(EProcType.PlayMainEvtEff) , 0 , 0 );
+		AddProc( (int)(EStageEvtProcIdx.Image) , 4 , -1 );
+		AddProc( (int)(EStageEvtProcIdx.PosSet) , (int)GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].posX , (int)GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].posY );
+		AddProc( (int)(EStageEvtProcIdx.MainEvtStart) , 0 , 0 );
 
 		// praValAy slot 0 and slot 2 hold story (AVG) steps around the battle in slot 1; a zero in
 		// any slot skips that step.
 		if( GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].praValAy[ 0 ] != 0 ){
-			AddProc( (int)(EProcType.Avg) , (int)GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].praValAy[ 0 ] , 0 );
+			AddProc( (int)(EStageEvtProcIdx.SE) , (int)GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].praValAy[ 0 ] , 0 );
 		}
 
 		if( GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].praValAy[ 1 ] != 0 ){
-			AddProc( (int)(EProcType.Battle) , (int)GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].praValAy[ 1 ] , 0 );
-			AddProc( (int)(EProcType.AfterBattle) , 0 , 0 );
+			AddProc( (int)(EStageEvtProcIdx.Battle) , (int)GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].praValAy[ 1 ] , 0 );
+			AddProc( (int)(EStageEvtProcIdx.BattleEnd) , 0 , 0 );
 		}
 
 		if( GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].praValAy[ 2 ] != 0 ){
-			AddProc( (int)(EProcType.Avg) , (int)GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].praValAy[ 2 ] , 0 );
+			AddProc( (int)(EStageEvtProcIdx.SE) , (int)GStageMgr.mStageStepData.mainEvtCompAy[ mNowMainEvtIdx ].praValAy[ 2 ] , 0 );
 		}
 
 		// A following middle event only ends this event; anything else also switches music and
 		// clears the stage step.
 		if( GetNextMainEvtKind() == EStageEvtKind.Middle ){
-			AddProc( (int)(EProcType.BackAdvMap) , 0 , 0 );
+			AddProc( (int)(EStageEvtProcIdx.EventEnd) , 0 , 0 );
 		}else {
-			AddProc( (int)(EProcType.BackAdvMap) , 0 , 0 );
-			AddProc( (int)(EProcType.StageClear) , 0 , 0 );
+			AddProc( (int)(EStageEvtProcIdx.BGM) , 0 , 0 );
+			AddProc( (int)(EStageEvtProcIdx.StepClr) , 0 , 0 );
 		}
 	}
 
@@ -180,7 +180,7 @@ public partial class GStageAdvMgr : MonoBehaviour {
 			return;
 		}
 
-		AddProc( (int)(EProcType.SetTrigInfo) , 2 , mNowNpcIdx );
+		AddProc( (int)(EStageEvtProcIdx.Image) , 2 , mNowNpcIdx );
 
 		if( mEvtNpcList[ mNowNpcIdx ].IsRndEvt == true ){
 			ProcTrigRndEvt( mEvtNpcList[ mNowNpcIdx ].BlkEvt );
@@ -212,23 +212,23 @@ public partial class GStageAdvMgr : MonoBehaviour {
 			return;
 		}
 
-		AddProc( (int)(EProcType.SetTrigInfo) , (int)mEvtCompDic[ evtIdxStr ].CompType , -1 );
+		AddProc( (int)(EStageEvtProcIdx.Image) , (int)mEvtCompDic[ evtIdxStr ].CompType , -1 );
 
 		if( mEvtCompDic[ evtIdxStr ].IsRndEvt == true ){
 			ProcTrigRndEvt( mEvtCompDic[ evtIdxStr ].BlkEvt , posX , posY );
 		}else {
 			//進撃停止
-			AddProc( (int)(EProcType.PlayerWalkTo) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
+			AddProc( (int)(EStageEvtProcIdx.PosSet) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
 
 			if( mEvtCompDic[ evtIdxStr ].CompType == EStageEvtCmpType.RewardBox ){
-				AddProc( (int)(EProcType.PlayRewardBoxEff) , 0 , 0 );
+				AddProc( (int)(EStageEvtProcIdx.EventClr) , 0 , 0 );
 			}
 			ProcTrigState( mEvtCompDic[ evtIdxStr ] );
 		}
 
 		// Queued after either branch, so the component's delayed position step follows its own
 		// event steps.
-		AddProc( (int)(EProcType.RemoveEvtComp) , (int)mEvtCompDic[ evtIdxStr ].CompType , GFunction.GetKeyNum( posX , posY ) );
+		AddProc( (int)(EStageEvtProcIdx.PosDelay) , (int)mEvtCompDic[ evtIdxStr ].CompType , GFunction.GetKeyNum( posX , posY ) );
 	}
 
 	void ProcTrigRndEvt( TClientBlockEvt blkEvt , int posX = 0 , int posY = 0  ){
@@ -242,42 +242,42 @@ public partial class GStageAdvMgr : MonoBehaviour {
 				break;
 			}
 			mPlayerTrigStop = true;
-			AddProc( (int)(EProcType.PlayerWalkTo) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
-			AddProc( (int)(EProcType.PlayerPK) , 0 , 0 );
-			AddProc( (int)(EProcType.AfterPlayerPK) , 0 , 0 );
+			AddProc( (int)(EStageEvtProcIdx.PosSet) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
+			AddProc( (int)(EStageEvtProcIdx.PlayerPKShow) , 0 , 0 );
+			AddProc( (int)(EStageEvtProcIdx.PlayerPKBattle) , 0 , 0 );
 			break;
 		case EStageEvtKind.Monster:
 			mPlayerTrigStop = true;
-			AddProc( (int)(EProcType.PlayerWalkTo) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
-			AddProc( (int)(EProcType.PlayNpcEvtEff) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
-			AddProc( (int)(EProcType.Battle) , (int)blkEvt.battleData.battleID , 0 );
-			AddProc( (int)(EProcType.AfterBattle) , 0 , 0 );
-			AddProc( (int)(EProcType.BackAdvMap) , 0 , 0 );
+			AddProc( (int)(EStageEvtProcIdx.PosSet) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
+			AddProc( (int)(EStageEvtProcIdx.EnemyStart) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
+			AddProc( (int)(EStageEvtProcIdx.Battle) , (int)blkEvt.battleData.battleID , 0 );
+			AddProc( (int)(EStageEvtProcIdx.BattleEnd) , 0 , 0 );
+			AddProc( (int)(EStageEvtProcIdx.EventEnd) , 0 , 0 );
 			break;
 		case EStageEvtKind.RewardBox:
-			AddProc( (int)(EProcType.PlayerWalkTo) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
-			AddProc( (int)(EProcType.PlayRewardBoxEff) , 0 , 0 );
+			AddProc( (int)(EStageEvtProcIdx.PosSet) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
+			AddProc( (int)(EStageEvtProcIdx.EventClr) , 0 , 0 );
 			// Reward boxes do not set the stop flag, so the walk continues past them; only the
 			// first reward item is used.
-			AddProc( (int)EProcType.NpcAddReward , -1 , 0 , blkEvt.itemDataAy[ 0 ].rewardItem );
+			AddProc( (int)EStageEvtProcIdx.RewardBox , -1 , 0 , blkEvt.itemDataAy[ 0 ].rewardItem );
 			break;
 		case EStageEvtKind.Chance:
 				// Whether a chance event halts movement depends on the reward being a stopping
 				// buff.
 				mPlayerTrigStop = ChkStopBuff( blkEvt.itemDataAy[0].rewardItem );
 
-				AddProc( (int)(EProcType.PlayerWalkTo) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
+				AddProc( (int)(EStageEvtProcIdx.PosSet) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
 
-				AddProc( (int)(EProcType.PlayChanceEvtEff) , 0 , 0 );
+				AddProc( (int)(EStageEvtProcIdx.EventTalk) , 0 , 0 );
 
-				AddProc( (int)EProcType.Chance , blkEvt.praVal1 , blkEvt.praVal2 , blkEvt.itemDataAy[ 0 ].rewardItem );
+				AddProc( (int)EStageEvtProcIdx.Encount , blkEvt.praVal1 , blkEvt.praVal2 , blkEvt.itemDataAy[ 0 ].rewardItem );
 			break;
 		case EStageEvtKind.SelChance:
-				AddProc( (int)(EProcType.PlayerWalkTo) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
+				AddProc( (int)(EStageEvtProcIdx.PosSet) , (int)mPlayer.TargetPos.pX , (int)mPlayer.TargetPos.pY );
 
-				AddProc( (int)(EProcType.PlayChanceEvtEff) , 0 , 0 );
+				AddProc( (int)(EStageEvtProcIdx.EventTalk) , 0 , 0 );
 
-				AddProc( (int)(EProcType.SelChance) , posX , posY );
+				AddProc( (int)(EStageEvtProcIdx.EncountShow) , posX , posY );
 			break;
 		}
 	}

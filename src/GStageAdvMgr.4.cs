@@ -202,6 +202,15 @@ public partial class GStageAdvMgr : MonoBehaviour {
 		        itemData.itemPraAy[0], itemData.itemPraAy[1]
 		       );
 	}
+
+	///<summary> Queues a step of an event's script under its step kind. </summary>
+	private void AddProc(EStageGameCmd cmd, int procPra1, int procPra2) {
+		AddProc((int)cmd, procPra1, procPra2);
+	}
+
+	private void AddProc(EStageGameCmd cmd, int procPra1, int procPra2, int itemKind, int itemRarity, int itemPra1, int itemPra2) {
+		AddProc((int)cmd, procPra1, procPra2, itemKind, itemRarity, itemPra1, itemPra2);
+	}
 	#endregion
 	
 	#region 功能 -> 物件狀態

@@ -71,13 +71,13 @@ public partial class GStageAdvMgr : MonoBehaviour
                 case EStageBasicEvtType.NpcTakeBox: {
                     PreProcBackAdv();
                     PreProcWalk(false);
-                    AddProc((int)EProcType.NpcTakeReward, tmpEvt.praValAy[0], 0);
+                    AddProc(EStageGameCmd.NpcTakeBox, tmpEvt.praValAy[0], 0);
                     break;
                 }
 
                 case EStageBasicEvtType.Avg: {
                     PreProcWalk(false);
-                    AddProc((int)EProcType.Avg, tmpEvt.praValAy[0], 0);
+                    AddProc(EStageGameCmd.OpenAvgPnl, tmpEvt.praValAy[0], 0);
                     // Leaves the adventure panel open. The next event that calls PreProcBackAdv
                     // queues its close first, so a following talk or move plays after the panel
                     // closes.
@@ -94,17 +94,17 @@ public partial class GStageAdvMgr : MonoBehaviour
                     // A target of 0 in DoTalk means the player. The view pans to the player only
                     // when it is not already the player's turn.
                     if (tmpEvt.praValAy[0] == 0 && !IsPlayerTurn) {
-                        AddProc((int)EProcType.MoveView, (int)mPlayer.NowPos.pX, (int)mPlayer.NowPos.pY);
+                        AddProc(EStageGameCmd.MoveMapView, (int)mPlayer.NowPos.pX, (int)mPlayer.NowPos.pY);
                         tmpIsMoveView = true;
                     } else if (tmpEvt.praValAy[0] != mNowNpcIdx && GetCompPosByID(tmpEvt.praValAy[0] + 100, ref tmpPos)) {
-                        AddProc((int)EProcType.MoveView, (int)tmpPos.pX, (int)tmpPos.pY);
+                        AddProc(EStageGameCmd.MoveMapView, (int)tmpPos.pX, (int)tmpPos.pY);
                         tmpIsMoveView = true;
                     }
-                    AddProc((int)EProcType.Talk, tmpEvt.praValAy[0], tmpEvt.praValAy[1]);
+                    AddProc(EStageGameCmd.OpenTalkPnl, tmpEvt.praValAy[0], tmpEvt.praValAy[1]);
                     // tmpIsMoveView is never reset inside the loop, so once any DoTalk pans, every
                     // later DoTalk in the same block also queues the pan back.
                     if (tmpIsMoveView) {
-                        AddProc((int)EProcType.MoveView, (int)mStageMap.ViewPos.pX, (int)mStageMap.ViewPos.pY);
+                        AddProc(EStageGameCmd.MoveMapView, (int)mStageMap.ViewPos.pX, (int)mStageMap.ViewPos.pY);
                     }
                     break;
                 }
@@ -112,16 +112,16 @@ public partial class GStageAdvMgr : MonoBehaviour
                 case EStageBasicEvtType.ShowComp: {
                     PreProcBackAdv();
                     if (!GetCompPosByID(tmpEvt.praValAy[0] + 100, ref tmpPos)) { break; }
-                    AddProc((int)EProcType.MoveView, (int)tmpPos.pX, (int)tmpPos.pY);
-                    AddProc((int)EProcType.NpcShowSelTalk, tmpEvt.praValAy[0], tmpEvt.praValAy[1]);
-                    AddProc((int)EProcType.MoveView, (int)mStageMap.ViewPos.pX, (int)mStageMap.ViewPos.pY);
+                    AddProc(EStageGameCmd.MoveMapView, (int)tmpPos.pX, (int)tmpPos.pY);
+                    AddProc(EStageGameCmd.ShowCompEff, tmpEvt.praValAy[0], tmpEvt.praValAy[1]);
+                    AddProc(EStageGameCmd.MoveMapView, (int)mStageMap.ViewPos.pX, (int)mStageMap.ViewPos.pY);
                     break;
                 }
                 case EStageBasicEvtType.DoAni: {
                     if (mNowTrigType != EStageEvtCmpType.Npc) { break; }
                     if (!GFunction.ChkIdxInBetterList(mNowNpcIdx, mEvtNpcList)) { break; }
                     PreProcBackAdv();
-                    AddProc((int)EProcType.NpcPlayEvtTalkAni, tmpEvt.praValAy[0], tmpEvt.praValAy[1]);
+                    AddProc(EStageGameCmd.NpcDoAni, tmpEvt.praValAy[0], tmpEvt.praValAy[1]);
                     break;
                 }
 
@@ -131,8 +131,8 @@ public partial class GStageAdvMgr : MonoBehaviour
                     // is over.
                     mPlayerTrigStop = true;
                     PreProcWalk(true);
-                    AddProc((int)EProcType.Battle, tmpEvt.praValAy[0], 0);
-                    AddProc((int)EProcType.AfterBattle, 0, 0);
+                    AddProc(EStageGameCmd.StartBattle, tmpEvt.praValAy[0], 0);
+                    AddProc(EStageGameCmd.WaitBattle, 0, 0);
                     mNeedBackAdv = true;
                     break;
                 }
@@ -146,7 +146,7 @@ public partial class GStageAdvMgr : MonoBehaviour
                     PreProcBackAdv();
                     // Passes the event index itself along with four parameters, so the queued step
                     // can identify which event granted the item.
-                    AddProc((int)EProcType.NpcAddReward, tmpEvtIdx, 0, tmpEvt.praValAy[0], tmpEvt.praValAy[1], tmpEvt.praValAy[2], tmpEvt.praValAy[3]);
+                    AddProc(EStageGameCmd.GetCommItem, tmpEvtIdx, 0, tmpEvt.praValAy[0], tmpEvt.praValAy[1], tmpEvt.praValAy[2], tmpEvt.praValAy[3]);
                     break;
                 }
             }
@@ -160,14 +160,14 @@ public partial class GStageAdvMgr : MonoBehaviour
     void PreProcWalk(bool isPlayNpcEff=false) {
         if (!mStageMap.Visible) { return; }
         if (IsPlayerTurn) {
-            AddProc((int)EProcType.PlayerWalkTo, (int)mPlayer.TargetPos.pX, (int)mPlayer.TargetPos.pY);
+            AddProc(EStageGameCmd.MapPathPlayer, (int)mPlayer.TargetPos.pX, (int)mPlayer.TargetPos.pY);
             if (!isPlayNpcEff) { return; }
-            AddProc((int)EProcType.PlayNpcEvtEff, (int)mPlayer.TargetPos.pX, (int)mPlayer.TargetPos.pY);
+            AddProc(EStageGameCmd.PlayWalkEff, (int)mPlayer.TargetPos.pX, (int)mPlayer.TargetPos.pY);
         } else {
             if (!GFunction.ChkIdxInBetterList(mNowNpcIdx, mEvtNpcList)) { return; }
-            AddProc((int)EProcType.NpcWalkTo, (int)mEvtNpcList[mNowNpcIdx].TargetPos.pX, (int)mEvtNpcList[mNowNpcIdx].TargetPos.pY);
+            AddProc(EStageGameCmd.MapPathNpc, (int)mEvtNpcList[mNowNpcIdx].TargetPos.pX, (int)mEvtNpcList[mNowNpcIdx].TargetPos.pY);
             if (!isPlayNpcEff) { return; }
-            AddProc((int)EProcType.PlayNpcEvtEff, (int)mEvtNpcList[mNowNpcIdx].TargetPos.pX, (int)mEvtNpcList[mNowNpcIdx].TargetPos.pY);
+            AddProc(EStageGameCmd.PlayWalkEff, (int)mEvtNpcList[mNowNpcIdx].TargetPos.pX, (int)mEvtNpcList[mNowNpcIdx].TargetPos.pY);
         }
     }
 
@@ -176,7 +176,7 @@ public partial class GStageAdvMgr : MonoBehaviour
     /// </summary>
     void PreProcBackAdv() {
         if (mNeedBackAdv) {
-            AddProc((int)EProcType.BackAdvMap, 0, 0);
+            AddProc(EStageGameCmd.CloseAvgPnl, 0, 0);
             mNeedBackAdv = false;
         }
     }

@@ -39,21 +39,23 @@ public partial class GStageAdvMgr : MonoBehaviour
 
         // Cases that return early advance the index themselves before rescheduling, because the
         // shared increment at the bottom is skipped.
-        switch ((EProcType)procEvt.procType)
+        switch ((ProcEvtType)procEvt.procType)
         {
-            case EProcType.Avg:
+            case ProcEvtType.PlayAvg:
+            case ProcEvtType.NpcPlayAvg:
                 ShowMap(false, true);
                 CoroutineManager.StartCoroutineEx(MonoSingleton<UI_AvgMode>.Inst.PlayAvg((UInt16)procEvt.procPra1,
                     EAvgType.StageStory, false), false);
                 break;
-            case EProcType.Battle:
+            case ProcEvtType.SelBattleStart:
+            case ProcEvtType.NpcBattleStart:
                 ShowMap(false, true);
                 GStageMgr.SendBattleStart((UInt16)procEvt.procPra1);
                 // The second novice check runs only when the first one reports it did not start.
-                if (GData.mIsNovice && !UI_NoviceTeaching.CheckNovice(205, 529))
-                    UI_NoviceTeaching.CheckNovice(205, 20504201);
+                if (GData.mIsNovice && !UI_NoviceTeaching.CheckNovice(Define.ENoviceType.Cloth, 529))
+                    UI_NoviceTeaching.CheckNovice(Define.ENoviceType.Cloth, 20504201);
                 break;
-            case EProcType.AfterBattle:
+            case ProcEvtType.BattleLoseChk:
                 // A result of 2 is handled as a loss; it stops the list here instead of advancing.
                 if (GStageMgr.mBattleWinLose == 2)
                 {
@@ -63,19 +65,19 @@ public partial class GStageAdvMgr : MonoBehaviour
                 mNowProcEvtIdx++;
                 DelayDoProcEvt();
                 return;
-            case EProcType.StageClear:
+            case ProcEvtType.SetClear:
                 QuickLoadingEff.LoadingEnd();
                 if (HasAdvMap)
                     mInst.ShowMap(true, false);
                 GStageMgr.SendStageClear();
                 break;
-            case EProcType.BackAdvMap:
+            case ProcEvtType.ReturnToMap:
                 // The index moves before the map is shown, so the next call starts after this
                 // step.
                 mNowProcEvtIdx++;
                 ShowMap(true, true);
                 return;
-            case EProcType.Chance:
+            case ProcEvtType.ChanceEvt:
                 // Kind 7 grants a temporary buff from the first parameter instead of an item; a
                 // zero parameter grants nothing.
                 if (7 == procEvt.itemData.itemKind)
@@ -92,32 +94,32 @@ public partial class GStageAdvMgr : MonoBehaviour
                 }
                 MonoSingleton<UI_Explore>.Inst.OpenChanceEvt(procEvt.procPra1, procEvt.procPra2, procEvt.itemData);
                 break;
-            case EProcType.PlayerWalkTo:
+            case ProcEvtType.PlayerMove:
                 PlayerWalkTo(procEvt.procPra1, procEvt.procPra2, DelayDoProcEvt);
                 break;
-            case EProcType.PlayMainEvtEff:
+            case ProcEvtType.MainEvt:
                 PlayMainEvtEff1();
                 break;
-            case EProcType.PlayNpcEvtEff:
+            case ProcEvtType.NpcCome:
                 PlayNpcEff(procEvt.procPra1, procEvt.procPra2);
                 break;
-            case EProcType.PlayRewardBoxEff:
+            case ProcEvtType.RewardBox:
                 PlayRewardBoxEff();
                 break;
-            case EProcType.PlayChanceEvtEff:
+            case ProcEvtType.ChanceEff:
                 PlayChanceEvtEff();
                 break;
-            case EProcType.NpcWalkTo:
+            case ProcEvtType.MoveNpcToPlayer:
                 if (GFunction.ChkIdxInBetterList(mNowNpcIdx, mEvtNpcList))
                     mEvtNpcList[mNowNpcIdx].WalkTo(procEvt.procPra1, procEvt.procPra2, DelayDoProcEvt);
                 break;
-            case EProcType.NpcBreakObs:
+            case ProcEvtType.NpcBreakObs:
                 PlayNpcBreakObs();
                 break;
-            case EProcType.MoveView:
+            case ProcEvtType.MoveToCompPos:
                 mStageMap.MoveViewPos(procEvt.procPra1, procEvt.procPra2, DelayDoProcEvt);
                 break;
-            case EProcType.Talk:
+            case ProcEvtType.PlayerTalkEvt:
                 // Component IDs passed here are offset by 100; zero means the bubble is placed on
                 // the player.
                 if (0 != procEvt.procPra1)
@@ -127,10 +129,10 @@ public partial class GStageAdvMgr : MonoBehaviour
 
                 mStageMap.PlayTalk((int)targetPos.pX, (int)targetPos.pY, procEvt.procPra2);
                 break;
-            case EProcType.PlayerPK:
+            case ProcEvtType.SelSureToStart:
                 DoPlayerPKAsk();
                 break;
-            case EProcType.AfterPlayerPK:
+            case ProcEvtType.SelWinLoseComState:
                 if (GStageMgr.mBattleWinLose == 1)
                 {
                     keyStr = GFunction.GetFormatCommStr(10031,
@@ -161,7 +163,7 @@ public partial class GStageAdvMgr : MonoBehaviour
                 MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(keyStr, PlayerPKResult);
                 ShowMap(true, true);
                 break;
-            case EProcType.SelChance:
+            case ProcEvtType.SelCloneReward:
                 keyStr = GFunction.GetKeyStr(procEvt.procPra1, procEvt.procPra2, 0);
 
                 if (mEvtCompDic.ContainsKey(keyStr))
@@ -169,15 +171,15 @@ public partial class GStageAdvMgr : MonoBehaviour
                 else
                     DelayDoProcEvt();
                 break;
-            case EProcType.ShowObs:
+            case ProcEvtType.ShowObsComp:
                 mStageMap.ShowObsComp(procEvt.procPra1, procEvt.procPra2);
                 mNowProcEvtIdx++;
                 DelayDoProcEvt();
                 return;
-            case EProcType.PlayerGoLastPos:
+            case ProcEvtType.PlayerGoLastPos:
                 PlayerGoLastPos();
                 break;
-            case EProcType.SetTrigInfo:
+            case ProcEvtType.SetNowTrig:
                 mNowTrigType = (EStageEvtCmpType)procEvt.procPra1;
 
                 // Only an NPC trigger takes the index from the second parameter; any other
@@ -190,7 +192,7 @@ public partial class GStageAdvMgr : MonoBehaviour
                 mNowProcEvtIdx++;
                 DelayDoProcEvt();
                 return;
-            case EProcType.RemoveEvtComp:
+            case ProcEvtType.RemoveTrigComp:
                 mNowTrigType = (EStageEvtCmpType)procEvt.procPra1;
 
                 // NPC and main-event triggers keep their component; other non-zero kinds remove
@@ -206,22 +208,22 @@ public partial class GStageAdvMgr : MonoBehaviour
                 mNowProcEvtIdx++;
                 DelayDoProcEvt();
                 return;
-            case EProcType.NpcPlayEvtTalkAni:
+            case ProcEvtType.NpcPlayEvtTalkAni:
                 PlayAni(procEvt.procPra1 + 100, (ESkillAnimation)procEvt.procPra2);
                 break;
-            case EProcType.NpcShowSelTalk:
+            case ProcEvtType.NpcShowSelTalk:
                 ShowCompByID(procEvt.procPra1 + 100, (0 != procEvt.procPra2), DelayDoProcEvt);
                 break;
-            case EProcType.NpcAddReward:
+            case ProcEvtType.NpcAddReward:
                 AddGotItem((byte)mPlayer.NowPos.pX, (byte)mPlayer.NowPos.pY, procEvt.itemData, procEvt.procPra1, -1, true);
                 // The granted amount is scaled by mExploreBonus, so a base of 10 with a bonus of 2
                 // shows 20.
                 UI_Reward.SetReward1(procEvt.itemData.itemKind, procEvt.itemData.itemRarity, procEvt.itemData.itemPraAy[0], procEvt.itemData.itemPraAy[1] * mExploreBonus);
                 UI_Reward.SetCallBack(DoProc);
                 MonoSingleton<UI_Reward>.Inst.Show(true);
-                UI_NoviceTeaching.CheckNovice(205, 525);
+                UI_NoviceTeaching.CheckNovice(Define.ENoviceType.Cloth, 525);
                 break;
-            case EProcType.NpcTakeReward:
+            case ProcEvtType.NpcTakeReward:
                 NpcTakeRewardBox(procEvt.procPra1 + 100);
                 break;
         }

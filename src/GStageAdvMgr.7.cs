@@ -492,14 +492,14 @@ public partial class GStageAdvMgr : MonoBehaviour
 
         PoolManager.InitAspPool(StageDB.CHAR_STAGE_MAX, StageDB.CHAR_STAGE_MAX);
 
-        // Adventure-only collections and the stage's resource data are created only on the
-        // adventure map.
+        // Adventure-only collections and chapter data are created only on the adventure map. This
+        // uses StageID - 1 because chapClearAy is zero-based, so StageID must be at least 1.
         if (GStageMgr.mNowInAdvMap)
         {
             _mgr.mEvtCompDic = new Dictionary<string, Com_StageEvtComp>();
             _mgr.mProcEvtList = new BetterList<TProcEvt>();
 
-            _mgr.mRoleStageData = new TRoleStageData(true);
+            _mgr.mRoleStageData = GData.mChapData.chapClearAy[GStageMgr.StageID - 1];
             _mgr.mWalkedListDic = new Dictionary<string, TPoint>();
             _mgr.mStageMap.TransMapInit(); // 각 무대 맵 정보를 로드함
             _mgr.mItemGotList = new BetterList<TStageGotReward>();
@@ -514,14 +514,15 @@ public partial class GStageAdvMgr : MonoBehaviour
         {
             yield return _mgr.StartCoroutine(TStageAdvFunc.InitAdvEventConfig(_mgr));
 
-            // Old and current resources both start from the stage's resource quota. Restoring a
-            // save may overwrite them afterward.
-            _mgr.mOldResAy[0] = GStageMgr.GetResMaxBonus(0);
-            _mgr.mOldResAy[1] = GStageMgr.GetResMaxBonus(1);
-            _mgr.mRoleStageData.resNowAy[0] = GStageMgr.GetResMaxBonus(0);
-            _mgr.mRoleStageData.resNowAy[1] = GStageMgr.GetResMaxBonus(1);
+            // Old and current resources both start from the player's resources. Restoring a save
+            // may overwrite them afterward.
+            _mgr.mOldResAy[0] = GData.mPlayerData.resAy[0];
+            _mgr.mOldResAy[1] = GData.mPlayerData.resAy[1];
+            _mgr.mRoleStageData.resNowAy[0] = GData.mPlayerData.resAy[0];
+            _mgr.mRoleStageData.resNowAy[1] = GData.mPlayerData.resAy[1];
 
-            MonoSingleton<UI_Explore>.Inst.UpdateUI();
+            MonoSingleton<UI_StageInfo>.Inst.UpdateResAy();
+            MonoSingleton<UI_Explore>.Inst.UpdTurnCnt();
 
             yield return MonoSingleton<UI_StageInfo>.Inst.StartCoroutine(MonoSingleton<UI_StageInfo>.Inst.SetMedalData());
             // When allowed, the previous progress is restored. Otherwise a fresh AdvMap save is

@@ -48,11 +48,11 @@ public partial class GStageAdvMgr : MonoBehaviour
 
 	private ObscuredInt mErrorCount;
 
-	public BetterList<TStageGotReward> mItemGotList = new BetterList<TStageGotReward>();
+	public BetterList<TStageGotReward> mItemGotList;
 
-	public BetterList<TStageBuff> mBuffList = new BetterList<TStageBuff>();
+	public BetterList<TStageBuff> mBuffList;
 
-	public BetterList<TStageBuff> mDeBuffList = new BetterList<TStageBuff>();
+	public BetterList<TStageBuff> mDeBuffList;
 
 	private bool mIsAddRes;
 

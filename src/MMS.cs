@@ -93,7 +93,7 @@ public class MMS : MonoSingleton<MMS>
 		}
 
 		yield return GData.LoadMotionData();
-		yield return GData.LoadCharSkillData();
+		yield return GData.DownCharSkillData(null);
 		yield return LoadAnimatorController();
 	}
 	

@@ -589,7 +589,7 @@ public class Main : MonoBehaviour
 		yield return GData.LoadTouchAreaCoordInfo();
 
 		//--- 武器社群 --------------------------
-		yield return GData.LoadWeaponSkeletonData();
+		yield return GData.DownWeaponSkeletonModelData(null);
 
 		//--- 強化成長能力表 ---------------------
 		yield return GData.LoadEqiupmentGrowAbleData();

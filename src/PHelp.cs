@@ -342,12 +342,18 @@ public struct TTextUshortIdData
     #region model
     public UInt16 textID;
     public string textStr;
+    // The language's own text id, beside the one the table is keyed by.
+    public UInt32 TextID;
     #endregion
+
+    // The id the text table is keyed by.
+    public UInt16 StringId { get { return textID; } set { textID = value; } }
 
     public TTextUshortIdData(bool boolFlag)
     {
         textID = 0;
         textStr = string.Empty;
+        TextID = 0;
     }
 }
 

@@ -242,6 +242,42 @@ public struct TRoleStageData
         resMoveCostAy = new CodeStage.AntiCheat.ObscuredTypes.ObscuredInt[2];
     }
 }
+public struct TPlayerData
+{
+    public CodeStage.AntiCheat.ObscuredTypes.ObscuredInt[] resAy;
+    public TPlayerData(bool boolFlag)
+    {
+        resAy = new CodeStage.AntiCheat.ObscuredTypes.ObscuredInt[2];
+    }
+}
+public struct TChapData
+{
+    public TStageClearList chapClearAy;
+    public TChapData(bool boolFlag)
+    {
+        chapClearAy = new TStageClearList();
+    }
+}
+/// <summary>
+/// The explore state of each stage by its index (stage id - 1), made on first use.
+/// </summary>
+public class TStageClearList
+{
+    System.Collections.Generic.Dictionary<int, TRoleStageData> mStageDic = new System.Collections.Generic.Dictionary<int, TRoleStageData>();
+    public TRoleStageData this[int idx]
+    {
+        get
+        {
+            TRoleStageData stageData;
+            if (!mStageDic.TryGetValue(idx, out stageData))
+            {
+                stageData = new TRoleStageData(true);
+                mStageDic.Add(idx, stageData);
+            }
+            return stageData;
+        }
+    }
+}
 public struct TPvpData
 {
     public byte classVal;

@@ -1136,6 +1136,11 @@ public class UI_Explore : UISingleton<UI_Explore>
     {
         SetExploreData();
     }
+    // The map's resources and turns are shown with the rest of the explore data.
+    public void UpdTurnCnt()
+    {
+        SetExploreData();
+    }
     /// <summary>
     /// Releases every cached Live2D model and the portrait texture. mNowChanceCharID goes back to 0
     /// so the next event does not reuse a released portrait.

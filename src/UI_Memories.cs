@@ -33,11 +33,11 @@ public partial class UI_Memories : UISingleton<UI_Memories>
 	UIScrollView mBannerScrollView;
 	UIScrollView mEpisodeScrollView;
 
-	BetterList<ushort> mCurEpisodeAVGList = new BetterList<ushort>();
+	BetterList<ushort> mCurEpisodeAVGList;
 
-	Dictionary<byte, Transform> mBannerDic = new Dictionary<byte, Transform>();
-	BetterList<EpisodeItem> mEpisodeList = new BetterList<EpisodeItem>();
-	Queue<GameObject> mEpisodeObjQueue = new Queue<GameObject>();
+	Dictionary<byte, Transform> mBannerDic;
+	BetterList<EpisodeItem> mEpisodeList;
+	Queue<GameObject> mEpisodeObjQueue;
 
 	void LoadEpisode(TEpisodeData episodedata, int posIdx)
 	{
@@ -72,7 +72,6 @@ public partial class UI_Memories : UISingleton<UI_Memories>
 	}
 
 	void SetEpisodeList(List<TEpisodeData> episodeList)
-
 	{
 		RecycleEpisode();
 
@@ -400,6 +399,11 @@ public partial class UI_Memories : UISingleton<UI_Memories>
 
 	protected override void OnLoadComplete()
 	{
+		mCurEpisodeAVGList = new BetterList<ushort>();
+		mBannerDic = new Dictionary<byte, Transform>();
+		mEpisodeList = new BetterList<EpisodeItem>();
+		mEpisodeObjQueue = new Queue<GameObject>();
+
 		mBannerScrollView = ComponentUtil.GetChildComponentByName<UIScrollView>(gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(51206));
 		mEpisodeScrollView = ComponentUtil.GetChildComponentByName<UIScrollView>(gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(51240));
 		mBannerScrollView.onDragStarted = OnBannerMoving;

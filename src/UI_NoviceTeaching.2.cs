@@ -329,6 +329,14 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
         mRestoreList.Clear();
     }
 
+    public static IEnumerator WaitAPAndEnterStage(int stageID)
+    {
+        // Wait before entering the stage, so that the stage entry starts only after the delay.
+        yield return new WaitForSeconds(2.5f);
+
+        yield return CoroutineManager.StartCoroutineEx(GStageMgr.WaitAPAndEnterStage(stageID, 0), false);
+    }
+
     public static void StartStage()
     {
     }

@@ -127,6 +127,12 @@ public class UI_StageInfo : UISingleton<UI_StageInfo>
         yield break;
     }
 
+    // Shows the stage's food and water again.
+    public void UpdateResAy()
+    {
+        SetStageInfo();
+    }
+
     //打开该界面的方法
     public void OpenStageInfo(int stageId)
     {

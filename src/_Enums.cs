@@ -681,6 +681,89 @@ public enum EProcType
 	NpcTakeReward
 }
 
+/// <summary>
+/// The step kinds as GStageAdvMgr.DoProcEvt runs them: the values of EProcType. A story or a
+/// battle that an event's own script starts (the Npc kinds) runs as the map's own one does.
+/// </summary>
+public enum ProcEvtType
+{
+	PlayAvg = EProcType.Avg,
+	SelBattleStart = EProcType.Battle,
+	BattleLoseChk = EProcType.AfterBattle,
+	SetClear = EProcType.StageClear,
+	ReturnToMap = EProcType.BackAdvMap,
+	ChanceEvt = EProcType.Chance,
+	PlayerMove = EProcType.PlayerWalkTo,
+	MainEvt = EProcType.PlayMainEvtEff,
+	NpcCome = EProcType.PlayNpcEvtEff,
+	RewardBox = EProcType.PlayRewardBoxEff,
+	ChanceEff = EProcType.PlayChanceEvtEff,
+	MoveNpcToPlayer = EProcType.NpcWalkTo,
+	NpcBreakObs = EProcType.NpcBreakObs,
+	MoveToCompPos = EProcType.MoveView,
+	PlayerTalkEvt = EProcType.Talk,
+	SelSureToStart = EProcType.PlayerPK,
+	SelWinLoseComState = EProcType.AfterPlayerPK,
+	SelCloneReward = EProcType.SelChance,
+	ShowObsComp = EProcType.ShowObs,
+	PlayerGoLastPos = EProcType.PlayerGoLastPos,
+	SetNowTrig = EProcType.SetTrigInfo,
+	RemoveTrigComp = EProcType.RemoveEvtComp,
+	NpcPlayEvtTalkAni = EProcType.NpcPlayEvtTalkAni,
+	NpcShowSelTalk = EProcType.NpcShowSelTalk,
+	NpcAddReward = EProcType.NpcAddReward,
+	NpcTakeReward = EProcType.NpcTakeReward,
+	NpcPlayAvg,
+	NpcBattleStart
+}
+
+/// <summary>
+/// The steps that a move or a trigger on the explore map queues (GStageAdvMgr.3.cs).
+/// </summary>
+public enum EStageEvtProcIdx
+{
+	PosSet = ProcEvtType.PlayerMove,
+	ObsHit = ProcEvtType.ShowObsComp,
+	ObsBack = ProcEvtType.PlayerGoLastPos,
+	Image = ProcEvtType.SetNowTrig,
+	MainEvtStart = ProcEvtType.MainEvt,
+	SE = ProcEvtType.PlayAvg,
+	Battle = ProcEvtType.SelBattleStart,
+	BattleEnd = ProcEvtType.BattleLoseChk,
+	EventEnd = ProcEvtType.ReturnToMap,
+	BGM = ProcEvtType.ReturnToMap,
+	StepClr = ProcEvtType.SetClear,
+	EventClr = ProcEvtType.RewardBox,
+	PosDelay = ProcEvtType.RemoveTrigComp,
+	PlayerPKShow = ProcEvtType.SelSureToStart,
+	PlayerPKBattle = ProcEvtType.SelWinLoseComState,
+	EnemyStart = ProcEvtType.NpcCome,
+	RewardBox = ProcEvtType.NpcAddReward,
+	EventTalk = ProcEvtType.ChanceEff,
+	Encount = ProcEvtType.ChanceEvt,
+	EncountShow = ProcEvtType.SelCloneReward
+}
+
+/// <summary>
+/// The steps that an event's script queues (GStageAdvMgr.ProcEvtIdx).
+/// </summary>
+public enum EStageGameCmd
+{
+	NpcTakeBox = ProcEvtType.NpcTakeReward,
+	OpenAvgPnl = ProcEvtType.NpcPlayAvg,
+	CloseAvgPnl = ProcEvtType.ReturnToMap,
+	MoveMapView = ProcEvtType.MoveToCompPos,
+	OpenTalkPnl = ProcEvtType.PlayerTalkEvt,
+	ShowCompEff = ProcEvtType.NpcShowSelTalk,
+	NpcDoAni = ProcEvtType.NpcPlayEvtTalkAni,
+	StartBattle = ProcEvtType.NpcBattleStart,
+	WaitBattle = ProcEvtType.BattleLoseChk,
+	GetCommItem = ProcEvtType.NpcAddReward,
+	MapPathPlayer = ProcEvtType.PlayerMove,
+	MapPathNpc = ProcEvtType.MoveNpcToPlayer,
+	PlayWalkEff = ProcEvtType.NpcCome
+}
+
 public enum EProductType
 {
 	All,
