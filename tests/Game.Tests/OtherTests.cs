@@ -14,4 +14,69 @@ public class OtherTests
 		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_Battle").Contains("  UI_Battle") && !UISingleton<UI_LoadingShort>.ExistAndVisible, 20));
 		Assert.Empty(c.Server.Received);
 	});
+
+	// What the client logs (the SDK stand-ins log the calls that reach them), while body runs.
+	static string Logged(System.Action body)
+	{
+		var log = new StringWriter();
+		var stdout = System.Console.Out;
+		System.Console.SetOut(TextWriter.Synchronized(log));
+		try { body(); }
+		finally { System.Console.SetOut(stdout); }
+		return log.ToString();
+	}
+
+	static byte[] Role(ushort field, ushort value) { return new[] { (byte)field, (byte)(field >> 8), (byte)value, (byte)(value >> 8) }; }
+
+	// Going to the background with AP to recover schedules the AP notification (at least 4 hours
+	// ahead); with notifications off nothing is scheduled.
+	[Fact]
+	public void PauseNotification() => Client.Fresh(() =>
+	{
+		using var c = new Client();
+		c.LogIn();
+		c.Server.Push(GameServer.Server.GamePort, 3, 0, Role(1, 5));
+		Assert.True(c.Run(() => GData.mRoleData.nowAct == 5));
+		string log = Logged(() => { c.Do("pause"); c.Do("resume"); });
+		Assert.Contains("scheduleNotification in 14400 s: " + GFunction.GetCommStr(15117), log);
+		GPlayerPrefs.IsNotifyOFF = true;
+		Assert.DoesNotContain("scheduleNotification", Logged(() => c.Do("pause")));
+	});
+
+	// A changed Obscured value is reported once, on the MFC socket: 2/26 [0].
+	[Fact]
+	public void MemoryCheatReport() => Client.Fresh(() =>
+	{
+		using var c = new Client();
+		c.LogIn();
+		object value = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)5;
+		var hidden = value.GetType().GetField("hiddenValue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		hidden.SetValue(value, (int)hidden.GetValue(value) ^ 1);
+		int read = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)value;
+		read = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)value;
+		System.Func<GameServer.Msg[]> sent = () => c.Server.Received.Where(m => m.Port == GameServer.Server.MfcPort && m.Main == 2 && m.Sub == 26).ToArray();
+		Assert.True(c.Run(() => sent().Length == 1));
+		Assert.Equal(new byte[] { 0 }, sent()[0].Payload);
+		c.Run(null, 0.5);
+		Assert.Single(sent());
+	});
+
+	// Analytics: the character created (2/2 [1]) and the player's level reaching 4 from below,
+	// once only.
+	[Fact]
+	public void AnalyticsEvents() => Client.Fresh(() =>
+	{
+		using var c = new Client();
+		c.LogIn();
+		string log = Logged(() =>
+		{
+			c.Server.Push(GameServer.Server.GamePort, 2, 2, new byte[] { 1 });
+			c.Server.Push(GameServer.Server.GamePort, 3, 0, Role(4, 3));
+			c.Server.Push(GameServer.Server.GamePort, 3, 0, Role(4, 5));
+			c.Server.Push(GameServer.Server.GamePort, 3, 0, Role(4, 6));
+			Assert.True(c.Run(() => GData.mRoleData.roleLV == 6));
+		});
+		Assert.Contains("trackRichEvent CharacterCreateSuccess", log);
+		Assert.Single(log.Split('\n'), l => l.Contains("trackRichEvent CharacterReachLv4"));
+	});
 }
