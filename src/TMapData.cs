@@ -23,6 +23,33 @@ public class TMapData
 		MapPoint = new List<TMapPointData>();
 	}
 
+	// The highest point of this map that is open (its state is 1), or 0.
+	public ushort MaxOpenId
+	{
+		get
+		{
+			ushort maxId = 0;
+			foreach (TMapPointData point in MapPoint)
+			{
+				if (point.PointId > maxId && GData.mMapPointState.ContainsKey(point.PointId) && (byte)GData.mMapPointState[point.PointId] == 1)
+					maxId = point.PointId;
+			}
+			return maxId;
+		}
+	}
+
+	// The highest point of this map.
+	public ushort GetMapMaxId()
+	{
+		ushort maxId = 0;
+		foreach (TMapPointData point in MapPoint)
+		{
+			if (point.PointId > maxId)
+				maxId = point.PointId;
+		}
+		return maxId;
+	}
+
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public void SetNowPointId(ushort aId)
 	{

@@ -294,7 +294,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 	private IEnumerator LoadFrontierMap()
 	{
 		// Frontier data is requested only once every point of map 3 is open.
-		if (GData.mMapDic[3].MapPoint.TrueForAll(point => GData.mMapPointState.ContainsKey(point.PointId) && (byte)GData.mMapPointState[point.PointId] == 1))
+		if (GData.mMapDic[3].MaxOpenId == GData.mMapDic[3].GetMapMaxId())
 		{
 			this.SendServerFrontier();
 		}
@@ -362,7 +362,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	private IEnumerator CheckFacilityLevel()
 	{
-		yield return MapOpenProcess();
+		MsgBoxUI.ChkFacilityLvMsg(this.OnFacilityLevelMsgChecked);
 
 		// Waits until OnFacilityLevelMsgChecked clears the flag. _isPopup is reset only after
 		// that.
@@ -406,6 +406,22 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		);
 	}
 #endregion
+
+	// The facility level-up notices, shown one after another (MapOpenProcess); onChecked runs once
+	// they are all closed.
+	static class MsgBoxUI
+	{
+		public static void ChkFacilityLvMsg(UI_MsgBox.MsgBoxEvt onChecked)
+		{
+			CoroutineManager.StartCoroutineEx(ShowFacilityLvMsg(onChecked), false);
+		}
+
+		static IEnumerator ShowFacilityLvMsg(UI_MsgBox.MsgBoxEvt onChecked)
+		{
+			yield return MonoSingleton<UI_Map_M>.Inst.MapOpenProcess();
+			onChecked();
+		}
+	}
 
 	// Whether a notice popup is up over the map; the map switch waits for it to close.
 	class ConfigData

@@ -163,14 +163,14 @@ public class UI_Reward : UISingleton<UI_Reward>
 }
 
 /// <summary>
-/// Tutorial ids this screen reports to UI_NoviceTeaching; the current tutorial data has no step
-/// under them, so the check passes nothing on.
+/// The tutorial step that closing this screen passes on: the explore teaching (205) goes from the
+/// first reward to reading the mission (step 526).
 /// </summary>
 public static class CommonEnum
 {
     public enum emNoviceStep
     {
-        EXPLORE_REWARD2,
-        EXPLORE_READ_MISSION
+        EXPLORE_REWARD2 = 205,
+        EXPLORE_READ_MISSION = 526
     }
 }

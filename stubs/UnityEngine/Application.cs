@@ -65,6 +65,9 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
+		// The player holds one scene, which stays: loading a level ends at once.
+		public static AsyncOperation LoadLevelAsync(string name) { return new AsyncOperation(); }
+
 		public static void Quit()
 		{
 			PlayerPrefs.Save();
