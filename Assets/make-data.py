@@ -119,6 +119,11 @@ def armor(a):
 	return u16(i) + u8(kind) + u16(model) + u8(rare) + u8(grow) + u16(lo) + u16(hi) + u16(lb) + NO_EFFECTS + u32(price) + u8(ck) + u16(cn) + bytes(7)
 def two_texts(rows):  # TTwoTextData: u16 id, two texts
 	return i32(len(rows)) + b''.join(u16(k) + str8(v) + str8('') for k, v in sorted(rows.items()))
+# ---- guild (GData.LoadGuildData): facility count, open level, create level, create money,
+# contribution, then per facility (1 base: member cap, 2 attack, 3 defence, 4 energy) its level values
+GUILD_FACILITY = [[20, 25, 30], [5, 10, 15], [5, 10, 15], [5, 10, 15]]
+GUILD_DATA = i32(len(GUILD_FACILITY)) + u16(5) + u16(10) + i32(10000) + i32(1000) + b''.join(
+	i32(len(v)) + b''.join(u16(x) for x in v) for v in GUILD_FACILITY)
 
 # ---- every table the client loads (jobs.md 4.2-4.4), under the name its loader reads ----------
 TABLES = {
@@ -157,7 +162,7 @@ TABLES = {
 	'CharSkill': NONE + NONE,     # version, count
 	'WeaponSkeleton': u32(0),
 	'Assets/res/txt_astasset/config.pack.data.bytes': EMPTY,  # read by four loaders, each its own way
-	'2094555538GuildData.dat': EMPTY,
+	'2094555538GuildData.dat': GUILD_DATA,
 	'2001238828MemoryData.dat': EMPTY,
 	'4101545086DefenceReward.dat': EMPTY,
 	'2094555958FrontierReward.dat': NONE,
@@ -214,6 +219,12 @@ GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_Character
 GAME_SCREENS += ['UI_Bag2', 'UI_CommonUI']   # the bag and its item detail
 # The other starts (Player SCENE) download nothing: their screens ship.
 EDITOR_SCREENS = ['UI_Battle', 'UI_FatalSkillEdit', 'UI_Live2DSensorEdit']
+# the guild, friends, mail and chat jobs' screens
+GAME_SCREENS += ['UI_Guild', 'UI_GuildMenu', 'UI_GuildInfo', 'UI_TeamInfo', 'UI_Defence', 'UI_DefenceFinish',
+	'UI_CommonRewardList', 'UI_WorldMap', 'UI_Frontier', 'UI_Friend', 'UI_Mail', 'UI_Chat', 'UI_Invite',
+	'UI_PlayerInfomation', 'UI_SetHelper', 'UI_CharacterCollect', 'UI_FilterSortCommon', 'Ui_SystemSetting',
+	'UI_Help', 'UI_SerialCode', 'UI_SystemAnnouncement', 'UI_LoginRewardDay', 'UI_LoginRewardEvent',
+	'UI_FirstWeekBonus']
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -

@@ -516,4 +516,66 @@ public partial class GData
 			throw new NotSupportedException();
 		}
 	}
+
+	private sealed partial class LoadGuildFacilityEnumerator : IEnumerator, IDisposable, IEnumerator<object>
+	{
+		internal PacketData packet;
+
+		internal int count;
+
+		internal ushort shortValue1;
+
+		internal ushort shortValue2;
+
+		internal int intValue1;
+
+		internal int intValue2;
+
+		internal byte byteValue;
+
+		internal TGuildFacilityData facility;
+
+		internal int index;
+
+		internal int state;
+
+		internal object current;
+	}
+
+	// The guild data load as an enumerator object: each step runs LoadGuildData one step further.
+	private sealed partial class LoadGuildFacilityEnumerator
+	{
+		private readonly IEnumerator body = LoadGuildData();
+
+		public bool MoveNext()
+		{
+			if (!body.MoveNext())
+			{
+				state = -1;
+				return false;
+			}
+			current = body.Current;
+			return true;
+		}
+
+		object IEnumerator<object>.Current
+		{
+			get { return current; }
+		}
+
+		object IEnumerator.Current
+		{
+			get { return current; }
+		}
+
+		public void Dispose()
+		{
+			state = -1;
+		}
+
+		public void Reset()
+		{
+			throw new NotSupportedException();
+		}
+	}
 }

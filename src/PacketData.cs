@@ -34,6 +34,12 @@ public class PacketData
 	{
 		mSocket = isMFC ? GData.mMFCSocket : GData.mSODSocket;
 	}
+	/// A packet for a numbered command (enum Command), sent by Send under the kinds that the command stands for
+	private int mCommand;
+	public PacketData(int command) : this()
+	{
+		mCommand = command;
+	}
 	/// Data Array
 	/// 数据数组（字节流）
 	public byte[] Data
@@ -1381,6 +1387,31 @@ public class PacketData
 	{
 		PushBytes(dataBytes, 0, dataBytes.Length);
 	}
+	/// 添加数据 (a numbered command's packet)
+	public void Add<T>(T pushData)
+	{
+		Push(pushData);
+	}
+	/// Sends a numbered command's packet under its game server kinds
+	public void Send()
+	{
+		byte[] kinds = CommandKinds[mCommand];
+		SendMsg(kinds[0], kinds[1]);
+	}
+	/// Sends, then handles the replies at once until the given command's reply has been handled
+	public void SendAndWaitUntil(int waitCommand)
+	{
+		Send();
+		byte[] kinds = CommandKinds[waitCommand];
+		mSocket.WaitServerNow(kinds[0], kinds[1]);
+	}
+	/// The game server kinds (main, sub) of each numbered command
+	private static readonly Dictionary<int, byte[]> CommandKinds = new Dictionary<int, byte[]>
+	{
+		{ (int)Command.ApproveGuildMember, new byte[] { 18, 38 } },
+		{ (int)Command.KickoutGuildMember, new byte[] { 18, 42 } },
+		{ (int)Command.KickoutGuildMemberResult, new byte[] { 18, 45 } },
+	};
 	/// 获取数据
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public T Get<T>(bool isUTF8 = false)
@@ -1441,3 +1472,12 @@ public class PacketData
 	}
 }
 #pragma warning restore CS0168
+
+/// Commands that a packet is built for by number (new PacketData(command))
+public enum Command
+{
+	ApproveGuildMember = 1113,
+	KickoutGuildMember = 1187,
+	/// the guild's member list (18/45), sent after a kick
+	KickoutGuildMemberResult = 1188,
+}

@@ -813,6 +813,24 @@ public class SODSocket : MonoBehaviour
     }
 
     /// <summary>
+    /// Reads and handles the replies here and now until the waited kind has been handled, so that
+    /// the caller goes on with the reply in hand; past WAIT_SERVER_CONN_TIME, Update times it out.
+    /// </summary>
+    public void WaitServerNow(byte waitMainKind, byte waitSubKind)
+    {
+        StartWaitServer(waitMainKind, waitSubKind);
+
+        DateTime endTime = DateTime.Now.AddSeconds(WAIT_SERVER_CONN_TIME);
+
+        while (mCountStartSec != 0 && Connected && DateTime.Now < endTime)
+        {
+            SocketRead();
+            HandleCommands();
+            Thread.Sleep(10);
+        }
+    }
+
+    /// <summary>
     /// Keeps sendMsg so ReSendMsg can send it again. A null message is ignored, and no wait is
     /// started.
     /// </summary>

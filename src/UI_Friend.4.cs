@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using DG.Tweening;
 
 public partial class UI_Friend : UISingleton<UI_Friend>
@@ -50,6 +51,20 @@ public partial class UI_Friend : UISingleton<UI_Friend>
                 mFriendObjList[i].SetRange(mPage, ChkFriendRange(mFriendDataList[i]), mSetRangeValue);
             }
         }
+    }
+
+    protected override void OnLoadComplete()
+    {
+        mFriendDataList = new List<TFriendData>();
+        mFriendObjList = new List<FriendItem>();
+        mTempSortList = new List<TFriendData>();
+        mSortStrList = new List<string>();
+    }
+
+    // Shows or hides the screen.
+    private void SetActive(bool isActive)
+    {
+        gameObject.SetActive(isActive);
     }
 
     //檢查好友數量

@@ -298,8 +298,11 @@ public partial class UI_Friend : UISingleton<UI_Friend>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private IEnumerator WaitListSpacingTime()
     {
-        // The check list is not asked for again until the delay has passed.
-        return DelayFriendCheckListRequest();
+        // The screen is hidden only after WAIT_LIST_SPACING seconds, and the spacing flag is
+        // cleared after that.
+        yield return SpecialTools.GetWaitForSeconds(GET_FRIENDCHECK_SPACING_TIME);
+        SetActive(false);
+        mIsListSpacingTime = false;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

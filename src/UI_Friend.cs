@@ -183,13 +183,13 @@ public partial class UI_Friend : UISingleton<UI_Friend> {
 	
 	private FriendItem mRemoveFriendObj;
 	
-	private List<TFriendData> mFriendDataList = new List<TFriendData>();
+	private List<TFriendData> mFriendDataList;
 	
-	private List<FriendItem> mFriendObjList = new List<FriendItem>();
+	private List<FriendItem> mFriendObjList;
 	
-	private List<TFriendData> mTempSortList = new List<TFriendData>();
+	private List<TFriendData> mTempSortList;
 	
-	private List<string> mSortStrList = new List<string>();
+	private List<string> mSortStrList;
 	
 	private UIPanel mFriendPanel;
 	
@@ -252,6 +252,8 @@ public partial class UI_Friend : UISingleton<UI_Friend> {
 	/// 是否顯示區塊遮罩
 	/// </summary>
 	private bool mIsShowMask;
+
+	private bool mIsListSpacingTime;
 	
 	private bool mIsDefendBattle;
 

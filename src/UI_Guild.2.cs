@@ -62,49 +62,54 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		GData.mSODSocket.StartWaitServer(18, 41);
 	}
 
-	// A request that carries one player id and waits for the reply of the same kinds.
-	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-	private void SendServerPlayerRequest(uint playerId, byte mainKind, byte subKind)
-	{
-		PacketData packetData = new PacketData();
-		packetData.Push(playerId);
-		packetData.SendMsg(mainKind, subKind);
-		GData.mSODSocket.StartWaitServer(mainKind, subKind);
-	}
-
 	// Approving an applicant is answered by 18/37 (ReciveApplyMember).
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void SendServerApplyMember(uint playerId)
 	{
-		SendServerPlayerRequest(playerId, 18, 37);
+		PacketData packetData = new PacketData();
+		packetData.Push(playerId);
+		packetData.SendMsg(18, 37);
+		GData.mSODSocket.StartWaitServer(18, 37);
 	}
 
 	// Refusing is answered by 18/47 (result, player id, flag).
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void SendServerRefuseMember(uint playerId)
 	{
-		SendServerPlayerRequest(playerId, 18, 47);
+		PacketData packetData = new PacketData();
+		packetData.Push(playerId);
+		packetData.SendMsg(18, 47);
+		GData.mSODSocket.StartWaitServer(18, 47);
 	}
 
 	// Kicking is answered by 18/40 (ReciveOutMember).
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void SendServerOutMember(uint playerId)
 	{
-		SendServerPlayerRequest(playerId, 18, 40);
+		PacketData packetData = new PacketData();
+		packetData.Push(playerId);
+		packetData.SendMsg(18, 40);
+		GData.mSODSocket.StartWaitServer(18, 40);
 	}
 
 	// The friend request of the friend screen (15/3), answered to ReciveAddFriend.
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void SendServerAddFriend(uint playerId)
 	{
-		SendServerPlayerRequest(playerId, 15, 3);
+		PacketData packetData = new PacketData();
+		packetData.Push(playerId);
+		packetData.SendMsg(15, 3);
+		GData.mSODSocket.StartWaitServer(15, 3);
 	}
 
 	// The main team of a player (15/26, as the defence screen asks it), answered to ReciveMemberTeam.
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void SendServerTeamData(uint playerId)
 	{
-		SendServerPlayerRequest(playerId, 15, 26);
+		PacketData packetData = new PacketData();
+		packetData.Push(playerId);
+		packetData.SendMsg(15, 26);
+		GData.mSODSocket.StartWaitServer(15, 26);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,6 +9,12 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 {
     protected override void OnLoadComplete()
     {
+        mBeforePage = new Stack<Step>();
+        mGuildMemberList = new List<TGuildMemberData>();
+        mGuildMemberObjList = new List<UI_GuildMember>();
+        mGuildMemberTeamData = new Dictionary<uint, List<TTeamInfoData>>();
+        mGuildApplyMemberTeamData = new Dictionary<uint, List<TTeamInfoData>>();
+        mGuildBase = new UI_ProgressBase[GUILD_FACILITY_COUNT];
         mMain = GameObjectUtil.FindChildGameObjectByName(gameObject, "Main");
 
         //會館主介面

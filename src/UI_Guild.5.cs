@@ -115,10 +115,19 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         {
             case 0:
                 {
+                    // The confirm callback captures this applicant record and sends its id
+                    // together with the currently chosen player id and own guild id.
                     MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50161), _data.playerName), p =>
                     {
-                        // The applicant is now a member, so the member list is asked for again.
-                        SendServerGuildMemberData();
+                        PacketData _Packet = new PacketData(1113);
+
+                        _Packet.Add(mChoosePlayerId);
+
+                        _Packet.Add(GData.mSelfGuildData.guildID);
+
+                        _Packet.Add(_data.playerId);
+
+                        _Packet.Send();
                     });
 
                     break;
@@ -217,8 +226,15 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                 {
                     MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50137), _member.playerName), p =>
                     {
-                        // The kicked member leaves the list before it is drawn again.
-                        GData.mGuildMemberDataList.Remove(_playerId);
+                        PacketData _Packet = new PacketData(1187);
+
+                        _Packet.Add(mChoosePlayerId);
+
+                        _Packet.Add(GData.mSelfGuildData.guildID);
+
+                        // The page and list are reset only after the kick result command has
+                        // arrived, so the list reflects the removal.
+                        _Packet.SendAndWaitUntil((int)Command.KickoutGuildMemberResult);
 
                         mShowPage = Step.MEMBERLIST;
 

@@ -90,7 +90,7 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
     private bool mIsShowLog;
     private Step mShowPage;
     private Step mBackPage;
-    private Stack<Step> mBeforePage = new Stack<Step>();
+    private Stack<Step> mBeforePage;
     private GameObject mMain;
     private GameObject mMember;
     private GameObject mBase;
@@ -150,10 +150,10 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
     private GameObject mBottomObj;
     private UIPanel mListPanel;
     private UILabel mGuildMemberListCountL;
-    private List<TGuildMemberData> mGuildMemberList = new List<TGuildMemberData>();
-    private List<UI_GuildMember> mGuildMemberObjList = new List<UI_GuildMember>();
-    private Dictionary<uint, List<TTeamInfoData>> mGuildMemberTeamData = new Dictionary<uint, List<TTeamInfoData>>();
-    private Dictionary<uint, List<TTeamInfoData>> mGuildApplyMemberTeamData = new Dictionary<uint, List<TTeamInfoData>>();
+    private List<TGuildMemberData> mGuildMemberList;
+    private List<UI_GuildMember> mGuildMemberObjList;
+    private Dictionary<uint, List<TTeamInfoData>> mGuildMemberTeamData;
+    private Dictionary<uint, List<TTeamInfoData>> mGuildApplyMemberTeamData;
     private UI_GuildMember mTempObj;
     private int mGuildMemberCount;
     private int mGuildMemberIdx;
@@ -173,7 +173,7 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
     private UILabel mContributionValueL;
     private UILabel mInfoL;
     private UILabel mSelfMoneyL;
-    private UI_ProgressBase[] mGuildBase = new UI_ProgressBase[GUILD_FACILITY_COUNT];
+    private UI_ProgressBase[] mGuildBase;
 
     private int mChooseFacilityIdx;
     private int mRecordAddCount;

@@ -57,9 +57,9 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
     private GameObject mSearch;
 
     // 快取公會數據
-    private List<TGuildData> mCacheGuildData = new List<TGuildData>();
+    private List<TGuildData> mCacheGuildData;
     // 公會盒List
-    private List<TGuildBoxObj> mGuildBoxDic = new List<TGuildBoxObj>();
+    private List<TGuildBoxObj> mGuildBoxDic;
     // 公會ListBox
     private GameObject mSampleGuildBox;
     // 查詢鈕
@@ -97,7 +97,7 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
     // 花費款項
     private UILabel mCostMoneyL;
     // 快取公會圖片
-    private Dictionary<ushort, Texture> mCachePicDic = new Dictionary<ushort, Texture>();
+    private Dictionary<ushort, Texture> mCachePicDic;
     // 圖片編號
     private ushort mGuildPicID;
     // 花費鑽數
@@ -796,6 +796,9 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
     /// </summary>
     protected override void OnLoadComplete()
     {
+        mCacheGuildData = new List<TGuildData>();
+        mGuildBoxDic = new List<TGuildBoxObj>();
+        mCachePicDic = new Dictionary<ushort, Texture>();
         mMenu = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Menu");
         mBuild = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Build");
         mApply = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Apply");

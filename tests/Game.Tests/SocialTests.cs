@@ -1,0 +1,60 @@
+// One test a job of the guild, friends, mail and chat, through the client as the program joins it.
+using System;
+using System.Linq;
+using GameServer;
+using Xunit;
+
+public class SocialTests
+{
+	const string Guild = "UI Root (2D)/Camera/UI_Guild/UI_Guild/", MsgBoxOk = "UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right";
+
+	// Logged in as the master of guild 7 (guild.txt), the guild screen open on its main page.
+	static Client OpenGuild()
+	{
+		var c = new Client("guild.txt");
+		c.LogIn();
+		Assert.True(c.Run(() => GData.mIsLoaded));
+		UI_Guild.OpenPage();
+		Assert.True(c.Run(() => GData.mSelfGuildData.guildName == "Guild"));
+		MonoSingleton<UI_Guild>.Inst.Show(true);
+		Assert.True(c.Run(() => c.Do("dump " + Guild.TrimEnd('/')).Contains("MemberApproveBtn")));
+		return c;
+	}
+
+	// Clicks the object once it is there and takes touches (a box's buttons wait for its tween).
+	static void Tap(Client c, string path)
+	{
+		Assert.True(c.Run(() => UICamera.IsTouchable(UnityEngine.GameObject.Find(path))));
+		c.Do("click " + path);
+	}
+
+	static byte[] Reply(byte result, uint playerId) { return new[] { result }.Concat(BitConverter.GetBytes(playerId)).ToArray(); }
+
+	// The applicant list (18/36), then the server's approve answer 18/37 [0, id]: its box's OK
+	// sends the approve packet 1113 (18/38) with the chosen player, the guild and the applicant.
+	[Fact]
+	public void GuildApprove() => Client.Fresh(() =>
+	{
+		using var c = OpenGuild();
+		c.Do("click " + Guild + "Main/MemberApproveBtn");
+		Assert.True(c.Run(() => GData.mGuildApplyMemberDataList.ContainsKey(3001)));
+		c.Server.Push(Server.GamePort, 18, 37, Reply(0, 3001));
+		Tap(c, MsgBoxOk);
+		Assert.True(c.Run(() => c.Sent(18, 38).Length == 1));
+		Assert.Equal(new byte[] { 0, 0, 0, 0, 7, 0, 0, 0, 0xB9, 0x0B, 0, 0 }, c.Sent(18, 38)[0].Payload);
+	});
+
+	// The server's kick answer 18/40 [0, id]: its box's OK sends the kick packet 1187 (18/42) and
+	// waits there for the member list (18/45) that no longer holds the member.
+	[Fact]
+	public void GuildKick() => Client.Fresh(() =>
+	{
+		using var c = OpenGuild();
+		Assert.True(GData.mGuildMemberDataList.ContainsKey(2001));
+		c.Server.Push(Server.GamePort, 18, 40, Reply(0, 2001));
+		Tap(c, MsgBoxOk);
+		Assert.True(c.Run(() => c.Sent(18, 42).Length == 1 && !UISingleton<UI_MsgBox>.ExistAndVisible));
+		Assert.Equal(new byte[] { 0, 0, 0, 0, 7, 0, 0, 0 }, c.Sent(18, 42)[0].Payload);
+		Assert.False(GData.mGuildMemberDataList.ContainsKey(2001));
+	});
+}
