@@ -239,6 +239,7 @@ for name in GAME_SCREENS:
 	add(name, 'ui', '.prefab', b'', False, True)
 for name in EDITOR_SCREENS:
 	add(name, 'ui', '.prefab', b'', True, False)
+add('SE/se_8', 'sound', '.mp3', b'', True, False)               # the box-opening sound (GFunction.PlayBoxOpenSound)
 add('model/ui/pop_up_label_obj', 'model/ui', '.prefab', b'', True, False)
 add('103530', 'stage', '.prefab', b'', True, False)          # the stage map object (GStageAdvMgr.LoadRes)
 for name in ['controllerRunTime', 'controllerDriveMecanim']:  # MMS.LoadAnimatorController (ResPath)

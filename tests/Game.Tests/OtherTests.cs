@@ -79,4 +79,51 @@ public class OtherTests
 		Assert.Contains("trackRichEvent CharacterCreateSuccess", log);
 		Assert.Single(log.Split('\n'), l => l.Contains("trackRichEvent CharacterReachLv4"));
 	});
+
+	// The battle field and helper file: masked with the key byte that leads it, read back only
+	// for the player who wrote it.
+	[Fact]
+	public void BattleSaveFile() => Client.Fresh(() =>
+	{
+		using var c = new Client();
+		GData.mPlayerLoginInfo.playerID = 0x01020304;
+		TFriendInfo friend = new TFriendInfo(true);
+		friend.cardID = 10001;
+		friend.lv = 3;
+		BattleSys.setBattleFriend(friend);
+		BattleSys.setBattleField(5, true);
+		byte[] file = File.ReadAllBytes(Path.Combine(c.Data, "battleFieldAndFriend.dat"));
+		Assert.Equal(new byte[] { 4, 3, 2, 1, 5, 0 }, file.Skip(1).Take(6).Select(b => (byte)(b ^ file[0])).ToArray());
+
+		BattleSys.setBattleField(0, false);
+		BattleSys.setBattleFriend(new TFriendInfo(true));
+		BattleMemory.loadBattleFieldAndFriend();
+		Assert.Equal(5, BattleSys.battleField);
+		Assert.Equal(10001, (ushort)BattleSys.friend.cardID);
+		Assert.Equal(3, (byte)BattleSys.friend.lv);
+
+		GData.mPlayerLoginInfo.playerID = 9;
+		BattleSys.setBattleField(0, false);
+		BattleMemory.loadBattleFieldAndFriend();
+		Assert.Equal(0, BattleSys.battleField);
+	});
+
+	// Music and sound: the loading screen's music is asked for; a sound loads from its bundle at the sound
+	// volume and its box goes when it ends; the music follows the music volume.
+	[Fact]
+	public void MusicAndSound() => Client.Fresh(() =>
+	{
+		using var c = new Client();
+		c.LogIn();
+		Assert.True(c.Run(() => AudioSys.Inst.CurrentBGMID == 99));
+		AudioSys.Inst.SEVol = 0.5f;
+		GFunction.PlayBoxOpenSound();
+		AudioSource sound = null;
+		Assert.True(c.Run(() => (sound = Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().FirstOrDefault(s => s.clip != null && s.clip.name == "se_8")) != null));
+		Assert.Equal(0.5f, sound.volume);
+		Assert.True(c.Run(() => sound == null));
+		AudioSys.Inst.BGMVol = 0.25f;
+		AudioSource music = MonoSingleton<MusicBox>.Inst.GetComponent<AudioSource>();
+		Assert.True(c.Run(() => music.volume == 0.25f, 3));
+	});
 }
