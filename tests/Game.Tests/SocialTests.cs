@@ -6,18 +6,16 @@ using Xunit;
 
 public class SocialTests
 {
-	const string Guild = "UI Root (2D)/Camera/UI_Guild/UI_Guild/", MsgBoxOk = "UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right";
+	const string Home = "UI Root (2D)/Camera/UI_Home/UI_Home/", Guild = "UI Root (2D)/Camera/UI_Guild/UI_Guild/", MsgBoxOk = "UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right";
 
-	// Logged in as the master of guild 7 (guild.txt), the guild screen open on its main page.
+	// The master of guild 7 (guild.txt) at home; the home menu's guild panel opens the guild screen.
 	static Client OpenGuild()
 	{
 		var c = new Client("guild.txt");
-		c.LogIn();
-		Assert.True(c.Run(() => GData.mIsLoaded));
-		UI_Guild.OpenPage();
-		Assert.True(c.Run(() => GData.mSelfGuildData.guildName == "Guild"));
-		MonoSingleton<UI_Guild>.Inst.Show(true);
+		c.ToHome();
+		Tap(c, Home + "UI_LeftMenuPanel_4");
 		Assert.True(c.Run(() => c.Do("dump " + Guild.TrimEnd('/')).Contains("MemberApproveBtn")));
+		Assert.Equal("Guild", GData.mSelfGuildData.guildName);
 		return c;
 	}
 
