@@ -217,6 +217,8 @@ BOOT_SCREENS = ['UI_LoadingShort', 'UI_Login', 'UI_Connect', 'UI_MsgBox', 'UI_Do
 GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_CharacterCreate',
 	'UI_Home', 'UI_MainBottom', 'UI_MainTop']
 GAME_SCREENS += ['UI_Bag2', 'UI_CommonUI']   # the bag and its item detail
+# The screens that the home hub, the bottom bar and its menu open (home issue).
+GAME_SCREENS += ['UI_QuestEntrance', 'UI_Store', 'UI_Gashapon', 'UI_Memories']
 # The other starts (Player SCENE) download nothing: their screens ship.
 EDITOR_SCREENS = ['UI_Battle', 'UI_FatalSkillEdit', 'UI_Live2DSensorEdit']
 # the guild, friends, mail and chat jobs' screens
@@ -235,7 +237,7 @@ def add(name, folder, ext, data, ship, serve, version=1):
 
 for name in BOOT_SCREENS:
 	add(name, 'ui', '.prefab', b'', True, True)
-for name in GAME_SCREENS:
+for name in dict.fromkeys(GAME_SCREENS):   # a screen that several jobs open is listed once
 	add(name, 'ui', '.prefab', b'', False, True)
 for name in EDITOR_SCREENS:
 	add(name, 'ui', '.prefab', b'', True, False)

@@ -798,6 +798,11 @@ public class UI_MainBottom : UISingleton<UI_MainBottom>
 		mHintObj = transform.Find (ResName + "/hint_n").gameObject;
 		mMenuHintObj = transform.Find (ResName + "/hint_s").gameObject;
 		mCenterButtonsAnime = mBackground.GetComponent<UIPlayAnimation> ();
+		// As the prefab sets it: the background's animation toggles the menu page in and out.
+		mCenterButtonsAnime.animator = mCenterButtons.GetComponent<Animator> ();
+		mCenterButtonsAnime.playDirection = AnimationOrTween.Direction.Toggle;
+		mCenterButtonsAnime.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
+		mCenterButtonsAnime.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
 		mTitleBarEvent = mBackground.GetComponent<UIEventTrigger> ().onClick;
 		mIsTitleBarEvent = mBackButton.parent.FindChild ("TitleName").GetComponent<TweenPosition> ();
 		mIsBackButtonEvent = mBackButton.GetComponent<TweenPosition> ();

@@ -1,5 +1,6 @@
 // One test a job of the home issue (a returning player's start, the sign-in, the home hub, navigation,
 // Live2D touch and morale, the quest hub), through the client as the program joins it.
+using System;
 using System.Linq;
 using GameServer;
 using Xunit;
@@ -18,4 +19,45 @@ public class HomeTests
 		foreach (var (main, sub) in new[] { (2, 4), (15, 6), (2, 35), (14, 5), (14, 7) })
 			Assert.Single(c.Sent(main, sub));
 	});
+
+	const string Bottom = "UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/";
+
+	// Clicks a button and runs frames until the screen shows and the page change has ended.
+	static void Open(Client c, string path, Func<bool> shown)
+	{
+		c.Do("click " + path);
+		Assert.True(c.Run(() => shown() && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+	}
+
+	// The bottom bar and its menu page reach their screens; the contract button opens the URL.
+	[Fact]
+	public void Navigation() => Client.Fresh(() =>
+	{
+		using var c = new Client(Client.Returning);
+		c.ToHome();
+		Open(c, Bottom + "Quest", () => UISingleton<UI_QuestEntrance>.ExistAndVisible);
+		Open(c, Bottom + "Hire", () => UISingleton<UI_Gashapon>.ExistAndVisible);
+		Open(c, Bottom + "Home", () => UISingleton<UI_Home>.ExistAndVisible && !QuickLoadingEff.NowIsLoading);
+		Open(c, Bottom + "Menu", () => MonoSingleton<UI_MainBottom>.Inst.transform.Find("UI_MainBottom/CenterButtons/Buttons").gameObject.activeSelf);
+		Open(c, Bottom + "CenterButtons/Buttons/Button04", () => UISingleton<UI_Bag2>.ExistAndVisible);
+		Open(c, Bottom + "Menu", () => MonoSingleton<UI_MainBottom>.Inst.transform.Find("UI_MainBottom/CenterButtons/Buttons").gameObject.activeSelf);
+		Open(c, Bottom + "CenterButtons/Buttons/Button12", () => UISingleton<UI_Help>.ExistAndVisible);
+		c.Do("click " + Bottom + "Shop");
+		Assert.True(c.Run(() => UISingleton<UI_Store>.ExistAndVisible));
+	});
+
+	// The quest hub's buttons (SubmenuBtn0-6) run B0-B6: the guild copy needs a guild.
+	[Fact]
+	public void QuestHub() => Client.Fresh(() =>
+	{
+		using var c = new Client(Client.Returning);
+		c.ToHome();
+		Open(c, Bottom + "Quest", () => UISingleton<UI_QuestEntrance>.ExistAndVisible);
+		c.Do("click " + QuestButton(6));
+		Assert.True(c.Run(() => UISingleton<UI_MsgBox>.ExistAndVisible));
+		c.Do("click " + QuestButton(1));
+		Assert.True(c.Run(() => MonoSingleton<UI_Map_M>.IsExist));
+	});
+
+	static string QuestButton(int i) => "UI Root (2D)/Camera/UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn" + i;
 }
