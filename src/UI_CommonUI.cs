@@ -202,6 +202,8 @@ public class UI_CommonUI : UISingleton<UI_CommonUI>
 	{
 		InfoS = GameObjectUtil.FindChildGameObjectByName(base.gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(1656));
 		mInfo_Detail = GameObjectUtil.FindChildGameObjectByName(InfoS.gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15662));
+		// The lock button starts on its unlocked sprite, the state Onclick_LockButton reads.
+		GameObjectUtil.FindChildGameObjectByName(mInfo_Detail, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8976)).GetComponent<UISprite>().spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(9090);
 		// Static flag, so it is reset on load to keep a stale toggle from sending a lock packet.
 		mLockChange = false;
 	}
