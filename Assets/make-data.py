@@ -117,6 +117,7 @@ def weapon(w):
 def armor(a):
 	i, kind, model, rare, grow, lo, hi, lb, price, ck, cn = a
 	return u16(i) + u8(kind) + u16(model) + u8(rare) + u8(grow) + u16(lo) + u16(hi) + u16(lb) + NO_EFFECTS + u32(price) + u8(ck) + u16(cn) + bytes(7)
+EQ_ENHANCE_PRICES = [100, 200, 300, 400, 500] * 3   # UI_EqEnhance: a price a level step, five steps a rarity (1 to 3)
 def two_texts(rows):  # TTwoTextData: u16 id, two texts
 	return i32(len(rows)) + b''.join(u16(k) + str8(v) + str8('') for k, v in sorted(rows.items()))
 # ---- guild (GData.LoadGuildData): facility count, open level, create level, create money,
@@ -155,7 +156,7 @@ TABLES = {
 	'Gacha_C': u32(0) * 3,
 	'Store_C': u32(0),
 	'Exchange_C': u32(0),
-	'EquipmentPrice': NONE + NONE,
+	'EquipmentPrice': NONE + NONE + i32(len(EQ_ENHANCE_PRICES)) + b''.join(map(u32, EQ_ENHANCE_PRICES)),   # recast, reform, enhance
 	'LoginReward': u32(0),
 	'LvPresent_C': u32(0),
 	'PayBag_C': u32(0),

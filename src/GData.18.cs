@@ -264,7 +264,7 @@ public partial class GData
 
 
 
-	// Fills mEqRecastPriceAy, mEqReformPriceAy.
+	// Fills mEqRecastPriceAy, mEqReformPriceAy, mEqEnhancePriceAy.
 
 	public static IEnumerator LoadEqPriceData()
 	{
@@ -276,6 +276,13 @@ public partial class GData
 			// Two sections, recast then reform, each a count and one entry per rarity.
 			mEqRecastPriceAy = LoadEqPriceAy(packet);
 			mEqReformPriceAy = LoadEqPriceAy(packet);
+			// Then the enhance prices: a count and one price a level step, five steps a rarity
+			// (UI_EqEnhance.GetNeedCoin).
+			mEqEnhancePriceAy = new uint[packet.Get<int>()];
+			for (int i = 0; i < mEqEnhancePriceAy.Length; i++)
+			{
+				mEqEnhancePriceAy[i] = packet.Get<uint>();
+			}
 		}
 
 		packet.Clear();
