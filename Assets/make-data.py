@@ -243,6 +243,12 @@ for name in dict.fromkeys(GAME_SCREENS):   # a screen that several jobs open is 
 for name in EDITOR_SCREENS:
 	add(name, 'ui', '.prefab', b'', True, False)
 add('SE/se_8', 'sound', '.mp3', b'', True, False)               # the box-opening sound (GFunction.PlayBoxOpenSound)
+# ParticleViewer lists the effect prefabs of the project's effect folder and plays one by its name
+VIEWER_EFFECTS = ['FX_0']
+for name in VIEWER_EFFECTS:
+	add(name, 'particle', '.prefab', b'', True, False)
+# ChatEditorScene shows a character without battle data as the code's default model "000"
+add('t2d_chr_000', 'model', '.prefab', b'', True, False)
 add('model/ui/pop_up_label_obj', 'model/ui', '.prefab', b'', True, False)
 add('103530', 'stage', '.prefab', b'', True, False)          # the stage map object (GStageAdvMgr.LoadRes)
 for name in ['controllerRunTime', 'controllerDriveMecanim']:  # MMS.LoadAnimatorController (ResPath)
@@ -303,6 +309,8 @@ def main():
 			shipped_list.append('%s.pkg,1,%s\n' % (bundle, md5))
 	for path, entry in COMMON_AB.items():
 		write(os.path.join(SHIP, path, entry), b'')
+	for name in VIEWER_EFFECTS:
+		write(os.path.join(ROOT, 'Assets', 'Resources', 'Assets', 'resource', 'Effect', name + '.prefab'), b'')
 
 	# ResMagData.txt: UTF-8 JSON, every byte XOR 134
 	write(os.path.join(SHIP, 'ResMagData.txt'), bytes(b ^ 134 for b in json.dumps(res_map, separators=(',', ':')).encode('utf-8')))

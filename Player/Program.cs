@@ -57,6 +57,10 @@ public class Program
 			talk.AddComponent<UISprite>();
 			new GameObject("TextName").AddComponent<UILabel>().transform.parent = talk.transform;
 			new GameObject("TextTalkB").AddComponent<UILabel>().transform.parent = talk.transform;
+			// The scene's control: typing a character id shows that character (ChatEditorScene.SetChar).
+			UIInput charId = new GameObject("CharID").AddComponent<UIInput>();
+			charId.transform.parent = root.transform;
+			charId.onChange.Add(new EventDelegate(() => ChatEditorScene.Inst.SetChar(int.Parse(charId.value))));
 		}
 		else if (scene == "FatalSkillEditorScene")
 			new GameObject("Main Camera").AddComponent<Camera>();
@@ -140,6 +144,10 @@ public class Program
 					foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
 						if (t.parent == null) Dump(t, 0, sb);
 				return sb.ToString();
+			case "gui":
+				// A button of an OnGUI panel (the editor scenes), pressed in the next GUI pass.
+				GUILayout.pressed = arg;
+				break;
 			case "pause":
 				PlayerLoop.Pause(true);
 				break;

@@ -57,7 +57,7 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image) { }
 	}
 
-	// Nothing is drawn and there is no input: controls give back what they were given.
+	// Nothing is drawn; text controls give back what they were given.
 	public class GUILayout
 	{
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
@@ -73,7 +73,16 @@ namespace UnityEngine
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
 
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		// The button that the host presses (Player's "gui TEXT"): the first one drawn with that text in
+		// the next GUI pass returns true.
+		public static string pressed;
+
+		public static bool Button(string text, params GUILayoutOption[] options)
+		{
+			if (text != pressed) return false;
+			pressed = null;
+			return true;
+		}
 		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static string TextField(string text, params GUILayoutOption[] options) { return text; }

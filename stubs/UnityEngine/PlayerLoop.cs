@@ -118,6 +118,7 @@ namespace UnityEngine
 			ForEachActive("LateUpdate");
 			// After rendering, once a frame (the repaint event); the GUI draws nothing.
 			ForEachActive("OnGUI");
+			GUILayout.pressed = null;
 			foreach (Coroutine c in s_Coroutines.ToArray())
 				if (!c.m_Done && c.waitsForEndOfFrame) c.Step();
 			s_Coroutines.RemoveAll(c => c.m_Done);

@@ -126,4 +126,32 @@ public class OtherTests
 		AudioSource music = MonoSingleton<MusicBox>.Inst.GetComponent<AudioSource>();
 		Assert.True(c.Run(() => music.volume == 0.25f, 3));
 	});
+
+	// ParticleViewer: a button for each effect prefab of the project folder; pressing one plays
+	// that effect at the effect position.
+	[Fact]
+	public void ParticleViewerPlays() => Client.Fresh(() =>
+	{
+		using var c = new Client(scene: "ParticleViewer");
+		c.Run(null, 0.1);
+		c.Do("gui FX_0");
+		Transform effPos = GameObject.Find("MainUI/Root/AspectRoot/Root2D/2DCamera/EffPos").transform;
+		Assert.True(c.Run(() => effPos.childCount == 1));
+		Assert.NotNull(effPos.GetChild(0).GetComponent<EffectItem>());
+	});
+
+	// ChatEditorScene: a character id typed into the scene's control loads that character under
+	// the Live2D root, replacing the one shown before.
+	[Fact]
+	public void ChatEditorSetChar() => Client.Fresh(() =>
+	{
+		using var c = new Client(scene: "ChatEditorScene");
+		c.Run(null, 0.1);
+		Transform root = GameObject.Find("ChatEditorScene/Live2DRoot").transform;
+		c.Do("type ChatEditorScene/CharID 1");
+		Assert.True(c.Run(() => root.childCount == 1 && root.GetChild(0).GetComponent<T2DModel>() != null));
+		Transform first = root.GetChild(0);
+		c.Do("type ChatEditorScene/CharID 2");
+		Assert.True(c.Run(() => first == null && root.childCount == 1));
+	});
 }
