@@ -126,6 +126,11 @@ GUILD_FACILITY = [[20, 25, 30], [5, 10, 15], [5, 10, 15], [5, 10, 15]]
 GUILD_DATA = i32(len(GUILD_FACILITY)) + u16(5) + u16(10) + i32(10000) + i32(1000) + b''.join(
 	i32(len(v)) + b''.join(u16(x) for x in v) for v in GUILD_FACILITY)
 
+# ---- hometown talks (GData.LoadHomeTownTalkData): town 1's character (the Live2D sensor editor opens it)
+# u32, u16 town, u16 character, 32 sensor areas, u32 count, then per message: u16 area low, u16 high,
+# u16 greet, i32 message, u16 action set, u32 voice, u32 voice 2, u32 play time (ms)
+HOMETOWN_TALK = u32(0) + u16(1) + u16(1) + bytes(32) + u32(1) + u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(0) + u32(0) + u32(0)
+
 # ---- every table the client loads (jobs.md 4.2-4.4), under the name its loader reads ----------
 TABLES = {
 	'UIStr': texts(UI_STR),
@@ -172,7 +177,7 @@ TABLES = {
 	'101796': EMPTY,         # map points
 	'101868': NONE,          # story cities
 	'102218': u32(0),        # hometowns
-	'102238': EMPTY,         # hometown talks
+	'102238': HOMETOWN_TALK, # hometown talks
 	'102266': NONE,          # Live2D action sets
 	'102294': u32(0),        # touch areas
 	'102630': NONE,          # lucky bags

@@ -154,4 +154,31 @@ public class OtherTests
 		c.Do("type ChatEditorScene/CharID 2");
 		Assert.True(c.Run(() => first == null && root.childCount == 1));
 	});
+
+	// Share: a Facebook share reaches the SDK, whose answer comes back to the controller; a LINE
+	// post opens the escaped line:// address.
+	[Fact]
+	public void Share() => Client.Fresh(() =>
+	{
+		using var c = new Client();
+		Assert.True(c.TitleShown());
+		string log = Logged(() =>
+		{
+			SODFacebook.FBShare("https://example.com/", "Join me", "");
+			LineShare.PostText("Join me");
+		});
+		Assert.Contains("E758 byunity sent FB Feed:", log);
+		Assert.Contains("Application.OpenURL: line://msg/text/Join%20me", log);
+	});
+
+	// Live2DSensorEditScene: the character names and the hometown talks, then the editor on town
+	// 1's character.
+	[Fact]
+	public void Live2DSensorEditStart() => Client.Fresh(() =>
+	{
+		using var c = new Client(scene: "Live2DSensorEditScene");
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_Live2DSensorEdit").Contains("Live2DRootBottom")));
+		Assert.Equal(1, GData.mHometownTalkData[1].charId);
+		Assert.True(c.Run(() => GameObject.Find("UI Root (2D)/Camera/UI_Live2DSensorEdit/UI_Live2DSensorEdit/Live2DRootBottom").transform.localScale.x == 400f));
+	});
 }
