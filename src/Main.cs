@@ -184,6 +184,7 @@ public class Main : MonoBehaviour
 		}
 
 		GAndroidKit.InitAndroidPligin();
+		AppsFlyerUtil.InitializeAppsFlyer();
 	}
 
 	/// <summary>

@@ -61,22 +61,22 @@ public class OtherTests
 		Assert.Single(sent());
 	});
 
-	// Analytics: the character created (2/2 [1]) and the player's level reaching 4 from below,
-	// once only.
+	// Analytics: the SDK started with the plug-ins, then the character created (2/2 [1]) and the
+	// player's level reaching 4 from below, once only.
 	[Fact]
 	public void AnalyticsEvents() => Client.Fresh(() =>
 	{
 		using var c = new Client();
-		c.LogIn();
 		string log = Logged(() =>
 		{
+			c.LogIn();
 			c.Server.Push(GameServer.Server.GamePort, 2, 2, new byte[] { 1 });
 			c.Server.Push(GameServer.Server.GamePort, 3, 0, Role(4, 3));
 			c.Server.Push(GameServer.Server.GamePort, 3, 0, Role(4, 5));
 			c.Server.Push(GameServer.Server.GamePort, 3, 0, Role(4, 6));
 			Assert.True(c.Run(() => GData.mRoleData.roleLV == 6));
 		});
-		Assert.Contains("trackRichEvent CharacterCreateSuccess", log);
+		Assert.InRange(log.IndexOf("AppsFlyer: init"), 0, log.IndexOf("trackRichEvent CharacterCreateSuccess"));
 		Assert.Single(log.Split('\n'), l => l.Contains("trackRichEvent CharacterReachLv4"));
 	});
 
