@@ -200,6 +200,15 @@ TABLES = {
 	'34374': u32(0),         # banners
 }
 
+# ---- the store, recruits and purchases (issue 15) ---------------------------------------------
+def item(kind, rarity, pra0, pra1): return u8(kind) + u8(rarity) + i32(pra0) + i32(pra1)   # TCommItemData
+DATE0 = u8(0) * 4   # TDate with no year: always on sale
+STORE = [  # Store_C (TStoreData): id, sale type (1 coins for crystals), position, reward, price, discount, limit, condition, its value
+	(1, 1, 0, item(1, 0, 0, 5000), 10, 0, 0, 0, 0),
+]
+TABLES['Store_C'] = u32(len(STORE)) + b''.join(u16(a) + u8(b) + u8(c) + d + u16(e) + u16(f) + u8(g) + u16(h) + u16(i) + DATE0 + DATE0
+	for a, b, c, d, e, f, g, h, i in STORE)
+
 # ---- the opening story (GData.LoadAvgData): u16 id, bg, bgm, actors, events {u16 event, kind, params}
 TALK = 1   # EAvgEffType
 def avg(avg_id, bg, bgm, actors, events):
@@ -233,7 +242,11 @@ GAME_SCREENS += ['UI_Guild', 'UI_GuildMenu', 'UI_GuildInfo', 'UI_TeamInfo', 'UI_
 	'UI_PlayerInfomation', 'UI_SetHelper', 'UI_CharacterCollect', 'UI_FilterSortCommon', 'Ui_SystemSetting',
 	'UI_Help', 'UI_SerialCode', 'UI_SystemAnnouncement', 'UI_LoginRewardDay', 'UI_LoginRewardEvent',
 	'UI_FirstWeekBonus']
+# the store, recruit and purchase screens (issue 15)
+GAME_SCREENS += ['UI_Store', 'UI_Gashapon', 'UI_Meet', 'UI_LuckyBag', 'UI_LuckyBagContent', 'UI_RotaryTable',
+	'UI_RotaryReward', 'UI_PayBag', 'UI_LvPresent', 'UI_FirstCharge', 'UI_ApAdd']
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
+BACKGROUNDS += ['56798']               # the store's banner
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.

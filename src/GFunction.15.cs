@@ -54,7 +54,7 @@ public partial class GFunction
 	static void CheckBuyProduct(uint needNum, Action callBack, Action cancelEvt, EProductType productType, string confirmMsg)
 	{
 		//检测消耗道具
-		if (productType != EProductType.Null)
+		if (productType != EProductType.All)
 		{
 			//检测物品够不够
 			CheckAskProduct(productType, () =>

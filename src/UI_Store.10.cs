@@ -143,6 +143,7 @@ public partial class UI_Store : UISingleton<UI_Store>
             TotalLabel = ComponentUtil.GetChildComponentByName<UILabel>(CrystalObj, "Total");
             CryatalSprite = ComponentUtil.GetChildComponentByName<UISprite>(CrystalObj, "Crystal");
             BackSprite = ComponentUtil.GetChildComponentByName<UISprite>(CrystalObj, "Back");
+            UIEventListener.Get(CrystalObj).onClick = MonoSingleton<UI_Store>.Inst.B_Prepaid;
         }
 
         // ガチャジュエルの種類データをセットする

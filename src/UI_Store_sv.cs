@@ -41,6 +41,7 @@ public sv(GameObject exchangeObj)
         NeedObj[idx]=GameObjectUtil.FindChildGameObjectByName(ExchangeObj,"Need"+idx);
         RequireLabel[idx]=ComponentUtil.GetChildComponentByName<UILabel>(NeedObj[idx],X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8290));
     }
+    UIEventListener.Get(ExchangeObj).onClick=MonoSingleton<UI_Store>.Inst.B_ExchangeDetail;
 }
 
 #region publicFunc 公有方法

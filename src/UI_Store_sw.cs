@@ -43,6 +43,8 @@ public sw(GameObject exchangeInfoObj)
         NeedObj[idx]=GameObjectUtil.FindChildGameObjectByName(ExchangeInfoObj,"Need"+idx);
         PossessLabel[idx]=ComponentUtil.GetChildComponentByName<UILabel>(NeedObj[idx],"Possess");
     }
+    UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(ExchangeInfoObj,"ExchangeBtn")).onClick=MonoSingleton<UI_Store>.Inst.B_OpenItemQuantity;
+    UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(ExchangeInfoObj,"CloseBtn")).onClick=MonoSingleton<UI_Store>.Inst.B_CloseExchangeDetail;
 }
 
 #region publicFunc 公有方法

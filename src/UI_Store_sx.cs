@@ -64,6 +64,9 @@ public sx(GameObject itemQuantityObj)
     PriceObj=GameObjectUtil.FindChildGameObjectByName(ItemQuantityObj,"PriceRoot");
     AddButtonObj=GameObjectUtil.FindChildGameObjectByName(ItemQuantityObj,"AddBtn");
     ReduceButtonObj=GameObjectUtil.FindChildGameObjectByName(ItemQuantityObj,"ReduceBtn");
+    UIEventListener.Get(AddButtonObj).onClick=MonoSingleton<UI_Store>.Inst.B_AddQuantity;
+    UIEventListener.Get(ReduceButtonObj).onClick=MonoSingleton<UI_Store>.Inst.B_ReduceQuantity;
+    UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(ItemQuantityObj,"CloseBtn")).onClick=MonoSingleton<UI_Store>.Inst.B_CloseItemQuantity;
 }
 
 #region publicFunc 公有方法

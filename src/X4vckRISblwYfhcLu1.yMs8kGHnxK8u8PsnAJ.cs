@@ -14,7 +14,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         // The banner is wired for clicks but stays hidden until something shows it.
         mStoreBanner = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "StoreBanner").GetComponent<UITexture>();
-        AddBtnEvent(mStoreBanner.gameObject, "OnClickStoreBanner", 0);
+        AddBtnEvent(mStoreBanner.gameObject, "B_LvPresent", 0);
         GameObjectUtil.SetGobjActive(mStoreBanner.gameObject, false);
 
         //按鈕開關
