@@ -275,6 +275,7 @@ add('A_0100', 'avg', '.bytes', A_0100, False, True)
 add('A_0101', 'avg', '.bytes', A_0101, False, True)
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
+add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect
 for name, data in TABLES.items():
 	# CommonStr is newer on the server than the shipped copy (the local file list says version 1)
 	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 2 if name == 'CommonStr' else 1)

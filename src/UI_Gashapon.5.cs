@@ -10,13 +10,13 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 		// pre-warm if it is still running.
 		CoroutineManager.StartCoroutineEx(PreWarmElectric("gov_eletirc"), false);
 		mUpBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "UpBtn");
-		AddClickEvent(mUpBtn, this, "on_up_btn", string.Empty);
+		AddClickEvent(mUpBtn, this, "B_ScrollUp", string.Empty);
 		mDownBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "DownBtn");
-		AddClickEvent(mDownBtn, this, "on_down_btn", string.Empty);
+		AddClickEvent(mDownBtn, this, "B_ScrollDown", string.Empty);
 		mHomeBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "HomeBtn");
-		AddClickEvent(mHomeBtn, this, "HomeBtn", string.Empty);
+		AddClickEvent(mHomeBtn, this, "B_FrontPage", string.Empty);
 		mPrepaidBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "PrepaidBtn");
-		AddClickEvent(mPrepaidBtn, this, "PrepaidBtn", string.Empty);
+		AddClickEvent(mPrepaidBtn, this, "B_Prepaid", string.Empty);
 		mBackground = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Background");
 		mHintObj = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "HintBox");
 		UILabel component = mHintObj.transform.FindChild("HintLabel").GetComponent<UILabel>();
@@ -48,14 +48,14 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 		mPrizeObj = GameObjectUtil.FindChildGameObjectByName(mResultPanel.gameObject, "PrizeObj");
 		mSlideParent = GameObjectUtil.FindChildGameObjectByName(mResultPanel.gameObject, "SlideParent");
 		mPrizeParent = GameObjectUtil.FindChildGameObjectByName(mResultPanel.gameObject, "PrizeParent");
-		AddClickEvent(GameObjectUtil.FindChildGameObjectByName(mResultPanel.gameObject, "MaskPanel"), this, "close_result_panel", string.Empty);
+		AddClickEvent(GameObjectUtil.FindChildGameObjectByName(mResultPanel.gameObject, "MaskPanel"), this, "B_ResultOK", string.Empty);
 		// The result panel starts hidden and is closed by a tap on its mask.
 		mResultPanel.gameObject.SetActive(false);
 		mTouchResume = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "TouchResume");
 		UIEventListener.Get(mTouchResume).onClick = B_TouchResume;
 		mTouchResume.SetActive(false);
 		mSkipEletricBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "SkipEletricBtn");
-		AddBtnEvent(mSkipEletricBtn, "SkipEletricBtn", 0);
+		AddBtnEvent(mSkipEletricBtn, "B_SkipElectric", 0);
 		mSkipEletricBtn.SetActive(false);
 		CoroutineManager.StartCoroutineEx(RMSPreLoadMgr.PreLoadObj(GFunction.GetSoundFileName(HIT_SOUND_ID)), false);
 	}

@@ -46,6 +46,16 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
+	// On blank placeholder art, the scroll bar that the prefab links stands under the view.
+	void Awake()
+	{
+		if (verticalScrollBar == null)
+		{
+			Transform bar = transform.Find("Scroll Bar");
+			if (bar != null) verticalScrollBar = bar.GetComponent<UIScrollBar>();
+		}
+	}
+
 	public void InvalidateBounds()
 	{
 		mCalculatedBounds = false;
