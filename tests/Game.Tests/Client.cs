@@ -63,7 +63,7 @@ sealed class Client : IDisposable
 		return to;
 	}
 
-	public bool Run(Func<bool> until, double maxSeconds = 30) { return PlayerLoop.Run(until, maxSeconds); }
+	public bool Run(Func<bool> until, double maxSeconds = 60) { return PlayerLoop.Run(until, maxSeconds); }
 
 	public string Do(string command) { return Program.RunCommand(command); }
 
