@@ -43,7 +43,7 @@ public class Program
 			new GameObject("E758SDKController").AddComponent<E758SDKController>();
 			AndroidJavaClass.Register(E758.MewUnityToAndroid.ClassName, new E758.MewUnityToAndroid());
 		}
-		// The scene's object is reached by name, so that this program builds while its file does not.
+		// The scene's object: the class of the scene's name.
 		Type main = Type.GetType(scene + ", Game");
 		if (main == null) { Console.Error.WriteLine("missing type " + scene); return; }
 		GameObject root = new GameObject(scene);
