@@ -84,6 +84,10 @@ COMMON_STR = {  # CommonStr: GFunction.GetCommStr(id), every message box
 	70005: 'This account name is already taken.',
 	70007: 'Wrong password.',
 }
+COMMON_STR.update({  # the guild, friends, mail and chat boxes
+	50111: 'A guild name needs 2 to 12 letters.',
+	50121: 'Apply to join {0}?',
+})
 UI_STR = {}  # UIStr: labels marked @id@ in screen prefabs; the placeholder prefabs have none
 
 TEXT_DATA = {  # TextData (TDemoTextData: i32 id, str text, u16 talk time): the AVG lines
@@ -273,6 +277,7 @@ for name in ['controllerRunTime', 'controllerDriveMecanim']:  # MMS.LoadAnimator
 	add(name, 'model', '.controller', b'', True, False)
 add('A_0100', 'avg', '.bytes', A_0100, False, True)
 add('A_0101', 'avg', '.bytes', A_0101, False, True)
+add('G001', 'guild', '.png', b'', False, True)   # the guild pictures (UI_GuildMenu.PreLoadGuildPic)
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect

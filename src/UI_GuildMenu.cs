@@ -799,6 +799,7 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
         mCacheGuildData = new List<TGuildData>();
         mGuildBoxDic = new List<TGuildBoxObj>();
         mCachePicDic = new Dictionary<ushort, Texture>();
+        mBeforePage = new Stack<UIPage>();
         mMenu = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Menu");
         mBuild = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Build");
         mApply = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Apply");

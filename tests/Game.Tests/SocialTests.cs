@@ -55,4 +55,28 @@ public class SocialTests
 		Assert.Equal(new byte[] { 0, 0, 0, 0, 7, 0, 0, 0 }, c.Sent(18, 42)[0].Payload);
 		Assert.False(GData.mGuildMemberDataList.ContainsKey(2001));
 	});
+
+	// Not in a guild, the guild panel opens the guild menu: the search list (18/30), a guild's page
+	// (18/31) and the apply (18/33) after its box; a guild name under two letters is refused.
+	[Fact]
+	public void GuildMenu() => Client.Fresh(() =>
+	{
+		const string Menu = "UI Root (2D)/Camera/UI_GuildMenu/UI_GuildMenu/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Tap(c, Home + "UI_LeftMenuPanel_4");
+		Tap(c, Menu + "Menu/B_Search");
+		Assert.True(c.Run(() => c.Do("dump " + Menu + "ListPanel").Contains("Rangers")));
+		Tap(c, Menu + "ListPanel/8");
+		Assert.True(c.Run(() => c.Sent(18, 31).Any(m => m.Payload.SequenceEqual(new byte[] { 8, 0, 0, 0 }))));
+		Tap(c, Menu + "Apply/B_Ok");
+		Tap(c, MsgBoxOk);
+		Assert.True(c.Run(() => c.Sent(18, 33).Length == 1));
+		Tap(c, MsgBoxOk);
+		Tap(c, "UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/TitleBar/Back");
+		Tap(c, Menu + "Menu/B_Create");
+		Tap(c, Menu + "Build/B_Create");
+		Assert.True(c.Shows(50111));
+		Assert.Empty(c.Sent(18, 34));
+	});
 }
