@@ -277,13 +277,13 @@ for name in ['controllerRunTime', 'controllerDriveMecanim']:  # MMS.LoadAnimator
 	add(name, 'model', '.controller', b'', True, False)
 add('A_0100', 'avg', '.bytes', A_0100, False, True)
 add('A_0101', 'avg', '.bytes', A_0101, False, True)
-add('G001', 'guild', '.png', b'', False, True)   # the guild pictures (UI_GuildMenu.PreLoadGuildPic)
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect
 for name, data in TABLES.items():
 	# CommonStr is newer on the server than the shipped copy (the local file list says version 1)
 	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 2 if name == 'CommonStr' else 1)
+add('G001', 'guild', '.png', b'', False, True)   # the guild pictures (UI_GuildMenu.PreLoadGuildPic)
 SHIPPED_LIST = ['UIStr', 'CommonStr']  # versions of shipped files, in the shipped local file list
 
 # Read by path, not through the resource map (RMS.PreLoadCommonAB): the font and the UI effect atlas
