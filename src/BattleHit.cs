@@ -63,7 +63,7 @@ public partial class BattleHit : MonoBehaviour
 		// offset must stay fixed.
 		BattleSys.mMecaCtrlDic[idx].Play(
 			// Damage or Guard
-			ESkillAnimation.Damage + (BattleSys.mCharBattleInfo[BattleSys.modelToInfoIdx(idx)].isDefend ? 10 : 0)
+			ESkillAnimation.Hit + (BattleSys.mCharBattleInfo[BattleSys.modelToInfoIdx(idx)].isDefend ? 10 : 0)
 		);
 		return true;
 	}

@@ -200,6 +200,8 @@ public partial class BattleSys : MonoBehaviour
 
         // Runs after two end-of-frame waits.
         GC.Collect();
+
+        yield return PreLoadModelData2(isPlayChapter);
     }
 
     /// <summary> PvP enemies keep their stand in teamIdx (BattleSet.SetPvpTeam). </summary>

@@ -78,7 +78,7 @@ public partial class BattleSys : MonoBehaviour
     /// ones load. The battle UI is shown only after every preload has been waited on; in chapter
     /// mode it is shown only from the chapter UI's callback.
     /// </summary>
-    IEnumerator PreLoadModelData2(bool isPlayChapter)
+    static IEnumerator PreLoadModelData2(bool isPlayChapter)
     {
         MonoSingleton<UI_LoadingLong>.Inst.OpenUI(true);
         yield return MonoSingleton<RMS>.Inst.ClearUnusedObj();

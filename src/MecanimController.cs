@@ -1166,7 +1166,7 @@ public partial class MecanimController : WorldObject2D
 	  mAtkAniIdxList.Clear();
 	  // Attack ids are 1-based offsets from Normal0's table slot, and 0 entries are skipped. For
 	  // example, with Normal0 at slot 10, order {2,0,1} gives {11,10}.
-	  var normalIdx = mCharSkillDataVtoI[(byte)ESkillAnimation.Normal0];
+	  var normalIdx = mCharSkillDataVtoI[(byte)ESkillAnimation.Attack_1];
 	  
 	  // With no explicit order, the weapon's own attack id list is used.
 	  if(atkOrder==null){

@@ -8,4 +8,10 @@ public class SourceData
 	public ResObj mSourceObj;
 
 	public ushort mObjCount;
+
+	public SourceData()
+	{
+		// MMS stores the loaded object in it as soon as the load ends.
+		mSourceObj = new ResObj();
+	}
 }

@@ -363,6 +363,8 @@ public partial class UI_Battle : UISingleton< UI_Battle >
 	{
 		if ( isShow )
 		{
+			// The battle starts once its screen is shown (BattleSys.PreLoadModelData2).
+			BattleSys.BattleStart();
         }
 	}
 }

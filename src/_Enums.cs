@@ -512,9 +512,7 @@ public enum ESkillAnimation
 	Ability_3,
 	Ability_4,
 	Ability_5,
-	Skill_1 = 51,
-	Damage = Hit,
-	Normal0 = Attack_1
+	Skill_1 = 51
 }
 
 public enum ESortPage

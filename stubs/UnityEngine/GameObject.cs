@@ -127,8 +127,27 @@ namespace UnityEngine
 			}
 			c.m_GameObject = this;
 			m_Components.Add(c);
-			if (c is MonoBehaviour mb) PlayerLoop.Register(mb);
+			if (c is MonoBehaviour mb)
+			{
+				Serialize(mb);
+				PlayerLoop.Register(mb);
+			}
 			return c;
+		}
+
+		// As Unity's serializer does for a new script: its serialized lists and arrays start empty.
+		static void Serialize(MonoBehaviour mb)
+		{
+			for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.GetValue(mb) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false))
+						continue;
+					if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1)
+						f.SetValue(mb, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+						f.SetValue(mb, Activator.CreateInstance(f.FieldType));
+				}
 		}
 
 		Component Find(Type type)
