@@ -212,6 +212,15 @@ STORE = [  # Store_C (TStoreData): id, sale type (1 coins for crystals), positio
 ]
 TABLES['Store_C'] = u32(len(STORE)) + b''.join(u16(a) + u8(b) + u8(c) + d + u16(e) + u16(f) + u8(g) + u16(h) + u16(i) + DATE0 + DATE0
 	for a, b, c, d, e, f, g, h, i in STORE)
+GACHA = [  # Gacha_C machines (TGachaMachine): id, order, name, button icon, banner, consume type, one and ten prices
+	(1, 1, 0, 'gacha_btn_1', 'gacha_banner_1', 2, 10, 100),
+]
+GACHA_HOME = [(2, 1, 'gacha_banner_1')]   # front page entries: id, machine, banner; always on
+TABLES['Gacha_C'] = (u32(len(GACHA)) + b''.join(u16(a) + u8(b) + u16(c) + str8(d) + str8(e) + u8(0) + u16(f) + u16(g) + u16(h)
+		+ u16(0) * 3 + str8('') + u16(0) + u16(0) + u8(0) + u8(0) + u16(0) + u8(0) + u32(0) + DATE0 + DATE0 + u16(0) * 100
+		for a, b, c, d, e, f, g, h in GACHA)
+	+ u32(len(GACHA_HOME)) + b''.join(u16(a) + u16(b) + str8(c) + u16(0) * 3 + DATE0 + DATE0 for a, b, c in GACHA_HOME)
+	+ u32(0))
 
 # ---- the opening story (GData.LoadAvgData): u16 id, bg, bgm, actors, events {u16 event, kind, params}
 TALK = 1   # EAvgEffType
@@ -250,7 +259,7 @@ GAME_SCREENS += ['UI_Guild', 'UI_GuildMenu', 'UI_GuildInfo', 'UI_TeamInfo', 'UI_
 GAME_SCREENS += ['UI_Store', 'UI_Gashapon', 'UI_Meet', 'UI_LuckyBag', 'UI_LuckyBagContent', 'UI_RotaryTable',
 	'UI_RotaryReward', 'UI_PayBag', 'UI_LvPresent', 'UI_FirstCharge', 'UI_ApAdd']
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
-BACKGROUNDS += ['56798']               # the store's banner
+BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
