@@ -246,7 +246,7 @@ GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_Character
 	'UI_Home', 'UI_MainBottom', 'UI_MainTop']
 GAME_SCREENS += ['UI_Bag2', 'UI_CommonUI']   # the bag and its item detail
 # The screens that the home hub, the bottom bar and its menu open (home issue).
-GAME_SCREENS += ['UI_QuestEntrance', 'UI_Store', 'UI_Gashapon', 'UI_Memories']
+GAME_SCREENS += ['UI_QuestEntrance', 'UI_Store', 'UI_Gashapon', 'UI_Memories', 'UI_CharacterStrengthen']
 # The other starts (Player SCENE) download nothing: their screens ship.
 EDITOR_SCREENS = ['UI_Battle', 'UI_FatalSkillEdit', 'UI_Live2DSensorEdit']
 # the guild, friends, mail and chat jobs' screens

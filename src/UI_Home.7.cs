@@ -276,7 +276,11 @@ public partial class UI_Home : UISingleton<UI_Home> {
 		case EHomeScene.Infirmary:
 			return FACILITY_FUNTION_ACTIVE_STATE[3, iIndex];
 		default:
-			return 1;
+			// A room that a panel's sub menu opens (conquer war, rank war, bounty mission, morale)
+			// is as open as the entry it was opened from.
+			if (mCurrentSelection >= 0 && mCurrentSelection < 5 && mCurrentSelection0 >= 0 && mCurrentSelection0 < 6)
+				return FACILITY_FUNTION_ACTIVE_STATE[mCurrentSelection, mCurrentSelection0];
+			return 0;
 		}
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]

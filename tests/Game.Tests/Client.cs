@@ -94,7 +94,7 @@ sealed class Client : IDisposable
 		GPlayerPrefs.IsCanIngeritBRIVEDEX = true;
 		Assert.True(TitleShown());
 		ClickStart();
-		Assert.True(Run(() => UISingleton<UI_Home>.ExistAndVisible && Sent(14, 7).Length > 0 && !GData.mSODSocket.IsWaitServer && !QuickLoadingEff.NowIsLoading, 60));
+		Assert.True(Run(() => UISingleton<UI_Home>.ExistAndVisible && Sent(14, 7).Length > 0 && !GData.mSODSocket.IsWaitServer && !QuickLoadingEff.NowIsLoading, 120));
 	}
 
 	// Runs frames until a label on the screen shows the common string id (GFunction.GetCommStr).

@@ -60,4 +60,16 @@ public class HomeTests
 	});
 
 	static string QuestButton(int i) => "UI Root (2D)/Camera/UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn" + i;
+
+	const string Home = "UI Root (2D)/Camera/UI_Home/UI_Home/";
+
+	// The home hub's gift box opens the mail page (LvASubPageMail), and the home button comes back.
+	[Fact]
+	public void HomeHub() => Client.Fresh(() =>
+	{
+		using var c = new Client(Client.Returning);
+		c.ToHome();
+		Open(c, Home + "UI_GiftBox", () => UISingleton<UI_Mail>.ExistAndVisible);
+		Open(c, Bottom + "Home", () => UISingleton<UI_Home>.ExistAndVisible && !QuickLoadingEff.NowIsLoading);
+	});
 }
