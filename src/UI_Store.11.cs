@@ -18,7 +18,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 		Helper = 0xC
 	}
 
-	private enum ESellProductType
+	internal enum ESellProductType
 	{
 		Crystal = 0,
 		CrystalCoin = 1,
@@ -30,7 +30,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 		CoinArmor = 8
 	}
 
-	private enum EExchange
+	internal enum EExchange
 	{
 		Crystal,
 		Coin

@@ -1,6 +1,9 @@
 using System;
 using UnityEngine;
 using System.Runtime.CompilerServices;
+using tb = UI_Store.EStorePage;
+using td = UI_Store.EExchange;
+using tc = UI_Store.ESellProductType;
 
 public partial class UI_Store : UISingleton<UI_Store>
 {
@@ -102,13 +105,13 @@ public partial class UI_Store : UISingleton<UI_Store>
 
 	#region # 頁面設定
 	[MethodImpl(MethodImplOptions.NoInlining)]
-    private void SetPage(EStorePage storePage)
+    private void SetPage(tb storePage)
     {
         mStorePage = storePage;
 
         switch (mStorePage)
         {
-            case EStorePage.Home:
+            case tb.Home:
                 mProductParent.SetActive(true);
                 // The banner loads only once, the first time Home is shown. Later visits reuse the
                 // texture.
@@ -118,27 +121,27 @@ public partial class UI_Store : UISingleton<UI_Store>
                 }
                 mLive2DModel.Visible = true;
                 break;
-            case EStorePage.Coin:
-            case EStorePage.Item:
-            case EStorePage.Weapon:
-            case EStorePage.Armor:
+            case tb.Coin:
+            case tb.Item:
+            case tb.Weapon:
+            case tb.Armor:
                 GameObjectUtil.SetGobjActive(mTalkPanel, false);
                 SetPageMarkBtn(storePage);
                 mLive2DModel.Visible = true;
                 break;
-            case EStorePage.Exchange:
-            case EStorePage.Crystal:
+            case tb.Exchange:
+            case tb.Crystal:
                 GameObjectUtil.SetGobjActive(mTalkPanel, false);
                 mLive2DModel.Visible = true;
                 break;
-            case EStorePage.Helper:
+            case tb.Helper:
                 GameObjectUtil.SetGobjActive(mTalkPanel, false);
                 mLive2DModel.Visible = false;
                 break;
         }
 
-        mBackBtn.SetActive(mStorePage != EStorePage.Home);
-        mSortBtn.SetActive(mStorePage == EStorePage.Weapon || mStorePage == EStorePage.Armor || mStorePage == EStorePage.Item);
+        mBackBtn.SetActive(mStorePage != tb.Home);
+        mSortBtn.SetActive(mStorePage == tb.Weapon || mStorePage == tb.Armor || mStorePage == tb.Item);
         string titleStr = GetTitleStr();
 
         // The title and back-button tween update only when the title text changes, so staying on a
@@ -162,7 +165,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void SetPageMarkBtn(EStorePage storePage)
+    private void SetPageMarkBtn(tb storePage)
     {
         for (int i = 0; i < mPageBtn.Length; i++)
         {
@@ -170,13 +173,13 @@ public partial class UI_Store : UISingleton<UI_Store>
         }
 
         // The Coin page leaves both tab buttons hidden and keeps mPageMark unchanged.
-        if (storePage == EStorePage.Coin)
+        if (storePage == tb.Coin)
         {
             return;
         }
 
-        var coinItem = GetItemList(storePage, EExchange.Coin);
-        var crystalItem = GetItemList(storePage, EExchange.Crystal);
+        var coinItem = GetItemList(storePage, td.Coin);
+        var crystalItem = GetItemList(storePage, td.Crystal);
         // If coin goods exist, the coin tab sits at x -232 and the crystal tab at x -67. Otherwise
         // the crystal tab moves left to -232 to take the empty slot.
         if (coinItem.Count > 0)
@@ -189,9 +192,9 @@ public partial class UI_Store : UISingleton<UI_Store>
         {
             // The selected tab moves off a tab that has no goods. If neither list has goods,
             // mPageMark switches to Crystal and then back to Coin, with both tabs hidden.
-            if (mPageMark == EExchange.Coin)
+            if (mPageMark == td.Coin)
             {
-                mPageMark = EExchange.Crystal;
+                mPageMark = td.Crystal;
             }
             mPageBtn[1].transform.localPosition = new Vector3(-232f, 445f, 0);
         }
@@ -200,26 +203,26 @@ public partial class UI_Store : UISingleton<UI_Store>
         {
             mPageBtn[1].SetActive(true);
         }
-        else if (mPageMark == EExchange.Crystal)
+        else if (mPageMark == td.Crystal)
         {
-            mPageMark = EExchange.Coin;
+            mPageMark = td.Coin;
         }
 
         ActivePageBtn(mPageMark);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void ActivePageBtn(EExchange pageMark) {
+    private void ActivePageBtn(td pageMark) {
 		// The two tabs swap the same pair of sprites, so whichever tab is selected shows the other
 		// sprite. The label colours are the same in both cases.
 		switch (pageMark) {
-			case EExchange.Coin:
+			case td.Coin:
 				mPageLabel[0].color = GConst.CLR_TAB_TEXT;
 				mPageSprite[0].spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15196);
 				mPageLabel[1].color = GConst.CLR_TAB_TEXT;
 				mPageSprite[1].spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15172);
 				break;
-			case EExchange.Crystal:
+			case td.Crystal:
 				mPageLabel[0].color = GConst.CLR_TAB_TEXT;
 				mPageSprite[0].spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15172);
 				mPageLabel[1].color = GConst.CLR_TAB_TEXT;
@@ -240,15 +243,15 @@ public partial class UI_Store : UISingleton<UI_Store>
 	#region # 購買流程
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private bool IsConsumeCrystal(byte typeID) {
-		ESellProductType type = (ESellProductType)typeID;
+		tc type = (tc)typeID;
 		switch (type) {
-			case ESellProductType.CrystalCoin:
+			case tc.CrystalCoin:
 				return true;
-			case ESellProductType.CrystalItem:
+			case tc.CrystalItem:
 				return true;
-			case ESellProductType.CrystalWeapon:
+			case tc.CrystalWeapon:
 				return true;
-			case ESellProductType.CrystalArmor:
+			case tc.CrystalArmor:
 				return true;
 			default:
 				return false;
@@ -269,9 +272,9 @@ public partial class UI_Store : UISingleton<UI_Store>
 
 	#region # 檢查道具 #
 	[MethodImpl(MethodImplOptions.NoInlining)]
-    private bool HasTimeLimitItem(EStorePage storePage)
+    private bool HasTimeLimitItem(tb storePage)
     {
-        if (storePage == EStorePage.Exchange)
+        if (storePage == tb.Exchange)
         {
             foreach (var itemData in GData.mExchangeDataDic)
             {
@@ -286,8 +289,8 @@ public partial class UI_Store : UISingleton<UI_Store>
         }
         else
         {
-            int coinConsumeTypeID = GetConsumeTypeID(storePage, EExchange.Coin);
-            int crystalConsumeTypeID = GetConsumeTypeID(storePage, EExchange.Crystal);
+            int coinConsumeTypeID = GetConsumeTypeID(storePage, td.Coin);
+            int crystalConsumeTypeID = GetConsumeTypeID(storePage, td.Crystal);
 
             foreach (var itemData in GData.mStoreDataDic)
             {
@@ -306,12 +309,12 @@ public partial class UI_Store : UISingleton<UI_Store>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private bool HasStoreItem(EStorePage storePage)
+    private bool HasStoreItem(tb storePage)
     {
-        if (storePage != EStorePage.Exchange)
+        if (storePage != tb.Exchange)
         {
-            int coinConsumeTypeID = GetConsumeTypeID(storePage, EExchange.Coin);
-            int crystalConsumeTypeID = GetConsumeTypeID(storePage, EExchange.Crystal);
+            int coinConsumeTypeID = GetConsumeTypeID(storePage, td.Coin);
+            int crystalConsumeTypeID = GetConsumeTypeID(storePage, td.Crystal);
             foreach (var itemData in GData.mStoreDataDic)
             {
                 var item = itemData.Value;
@@ -337,7 +340,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
 	#region # 排序篩選 #
 	[MethodImpl(MethodImplOptions.NoInlining)]
-    private void SetSortData(EStorePage storePage) {
+    private void SetSortData(tb storePage) {
         var sortPage = GetSortPageByStorePage(storePage);
         // The sort settings are read again and overwrite this page's entry, so there is at most
         // one entry per page.
@@ -359,14 +362,14 @@ public partial class UI_Store : UISingleton<UI_Store>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private ESortPage GetSortPageByStorePage(EStorePage storePage)
+    private ESortPage GetSortPageByStorePage(tb storePage)
     {
         switch (storePage) {
-            case EStorePage.Weapon: return ESortPage.Store_Weapon;
-            case EStorePage.Armor: return ESortPage.Store_Armor;
-            case EStorePage.Coin: return ESortPage.Store_Coin;
-            case EStorePage.Item: return ESortPage.Store_Other;
-            case EStorePage.Exchange: return ESortPage.Store_Exchange;
+            case tb.Weapon: return ESortPage.Store_Weapon;
+            case tb.Armor: return ESortPage.Store_Armor;
+            case tb.Coin: return ESortPage.Store_Coin;
+            case tb.Item: return ESortPage.Store_Other;
+            case tb.Exchange: return ESortPage.Store_Exchange;
         }
 		// Pages without their own sort page, such as Home, Crystal and Helper, fall back to
 		// ESortPage.Test after logging.

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using StorePageType = UI_Store.EStorePage;
+using PageMark = UI_Store.EExchange;
 
 public partial class UI_Store : UISingleton<UI_Store> {
     private const float MESSAGE_STEP_GAP = 0.08f;
@@ -50,7 +52,7 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private int mStringNowStartIndex;
     private int mStringNowShowIndex;
     private string mStringToShow;
-    private EExchange mPageMark;
+    private PageMark mPageMark;
     private GameObject mItemParent;
     private GameObject mItemListParent;
     private GameObject mItemTemplate;
@@ -114,9 +116,9 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private float mProductScrollValue;
     private string mCurTitleStr;
     private EEntryType mEntryType;
-    private EStorePage mStorePage;
+    private StorePageType mStorePage;
     private UILabel mSortLabel;
-    private Dictionary<EStorePage, TSortFilterDataSave> mSortDataDic = new Dictionary<EStorePage, TSortFilterDataSave>();
+    private Dictionary<StorePageType, TSortFilterDataSave> mSortDataDic = new Dictionary<StorePageType, TSortFilterDataSave>();
 
     private static Action mCallBack;
 
@@ -153,27 +155,27 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private void RefreshProductSave() {
         // Reloads only the page currently shown, so bought counts and limits reflect the fresh
         // product save. Pages not listed here are left unchanged.
-        EStorePage sorTb = mStorePage;
+        StorePageType sorTb = mStorePage;
         switch (sorTb) {
-            case EStorePage.Home:
+            case StorePageType.Home:
                 AskItem();
                 break;
-            case EStorePage.Coin:
-            case EStorePage.Item:
-            case EStorePage.Weapon:
-            case EStorePage.Armor:
+            case StorePageType.Coin:
+            case StorePageType.Item:
+            case StorePageType.Weapon:
+            case StorePageType.Armor:
                 AskItem(mStorePage);
                 break;
-            case EStorePage.Expand:
+            case StorePageType.Expand:
                 B_BuySpace();
                 break;
-            case EStorePage.Helper:
+            case StorePageType.Helper:
                 AskHelper();
                 break;
-            case EStorePage.Exchange:
+            case StorePageType.Exchange:
                 AskExchange();
                 break;
-            case EStorePage.Crystal:
+            case StorePageType.Crystal:
                 AskBonus();
                 break;
         }
