@@ -258,6 +258,8 @@ GAME_SCREENS += ['UI_Guild', 'UI_GuildMenu', 'UI_GuildInfo', 'UI_TeamInfo', 'UI_
 # the store, recruit and purchase screens (issue 15)
 GAME_SCREENS += ['UI_Store', 'UI_Gashapon', 'UI_Meet', 'UI_LuckyBag', 'UI_LuckyBagContent', 'UI_RotaryTable',
 	'UI_RotaryReward', 'UI_PayBag', 'UI_LvPresent', 'UI_FirstCharge', 'UI_ApAdd']
+# the events issue: the event entrance, missions, the feast, the money events
+GAME_SCREENS += ['UI_EventEntrance', 'UI_Mission', 'UI_Reward', 'UI_Feast', 'UI_MoneyEvent']
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's
 

@@ -557,6 +557,20 @@ public partial class GFunction
     }
 
     /// <summary>
+    /// A random talk line of the home character for the sensor, as "voiceId,messageId"; null when it
+    /// has no voice.
+    /// </summary>
+    public static string GetL2DRandomMessageWithVoice(int iSensorIdx)
+    {
+        TTalkMessage tMessage = MonoSingleton<UI_Home>.Inst.GetRandomTalkMessage(iSensorIdx);
+        if (tMessage.voiceId == 0)
+        {
+            return null;
+        }
+        return tMessage.voiceId + "," + tMessage.messageId;
+    }
+
+    /// <summary>
     /// A talk line as it is typed out: its tags ("\\n", colours, "{...}" speed marks) stay in for the
     /// typing to read.
     /// </summary>

@@ -387,6 +387,23 @@ public partial class UI_Home : UISingleton<UI_Home>
 		UISingleton<UI_EventEntrance>.CloseAndDestroy();
 	}
 
+	// The event entrance page's enter and leave, as OnClickEventEntry names them.
+	private static class HelperManager
+	{
+		public static void SendSyncListProtocol()
+		{
+			fkl();
+		}
+	}
+
+	private static class SubPageEntry
+	{
+		public static void SendTime()
+		{
+			fkm();
+		}
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static void OnGuildPageEnter()
 	{

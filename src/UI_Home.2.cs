@@ -233,7 +233,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 		return false;
 	}
 
-	private TTalkMessage GetRandomTalkMessage(int iSensorIdx)
+	internal TTalkMessage GetRandomTalkMessage(int iSensorIdx)
 	{
 		TTalkMessage result = default(TTalkMessage);
 		// An empty default message is returned whenever no talk group is loaded or no candidate

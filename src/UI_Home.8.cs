@@ -389,7 +389,21 @@ public partial class UI_Home : UISingleton<UI_Home>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void OnClickEventEntry(GameObject iGO)
     {
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageEntry, fkl, fkm);
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageEntry, () =>
+        {
+            HelperManager.SendSyncListProtocol();
+
+            string tMsg = GFunction.GetL2DRandomMessageWithVoice(15);
+            if (tMsg != null)
+            {
+                // The first comma-separated field of the random message is read as the voice id.
+                string[] tSplit = tMsg.Split(',');
+                PlayCurrentLive2DVoice(Convert.ToInt32(tSplit[0]));
+            }
+        }, () =>
+        {
+            SubPageEntry.SendTime();
+        });
     }
 
     /// <summary>

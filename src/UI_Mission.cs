@@ -680,8 +680,8 @@ public partial class UI_Mission : UISingleton<UI_Mission>
         //如果按鈕鎖定, 點擊無效
         if (mBtnNextLockTick <= 0f)
         {
-            //取得按下項目的索引值
-            gItemIdx = GameObjectUtil.GetIDFromObjName(gObj);
+            //取得按下項目的索引值 (the buttons are named "BtnClear" + row, with no '_' before the number)
+            gItemIdx = Convert.ToInt32(gObj.name.Replace("BtnClear", ""));
 
             //重置冷卻時間
             mBtnNextLockTick = CLICK_LOCK_TIME;
