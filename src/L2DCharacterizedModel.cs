@@ -107,6 +107,16 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 	{
 		get { return mLastAdd; }
 	}
+	public SkinshipAiState CurrentState
+	{
+		get { return mSatisfyValue >= 100.0f ? SkinshipAiState.SUCC : SkinshipAiState.NONE; }
+	}
+
+	public void Clear()
+	{
+		OnEndSkinship();
+		mSatisfyValue = 0.0f;
+	}
 
 	private float mHappiness
 	{

@@ -620,6 +620,15 @@ public class L2DModel : MonoBehaviour
 		return -1;
 	}
 
+	public IEnumerator PlayMotion2(MorMotionGroup group)
+	{
+		int queueID = PlayAct((int)group);
+		while (queueID >= 0 && !IsActEnd(queueID))
+		{
+			yield return null;
+		}
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void PlayIdle(int idleID)
 	{

@@ -172,6 +172,36 @@ public partial class UI_Home : UISingleton<UI_Home>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
+    private IEnumerator DoSkinshipSuccCoroutine()
+    {
+        // Only a SUCC state plays the morale motion and resets the AI; any other state goes
+        // straight to restoring the UI.
+        if (mSkinshipAi.CurrentState == SkinshipAiState.SUCC)
+        {
+            mSkinshipAi.Clear();
+            
+            // Yielding on the motion waits until it finishes before the AI restarts.
+            yield return mLive2DModelMorale.PlayMotion2(MorMotionGroup.MOR_MOTION_MORALE);
+            
+            mSkinshipAi.Init(Vector2.zero);
+            
+            yield return null;
+        }
+        
+        GFunction.UI_SetButtonMask(mMoraleStartBtn.gameObject, true);
+        
+        SetLeftMenu1Display(true);
+        
+        MonoSingleton<UI_MainBottom>.Inst.Show(true);
+        
+        MonoSingleton<UI_MainTop>.Inst.Show(true);
+        
+        mMoraleStartBtn.enabled = true;
+
+        yield return null;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
     private int SortBanner(TBannerData a, TBannerData b)
     {
         if (a.sortOrder < b.sortOrder)

@@ -1,0 +1,4 @@
+public enum MorMotionGroup
+{
+	MOR_MOTION_MORALE = 1
+}

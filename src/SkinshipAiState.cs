@@ -1,0 +1,5 @@
+public enum SkinshipAiState
+{
+	NONE,
+	SUCC
+}
