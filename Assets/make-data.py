@@ -135,6 +135,15 @@ GUILD_DATA = i32(len(GUILD_FACILITY)) + u16(5) + u16(10) + i32(10000) + i32(1000
 # u16 greet, i32 message, u16 action set, u32 voice, u32 voice 2, u32 play time (ms)
 HOMETOWN_TALK = u32(0) + u16(1) + u16(1) + bytes(32) + u32(1) + u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(0) + u32(0) + u32(0)
 
+# ---- the stage map (GData.LoadMapData, LoadHometownData): map 1 holds the activity city 1010 that
+# the quest hub's B1 opens (stage 3011000), open from the start, and a point behind story stage 5
+def map_point(point_id, cond, cond_par, cost_ap, event, back):   # u8 changes, u16 id, u8/i32 condition, ...
+	return u8(0) + u16(point_id) + u8(cond) + i32(cond_par) + u8(cost_ap) + u8(event) + u16(back)
+MAPS = i32(1) + u8(1) + i32(2) + map_point(1010, 0, 0, 0, 0, 0) + map_point(1011, 3, 5, 1, 0, 1010)
+def hometown(home_id, unlock_stage):   # u16 id, u32 unlocking stage, 6 bytes, 12 u16 Live2D groups and backgrounds
+	return u16(home_id) + u32(unlock_stage) + bytes(6) + u16(0) * 12
+HOMETOWNS = u32(2) + hometown(1, 0) + hometown(2, 8)
+
 # ---- every table the client loads (jobs.md 4.2-4.4), under the name its loader reads ----------
 TABLES = {
 	'UIStr': texts(UI_STR),
@@ -178,9 +187,9 @@ TABLES = {
 	'2094555958FrontierReward.dat': NONE,
 	'2094560368DailyBonus.dat': NONE,
 	# names the code hides behind the string accessor, under the id its stand-in returns
-	'101796': EMPTY,         # map points
+	'101796': MAPS,          # map points
 	'101868': NONE,          # story cities
-	'102218': u32(0),        # hometowns
+	'102218': HOMETOWNS,     # hometowns
 	'102238': HOMETOWN_TALK, # hometown talks
 	'102266': NONE,          # Live2D action sets
 	'102294': u32(0),        # touch areas
@@ -247,6 +256,7 @@ GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_Character
 GAME_SCREENS += ['UI_Bag2', 'UI_CommonUI']   # the bag and its item detail
 # The screens that the home hub, the bottom bar and its menu open (home issue).
 GAME_SCREENS += ['UI_QuestEntrance', 'UI_Store', 'UI_Gashapon', 'UI_Memories', 'UI_CharacterStrengthen']
+GAME_SCREENS += ['UI_Map_M', 'UI_ExploreList']   # the stage map and its stage list
 # The other starts (Player SCENE) download nothing: their screens ship.
 EDITOR_SCREENS = ['UI_Battle', 'UI_FatalSkillEdit', 'UI_Live2DSensorEdit']
 # the guild, friends, mail and chat jobs' screens

@@ -170,9 +170,11 @@ public partial class GData
 		// length does not grow, so any index outside 0 to 5 throws.
 		PlayerBattleItemBag = new TBattleItemData[6];
 		mPlayerRobMatItem = new Dictionary<ushort, int>();
-		// Five team slots with default elements. The explore team is built separately below and is
-		// not one of these five.
+		// Five team slots, each with its ten character slots (the team push 5/1 fills them). The
+		// explore team is built separately below and is not one of these five.
 		BattleTeam = new TBattleTeam[5];
+		for (int i = 0; i < BattleTeam.Length; i++)
+			BattleTeam[i] = new TBattleTeam(true);
 		mExploreBattleTeam = new TBattleTeam(true);
 		mTeamUseFriendCardID = 0;
 		mFriendDataList = new List<TFriendData>();

@@ -279,6 +279,11 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		if(!IsIdlePanel)
 			yield break;
 
+		// The leader's model loads and the screen shows first, so the figure goes on the drawn map.
+		yield return LoadLeaderCharacter();
+		while (!IsLoaded)
+			yield return null;
+
 		mIsWaitingForClick = true;
 		TMapPointData point = GData.mMapDic[GData.mMapDic[mCurMapId].MapId].MapPoint[0];
 		// With no stored point (0), the figure starts on the current map's first point.
