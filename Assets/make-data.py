@@ -83,6 +83,7 @@ COMMON_STR = {  # CommonStr: GFunction.GetCommStr(id), every message box
 	70004: 'The passwords do not match.',
 	70005: 'This account name is already taken.',
 	70007: 'Wrong password.',
+	111007: 'You have no revive potion left.',   # the battle's exhausted box
 }
 COMMON_STR.update({  # the guild, friends, mail and chat boxes
 	50111: 'A guild name needs 2 to 12 letters.',
@@ -143,6 +144,22 @@ MAPS = i32(1) + u8(1) + i32(2) + map_point(1010, 0, 0, 0, 0, 0) + map_point(1011
 def hometown(home_id, unlock_stage):   # u16 id, u32 unlocking stage, 6 bytes, 12 u16 Live2D groups and backgrounds
 	return u16(home_id) + u32(unlock_stage) + bytes(6) + u16(0) * 12
 HOMETOWNS = u32(2) + hometown(1, 0) + hometown(2, 8)
+# ---- the battle ---------------------------------------------------------------------------------
+BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic>), HP, attack, defence
+	(101, 101, 300, 40, 10),   # a card
+	(901, 901, 120, 20, 5),    # monsters
+	(902, 902, 150, 25, 5),
+]
+def battle_char(char_id, pic, hp, atk, dfn):
+	ability = lambda base: u16(base) + u32(base) + u8(0) + u32(0)   # base, max, growth, break bonus
+	return (u16(char_id) + u16(0) + u16(pic) + u8(0) + u16(0) + u8(1) + u8(0) + u16(0) + u8(1)
+		+ (u16(0) + u8(0) + u8(0)) * 3      # skills and their costs
+		+ u16(0) + u8(0) + u8(0)            # fatal skill
+		+ (u16(0) + u32(0)) * 5             # leader skill, then the four skills
+		+ u8(1)                             # lives
+		+ ability(hp) + ability(atk) + ability(dfn) + ability(0)
+		+ u8(0) * 7 + u8(0) + u32(0) + u8(0) + u16(0) + u16(0) + u8(0) + u8(0) + u8(0) + u8(0) * 5 + u8(0) + u16(0)
+		+ u16(0) * 5)                       # other skills
 
 # ---- every table the client loads (jobs.md 4.2-4.4), under the name its loader reads ----------
 TABLES = {
@@ -162,7 +179,7 @@ TABLES = {
 	'EquipmentStr': two_texts(EQUIP_NAMES[0]) + two_texts(EQUIP_NAMES[1]),
 	'ExchangeStr': NONE + NONE,    # items, then groups
 	# the named loaders: a zero count for each section, or nothing where they read while data remains
-	'Character_C': u32(0),
+	'Character_C': u32(len(BATTLE_CHARS)) + b''.join(battle_char(*c) for c in BATTLE_CHARS),
 	'Exceed_C': NONE,
 	'Skill': NONE,
 	'StageData_C': EMPTY,
@@ -283,8 +300,11 @@ for name in BOOT_SCREENS:
 	add(name, 'ui', '.prefab', b'', True, True)
 for name in dict.fromkeys(GAME_SCREENS):   # a screen that several jobs open is listed once
 	add(name, 'ui', '.prefab', b'', False, True)
-for name in EDITOR_SCREENS:
-	add(name, 'ui', '.prefab', b'', True, False)
+for name in EDITOR_SCREENS:   # shipped; the battle screen is served too, for the game's battles
+	add(name, 'ui', '.prefab', b'', True, name == 'UI_Battle')
+add('UI_LoadingLong', 'ui', '.prefab', b'', False, True)   # the battle's loading screen
+for char_id, pic, *_ in BATTLE_CHARS:  # the battle models (MMS.PreLoadAsync)
+	add('CM%d' % pic, 'model', '.prefab', b'', False, True)
 add('SE/se_8', 'sound', '.mp3', b'', True, False)               # the box-opening sound (GFunction.PlayBoxOpenSound)
 # ParticleViewer lists the effect prefabs of the project's effect folder and plays one by its name
 VIEWER_EFFECTS = ['FX_0']
