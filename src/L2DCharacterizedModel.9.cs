@@ -66,8 +66,9 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 		return GetAffection();
 	}
 
-	// Branch conditions with a fixed result, kept as calls by the handlers in the .7 and .8
-	// files: hkf always holds and hkg never does.
+	// The handlers' flow guards: hkf always holds and hkg never does. The handlers' loops end
+	// only so (OnTouchChest's first-touch loop repeats a gesture that changes no mood until hkf
+	// holds), and a discarded call changes nothing.
 	private bool hkf()
 	{
 		return true;

@@ -804,6 +804,17 @@ public partial class UI_Chat : UISingleton<UI_Chat>
         SetPage(mChatPage, true);
     }
 
+    // The chat page's open and close, called by the page that opens it (the home screen's chat button).
+    public void OpenPage()
+    {
+        Show(true);
+    }
+
+    public void ClosePage()
+    {
+        CloseAndDestroy();
+    }
+
     public void UpdateChatPanel(Int32 channelKind)
     {
         if (channelKind != ChannelKind)

@@ -327,7 +327,27 @@ public partial class UI_Home : UISingleton<UI_Home>
     void OnClickChatBtn()
     {
         // 채팅 페이지를 연다
-        MonoSingleton<UI_MainBottom>.Inst.openLvBPage(EPage.CHAT, OpenChat, CloseChat);
+        MonoSingleton<UI_MainBottom>.Inst.openLvBPage(EPage.CHAT,
+            () =>
+            {
+                // The page is read from LvB_CurPage when each callback runs, so a page with no
+                // UI_Chat component is skipped instead of being called.
+                UI_Chat chat = MonoSingleton<UI_MainBottom>.Inst.LvB_CurPage.GetComponent<UI_Chat>();
+                if (chat != null)
+                {
+                    chat.OpenPage();
+                }
+            },
+            () =>
+            {
+                UI_Chat chat = MonoSingleton<UI_MainBottom>.Inst.LvB_CurPage.GetComponent<UI_Chat>();
+                if (chat != null)
+                {
+                    chat.ClosePage();
+                }
+                
+            }
+        );
         return;
     }
 

@@ -1042,6 +1042,17 @@ public class UI_MainBottom : UISingleton<UI_MainBottom>
 			CloseFunc = closeFunc
 		};
 	}
+	/// <summary>
+	/// The screen of the level B page: the chat screen while the chat page is open or closing, else
+	/// this bar's own object.
+	/// </summary>
+	public GameObject LvB_CurPage {
+		get {
+			if (mNowLvBPage.Page == EPage.CHAT || MonoSingleton<UI_Chat>.IsExist)
+				return MonoSingleton<UI_Chat>.Inst.gameObject;
+			return gameObject;
+		}
+	}
 	public void closeLvBPage ()
 	{
 		mBackFunc = backBtnFunc;
