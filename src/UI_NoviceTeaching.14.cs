@@ -48,6 +48,10 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
             } while (GFunction.IsWaitServer());
         }
     }
+    // The coroutine that DoNoviceNoApException starts: it resumes the step that the AP shortage
+    // interrupted.
+    IEnumerator DoNoviceNoApExceptionCoroutine() { return Step116_002(); }
+
     public IEnumerator Step116_002()
     {
         GFunction.AskProperty(1);

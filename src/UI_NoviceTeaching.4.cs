@@ -287,17 +287,17 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 					UI_NoviceTeaching.mCurrentStep = 605;
 					UI_NoviceTeaching.mCurrentSubStep--;
 					GameObjectUtil.SetGobjActive(this.mMaskBlock.gameObject, true);
-					CoroutineManager.StartCoroutineEx(this.Step116_002(), false);
+					CoroutineManager.StartCoroutineEx(this.DoNoviceNoApExceptionCoroutine(), false);
 				}
 			}
 			else
 			{
-				CoroutineManager.StartCoroutineEx(this.Step116_002(), false);
+				CoroutineManager.StartCoroutineEx(this.DoNoviceNoApExceptionCoroutine(), false);
 			}
 		}
 		else
 		{
-			CoroutineManager.StartCoroutineEx(this.Step116_002(), false);
+			CoroutineManager.StartCoroutineEx(this.DoNoviceNoApExceptionCoroutine(), false);
 		}
 	}
 }
