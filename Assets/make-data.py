@@ -264,6 +264,26 @@ A_0101 = avg(101, 1, 0, [], [      # after the name entry
 	(TALK, [0, 0, 1005, 1006, 0]),
 ])
 
+# ---- the tutorial (issue 14) ------------------------------------------------------------------
+# Its first stage (UI_NoviceTeaching.Step201_000 enters stage 1): a battle stage (no explore map),
+# version 3, level 1, no AP, no conditions, never cleared; its step holds no partner, no story and
+# battle 1.
+TABLES['StageData_C'] += (u16(3) + i32(1) + u8(0) + u8(0) + u16(1) + u16(0) + u8(0) + u16(0) + u8(0)   # an empty item is its kind 0
+	+ u16(0) + u8(0) + u8(0) + u8(0)
+	+ i32(0) + u16(0) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + u16(0) + u16(1) + u16(0))
+# Its steps (TNoviceTeachData): a lesson is a list of hints, each a kind (0: a click anywhere goes
+# on, 1: only the highlighted target's own button goes on), no arrow, no talk lines, and up to five
+# targets under the UI camera.
+def teach_step(kind, targets=()):
+	return (u8(kind) + u8(0) + u16(0) * 4 + u32(0) + u32(0)
+		+ b''.join(str8(t) for t in (list(targets) + [''] * 5)[:5]))
+def teach(teach_id, steps):
+	return u32(0) + u16(teach_id) + u32(len(steps)) + b''.join(steps)
+TEACH = {
+	201: [teach_step(0)] * 25,   # the first stage and its battle
+}
+TABLES['102706'] = b''.join(teach(k, v) for k, v in TEACH.items())
+
 # ---- screens: a UISingleton loads the prefab named after its class ------------------------------
 # BOOT_SCREENS open before the table load (shipped, and on the server for later); GAME_SCREENS open
 # after it (on the server only). A job's screens go into GAME_SCREENS.

@@ -38,6 +38,9 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 			// them.
 			UI_ExploreSetting.mGotoStage = 1;
 			GData.mRoleData.BattleTeamUse = 0;
+			// A new player's story stage is the first (no message of the server sets it), so
+			// GetStageState finds stage 1 when the 7/6 reply enters it.
+			GData.mNowStoryStageID = 1;
 			// Slot is stored zero-based but sent one-based, so slot 0 goes out as byte 1.
 			byte value = (byte)(GData.mRoleData.BattleTeamUse + 1);
 			PacketData packetData = new PacketData();

@@ -1,0 +1,45 @@
+// One test a job of the tutorial (issue 14), through the client as the program joins it.
+using System.Linq;
+using System.Text;
+using Xunit;
+
+public class TutorialTests
+{
+	const string Screen = "UI Root (2D)/Camera/";
+
+	// A new player from the start button: AVG 100 skipped, the name entered (2/2), the tutorial flag
+	// 1 (7/1) and AVG 101, then lesson 201: the first stage (7/6 [stage 1, no friend, team 1]) entered
+	// from the server's reply and its battle started (7/10), the lesson waiting at step 1 for the
+	// battle's first round. A late or repeated step does nothing: the 2/2 answered again, AVG 101's
+	// end and lesson 201's first step called again send nothing and keep the step.
+	[Fact]
+	public void FirstStageAndBattle() => Client.Fresh(() =>
+	{
+		using var c = new Client();
+		c.LogIn();
+		Assert.True(c.Run(() => MonoSingleton<UI_AvgMode>.IsExist && MonoSingleton<UI_AvgMode>.Inst.IsPlaying && !UISingleton<UI_LoadingShort>.ExistAndVisible));
+		c.Do("click " + Screen + "UI_AvgMode/UI_AvgMode/SkipBTN");
+		Assert.True(c.Run(() => UISingleton<UI_CharacterCreate>.ExistAndVisible && c.Do("dump " + Screen + "UI_CharacterCreate").Contains("CharacterCreate_OkBtn")));
+		c.Do("type " + Screen + "UI_CharacterCreate/UI_CharacterCreate/CharacterCreate_MainPanel/CharacterCreate_NameInput Aki");
+		c.Do("click " + Screen + "UI_CharacterCreate/UI_CharacterCreate/CharacterCreate_OkBtn");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 102 && MonoSingleton<UI_AvgMode>.Inst.IsPlaying));
+		Assert.Equal(new byte[] { 3, 0 }.Concat(Encoding.Unicode.GetBytes("Aki")), c.Sent(2, 2).Single().Payload);
+		Assert.Equal(new byte[] { 1, 255 }, c.Sent(7, 1).Single().Payload);
+		c.Do("click " + Screen + "UI_AvgMode/UI_AvgMode/SkipBTN");
+		Assert.True(c.Run(() => UISingleton<UI_Battle>.ExistAndVisible && BattleSys.mMecaCtrlDic.Count > 0));
+		Assert.Equal(new byte[] { 1, 0, 0, 0, 0, 0, 0, 0, 1 }, c.Sent(7, 6).Single().Payload);
+		Assert.Single(c.Sent(7, 10));
+		Assert.Equal(1, (int)GStageMgr.StageID);
+		Assert.Equal(201, UI_NoviceTeaching.mCurrentData.id);
+		Assert.Equal(1, UI_NoviceTeaching.mCurrentStep);
+
+		Assert.False(UI_NoviceTeaching.CheckNovice(-1, 101));
+		Assert.False(UI_NoviceTeaching.CheckNovice(-1, 102));
+		MonoSingleton<UI_NoviceTeaching>.Inst.Step200_003();
+		MonoSingleton<UI_NoviceTeaching>.Inst.Step201_000();
+		c.Run(null, 1);
+		Assert.Single(c.Sent(7, 6));
+		Assert.Single(c.Sent(7, 1));
+		Assert.Equal(1, UI_NoviceTeaching.mCurrentStep);
+	});
+}
