@@ -197,7 +197,10 @@ TABLES = {
 	'PayBag_C': u32(0),
 	'CharSkill': NONE + NONE,     # version, count
 	'WeaponSkeleton': u32(0),
-	'Assets/res/txt_astasset/config.pack.data.bytes': EMPTY,  # read by four loaders, each its own way
+	'AttackEffect': EMPTY,     # weapon effects (GData.LoadWeaponEffectData)
+	'SevenDaysLogin': EMPTY,   # first-week bonus (LoadFirstWeekBonusInfo)
+	'Mission': NONE,           # missions (LoadMissionData): rows below
+	'FortuneWheel_C': EMPTY,   # the wheel (LoadRotaryData)
 	'2094555538GuildData.dat': GUILD_DATA,
 	'2001238828MemoryData.dat': EMPTY,
 	'4101545086DefenceReward.dat': EMPTY,
@@ -307,6 +310,14 @@ GAME_SCREENS += ['UI_Store', 'UI_Gashapon', 'UI_Meet', 'UI_LuckyBag', 'UI_LuckyB
 	'UI_RotaryReward', 'UI_PayBag', 'UI_LvPresent', 'UI_FirstCharge', 'UI_ApAdd']
 # the events issue: the event entrance, missions, the feast, the money events
 GAME_SCREENS += ['UI_EventEntrance', 'UI_Mission', 'UI_Reward', 'UI_Feast', 'UI_MoneyEvent']
+# missions (Mission: i32 count, then id, lv, next, previous, condition kind and its two values, two
+# rewards as TCommItemData) and their condition texts (MissionStr: u16 kind, text, u32)
+MISSIONS = [(1, 1, 0, 0, 1, 0, 10, item(1, 0, 0, 500), item(0, 0, 0, 0))]   # clear 10 stages: 500 coins
+TABLES['Mission'] = i32(len(MISSIONS)) + b''.join(u16(a) + u8(b) + u16(c) + u16(d) + u8(e) + u32(f) + u32(g) + h + i
+	for a, b, c, d, e, f, g, h, i in MISSIONS)
+TABLES['MissionStr'] = i32(1) + u16(1) + str8('Clear {1} stages ({0})') + u32(0)
+COMMON_STR.update({10052: 'any', 10067: 'Clear four daily missions'})
+TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's
 

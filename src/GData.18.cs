@@ -12,7 +12,7 @@ public partial class GData
 	public static IEnumerator LoadFirstWeekBonusInfo()
 	{
 		PacketData packet = new PacketData();
-		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
+		yield return packet.LoadTextAstData(GConst.FILE_NAME_FIRSTWEEK_BONUS_DATA);
 		// Clearing after the load finishes means a reload replaces the old entries instead of
 		// adding to them.
 		mFirstWeekBonusInfoDic.Clear();
@@ -38,7 +38,7 @@ public partial class GData
 	public static IEnumerator LoadWeaponEffectData()
 	{
 		PacketData packet = new PacketData();
-		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
+		yield return packet.LoadTextAstData(GConst.FILE_NAME_WEAPONEFFECT_DATA);
 		GData.mWeaponEffectDic.Clear();
 
 		// An empty file leaves the table empty but still advances the loading screen below.
@@ -91,7 +91,7 @@ public partial class GData
 	public static IEnumerator LoadMissionData()
 	{
 		PacketData packet = new PacketData();
-		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
+		yield return packet.LoadTextAstData(GConst.FILE_NAME_MISSION_DATA);
 		GData.mMissionDataDic.Clear();
 
 		if (packet.Size > 0)
@@ -149,12 +149,18 @@ public partial class GData
 
 
 
-	// Fills mRotaryEventDic, mRotaryItemDic_First, mRotaryItemDic_Second, mRotaryItemDic_Third, mRotaryItemDic_Normal.
+	public static IEnumerator LoadRotaryData() { return _LoadRotaryData(); }
 
-	public static IEnumerator LoadRotaryData()
+//GData.mRotaryEventDic
+//GData.mRotaryItemDic_First
+//GData.mRotaryItemDic_Second
+//GData.mRotaryItemDic_Third
+//GData.mRotaryItemDic_Normal
+
+	public static IEnumerator _LoadRotaryData()
 	{
 		PacketData packet = new PacketData();
-		yield return packet.LoadTextAstData("Assets/res/txt_astasset/config.pack.data.bytes");
+		yield return packet.LoadTextAstData(GConst.FILE_NAME_ROTARY_DATA);
 
 		GData.mRotaryEventDic.Clear();
 		GData.mRotaryItemDic_First.Clear();

@@ -431,13 +431,13 @@ public partial class UI_Home : UISingleton<UI_Home>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static void OnMissionPageEnter()
 	{
-		MonoSingleton<UI_Bag2>.Inst.Value_OpenNomalBag_Character();
+		MonoSingleton<UI_Mission>.Inst.Show(true);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static void OnMissionPageLeave()
 	{
-		UISingleton<UI_Bag2>.CloseAndDestroy();
+		UISingleton<UI_Mission>.CloseAndDestroy();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

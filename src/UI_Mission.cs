@@ -823,7 +823,8 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     private void TabClick(GameObject gObj)
     {
         int gItemIdx = 0;
-        gItemIdx = GameObjectUtil.GetIDFromObjName(gObj);
+        // The tabs are named ResName + "_Tab" + page, with no '_' before the number.
+        gItemIdx = Convert.ToInt32(gObj.name.Replace(ResName + "_Tab", ""));
         //假如按下的座標Idx和目前的頁面不是同一頁則可以執行接下來的內容
         if(gItemIdx != mNowSelPage)
         {
@@ -859,7 +860,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
             mTabAy[i] = new rd(true);
             mTabAy[i].imgTab = ComponentUtil.GetComponent<UISprite>(tabObjStr + i + "_Select_Img");
             mTabAy[i].lblTab = ComponentUtil.GetComponent<UILabel>(tabObjStr + i + "_Select_Lab");
-            this.AddBtnEvent(tabObjStr + i, "Clear", 0);
+            this.AddBtnEvent(tabObjStr + i, "TabClick", 0);
         }
 
         //頁面載入時先取得前兩個任務項目, 用來構築之後的每個任務內容

@@ -15,7 +15,7 @@ public class EventTests
 	}
 
 	// The mission banner asks for the lists (6/4) and shows them; the daily bonus, its four dailies
-	// cleared, is claimed (6/3) and its reward shown.
+	// cleared, is claimed (6/3) and its reward shown; a tab shows its page's missions.
 	[Fact]
 	public void Missions() => Client.Fresh(() =>
 	{
@@ -30,5 +30,12 @@ public class EventTests
 		Assert.Equal(new byte[] { 99, 1, 0, 0 }, c.Sent(6, 3).Single().Payload);
 		Assert.True(c.Run(() => UISingleton<UI_Reward>.ExistAndVisible));
 		Assert.Equal(4 + 128, GData.mDailyClearNum);
+
+		// The normal page's tab (TabClick) lists mission 1 alone, its goal and progress from the table.
+		const string Mission = "UI Root (2D)/Camera/UI_Mission/UI_Mission/";
+		c.Do("click " + Mission + "UI_Mission_Tab3");
+		Assert.True(c.Run(() => c.Do("dump " + Mission + "Z_MissionItem1").Contains("Clear 10 stages (any)")));
+		Assert.Contains("3/10", c.Do("dump " + Mission + "Z_MissionItem1"));
+		Assert.DoesNotContain("Z_MissionItem2", c.Do("dump " + Mission));
 	});
 }
