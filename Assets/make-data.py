@@ -152,14 +152,23 @@ BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic
 ]
 def battle_char(char_id, pic, hp, atk, dfn):
 	ability = lambda base: u16(base) + u32(base) + u8(0) + u32(0)   # base, max, growth, break bonus
-	return (u16(char_id) + u16(0) + u16(pic) + u8(0) + u16(0) + u8(1) + u8(0) + u16(0) + u8(1)
-		+ (u16(0) + u8(0) + u8(0)) * 3      # skills and their costs
+	return (u16(char_id) + u16(0) + u16(pic) + u8(0) + u16(0) + u8(1) + u8(0) + u16(1001) + u8(1)   # ..., weapon 1001
+		+ u16(1) + u8(1) + u8(0) + (u16(0) + u8(0) + u8(0)) * 2   # skills and their costs: the attack 1
 		+ u16(0) + u8(0) + u8(0)            # fatal skill
 		+ (u16(0) + u32(0)) * 5             # leader skill, then the four skills
 		+ u8(1)                             # lives
 		+ ability(hp) + ability(atk) + ability(dfn) + ability(0)
 		+ u8(0) * 7 + u8(0) + u32(0) + u8(0) + u16(0) + u16(0) + u8(0) + u8(0) + u8(0) + u8(0) * 5 + u8(0) + u16(0)
 		+ u16(0) * 5)                       # other skills
+BATTLES = [(1, 0)]   # server/data/battle_fix (TBattleData): id, showWinProp; five map ids, monster and boss music
+BATTLE_FIX = i32(len(BATTLES)) + b''.join(u16(b) + u16(0) * 5 + u16(1) + u16(2) + u8(w) for b, w in BATTLES)
+SKILLS = [  # Skill (TSkill): id, dash, effect (1 damage), hits, 10 params (attack added min/max, percent), target (78 the locked enemy)
+	(1, 1, 1, 1, (0, 10, 100), 78),
+]
+SKILL_DATA = i32(len(SKILLS)) + b''.join(u16(i) + u8(d) + u16(e) + u8(h) + b''.join(u16(p) for p in par + (0,) * (10 - len(par))) + u8(t)
+	for i, d, e, h, par, t in SKILLS)
+AI = [1]   # server/data/ai (TAI): pattern id; weapon 1001, no armour, one act a turn, eight empty act rules
+AI_DATA = i32(len(AI)) + b''.join(u16(a) + u16(1001) + u16(0) * 5 + u8(1) + (u16(0) + u16(0) + u8(0) * 3) * 8 for a in AI)
 
 # ---- every table the client loads (jobs.md 4.2-4.4), under the name its loader reads ----------
 TABLES = {
@@ -181,10 +190,10 @@ TABLES = {
 	# the named loaders: a zero count for each section, or nothing where they read while data remains
 	'Character_C': u32(len(BATTLE_CHARS)) + b''.join(battle_char(*c) for c in BATTLE_CHARS),
 	'Exceed_C': NONE,
-	'Skill': NONE,
+	'Skill': SKILL_DATA,
 	'StageData_C': EMPTY,
-	'server/data/ai': NONE,
-	'server/data/battle_fix': NONE,
+	'server/data/ai': AI_DATA,
+	'server/data/battle_fix': BATTLE_FIX,
 	'server/data/charani': EMPTY,
 	'Item_C': u32(0) * 6,
 	'EQUIP_TABLE': u32(len(WEAPONS)) + b''.join(map(weapon, WEAPONS)) + u32(len(ARMORS)) + b''.join(map(armor, ARMORS)),
@@ -232,6 +241,12 @@ TABLES = {
 	'103328': NONE,          # event stages
 	'34374': u32(0),         # banners
 }
+
+# a free stage for the battle's jobs (100001): never cleared, no explore map, its step battle 1 (no partner, no story)
+TABLES['StageData_C'] += (u16(3) + i32(100001) + u8(0) + u8(0) + u16(1) + u16(0) + u8(0) + u16(0) + u8(0) + u16(0) + u8(0) + u8(0) + u8(0)
+	+ i32(0) + u16(0) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + u16(0) + u16(1) + u16(0))
+# the battle's loading screen (UI_LoadingLong) shows a tip drawn from TipStr (TTextUshortIdData: u16 id, text, u32 text id)
+TABLES['TipStr'] = i32(1) + u16(1) + str8('Tap an enemy to lock your attacks on it.') + u32(0)
 
 # ---- the store, recruits and purchases (issue 15) ---------------------------------------------
 def item(kind, rarity, pra0, pra1): return u8(kind) + u8(rarity) + i32(pra0) + i32(pra1)   # TCommItemData

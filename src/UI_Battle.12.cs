@@ -363,7 +363,11 @@ public partial class UI_Battle : UISingleton< UI_Battle >
 	{
 		if ( isShow )
 		{
-			// The battle starts once its screen is shown (BattleSys.PreLoadModelData2).
+			// The battle starts once its screen is shown (BattleSys.PreLoadModelData2), its clock
+			// running; the item, change, turn-end and auto buttons are open, except in the tutorial,
+			// whose steps open them.
+			mCanUseItem_Start = mCanChange_Start = mCanOver_Start = mCanAuto_Start = !GData.mIsNovice;
+			UIport_TimeStopControl(true);
 			BattleSys.BattleStart();
         }
 	}

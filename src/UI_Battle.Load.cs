@@ -229,13 +229,36 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 			mChatQueue[i] = new Queue<ChatPictureData>();
 		}
 
+		// the banners and panels that the battle shows on cue start hidden
+		foreach (GameObject cue in new[] { mRoundObject_We, mRoundObject_Enemy, mBigAttackParent, mSimpleAvg_Object, mInfo_Start1_VictoryConditions,
+			mInfo_Start2_FightingBeganEffects, mInfo_BossEffects, mInfo_Wave, mInfo_OverRound, mInfo_Change,
+			mInfo_ItemBoxMsg.rootObject, ConnectAttackSup.rootObject, Info_Combo.rootObject, mMenu1_Object, mMenu2_Object, mDottedline_Object })
+			GameObjectUtil.SetGobjActive(cue, false);
+
 		// the members' boxes at the bottom
 		BattleCharacterBox_cs = new List<Com_Battle_CharacterBox>();
 		for (int i = 0; i < (byte)BattleConst.MAX_PEOPLE_NUM; i++)
 		{
 			GameObject box = GameObjectUtil.FindChildGameObjectByName(mPlayerHpBar_P, "CharacterBox" + i);
 			UIEventListener.Get(box).onClick = OnClick_CharacterBox;
-			BattleCharacterBox_cs.Add(box.GetComponent<Com_Battle_CharacterBox>());
+			Com_Battle_CharacterBox boxCs = box.GetComponent<Com_Battle_CharacterBox>();
+			boxCs.SetStart();
+			boxCs.SetBoxIndex(i);
+			BattleCharacterBox_cs.Add(boxCs);
 		}
+	}
+
+	/// <summary>
+	/// The battle's frame: the counts that stop with the battle's clock (CdTime), those that never
+	/// stop (CdTimeNoStop) and the battle system's own checks.
+	/// </summary>
+	void Update()
+	{
+		if (!IsLoaded)
+			return;
+		if (mRunCd)
+			CdTime();
+		CdTimeNoStop();
+		BattleSys.battleSysUpdate();
 	}
 }
