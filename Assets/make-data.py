@@ -330,8 +330,16 @@ GAME_SCREENS += ['UI_EventEntrance', 'UI_Mission', 'UI_Reward', 'UI_Feast', 'UI_
 MISSIONS = [(1, 1, 0, 0, 1, 0, 10, item(1, 0, 0, 500), item(0, 0, 0, 0))]   # clear 10 stages: 500 coins
 TABLES['Mission'] = i32(len(MISSIONS)) + b''.join(u16(a) + u8(b) + u16(c) + u16(d) + u8(e) + u32(f) + u32(g) + h + i
 	for a, b, c, d, e, f, g, h, i in MISSIONS)
-TABLES['MissionStr'] = i32(1) + u16(1) + str8('Clear {1} stages ({0})') + u32(0)
+MISSION_STR = {1: 'Clear {1} stages ({0})', 62: 'Buy {0} gems in all'}   # 62: the refill event's goal
+TABLES['MissionStr'] = i32(len(MISSION_STR)) + b''.join(u16(k) + str8(v) + u32(0) for k, v in sorted(MISSION_STR.items()))
 COMMON_STR.update({10052: 'any', 10067: 'Clear four daily missions'})
+# the feast (the daily AP meals, 2094560368DailyBonus.dat: i32 count, then id, start and end hour, AP, kind)
+# and the money events' boxes
+FEASTS = [(1, 11, 14, 30, 1), (2, 17, 20, 30, 1)]   # lunch and dinner
+TABLES['2094560368DailyBonus.dat'] = i32(len(FEASTS)) + b''.join(bytes(f) for f in FEASTS)
+COMMON_STR.update({60067: 'The feast opens after story stage 10.', 60080: 'Touch the meal to eat it.',
+	60081: 'You recovered {0} AP.', 60082: 'The meal is not ready yet.',
+	10060: 'Gem refill event', 10064: 'Claimed', 50098: 'The event has ended.', 110014: 'The event is not open.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's

@@ -73,8 +73,8 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
             aItem.lblNowVal = aItem.itemObj.FindChildGameObjectByName("lblValText").GetComponent<UILabel>();
 
             aItem.btnClearObj = aItem.itemObj.FindChildGameObjectByName("btnClearObj1");
-            // The button and reward objects are renamed so that GetIDFromObjName in BtnClearClick
-            // yields the 1-based row number, matching the template naming.
+            // The button and reward objects are renamed so that BtnClearClick reads the 1-based
+            // row number from the name, matching the template naming.
             aItem.btnClearObj.name = "btnClearObj" + (itemIdx + 1);
             aItem.btnClearTrans = aItem.btnClearObj.transform;
 
@@ -245,7 +245,8 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
     #region BtnFunc
     void BtnClearClick(GameObject gObj)
     {
-        int aIdx = gObj.GetIDFromObjName();
+        // The buttons are named "btnClearObj" + row, with no '_' before the number.
+        int aIdx = Convert.ToInt32(gObj.name.Replace("btnClearObj", ""));
 
         // The object name is 1-based, so it is converted to a list index before the bounds check.
         if (GFunction.ChkIdxInBetterList<rg>(aIdx - 1, mEvtItemList))
@@ -379,7 +380,7 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
 
                 for (int getIdx = 0; getIdx < aAmount; ++getIdx)
                 {
-                    TMoneyEvtItemData tItem = new TMoneyEvtItemData();
+                    TMoneyEvtItemData tItem = new TMoneyEvtItemData(true);
 
                     tItem.needVal = aMsg.Get<ushort>();
 

@@ -1,6 +1,8 @@
 // One test a job of the events issue (missions, the event entrance, the feast, the money events),
 // through the client as the program joins it.
+using System;
 using System.Linq;
+using GameServer;
 using Xunit;
 
 public class EventTests
@@ -37,5 +39,75 @@ public class EventTests
 		Assert.True(c.Run(() => c.Do("dump " + Mission + "Z_MissionItem1").Contains("Clear 10 stages (any)")));
 		Assert.Contains("3/10", c.Do("dump " + Mission + "Z_MissionItem1"));
 		Assert.DoesNotContain("Z_MissionItem2", c.Do("dump " + Mission));
+	});
+
+	// Clicks a button once it takes touches (a box's buttons wait for its opening).
+	static void Tap(Client c, string path)
+	{
+		Assert.True(c.Run(() => UICamera.IsTouchable(UnityEngine.GameObject.Find(path))));
+		c.Do("click " + path);
+	}
+
+	const string Banners = Entrance + "BannerList/Banner_Scroll View/UIList/";
+
+	// The server time (9/1, 9/2) in seconds that makes the client's clock (DateTime.Now + the gap) read
+	// this hour today.
+	static byte[] At(int hour) => BitConverter.GetBytes((uint)(DateTime.Now.Date.AddHours(hour) - (DateTime.Now - DateTime.UtcNow) - new DateTime(1970, 1, 1)).TotalSeconds);
+
+	// The feast banner: below story stage 10 a box says so; from it, the time check (9/1) opens the
+	// feast, whose meal sends 9/2 and shows the AP it gave. A meal is available in its hours
+	// (11-14, 17-20) unless it is the one already eaten (IsAvailable, the banner's badge).
+	[Fact]
+	public void Feast() => Client.Fresh(() =>
+	{
+		using var c = new Client(Client.Returning);
+		c.ToHome();
+		OpenEntrance(c);
+		c.Do("click " + Banners + "Banner2");
+		Assert.True(c.Shows(60067));
+		Assert.Empty(c.Sent(9, 1));
+		Tap(c, "UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		GData.mNowStoryStageID = 10;   // story progress grows by story clears (GStageMgr)
+		c.Do("click " + Banners + "Banner2");
+		Assert.True(c.Run(() => c.Sent(9, 1).Length == 1, 5));
+		c.Server.Push(Server.GamePort, 9, 1, new byte[] { 0 }.Concat(At(12)).Concat(new byte[] { 0 }).ToArray());
+		const string Meal = "UI Root (2D)/Camera/UI_Feast/UI_Feast/Panel_Feast/Panel_Foodpic";
+		Assert.True(c.Run(() => UISingleton<UI_Feast>.ExistAndVisible && c.Do("dump " + Meal) != ""));
+		Assert.True(UI_Feast.IsAvailable());
+		c.Do("click " + Meal);
+		Assert.True(c.Run(() => c.Sent(9, 2).Length == 1, 5));
+		c.Server.Push(Server.GamePort, 9, 2, new byte[] { 0, 30 }.Concat(At(12)).Concat(new byte[] { 1 }).ToArray());
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MsgBox").Contains("You recovered 30 AP.")));
+		Assert.False(UI_Feast.IsAvailable());   // lunch eaten
+		Tap(c, "UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		Assert.True(c.Run(() => c.Sent(9, 1).Length == 2, 5));
+		c.Server.Push(Server.GamePort, 9, 1, new byte[] { 1 }.Concat(At(15)).Concat(new byte[] { 1 }).ToArray());
+		Assert.True(c.Run(() => !GData.mSODSocket.IsWaitServer));
+		Assert.False(UI_Feast.IsAvailable());   // between meals
+		c.Server.Push(Server.GamePort, 9, 1, new byte[] { 0 }.Concat(At(18)).Concat(new byte[] { 1 }).ToArray());
+		Assert.True(c.Run(() => UI_Feast.IsAvailable()));   // dinner
+	});
+
+	// A money event's banner (open by 6/10) asks for its steps (6/11): a step reached by the gems bought
+	// (3/0 field 109) is claimed (6/12) and then shows as claimed; the next shows the progress.
+	[Fact]
+	public void MoneyEvents() => Client.Fresh(() =>
+	{
+		using var c = new Client(Client.Returning);
+		c.ToHome();
+		c.Server.Push(Server.GamePort, 6, 10, new byte[] { 1 });
+		c.Server.Push(Server.GamePort, 3, 0, new byte[] { 109, 0, 44, 1, 0, 0 });
+		Assert.True(c.Run(() => GData.mMoneyEvtAccuData.totalRefill == 300));
+		OpenEntrance(c);
+		c.Do("click " + Banners + "Banner0");
+		Assert.True(c.Run(() => UISingleton<UI_MoneyEvent>.ExistAndVisible && c.Do("dump UI Root (2D)/Camera/UI_MoneyEvent").Contains("300/500")));
+		Assert.Equal(new byte[] { 1 }, c.Sent(6, 11).Single().Payload);
+		const string Money = "UI Root (2D)/Camera/UI_MoneyEvent/UI_MoneyEvent/";
+		Assert.Contains("Buy 100 gems in all", c.Do("dump " + Money + "itemObj1"));
+		c.Do("click " + Money + "itemObj1/btnClearObj1");
+		Assert.True(c.Run(() => c.Sent(6, 12).Length == 1, 5));
+		Assert.Equal(new byte[] { 1, 0, 7, 0 }, c.Sent(6, 12)[0].Payload);
+		Assert.True(c.Run(() => UISingleton<UI_Reward>.ExistAndVisible && c.Do("dump " + Money + "itemObj1").Contains("Claimed")));
+		Assert.Equal(1, GData.mMoneyEvtDataAy[0].clearMark);
 	});
 }
