@@ -136,14 +136,21 @@ GUILD_DATA = i32(len(GUILD_FACILITY)) + u16(5) + u16(10) + i32(10000) + i32(1000
 # u16 greet, i32 message, u16 action set, u32 voice, u32 voice 2, u32 play time (ms)
 HOMETOWN_TALK = u32(0) + u16(1) + u16(1) + bytes(32) + u32(1) + u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(0) + u32(0) + u32(0)
 
+# ---- facility levels (GData's loader of 103156): u32, u8 kind, u32 count, per level u8 level, u32
+# unlock condition, u8 and u8 parameters. The lounge (kind 1) level 1 allows 3 morale sessions a day.
+FACILITY_LEVELS = u32(0) + u8(1) + u32(1) + u8(1) + u32(0) + u8(3) + u8(0)
+
 # ---- the stage map (GData.LoadMapData, LoadHometownData): map 1 holds the activity city 1010 that
 # the quest hub's B1 opens (stage 3011000), open from the start, and a point behind story stage 5
 def map_point(point_id, cond, cond_par, cost_ap, event, back):   # u8 changes, u16 id, u8/i32 condition, ...
 	return u8(0) + u16(point_id) + u8(cond) + i32(cond_par) + u8(cost_ap) + u8(event) + u16(back)
 MAPS = i32(1) + u8(1) + i32(2) + map_point(1010, 0, 0, 0, 0, 0) + map_point(1011, 3, 5, 1, 0, 1010)
-def hometown(home_id, unlock_stage):   # u16 id, u32 unlocking stage, 6 bytes, 12 u16 Live2D groups and backgrounds
-	return u16(home_id) + u32(unlock_stage) + bytes(6) + u16(0) * 12
-HOMETOWNS = u32(2) + hometown(1, 0) + hometown(2, 8)
+def hometown(home_id, unlock_stage, bgs=(0,) * 6):   # u16 id, u32 unlocking stage, 6 bytes, then a Live2D
+	# group and a background for each room: main, lounge, info center, laboratory, infirmary, store
+	return u16(home_id) + u32(unlock_stage) + bytes(6) + b''.join(u16(0) + u16(bg) for bg in bgs)
+# town 0, the home before any stage clear (GetHometownIdByStageClear), has backgrounds (bg_0001,
+# bg_0003) in its rooms, so the left panels open them (FACILITY_ACTIVE_STATE)
+HOMETOWNS = u32(3) + hometown(0, 0, (1, 1, 3, 3, 1, 0)) + hometown(1, 0) + hometown(2, 8)
 # ---- the battle ---------------------------------------------------------------------------------
 BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic>), HP, attack, defence
 	(101, 101, 300, 40, 10),   # a card
@@ -233,7 +240,7 @@ TABLES = {
 	'103070': u32(0),        # card collection display
 	'100242': u32(0),        # character names
 	'103140': NONE,          # robbery
-	'103156': EMPTY,         # facility levels
+	'103156': FACILITY_LEVELS, # facility levels
 	'103176': EMPTY,         # help
 	'103240': NONE,          # help keywords
 	'103272': NONE,          # NPC messages
@@ -375,6 +382,7 @@ add('A_0101', 'avg', '.bytes', A_0101, False, True)
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect
+add('t2d_chr_101', 'model', '.prefab', b'', False, True)   # card 101's touch model (UI_Home's morale room)
 for name, data in TABLES.items():
 	# CommonStr is newer on the server than the shipped copy (the local file list says version 1)
 	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 2 if name == 'CommonStr' else 1)

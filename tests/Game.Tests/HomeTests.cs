@@ -72,4 +72,26 @@ public class HomeTests
 		Open(c, Home + "UI_GiftBox", () => UISingleton<UI_Mail>.ExistAndVisible);
 		Open(c, Bottom + "Home", () => UISingleton<UI_Home>.ExistAndVisible && !QuickLoadingEff.NowIsLoading);
 	});
+
+	// The morale room: the lounge panel's morale sub-menu opens the character bag, a chosen card
+	// brings the home screen back in the morale room, whose start button starts a touch session
+	// (2/16); the session times out and its end (2/18) is sent and answered, and the menus come back.
+	[Fact]
+	public void Morale() => Client.Fresh(() =>
+	{
+		using var c = new Client(Client.Returning);
+		c.ToHome();
+		c.Do("click " + Home + "UI_LeftMenuPanel_0");   // the lounge; its sub-menu slides in
+		Assert.True(c.Run(() => MonoSingleton<UI_Home>.Inst.transform.Find("UI_Home/UI_LeftMenu0_Button_4").GetComponent<UnityEngine.BoxCollider>().enabled));
+		Open(c, Home + "UI_LeftMenu0_Button_4", () => UISingleton<UI_Bag2>.ExistAndVisible);
+		c.Do("click UI Root (2D)/Camera/UI_Bag2/UI_Bag2/DragBox/ObjectBoxSeat/0");
+		Open(c, Bottom + "TitleBar/Back", () => UISingleton<UI_Home>.ExistAndVisible && !QuickLoadingEff.NowIsLoading);
+		Assert.Contains("UI_Synthesis", c.Do("dump " + Home));   // the morale room's panel
+		c.Do("click " + Home + "UI_Event_Panel/UI_EVENT_START_BTN_Collider");
+		Assert.True(c.Run(() => c.Sent(2, 16).Length == 1 && !MonoSingleton<UI_MainBottom>.Inst.Visible));
+		Assert.Equal(new byte[] { 0, 1, 101, 0 }, c.Sent(2, 16)[0].Payload);   // bag order, slot, card 101
+		Assert.True(c.Run(() => c.Sent(2, 18).Length == 1));
+		Assert.Equal(1, c.Sent(2, 18)[0].Payload[0]);   // the session timed out
+		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.Visible && !GData.mSODSocket.IsWaitServer));
+	});
 }
