@@ -479,4 +479,11 @@ public partial class GData
 	public const string FUNC_DELAY_DO_BATTLE_TRANS = "LoadBattle";
 	public const string FUNC_DELAY_BOX_OPEN_SOUND = "PlayBoxOpenSound";
 	public const string FUNC_DELAY_DO_BREAK_OBJ_EFF = "RemoveObs";
+
+	// The Live2D groups: ORG, the original group, is group 1 (UI_Home.ReloadRandomL2D takes ORG - 1
+	// as its index).
+	public enum GROUPS_L2D
+	{
+		ORG = 1,
+	}
 }

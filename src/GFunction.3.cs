@@ -702,4 +702,10 @@ public partial class GFunction
         }
         return result;
     }
+
+    // A random whole number from min up to, not including, max.
+    public static int RandomRange(int min, int max)
+    {
+        return UnityEngine.Random.Range(min, max);
+    }
 }

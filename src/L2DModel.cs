@@ -951,6 +951,12 @@ public class L2DModel : MonoBehaviour
 		mAlphaFade.StartFadeOut(endFunc, mTextureClr, fadeTime);
 	}
 
+	/// <summary>Applies the model's colour again, so a character newly set on it shows in it.</summary>
+	public void UpdateClothColor()
+	{
+		SetTextureColor(mTextureClr);
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetTextureColor(Color showClr)
 	{

@@ -353,6 +353,71 @@ public partial class UI_Home : UISingleton<UI_Home>
 
 
     [MethodImpl(MethodImplOptions.NoInlining)]
+    IEnumerator ReloadRandomL2D(ushort groupID = 0)
+    {
+        // Waiting one frame lets the scene switch settle before the character is rebuilt, so
+        // mNowScene is read after it has been updated.
+        yield return null;
+        const string ANIM_MOTION_NAME = "Stapp";
+        const string ANIM_MODE_HOME = "HOME";
+        const string ANIM_MODE_SECRET = "SECRET";
+
+        ushort nowClass = (ushort)GData.mIsPvPClassOpen;
+        ushort groupMax = (ushort)L2DBase.Inst.GetGroupMaxUnitCnt(nowClass);
+        // randGroup is drawn from 0 up to the group count for the current class; the secret-code
+        // branch below overrides it.
+        ushort randGroup = (ushort)GFunction.RandomRange(0, (int)groupMax);
+
+        // 이 HomeScene에서는 씬의 전부분에서 공용 LIVE2D를 사용함
+        // 차후 PveExploreMgr등에서 사용하는것과 같이 모드나 클래스별로 사용할 LIVE2D가 바뀌는 경우가 생기면
+        // 적절하게 오브젝트를 사용/미사용 처리할 필요가 있을 수 있음
+        string curAnimMotionName = ANIM_MOTION_NAME;
+        string curAnimModeName = string.Empty;
+
+        if (groupID == (ushort)ESecretCode.NUM1)            // 비밀코드를 입력했으면 L2D id 고정
+        {
+            // The secret group is fixed to one below GROUPS_L2D.ORG because the array index is
+            // zero-based while the group numbering has one extra group before God Mode.
+            randGroup = (ushort)((ushort)GData.GROUPS_L2D.ORG - 1);   // 배열 첨자와 God Mode 사이에 그룹 하나 있으니 -1
+            mLive2DDataIdx = (ushort)groupID;
+            curAnimModeName = ANIM_MODE_SECRET;
+        }
+        else
+        {
+            // Only ConquerWar, RankWar, BountyMission, ExploreTeam and Morale set mLive2DDataIdx
+            // and the mode name; any other scene keeps the previous data index and an empty mode
+            // name.
+            switch (mNowScene)
+            {
+                case EHomeScene.ConquerWar:
+                case EHomeScene.RankWar:
+                case EHomeScene.BountyMission:
+                    // 비밀 코드가 입력되지 않았던 경우에는 씬에 전달된 매개변수로 그룹 지정
+                    mLive2DDataIdx = groupID;
+                    curAnimModeName = ANIM_MODE_HOME;
+                    break;
+
+                case EHomeScene.ExploreTeam:    // 원정 관련
+                    mLive2DDataIdx = (ushort)EHomeScene.ExploreTeam;
+                    curAnimModeName = ANIM_MODE_HOME;
+                    break;
+
+                // The Morale scene reuses the BountyMission Live2D data index.
+                case EHomeScene.Morale:     // 임무 (CHALLENGE) 관련
+                    mLive2DDataIdx = (ushort)EHomeScene.BountyMission;
+                    curAnimModeName = ANIM_MODE_HOME;
+                    break;
+            }
+        }
+
+        // The class comes from mIsPvPClassOpen, so the character set follows whether the class
+        // season is open.
+        L2DHelper.SetNewChar(mLive02, nowClass, randGroup, (ushort)mLive2DDataIdx, curAnimMotionName, curAnimModeName);
+        // Cloth color is refreshed after SetNewChar so it applies to the newly built character.
+        mLive02.UpdateClothColor();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
     void openCloseClassMain(bool isOpen)
     {
         GameObjectUtil.SetGobjActive(mClassMainObj, isOpen);

@@ -145,6 +145,9 @@ public partial class UI_Home : UISingleton<UI_Home>
 	private int mStartTweenIndex;
 	private int mStartTweenIndex1;
 	private int mSecretCodeProgress;
+	private ushort mLive2DDataIdx;
+	// The Live2D character that the home screen shows in its rooms.
+	private L2DModel mLive02 { get { return mLive2DCurrent; } }
 	private bool mIsSkipChangeTitle;
 	private byte mClickConnectBattleBtn;
 
