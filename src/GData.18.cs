@@ -7,9 +7,11 @@ using zlib;
 
 public partial class GData
 {
-	// Fills mFirstWeekBonusInfoDic.
+	public static IEnumerator LoadFirstWeekBonusInfo() { return _LoadFirstWeekBonusData(); }
 
-	public static IEnumerator LoadFirstWeekBonusInfo()
+//GData.mFirstWeekBonusInfoDic
+
+	public static IEnumerator _LoadFirstWeekBonusData()
 	{
 		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData(GConst.FILE_NAME_FIRSTWEEK_BONUS_DATA);
@@ -33,9 +35,11 @@ public partial class GData
 		// per finished table.
 		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
-	// Fills mWeaponEffectDic.
+	public static IEnumerator LoadWeaponEffectData() { return _LoadWeaponEffectData(); }
 
-	public static IEnumerator LoadWeaponEffectData()
+//GData.mWeaponEffectDic
+
+	public static IEnumerator _LoadWeaponEffectData()
 	{
 		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData(GConst.FILE_NAME_WEAPONEFFECT_DATA);
@@ -86,9 +90,11 @@ public partial class GData
 
 
 
-	// Fills mMissionDataDic.
+	public static IEnumerator LoadMissionData() { return _LoadMissionData(); }
 
-	public static IEnumerator LoadMissionData()
+//GData.mMissionDataDic
+
+	public static IEnumerator _LoadMissionData()
 	{
 		PacketData packet = new PacketData();
 		yield return packet.LoadTextAstData(GConst.FILE_NAME_MISSION_DATA);

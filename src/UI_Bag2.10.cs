@@ -62,6 +62,20 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 	}
 
 	/// <summary>
+	/// A tab of the top page row shows its bag (ConstTopPage number - 1 is the E_BagKind) in the bag's
+	/// state: a normal bag on that kind's own sort page, a choosing bag on the sort page it opened with.
+	/// </summary>
+	void TopPageS_Click(GameObject tabObject)
+	{
+		E_BagKind bagKind = (E_BagKind)(System.Convert.ToInt32(tabObject.name.Replace("Item", "")) - 1);
+		TopPages_Choose(tabObject);
+		if (mBagState == E_BagState.Normal)
+			OpenNomalBag(bagKind);
+		else
+			OpenBagOnLast_New(bagKind);
+	}
+
+	/// <summary>
 	/// 列表：獲取物品詳細資訊
 	/// </summary>
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -14,6 +14,9 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 		m4In_PrefabBox = GameObjectUtil.FindChildGameObjectByName(PreFabObject, "4In_PrefabBox");
 		TopPageS = GameObjectUtil.FindChildGameObjectByName(gameObject, "TopPageS");
 		TopPageS_Change = GameObjectUtil.FindChildGameObjectByName(gameObject, "TopPageS_Change");
+		// The tabs of the top page row: child "Item" + ConstTopPage number.
+		for (int i = ConstTopPage.CharacterBag; i <= ConstTopPage.OtherItemBag; i++)
+			UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(TopPageS, "Item" + i)).onClick = TopPageS_Click;
 		FilterSortButton = GameObjectUtil.FindChildGameObjectByName(gameObject, "FilterSortButton");
 		UIEventListener.Get(FilterSortButton).onClick = Info_SortFilter_Open;
 

@@ -174,6 +174,26 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
         return temp;
     }
 
+    // The sort orders under the names CardSort uses: the comparison methods of UI_Bag2.16.
+    static readonly Comparison<TCharacterData> dkp = CompareBySnAscending, dkq = CompareBySnDescending,
+        dlb = CompareByRarityDescending, dlc = CompareByRarityAscending, dkr = CompareByLevelDescending, dks = CompareByLevelAscending;
+    Comparison<TCharacterData> dkv => CompareByCharData1Descending;
+    Comparison<TCharacterData> dkw => CompareByCharData1Ascending;
+    Comparison<TCharacterData> dkx => CompareByCharData2Descending;
+    Comparison<TCharacterData> dky => CompareByCharData2Ascending;
+    Comparison<TCharacterData> dkz => CompareByCharData3Descending;
+    Comparison<TCharacterData> dla => CompareByCharData3Ascending;
+    Comparison<TCharacterData> dkt => CompareByCharData0Descending;
+    Comparison<TCharacterData> dku => CompareByCharData0Ascending;
+    static readonly Comparison<TWeaponData> dld = CompareWeaponBySnAscending, dle = CompareWeaponBySnDescending,
+        dlj = CompareWeaponByRarityDescending, dlk = CompareWeaponByRarityAscending, dlh = CompareWeaponByAtkDescending,
+        dli = CompareWeaponByAtkAscending, dlf = CompareWeaponByLevelDescending, dlg = CompareWeaponByLevelAscending;
+    static readonly Comparison<TArmorData> dll = CompareArmorBySnAscending, dlm = CompareArmorBySnDescending,
+        dlr = CompareArmorByRarityDescending, dls = CompareArmorByRarityAscending, dlp = CompareArmorByDefDescending,
+        dlq = CompareArmorByDefAscending, dln = CompareArmorByLevelDescending, dlo = CompareArmorByLevelAscending;
+    static readonly Comparison<TItemData> dlt = CompareItemBySnAscending, dlu = CompareItemBySnDescending,
+        dlv = CompareItemByRarityDescending, dlw = CompareItemByRarityAscending;
+
     [System.Runtime.CompilerServices.MethodImpl(
         System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     //卡片排序
@@ -188,45 +208,45 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mCharacterBag.Sort(CompareBySnAscending);
+                            mCharacterBag.Sort(dkp);
                         else
-                            mCharacterBag.Sort(CompareBySnDescending);
+                            mCharacterBag.Sort(dkq);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mCharacterBag.Sort(CompareByRarityDescending);
+                            mCharacterBag.Sort(dlb);
                         else
-                            mCharacterBag.Sort(CompareByRarityAscending);
+                            mCharacterBag.Sort(dlc);
                         break;
                     case 4:
                         if (UpOrDown)
-                            mCharacterBag.Sort(CompareByCharData1Descending);
+                            mCharacterBag.Sort(dkv);
                         else
-                            mCharacterBag.Sort(CompareByCharData1Ascending);
+                            mCharacterBag.Sort(dkw);
                         break;
                     case 5:
                         if (UpOrDown)
-                            mCharacterBag.Sort(CompareByCharData2Descending);
+                            mCharacterBag.Sort(dkx);
                         else
-                            mCharacterBag.Sort(CompareByCharData2Ascending);
+                            mCharacterBag.Sort(dky);
                         break;
                     case 6:
                         if (UpOrDown)
-                            mCharacterBag.Sort(CompareByCharData3Descending);
+                            mCharacterBag.Sort(dkz);
                         else
-                            mCharacterBag.Sort(CompareByCharData3Ascending);
+                            mCharacterBag.Sort(dla);
                         break;
                     case 7:
                         if (UpOrDown)
-                            mCharacterBag.Sort(CompareByCharData0Descending);
+                            mCharacterBag.Sort(dkt);
                         else
-                            mCharacterBag.Sort(CompareByCharData0Ascending);
+                            mCharacterBag.Sort(dku);
                         break;
                     case 8:
                         if (UpOrDown)
-                            mCharacterBag.Sort(CompareByLevelDescending);
+                            mCharacterBag.Sort(dkr);
                         else
-                            mCharacterBag.Sort(CompareByLevelAscending);
+                            mCharacterBag.Sort(dks);
                         break;
                 }
                 break;
@@ -236,28 +256,28 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(CompareWeaponBySnAscending);
+                            mEquipWeaponBag.Sort(dld);
                         else
-                            mEquipWeaponBag.Sort(CompareWeaponBySnDescending);
+                            mEquipWeaponBag.Sort(dle);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(CompareWeaponByRarityDescending);
+                            mEquipWeaponBag.Sort(dlj);
                         else
-                            mEquipWeaponBag.Sort(CompareWeaponByRarityAscending);
+                            mEquipWeaponBag.Sort(dlk);
                         break;
                     case 4:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(CompareWeaponByAtkDescending);
+                            mEquipWeaponBag.Sort(dlh);
                         else
-                            mEquipWeaponBag.Sort(CompareWeaponByAtkAscending);
+                            mEquipWeaponBag.Sort(dli);
                         break;
                     // The weapon and armour bags accept kind 9. The character bag does not.
                     case 9:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(CompareWeaponByLevelDescending);
+                            mEquipWeaponBag.Sort(dlf);
                         else
-                            mEquipWeaponBag.Sort(CompareWeaponByLevelAscending);
+                            mEquipWeaponBag.Sort(dlg);
                         break;
                 }
                 break;
@@ -267,27 +287,27 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(CompareArmorBySnAscending);
+                            mEquipDefBag.Sort(dll);
                         else
-                            mEquipDefBag.Sort(CompareArmorBySnDescending);
+                            mEquipDefBag.Sort(dlm);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(CompareArmorByRarityDescending);
+                            mEquipDefBag.Sort(dlr);
                         else
-                            mEquipDefBag.Sort(CompareArmorByRarityAscending);
+                            mEquipDefBag.Sort(dls);
                         break;
                     case 5:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(CompareArmorByDefDescending);
+                            mEquipDefBag.Sort(dlp);
                         else
-                            mEquipDefBag.Sort(CompareArmorByDefAscending);
+                            mEquipDefBag.Sort(dlq);
                         break;
                     case 9:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(CompareArmorByLevelDescending);
+                            mEquipDefBag.Sort(dln);
                         else
-                            mEquipDefBag.Sort(CompareArmorByLevelAscending);
+                            mEquipDefBag.Sort(dlo);
                         break;
                 }
                 break;
@@ -297,15 +317,15 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mOtherBag.Sort(CompareItemBySnAscending);
+                            mOtherBag.Sort(dlt);
                         else
-                            mOtherBag.Sort(CompareItemBySnDescending);
+                            mOtherBag.Sort(dlu);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mOtherBag.Sort(CompareItemByRarityDescending);
+                            mOtherBag.Sort(dlv);
                         else
-                            mOtherBag.Sort(CompareItemByRarityAscending);
+                            mOtherBag.Sort(dlw);
                         break;
                 }
                 break;
