@@ -304,10 +304,13 @@ def teach_step(kind, targets=()):
 		+ b''.join(str8(t) for t in (list(targets) + [''] * 5)[:5]))
 def teach(teach_id, steps):
 	return u32(0) + u16(teach_id) + u32(len(steps)) + b''.join(steps)
+# A hint goes on by a click anywhere (0) where its step names the next one before it starts.
 TEACH = {
-	201: [teach_step(0)] * 25,   # the first stage and its battle
+	201: [teach_step(k) for k in [0, 0, 1, 1, 0, 0, 1, 0, 1, 1, 1, 1, 1, 1, 0, 1, 0, 0, 1]],   # the first stage and its battle
+	203: [teach_step(k) for k in [1, 1, 0, 1, 1, 1, 1, 0, 0]],   # the team set-up, the tutorial's end
 }
 TABLES['102706'] = b''.join(teach(k, v) for k, v in TEACH.items())
+GAME_SCREENS_TUTORIAL = ['UI_NoviceTeachingFinish']   # the tutorial's end
 
 # ---- screens: a UISingleton loads the prefab named after its class ------------------------------
 # BOOT_SCREENS open before the table load (shipped, and on the server for later); GAME_SCREENS open
@@ -330,6 +333,7 @@ GAME_SCREENS += ['UI_Guild', 'UI_GuildMenu', 'UI_GuildInfo', 'UI_TeamInfo', 'UI_
 # the store, recruit and purchase screens (issue 15)
 GAME_SCREENS += ['UI_Store', 'UI_Gashapon', 'UI_Meet', 'UI_LuckyBag', 'UI_LuckyBagContent', 'UI_RotaryTable',
 	'UI_RotaryReward', 'UI_PayBag', 'UI_LvPresent', 'UI_FirstCharge', 'UI_ApAdd']
+GAME_SCREENS += GAME_SCREENS_TUTORIAL
 # the events issue: the event entrance, missions, the feast, the money events
 GAME_SCREENS += ['UI_EventEntrance', 'UI_Mission', 'UI_Reward', 'UI_Feast', 'UI_MoneyEvent']
 # missions (Mission: i32 count, then id, lv, next, previous, condition kind and its two values, two

@@ -92,6 +92,9 @@ public class UI_NoviceTeachingFinish : UISingleton<UI_NoviceTeachingFinish>
         this.Show();
     }
        
+    // The OK button's handler (OnLoadComplete binds it by this name).
+    void BtnCB() { CloseUI(); }
+
     void CloseUI()
     {
         // A null callback is allowed; closing then only tears the popup down.

@@ -10,7 +10,8 @@ namespace GameServer
 	/// <summary>
 	/// A plain text file, one rule a line ('#' starts a comment):
 	///   account NAME PASSWORD [home]   a registered account; home: a player past the tutorial, whose
-	///                                  login gets no 2/1 (the client enters through its 2/9)
+	///                                  login gets no 2/1 (the client enters through its 2/9); an
+	///                                  account is past it too once it sends the tutorial's last flag 7/1 [7]
 	///   login => M/S VALUES            pushed after a successful login, before 2/1
 	///   M/S => M/S VALUES              a reply to the game server's request M/S
 	///   mfc M/S => M/S VALUES          a reply to the MFC server's request M/S

@@ -23,6 +23,7 @@ namespace GameServer
 		readonly string root;
 		readonly Script script;
 		readonly Dictionary<string, string> accounts = new Dictionary<string, string>();
+		readonly Dictionary<TcpClient, string> loggedIn = new Dictionary<TcpClient, string>();
 		readonly List<TcpListener> listeners = new List<TcpListener>();
 		readonly List<(int port, TcpClient client)> clients = new List<(int, TcpClient)>();
 		HttpListener http;
@@ -202,6 +203,12 @@ namespace GameServer
 					Login(client, msg.Payload);
 				return;
 			}
+			// 7/1 [7, ...]: the tutorial's last flag (UI_NoviceTeaching.Step203_013); the account is
+			// past the tutorial from then on.
+			if (!mfc && msg.Main == 7 && msg.Sub == 1 && msg.Payload.Length > 0 && msg.Payload[0] == 7)
+				lock (accounts)
+					if (loggedIn.TryGetValue(client, out string name))
+						script.Home.Add(name);
 			foreach (var reply in script.RepliesTo(mfc, msg.Main, msg.Sub))
 				Send(client, reply.Main, reply.Sub, reply.Payload);
 		}
@@ -221,6 +228,7 @@ namespace GameServer
 					return;
 				}
 				accounts[account] = password;
+				loggedIn[client] = account;
 				playerID = (uint)(1000 + accounts.Keys.ToList().IndexOf(account));
 			}
 			var ok = new Script.Writer();

@@ -42,4 +42,44 @@ public class TutorialTests
 		Assert.Single(c.Sent(7, 1));
 		Assert.Equal(1, UI_NoviceTeaching.mCurrentStep);
 	});
+
+	// The tutorial's end. Lesson 202's last step (Step202_010) opens the home screen with lesson 203,
+	// whose first step the home menu starts. The team set-up steps between (303-312, on the team
+	// screens) are not reached yet: the test puts the lesson where they end (step 313, six hints on)
+	// and the home menu goes on (CheckNovice(203, 313)): the last flag 7/1 [7, 255], two hints
+	// clicked through, Step203_015 ends the tutorial; the finish popup's OK restarts to the title,
+	// whose start signs in through the SDK stand-in, logs in (no 2/1 for an account past the
+	// tutorial), joins the SDK's account (2/9) and opens the home screen.
+	[Fact]
+	public void EndToHome() => Client.Fresh(() =>
+	{
+		using var c = new Client();
+		c.LogIn();
+		Assert.True(c.Run(() => MonoSingleton<UI_AvgMode>.IsExist && MonoSingleton<UI_AvgMode>.Inst.IsPlaying && !UISingleton<UI_LoadingShort>.ExistAndVisible));
+		c.Do("click " + Screen + "UI_AvgMode/UI_AvgMode/SkipBTN");
+		Assert.True(c.Run(() => UISingleton<UI_CharacterCreate>.ExistAndVisible));
+		string account = GPlayerPrefs.AccountName;
+		MonoSingleton<UI_NoviceTeaching>.Inst.Step202_010();
+		Assert.True(c.Run(() => UISingleton<UI_Home>.ExistAndVisible && UI_NoviceTeaching.mCurrentStep == 302));
+		Assert.Equal(203, UI_NoviceTeaching.mCurrentData.id);
+		UI_NoviceTeaching.mCurrentStep = 313;
+		UI_NoviceTeaching.mCurrentSubStep = 6;
+		Assert.True(UI_NoviceTeaching.CheckNovice(203, 313));
+		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+		Assert.Equal(316, UI_NoviceTeaching.mCurrentStep);
+		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+		Assert.False(GData.mIsNovice);
+		Assert.True(GPlayerPrefs.IsCanIngeritBRIVEDEX);
+		Assert.False(UI_NoviceTeaching.CheckNovice(203, 316));   // the lesson's data is gone: no step runs again
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_NoviceTeachingFinish").Contains("<Button> OK")));
+		c.Do("click " + Screen + "UI_NoviceTeachingFinish/UI_NoviceTeachingFinish/<Button> OK");
+		Assert.True(c.TitleShown());
+		c.ClickStart();
+		Assert.True(c.Run(() => UISingleton<UI_Home>.ExistAndVisible && c.Sent(14, 7).Length > 0 && !GData.mSODSocket.IsWaitServer && !QuickLoadingEff.NowIsLoading, 120));
+		Assert.Equal(new byte[] { 7, 255 }, c.Sent(7, 1).Single().Payload);
+		Assert.Equal(account, Client.Login(c.Sent(1, 1).Last().Payload).Item2);
+		Assert.Single(c.Sent(2, 9));
+		Assert.False(GData.mIsNovice);
+		Assert.Equal("player@6333", GPlayerPrefs.AccountName);
+	});
 }
