@@ -63,12 +63,16 @@ public class HomeTests
 
 	const string Home = "UI Root (2D)/Camera/UI_Home/UI_Home/";
 
-	// The home hub's gift box opens the mail page (LvASubPageMail), and the home button comes back.
+	// The home hub's gift box opens the mail page (LvASubPageMail), and the home button comes back;
+	// its chat shortcut opens the chat page.
 	[Fact]
 	public void HomeHub() => Client.Fresh(() =>
 	{
 		using var c = new Client(Client.Returning);
 		c.ToHome();
+		// The chat shortcut opens the chat page, which the page's close destroys again.
+		Open(c, Home + "UI_Chat/UI_Chat_Collider", () => UISingleton<UI_Chat>.ExistAndVisible);
+		Open(c, Bottom + "Home", () => !MonoSingleton<UI_Chat>.IsExist && UISingleton<UI_Home>.ExistAndVisible && !QuickLoadingEff.NowIsLoading);
 		Open(c, Home + "UI_GiftBox", () => UISingleton<UI_Mail>.ExistAndVisible);
 		Open(c, Bottom + "Home", () => UISingleton<UI_Home>.ExistAndVisible && !QuickLoadingEff.NowIsLoading);
 	});
