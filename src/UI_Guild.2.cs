@@ -205,7 +205,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		}
 		else
 		{
-			mBackPage = Step.MAIN;
+			mBackPage = ns.MAIN;
 		}
 		// Every page is hidden here; ShowUI itself only changes the title bar and does not toggle
 		// these objects.
@@ -218,7 +218,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-	private void ShowUI(Step showPage)
+	private void ShowUI(ns showPage)
 	{
 		// The current page is pushed only when moving forward to a page not already in the
 		// history, so going back does not push it again and no page is stored twice.
@@ -229,8 +229,8 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		mShowPage = showPage;
 		switch (showPage)
 		{
-		case Step.MAIN:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50167), isBlackScreen: true, delegate
+		case ns.MAIN:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50167), isText: true, delegate
 			{
 				// The apply list is fetched first when it is marked stale; otherwise the cached
 				// list is shown at once.
@@ -240,78 +240,78 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 				}
 				else
 				{
-					ShowUI(Step.APPLYLIST);
+					ShowUI(ns.APPLYLIST);
 				}
 			}, delegate
 			{
-				ShowUI(Step.BASE);
+				ShowUI(ns.BASE);
 			});
 			break;
-		case Step.APPLYLIST:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50172), isBlackScreen: true, delegate
+		case ns.APPLYLIST:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50172), isText: true, delegate
 			{
-				ShowUI(Step.MAIN);
+				ShowUI(ns.MAIN);
 			}, delegate
 			{
-				ShowUI(Step.MEMBERLIST);
+				ShowUI(ns.MEMBERLIST);
 			});
 			break;
-		case Step.BASE:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50175), isBlackScreen: true, delegate
+		case ns.BASE:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50175), isText: true, delegate
 			{
-				ShowUI(Step.MEMBERLIST);
+				ShowUI(ns.MEMBERLIST);
 			}, delegate
 			{
-				ShowUI(Step.SETJOB_LIST);
+				ShowUI(ns.SETJOB_LIST);
 			});
 			break;
-		case Step.SETJOB_LIST:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isBlackScreen: true, delegate
+		case ns.SETJOB_LIST:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isText: true, delegate
 			{
-				ShowUI(Step.MEMBERLIST);
+				ShowUI(ns.MEMBERLIST);
 			}, delegate
 			{
-				ShowUI(Step.SETJOB_LIST);
+				ShowUI(ns.SETJOB_LIST);
 			});
 			break;
-		case Step.DEFEND_BATTLE:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(0), isBlackScreen: true, delegate
+		case ns.DEFEND_BATTLE:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(0), isText: true, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
 			}, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
 			});
 			break;
-		case Step.JOB_SET:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isBlackScreen: true, delegate
+		case ns.JOB_SET:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isText: true, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
 			}, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
 			});
 			break;
-		case Step.MEMBERLIST:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50173), isBlackScreen: true, delegate
+		case ns.MEMBERLIST:
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50173), isText: true, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
 			}, delegate
 			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, null, null);
+				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
 			});
 			break;
 		}
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-	private void SetUI(Step showPage)
+	private void SetUI(ns showPage)
 	{
 		ShowMask(isShow: false, base.gameObject);
-		GameObjectUtil.SetGobjActive(mMain, showPage == Step.MAIN);
-		GameObjectUtil.SetGobjActive(mMember, showPage == Step.MEMBERLIST || showPage == Step.APPLYLIST || showPage == Step.SETJOB_LIST);
-		GameObjectUtil.SetGobjActive(mBase, showPage == Step.BASE);
-		GameObjectUtil.SetGobjActive(mSetJob, showPage == Step.JOB_SET);
+		GameObjectUtil.SetGobjActive(mMain, showPage == ns.MAIN);
+		GameObjectUtil.SetGobjActive(mMember, showPage == ns.MEMBERLIST || showPage == ns.APPLYLIST || showPage == ns.SETJOB_LIST);
+		GameObjectUtil.SetGobjActive(mBase, showPage == ns.BASE);
+		GameObjectUtil.SetGobjActive(mSetJob, showPage == ns.JOB_SET);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
@@ -357,7 +357,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		if (!mIsNeedGetApplyListData)
 		{
-			ShowUI(Step.APPLYLIST);
+			ShowUI(ns.APPLYLIST);
 		}
 		else
 		{
@@ -386,19 +386,19 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void B_MemberList()
 	{
-		ShowUI(Step.MEMBERLIST);
+		ShowUI(ns.MEMBERLIST);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void B_JobSet()
 	{
-		ShowUI(Step.JOB_SET);
+		ShowUI(ns.JOB_SET);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void B_Contribution()
 	{
-		ShowUI(Step.BASE);
+		ShowUI(ns.BASE);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
@@ -422,7 +422,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, delegate
 		{
-			ShowUI(Step.DEFEND_BATTLE);
+			ShowUI(ns.DEFEND_BATTLE);
 		}, delegate
 		{
 		});
@@ -454,7 +454,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		// This length check only runs while the main page is shown; on other pages input of any
 		// length is left alone.
-		if (mShowPage == Step.MAIN && mEditMessageInput.value.Length > MESSAGE_STR_COUNT)
+		if (mShowPage == ns.MAIN && mEditMessageInput.value.Length > MESSAGE_STR_COUNT)
 		{
 			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50183, delegate
 			{

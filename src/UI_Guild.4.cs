@@ -9,7 +9,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 {
     protected override void OnLoadComplete()
     {
-        mBeforePage = new Stack<Step>();
+        mBeforePage = new Stack<ns>();
         mGuildMemberList = new List<TGuildMemberData>();
         mGuildMemberObjList = new List<UI_GuildMember>();
         mGuildMemberTeamData = new Dictionary<uint, List<TTeamInfoData>>();
@@ -159,7 +159,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
             GameObjectUtil.SetGobjActive(mBuildSample, false);
             // SetUI is called before SetMain so the main view is active before its labels are
             // filled.
-            SetUI(Step.MAIN);
+            SetUI(ns.MAIN);
             SetMain();
         }
     }
@@ -207,7 +207,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         // page is opened only when a jump to it is pending.
         if (UI_Guild.IsExist == true)
         {
-            UI_Guild.Inst.SetUI(Step.MAIN);
+            UI_Guild.Inst.SetUI(ns.MAIN);
             UI_Guild.Inst.SetMain();
         }
         else if (mIsGoGuildPage == true)

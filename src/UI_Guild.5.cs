@@ -54,7 +54,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
         CoroutineManager.StartCoroutineEx(WaitApplyListSpacingTime(), false);
 
-        ShowUI(Step.APPLYLIST);
+        ShowUI(ns.APPLYLIST);
     }
 
     // 伺服器送回公會訊息
@@ -144,7 +144,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                 }
             case 3:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50180, p => { mShowPage = Step.MAIN; SetMain(); });
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50180, p => { mShowPage = ns.MAIN; SetMain(); });
                     break;
                 }
             case 4:
@@ -236,7 +236,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                         // arrived, so the list reflects the removal.
                         _Packet.SendAndWaitUntil((int)Command.KickoutGuildMemberResult);
 
-                        mShowPage = Step.MEMBERLIST;
+                        mShowPage = ns.MEMBERLIST;
 
                         SetList();
                     });
@@ -306,12 +306,12 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
         // Team data is cached per player and per page; a player already cached keeps the earlier
         // list and this reply's list is dropped.
-        if (mShowPage == Step.MEMBERLIST){
+        if (mShowPage == ns.MEMBERLIST){
 
             if(!mGuildMemberTeamData.ContainsKey(mChoosePlayerId))
                 mGuildMemberTeamData.Add(mChoosePlayerId, _teamData);
 
-        }else if (mShowPage == Step.APPLYLIST)
+        }else if (mShowPage == ns.APPLYLIST)
         {
             if (!mGuildApplyMemberTeamData.ContainsKey(mChoosePlayerId))
                 mGuildApplyMemberTeamData.Add(mChoosePlayerId, _teamData);
@@ -435,11 +435,11 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
                     GData.mGuildMemberDataList[_playerId].guildRank = _rank;
 
-                    if (mShowPage == Step.MAIN)
+                    if (mShowPage == ns.MAIN)
                     {
                         SetMain();
                     }
-                    else if (mShowPage == Step.SETJOB_LIST)
+                    else if (mShowPage == ns.SETJOB_LIST)
                     {
                         // After a handover only the former master is sent back to the main page,
                         // since the job list no longer applies to them; other promotions just
@@ -448,7 +448,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                         {
                             if (GFunction.IsMe(oldPresident.playerId))
                             {
-                                ShowUI(Step.MAIN);
+                                ShowUI(ns.MAIN);
                             }
                         }
                         else

@@ -88,9 +88,9 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
     }
 
     private bool mIsShowLog;
-    private Step mShowPage;
-    private Step mBackPage;
-    private Stack<Step> mBeforePage;
+    private ns mShowPage;
+    private ns mBackPage;
+    private Stack<ns> mBeforePage;
     private GameObject mMain;
     private GameObject mMember;
     private GameObject mBase;

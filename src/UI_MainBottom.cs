@@ -858,7 +858,7 @@ public class UI_MainBottom : UISingleton<UI_MainBottom>
 		GameObjectUtil.SetGobjActive (mCenterButtons.gameObject, false);
 		UI_NoviceTeaching.CheckNovice (202, 202001);
 	}
-	public void openLvAPage (EPage page, System.Action openFunc, System.Action closeFunc, string title = "", bool isSaveNow = true, int closePageNum = 1)
+	public void openLvAPage (EPage page, System.Action openFunc = null, System.Action closeFunc = null, string title = "", bool isSaveNow = true, int closePageNum = 1)
 	{
 		bool firstOpen = false;
 		string titleName = string.Empty;
@@ -1106,14 +1106,14 @@ public class UI_MainBottom : UISingleton<UI_MainBottom>
 	{
 		mBackFunc = setBackFunc;
 	}
-	public void changePageTitle (string title, bool isBlackScreen = false, System.Action actFunc = null, System.Action newBackFunc = null)
+	public void changePageTitle (string title, bool isText = false, System.Action actFunc = null, System.Action newBackFunc = null)
 	{
 		if (newBackFunc != null) {
 			mBackFunc = newBackFunc;
 		} else {
 			mBackFunc = backBtnFunc;
 		}
-		CoroutineManager.StartCoroutineEx (nextPageTitle (title, isBlackScreen, actFunc), false);
+		CoroutineManager.StartCoroutineEx (nextPageTitle (title, isText, actFunc), false);
 	}
 	public void changePageTitleNoEff (string title)
 	{
