@@ -227,52 +227,21 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 			mBeforePage.Push(mShowPage);
 		}
 		mShowPage = showPage;
+		// Each page is set up in the title bar's callback (the Action builders of UI_Guild.7);
+		// Back returns to the page before.
 		switch (showPage)
 		{
 		case ns.MAIN:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50167), isText: true, delegate
-			{
-				// The apply list is fetched first when it is marked stale; otherwise the cached
-				// list is shown at once.
-				if (mIsNeedGetApplyListData)
-				{
-					SendServerApplyMemberData();
-				}
-				else
-				{
-					ShowUI(ns.APPLYLIST);
-				}
-			}, delegate
-			{
-				ShowUI(ns.BASE);
-			});
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50167), isText: true, SetPageAction(showPage));
 			break;
 		case ns.APPLYLIST:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50172), isText: true, delegate
-			{
-				ShowUI(ns.MAIN);
-			}, delegate
-			{
-				ShowUI(ns.MEMBERLIST);
-			});
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50172), isText: true, ShowListPageAction(showPage), BackPageAction());
 			break;
 		case ns.BASE:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50175), isText: true, delegate
-			{
-				ShowUI(ns.MEMBERLIST);
-			}, delegate
-			{
-				ShowUI(ns.SETJOB_LIST);
-			});
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50175), isText: true, ShowPageAction(showPage), BackPageAction());
 			break;
 		case ns.SETJOB_LIST:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isText: true, delegate
-			{
-				ShowUI(ns.MEMBERLIST);
-			}, delegate
-			{
-				ShowUI(ns.SETJOB_LIST);
-			});
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isText: true, ShowListPageAction(showPage), BackPageAction());
 			break;
 		case ns.DEFEND_BATTLE:
 			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(0), isText: true, delegate
@@ -284,22 +253,10 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 			});
 			break;
 		case ns.JOB_SET:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isText: true, delegate
-			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
-			}, delegate
-			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
-			});
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isText: true, SetPageAction(showPage), BackPageAction());
 			break;
 		case ns.MEMBERLIST:
-			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50173), isText: true, delegate
-			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
-			}, delegate
-			{
-				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
-			});
+			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50173), isText: true, ShowListPageAction(showPage), BackPageAction());
 			break;
 		}
 	}

@@ -159,6 +159,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
             GameObjectUtil.SetGobjActive(mBuildSample, false);
             // SetUI is called before SetMain so the main view is active before its labels are
             // filled.
+            mShowPage = ns.MAIN;
             SetUI(ns.MAIN);
             SetMain();
         }
