@@ -88,6 +88,7 @@ COMMON_STR = {  # CommonStr: GFunction.GetCommStr(id), every message box
 COMMON_STR.update({  # the guild, friends, mail and chat boxes
 	50111: 'A guild name needs 2 to 12 letters.',
 	50121: 'Apply to join {0}?',
+	50113: 'Your guild has been founded.',
 })
 UI_STR = {}  # UIStr: labels marked @id@ in screen prefabs; the placeholder prefabs have none
 
@@ -128,7 +129,7 @@ def two_texts(rows):  # TTwoTextData: u16 id, two texts
 # ---- guild (GData.LoadGuildData): facility count, open level, create level, create money,
 # contribution, then per facility (1 base: member cap, 2 attack, 3 defence, 4 energy) its level values
 GUILD_FACILITY = [[20, 25, 30], [5, 10, 15], [5, 10, 15], [5, 10, 15]]
-GUILD_DATA = i32(len(GUILD_FACILITY)) + u16(5) + u16(10) + i32(10000) + i32(1000) + b''.join(
+GUILD_DATA = i32(len(GUILD_FACILITY)) + u16(5) + u16(5) + i32(10000) + i32(1000) + b''.join(
 	i32(len(v)) + b''.join(u16(x) for x in v) for v in GUILD_FACILITY)
 
 # ---- hometown talks (GData.LoadHomeTownTalkData): town 1's character (the Live2D sensor editor opens it)

@@ -50,4 +50,58 @@ public class GuildTests
 		Assert.True(c.Run(() => GData.mGuildMemberDataList[2001].guildRank == 2));
 		Assert.Equal(new byte[] { 0xD1, 0x07, 0, 0, 2 }, c.Sent(18, 41)[0].Payload);
 	});
+
+	// The contribution page shows a row (UI_ProgressBase) for each of the four facilities of the
+	// facility table; a row's upgrade button opens the contribution box, whose OK gives 1000 coins
+	// (18/43 [facility, coins]); the reply's need value and the player's points are taken.
+	[Fact]
+	public void GuildFacilitiesAndContribution() => Client.Fresh(() =>
+	{
+		using var c = OpenGuild();
+		Tap(c, Guild + "Main/ContributionBtn");
+		Assert.True(c.Run(() => c.Do("dump " + Guild + "Base/List").Contains("4")));
+		Tap(c, Guild + "Base/List/2/BtnUpgrade");
+		Tap(c, Guild + "Base/Privilege/OK");
+		Assert.True(c.Run(() => c.Sent(18, 43).Length == 1));
+		Assert.Equal(new byte[] { 2, 0xE8, 0x03, 0, 0 }, c.Sent(18, 43)[0].Payload);
+		Assert.True(c.Run(() => GData.mSelfGuildData.guildAtkBaseNeedValue == 900 && GData.mGuildMemberDataList[1000].guildPoint == 10));
+	});
+
+	// The notice: the main page's Edit opens the message box, its OK sends the text (18/35), and
+	// after the server's OK box the guild shows the new notice.
+	[Fact]
+	public void GuildNotice() => Client.Fresh(() =>
+	{
+		using var c = OpenGuild();
+		Tap(c, Guild + "Main/Edit");
+		c.Do("type " + Guild + "Main/CommonPopMessage/Frame_1 Meet at nine");
+		Tap(c, Guild + "Main/CommonPopMessage/CommonBtn_2_Lv3");
+		Assert.True(c.Run(() => c.Sent(18, 35).Length == 1));
+		var p = new PacketData();
+		p.PushBytes(c.Sent(18, 35)[0].Payload);
+		Assert.Equal("Meet at nine", p.Get<string>());
+		Tap(c, MsgBoxOk);
+		Assert.True(c.Run(() => GData.mSelfGuildData.guildMessage == "Meet at nine" && c.Do("dump " + Guild + "Main").Contains("Meet at nine")));
+	});
+
+	// Not in a guild (social.txt), the guild menu's create page: a name, the create button and
+	// its box send 18/34 [name, picture]; the server's CREATED shows its box.
+	[Fact]
+	public void GuildCreate() => Client.Fresh(() =>
+	{
+		const string Menu = "UI Root (2D)/Camera/UI_GuildMenu/UI_GuildMenu/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Tap(c, Home + "UI_LeftMenuPanel_4");
+		Tap(c, Menu + "Menu/B_Create");
+		Assert.True(c.Run(() => c.Do("dump " + Menu + "Build").Contains("B_Create")));
+		c.Do("type " + Menu + "Build/Label Wolves");
+		Tap(c, Menu + "Build/B_Create");
+		Tap(c, MsgBoxOk);
+		Assert.True(c.Run(() => c.Sent(18, 34).Length == 1));
+		var p = new PacketData();
+		p.PushBytes(c.Sent(18, 34)[0].Payload);
+		Assert.Equal("Wolves", p.Get<string>());
+		Assert.True(c.Shows(50113));
+	});
 }
