@@ -9,9 +9,10 @@ public class TutorialTests
 
 	// A new player from the start button: AVG 100 skipped, the name entered (2/2), the tutorial flag
 	// 1 (7/1) and AVG 101, then lesson 201: the first stage (7/6 [stage 1, no friend, team 1]) entered
-	// from the server's reply and its battle started (7/10), the lesson waiting at step 1 for the
-	// battle's first round. A late or repeated step does nothing: the 2/2 answered again, AVG 101's
-	// end and lesson 201's first step called again send nothing and keep the step.
+	// from the server's reply and its battle started (7/10); the battle's first round shows the first
+	// hint. A late or repeated step does nothing: the 2/2 answered again, AVG 101's end, the round
+	// start and lesson 201's first step called again send nothing and keep the step. Two hints clicked
+	// through, the third waits for the attack.
 	[Fact]
 	public void FirstStageAndBattle() => Client.Fresh(() =>
 	{
@@ -31,16 +32,23 @@ public class TutorialTests
 		Assert.Single(c.Sent(7, 10));
 		Assert.Equal(1, (int)GStageMgr.StageID);
 		Assert.Equal(201, UI_NoviceTeaching.mCurrentData.id);
-		Assert.Equal(1, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 2));   // the battle's first round: the first hint
 
 		Assert.False(UI_NoviceTeaching.CheckNovice(-1, 101));
 		Assert.False(UI_NoviceTeaching.CheckNovice(-1, 102));
+		Assert.False(UI_NoviceTeaching.CheckNovice(201, 1));
 		MonoSingleton<UI_NoviceTeaching>.Inst.Step200_003();
 		MonoSingleton<UI_NoviceTeaching>.Inst.Step201_000();
 		c.Run(null, 1);
 		Assert.Single(c.Sent(7, 6));
 		Assert.Single(c.Sent(7, 1));
-		Assert.Equal(1, UI_NoviceTeaching.mCurrentStep);
+		Assert.Equal(2, UI_NoviceTeaching.mCurrentStep);
+
+		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+		Assert.Equal(3, UI_NoviceTeaching.mCurrentStep);
+		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+		Assert.Equal(4, UI_NoviceTeaching.mCurrentStep);   // the third hint waits for the attack
+		Assert.DoesNotContain("MaskClear", c.Do("dump " + Screen + "UI_NoviceTeaching"));
 	});
 
 	// The tutorial's end. Lesson 202's last step (Step202_010) opens the home screen with lesson 203,
