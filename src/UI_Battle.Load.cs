@@ -16,7 +16,13 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 		mStandParent = GameObjectUtil.FindChildGameObjectByName(root, "StandParent");
 		mStand = new GameObject[(byte)BattleConst.ENEMY_MAX_PEOPLE];
 		for (int i = 0; i < mStand.Length; i++)
+		{
 			mStand[i] = GameObjectUtil.FindChildGameObjectByName(mStandParent, i.ToString());
+			// each stand's home on the field (where TModelInfo places its model) and its panel's depth,
+			// which the dashes return to
+			BattleSys.mOriginPos[i] = MMS.POS_FIELD_AY[i];
+			BattleSys.mOriginDepth[i] = mStand[i].GetComponent<UIPanel>().depth;
+		}
 		mStandOut = new GameObject[(byte)BattleConst.MAX_PEOPLE_NUM];
 		for (int i = 0; i < mStandOut.Length; i++)
 			mStandOut[i] = GameObjectUtil.FindChildGameObjectByName(mStandParent, ((byte)BattleConst.STAND_OVER_FIELD + i).ToString());

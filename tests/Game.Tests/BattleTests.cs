@@ -1,20 +1,38 @@
-// The battle and its results (issue 22), through the client as the program joins it.
+// The battle and its results (issue 22), and the battle bodies of issue 12, through the client as
+// the program joins it.
+using System.Linq;
 using GameServer;
 using Xunit;
 
 public class BattleTests
 {
+	const string Battle = "UI Root (2D)/Camera/UI_Battle/UI_Battle/";
+
 	// A free stage whose step is a battle (100001, battle 1): the city's stage list (16/0) and the
-	// stage's entry (7/6) as the server answers them, then the battle request (7/10) and its screen.
-	static void ToBattle(Client c)
+	// stage's entry (7/6) as the server answers them, then the battle request (7/10), answered with
+	// the win kind and its turn limit and the waves' monsters (each [slot, id, level, AI]), and the
+	// battle's screen and models.
+	static void ToBattle(Client c, byte winKind, byte turns, params byte[][] waves)
 	{
 		c.ToHome();
 		c.Server.Push(Server.GamePort, 16, 0, new byte[] { 0, 1, 0xA1, 0x86, 1, 0, 0, 0, 0, 0, 0 });
 		Assert.True(c.Run(() => GData.mStageList.Count == 1));
 		c.Server.Push(Server.GamePort, 7, 6, new byte[] { 0, 0xA1, 0x86, 1, 0, 1, 0, 0, 0, 0 });
 		Assert.True(c.Run(() => c.Sent(7, 10).Length > 0));
-		Assert.True(c.Run(() => UISingleton<UI_Battle>.ExistAndVisible && BattleSys.mMecaCtrlDic.Count == 2));
+		var reply = new byte[] { 1, 1, 0, 7, 0, 0, 0, winKind, turns, 0, 0, 0, (byte)waves.Length }.ToList();
+		foreach (byte[] monsters in waves)
+		{
+			reply.Add((byte)(monsters.Length / 4));
+			for (int i = 0; i < monsters.Length; i += 4)
+				reply.AddRange(new byte[] { monsters[i], monsters[i + 1], 3, monsters[i + 2], monsters[i + 3], 0 });   // monster 0x3xx
+			reply.AddRange(new byte[] { 0, 0 });   // no boss, no drop
+		}
+		reply.Add(0);   // no explore buffs
+		c.Server.Push(Server.GamePort, 7, 10, reply.ToArray());
+		Assert.True(c.Run(() => UISingleton<UI_Battle>.ExistAndVisible && BattleSys.mMecaCtrlDic.Count >= 1));
 	}
+
+	static readonly byte[] Monster901 = { 1, 0x85, 1, 1 };   // slot 1: monster 901 (0x385), level 1, AI 1
 
 	// The battle runs frame by frame: the start banners pass, the player's first round opens with
 	// the card's box filled from the team, and the auto button makes the card attack the monster,
@@ -23,13 +41,38 @@ public class BattleTests
 	public void BattleTurns() => Client.Fresh(() =>
 	{
 		using var c = new Client("battle.txt");
-		ToBattle(c);
+		ToBattle(c, 1, 0, Monster901);
 		Assert.True(c.Run(() => BattleSys.turnNum == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
 		Assert.Equal(101, (ushort)UI_Battle.Inst.BattleCharacterBox_cs[0].CharacterData_Box.CardId);
 		Assert.Equal(300, (int)BattleSys.BattleTeam[0].Hp_Now);
 		uint act = BattleSys.nowActPower;
-		c.Do("click UI Root (2D)/Camera/UI_Battle/UI_Battle/Button_Auto");
+		c.Do("click " + Battle + "Button_Auto");
 		Assert.True(c.Run(() => (bool)BattleSys.mCharBattleInfo[0].isOnAttack));
 		Assert.Equal(act - 1, BattleSys.nowActPower);
+	});
+
+	// A battle won by holding out (win kind 3) past its turn limit: the sides go home, the win's
+	// banner, the battle's end sent (7/11) and its reply read into the stage's result and the
+	// results screen.
+	[Fact]
+	public void BattleWon() => Client.Fresh(() =>
+	{
+		using var c = new Client("battle.txt");
+		ToBattle(c, 3, 0, Monster901);
+		Assert.True(c.Run(() => c.Sent(7, 11).Length > 0));
+		Assert.Equal(new byte[] { 1, 0, 7, 0, 0, 0, 1 }, c.Sent(7, 11)[0].Payload.Take(7));   // battle 1, serial 7, won
+		Assert.True(c.Run(() => GStageMgr.mBattleWinLose == 1 && MonoSingleton<UI_BattleFinish>.IsExist));
+	});
+
+	// A battle lost past its turn limit (win kind 2): the revive is offered, refused, and the
+	// exhausted box (no revive potion left) shows.
+	[Fact]
+	public void BattleLost() => Client.Fresh(() =>
+	{
+		using var c = new Client("battle.txt");
+		ToBattle(c, 2, 0, Monster901);
+		Assert.True(c.Run(() => c.Do("dump " + Battle + "Info_ItemBoxMsg").Contains("NoButton")));
+		c.Do("click " + Battle + "Info_ItemBoxMsg/NoButton");
+		Assert.True(c.Shows(111007));
 	});
 }
