@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UI_BattleFinish : UISingleton<UI_BattleFinish>
+public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
 {
     public enum BattleFinishState
     {
@@ -269,7 +269,7 @@ public class UI_BattleFinish : UISingleton<UI_BattleFinish>
 
     private int mDoTaskIndex;
 
-    private List<int> mScratchInt;
+    private List<int> mScratchInt = new List<int>();
 
     private bool mWinCheck;
 

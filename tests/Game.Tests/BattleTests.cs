@@ -61,7 +61,8 @@ public class BattleTests
 		ToBattle(c, 3, 0, Monster901);
 		Assert.True(c.Run(() => c.Sent(7, 11).Length > 0));
 		Assert.Equal(new byte[] { 1, 0, 7, 0, 0, 0, 1 }, c.Sent(7, 11)[0].Payload.Take(7));   // battle 1, serial 7, won
-		Assert.True(c.Run(() => GStageMgr.mBattleWinLose == 1 && MonoSingleton<UI_BattleFinish>.IsExist));
+		Assert.True(c.Run(() => GStageMgr.mBattleWinLose == 1 && UISingleton<UI_BattleFinish>.ExistAndVisible));
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_BattleFinish").Contains("PlayerExpText [UILabel \"10\"]")));
 	});
 
 	// A battle lost past its turn limit (win kind 2): the revive is offered, refused, and the
