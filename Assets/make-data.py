@@ -90,6 +90,11 @@ COMMON_STR.update({  # the guild, friends, mail and chat boxes
 	50121: 'Apply to join {0}?',
 	50113: 'Your guild has been founded.',
 })
+COMMON_STR.update({  # mail, friends, chat, profile, rewards (issue 16)
+	1: 'Coins',
+	60007: ' received.',
+	60020: 'Delete the chosen mail?',
+})
 UI_STR = {}  # UIStr: labels marked @id@ in screen prefabs; the placeholder prefabs have none
 
 TEXT_DATA = {  # TextData (TDemoTextData: i32 id, str text, u16 talk time): the AVG lines

@@ -71,7 +71,7 @@ public partial class UI_Mail : UISingleton<UI_Mail>
                 {
                     _ = new PacketData();
 
-                    RefreshData();
+                    OnClickShowMailContent();
                 },
                 delegate
                 {
@@ -112,7 +112,7 @@ public partial class UI_Mail : UISingleton<UI_Mail>
                 {
                     _ = new PacketData();
 
-                    RefreshData();
+                    OnClickShowMailContent();
                 },
                 delegate
                 {

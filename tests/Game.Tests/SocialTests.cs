@@ -79,4 +79,48 @@ public class SocialTests
 		Assert.True(c.Shows(50111));
 		Assert.Empty(c.Sent(18, 34));
 	});
+
+	const string Bottom = "UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/", Mail = "UI Root (2D)/Camera/UI_Mail/UI_Mail/";
+
+	// Opens a page of the menu (Button01-13) from the bottom bar.
+	static void Menu(Client c, string button)
+	{
+		Tap(c, Bottom + "Menu");
+		Assert.True(c.Run(() => UnityEngine.GameObject.Find(Bottom + "CenterButtons/Buttons") != null && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		Tap(c, Bottom + "CenterButtons/Buttons/" + button);
+	}
+
+	// The mail page from the menu (Button06), with the lists that the server sent (12/1, 12/11):
+	// a package chosen and claimed (12/3, its box), the mail read (12/12), answered to its sender
+	// (12/14) and deleted (12/13) after its box.
+	[Fact]
+	public void MailBox() => Client.Fresh(() =>
+	{
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button06");
+		Assert.True(c.Run(() => c.Do("dump " + Mail + "49300").Contains("Login gift")));
+		Tap(c, Mail + "49300/0/Mail_Icon");
+		Tap(c, Mail + "49300/49272/23832");
+		Assert.True(c.Shows(60007));
+		Assert.Equal(new byte[] { 1, 1, 0xF5, 1, 0, 0 }, c.Sent(12, 3).Single().Payload);
+		Assert.Empty(GData.PlayerPackageBox);
+		Tap(c, MsgBoxOk);
+		Tap(c, Mail + "24334");
+		Tap(c, Mail + "49236/0/MI_Content");
+		Assert.True(c.Run(() => c.Do("dump " + Mail + "49318").Contains("See you at the gate.")));
+		Assert.Equal(new byte[] { 2, 0x59, 2, 0, 0 }, c.Sent(12, 12).Single().Payload);
+		Tap(c, Mail + "49318/23832");
+		Assert.True(c.Run(() => c.Do("dump " + Mail + "49370").Contains("Mika")));
+		c.Do("type " + Mail + "49370/49392 Thanks");
+		Tap(c, Mail + "49370/23832");
+		Assert.True(c.Run(() => c.Sent(12, 14).Length == 1 && c.Do("dump " + Mail + "49318").Contains("See you")));
+		var p = new PacketData();
+		p.PushBytes(c.Sent(12, 14)[0].Payload);
+		Assert.Equal((4001u, "Hello", "Thanks"), (p.Get<uint>(), p.Get<string>(), p.Get<string>()));
+		Tap(c, Mail + "49318/24334");
+		Tap(c, MsgBoxOk);
+		Assert.True(c.Run(() => GData.PlayerMailBox.Count == 0));
+		Assert.Equal(new byte[] { 1, 2, 0x59, 2, 0, 0 }, c.Sent(12, 13).Single().Payload);
+	});
 }
