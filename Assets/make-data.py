@@ -110,6 +110,7 @@ PLAYER_LV = [  # LvUp (TPlayerLvData): lv, exp to the next level, AP max, friend
 	(1, 30, 10, 10, 0, 10),
 	(2, 60, 11, 10, 0, 11),
 ]
+PLAYER_LV += [(3, 90, 12, 12, 0, 12), (4, 120, 13, 14, 0, 13), (5, 150, 14, 16, 0, 14)]   # up to the returning player's level (its friend max)
 
 # ---- equipment (bag, character info, team edit): GData.LoadEquipData -------------------------
 # weapon: id, kind, model, rarity, range, attack ids x3, growth kind, attack min/max, limit break,

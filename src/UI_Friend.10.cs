@@ -35,7 +35,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 		PLAYERLV = 12,
 	}
 
-	delegate void SimpleCallback();
+	internal delegate void SimpleCallback();
 	/// <summary>
 	/// Clears the flag for five seconds, then sets it, so pending friend-request list fetches are
 	/// held off until the delay passes. Starting it twice overlaps timers.

@@ -191,13 +191,13 @@ public partial class UI_Friend : UISingleton<UI_Friend>
           this.mFriendObjList.Add(mv);
           if (this.mPage == UI_Friend.EFriendPage.FRIEND_CHECK)
           {
-            this.AddBtnEvent(mv.agreeBtn, "Btn_Agree", 0);
-            this.AddBtnEvent(mv.refuseBtn, "Btn_Refuse", 0);
+            this.AddBtnEvent(mv.agreeBtn, "B_Agree", 0);
+            this.AddBtnEvent(mv.refuseBtn, "B_Refuse", 0);
           }
           else
           {
-            this.AddBtnEvent(mv.friendObj, "Btn_Select", 0);
-            this.AddBtnEvent(mv.friendCardObj, "Btn_Select", 0);
+            this.AddBtnEvent(mv.friendObj, "OnClick_CharacterBox", 0);
+            this.AddBtnEvent(mv.friendCardObj, "OnClick_CharacterBox", 0);
             // A long press on the card opens character info, while a tap selects the entry.
             Com_LongClick g_EventLongClick = G_EventLongClick.Get(mv.friendCardObj);
             g_EventLongClick.onLongClick = new Com_LongClick.TouchFunction(this.GoToCharacterInfo);
@@ -248,7 +248,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         mv.SetRange(this.mPage, this.ChkFriendRange(num, equip), this.mSetRangeValue);
       }
       this.mFriendObjList.Add(mv);
-      this.AddBtnEvent(mObj, "Btn_Select", 0);
+      this.AddBtnEvent(mObj, "OnClick_CharacterBox", 0);
     }
 
     private bool ChkStageHasParPartner()

@@ -59,6 +59,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         mFriendObjList = new List<FriendItem>();
         mTempSortList = new List<TFriendData>();
         mSortStrList = new List<string>();
+        FindParts();
     }
 
     // Shows or hides the screen.
@@ -79,10 +80,8 @@ public partial class UI_Friend : UISingleton<UI_Friend>
     /// </summary>
     void UpdateList()
     {
-        // The slide-out callback is empty, so this only moves the list out of view.
-        MoveTweenOut(mListObj.transform, () =>
-        {
-        });
+        // The list slides out and is built again, sorted.
+        MoveTweenOut(mListObj.transform, OnTweenFriendToListDone);
     }
 
     /// <summary>
@@ -123,9 +122,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
             }
         }
 
-        MoveTweenEnter(mListObj.transform, () =>
-        {
-        });
+        MoveTweenEnter(mListObj.transform, OnScrollToUpDone);
     }
 
     /// <summary>
@@ -159,9 +156,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
             mAllRefuseBtn.isEnabled = false;
         }
 
-        MoveTweenEnter(mListObj.transform, () =>
-        {
-        });
+        MoveTweenEnter(mListObj.transform, OnScrollToDownDone);
     }
 
     //開啟輔助人管理於NPC
@@ -206,9 +201,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
             }
         }
 
-        MoveTweenEnter(mListObj.transform, () =>
-        {
-        });
+        MoveTweenEnter(mListObj.transform, OnScrollToEndDone);
     }
 
     //打開前往搜尋
@@ -300,11 +293,9 @@ public partial class UI_Friend : UISingleton<UI_Friend>
             case EFriendPage.FRIEND_LIST:
                 if (mIsNeedChangeTitle)
                 {
-                    // When the title needs changing, the main panel only slides out here and the
-                    // list is not loaded.
-                    MoveTweenOut(mFriendUI.transform, () =>
-                    {
-                    });
+                    // When the title needs changing, the main panel slides out first; the list is
+                    // asked for and opened after it.
+                    MoveTweenOut(mFriendUI.transform, OnGetFriendListTweenDone);
                 }
                 else
                 {
@@ -383,21 +374,15 @@ public partial class UI_Friend : UISingleton<UI_Friend>
                 }
                 break;
             case EFriendPage.FRIEND_CHECK:
-                MoveTweenOut(mFriendUI.transform, () =>
-                {
-                });
+                MoveTweenOut(mFriendUI.transform, OnOpenFriendCheckTweenDone);
                 break;
             case EFriendPage.FRIEND_SERACH:
-                MoveTweenOut(mFriendUI.transform, () =>
-                {
-                });
+                MoveTweenOut(mFriendUI.transform, BtnClickCB_OpenFriendSearch);
                 break;
             case EFriendPage.SET_PARTNER:
                 if (mIsNeedChangeTitle)
                 {
-                    MoveTweenOut(mFriendUI.transform, () =>
-                    {
-                    });
+                    MoveTweenOut(mFriendUI.transform, OnGetParnterListTweenDone);
                 }
                 else if (ChkStageHasParPartner())
                 {

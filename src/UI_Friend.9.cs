@@ -68,7 +68,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         OpenFriendCheck();
     }
 
-    private class FriendItem
+    internal class FriendItem
     {
         public enum EFriendShowType
         {

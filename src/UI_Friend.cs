@@ -1,6 +1,10 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+// The card and callback types under the names these fields give them.
+using mv = UI_Friend.FriendItem;
+using mx = UI_Friend.SimpleCallback;
+using my = UI_Friend.SimpleCallback;
 
 /// <summary>
 /// 朋友UI
@@ -177,11 +181,11 @@ public partial class UI_Friend : UISingleton<UI_Friend> {
 	
 	private UIWidget[] mFilterUI;
 	
-	private FriendItem mTempObj;
+	private mv mTempObj;
 	
-	private FriendItem mSearchFriendObj;
+	private mv mSearchFriendObj;
 	
-	private FriendItem mRemoveFriendObj;
+	private mv mRemoveFriendObj;
 	
 	private List<TFriendData> mFriendDataList;
 	
@@ -197,17 +201,17 @@ public partial class UI_Friend : UISingleton<UI_Friend> {
 	
 	private UIPanel mFriendRemovePanel;
 
-	private SimpleCallback mFriendMsgBtn1EvtCallBack;
+	private mx mFriendMsgBtn1EvtCallBack;
 
-	private SimpleCallback mFriendMsgBtn2EvtCallBack;
+	private mx mFriendMsgBtn2EvtCallBack;
 
-	private SimpleCallback mFriendRemoveBtn1EvtCallBack;
+	private my mFriendRemoveBtn1EvtCallBack;
 
-	private SimpleCallback mFriendRemoveBtn2EvtCallBack;
+	private my mFriendRemoveBtn2EvtCallBack;
 
-	private SimpleCallback mFriendMsgCallBack;
+	private mx mFriendMsgCallBack;
 
-	private SimpleCallback mFriendRemoveCallBack;
+	private my mFriendRemoveCallBack;
 
 	private FriendCallbackEvt mFriendCallBack;
 

@@ -123,4 +123,26 @@ public class SocialTests
 		Assert.True(c.Run(() => GData.PlayerMailBox.Count == 0));
 		Assert.Equal(new byte[] { 1, 2, 0x59, 2, 0, 0 }, c.Sent(12, 13).Single().Payload);
 	});
+
+	const string Friend = "UI Root (2D)/Camera/UI_Friend/UI_Friend/";
+
+	// The friends page from the menu (Button03): the list that the home screen asked (15/6), a friend
+	// removed through her box and the remove box (15/5). The boxes open and close in tweens.
+	[Fact]
+	public void Friends() => Client.Fresh(() =>
+	{
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button03");
+		Tap(c, Friend + "FriendUI/B_FriendList");
+		Assert.True(c.Run(() => c.Do("dump " + Friend + "FriendList").Contains("Mika")));
+		c.Run(() => false, 1);
+		Tap(c, Friend + "FriendList/ScrollView/ListObj/0");
+		c.Run(() => false, 1);
+		Tap(c, Friend + "FriendMessage/B_MessageBtnEvt2");
+		c.Run(() => false, 1);
+		Tap(c, Friend + "RemoveCheck/B_Remove");
+		Assert.True(c.Run(() => c.Sent(15, 5).Length == 1 && GData.mFriendDataList.Count == 0));
+		Assert.Equal(new byte[] { 0xA1, 0x0F, 0, 0 }, c.Sent(15, 5)[0].Payload);
+	});
 }
