@@ -4,6 +4,11 @@ using System;
 
 [System.Serializable]
 public struct TBattleCharData{
+    /// <summary>
+    /// A look-up that finds nothing returns an empty record (charID 0); that record compares equal to null.
+    /// </summary>
+    public static bool operator ==(TBattleCharData data, object other) { return other == null ? data.charID == 0 : data.Equals(other); }
+    public static bool operator !=(TBattleCharData data, object other) { return !(data == other); }
     
     /// <summary>
     /// Obscured types keep the value encoded in memory so a memory scanner cannot find or change it

@@ -443,14 +443,14 @@ public class UI_PvpClass : UISingleton<UI_PvpClass> {
 		if (rarity != null) {
 			// Looked up per sprite; an unknown card (charID 0) leaves the frame's prior sprite unchanged.
 			cardData = GFunction.GetBattleCharData( cardID );
-			if(cardData.charID != 0){
+			if(cardData != null){
 				rarity.spriteName = GFunction.GetRarityFrame((int)cardData.rareVal, true);
 			}
 		}
 		profession = ComponentUtil.GetChildComponentByName<UISprite>(cardObj, "LB_hp");
 		if (profession != null) {
 			cardData = GFunction.GetBattleCharData( cardID );
-			if(cardData.charID != 0){
+			if(cardData != null){
 				profession.spriteName = GFunction.GetProfessionPic((byte)cardData.occuType);
 			}
 		}
