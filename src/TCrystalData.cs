@@ -7,6 +7,12 @@ public struct TCrystalData {
 	public UInt16  CrystalNum;
 	public UInt16  CrystalBonus;
 	public bool    IsSpecial;
+	// The store's sort reads these names.
+	public string mProductID => ProductID;
+	public byte mCrystalRarityID => RarityID;
+	public ushort mProductPrice => CurrencyPrice;
+	public ushort mProductNum => CrystalNum;
+	public ushort mProductBonus => CrystalBonus;
 
 	/// <summary>
 	/// The parameter order differs from the field order; crystalNum comes before currencyPrice, so

@@ -369,12 +369,12 @@ public partial class UI_Store : UISingleton<UI_Store>
             // next.
             crystalList.Sort((a, b) =>
             {
-                if (0 != a.RarityID.CompareTo(b.RarityID)) return 0 - a.RarityID.CompareTo(b.RarityID);
-                if (0 != a.CurrencyPrice.CompareTo(b.CurrencyPrice)) return 0 - a.CurrencyPrice.CompareTo(b.CurrencyPrice);
-                if (0 != a.CrystalBonus.CompareTo(b.CrystalBonus)) return 0 - a.CrystalBonus.CompareTo(b.CrystalBonus);
-                if (0 != a.CrystalNum.CompareTo(b.CrystalNum))     return 0 - a.CrystalNum.CompareTo(b.CrystalNum);
+                if (0 != a.mCrystalRarityID.CompareTo(b.mCrystalRarityID)) return 0 - a.mCrystalRarityID.CompareTo(b.mCrystalRarityID);
+                if (0 != a.mProductPrice.CompareTo(b.mProductPrice)) return 0 - a.mProductPrice.CompareTo(b.mProductPrice);
+                if (0 != a.mProductBonus.CompareTo(b.mProductBonus)) return 0 - a.mProductBonus.CompareTo(b.mProductBonus);
+                if (0 != a.mProductNum.CompareTo(b.mProductNum))     return 0 - a.mProductNum.CompareTo(b.mProductNum);
 
-                return a.ProductID.CompareTo(b.ProductID);
+                return a.mProductID.CompareTo(b.mProductID);
             });
         }
 

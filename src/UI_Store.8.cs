@@ -131,7 +131,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     {
         // The owned amount is checked against the chosen quantity here, because it may have
         // changed since the quantity panel opened with a check for just one.
-        if (!IsPossessEnough(mItemQuantity.count))
+        if (!IsPossessEnough(mItemQuantity.gzv()))
         {
             MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(10035, null, new int[0]);
             return;
@@ -144,9 +144,9 @@ public partial class UI_Store : UISingleton<UI_Store>
         // Field order is ushort id, byte quantity, then item data; the receiving side reads them
         // in this order.
         PacketData packet = new PacketData();
-        packet.Push<ushort>(mItemQuantity.commDataID, false);
-        packet.Push<byte>(mItemQuantity.count, false);
-        packet.Push<TCommItemData>(mItemQuantity.commItemData, false);
+        packet.Push<ushort>(mItemQuantity.gzw(), false);
+        packet.Push<byte>(mItemQuantity.gzv(), false);
+        packet.Push<TCommItemData>(mItemQuantity.gzx(), false);
         packet.SendMsg(14, 18, false);
 
         // Waits on the same 14/18 pair that was just sent; AskExchange runs only after the

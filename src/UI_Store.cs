@@ -4,6 +4,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using StorePageType = UI_Store.EStorePage;
 using PageMark = UI_Store.EExchange;
+using ExchangeInfo = UI_Store.sw;
+using QuantitySelector = UI_Store.sx;
+using ExchangeItemInfo = UI_Store.sv;
 
 public partial class UI_Store : UISingleton<UI_Store> {
     private const float MESSAGE_STEP_GAP = 0.08f;
@@ -82,11 +85,11 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private UILabel mExchangeGroupLabel;
     private UIPanel mExchangePanel;
     private UIScrollView mExchangeScrollView;
-    private sw mExchangeInfo;
-    private sx mItemQuantity;
-    private List<byte> mGroupIDList = new List<byte>();
-    private List<sv> mExchangeItemList = new List<sv>();
-    private Queue<GameObject> mExchangeObjQueue = new Queue<GameObject>();
+    private ExchangeInfo mExchangeInfo;
+    private QuantitySelector mItemQuantity;
+    private List<byte> mGroupIDList;
+    private List<ExchangeItemInfo> mExchangeItemList;
+    private Queue<GameObject> mExchangeObjQueue;
     private BoxCollider mRotaryBtn;
     private GameObject mHelperParent;
     private bool mIsLoadingHelper;

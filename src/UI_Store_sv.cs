@@ -6,7 +6,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 /// One exchange row in the list. It is laid out ITEM_GAP apart from its neighbours and lists the
 /// required materials.
 /// </summary>
-private class sv
+internal class sv
 {
 private const float INIT_Y=270;
 private const float ITEM_GAP=225;

@@ -6,7 +6,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 /// Detail panel for a single exchange offer. It keeps the offer it last showed so that exchangeData
 /// can return it later.
 /// </summary>
-private class sw
+internal class sw
 {
 #region privateVar 私有变量
 private TExchangeData CurrentExchangeData;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public partial class UI_Store : UISingleton<UI_Store>
 {
-private partial class sx
+internal partial class sx
 {
 /// <summary>
 /// Quantity picker. Count is a byte, and MAX_COUNT is the upper bound declared for it.
@@ -51,6 +51,9 @@ public TCommItemData commItemData
         return CommItemData;
     }
 }
+public byte gzv() { return Count; }
+public ushort gzw() { return DataID; }
+public TCommItemData gzx() { return CommItemData; }
 #endregion
 
 public sx(GameObject itemQuantityObj)

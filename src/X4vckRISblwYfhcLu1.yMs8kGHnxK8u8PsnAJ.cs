@@ -102,6 +102,9 @@ public partial class UI_Store : UISingleton<UI_Store>
         mProductParent.SetActive(false);
 
         //兌換
+        mGroupIDList = new List<byte>();
+        mExchangeItemList = new List<sv>();
+        mExchangeObjQueue = new Queue<GameObject>();
         mExchangeParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExchangeParent");
         mExchangeListParent = GameObjectUtil.FindChildGameObjectByName(mExchangeParent, "Panel");
         mNextGroupBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "RightBtn");
