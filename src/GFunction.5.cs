@@ -313,9 +313,9 @@ public partial class GFunction
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static TCharacterData GenerateVirtualCharacterData(ushort cardId, byte level = 1, uint experience = 0, byte rank = 0)
     {
-        // Only the ID, level, experience and rank are set, and every other field keeps its
-        // default.
-        TCharacterData info = new TCharacterData();
+        // Only the ID, level, experience and rank are set; every other field keeps the
+        // constructor's empty value (no equipment).
+        TCharacterData info = new TCharacterData(true);
 
         info.CardID = cardId;
         info.Level = level;

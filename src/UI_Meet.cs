@@ -1042,6 +1042,16 @@ public class UI_Meet : UISingleton<UI_Meet>
         }
     }
 
+    // The lists are used from the first Meet, which can come before the screen's load ends.
+    protected override void Init()
+    {
+        base.Init();
+        mPlayedList = new List<ushort>();
+        mOpenChildList = new List<GameObject>();
+        mParitcleObjDic = new Dictionary<int, GameObject>();
+        mL2DModelDic = new Dictionary<ushort, L2DModel>();
+    }
+
     /// <summary>
     /// 首次加載完成
     /// </summary>

@@ -74,6 +74,8 @@ namespace UnityEngine
 
 	public sealed class Animation : Behaviour
 	{
-		public AnimationClip clip { get; set; }
+		AnimationClip m_Clip;
+		// On a placeholder the prefab's clip is a blank one.
+		public AnimationClip clip { get { return m_Clip ?? (gameObject.m_Placeholder ? m_Clip = new AnimationClip() : null); } set { m_Clip = value; } }
 	}
 }
