@@ -67,6 +67,13 @@ sealed class Client : IDisposable
 
 	public string Do(string command) { return Program.RunCommand(command); }
 
+	// Clicks the object once it is there and takes touches (a box's buttons wait for its tween).
+	public void Tap(string path)
+	{
+		Assert.True(Run(() => UICamera.IsTouchable(UnityEngine.GameObject.Find(path))), path);
+		Do("click " + path);
+	}
+
 	// Runs frames until the title screen shows its start button.
 	public bool TitleShown()
 	{

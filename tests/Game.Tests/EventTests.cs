@@ -41,13 +41,6 @@ public class EventTests
 		Assert.DoesNotContain("Z_MissionItem2", c.Do("dump " + Mission));
 	});
 
-	// Clicks a button once it takes touches (a box's buttons wait for its opening).
-	static void Tap(Client c, string path)
-	{
-		Assert.True(c.Run(() => UICamera.IsTouchable(UnityEngine.GameObject.Find(path))));
-		c.Do("click " + path);
-	}
-
 	const string Banners = Entrance + "BannerList/Banner_Scroll View/UIList/";
 
 	// The server time (9/1, 9/2) in seconds that makes the client's clock (DateTime.Now + the gap) read
@@ -66,7 +59,7 @@ public class EventTests
 		c.Do("click " + Banners + "Banner2");
 		Assert.True(c.Shows(60067));
 		Assert.Empty(c.Sent(9, 1));
-		Tap(c, "UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
 		GData.mNowStoryStageID = 10;   // story progress grows by story clears (GStageMgr)
 		c.Do("click " + Banners + "Banner2");
 		Assert.True(c.Run(() => c.Sent(9, 1).Length == 1, 5));
@@ -79,7 +72,7 @@ public class EventTests
 		c.Server.Push(Server.GamePort, 9, 2, new byte[] { 0, 30 }.Concat(At(12)).Concat(new byte[] { 1 }).ToArray());
 		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MsgBox").Contains("You recovered 30 AP.")));
 		Assert.False(UI_Feast.IsAvailable());   // lunch eaten
-		Tap(c, "UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
 		Assert.True(c.Run(() => c.Sent(9, 1).Length == 2, 5));
 		c.Server.Push(Server.GamePort, 9, 1, new byte[] { 1 }.Concat(At(15)).Concat(new byte[] { 1 }).ToArray());
 		Assert.True(c.Run(() => !GData.mSODSocket.IsWaitServer));

@@ -8,28 +8,11 @@ public class GuildTests
 {
 	const string Home = "UI Root (2D)/Camera/UI_Home/UI_Home/", Guild = "UI Root (2D)/Camera/UI_Guild/UI_Guild/", MsgBoxOk = "UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right";
 
-	// The master of guild 7 (guild.txt) at home; the home menu's guild panel opens the guild screen.
-	static Client OpenGuild()
-	{
-		var c = new Client("guild.txt");
-		c.ToHome();
-		Tap(c, Home + "UI_LeftMenuPanel_4");
-		Assert.True(c.Run(() => c.Do("dump " + Guild.TrimEnd('/')).Contains("MemberApproveBtn")));
-		return c;
-	}
-
-	// Clicks the object once it is there and takes touches (a box's buttons wait for its tween).
-	static void Tap(Client c, string path)
-	{
-		Assert.True(c.Run(() => UICamera.IsTouchable(UnityEngine.GameObject.Find(path))), path);
-		c.Do("click " + path);
-	}
-
 	// The title bar's Back, once the bar's animation has ended.
 	static void Back(Client c)
 	{
 		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
-		Tap(c, "UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/TitleBar/Back");
+		c.Tap("UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/TitleBar/Back");
 	}
 
 	// The member list page shows a row (UI_GuildMember) for each member of 18/45; the job page's
@@ -37,16 +20,16 @@ public class GuildTests
 	[Fact]
 	public void GuildMembersAndJobs() => Client.Fresh(() =>
 	{
-		using var c = OpenGuild();
-		Tap(c, Guild + "Main/MemberListBtn");
+		using var c = SocialTests.OpenGuild();
+		c.Tap(Guild + "Main/MemberListBtn");
 		Assert.True(c.Run(() => c.Do("dump " + Guild + "Member").Contains("Kim")));
 		Back(c);
-		Tap(c, Guild + "Main/ChangeRankBtn");
-		Tap(c, Guild + "SupportBtn");
+		c.Tap(Guild + "Main/ChangeRankBtn");
+		c.Tap(Guild + "SupportBtn");
 		Assert.True(c.Run(() => c.Do("dump " + Guild + "Member").Contains("Kim")));
 		Assert.True(c.Run(() => c.Do("dump " + Guild + "Member/List/0").Contains("Mask")));
-		Tap(c, Guild + "Member/List/1");
-		Tap(c, MsgBoxOk);
+		c.Tap(Guild + "Member/List/1");
+		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => GData.mGuildMemberDataList[2001].guildRank == 2));
 		Assert.Equal(new byte[] { 0xD1, 0x07, 0, 0, 2 }, c.Sent(18, 41)[0].Payload);
 	});
@@ -57,11 +40,11 @@ public class GuildTests
 	[Fact]
 	public void GuildFacilitiesAndContribution() => Client.Fresh(() =>
 	{
-		using var c = OpenGuild();
-		Tap(c, Guild + "Main/ContributionBtn");
+		using var c = SocialTests.OpenGuild();
+		c.Tap(Guild + "Main/ContributionBtn");
 		Assert.True(c.Run(() => c.Do("dump " + Guild + "Base/List").Contains("4")));
-		Tap(c, Guild + "Base/List/2/BtnUpgrade");
-		Tap(c, Guild + "Base/Privilege/OK");
+		c.Tap(Guild + "Base/List/2/BtnUpgrade");
+		c.Tap(Guild + "Base/Privilege/OK");
 		Assert.True(c.Run(() => c.Sent(18, 43).Length == 1));
 		Assert.Equal(new byte[] { 2, 0xE8, 0x03, 0, 0 }, c.Sent(18, 43)[0].Payload);
 		Assert.True(c.Run(() => GData.mSelfGuildData.guildAtkBaseNeedValue == 900 && GData.mGuildMemberDataList[1000].guildPoint == 10));
@@ -72,15 +55,15 @@ public class GuildTests
 	[Fact]
 	public void GuildNotice() => Client.Fresh(() =>
 	{
-		using var c = OpenGuild();
-		Tap(c, Guild + "Main/Edit");
+		using var c = SocialTests.OpenGuild();
+		c.Tap(Guild + "Main/Edit");
 		c.Do("type " + Guild + "Main/CommonPopMessage/Frame_1 Meet at nine");
-		Tap(c, Guild + "Main/CommonPopMessage/CommonBtn_2_Lv3");
+		c.Tap(Guild + "Main/CommonPopMessage/CommonBtn_2_Lv3");
 		Assert.True(c.Run(() => c.Sent(18, 35).Length == 1));
 		var p = new PacketData();
 		p.PushBytes(c.Sent(18, 35)[0].Payload);
 		Assert.Equal("Meet at nine", p.Get<string>());
-		Tap(c, MsgBoxOk);
+		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => GData.mSelfGuildData.guildMessage == "Meet at nine" && c.Do("dump " + Guild + "Main").Contains("Meet at nine")));
 	});
 
@@ -92,12 +75,12 @@ public class GuildTests
 		const string Menu = "UI Root (2D)/Camera/UI_GuildMenu/UI_GuildMenu/";
 		using var c = new Client("social.txt");
 		c.ToHome();
-		Tap(c, Home + "UI_LeftMenuPanel_4");
-		Tap(c, Menu + "Menu/B_Create");
+		c.Tap(Home + "UI_LeftMenuPanel_4");
+		c.Tap(Menu + "Menu/B_Create");
 		Assert.True(c.Run(() => c.Do("dump " + Menu + "Build").Contains("B_Create")));
 		c.Do("type " + Menu + "Build/Label Wolves");
-		Tap(c, Menu + "Build/B_Create");
-		Tap(c, MsgBoxOk);
+		c.Tap(Menu + "Build/B_Create");
+		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => c.Sent(18, 34).Length == 1));
 		var p = new PacketData();
 		p.PushBytes(c.Sent(18, 34)[0].Payload);

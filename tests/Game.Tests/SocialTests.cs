@@ -9,21 +9,14 @@ public class SocialTests
 	const string Home = "UI Root (2D)/Camera/UI_Home/UI_Home/", Guild = "UI Root (2D)/Camera/UI_Guild/UI_Guild/", MsgBoxOk = "UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right";
 
 	// The master of guild 7 (guild.txt) at home; the home menu's guild panel opens the guild screen.
-	static Client OpenGuild()
+	internal static Client OpenGuild()
 	{
 		var c = new Client("guild.txt");
 		c.ToHome();
-		Tap(c, Home + "UI_LeftMenuPanel_4");
+		c.Tap(Home + "UI_LeftMenuPanel_4");
 		Assert.True(c.Run(() => c.Do("dump " + Guild.TrimEnd('/')).Contains("MemberApproveBtn")));
 		Assert.Equal("Guild", GData.mSelfGuildData.guildName);
 		return c;
-	}
-
-	// Clicks the object once it is there and takes touches (a box's buttons wait for its tween).
-	static void Tap(Client c, string path)
-	{
-		Assert.True(c.Run(() => UICamera.IsTouchable(UnityEngine.GameObject.Find(path))));
-		c.Do("click " + path);
 	}
 
 	static byte[] Reply(byte result, uint playerId) { return new[] { result }.Concat(BitConverter.GetBytes(playerId)).ToArray(); }
@@ -37,7 +30,7 @@ public class SocialTests
 		c.Do("click " + Guild + "Main/MemberApproveBtn");
 		Assert.True(c.Run(() => GData.mGuildApplyMemberDataList.ContainsKey(3001)));
 		c.Server.Push(Server.GamePort, 18, 37, Reply(0, 3001));
-		Tap(c, MsgBoxOk);
+		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => c.Sent(18, 38).Length == 1));
 		Assert.Equal(new byte[] { 0, 0, 0, 0, 7, 0, 0, 0, 0xB9, 0x0B, 0, 0 }, c.Sent(18, 38)[0].Payload);
 	});
@@ -50,7 +43,7 @@ public class SocialTests
 		using var c = OpenGuild();
 		Assert.True(GData.mGuildMemberDataList.ContainsKey(2001));
 		c.Server.Push(Server.GamePort, 18, 40, Reply(0, 2001));
-		Tap(c, MsgBoxOk);
+		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => c.Sent(18, 42).Length == 1 && !UISingleton<UI_MsgBox>.ExistAndVisible));
 		Assert.Equal(new byte[] { 0, 0, 0, 0, 7, 0, 0, 0 }, c.Sent(18, 42)[0].Payload);
 		Assert.False(GData.mGuildMemberDataList.ContainsKey(2001));
@@ -64,18 +57,18 @@ public class SocialTests
 		const string Menu = "UI Root (2D)/Camera/UI_GuildMenu/UI_GuildMenu/";
 		using var c = new Client("social.txt");
 		c.ToHome();
-		Tap(c, Home + "UI_LeftMenuPanel_4");
-		Tap(c, Menu + "Menu/B_Search");
+		c.Tap(Home + "UI_LeftMenuPanel_4");
+		c.Tap(Menu + "Menu/B_Search");
 		Assert.True(c.Run(() => c.Do("dump " + Menu + "ListPanel").Contains("Rangers")));
-		Tap(c, Menu + "ListPanel/8");
+		c.Tap(Menu + "ListPanel/8");
 		Assert.True(c.Run(() => c.Sent(18, 31).Any(m => m.Payload.SequenceEqual(new byte[] { 8, 0, 0, 0 }))));
-		Tap(c, Menu + "Apply/B_Ok");
-		Tap(c, MsgBoxOk);
+		c.Tap(Menu + "Apply/B_Ok");
+		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => c.Sent(18, 33).Length == 1));
-		Tap(c, MsgBoxOk);
-		Tap(c, "UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/TitleBar/Back");
-		Tap(c, Menu + "Menu/B_Create");
-		Tap(c, Menu + "Build/B_Create");
+		c.Tap(MsgBoxOk);
+		c.Tap("UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/TitleBar/Back");
+		c.Tap(Menu + "Menu/B_Create");
+		c.Tap(Menu + "Build/B_Create");
 		Assert.True(c.Shows(50111));
 		Assert.Empty(c.Sent(18, 34));
 	});
@@ -85,9 +78,9 @@ public class SocialTests
 	// Opens a page of the menu (Button01-13) from the bottom bar.
 	static void Menu(Client c, string button)
 	{
-		Tap(c, Bottom + "Menu");
+		c.Tap(Bottom + "Menu");
 		Assert.True(c.Run(() => UnityEngine.GameObject.Find(Bottom + "CenterButtons/Buttons") != null && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
-		Tap(c, Bottom + "CenterButtons/Buttons/" + button);
+		c.Tap(Bottom + "CenterButtons/Buttons/" + button);
 	}
 
 	// The mail page from the menu (Button06), with the lists that the server sent (12/1, 12/11):
@@ -100,26 +93,26 @@ public class SocialTests
 		c.ToHome();
 		Menu(c, "Button06");
 		Assert.True(c.Run(() => c.Do("dump " + Mail + "49300").Contains("Login gift")));
-		Tap(c, Mail + "49300/0/Mail_Icon");
-		Tap(c, Mail + "49300/49272/23832");
+		c.Tap(Mail + "49300/0/Mail_Icon");
+		c.Tap(Mail + "49300/49272/23832");
 		Assert.True(c.Shows(60007));
 		Assert.Equal(new byte[] { 1, 1, 0xF5, 1, 0, 0 }, c.Sent(12, 3).Single().Payload);
 		Assert.Empty(GData.PlayerPackageBox);
-		Tap(c, MsgBoxOk);
-		Tap(c, Mail + "24334");
-		Tap(c, Mail + "49236/0/MI_Content");
+		c.Tap(MsgBoxOk);
+		c.Tap(Mail + "24334");
+		c.Tap(Mail + "49236/0/MI_Content");
 		Assert.True(c.Run(() => c.Do("dump " + Mail + "49318").Contains("See you at the gate.")));
 		Assert.Equal(new byte[] { 2, 0x59, 2, 0, 0 }, c.Sent(12, 12).Single().Payload);
-		Tap(c, Mail + "49318/23832");
+		c.Tap(Mail + "49318/23832");
 		Assert.True(c.Run(() => c.Do("dump " + Mail + "49370").Contains("Mika")));
 		c.Do("type " + Mail + "49370/49392 Thanks");
-		Tap(c, Mail + "49370/23832");
+		c.Tap(Mail + "49370/23832");
 		Assert.True(c.Run(() => c.Sent(12, 14).Length == 1 && c.Do("dump " + Mail + "49318").Contains("See you")));
 		var p = new PacketData();
 		p.PushBytes(c.Sent(12, 14)[0].Payload);
 		Assert.Equal((4001u, "Hello", "Thanks"), (p.Get<uint>(), p.Get<string>(), p.Get<string>()));
-		Tap(c, Mail + "49318/24334");
-		Tap(c, MsgBoxOk);
+		c.Tap(Mail + "49318/24334");
+		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => GData.PlayerMailBox.Count == 0));
 		Assert.Equal(new byte[] { 1, 2, 0x59, 2, 0, 0 }, c.Sent(12, 13).Single().Payload);
 	});
@@ -134,14 +127,14 @@ public class SocialTests
 		using var c = new Client("social.txt");
 		c.ToHome();
 		Menu(c, "Button03");
-		Tap(c, Friend + "FriendUI/B_FriendList");
+		c.Tap(Friend + "FriendUI/B_FriendList");
 		Assert.True(c.Run(() => c.Do("dump " + Friend + "FriendList").Contains("Mika")));
 		c.Run(() => false, 1);
-		Tap(c, Friend + "FriendList/ScrollView/ListObj/0");
+		c.Tap(Friend + "FriendList/ScrollView/ListObj/0");
 		c.Run(() => false, 1);
-		Tap(c, Friend + "FriendMessage/B_MessageBtnEvt2");
+		c.Tap(Friend + "FriendMessage/B_MessageBtnEvt2");
 		c.Run(() => false, 1);
-		Tap(c, Friend + "RemoveCheck/B_Remove");
+		c.Tap(Friend + "RemoveCheck/B_Remove");
 		Assert.True(c.Run(() => c.Sent(15, 5).Length == 1 && GData.mFriendDataList.Count == 0));
 		Assert.Equal(new byte[] { 0xA1, 0x0F, 0, 0 }, c.Sent(15, 5)[0].Payload);
 	});
