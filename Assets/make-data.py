@@ -378,6 +378,10 @@ for name in EDITOR_SCREENS:   # shipped; the battle screen is served too, for th
 add('UI_LoadingLong', 'ui', '.prefab', b'', False, True)   # the battle's loading screen
 for char_id, pic, *_ in BATTLE_CHARS:  # the battle models (MMS.PreLoadAsync)
 	add('CM%d' % pic, 'model', '.prefab', b'', False, True)
+# FatalSkillEditorScene's character 10001, on all its stands: its model ships, as the editor downloads nothing
+BATTLE_CHARS.append((10001, 10001, 300, 40, 10))
+TABLES['Character_C'] = u32(len(BATTLE_CHARS)) + b''.join(battle_char(*c) for c in BATTLE_CHARS)
+add('CM10001', 'model', '.prefab', b'', True, False)
 add('SE/se_8', 'sound', '.mp3', b'', True, False)               # the box-opening sound (GFunction.PlayBoxOpenSound)
 # ParticleViewer lists the effect prefabs of the project's effect folder and plays one by its name
 VIEWER_EFFECTS = ['FX_0']

@@ -15,6 +15,17 @@ public class OtherTests
 		Assert.Empty(c.Server.Received);
 	});
 
+	// FatalSkillEditorScene: its character 10001 from the shipped tables, on the six ally stands and
+	// the first enemy stand.
+	[Fact]
+	public void FatalSkillEditorStart() => Client.Fresh(() =>
+	{
+		using var c = new Client(scene: "FatalSkillEditorScene");
+		Assert.True(c.Run(() => FatalSkillEditorScene.mMecaCtrlDic.Count == 7, 20));
+		Assert.All(FatalSkillEditorScene.mMecaCtrlDic.Values, m => Assert.Equal(10001, (int)m.CharID));
+		Assert.Empty(c.Server.Received);
+	});
+
 	// What the client logs (the SDK stand-ins log the calls that reach them), while body runs.
 	static string Logged(System.Action body)
 	{
