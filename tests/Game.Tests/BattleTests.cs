@@ -65,6 +65,17 @@ public class BattleTests
 		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_BattleFinish").Contains("PlayerExpText [UILabel \"10\"]")));
 	});
 
+	// The wave end and the next wave (BattleSys.28's waveEnd/nextWave): a first wave with no
+	// monster left at the player's round ends, the second wave's monster stands and its round starts.
+	[Fact]
+	public void BattleNextWave() => Client.Fresh(() =>
+	{
+		using var c = new Client("battle.txt");
+		ToBattle(c, 1, 0, new byte[0], Monster901);
+		Assert.True(c.Run(() => BattleSys.nowWave == 2 && BattleSys.mMecaCtrlDic.ContainsKey(6) && BattleSys.turnNum == 1));
+		Assert.Equal(120, (int)BattleSys.EnemyTeam[0].Hp_Now);
+	});
+
 	// A battle lost past its turn limit (win kind 2): the revive is offered, refused, and the
 	// exhausted box (no revive potion left) shows.
 	[Fact]
