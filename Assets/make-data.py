@@ -280,6 +280,22 @@ TABLES['Gacha_C'] = (u32(len(GACHA)) + b''.join(u16(a) + u8(b) + u16(c) + str8(d
 	+ u32(len(GACHA_HOME)) + b''.join(u16(a) + u16(b) + str8(c) + u16(0) * 3 + DATE0 + DATE0 for a, b, c in GACHA_HOME)
 	+ u32(0))
 
+# ---- the stages (GData.LoadStageData, issue 22): the activity stage 3011000 that the activity city
+# 1010 lists, a battle stage (no explore map) with a partner of its own (the card 101)
+def stage(stage_id, kind, level, ap, step):   # kind 4: an activity stage
+	return (u16(3) + i32(stage_id) + u8(kind) + u8(0) + u16(level) + u16(ap) + u8(0) + u16(0) + u8(0)   # ..., item cost, class limit, conditions
+		+ u16(0) + u8(0) + u8(0) + u8(0) + step)   # next area, clear times, collected items, clear reward
+def battle_step(partner, battle_id):   # advMapID 0: the main component's values (the battle)
+	return i32(0) + u16(partner) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + u16(battle_id) + u16(0) + u16(0)
+TABLES['StageData_C'] += stage(3011000, 4, 1, 3, battle_step(101, 1))
+TABLES['StageNameStr'] = texts({3011000: 'Forest Road'})
+COMMON_STR.update({   # the stage entry's failure boxes (7/6 results)
+	10009: 'This stage cannot be entered.', 10010: 'This stage is closed now.', 10035: 'The stage has ended.',
+	110014: 'Your bag is full.',
+})
+TABLES['CommonStr'] = texts(COMMON_STR)
+TABLES['103328'] = i32(1) + i32(3011000) + str8('act_1') + u8(1) + i32(0) * 5 + u16(0)   # event stages: id, icon, order, ...
+
 # ---- the opening story (GData.LoadAvgData): u16 id, bg, bgm, actors, events {u16 event, kind, params}
 TALK = 1   # EAvgEffType
 def avg(avg_id, bg, bgm, actors, events):
@@ -329,6 +345,7 @@ GAME_SCREENS += ['UI_Bag2', 'UI_CommonUI']   # the bag and its item detail
 # The screens that the home hub, the bottom bar and its menu open (home issue).
 GAME_SCREENS += ['UI_QuestEntrance', 'UI_Store', 'UI_Gashapon', 'UI_Memories', 'UI_CharacterStrengthen']
 GAME_SCREENS += ['UI_Map_M', 'UI_ExploreList']   # the stage map and its stage list
+GAME_SCREENS += ['UI_ExploreSetting', 'UI_BattleSetting']   # the team set-up before a stage
 # The other starts (Player SCENE) download nothing: their screens ship.
 EDITOR_SCREENS = ['UI_Battle', 'UI_FatalSkillEdit', 'UI_Live2DSensorEdit']
 # the guild, friends, mail and chat jobs' screens

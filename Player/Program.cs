@@ -42,6 +42,8 @@ public class Program
 		{
 			new GameObject("E758SDKController").AddComponent<E758SDKController>();
 			AndroidJavaClass.Register(E758.MewUnityToAndroid.ClassName, new E758.MewUnityToAndroid());
+			// The scene's main camera, which the team set-up finds under its hidden name (UI_ExploreSetting.OnLoadComplete).
+			new GameObject(EncryptedStrings.Get(22056)).AddComponent<Camera>();
 		}
 		// The scene's object: the class of the scene's name.
 		Type main = Type.GetType(scene + ", Game");

@@ -1428,6 +1428,17 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 	}
 
 	protected override void OnLoadComplete() {
+		mExplorListData = new List<ExploreList>();
+		mExplorListBox = new List<StageBoxData>();
+		mCharacterStageListData = new Dictionary<int, ushort>();
+		mStageCondData = new Dictionary<int, int>();
+		mBoxTimeLabelDic = new Dictionary<int, UILabel>();
+		mTempTexture = new Dictionary<int, Texture>();
+		mCompleteStageList = new List<int>();
+		mStageKindBouns = new List<int>();
+		mStageIdBouns = new List<int>();
+		tempCharacterDic = new List<ushort>();
+		mStageDouble = new int[6];	// AP, exp, rank exp, battle drop, money, explore (SetStageBouns)
 		mButton_BasePlace = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Button_Base");
 		UIButton basePlaceB = mButton_BasePlace.GetComponent<UIButton>();
 		UILabel basePlaceL = GameObjectUtil.FindChildGameObjectByName(mButton_BasePlace, "Button_ScaleEqual_W_Text").GetComponent<UILabel>();

@@ -226,6 +226,10 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	protected override void OnLoadComplete()
 	{
+		mTeam=new TTeam[GData.BattleTeam.Length];
+		mIsFriendRangeEnough=new bool[GData.BattleTeam.Length];
+		mItem=new TItem[6];
+		mItemData=new TBattleItemData[6];
 		mMainCamera=GameObject.Find(EncryptedStrings.Get(22056)).GetComponent<Camera>();
 		mStageInfoBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(38536));
 		mStartStageBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(38552));

@@ -26,6 +26,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
             MonoSingleton<UI_MainBottom>.Inst.openLvBPage(EPage.LOCAL, () =>
             {
                 GPlayerPrefs.DelCheckHotStage2();
+                ShowExploreList1();
             }, () =>
             {
                 DzSDKMgr.GetInstance().TDAnalysticsEvent("ui_" + GFunction.GetMapName(mCurMapId));
@@ -201,6 +202,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
         MonoSingleton<UI_MainBottom>.Inst.openLvBPage(EPage.LOCAL, () =>
         {
             GPlayerPrefs.DelCheckHotStage2();
+            ShowExploreList2();
         }, () =>
         {
             DzSDKMgr.GetInstance().TDAnalysticsEvent("ui_" + tMapPoint.PointNameL.text);
@@ -260,6 +262,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M> {
                     MonoSingleton<UI_MainBottom>.Inst.openLvBPage(EPage.LOCAL, () =>
                     {
                         GPlayerPrefs.DelCheckHotStage2();
+                        ShowExploreList1();
                     }, () =>
                     {
                         DzSDKMgr.GetInstance().TDAnalysticsEvent("ui_" + tMapPoint.PointNameL.text);
