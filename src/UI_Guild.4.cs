@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
+using np = UI_Guild.UI_GuildButton;
 
 /// <summary>
 /// 遊戲內公會主UI(不是會館,可以跳會員/公會管理Btn)
@@ -38,15 +39,15 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
         //底部按鍵
         #region
-        mMemberApplyBtn = new UI_GuildButton(mMain, "MemberApproveBtn");
-        mQuitGuildBtn = new UI_GuildButton(mMain, "MemberQuitBtn");
-        mDisbandBtn = new UI_GuildButton(mMain, "DisbandBtn");
-        mMemberListBtn = new UI_GuildButton(mMain, "MemberListBtn");
+        mMemberApplyBtn = new np(mMain, "MemberApproveBtn");
+        mQuitGuildBtn = new np(mMain, "MemberQuitBtn");
+        mDisbandBtn = new np(mMain, "DisbandBtn");
+        mMemberListBtn = new np(mMain, "MemberListBtn");
         //提示會員結盟/職位管理按鈕
         mSubMasterBtn = GameObjectUtil.FindChildGameObjectByName(gameObject, "SupportBtn");
         mMasterBtn = GameObjectUtil.FindChildGameObjectByName(gameObject, "LeaderBtn");
-        mJobSetBtn = new UI_GuildButton(mMain, "ChangeRankBtn");
-        mContributionBtn = new UI_GuildButton(mMain, "ContributionBtn");
+        mJobSetBtn = new np(mMain, "ChangeRankBtn");
+        mContributionBtn = new np(mMain, "ContributionBtn");
         #endregion
 
         mBase = GameObjectUtil.FindChildGameObjectByName(gameObject, "Base");
@@ -62,7 +63,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         //編輯公會宣言 
         mEditGuildMessageBtn = GameObjectUtil.FindChildGameObjectByName(mMain, "Edit");
 
-        mDefendBattleBtn = new UI_GuildButton(mMain, "DefendBattleBtn");
+        mDefendBattleBtn = new np(mMain, "DefendBattleBtn");
 
         //申請按鍵 只有隊長副隊長開啟按鍵    公會審核按鍵
         mOpenApply = ComponentUtil.GetChildComponentByName<UIButton>(mMain, "Edit (2)");

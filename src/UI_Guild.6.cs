@@ -204,7 +204,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		private UILabel memberLastOnline;
 	}
 
-	private struct UI_GuildButton
+	internal struct UI_GuildButton
 	{
 		/// <summary>
 		/// The button needs child objects named "BG" and "Label". The event starts out null until

@@ -23,7 +23,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		SETJOB_LIST,
 	}
 
-	private delegate void myFunc();
+	internal delegate void myFunc();
 
 	// Guild ranks as TGuildMemberData.guildRank holds them: 1 the master (one only), 2 a vice master, 0 a member.
 	private enum eGUILDRANK : byte

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
+using NeedPermissionBtn = UI_Guild.UI_GuildButton;
 
 public partial class UI_Guild : UISingleton<UI_Guild> {
 
@@ -116,13 +117,13 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
     private GameObject mEditGuildMessageBtn;
     private UIButton mOpenApply;
     private UISprite mOpenApplyS;
-    private UI_GuildButton mMemberApplyBtn;
-    private UI_GuildButton mQuitGuildBtn;
-    private UI_GuildButton mDisbandBtn;
-    private UI_GuildButton mMemberListBtn;
-    private UI_GuildButton mJobSetBtn;
-    private UI_GuildButton mContributionBtn;
-    private UI_GuildButton mDefendBattleBtn;
+    private NeedPermissionBtn mMemberApplyBtn;
+    private NeedPermissionBtn mQuitGuildBtn;
+    private NeedPermissionBtn mDisbandBtn;
+    private NeedPermissionBtn mMemberListBtn;
+    private NeedPermissionBtn mJobSetBtn;
+    private NeedPermissionBtn mContributionBtn;
+    private NeedPermissionBtn mDefendBattleBtn;
     private UILabel mGuildNameL;
     private UILabel mGuildRankL;
     private UILabel mGuildPointL;
