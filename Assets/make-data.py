@@ -377,6 +377,9 @@ COMMON_STR.update({60067: 'The feast opens after story stage 10.', 60080: 'Touch
 	60081: 'You recovered {0} AP.', 60082: 'The meal is not ready yet.',
 	10060: 'Gem refill event', 10064: 'Claimed', 50098: 'The event has ended.', 110014: 'The event is not open.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
+# Guild defence (issue 17): defence 1 (Defence_C: id, battle, its title's word, picture, reward, city 1) and its title
+TABLES['Defence_C'] = i32(1) + u16(1) + u16(1) + u16(1) + u16(0) + u16(0) + u8(1)
+TABLES['DefenceStr'] = i32(1) + u16(1) + str8('Iron Gate') + u32(0)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's
 

@@ -25,6 +25,39 @@ public class UI_WorldMap : UISingleton<UI_WorldMap>
         mMapState = new Dictionary<byte, byte>();
     }
 
+    /// <summary>
+    /// Finds the screen's parts by their fields' names: one region a map ("M" and the map id, with
+    /// its "Open"/"Close" looks, its "Name" label, its colour and its 2D collider) and one city a
+    /// defence city ("City_", its index, "_" and its map id), the story hint, the camera of the
+    /// map clicks and the open and closed defence markers.
+    /// </summary>
+    protected override void OnLoadComplete()
+    {
+        mMapObjList = new List<UI_WorldMap.MapObj>();
+        mCityObjList = new List<UI_WorldMap.CityObj>();
+        foreach (TMapData mapData in GData.mMapDic.Values)
+        {
+            UI_WorldMap.MapObj mapObj = default(UI_WorldMap.MapObj);
+            mapObj.MapId = mapData.MapId;
+            mapObj.MapObject = GameObjectUtil.FindChildGameObjectByName(gameObject, "M" + mapData.MapId);
+            mapObj.mapOpen = GameObjectUtil.FindChildGameObjectByName(mapObj.MapObject, "Open");
+            mapObj.mapClose = GameObjectUtil.FindChildGameObjectByName(mapObj.MapObject, "Close");
+            mapObj.mapClickColor = mapObj.MapObject.GetComponent<UIButtonColor>();
+            mapObj.mapCollider = mapObj.MapObject.GetComponent<PolygonCollider2D>();
+            mapObj.MapNameL = ComponentUtil.GetChildComponentByName<UILabel>(mapObj.MapObject, "Name");
+            mMapState.TryGetValue(mapData.MapId, out mapObj.MapState);
+            mMapObjList.Add(mapObj);
+        }
+        for (int idx = 1; getCityID(idx) != 0; idx++)
+        {
+            mCityObjList.Add(new UI_WorldMap.CityObj(GameObjectUtil.FindChildGameObjectByName(gameObject, "City_" + idx + "_" + GFunction.GetMapID(getCityID(idx)))));
+        }
+        mStoryHint = GameObjectUtil.FindChildGameObjectByName(gameObject, "StoryHint");
+        mMainCamera = ComponentUtil.GetChildComponentByName<Camera>(gameObject, "Camera");
+        mDefenceOpenObj = GameObjectUtil.FindChildGameObjectByName(gameObject, "DefenceOpen");
+        mDefenceCloseObj = GameObjectUtil.FindChildGameObjectByName(gameObject, "DefenceClose");
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnClick_MapTouch(GameObject aMap)
 	{

@@ -87,4 +87,30 @@ public class GuildTests
 		Assert.Equal("Wolves", p.Get<string>());
 		Assert.True(c.Shows(50113));
 	});
+
+	// Guild defence: the quest hub's B6 asks the world map's cities (19/6, 19/7) and opens the map
+	// as the defence map; the held city's tap asks its defence (19/4), whose page shows the guild
+	// board (19/3); the page's point button shows the members' points (19/5), ranked by points.
+	[Fact]
+	public void GuildDefence() => Client.Fresh(() =>
+	{
+		const string Screen = "UI Root (2D)/Camera/";
+		using var c = new Client("guild.txt");
+		c.ToHome();
+		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn6")));
+		c.Tap(Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn6");
+		string city = Screen + "UI_WorldMap/UI_WorldMap/City_1_" + GFunction.GetMapID(1025);
+		Assert.True(c.Run(() => UISingleton<UI_WorldMap>.ExistAndVisible && c.Do("dump " + city).Contains("Wolves")));
+		Assert.Equal(1, c.Sent(19, 7).Length);
+		c.Tap(city);
+		Assert.True(c.Run(() => c.Sent(19, 4).Length == 1));
+		Assert.Equal(new byte[] { 1, 0 }, c.Sent(19, 4)[0].Payload);
+		const string Defence = Screen + "UI_Defence/UI_Defence/";
+		Assert.True(c.Run(() => UISingleton<UI_Defence>.ExistAndVisible && c.Do("dump " + Defence + "Main").Contains("Bears")));
+		Assert.Contains("Iron Gate", c.Do("dump " + Defence + "Main"));
+		c.Tap(Defence + "Main/Btn_CapitalInfo");
+		Assert.True(c.Run(() => c.Do("dump " + Defence + "Board").Contains("Kim")));
+		Assert.Equal(new[] { "Kim", "Me" }, GData.mDefenceSelfBoard.Select(b => b.name));
+	});
 }
