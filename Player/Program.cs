@@ -132,6 +132,11 @@ public class Program
 				if (input == null) Console.Error.WriteLine("no active object in: " + arg);
 				else input.GetComponent<UIInput>().value = i < 0 ? "" : arg.Substring(i + 1);
 				break;
+			case "mouse":
+				// A mouse tap at a screen point "X Y" (pixels from the bottom left).
+				string[] xy = arg.Split(' ');
+				PlayerLoop.Tap(new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture)));
+				break;
 			case "key":
 				if (arg == "escape") PlayerLoop.PressKey(KeyCode.Escape);
 				break;

@@ -35,6 +35,9 @@ public class UI_WorldMap : UISingleton<UI_WorldMap>
     {
         mMapObjList = new List<UI_WorldMap.MapObj>();
         mCityObjList = new List<UI_WorldMap.CityObj>();
+        // The regions' states (open 0, locked 1) from their points' states, as their fields read them.
+        InitMapPointState();
+        SetWorldMapData();
         foreach (TMapData mapData in GData.mMapDic.Values)
         {
             UI_WorldMap.MapObj mapObj = default(UI_WorldMap.MapObj);

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input: no devices here; the host presses keys through PlayerLoop.PressKey.
+// Stand-in for UnityEngine.Input: no devices here; the host presses keys through PlayerLoop.PressKey
+// and taps the mouse through PlayerLoop.Tap.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,13 +27,17 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
 
-		public static bool GetMouseButton(int button) { return false; }
+		// The left button: pressed during one frame at a point, released the next (PlayerLoop.Tap).
+		internal static bool s_MouseDown, s_MouseUp;
+		internal static Vector3 s_MousePosition;
 
-		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && s_MouseDown; }
 
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
 
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
+
+		public static Vector3 mousePosition { get { return s_MousePosition; } }
 
 		public static bool multiTouchEnabled { get; set; } = true;
 

@@ -49,6 +49,14 @@ namespace UnityEngine
 			lock (s_Pressed) s_Pressed.Add(key);
 		}
 
+		// The host taps the mouse at a screen point: pressed during the next frame, released the frame after.
+		public static void Tap(Vector2 screenPoint)
+		{
+			lock (s_Pressed) s_Tap = screenPoint;
+		}
+
+		static Vector2? s_Tap;
+
 		static int FrameRate()
 		{
 			int rate = Application.targetFrameRate;
@@ -100,6 +108,10 @@ namespace UnityEngine
 			{
 				foreach (KeyCode k in s_Pressed) Input.s_Down.Add(k);
 				s_Pressed.Clear();
+				Input.s_MouseUp = Input.s_MouseDown;
+				Input.s_MouseDown = s_Tap.HasValue;
+				if (s_Tap.HasValue) Input.s_MousePosition = s_Tap.Value;
+				s_Tap = null;
 			}
 
 			MonoBehaviour[] all = s_Behaviours.ToArray();
@@ -146,6 +158,8 @@ namespace UnityEngine
 			s_DestroyQueue.Clear();
 			lock (s_Pressed) s_Pressed.Clear();
 			Input.s_Down.Clear();
+			s_Tap = null;
+			Input.s_MouseDown = Input.s_MouseUp = false;
 			Time.s_Time = Time.s_DeltaTime = Time.s_UnscaledDeltaTime = 0f;
 			Time.s_FrameCount = 0;
 			Time.timeScale = 1f;

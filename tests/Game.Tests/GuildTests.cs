@@ -113,4 +113,26 @@ public class GuildTests
 		Assert.True(c.Run(() => c.Do("dump " + Defence + "Board").Contains("Kim")));
 		Assert.Equal(new[] { "Kim", "Me" }, GData.mDefenceSelfBoard.Select(b => b.name));
 	});
+
+	// The world map: the quest hub's B0 shows its regions, map 1 open (its first point has no
+	// condition); a mouse tap on the region (its collider as the prefab shapes it) opens its stage
+	// map, which asks for its city (16/0).
+	[Fact]
+	public void WorldMap() => Client.Fresh(() =>
+	{
+		const string Screen = "UI Root (2D)/Camera/";
+		using var c = new Client("guild.txt");
+		c.ToHome();
+		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn0")));
+		c.Tap(Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn0");
+		string region = Screen + "UI_WorldMap/UI_WorldMap/M1";
+		Assert.True(c.Run(() => UISingleton<UI_WorldMap>.ExistAndVisible && c.Do("dump " + region).Contains("Open")));
+		Assert.Equal(0, UI_WorldMap.mMapState[1]);
+		Assert.DoesNotContain("Close", c.Do("dump " + region));
+		UnityEngine.GameObject.Find(region).GetComponent<UnityEngine.PolygonCollider2D>().points = new[] { new UnityEngine.Vector2(-1, -1), new UnityEngine.Vector2(1, -1), new UnityEngine.Vector2(1, 1), new UnityEngine.Vector2(-1, 1) };
+		c.Do("mouse 640 360");
+		Assert.True(c.Run(() => UISingleton<UI_Map_M>.ExistAndVisible && c.Sent(16, 0).Length > 0));
+		Assert.Equal(1, MonoSingleton<UI_Map_M>.Inst.mCurMapId);
+	});
 }
