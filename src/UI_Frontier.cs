@@ -721,6 +721,22 @@ public partial class UI_Frontier : UISingleton<UI_Frontier>
         SendServerPlayerRank(mRankListType);
     }
 
+    // The five buttons' one handler, as OnLoadComplete binds them: the button tells which it is.
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void BtnClick(GameObject aBtn)
+    {
+        if (aBtn == mRankBtn)
+            B_RankReward();
+        else if (aBtn == mPointBtn)
+            B_PointReward();
+        else if (aBtn == mBestPlayer)
+            B_BestRank();
+        else if (aBtn == mAroundPlayer)
+            B_AroundRank();
+        else if (aBtn == mIsHideBtn)
+            B_PointHide();
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void B_PointHide()
     {

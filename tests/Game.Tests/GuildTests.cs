@@ -135,4 +135,28 @@ public class GuildTests
 		Assert.True(c.Run(() => UISingleton<UI_Map_M>.ExistAndVisible && c.Sent(16, 0).Length > 0));
 		Assert.Equal(1, MonoSingleton<UI_Map_M>.Inst.mCurMapId);
 	});
+
+	// The frontier, closed with this player's last points and rank (16/20): the quest hub's B5 opens
+	// its info page; the rank reward page's best-players button asks for the ranking (16/21 [1, the
+	// ranking's serial]), whose reply lists the players.
+	[Fact]
+	public void FrontierRanking() => Client.Fresh(() =>
+	{
+		const string Screen = "UI Root (2D)/Camera/", Frontier = Screen + "UI_Frontier/UI_Frontier/";
+		using var c = new Client("guild.txt");
+		c.ToHome();
+		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn5") && c.Sent(16, 20).Length > 0));
+		c.Server.Push(Server.GamePort, 16, 20, new byte[] { 0, 1, 0, 0, 0, 150, 0, 0, 0, 4, 0, 0, 0 });
+		Assert.True(c.Run(() => GData.mFrontierNowRank == 4));
+		c.Tap(Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn5");
+		Assert.True(c.Run(() => UISingleton<UI_Frontier>.ExistAndVisible && c.Do("dump " + Frontier + "InfoMain").Contains("Rank 4")));
+		Assert.Contains("150 points", c.Do("dump " + Frontier + "InfoMain"));
+		c.Tap(Frontier + "InfoMain/BtnRankReward");
+		Assert.True(c.Run(() => c.Do("dump " + Frontier + "RankReward").Contains("Bestplayer")));
+		c.Tap(Frontier + "RankReward/Bestplayer");
+		Assert.True(c.Run(() => c.Sent(16, 21).Length == 1));
+		Assert.Equal(new byte[] { 1, 0, 0, 0, 0 }, c.Sent(16, 21)[0].Payload);
+		Assert.True(c.Run(() => c.Do("dump " + Frontier + "PointRewardList").Contains("Kim")));
+	});
 }
