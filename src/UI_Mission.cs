@@ -924,6 +924,14 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     }
     #endregion
 
+    /// <summary>
+    /// The close button (UI_Mission_Btn): leaves the page as the title bar's back does.
+    /// </summary>
+    void Close()
+    {
+        MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
+    }
+
     #region 開啟相關
     /// <summary>
     /// 開啟使用
