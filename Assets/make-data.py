@@ -385,6 +385,16 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's
 
+# the character and equipment jobs (issue 19): character levels 1-30 (TCharLvData: lv, experience and
+# coins to the next, life cost and time) and what a material of experience group 0 gives (TCharExpData)
+CHAR_LV = [(lv, 100, 50 * lv, 0, 0) for lv in range(1, 31)]
+CHAR_EXP = [(0, 150)]
+TABLES['server/data/charlv'] = (u32(len(PLAYER_LV)) + b''.join(u16(a) + u32(b) + u16(c) + u16(d) + u8(e) + u16(f) for a, b, c, d, e, f in PLAYER_LV)
+	+ u32(len(CHAR_LV)) + b''.join(u16(a) + u32(b) + u32(c) + u32(d) + u16(e) for a, b, c, d, e in CHAR_LV)
+	+ u32(len(CHAR_EXP)) + b''.join(u16(a) + u32(b) for a, b in CHAR_EXP))
+GAME_SCREENS += ['UI_Character_Animation', 'UI_CharacterStarUp', 'UI_EqEnhance', 'UI_EqMachining', 'UI_EqForging',
+	'UI_Maker', 'UI_Infirmary', 'UI_TeamChange']
+
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []

@@ -170,6 +170,15 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 		{
 			return;
 		}
+		// The members of the main battle team, of every battle team and of the explore team, which
+		// the boxes' masks and messages read.
+		this.mBattleMember = new List<int>(GData.BattleTeam[GData.mRoleData.BattleMainTeam].charIdx);
+		this.mBattleMemberAll = new List<int>();
+		foreach (TBattleTeam team in GData.BattleTeam)
+		{
+			this.mBattleMemberAll.AddRange(team.charIdx);
+		}
+		this.mExploreBattleMemberAll = new List<int>(GData.mExploreBattleTeam.charIdx);
 		// The Value_* setters pick the routine by writing mOutTaskIndex before Show(true); an
 		// index with no case here opens nothing, though the tutorial checks below still run.
 		switch (this.mOutTaskIndex)

@@ -204,9 +204,14 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                     switch (mBagKind)
                     {
                         case E_BagKind.CharacterBag:
+                            // A material tap adds or removes it in the chosen set, which the count
+                            // panel's OK hands back to the strengthen page (Onclick_SelectCount).
                             if (Box_CheckBoxMask(StringUtil.ToInt(AA.name)) == false)
                             {
-                                UI_CharacterStarUp.SetEquip(mCharacterBag[StringUtil.ToInt(AA.name)]);
+                                if (!Get_SelectIndexS.Remove(mCharacterBag[StringUtil.ToInt(AA.name)].Index))
+                                    Get_SelectIndexS.Add(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
+                                Box_UpdateBoxDataP(AA);
+                                SelectCount_ChangeCount(Get_SelectIndexS.Count, 1);
                             }
                             break;
 

@@ -76,6 +76,50 @@ public class UI_CharacterStrengthen : UISingleton<UI_CharacterStrengthen>
 	GameObject Info_MsgBox_Title;
 	System.Action mMsgYesFunction;
 	System.Action mMsgNoFunction;
+
+	/// <summary>
+	/// Finds the screen's parts and binds their buttons; the message boxes start hidden.
+	/// </summary>
+	protected override void OnLoadComplete()
+	{
+		MainPage = GameObjectUtil.FindChildGameObjectByName(gameObject, "MainPage");
+		MainNullLabel = GameObjectUtil.FindChildGameObjectByName(MainPage, "MainNullLabel");
+		MainFrameButton = GameObjectUtil.FindChildGameObjectByName(MainPage, "MainFrameButton");
+		UIEventListener.Get(MainFrameButton).onClick = Onclick_MainCharButton;
+		MainHeadBox = GameObjectUtil.FindChildGameObjectByName(MainFrameButton, "MainHeadBox");
+		Main_BaseAble = GameObjectUtil.FindChildGameObjectByName(MainPage, "Main_BaseAble");
+		Main_Level = ComponentUtil.GetChildComponentByName<UILabel>(MainPage, "Main_Level");
+		Main_Hp = ComponentUtil.GetChildComponentByName<UILabel>(Main_BaseAble, "Main_Hp");
+		Main_Atk = ComponentUtil.GetChildComponentByName<UILabel>(Main_BaseAble, "Main_Atk");
+		Main_Def = ComponentUtil.GetChildComponentByName<UILabel>(Main_BaseAble, "Main_Def");
+		Main_Cure = ComponentUtil.GetChildComponentByName<UILabel>(Main_BaseAble, "Main_Cure");
+		// One sprite a rank, up to rank 5.
+		Main_RankUpSprite = new UISprite[5];
+		for (int i = 0; i < Main_RankUpSprite.Length; i++)
+			Main_RankUpSprite[i] = ComponentUtil.GetChildComponentByName<UISprite>(MainPage, "Main_RankUpSprite" + i);
+		// The material boxes, up to the bag's selection limit of eight.
+		SpendMemberBoxObject = new List<GameObject>();
+		for (int i = 0; i < 8; i++)
+		{
+			SpendMemberBoxObject.Add(GameObjectUtil.FindChildGameObjectByName(MainPage, "SpendMemberBox" + i));
+			UIEventListener.Get(SpendMemberBoxObject[i]).onClick = Onclick_SpendCharButton;
+		}
+		CostDollarS = ComponentUtil.GetChildComponentByName<UILabel>(MainPage, "CostDollarS");
+		HaveDollarS = ComponentUtil.GetChildComponentByName<UILabel>(MainPage, "HaveDollarS");
+		OK_Button = GameObjectUtil.FindChildGameObjectByName(MainPage, "OK_Button");
+		IconS = GameObjectUtil.FindChildGameObjectByName(MainPage, "IconS");
+		ExpNowBar = ComponentUtil.GetChildComponentByName<UISprite>(MainPage, "ExpNowBar");
+		ExpAddBar = ComponentUtil.GetChildComponentByName<UISprite>(MainPage, "ExpAddBar");
+		SuccessUpSprite = ComponentUtil.GetChildComponentByName<UISprite>(MainPage, "SuccessUpSprite");
+		GameObjectUtil.SetGobjActive(SuccessUpSprite.gameObject, SuccessUp);
+		mHelpBtn = ComponentUtil.GetChildComponentByName<BoxCollider>(gameObject, "HelpBtn");
+		UIEventListener.Get(mHelpBtn.gameObject).onClick = OnClickHelpBtn;
+
+		Info_MsgBox = GameObjectUtil.FindChildGameObjectByName(gameObject, "Info_MsgBox");
+		Info_MsgBox_Title = GameObjectUtil.FindChildGameObjectByName(gameObject, "Info_MsgBox_Title");
+		GameObjectUtil.SetGobjActive(Info_MsgBox, false);
+		GameObjectUtil.SetGobjActive(Info_MsgBox_Title, false);
+	}
 	#endregion
 	
 	#region 視窗開啟/submitOrder
