@@ -23,6 +23,8 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 		mBottomObj = GameObjectUtil.FindChildGameObjectByName(mListObj, "BottomObj");
 		mFriendSample = GameObjectUtil.FindChildGameObjectByName(mFriendList, "FriendSample");
 		mFriendCheckSample = GameObjectUtil.FindChildGameObjectByName(mFriendList, "FriendCheckSample");
+		// A row's backgrounds stand in one container, which the boxes' cards hide (FriendItem.SetType).
+		GameObjectUtil.FindChildGameObjectByName(mFriendSample, "Bak/GuestBak");
 		mFriendCountLabel = ComponentUtil.GetChildComponentByName<UILabel>(mFriendList, "FriendCount");
 		mAddfriendcount = GameObjectUtil.FindChildGameObjectByName(mFriendList, "B_AddFriendCount");
 		Bind(mFriendList, "B_AddFriendCount", "B_Sort", "B_Switch", "B_AllRefuse");

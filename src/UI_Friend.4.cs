@@ -377,7 +377,10 @@ public partial class UI_Friend : UISingleton<UI_Friend>
                 MoveTweenOut(mFriendUI.transform, OnOpenFriendCheckTweenDone);
                 break;
             case EFriendPage.FRIEND_SERACH:
-                MoveTweenOut(mFriendUI.transform, BtnClickCB_OpenFriendSearch);
+                MoveTweenOut(mFriendUI.transform, () =>
+                {
+                    MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50021), true, BtnClickCB_OpenFriendSearch, BtnClickCB_ToFriendManageWin);
+                });
                 break;
             case EFriendPage.SET_PARTNER:
                 if (mIsNeedChangeTitle)

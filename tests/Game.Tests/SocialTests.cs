@@ -138,4 +138,28 @@ public class SocialTests
 		Assert.True(c.Run(() => c.Sent(15, 5).Length == 1 && GData.mFriendDataList.Count == 0));
 		Assert.Equal(new byte[] { 0xA1, 0x0F, 0, 0 }, c.Sent(15, 5)[0].Payload);
 	});
+
+	// The search page from the friends page: another player's nine-digit ID (15/7), her card in the
+	// message box, the request to her (15/3) and its box; the title bar's Back goes to the friends page.
+	[Fact]
+	public void FriendSearch() => Client.Fresh(() =>
+	{
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button03");
+		c.Tap(Friend + "FriendUI/B_FriendSearch");
+		string id = GFunction.GetLongId(4002, (uint)GData.mPlayerLoginInfo.serverGroupID);
+		Assert.True(c.Run(() => c.Do("dump " + Friend + "FriendSearch").Contains(GFunction.SwitchLongIdFormat(GFunction.GetLongId()))));
+		c.Do("type " + Friend + "FriendSearch/InputSearchID " + id);
+		c.Tap(Friend + "FriendSearch/B_Search");
+		Assert.True(c.Run(() => c.Do("dump " + Friend + "FriendMessage").Contains("Rin")));
+		Assert.Equal(BitConverter.GetBytes(4002u), c.Sent(15, 7).Single().Payload);
+		c.Run(() => false, 1);
+		c.Tap(Friend + "FriendMessage/B_MessageBtnEvt2");
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)").Contains("A friend request was sent to Rin.")));
+		Assert.Equal(BitConverter.GetBytes(4002u), c.Sent(15, 3).Single().Payload);
+		c.Tap(MsgBoxOk);
+		c.Tap(Bottom + "TitleBar/Back");
+		Assert.True(c.Run(() => c.Do("dump " + Friend).Contains("B_FriendList") && !c.Do("dump " + Friend).Contains("InputSearchID")));
+	});
 }
