@@ -237,15 +237,15 @@ public partial class SODProtocol : MonoBehaviour
 						}
 						for (int j = 0; j < GData.LuckyBagPrizeCache.Count; j++)
 						{
-							TLuckyBagOpenData tLuckyBagOpenData = GData.LuckyBagPrizeCache[i];
+							TLuckyBagOpenData tLuckyBagOpenData = GData.LuckyBagPrizeCache[j];
 							TLuckyBagData tLuckyBagData = GFunction.GetLuckyBagData(tLuckyBagOpenData.luckyBagId);
 							if (tLuckyBagData.luckyBagType == 0)
 							{
-								list2.Add(GData.LuckyBagPrizeCache[i].luckyBagPrizeAy[0]);
+								list2.Add(GData.LuckyBagPrizeCache[j].luckyBagPrizeAy[0]);
 							}
 							else
 							{
-								list2.Add(GData.LuckyBagPrizeCache[i].luckyBagPrizeAy[i]);
+								list2.Add(GData.LuckyBagPrizeCache[j].luckyBagPrizeAy[i]);
 							}
 						}
 					}
