@@ -357,6 +357,7 @@ GAME_SCREENS += ['UI_Guild', 'UI_GuildMenu', 'UI_GuildInfo', 'UI_TeamInfo', 'UI_
 # the store, recruit and purchase screens (issue 15)
 GAME_SCREENS += ['UI_Store', 'UI_Gashapon', 'UI_Meet', 'UI_LuckyBag', 'UI_LuckyBagContent', 'UI_RotaryTable',
 	'UI_RotaryReward', 'UI_PayBag', 'UI_LvPresent', 'UI_FirstCharge', 'UI_ApAdd', 'UI_MsgBoxTitle', 'UI_CharacterInfomationMini']
+COMMON_STR.update({2: 'Gems', 10068: 'Buy gems in the store first?', 15029: 'Thank you for your purchase.'})   # the first charge bonus's names and box
 GAME_SCREENS += GAME_SCREENS_TUTORIAL
 # the events issue: the event entrance, missions, the feast, the money events
 GAME_SCREENS += ['UI_EventEntrance', 'UI_Mission', 'UI_Reward', 'UI_Feast', 'UI_MoneyEvent']

@@ -12,10 +12,10 @@ public class UI_FirstCharge : UISingleton<UI_FirstCharge>
     /// Filled only by ReceiveRewardList; slots at or past the server's count keep whatever they
     /// held before, and SetUI hides any slot whose itemKind is 0.
     /// </summary>
-    TCommItemData[] mRewardDataAy;
-    GameObject[] mRewardObjAy;
-    UILabel[] mLblNameAy;
-    UILabel[] mLblNumAy;
+    TCommItemData[] mRewardDataAy = new TCommItemData[3];
+    GameObject[] mRewardObjAy = new GameObject[3];
+    UILabel[] mLblNameAy = new UILabel[3];
+    UILabel[] mLblNumAy = new UILabel[3];
     float mClickTime = 0.0f;
 
     void Update()
