@@ -328,6 +328,8 @@ public partial class UI_Friend : UISingleton<UI_Friend>
             {
                 mIsListMoving = false;
                 SetSort();
+                // The requests arrived: their page opens, as the partners' title opens theirs (OnTitleOpenSetPantner).
+                OpenFriendCheck();
             }, () =>
             {
                 // On close the check list is cleared as well, so stale requests are not shown the

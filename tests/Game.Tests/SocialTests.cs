@@ -162,4 +162,21 @@ public class SocialTests
 		c.Tap(Bottom + "TitleBar/Back");
 		Assert.True(c.Run(() => c.Do("dump " + Friend).Contains("B_FriendList") && !c.Do("dump " + Friend).Contains("InputSearchID")));
 	});
+
+	// The requests page from the friends page (15/8): a request agreed (15/4 with the request's
+	// number and the player); the answer 15/4 [0] takes it off the page.
+	[Fact]
+	public void FriendRequests() => Client.Fresh(() =>
+	{
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button03");
+		c.Tap(Friend + "FriendUI/B_FriendCheck");
+		Assert.True(c.Run(() => c.Do("dump " + Friend + "FriendList").Contains("Kai")));
+		// The row's button answers once the list has slid in.
+		Assert.True(c.Run(() => c.Do("click " + Friend + "FriendList/ScrollView/ListObj/0/Btn_Agree") != null && c.Sent(15, 4).Length == 1));
+		Assert.Equal(new byte[] { 1, 0xA2, 0x0F, 0, 0 }, c.Sent(15, 4)[0].Payload);
+		c.Server.Push(Server.GamePort, 15, 4, Reply(0, 4002));
+		Assert.True(c.Run(() => GData.mChkFriendDataList.Count == 1 && !c.Do("dump " + Friend + "FriendList").Contains("Rin")));
+	});
 }
