@@ -294,7 +294,17 @@ COMMON_STR.update({   # the stage entry's failure boxes (7/6 results)
 	110014: 'Your bag is full.',
 })
 TABLES['CommonStr'] = texts(COMMON_STR)
-TABLES['103328'] = i32(1) + i32(3011000) + str8('act_1') + u8(1) + i32(0) * 5 + u16(0)   # event stages: id, icon, order, ...
+TABLES['103328'] = i32(2) + b''.join(i32(sid) + str8('act_1') + u8(order) + i32(0) * 5 + u16(0) for sid, order in ((3011000, 1), (3011001, 2)))   # event stages: id, icon, order, ...
+# the explore stage 3011001 (the explore map's job): map 1 on background 1, a move costs one of each
+# resource (ten of each to start), the start at (0, 0) and the goal at (2, 0), no story or battle on them
+def main_comp(x, y, pra=(0, 0, 0)):   # x, y, kind (4: a main event), story / battle / story, block flag, no states
+	return u8(x) + u8(y) + u8(4) + u8(len(pra)) + b''.join(u16(p) for p in pra) + u8(0) + u8(0)
+def adv_step(partner, map_id, bg_id, mains):
+	return (i32(map_id) + u16(partner) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + i32(bg_id) + u16(1) + u16(1) + u16(10) + u16(10)
+		+ u8(len(mains)) + b''.join(mains) + u8(0) + u16(0))   # no fixed components, no events
+TABLES['StageData_C'] += stage(3011001, 4, 1, 3, adv_step(101, 1, 1, [main_comp(0, 0), main_comp(2, 0)]))
+TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path'})
+STAGE_MAP_1 = i32(1) + u8(4) + u8(3) + u16(0) + u16(0) + u16(0) + u16(0)   # stage_map_1: 4 x 3 tiles, nothing custom
 
 # ---- the opening story (GData.LoadAvgData): u16 id, bg, bgm, actors, events {u16 event, kind, params}
 TALK = 1   # EAvgEffType
@@ -362,6 +372,7 @@ GAME_SCREENS += GAME_SCREENS_TUTORIAL
 # the events issue: the event entrance, missions, the feast, the money events
 GAME_SCREENS += ['UI_EventEntrance', 'UI_Mission', 'UI_Reward', 'UI_Feast', 'UI_MoneyEvent']
 GAME_SCREENS += ['UI_BattleFinish', 'UI_SkillGet']   # the battle's and the stage's results
+GAME_SCREENS += ['UI_Explore', 'UI_StageInfo', 'UI_ExploreFinish']   # the explore map, its stage panel, its end
 # missions (Mission: i32 count, then id, lv, next, previous, condition kind and its two values, two
 # rewards as TCommItemData) and their condition texts (MissionStr: u16 kind, text, u32)
 MISSIONS = [(1, 1, 0, 0, 1, 0, 10, item(1, 0, 0, 500), item(0, 0, 0, 0))]   # clear 10 stages: 500 coins
@@ -431,6 +442,7 @@ for name in ['controllerRunTime', 'controllerDriveMecanim']:  # MMS.LoadAnimator
 	add(name, 'model', '.controller', b'', True, False)
 add('A_0100', 'avg', '.bytes', A_0100, False, True)
 add('A_0101', 'avg', '.bytes', A_0101, False, True)
+add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect

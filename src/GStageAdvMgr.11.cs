@@ -30,6 +30,7 @@ public partial class GStageAdvMgr : MonoBehaviour {
 		yield return LoadEvtComp();
 		AddWalkedPos(GStageMgr.mStageStepData.mainEvtCompAy[_NOW_COMP_INFO].posX, GStageMgr.mStageStepData.mainEvtCompAy[_NOW_COMP_INFO].posY);
 		mNowMainEvtIdx = _NOW_COMP_INFO + 1;
+		mStageMap.TransMapInit();
 		yield return mStageMap.LoadStageMap(mapID, bgID);
 		yield return null;
 		InitAdvMapEvt();

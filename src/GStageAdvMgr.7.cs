@@ -568,6 +568,9 @@ public partial class GStageAdvMgr : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public IEnumerator LoadAdv(int mapID, int bgID, bool isPlayChapter)
     {
+        // The map's object holds this manager too, and the map hides itself once started: it is
+        // shown before the manager's coroutines start (with no map loaded yet, OnEnable resumes nothing).
+        mStageMap.Visible = true;
         // The Stage level must finish loading before the adventure stage is set up.
         yield return StartCoroutine(GTransitionMgr.LoadLevelAsync("Stage", 1.0f, 1.0f, true));
 
