@@ -395,6 +395,7 @@ TABLES['DefenceStr'] = i32(1) + u16(1) + str8('Iron Gate') + u32(0)
 COMMON_STR.update({130008: '{0} points', 130009: 'Rank {0}'})   # the defence and frontier boards' point and rank
 COMMON_STR.update({  # the friend search and request boxes
 	50006: 'A friend request was sent to {0}.', 50015: 'No player has this ID.', 50016: 'Send a request', 50017: 'Cancel',
+	15053: 'Please enter a message.',   # the chat's empty message
 })
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's

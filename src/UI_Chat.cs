@@ -26,10 +26,10 @@ public partial class UI_Chat : UISingleton<UI_Chat>
     private UInt32 mReceiverID;
     private UIInput mSubjectInput;
 
-    private GameObject[] mLockObj;
-    private GameObject[] mPageHint;
-    private UILabel[] mPageLabel;
-    private UISprite[] mPageSprite;
+    private GameObject[] mLockObj = new GameObject[4];   // one a chat page (EChatPage)
+    private GameObject[] mPageHint = new GameObject[4];
+    private UILabel[] mPageLabel = new UILabel[4];
+    private UISprite[] mPageSprite = new UISprite[4];
 
     private UILabel mAllSwitchLabel;
     private UILabel mGuildSwitchLabel;

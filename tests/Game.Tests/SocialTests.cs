@@ -163,6 +163,29 @@ public class SocialTests
 		Assert.True(c.Run(() => c.Do("dump " + Friend).Contains("B_FriendList") && !c.Do("dump " + Friend).Contains("InputSearchID")));
 	});
 
+	// The chat page from the home's shortcut, over the MFC socket: an empty message is refused with
+	// its notice and sends nothing; a lobby message goes out as 110/1 (channel kind 1, text, its
+	// text), the answer 110/1 [0] adds it to the lobby, and another player's message 110/0 follows.
+	[Fact]
+	public void Chat() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_Chat/UI_Chat/InputObj/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		c.Tap(Home + "UI_Chat/UI_Chat_Collider");
+		c.Tap(Page + "B_SendMsg");
+		Assert.True(c.Run(() => GData.mChatDataListAy[0].Any(d => d.ContentStr == GFunction.GetCommStr(15053))));
+		Func<Msg[]> sent = () => c.Server.Received.Where(m => m.Port == Server.MfcPort && m.Main == 110 && m.Sub == 1).ToArray();
+		Assert.Empty(sent());
+		c.Do("type " + Page + "ChatInput Hello all");
+		c.Tap(Page + "B_SendMsg");
+		Assert.True(c.Run(() => GData.mChatDataListAy[0].Any(d => d.ContentStr == "Hi there" && d.SpekerName == "Mika")));
+		Assert.Contains(GData.mChatDataListAy[0], d => d.ContentStr == "Hello all" && d.SpekerID == GData.mPlayerLoginInfo.playerID);
+		var p = new PacketData();
+		p.PushBytes(sent().Single().Payload);
+		Assert.Equal(((byte)1, (byte)1, "Hello all"), (p.Get<byte>(), p.Get<byte>(), p.Get<string>()));
+	});
+
 	// The requests page from the friends page (15/8): a request agreed (15/4 with the request's
 	// number and the player); the answer 15/4 [0] takes it off the page.
 	[Fact]
