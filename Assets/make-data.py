@@ -152,15 +152,16 @@ FACILITY_LEVELS = u32(0) + u8(1) + u32(1) + u8(1) + u32(0) + u8(3) + u8(0)
 def map_point(point_id, cond, cond_par, cost_ap, event, back):   # u8 changes, u16 id, u8/i32 condition, ...
 	return u8(0) + u16(point_id) + u8(cond) + i32(cond_par) + u8(cost_ap) + u8(event) + u16(back)
 MAPS = i32(1) + u8(1) + i32(2) + map_point(1010, 0, 0, 0, 0, 0) + map_point(1011, 3, 5, 1, 0, 1010)
-def hometown(home_id, unlock_stage, bgs=(0,) * 6):   # u16 id, u32 unlocking stage, 6 bytes, then a Live2D
+def hometown(home_id, unlock_stage, bgs=(0,) * 6, groups=(0,) * 6):   # u16 id, u32 unlocking stage, 6 bytes, then a Live2D
 	# group and a background for each room: main, lounge, info center, laboratory, infirmary, store
-	return u16(home_id) + u32(unlock_stage) + bytes(6) + b''.join(u16(0) + u16(bg) for bg in bgs)
+	return u16(home_id) + u32(unlock_stage) + bytes(6) + b''.join(u16(g) + u16(bg) for g, bg in zip(groups, bgs))
 # town 0, the home before any stage clear (GetHometownIdByStageClear), has backgrounds (bg_0001,
 # bg_0003) in its rooms, so the left panels open them (FACILITY_ACTIVE_STATE)
-HOMETOWNS = u32(3) + hometown(0, 0, (1, 1, 3, 3, 1, 0)) + hometown(1, 0) + hometown(2, 8)
+HOMETOWNS = u32(3) + hometown(0, 0, (1, 1, 3, 3, 1, 0), (2, 2, 0, 0, 0, 0)) + hometown(1, 0) + hometown(2, 8)
 # ---- the battle ---------------------------------------------------------------------------------
 BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic>), HP, attack, defence
 	(101, 101, 300, 40, 10),   # a card
+	(102, 102, 300, 40, 10),   # the home's Live2D character (live_chr_102)
 	(901, 901, 120, 20, 5),    # monsters
 	(902, 902, 150, 25, 5),
 ]
@@ -448,6 +449,23 @@ for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect
 add('t2d_chr_101', 'model', '.prefab', b'', False, True)   # card 101's touch model (UI_Home's morale room)
+# The home's Live2D character 102 (talk group 2, town 0's main room and lounge): a character is Live2D when the resource
+# L2d_<model> exists; its prefab live_chr_<model> holds the L2DModel with its files (the model, a JSON
+# description: its canvas and draw parts with their points; "61092" names the touch parts, as
+# LoadSensorArea asks for them), and a touch on part 0 says message 1 with voice 1 (the talk box shows
+# for a voiced line).
+def text_asset(name, text): return {'name': name, 'text': text}
+L2D_MOC = {'canvas': [1000, 1000], 'params': [{'id': 'PARAM_ANGLE_X', 'min': -30, 'max': 30}],
+	'draw': [{'id': '61092', 'order': 500, 'points': [300, 100, 700, 100, 700, 900, 300, 900]}]}
+L2D_MOTION = '$fps=30\nPARAM_ANGLE_X=0,10,0\n'
+L2D_MODEL = {'components': {'L2DModel': {'mMocFile': text_asset('live_chr_102.moc', L2D_MOC), 'mTextureFileNameAy': [],
+	'mIdleMtnFilesAy': [text_asset('idle_%d' % i, L2D_MOTION) for i in (1, 2, 3)], 'mMainMtnFilesAy': [],
+	'mLipSyncFile': text_asset('lipsync', L2D_MOTION), 'mExpFilesAy': [text_asset('emo_1', {'params': []})]}}}
+add('live_chr_102', 'model', '.prefab', json.dumps(L2D_MODEL).encode('utf-8'), False, True)
+add('L2d_102', 'model', '.bytes', b'', False, True)
+TABLES['102238'] += (u32(0) + u16(2) + u16(102) + bytes(32) + u32(1)
+	+ u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(1) + u32(0) + u32(0))
+TABLES['Live2Dword'] = texts({1: 'Welcome back, commander.'})
 for name, data in TABLES.items():
 	# CommonStr is newer on the server than the shipped copy (the local file list says version 1)
 	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 2 if name == 'CommonStr' else 1)

@@ -1,6 +1,7 @@
 // The start: plays the Unity player's part (see README.md).
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -151,6 +152,11 @@ public class Program
 					foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
 						if (t.parent == null) Dump(t, 0, sb);
 				return sb.ToString();
+			case "touch":
+				// A tap on the screen at pixel X Y (from the bottom left), as a finger gives it.
+				xy = arg.Split(' ');   // declared by the mouse's case
+				PlayerLoop.Touch(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+				break;
 			case "gui":
 				// A button of an OnGUI panel (the editor scenes), pressed in the next GUI pass.
 				GUILayout.pressed = arg;

@@ -146,6 +146,19 @@ public class L2DModel : MonoBehaviour
 
 	private TTalkMessage mTalkMessage;
 
+	// The state that the methods read before they set it: no part named apart from the sensors, the
+	// motion and expression lists, no queued motion, and the texture's own colour.
+	public L2DModel()
+	{
+		SENSOR_PARTS = new string[0];
+		mMotionDic = new Dictionary<string, Live2DMotion>();
+		mExpressionDic = new Dictionary<string, L2DExpressionMotion>();
+		mPlayMtn = new PlayMotionVariableStv(true);
+		mNowPlayExtName = string.Empty;
+		mLastEmoName = string.Empty;
+		mTextureClr = Color.white;
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	protected virtual void Start()
 	{

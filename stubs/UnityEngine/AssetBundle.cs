@@ -71,13 +71,14 @@ namespace UnityEngine
 			mEntries.Clear();
 		}
 
-		// The asset an entry stands for, by its extension; a prefab is a blank placeholder object.
+		// The asset an entry stands for, by its extension; an empty prefab is a blank placeholder object,
+		// another is built from its description (Prefab).
 		internal static Object CreateAsset(string name, string extension, byte[] data)
 		{
 			Object asset;
 			switch (extension.ToLowerInvariant()) {
 			case ".prefab":
-				return GameObject.NewPlaceholder(name);
+				return data.Length == 0 ? GameObject.NewPlaceholder(name) : Prefab.Build(name, data);
 			case ".bytes":
 			case ".txt":
 			case ".json":

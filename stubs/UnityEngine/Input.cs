@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input: no devices here; the host presses keys through PlayerLoop.PressKey
-// and taps the mouse through PlayerLoop.Tap.
+// Stand-in for UnityEngine.Input: no devices here; the host presses keys through PlayerLoop.PressKey,
+// taps the mouse through PlayerLoop.Tap and touches the screen through PlayerLoop.Touch.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -41,8 +41,15 @@ namespace UnityEngine
 
 		public static bool multiTouchEnabled { get; set; } = true;
 
-		public static int touchCount { get { return 0; } }
+		// The touches of this frame (filled by the loop from the host's touches, PlayerLoop.Touch).
+		internal static List<Touch> s_Touches = new List<Touch>();
 
-		public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
+		public static int touchCount { get { return s_Touches.Count; } }
+
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= s_Touches.Count) throw new System.ArgumentException("Index out of bounds.");
+			return s_Touches[index];
+		}
 	}
 }

@@ -57,6 +57,15 @@ namespace UnityEngine
 
 		static Vector2? s_Tap;
 
+		static readonly Queue<Vector2> s_Touches = new Queue<Vector2>();
+
+		// The host taps the screen at a point (pixels from the bottom left): one finger touches down
+		// there in the next frame (TouchPhase.Began) and lifts in the frame after (Ended).
+		public static void Touch(Vector2 position)
+		{
+			lock (s_Touches) s_Touches.Enqueue(position);
+		}
+
 		static int FrameRate()
 		{
 			int rate = Application.targetFrameRate;
@@ -113,6 +122,10 @@ namespace UnityEngine
 				if (s_Tap.HasValue) Input.s_MousePosition = s_Tap.Value;
 				s_Tap = null;
 			}
+			List<Touch> touches = Input.s_Touches.FindAll(t => t.phase == TouchPhase.Began).ConvertAll(t => new Touch { position = t.position, phase = TouchPhase.Ended });
+			lock (s_Touches)
+				if (touches.Count == 0 && s_Touches.Count > 0) touches.Add(new Touch { position = s_Touches.Dequeue(), phase = TouchPhase.Began });
+			Input.s_Touches = touches;
 
 			MonoBehaviour[] all = s_Behaviours.ToArray();
 			foreach (MonoBehaviour b in all)
@@ -160,6 +173,8 @@ namespace UnityEngine
 			Input.s_Down.Clear();
 			s_Tap = null;
 			Input.s_MouseDown = Input.s_MouseUp = false;
+			lock (s_Touches) s_Touches.Clear();
+			Input.s_Touches.Clear();
 			Time.s_Time = Time.s_DeltaTime = Time.s_UnscaledDeltaTime = 0f;
 			Time.s_FrameCount = 0;
 			Time.timeScale = 1f;

@@ -98,4 +98,17 @@ public class HomeTests
 		Assert.Equal(1, c.Sent(2, 18)[0].Payload[0]);   // the session timed out
 		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.Visible && !GData.mSODSocket.IsWaitServer));
 	});
+
+	// The home character: the lounge's talk group character is a Live2D one, whose model (live_chr_102)
+	// loads from the files its prefab holds and shows in the lounge.
+	[Fact]
+	public void HomeCharacter() => Client.Fresh(() =>
+	{
+		using var c = new Client(Client.Returning);
+		c.ToHome();
+		c.Do("click " + Home + "UI_LeftMenuPanel_0");   // the lounge
+		L2DModel model = null;
+		Assert.True(c.Run(() => (model = UnityEngine.Object.FindObjectOfType<L2DModel>()) != null && model.Loaded && model.Visible));
+		Assert.True(model.IsSensorPartExist(0));
+	});
 }
