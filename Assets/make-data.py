@@ -411,6 +411,17 @@ TABLES['server/data/charlv'] = (u32(len(PLAYER_LV)) + b''.join(u16(a) + u32(b) +
 	+ u32(len(CHAR_EXP)) + b''.join(u16(a) + u32(b) for a, b in CHAR_EXP))
 GAME_SCREENS += ['UI_Character_Animation', 'UI_CharacterStarUp', 'UI_EqEnhance', 'UI_EqMachining', 'UI_EqForging',
 	'UI_Maker', 'UI_Infirmary', 'UI_TeamChange']
+# ---- the PvP class, battle reports, robbery, co-op and the expedition (issue 18) -------------------
+# The info center (facility kind 2) at level 1 opens the robbery (param 1) and the class (param 2).
+TABLES['103156'] = FACILITY_LEVELS + u32(0) + u8(2) + u32(1) + u8(1) + u32(0) + u8(1) + u8(1)
+# class rewards (103018: u16 rank kind, u16, u16 sheet 1 rank / 2 points / 3 plays, u16 value, the reward)
+CLASS_REWARDS = [(1, 1, 1, item(1, 0, 0, 3000)), (0, 2, 100, item(1, 0, 0, 500)), (0, 3, 5, item(1, 0, 0, 200))]
+TABLES['103018'] = i32(len(CLASS_REWARDS)) + b''.join(u16(a) + u16(0) + u16(b) + u16(c) + d for a, b, c, d in CLASS_REWARDS)
+COMMON_STR.update({80001: 'Class', 80003: 'Rank', 80004: 'Points', 80005: 'Wins', 80006: 'Losses', 15065: 'Class war',
+	15107: 'Class AP {0}', 80036: 'The class war is not open.', 80023: 'Your attack team cannot fight.',
+	80028: 'Your points: {0}', 80033: 'Point rewards', 80007: '{0} points', 80035: 'The opponent cannot be challenged now.'})
+TABLES['CommonStr'] = texts(COMMON_STR)
+GAME_SCREENS += ['UI_PvpClassEnterance', 'UI_PvpClass', 'UI_PvpClassReward', 'UI_PvpFinish', 'UI_PvpReport', 'UI_Fight']
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.

@@ -448,8 +448,9 @@ public partial class SODProtocol : MonoBehaviour
 				{
 					MonoSingleton<UI_PvpFinish>.DestroyInst();
 				}
+				MonoSingleton<UI_PvpClassEnterance>.Inst.Show(true);
 			}, delegate ()
-			{}, string.Empty, true, 1);
+			{ UISingleton<UI_PvpClassEnterance>.CloseAndDestroy(); }, string.Empty, true, 1);
 	}
 
 

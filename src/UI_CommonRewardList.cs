@@ -25,7 +25,7 @@ public class UI_CommonRewardList : UISingleton<UI_CommonRewardList>
 	/// <summary>
 	/// 報酬ｵﾌﾞｼﾞｪｸﾄのﾘｽﾄやで
 	/// </summary>
-	private List<GameObject> mRewardObjList = null;
+	private List<GameObject> mRewardObjList = new List<GameObject>();
 
 	/// <summary>
 	/// 初期値ﾀｲﾄﾙ格納ｴﾘｱやで

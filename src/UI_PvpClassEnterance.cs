@@ -324,10 +324,10 @@ public class UI_PvpClassEnterance : UISingleton<UI_PvpClassEnterance>
         // must run before the screen is first shown.
         mPlayerRankObj.Add(GameObjectUtil.FindChildGameObjectByName(mLeaderBoardObj,"ENT_Rank_Obj"));
 
-        AddBtnEvent(ResName + "SpriteAnimation/sideBtn6", "btnReport");
-        AddBtnEvent(ResName + "SpriteAnimation/sideBtn0", "btnSetting");
-        AddBtnEvent(ResName + "Challenge/Frame", "btnFight");
-        AddBtnEvent(ResName + "Reward/Bg_Reward", "btnReward");
+        AddBtnEvent(ResName + "SpriteAnimation/sideBtn6", "B_Report");
+        AddBtnEvent(ResName + "SpriteAnimation/sideBtn0", "B_Setting");
+        AddBtnEvent(ResName + "Challenge/Frame", "B_Fight");
+        AddBtnEvent(ResName + "Reward/Bg_Reward", "B_Reward");
         AddBtnEvent(ResName + "Chat/Btn_Shape_Face_01", "ClickChatBtn");
 
         mChatHintObj = GameObjectUtil.FindChildGameObjectByName(gameObject, "HintObj");

@@ -1,0 +1,67 @@
+// One test a job of issue 18 (the PvP class, battle reports, robbery, co-op, the expedition),
+// through the client as the program joins it.
+using System.Linq;
+using Xunit;
+
+public class PvpTests
+{
+	const string Screen = "UI Root (2D)/Camera/", Enterance = Screen + "UI_PvpClassEnterance/UI_PvpClassEnterance/";
+
+	// The title bar's Back, once the bar's animation has ended.
+	static void Back(Client c)
+	{
+		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/TitleBar/Back");
+	}
+
+	// The quest hub's class button (B4) asks for the rank board (8/2), whose reply opens the class
+	// entrance with the board's rows; the entrance asks for the class info (8/1) and shows it.
+	static void ToClass(Client c)
+	{
+		c.ToHome();
+		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn4") && !GFunction.IsWaitServer()));
+		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn4");
+		Assert.True(c.Run(() => UISingleton<UI_PvpClassEnterance>.ExistAndVisible && c.Do("dump " + Enterance + "LeaderBoard").Contains("Lee")));
+	}
+
+	// The class: the entrance's info and rank board, the challenge (8/4's three opponents, the easy
+	// one's card sends 8/5 [player, difficulty], whose reply starts the battle), and the point rewards.
+	[Fact]
+	public void PvpClass() => Client.Fresh(() =>
+	{
+		using var c = new Client("pvp.txt");
+		ToClass(c);
+		Assert.True(c.Run(() => c.Do("dump " + Enterance).Contains("Points:300")));
+		string board = c.Do("dump " + Enterance + "LeaderBoard");
+		Assert.Contains("Kim", board);
+		Assert.Contains("Points:1200", board);
+		Assert.Contains("Wins:7", board);
+		Assert.Contains("2026/12/1-90~2026/12/31-210", c.Do("dump " + Enterance));
+		Assert.Contains("Losses:5", c.Do("dump " + Enterance));
+
+		// The rewards: the point rewards list the class reward table's sheet 2, got at 300 points.
+		c.Tap(Enterance + "UI_PvpClassEnteranceReward/Bg_Reward");
+		Assert.True(c.Run(() => UISingleton<UI_PvpClass>.ExistAndVisible));
+		c.Tap(Screen + "UI_PvpClass/UI_PvpClass/Reward_Panel/Point");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_CommonRewardList").Contains("Your points: 300")));
+		string rewards = c.Do("dump " + Screen + "UI_CommonRewardList");
+		Assert.Contains("100 points", rewards);
+		Assert.DoesNotContain("5 points", rewards);
+
+		// The challenge: the entrance's fight button asks for the opponents (8/4); the easy one's card
+		// sends 8/5 [player, difficulty], whose reply starts the battle against the opponent's team.
+		Back(c);
+		Assert.True(c.Run(() => UISingleton<UI_PvpClass>.ExistAndVisible && !UISingleton<UI_CommonRewardList>.ExistAndVisible));
+		Back(c);
+		Assert.True(c.Run(() => UISingleton<UI_PvpClassEnterance>.ExistAndVisible && !UISingleton<UI_PvpClass>.ExistAndVisible));
+		c.Tap(Enterance + "UI_PvpClassEnteranceChallenge/Frame");
+		Assert.True(c.Run(() => UISingleton<UI_PvpClass>.ExistAndVisible && c.Do("dump " + Screen + "UI_PvpClass").Contains("Easy")));
+		c.Tap(Screen + "UI_PvpClass/UI_PvpClass/Challenge_Panel/Easy_Overlay/close_overlay");
+		Assert.True(c.Run(() => UISingleton<UI_Battle>.ExistAndVisible && BattleSys.mMecaCtrlDic.Count >= 2, 90));
+		Assert.Equal(new byte[] { 0xBB, 0x0B, 0, 0, 0 }, c.Sent(8, 5).Single().Payload);   // player 3003, easy
+		Assert.Equal(1, (int)BattleSys.mBattleMode);
+		Assert.Equal(101, (int)BattleSys.pvpInfo.Single().charID);
+		Assert.Equal(55u, BattleSys.battleSN);
+	});
+}
