@@ -421,6 +421,11 @@ COMMON_STR.update({80001: 'Class', 80003: 'Rank', 80004: 'Points', 80005: 'Wins'
 	15107: 'Class AP {0}', 80036: 'The class war is not open.', 80023: 'Your attack team cannot fight.',
 	80028: 'Your points: {0}', 80033: 'Point rewards', 80007: '{0} points', 80035: 'The opponent cannot be challenged now.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
+# the class reports' texts (UI_PvpReport.GetReportStr)
+COMMON_STR.update({50029: '{0}/{1} You beat {2} (+{3} points)', 50030: '{0}/{1} {2} beat you (-{3} points)',
+	50031: '{0}/{1} {2} attacked you and lost (+{3} points)', 50032: '{0}/{1} {2} attacked you and won',
+	50043: 'There are no reports yet.'})
+TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_PvpClassEnterance', 'UI_PvpClass', 'UI_PvpClassReward', 'UI_PvpFinish', 'UI_PvpReport', 'UI_Fight']
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -

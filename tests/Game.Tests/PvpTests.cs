@@ -64,4 +64,17 @@ public class PvpTests
 		Assert.Equal(101, (int)BattleSys.pvpInfo.Single().charID);
 		Assert.Equal(55u, BattleSys.battleSN);
 	});
+
+	// The battle reports: the class entrance's report button asks for the class reports (8/3), whose
+	// rows show the won and the lost fight with the opponent's name and points.
+	[Fact]
+	public void BattleReports() => Client.Fresh(() =>
+	{
+		using var c = new Client("pvp.txt");
+		ToClass(c);
+		c.Tap(Enterance + "UI_PvpClassEnteranceSpriteAnimation/sideBtn6");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpReport").Contains("12/3 You beat Kim (+15 points)")));
+		Assert.Contains("12/2 Lee beat you (-10 points)", c.Do("dump " + Screen + "UI_PvpReport"));
+		Assert.Single(c.Sent(8, 3));
+	});
 }
