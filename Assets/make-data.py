@@ -461,6 +461,8 @@ for name in ['controllerRunTime', 'controllerDriveMecanim']:  # MMS.LoadAnimator
 add('A_0100', 'avg', '.bytes', A_0100, False, True)
 add('A_0101', 'avg', '.bytes', A_0101, False, True)
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
+for fx in (11, 13, 14, 15, 24):   # the explore map's effects: its opening, the goal's, the stage clear's
+	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect
