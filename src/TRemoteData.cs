@@ -142,6 +142,12 @@ public struct TPlayerLoginInfo
 }
 public struct TRoleData
 {
+    /// <summary>
+    /// The record before the server's role data (the constructor's, or none) has no name; it compares equal to null.
+    /// </summary>
+    public static bool operator ==(TRoleData data, object other) { return other == null ? string.IsNullOrEmpty(data.roleName) : data.Equals(other); }
+    public static bool operator !=(TRoleData data, object other) { return !(data == other); }
+
     public string roleName;
     public string roleIntroduction;
     public ushort headPicID;

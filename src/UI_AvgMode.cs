@@ -711,6 +711,7 @@ public class UI_AvgMode : UISingleton<UI_AvgMode>
 				Str = string.Empty;
 				break;
 			case 1:
+			    if (GData.mRoleData != null)
 			    {
 			        Str = GData.mRoleData.roleName;
 			    }				
