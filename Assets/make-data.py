@@ -397,6 +397,7 @@ COMMON_STR.update({130008: '{0} points', 130009: 'Rank {0}'})   # the defence an
 COMMON_STR.update({  # the friend search and request boxes
 	50006: 'A friend request was sent to {0}.', 50015: 'No player has this ID.', 50016: 'Send a request', 50017: 'Cancel',
 	15053: 'Please enter a message.',   # the chat's empty message
+	50092: 'The invite code was copied.',   # the invite page's copy box
 })
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's

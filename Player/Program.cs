@@ -45,6 +45,8 @@ public class Program
 			AndroidJavaClass.Register(E758.MewUnityToAndroid.ClassName, new E758.MewUnityToAndroid());
 			// The scene's main camera, which the team set-up finds under its hidden name (UI_ExploreSetting.OnLoadComplete).
 			new GameObject(EncryptedStrings.Get(22056)).AddComponent<Camera>();
+			// The NGUI root that the invite page sizes its web view by (UI_Invite.OnLoadComplete finds it by name).
+			new GameObject("UI Root").AddComponent<UIRoot>();
 		}
 		// The scene's object: the class of the scene's name.
 		Type main = Type.GetType(scene + ", Game");

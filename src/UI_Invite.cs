@@ -249,12 +249,12 @@ public class UI_Invite : UISingleton<UI_Invite>
 		mInviteCountL = ComponentUtil.GetChildComponentByName<UILabel>(base.gameObject, "InviteCount");
 		mInviteStateL = ComponentUtil.GetChildComponentByName<UILabel>(base.gameObject, "InviteState");
 		mWebSprite = ComponentUtil.GetChildComponentByName<UISprite>(mInfoFrame, "WebPic000");
-		AddBtnEvent(mOpenInfoBtn, "OpenInfoBtn", 0);
-		AddBtnEvent(mCopyBtn, "CopyBtn", 0);
-		AddBtnEvent(mLineBtn, "LineBtn", 0);
-		AddBtnEvent(mFacebookBtn, "FacebookBtn", 0);
-		AddBtnEvent(mSendBtn, "SendBtn", 0);
-		AddBtnEvent(mCloseBtn, "CloseBtn", 0);
+		AddBtnEvent(mOpenInfoBtn, "B_OpenInfo", 0);
+		AddBtnEvent(mCopyBtn, "B_Copy", 0);
+		AddBtnEvent(mLineBtn, "B_Line", 0);
+		AddBtnEvent(mFacebookBtn, "B_Facebook", 0);
+		AddBtnEvent(mSendBtn, "B_Send", 0);
+		AddBtnEvent(mCloseBtn, "B_Close", 0);
 	}
 
 	protected override void OnShow(bool isShow)

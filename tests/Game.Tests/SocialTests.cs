@@ -202,4 +202,20 @@ public class SocialTests
 		c.Server.Push(Server.GamePort, 15, 4, Reply(0, 4002));
 		Assert.True(c.Run(() => GData.mChkFriendDataList.Count == 1 && !c.Do("dump " + Friend + "FriendList").Contains("Rin")));
 	});
+
+	// The invite page from the friends page (2/6): the player's code and counts shown; the copy
+	// button puts the code on the clipboard (Uni.Clipboard through GAndroidKit, no Android runtime
+	// here) and shows its box.
+	[Fact]
+	public void Invite() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_Invite/UI_Invite/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button03");
+		c.Tap(Friend + "FriendUI/B_FriendInvite");
+		Assert.True(c.Run(() => c.Do("dump " + Page + "CopyInviteCode").Contains("AB12CD") && c.Do("dump " + Page + "InviteCount").Contains("2/20")));
+		c.Tap(Page + "CopyBtn");
+		Assert.True(c.Shows(50092));
+	});
 }
