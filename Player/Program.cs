@@ -128,11 +128,11 @@ public class Program
 				if (target != null && !UICamera.Click(target)) Console.Error.WriteLine("not touchable: " + arg);
 				break;
 			case "type":
-				// The path is the shortest leading part of the words that names an object; the rest is the text.
+				// The path is the shortest leading part of the words that names an input (the scene also holds "UI Root"); the rest is the text.
 				GameObject input;
 				int i = arg.IndexOf(' ');
-				while ((input = Resolve(i < 0 ? arg : arg.Substring(0, i))) == null && i >= 0) i = arg.IndexOf(' ', i + 1);
-				if (input == null) Console.Error.WriteLine("no active object in: " + arg);
+				while ((input = Resolve(i < 0 ? arg : arg.Substring(0, i)))?.GetComponent<UIInput>() == null && i >= 0) i = arg.IndexOf(' ', i + 1);
+				if (input?.GetComponent<UIInput>() == null) Console.Error.WriteLine("no active input in: " + arg);
 				else input.GetComponent<UIInput>().value = i < 0 ? "" : arg.Substring(i + 1);
 				break;
 			case "mouse":
