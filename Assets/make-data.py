@@ -157,7 +157,7 @@ def hometown(home_id, unlock_stage, bgs=(0,) * 6, groups=(0,) * 6):   # u16 id, 
 	return u16(home_id) + u32(unlock_stage) + bytes(6) + b''.join(u16(g) + u16(bg) for g, bg in zip(groups, bgs))
 # town 0, the home before any stage clear (GetHometownIdByStageClear), has backgrounds (bg_0001,
 # bg_0003) in its rooms, so the left panels open them (FACILITY_ACTIVE_STATE)
-HOMETOWNS = u32(3) + hometown(0, 0, (1, 1, 3, 3, 1, 0), (2, 2, 0, 0, 0, 0)) + hometown(1, 0) + hometown(2, 8)
+HOMETOWNS = u32(3) + hometown(0, 0, (1, 1, 3, 3, 1, 0), (2, 2, 0, 0, 0, 2)) + hometown(1, 0) + hometown(2, 8)
 # ---- the battle ---------------------------------------------------------------------------------
 BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic>), HP, attack, defence
 	(101, 101, 300, 40, 10),   # a card
@@ -468,7 +468,7 @@ for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect
 add('t2d_chr_101', 'model', '.prefab', b'', False, True)   # card 101's touch model (UI_Home's morale room)
-# The home's Live2D character 102 (talk group 2, town 0's main room and lounge): a character is Live2D when the resource
+# The home's Live2D character 102 (talk group 2, town 0's main room, lounge and store): a character is Live2D when the resource
 # L2d_<model> exists; its prefab live_chr_<model> holds the L2DModel with its files (the model, a JSON
 # description: its canvas and draw parts with their points; "61092" names the touch parts, as
 # LoadSensorArea asks for them), and a touch on part 0 says message 1 with voice 1 (the talk box shows

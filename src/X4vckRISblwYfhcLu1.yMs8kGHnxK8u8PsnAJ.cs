@@ -196,6 +196,8 @@ public partial class UI_Store : UISingleton<UI_Store>
         // Started only after the sort data and product arrays are set up, so the talk coroutine
         // can rely on them.
         CoroutineManager.StartCoroutineEx(SetUpTalk(), false);
+        // The shop character and the store's background (LoadStoreScene, which sets mInitailized).
+        CoroutineManager.StartCoroutineEx(LoadStoreScene(), false);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
