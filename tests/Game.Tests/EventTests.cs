@@ -59,6 +59,33 @@ public class EventTests
 
 	const string Banners = Entrance + "BannerList/Banner_Scroll View/UIList/";
 
+	// A level-up (3/0 field 4) asks for the missions that the new level opens (6/1) into the free
+	// slots; the server's 6/1 puts them there as new, its progress (6/2) completes one, which the event
+	// entrance's mission banner shows. Progress for a mission no longer in its slot is dropped.
+	[Fact]
+	public void NewMissionsAndProgress() => Client.Fresh(() =>
+	{
+		using var c = new Client(Client.Returning);
+		c.ToHome();
+		int before = c.Sent(6, 1).Length;
+		c.Server.Push(Server.GamePort, 3, 0, new byte[] { 4, 0, 6, 0 });
+		Assert.True(c.Run(() => c.Sent(6, 1).Length == before + 1, 5));
+		Assert.Equal(new byte[] { 1, 1, 1, 0 }, c.Sent(6, 1).Last().Payload);
+		c.Server.Push(Server.GamePort, 6, 1, new byte[] { 1, 1, 1, 0 });
+		Assert.True(c.Run(() => GData.mIsNewMission && GData.mMissionAy[0].mID == 1));
+		Assert.True(GData.mMissionAy[0].isNew);
+		c.Server.Push(Server.GamePort, 6, 2, new byte[] { 1, 1, 1, 0, 10, 0, 0, 0, 0, 0 });
+		c.Server.Push(Server.GamePort, 6, 2, new byte[] { 1, 1, 2, 0, 99, 0, 0, 0, 0, 0 });
+		c.Server.Push(Server.GamePort, 6, 1, new byte[] { 0 });
+		Assert.True(c.Run(() => !GData.mIsNewMission));
+		Assert.Equal(10u, GData.mMissionAy[0].nowVal);
+		Assert.True(GMissionMgr.ChkMissionDone(1, 0));
+		OpenEntrance(c);
+		string banner = c.Do("dump " + Banners + "Banner0");
+		Assert.DoesNotContain("  Hint [UISprite]", banner);   // the last 6/1 brought none
+		Assert.Contains("MoneyEvtHint", banner);
+	});
+
 	// The server time (9/1, 9/2) in seconds that makes the client's clock (DateTime.Now + the gap) read
 	// this hour today.
 	static byte[] At(int hour) => BitConverter.GetBytes((uint)(DateTime.Now.Date.AddHours(hour) - (DateTime.Now - DateTime.UtcNow) - new DateTime(1970, 1, 1)).TotalSeconds);
@@ -97,7 +124,7 @@ public class EventTests
 		Assert.True(c.Run(() => UI_Feast.IsAvailable()));   // dinner
 	});
 
-	// A money event's banner (open by 6/10) asks for its steps (6/11): a step reached by the gems bought
+	// A money event's banner (open by 6/10, its badge by 6/13) asks for its steps (6/11): a step reached by the gems bought
 	// (3/0 field 109) is claimed (6/12) and then shows as claimed; the next shows the progress.
 	[Fact]
 	public void MoneyEvents() => Client.Fresh(() =>
@@ -106,8 +133,10 @@ public class EventTests
 		c.ToHome();
 		c.Server.Push(Server.GamePort, 6, 10, new byte[] { 1 });
 		c.Server.Push(Server.GamePort, 3, 0, new byte[] { 109, 0, 44, 1, 0, 0 });
-		Assert.True(c.Run(() => GData.mMoneyEvtAccuData.totalRefill == 300));
+		c.Server.Push(Server.GamePort, 6, 13, new byte[] { 1 });   // its badge
+		Assert.True(c.Run(() => GData.mMoneyEvtAccuData.totalRefill == 300 && GData.mIsMoneyEvtHint == 1));
 		OpenEntrance(c);
+		Assert.Contains("MoneyEvtHint", c.Do("dump " + Banners + "Banner0"));
 		c.Do("click " + Banners + "Banner0");
 		Assert.True(c.Run(() => UISingleton<UI_MoneyEvent>.ExistAndVisible && c.Do("dump UI Root (2D)/Camera/UI_MoneyEvent").Contains("300/500")));
 		Assert.Equal(new byte[] { 1 }, c.Sent(6, 11).Single().Payload);
