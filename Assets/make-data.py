@@ -362,7 +362,7 @@ EDITOR_SCREENS = ['UI_Battle', 'UI_FatalSkillEdit', 'UI_Live2DSensorEdit']
 # the guild, friends, mail and chat jobs' screens
 GAME_SCREENS += ['UI_Guild', 'UI_GuildMenu', 'UI_GuildInfo', 'UI_TeamInfo', 'UI_Defence', 'UI_DefenceFinish',
 	'UI_CommonRewardList', 'UI_WorldMap', 'UI_Frontier', 'UI_Friend', 'UI_Mail', 'UI_Chat', 'UI_Invite',
-	'UI_PlayerInfomation', 'UI_SetHelper', 'UI_CharacterCollect', 'UI_FilterSortCommon', 'Ui_SystemSetting',
+	'UI_PlayerInfomation', 'UI_SetHelper', 'UI_CharacterCollect', 'UI_FilterSortCommon', 'UI_SystemSetting',
 	'UI_Help', 'UI_SerialCode', 'UI_SystemAnnouncement', 'UI_LoginRewardDay', 'UI_LoginRewardEvent',
 	'UI_FirstWeekBonus']
 # the store, recruit and purchase screens (issue 15)
@@ -398,6 +398,7 @@ COMMON_STR.update({  # the friend search and request boxes
 	50006: 'A friend request was sent to {0}.', 50015: 'No player has this ID.', 50016: 'Send a request', 50017: 'Cancel',
 	15053: 'Please enter a message.',   # the chat's empty message
 	50092: 'The invite code was copied.',   # the invite page's copy box
+	50080: 'The code was accepted.', 50084: 'Enter a serial code.',   # the serial code page
 })
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's

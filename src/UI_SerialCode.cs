@@ -18,7 +18,7 @@ public class UI_SerialCode : UISingleton<UI_SerialCode>
 
         mSendBtn = GameObjectUtil.FindChildGameObjectByName(gameObject, "BT_Btn_Confirm");
 
-        AddBtnEvent(mSendBtn, "OnClickBtn");
+        AddBtnEvent(mSendBtn, "SendCode");
 
         mInputContent = ComponentUtil.GetChildComponentByName<UIInput>(gameObject, "IP_Content");
 

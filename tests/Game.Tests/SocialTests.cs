@@ -218,4 +218,40 @@ public class SocialTests
 		c.Tap(Page + "CopyBtn");
 		Assert.True(c.Shows(50092));
 	});
+
+	// The serial code page from the menu (Button08): a code sent as 2/7, the answer 2/7 [0] shown.
+	[Fact]
+	public void SerialCode() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_SerialCode/UI_SerialCode/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button08");
+		Assert.True(c.Shows(50084));
+		c.Do("type " + Page + "IP_Content GIFT2020");
+		c.Tap(Page + "BT_Btn_Confirm");
+		Assert.True(c.Shows(50080));
+		var p = new PacketData();
+		p.PushBytes(c.Sent(2, 7).Single().Payload);
+		Assert.Equal("GIFT2020", p.Get<string>());
+	});
+
+	// The settings page from the menu (Button10): the music switch turns the music off and back on
+	// at half, the notice switch flips; both kept in the prefs.
+	[Fact]
+	public void Settings() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_SystemSetting/UI_SystemSetting/Image_ProfileFrame/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button10");
+		c.Tap(Page + "CCB_Setting_BGMSwitch_X2");
+		Assert.Equal(0f, GPlayerPrefs.BGMVol);
+		Assert.Contains("OFF", c.Do("dump " + Page + "CCB_Setting_BGMSwitch_X2"));
+		c.Tap(Page + "CCB_Setting_BGMSwitch_X2");
+		Assert.Equal(0.5f, GPlayerPrefs.BGMVol);
+		bool off = GPlayerPrefs.IsNotifyOFF;
+		c.Tap(Page + "CCB_Setting_PushMsgButton_X2");
+		Assert.Equal(!off, GPlayerPrefs.IsNotifyOFF);
+	});
 }
