@@ -429,6 +429,8 @@ COMMON_STR.update({50029: '{0}/{1} You beat {2} (+{3} points)', 50030: '{0}/{1} 
 	50043: 'There are no reports yet.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_PvpClassEnterance', 'UI_PvpClass', 'UI_PvpClassReward', 'UI_PvpFinish', 'UI_PvpReport', 'UI_Fight']
+COMMON_STR[50071] = '{0} stole {1} from you.'   # the robbery's fight report (8/25)
+TABLES['CommonStr'] = texts(COMMON_STR)
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.

@@ -141,9 +141,9 @@ public class UI_Fight : UISingleton<UI_Fight>
         mAPTimeLabel = GameObjectUtil.FindChildGameObjectByName(this.gameObject, "Time/LoadingTime").GetComponent<UILabel>();
         mApSprite = GameObjectUtil.FindChildGameObjectByName(this.gameObject, "Time/LoadingSpr").GetComponent<UISprite>();
 
-        AddBtnEvent(ResName + "/toplf_bg/Btn_03", "Help", 0);
-        AddBtnEvent(ResName + "/toplf_bg/Btn_16", "Setting", 0);
-        AddBtnEvent(ResName + "/toplf_bg/Btn_26", "Report", 0);
+        AddBtnEvent(ResName + "/toplf_bg/Btn_03", "ClickHelp", 0);
+        AddBtnEvent(ResName + "/toplf_bg/Btn_16", "ClickSetting", 0);
+        AddBtnEvent(ResName + "/toplf_bg/Btn_26", "ClickReport", 0);
     }
 
     protected override void OnShow(bool isShow)

@@ -77,4 +77,19 @@ public class PvpTests
 		Assert.Contains("12/2 Lee beat you (-10 points)", c.Do("dump " + Screen + "UI_PvpReport"));
 		Assert.Single(c.Sent(8, 3));
 	});
+
+	// Robbery from the quest hub (B3): its report button asks for the fight reports (8/25) and shows their rows.
+	[Fact]
+	public void Robbery() => Client.Fresh(() =>
+	{
+		using var c = new Client("pvp.txt");
+		c.ToHome();
+		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn3") && !GFunction.IsWaitServer()));
+		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn3");
+		Assert.True(c.Run(() => UISingleton<UI_Fight>.ExistAndVisible));
+		c.Tap(Screen + "UI_Fight/UI_Fight/toplf_bg/Btn_26");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpReport").Contains("Kim stole")));
+		Assert.Single(c.Sent(8, 25));
+	});
 }
