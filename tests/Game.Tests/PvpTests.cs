@@ -26,7 +26,8 @@ public class PvpTests
 	}
 
 	// The class: the entrance's info and rank board, the challenge (8/4's three opponents, the easy
-	// one's card sends 8/5 [player, difficulty], whose reply starts the battle), and the point rewards.
+	// one's card sends 8/5 [player, difficulty], whose reply starts the battle), the point rewards,
+	// and the battle's end: fled, the loss sent (8/6), whose reply shows the class result.
 	[Fact]
 	public void PvpClass() => Client.Fresh(() =>
 	{
@@ -63,6 +64,13 @@ public class PvpTests
 		Assert.Equal(1, (int)BattleSys.mBattleMode);
 		Assert.Equal(101, (int)BattleSys.pvpInfo.Single().charID);
 		Assert.Equal(55u, BattleSys.battleSN);
+		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		c.Tap(Screen + "UI_Battle/UI_Battle/Button_Flee");
+		c.Tap(Screen + "UI_Battle/UI_Battle/Menu2_Object/Menu2_SureFleeButton");
+		Assert.True(c.Run(() => c.Sent(8, 6).Length > 0));
+		Assert.Equal(new byte[] { 55, 0, 0, 0, 0 }, c.Sent(8, 6)[0].Payload.Take(5));   // serial 55, lost
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpFinish").Contains("PointLabel [UILabel \"teal290\"]")));   // 300 before
+		Assert.False(UISingleton<UI_Battle>.ExistAndVisible);
 	});
 
 	// The battle reports: the class entrance's report button asks for the class reports (8/3), whose
