@@ -280,6 +280,13 @@ TABLES['Gacha_C'] = (u32(len(GACHA)) + b''.join(u16(a) + u8(b) + u16(c) + str8(d
 		for a, b, c, d, e, f, g, h in GACHA)
 	+ u32(len(GACHA_HOME)) + b''.join(u16(a) + u16(b) + str8(c) + u16(0) * 3 + DATE0 + DATE0 for a, b, c in GACHA_HOME)
 	+ u32(0))
+# The rotary table (issue 15): wheel event 1 (FortuneWheel_C: u16 id, u32 name and text, u16 change price in
+# coins, u8 spin price in gems), then its four prize pools (1 first, 2 second, 3 third, 4 normal), each after a
+# u32 and a u16: u32 count, per prize u8 id, u16 event, the reward (TCommItemData); coin prizes here
+def rotary_pool(prizes): return u32(0) + u16(0) + u32(len(prizes)) + b''.join(u8(i) + u16(1) + item(1, 0, 0, c) for i, c in prizes)
+TABLES['FortuneWheel_C'] = (u32(1) + u16(1) + u32(0) + u32(0) + u16(100) + u8(5) + rotary_pool([(1, 10000)]) + rotary_pool([(1, 5000)])
+	+ rotary_pool([(1, 3000), (2, 2000)]) + rotary_pool([(1, 100), (2, 200), (3, 300), (4, 400)]))
+COMMON_STR.update({60105: 'Use {0} ticket to spin?', 60106: 'Spin for {0} gems?', 60108: 'Change the prizes for {0} coins?'})
 
 # ---- the stages (GData.LoadStageData, issue 22): the activity stage 3011000 that the activity city
 # 1010 lists, a battle stage (no explore map) with a partner of its own (the card 101)
