@@ -104,6 +104,7 @@ TEXT_DATA = {  # TextData (TDemoTextData: i32 id, str text, u16 talk time): the 
 	1004: 'Before anything else, they will want my name.',
 	1005: 'The clerk writes your name into the guild book.',
 	1006: 'Your first assignment is already waiting outside the city.',
+	1007: 'The path opens onto a clearing at the edge of the forest.',
 }
 
 PLAYER_LV = [  # LvUp (TPlayerLvData): lv, exp to the next level, AP max, friend max, resource up, bp
@@ -304,13 +305,13 @@ COMMON_STR.update({   # the stage entry's failure boxes (7/6 results)
 TABLES['CommonStr'] = texts(COMMON_STR)
 TABLES['103328'] = i32(2) + b''.join(i32(sid) + str8('act_1') + u8(order) + i32(0) * 5 + u16(0) for sid, order in ((3011000, 1), (3011001, 2)))   # event stages: id, icon, order, ...
 # the explore stage 3011001 (the explore map's job): map 1 on background 1, a move costs one of each
-# resource (ten of each to start), the start at (0, 0) and the goal at (2, 0), no story or battle on them
+# resource (ten of each to start), the start at (0, 0) and the goal at (2, 0), whose story is AVG 110 (no battle)
 def main_comp(x, y, pra=(0, 0, 0)):   # x, y, kind (4: a main event), story / battle / story, block flag, no states
 	return u8(x) + u8(y) + u8(4) + u8(len(pra)) + b''.join(u16(p) for p in pra) + u8(0) + u8(0)
 def adv_step(partner, map_id, bg_id, mains):
 	return (i32(map_id) + u16(partner) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + i32(bg_id) + u16(1) + u16(1) + u16(10) + u16(10)
-		+ u8(len(mains)) + b''.join(mains) + u8(0) + u16(0))   # no fixed components, no events
-TABLES['StageData_C'] += stage(3011001, 4, 1, 3, adv_step(101, 1, 1, [main_comp(0, 0), main_comp(2, 0)]))
+		+ u8(len(mains)) + b''.join(mains) + u8(1) + u8(255) + u8(0) + u8(5) + u8(0) + u8(0) + u8(0) + u16(0))   # the stage-wide component only (kind 5 off the map, which runs the NPCs' turn), no events
+TABLES['StageData_C'] += stage(3011001, 4, 1, 3, adv_step(101, 1, 1, [main_comp(0, 0), main_comp(2, 0, (110, 0, 0))]))
 TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path'})
 STAGE_MAP_1 = i32(1) + u8(4) + u8(3) + u16(0) + u16(0) + u16(0) + u16(0)   # stage_map_1: 4 x 3 tiles, nothing custom
 
@@ -471,6 +472,7 @@ for name in ['controllerRunTime', 'controllerDriveMecanim']:  # MMS.LoadAnimator
 	add(name, 'model', '.controller', b'', True, False)
 add('A_0100', 'avg', '.bytes', A_0100, False, True)
 add('A_0101', 'avg', '.bytes', A_0101, False, True)
+add('A_0110', 'avg', '.bytes', avg(110, 1, 0, [], [(TALK, [0, 0, 1007, 1007, 0])]), False, True)   # the explore stage's goal story
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
 for fx in (11, 13, 14, 15, 24):   # the explore map's effects: its opening, the goal's, the stage clear's
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)

@@ -202,8 +202,10 @@ public class Com_StageEvtChar : Com_StageEvtComp
                 // 플레이어
                 else
                 {
-                    canPass = GStageAdvMgr.mInst.ChkWalkedPos(posX, posY);
-                    if (canPass)
+                    // A tile still under its cover passes: an obstacle there is found on the walk
+                    // (ObsHit, ObsBack). A walked tile passes unless it holds an obstacle.
+                    canPass = !GStageAdvMgr.mInst.ChkWalkedPos(posX, posY);
+                    if (!canPass)
                     {
                         canPass = !GStageAdvMgr.mInst.ChkIsObs(posX, posY);
                     }
