@@ -455,10 +455,25 @@ for name in EDITOR_SCREENS:   # shipped; the battle screen is served too, for th
 add('UI_LoadingLong', 'ui', '.prefab', b'', False, True)   # the battle's loading screen
 for char_id, pic, *_ in BATTLE_CHARS:  # the battle models (MMS.PreLoadAsync)
 	add('CM%d' % pic, 'model', '.prefab', b'', False, True)
-# FatalSkillEditorScene's character 10001, on all its stands: its model ships, as the editor downloads nothing
+# FatalSkillEditorScene's character 10001, on all its stands: its model ships, as the editor downloads nothing;
+# its skill animations are its own action 10001 (the battles' characters have action 0)
 BATTLE_CHARS.append((10001, 10001, 300, 40, 10))
-TABLES['Character_C'] = u32(len(BATTLE_CHARS)) + b''.join(battle_char(*c) for c in BATTLE_CHARS)
+def with_action(row, action): return row[:7] + u16(action) + row[9:]   # after id, npc, picture, model index
+TABLES['Character_C'] = u32(len(BATTLE_CHARS)) + b''.join(with_action(battle_char(*c), c[0] if c[0] == 10001 else 0) for c in BATTLE_CHARS)
 add('CM10001', 'model', '.prefab', b'', True, False)
+# CharSkill (version 7): per action, one entry per ESkillAnimation in its order; the editor's Attack_1 (entry 15)
+# holds one effect event with no effect (0.1 s after the start) aimed at the caster's target
+def f32(v): return struct.pack('<f', v)
+def str16(s): return u16(len(s)) + s.encode('utf-16-le')   # a string read without isUTF8
+def skill_event(n, kind, start, span, target_type, effect='0', skill=0, x=0.0, y=0.0):   # main character 100: the caster
+	return (i32(n) + i32(kind) + f32(start) + f32(span) + str16('') + i32(0) + i32(100) + i32(0) + i32(target_type) + i32(0)
+		+ str16(effect) + u8(0) + i32(skill) + f32(x) + f32(y) + f32(0) + f32(0) * 6 + u8(1) + u8(0)
+		+ str16('0') + u8(0) + f32(0) * 6 + i32(0)   # no hit effect, no hit sound
+		+ i32(0) * 2 + f32(0) * 6 + i32(0) * 2 + f32(0) + i32(0) * 2)   # no end position, scale, move, layer
+def skill_anim(*events): return i32(0) + u8(0) + i32(0) + i32(len(events)) + b''.join(events)
+EDITOR_SKILL_ANIMS = [skill_anim() for _ in range(16)]
+EDITOR_SKILL_ANIMS[15] = skill_anim(skill_event(1, 2, 0.1, 0.3, 0))
+TABLES['CharSkill'] = i32(7) + i32(1) + i32(10001) + i32(0) + i32(len(EDITOR_SKILL_ANIMS)) + b''.join(EDITOR_SKILL_ANIMS)
 add('SE/se_8', 'sound', '.mp3', b'', True, False)               # the box-opening sound (GFunction.PlayBoxOpenSound)
 # ParticleViewer lists the effect prefabs of the project's effect folder and plays one by its name
 VIEWER_EFFECTS = ['FX_0']

@@ -68,7 +68,21 @@ public class Program
 			charId.onChange.Add(new EventDelegate(() => ChatEditorScene.Inst.SetChar(int.Parse(charId.value))));
 		}
 		else if (scene == "FatalSkillEditorScene")
+		{
 			new GameObject("Main Camera").AddComponent<Camera>();
+			// The scene's control: typing a skill animation (an ESkillAnimation name) previews it on the
+			// primary character with that character's skill data (UI_FatalSkillEdit.PlayReview, whose
+			// index is the animation's place in ESkillAnimation, as SetCharSkillDataForPreview numbers them).
+			UIInput skill = new GameObject("Skill").AddComponent<UIInput>();
+			skill.transform.parent = root.transform;
+			skill.onChange.Add(new EventDelegate(() =>
+			{
+				ESkillAnimation type = Enum.Parse<ESkillAnimation>(skill.value);
+				MecanimController caster = FatalSkillEditorScene.mMecaCtrlDic[(byte)FatalSkillEditorScene.mInst.primaryChar];
+				TCharSkillData data = GFunction.GetCharSkillDataById(GFunction.GetBattleCharData(caster.CharID).actionID);
+				MonoSingleton<UI_FatalSkillEdit>.Inst.PlayReview(data, Array.IndexOf(Enum.GetValues<ESkillAnimation>(), type), type, false);
+			}));
+		}
 		else if (scene == "ParticleViewer")
 		{
 			Transform t = null;

@@ -34,9 +34,10 @@ public partial class TFatalSkillObject
 
 	private int currentEvnetPos;
 
-	public MecanimController[] mecaControllers;
+	// The skill's actors (the caster first) and the models on the twelve stands.
+	public MecanimController[] mecaControllers = new MecanimController[12];
 
-	public MecanimController[] mecaControllersByStand;
+	public MecanimController[] mecaControllersByStand = new MecanimController[12];
 
 	public byte index;
 

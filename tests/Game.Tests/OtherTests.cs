@@ -26,6 +26,21 @@ public class OtherTests
 		Assert.Empty(c.Server.Received);
 	});
 
+	// FatalSkillEditorScene's preview: with the panel's primary target set (the first enemy stand), a
+	// skill animation typed into the scene's control plays the primary character's skill data on its
+	// model, which goes back to its idle at the skill's end.
+	[Fact]
+	public void FatalSkillPreview() => Client.Fresh(() =>
+	{
+		using var c = new Client(scene: "FatalSkillEditorScene");
+		Assert.True(c.Run(() => FatalSkillEditorScene.mMecaCtrlDic.Count == 7 && FatalSkillEditorScene.mInst.mFatalSkillSys != null, 20));
+		FatalSkillEditorScene.mInst.primaryTarget = 6;   // the panel's PriamryTarget field and its Apply
+		MecanimController caster = FatalSkillEditorScene.mMecaCtrlDic[0];
+		c.Do("type FatalSkillEditorScene/Skill Attack_1");
+		Assert.True(c.Run(() => caster.CurrentPlaySkill == ESkillAnimation.Attack_1 && caster.IsPlaying(), 10));
+		Assert.True(c.Run(() => caster.CurrentPlaySkill == ESkillAnimation.Idle, 5));
+	});
+
 	// What the client logs (the SDK stand-ins log the calls that reach them), while body runs.
 	static string Logged(System.Action body)
 	{
