@@ -421,6 +421,8 @@ TABLES['server/data/charlv'] = (u32(len(PLAYER_LV)) + b''.join(u16(a) + u32(b) +
 	+ u32(len(CHAR_EXP)) + b''.join(u16(a) + u32(b) for a, b in CHAR_EXP))
 GAME_SCREENS += ['UI_Character_Animation', 'UI_CharacterStarUp', 'UI_EqEnhance', 'UI_EqMachining', 'UI_EqForging',
 	'UI_Maker', 'UI_Infirmary', 'UI_TeamChange']
+COMMON_STR.update({50000 + n: 'Team %d' % n for n in range(1, 6)})   # the team edit's team titles
+TABLES['CommonStr'] = texts(COMMON_STR)
 # ---- the PvP class, battle reports, robbery, co-op and the expedition (issue 18) -------------------
 # The info center (facility kind 2) at level 1 opens the robbery (param 1) and the class (param 2).
 TABLES['103156'] = FACILITY_LEVELS + u32(0) + u8(2) + u32(1) + u8(1) + u32(0) + u8(1) + u8(1)

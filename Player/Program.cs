@@ -47,6 +47,8 @@ public class Program
 			new GameObject(EncryptedStrings.Get(22056)).AddComponent<Camera>();
 			// The NGUI root that the invite page sizes its web view by (UI_Invite.OnLoadComplete finds it by name).
 			new GameObject("UI Root").AddComponent<UIRoot>();
+			// The background root's camera, which the team edit takes for its drags (UI_BattleSetting.OnLoadComplete).
+			new GameObject("CameraShot").AddComponent<Camera>().transform.parent = new GameObject("UI_Background").transform;
 		}
 		// The scene's object: the class of the scene's name.
 		Type main = Type.GetType(scene + ", Game");

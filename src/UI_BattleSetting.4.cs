@@ -253,7 +253,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void SwitchTeam(GameObject aBtn)
+    private void ClickSwitchTeam(GameObject aBtn)
     {
         // This blocks a second slide until the running tween's callback clears the flag.
         if (mIsTeamMoving)

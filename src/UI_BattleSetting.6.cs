@@ -66,6 +66,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
             if (tBtn != null)
                 GameObjectUtil.SetGobjActive(tBtn, true);
             mIsTeamMoving = false;
+            ArrivalTargetPos(tBtn, tIsResetPos);
         });
     }
 
@@ -218,7 +219,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    void SetMain()
+    void Btn_FixMainTeam()
     {
         if (mIsTeamMoving)
             return;
@@ -233,7 +234,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         ChkMainBtnState();
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    void SetLeader()
+    void Btn_LeaderChange()
     {
         if (mIsTeamMoving)
             return;
@@ -291,7 +292,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         //5.Btn事件
         foreach (GameObject itrMember in TransformUtil.GetAllChild(mChangeLeader, false))
         {
-            AddBtnEvent(itrMember, "聽ͶΠ↺説", 0);
+            AddBtnEvent(itrMember, "SetLeaderData", 0);
             itrMember.GetComponent<Collider>().enabled = true;
         }
     }

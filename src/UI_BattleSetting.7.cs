@@ -80,7 +80,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    void TeamOK()
+    void ClickOK()
     {
         mTeam[mNowTeamNumber].SetLeaderObjLayer(6, 70);
         GameObjectUtil.SetGobjActive(mOKBtn, false);
@@ -165,7 +165,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
     // 대전술의 번호를 파악해서 활성화/비활성화 대전술 라벨 색상 변경처리
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    void SetTactics(GameObject aObj)
+    void ClickTacticsBox(GameObject aObj)
     {
         int number = 0;
 
@@ -192,13 +192,13 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
     // 대전술 설정 정보창 오픈
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    void OpenTactics()
+    void ClickTactics()
     {
         if (mIsTeamMoving)
             return;
 
         // The mask panel is raised and the leader layer dropped so the tactic box draws on top;
-        // SetTacticsOK reverses both values.
+        // ClickCloseTactics reverses both values.
         mMaskpanel.sortingOrder = 6;
         mLeaderDepth.sortingOrder = 0;
 
@@ -222,7 +222,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
     // 대전술 설정정보창 비활성화
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    void SetTacticsOK()
+    void ClickCloseTactics()
     {
         mMaskpanel.sortingOrder = 4;
         mLeaderDepth.sortingOrder = 6;
@@ -234,7 +234,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
     // 전투 팀 설정에서 대결 팀 설정
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    void SetChallengeTeam()
+    void ClickChallenge()
     {
         if (mIsTeamMoving)
             return;
@@ -249,7 +249,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
     // 전투 팀 설정에서 수비팀 설정
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    void SetDefend()
+    void ClickDefence()
     {
         if (mIsTeamMoving)
             return;

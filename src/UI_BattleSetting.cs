@@ -33,7 +33,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     private readonly Color MAIN_EFFECT_COLOR;
     private Color mOriColor;
     private UI_BattleSetting.TTeam[] mTeam;
-    private TBattleTeam[] mTeamData;
+    private TBattleTeam[] mTeamData = new TBattleTeam[5];   // one a team
 
     private static TBattleTeam[] mStaticSaveTeam = new TBattleTeam[5];
     private static TBattleTeam mStaticSaveExploreTeam = new TBattleTeam(true);
@@ -63,8 +63,8 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     private UI_BattleSetting.TButton mSetLeader;
     private UI_BattleSetting.TButton mChallengBtn;
     private UI_BattleSetting.TButton mDefendBtn;
-    private UILabel[] mTacticsBoxInfoL;
-    private UILabel[] mTacticsBoxTitleL;
+    private UILabel[] mTacticsBoxInfoL = new UILabel[TACTICS_BOX_COUNT];
+    private UILabel[] mTacticsBoxTitleL = new UILabel[TACTICS_BOX_COUNT];
     private UILabel mNowTeamNumL;
     private UILabel mSkillTitle;
     private UILabel mSkillText;
