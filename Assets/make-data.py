@@ -440,6 +440,7 @@ COMMON_STR.update({50029: '{0}/{1} You beat {2} (+{3} points)', 50030: '{0}/{1} 
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_PvpClassEnterance', 'UI_PvpClass', 'UI_PvpClassReward', 'UI_PvpFinish', 'UI_PvpReport', 'UI_Fight']
 COMMON_STR[50071] = '{0} stole {1} from you.'   # the robbery's fight report (8/25)
+COMMON_STR.update({50045: 'Your team set out to search.', 50035: "{0}'s team lost to your search team ({1} points)"})   # the explore team's search and report
 TABLES['CommonStr'] = texts(COMMON_STR)
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -

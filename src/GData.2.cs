@@ -176,6 +176,9 @@ public partial class GData
 		for (int i = 0; i < BattleTeam.Length; i++)
 			BattleTeam[i] = new TBattleTeam(true);
 		mExploreBattleTeam = new TBattleTeam(true);
+		// The explore team's reply (8/10) fills six of the ten slots: the others start empty (-1), as
+		// its empty slots are, so the search's life check does not count them as cards.
+		System.Array.Fill(mExploreBattleTeam.charIdx, -1);
 		mTeamUseFriendCardID = 0;
 		mFriendDataList = new List<TFriendData>();
 		mChkFriendDataList = new List<TFriendData>();

@@ -331,7 +331,7 @@ public class UI_PvpClassEnterance : UISingleton<UI_PvpClassEnterance>
         AddBtnEvent(ResName + "Chat/Btn_Shape_Face_01", "ClickChatBtn");
 
         mChatHintObj = GameObjectUtil.FindChildGameObjectByName(gameObject, "HintObj");
-        AddClickEvent(mChatHintObj, this, "HintClick", string.Empty);
+        AddClickEvent(mChatHintObj, this, "ClickChatBtn", string.Empty);
 
         mChatMsgObj = GameObjectUtil.FindChildGameObjectByName(mChatHintObj, "CountBox");
         // GetComponent is called on the found object directly. The prefab must contain

@@ -100,4 +100,33 @@ public class PvpTests
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpReport").Contains("Kim stole")));
 		Assert.Single(c.Sent(8, 25));
 	});
+
+	// The class entrance's chat hint opens the chat.
+	[Fact]
+	public void ClassChatHint() => Client.Fresh(() =>
+	{
+		using var c = new Client("pvp.txt");
+		ToClass(c);
+		c.Tap(Enterance + "HintObj");
+		Assert.True(c.Run(() => UISingleton<UI_Chat>.ExistAndVisible));
+	});
+
+	// The explore team from the home's second panel: its first entry starts the search (8/11 [0]),
+	// whose reply shows its box; its reports entry asks for the explore reports (8/14) and shows them.
+	[Fact]
+	public void ExploreTeamSearch() => Client.Fresh(() =>
+	{
+		const string Home = Screen + "UI_Home/UI_Home/";
+		using var c = new Client("pvp.txt");
+		c.ToHome();
+		c.Do("click " + Home + "UI_LeftMenuPanel_1");
+		Assert.True(c.Run(() => MonoSingleton<UI_Home>.Inst.transform.Find("UI_Home/UI_LeftMenu0_Button_0").GetComponent<UnityEngine.BoxCollider>().enabled));
+		c.Do("click " + Home + "UI_LeftMenu0_Button_0");
+		Assert.True(c.Shows(50045));
+		Assert.Equal(new byte[] { 0 }, c.Sent(8, 11).Single().Payload);
+		Assert.True(GFunction.ChkIsStartSearch());
+		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		c.Do("click " + Home + "UI_LeftMenu0_Button_2");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpReport").Contains("Kim's team lost to your search team (12 points)")));
+	});
 }
