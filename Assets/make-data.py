@@ -291,9 +291,9 @@ COMMON_STR.update({60105: 'Use {0} ticket to spin?', 60106: 'Spin for {0} gems?'
 
 # ---- the stages (GData.LoadStageData, issue 22): the activity stage 3011000 that the activity city
 # 1010 lists, a battle stage (no explore map) with a partner of its own (the card 101)
-def stage(stage_id, kind, level, ap, step):   # kind 4: an activity stage
+def stage(stage_id, kind, level, ap, step, reward=u8(0)):   # kind 4: an activity stage
 	return (u16(3) + i32(stage_id) + u8(kind) + u8(0) + u16(level) + u16(ap) + u8(0) + u16(0) + u8(0)   # ..., item cost, class limit, conditions
-		+ u16(0) + u8(0) + u8(0) + u8(0) + step)   # next area, clear times, collected items, clear reward
+		+ u16(0) + u8(0) + u8(0) + reward + step)   # next area, clear times, collected items, all-clear reward
 def battle_step(partner, battle_id):   # advMapID 0: the main component's values (the battle)
 	return i32(0) + u16(partner) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + u16(battle_id) + u16(0) + u16(0)
 TABLES['StageData_C'] += stage(3011000, 4, 1, 3, battle_step(101, 1))
@@ -311,7 +311,7 @@ def main_comp(x, y, pra=(0, 0, 0)):   # x, y, kind (4: a main event), story / ba
 def adv_step(partner, map_id, bg_id, mains):
 	return (i32(map_id) + u16(partner) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + i32(bg_id) + u16(1) + u16(1) + u16(10) + u16(10)
 		+ u8(len(mains)) + b''.join(mains) + u8(1) + u8(255) + u8(0) + u8(5) + u8(0) + u8(0) + u8(0) + u16(0))   # the stage-wide component only (kind 5 off the map, which runs the NPCs' turn), no events
-TABLES['StageData_C'] += stage(3011001, 4, 1, 3, adv_step(101, 1, 1, [main_comp(0, 0), main_comp(2, 0, (110, 0, 0))]))
+TABLES['StageData_C'] += stage(3011001, 4, 1, 3, adv_step(101, 1, 1, [main_comp(0, 0), main_comp(2, 0, (110, 0, 0))]), item(1, 0, 0, 500))   # its all-clear reward: 500 coins
 TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path'})
 STAGE_MAP_1 = i32(1) + u8(4) + u8(3) + u16(0) + u16(0) + u16(0) + u16(0)   # stage_map_1: 4 x 3 tiles, nothing custom
 

@@ -487,13 +487,12 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
 
     private void CloseBattleFinish()
     {
-        // mTouchClose guards against running the teardown twice. It is only ever cleared here in
-        // the shown code, so this returns unless it was set to true first.
-        if (!mTouchClose)
+        // mTouchClose guards against running the teardown twice: the first call sets it.
+        if (mTouchClose)
         {
             return;
         }
-        mTouchClose = false;
+        mTouchClose = true;
         // Kind 0 is a battle result. It hands the outcome to the stage manager and shows a message
         // on a loss. Kind 1 is a stage clear, which returns to the map unless the all-clear screen
         // opens. Kind 3 is a room battle, which goes back home.
