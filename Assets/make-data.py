@@ -476,7 +476,7 @@ def skill_event(n, kind, start, span, target_type, effect='0', skill=0, x=0.0, y
 def skill_anim(*events): return i32(0) + u8(0) + i32(0) + i32(len(events)) + b''.join(events)
 EDITOR_SKILL_ANIMS = [skill_anim() for _ in range(16)]
 EDITOR_SKILL_ANIMS[15] = skill_anim(skill_event(1, 2, 0.1, 0.3, 0))
-TABLES['CharSkill'] = i32(7) + i32(1) + i32(10001) + i32(0) + i32(len(EDITOR_SKILL_ANIMS)) + b''.join(EDITOR_SKILL_ANIMS)
+EDITOR_CHAR_SKILL = i32(10001) + i32(0) + i32(len(EDITOR_SKILL_ANIMS)) + b''.join(EDITOR_SKILL_ANIMS)   # joins the table's others
 add('SE/se_8', 'sound', '.mp3', b'', True, False)               # the box-opening sound (GFunction.PlayBoxOpenSound)
 # ParticleViewer lists the effect prefabs of the project's effect folder and plays one by its name
 VIEWER_EFFECTS = ['FX_0']
@@ -516,6 +516,8 @@ TABLES['102238'] += (u32(0) + u16(2) + u16(102) + bytes(32) + u32(1)
 	+ u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(1) + u32(0) + u32(0))
 TABLES['Live2Dword'] = texts({1: 'Welcome back, commander.'})
 for name, data in TABLES.items():
+	if name == 'CharSkill':   # the editor's record after the table's others, whoever writes them (version 7)
+		data = i32(7) + i32(struct.unpack('<i', data[4:8])[0] + 1) + data[8:] + EDITOR_CHAR_SKILL
 	# CommonStr is newer on the server than the shipped copy (the local file list says version 1)
 	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 2 if name == 'CommonStr' else 1)
 add('G001', 'guild', '.png', b'', False, True)   # the guild pictures (UI_GuildMenu.PreLoadGuildPic)
