@@ -439,6 +439,12 @@ COMMON_STR.update({50029: '{0}/{1} You beat {2} (+{3} points)', 50030: '{0}/{1} 
 	50043: 'There are no reports yet.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_PvpClassEnterance', 'UI_PvpClass', 'UI_PvpClassReward', 'UI_PvpFinish', 'UI_PvpReport', 'UI_Fight']
+# the frontier's rewards (FrontierReward.dat: i32 count, then u8 kind, two i32 and the package id; kind 1 a rank
+# range, kind 2 a point total) and the rank rows' texts
+FRONTIER_REWARDS = [(1, 1, 1, 0), (1, 2, 10, 0), (2, 100, 0, 0), (2, 300, 0, 0)]
+TABLES['2094555958FrontierReward.dat'] = i32(len(FRONTIER_REWARDS)) + b''.join(u8(k) + i32(a) + i32(b) + u16(p) for k, a, b, p in FRONTIER_REWARDS)
+COMMON_STR.update({50184: 'No. {0}', 50185: 'No. {0} to {1}'})
+TABLES['CommonStr'] = texts(COMMON_STR)
 COMMON_STR[50071] = '{0} stole {1} from you.'   # the robbery's fight report (8/25)
 COMMON_STR.update({50045: 'Your team set out to search.', 50035: "{0}'s team lost to your search team ({1} points)"})   # the explore team's search and report
 TABLES['CommonStr'] = texts(COMMON_STR)

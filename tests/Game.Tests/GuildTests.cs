@@ -91,11 +91,9 @@ public class GuildTests
 	// Guild defence: the quest hub's B6 asks the world map's cities (19/6, 19/7) and opens the map
 	// as the defence map; the held city's tap asks its defence (19/4), whose page shows the guild
 	// board (19/3); the page's point button shows the members' points (19/5), ranked by points.
-	[Fact]
-	public void GuildDefence() => Client.Fresh(() =>
+	static void ToDefence(Client c)
 	{
 		const string Screen = "UI Root (2D)/Camera/";
-		using var c = new Client("guild.txt");
 		c.ToHome();
 		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/Quest");
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn6")));
@@ -106,8 +104,16 @@ public class GuildTests
 		c.Tap(city);
 		Assert.True(c.Run(() => c.Sent(19, 4).Length == 1));
 		Assert.Equal(new byte[] { 1, 0 }, c.Sent(19, 4)[0].Payload);
+		Assert.True(c.Run(() => UISingleton<UI_Defence>.ExistAndVisible && c.Do("dump " + Screen + "UI_Defence/UI_Defence/Main").Contains("Bears")));
+	}
+
+	[Fact]
+	public void GuildDefence() => Client.Fresh(() =>
+	{
+		const string Screen = "UI Root (2D)/Camera/";
+		using var c = new Client("guild.txt");
+		ToDefence(c);
 		const string Defence = Screen + "UI_Defence/UI_Defence/";
-		Assert.True(c.Run(() => UISingleton<UI_Defence>.ExistAndVisible && c.Do("dump " + Defence + "Main").Contains("Bears")));
 		Assert.Contains("Iron Gate", c.Do("dump " + Defence + "Main"));
 		c.Tap(Defence + "Main/Btn_CapitalInfo");
 		Assert.True(c.Run(() => c.Do("dump " + Defence + "Board").Contains("Kim")));
@@ -137,8 +143,8 @@ public class GuildTests
 	});
 
 	// The frontier, closed with this player's last points and rank (16/20): the quest hub's B5 opens
-	// its info page; the rank reward page's best-players button asks for the ranking (16/21 [1, the
-	// ranking's serial]), whose reply lists the players.
+	// its info page; the rank reward page lists the reward table's rank ranges, and its best-players
+	// button asks for the ranking (16/21 [1, the ranking's serial]), whose reply lists the players.
 	[Fact]
 	public void FrontierRanking() => Client.Fresh(() =>
 	{
@@ -154,9 +160,37 @@ public class GuildTests
 		Assert.Contains("150 points", c.Do("dump " + Frontier + "InfoMain"));
 		c.Tap(Frontier + "InfoMain/BtnRankReward");
 		Assert.True(c.Run(() => c.Do("dump " + Frontier + "RankReward").Contains("Bestplayer")));
+		// The rank rewards: a row for each rank range of the reward table.
+		Assert.True(c.Run(() => c.Do("dump " + Frontier + "PointRewardList").Contains("No. 2 to 10")));
+		Assert.Contains("No. 1\"", c.Do("dump " + Frontier + "PointRewardList"));
 		c.Tap(Frontier + "RankReward/Bestplayer");
 		Assert.True(c.Run(() => c.Sent(16, 21).Length == 1));
 		Assert.Equal(new byte[] { 1, 0, 0, 0, 0 }, c.Sent(16, 21)[0].Payload);
 		Assert.True(c.Run(() => c.Do("dump " + Frontier + "PointRewardList").Contains("Kim")));
+	});
+
+	// The defence battle: the defence page's battle card opens the partner page (15/13); a partner's
+	// row asks for its card (15/25) and opens the team set-up as a defence; its start sends the
+	// defence start (19/1 [defence, team]), whose battle, lost past its turn limit, sends its end
+	// (19/2 [points, defence]) and shows the defence result.
+	[Fact]
+	public void GuildDefenceBattle() => Client.Fresh(() =>
+	{
+		const string Screen = "UI Root (2D)/Camera/", Defence = Screen + "UI_Defence/UI_Defence/";
+		using var c = new Client("guild.txt");
+		ToDefence(c);
+		c.Tap(Defence + "Main/4070-4180-19710");
+		Assert.True(c.Run(() => UISingleton<UI_Friend>.ExistAndVisible && c.Sent(15, 13).Length > 0));
+		// The row takes its tap once the list has slid in.
+		Assert.True(c.Run(() => c.Do("click " + Screen + "UI_Friend/UI_Friend/FriendList/ScrollView/ListObj/0") != null && c.Sent(15, 25).Length > 0));
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_ExploreSetting").Contains("38552")));
+		Assert.Equal(new byte[] { 0xD1, 0x07, 0, 0 }, c.Sent(15, 25)[0].Payload);   // Kim, 2001
+		// The start button's handler, by its name: the button binds it under a hidden name.
+		MonoSingleton<UI_ExploreSetting>.Inst.SendMessage("StartStage", null);
+		Assert.True(c.Run(() => c.Sent(19, 1).Length > 0));
+		Assert.Equal(new byte[] { 1, 0, (byte)(GData.mRoleData.BattleTeamUse + 1) }, c.Sent(19, 1)[0].Payload);   // defence 1, the team
+		Assert.True(c.Run(() => c.Sent(19, 2).Length > 0, 90));
+		Assert.Equal(new byte[] { 1, 0 }, c.Sent(19, 2)[0].Payload.Skip(4));   // the points, defence 1
+		Assert.True(c.Run(() => UISingleton<UI_DefenceFinish>.ExistAndVisible && c.Do("dump " + Screen + "UI_DefenceFinish").Contains("mSelfPointLabel [UILabel \"60")));
 	});
 }
