@@ -409,8 +409,19 @@ COMMON_STR.update({  # the friend search and request boxes
 	50080: 'The code was accepted.', 50084: 'Enter a serial code.',   # the serial code page
 })
 TABLES['CommonStr'] = texts(COMMON_STR)
+# the login rewards: a week of daily rewards (LoginReward: u32 count, a package id a day) and event reward 1
+# (ActLoginReward_C: id, package, title, picture); no package rows (package_C): the table reader leaves
+# a package's item without its two values (TCommItemData.itemPraAy is read into no array)
+TABLES['LoginReward'] = u32(7) + u16(1) * 7
+TABLES['ActLoginReward_C'] = i32(1) + u16(1) + u16(1) + str8('Spring login event') + str8('')
+COMMON_STR.update({70001: 'Day {0}'})
+# the first-week bonus: a package for each of its seven days (SevenDaysLogin: u32 count, u8 day, u16 package)
+TABLES['SevenDaysLogin'] = u32(7) + b''.join(u8(d) + u16(1) for d in range(1, 8))
+COMMON_STR.update({60084: 'Come back tomorrow for the next stamp.'})
+TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's
+BACKGROUNDS += ['bg_ATTENDANCEECHECK']   # the first-week bonus's picture
 
 # the character and equipment jobs (issue 19): character levels 1-30 (TCharLvData: lv, experience and
 # coins to the next, life cost and time) and what a material of experience group 0 gives (TCharExpData)

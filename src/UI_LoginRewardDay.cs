@@ -11,13 +11,13 @@ public class UI_LoginRewardDay : UISingleton<UI_LoginRewardDay>
 	readonly string BACK_OPEN = "MENU_00_button05";
 	readonly string BACK_CLOSE = "MENU_00_button06";
 	// from window object
-	GameObject[] mPageObj;
+	GameObject[] mPageObj = new GameObject[(GData.mLoginRewardList.Count + 6) / 7];   // a page of seven days
 	UILabel mDayLabel;
 	GameObject mRewardObj;
 	GameObject mTipObj;
 	int mOpenMode;
 	byte mRewardIdx;
-	List<GameObject> mRewardObjList;
+	List<GameObject> mRewardObjList = new List<GameObject>();
 
 	/* METHODS */
 	void openWindow()

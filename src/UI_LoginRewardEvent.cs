@@ -9,7 +9,7 @@ public class UI_LoginRewardEvent : UISingleton<UI_LoginRewardEvent>
 	UILabel mTitleLabel;
 	UITexture mBgTexture;
 	GameObject mRewardObj;
-	List<GameObject> mRewardObjList;
+	List<GameObject> mRewardObjList = new List<GameObject>();
 	ushort mEventID;
 
 	void clearRewardObjList()

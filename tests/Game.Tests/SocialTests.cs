@@ -254,4 +254,45 @@ public class SocialTests
 		c.Tap(Page + "CCB_Setting_PushMsgButton_X2");
 		Assert.Equal(!off, GPlayerPrefs.IsNotifyOFF);
 	});
+
+	// The login rewards at home: the server's event reward (2/5: event 1) and new day 1 (2/4, answered
+	// by 2/5) open the daily window on day 1; its OK shows the day's tip, the tip's OK the event
+	// reward's window with its title, and its OK the announcements.
+	[Fact]
+	public void LoginRewards() => Client.Fresh(() =>
+	{
+		const string Day = "UI Root (2D)/Camera/UI_LoginRewardDay/UI_LoginRewardDay/", Event = "UI Root (2D)/Camera/UI_LoginRewardEvent/UI_LoginRewardEvent/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		c.Server.Push(Server.GamePort, 2, 5, new byte[] { 1, 0, 0, 0 });
+		c.Server.Push(Server.GamePort, 2, 4, new byte[] { 1 });
+		Assert.True(c.Run(() => c.Do("dump " + Day.TrimEnd('/')).Contains("Day 1")));
+		Assert.Equal(new byte[] { 0 }, c.Sent(2, 5).Single().Payload);
+		c.Tap(Day + "Ok");
+		c.Tap(Day + "tip_Obj/tip_okBtn");
+		Assert.True(c.Run(() => c.Do("dump " + Event.TrimEnd('/')).Contains("Spring login event") && !UISingleton<UI_LoginRewardDay>.IsExist));
+		c.Tap(Event + "Ok");
+		Assert.True(c.Run(() => UISingleton<UI_SystemAnnouncement>.ExistAndVisible && !UISingleton<UI_LoginRewardEvent>.IsExist));
+	});
+
+	// The profile from the menu (Button02): the player's ID and friend points shown; the intro
+	// changed through its box goes out as 15/1 and shows at once.
+	[Fact]
+	public void Profile() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_PlayerInfomation/UI_PlayerInfomation/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button02");
+		Assert.True(c.Run(() => c.Do("dump " + Page + "Info_Group/Info_ID_Pic").Contains(GFunction.GetLongId().ToString())));
+		Assert.Contains("50", c.Do("dump " + Page + "Info_Group/Info_FriendPointIcon"));
+		c.Tap(Page + "Info_ChangeContent");
+		c.Do("type " + Page + "Info_ChangeIntroduce_InputBox/ContentBox Good hunting");
+		c.Tap(Page + "Info_ChangeIntroduce_InputBox/Info_Tunnel_Yes");
+		Assert.True(c.Run(() => c.Sent(15, 1).Length == 1));
+		var p = new PacketData();
+		p.PushBytes(c.Sent(15, 1)[0].Payload);
+		Assert.Equal("Good hunting", p.Get<string>());
+		Assert.Contains("Good hunting", c.Do("dump " + Page + "Info_ContentBtn"));
+	});
 }
