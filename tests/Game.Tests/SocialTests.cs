@@ -275,6 +275,31 @@ public class SocialTests
 		Assert.True(c.Run(() => UISingleton<UI_SystemAnnouncement>.ExistAndVisible && !UISingleton<UI_LoginRewardEvent>.IsExist));
 	});
 
+	// The first-week bonus from the home's event icon: its time has come by the server's clock (2/36), so 2/13 asks for it; the
+	// answer (got, day 1) stamps day 1 and shows the day's reward; the icon counts six days left.
+	[Fact]
+	public void FirstWeekBonus() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_FirstWeekBonus/UI_FirstWeekBonus/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		c.Server.Push(Server.GamePort, 2, 36, new byte[12].Concat(BitConverter.GetBytes((uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds())).ToArray());
+		Assert.True(c.Run(() => GData.mServerClientTimeGap > TimeSpan.FromSeconds(-60)));
+		// On the blank prefab the first "UI_EventIcon" that the home finds is the chat shortcut's
+		// unread count, which a private message (110/0) shows.
+		var m = new PacketData();
+		m.Push<byte>(3); m.Push<uint>(4001); m.Push("Mika"); m.Push<byte>(1); m.Push("Psst");
+		c.Server.Push(Server.MfcPort, 110, 0, m.Data.Take(m.Size).ToArray());
+		c.Tap(Home + "UI_Chat/UI_EventIcon");
+		Assert.True(c.Shows(60084));
+		Assert.Single(c.Sent(2, 13));
+		Assert.True(c.Run(() => c.Do("dump " + Page.TrimEnd('/')).Contains("Obj_ATTStampWhite_BG_0")));
+		Assert.DoesNotContain("Obj_ATTStampWhite_BG_1", c.Do("dump " + Page.TrimEnd('/')));
+		Assert.Contains("6", c.Do("dump " + Home + "UI_Chat/UI_EventIcon/UI_Counter_Sprite/UI_Day"));
+		c.Tap(Page + "Btn_Close");
+		Assert.True(c.Run(() => !UISingleton<UI_FirstWeekBonus>.IsExist));
+	});
+
 	// The profile from the menu (Button02): the player's ID and friend points shown; the intro
 	// changed through its box goes out as 15/1 and shows at once.
 	[Fact]
