@@ -418,6 +418,9 @@ COMMON_STR.update({70001: 'Day {0}'})
 # the first-week bonus: a package for each of its seven days (SevenDaysLogin: u32 count, u8 day, u16 package)
 TABLES['SevenDaysLogin'] = u32(7) + b''.join(u8(d) + u16(1) for d in range(1, 8))
 COMMON_STR.update({60084: 'Come back tomorrow for the next stamp.'})
+# help (103176): a group (i32, u16 id, its name, i32 entry count) and its entries (u16 id, title, text, top and bottom pictures)
+TABLES['103176'] = i32(0) + u16(1) + str8('Battles') + i32(1) + u16(1) + str8('Attacks') + str8('Tap an enemy to lock your attacks on it.') + str8('') + str8('')
+COMMON_STR.update({31805: 'Help'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's

@@ -320,4 +320,18 @@ public class SocialTests
 		Assert.Equal("Good hunting", p.Get<string>());
 		Assert.Contains("Good hunting", c.Do("dump " + Page + "Info_ContentBtn"));
 	});
+
+	// Help from the menu (Button12): a topic's group (103176) opens to its entries, and an entry shows its text.
+	[Fact]
+	public void Help() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_Help/UI_Help/", Group = Page + "Normal/pnlHelp/TabelA/0";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button12");
+		Assert.True(c.Run(() => c.Do("dump " + Group).Contains("Battles")));
+		c.Tap(Group);
+		c.Tap(Group + "/childTabel/0_0");
+		Assert.True(c.Run(() => c.Do("dump " + Page.TrimEnd('/')).Contains("Tap an enemy to lock your attacks on it.")));
+	});
 }
