@@ -313,6 +313,9 @@ def adv_step(partner, map_id, bg_id, mains):
 		+ u8(len(mains)) + b''.join(mains) + u8(1) + u8(255) + u8(0) + u8(5) + u8(0) + u8(0) + u8(0) + u16(0))   # the stage-wide component only (kind 5 off the map, which runs the NPCs' turn), no events
 TABLES['StageData_C'] += stage(3011001, 4, 1, 3, adv_step(101, 1, 1, [main_comp(0, 0), main_comp(2, 0, (110, 0, 0))]), item(1, 0, 0, 500))   # its all-clear reward: 500 coins
 TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path'})
+# a free stage of the city 1010 for the AP job (issue 15): 101001 costs 10 AP, its step battle 1
+TABLES['StageData_C'] += stage(101001, 0, 1, 10, battle_step(0, 1))
+TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path', 101001: 'Hill Road'})
 STAGE_MAP_1 = i32(1) + u8(4) + u8(3) + u16(0) + u16(0) + u16(0) + u16(0)   # stage_map_1: 4 x 3 tiles, nothing custom
 
 # ---- the opening story (GData.LoadAvgData): u16 id, bg, bgm, actors, events {u16 event, kind, params}

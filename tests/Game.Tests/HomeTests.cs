@@ -100,7 +100,8 @@ public class HomeTests
 	});
 
 	// The home character: the lounge's talk group character is a Live2D one, whose model (live_chr_102)
-	// loads from the files its prefab holds and shows in the lounge.
+	// loads from the files its prefab holds and shows in the lounge; a finger's tap on her touch part 0
+	// (the screen's centre) reaches UI_Home's touch, whose talk message for part 0 plays its voice.
 	[Fact]
 	public void HomeCharacter() => Client.Fresh(() =>
 	{
@@ -110,5 +111,8 @@ public class HomeTests
 		L2DModel model = null;
 		Assert.True(c.Run(() => (model = UnityEngine.Object.FindObjectOfType<L2DModel>()) != null && model.Loaded && model.Visible));
 		Assert.True(model.IsSensorPartExist(0));
+		Assert.False(model.IsTalking());
+		c.Do("touch 640 360");
+		Assert.True(c.Run(() => model.IsTalking(), 5));
 	});
 }
