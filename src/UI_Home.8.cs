@@ -96,6 +96,8 @@ public partial class UI_Home : UISingleton<UI_Home>
         case EHomeScene.Laboratory:
             mTalkData = GFunction.GetHometownTalkDataById(mHomeData.laboratoryL2DGroup);
             break;
+        // A fresh home opens in None, which shares the main hall's talk group (as in LoadLive2D).
+        case EHomeScene.None:
         case EHomeScene.Main:
             if (GData.mCurrentHelperIdx == 0)
             {

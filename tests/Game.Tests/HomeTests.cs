@@ -99,20 +99,22 @@ public class HomeTests
 		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.Visible && !GData.mSODSocket.IsWaitServer));
 	});
 
-	// The home character: the lounge's talk group character is a Live2D one, whose model (live_chr_102)
-	// loads from the files its prefab holds and shows in the lounge; a finger's tap on her touch part 0
-	// (the screen's centre) reaches UI_Home's touch, whose talk message for part 0 plays its voice.
+	// The home character: the main hall's and the lounge's talk group character is a Live2D one, whose
+	// model (live_chr_102) loads from the files its prefab holds. A fresh home opens in scene None, the
+	// main hall, where she shows; a finger's tap on her touch part 0 (the screen's centre) reaches
+	// UI_Home's touch, whose talk message for part 0 plays its voice. The lounge shows her too.
 	[Fact]
 	public void HomeCharacter() => Client.Fresh(() =>
 	{
 		using var c = new Client(Client.Returning);
 		c.ToHome();
-		c.Do("click " + Home + "UI_LeftMenuPanel_0");   // the lounge
 		L2DModel model = null;
 		Assert.True(c.Run(() => (model = UnityEngine.Object.FindObjectOfType<L2DModel>()) != null && model.Loaded && model.Visible));
 		Assert.True(model.IsSensorPartExist(0));
 		Assert.False(model.IsTalking());
 		c.Do("touch 640 360");
 		Assert.True(c.Run(() => model.IsTalking(), 5));
+		c.Do("click " + Home + "UI_LeftMenuPanel_0");   // the lounge
+		Assert.True(c.Run(() => (model = UnityEngine.Object.FindObjectOfType<L2DModel>()) != null && model.Loaded && model.Visible));
 	});
 }
