@@ -520,7 +520,14 @@ for fx in (11, 13, 14, 15, 24):   # the explore map's effects: its opening, the 
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect
-add('t2d_chr_101', 'model', '.prefab', b'', False, True)   # card 101's touch model (UI_Home's morale room)
+# card 101's touch model (UI_Home's morale room): its picture, and its touch part 0 (@Sensor0, a square
+# over the screen's centre); the touch area 0 (102294: u32 count, per area u16 id, brush and touch factors
+# in hundredths, then per quadrant a coordinate as two bytes less 100 in tenths and a base value in
+# hundredths): one touch there gives the whole satisfaction (100)
+T2D_101 = {'components': {'UITexture': {}}, 'children': [{'name': '@Sensor0', 'position': [0, 0, 0.1],
+	'components': {'PolygonCollider2D': {'points': [[-4000, -4000], [4000, -4000], [4000, 4000], [-4000, 4000]]}}}]}
+add('t2d_chr_101', 'model', '.prefab', json.dumps(T2D_101).encode('utf-8'), False, True)
+TABLES['102294'] = u32(1) + u16(0) + u16(100) + u16(100) + (u8(100) + u8(100) + u16(10000)) * 4
 # The home's Live2D character 102 (talk group 2, town 0's main room, lounge and store): a character is Live2D when the resource
 # L2d_<model> exists; its prefab live_chr_<model> holds the L2DModel with its files (the model, a JSON
 # description: its canvas and draw parts with their points; "61092" names the touch parts, as

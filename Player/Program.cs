@@ -171,9 +171,11 @@ public class Program
 						if (t.parent == null) Dump(t, 0, sb);
 				return sb.ToString();
 			case "touch":
-				// A tap on the screen at pixel X Y (from the bottom left), as a finger gives it.
+				// A tap on the screen at pixel X Y (from the bottom left), as a finger gives it; a third
+				// number holds the finger down that many seconds.
 				xy = arg.Split(' ');   // declared by the mouse's case
-				PlayerLoop.Touch(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+				PlayerLoop.Touch(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)),
+					xy.Length > 2 ? float.Parse(xy[2], CultureInfo.InvariantCulture) : 0f);
 				break;
 			case "gui":
 				// A button of an OnGUI panel (the editor scenes), pressed in the next GUI pass.

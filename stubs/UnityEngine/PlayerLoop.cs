@@ -57,13 +57,15 @@ namespace UnityEngine
 
 		static Vector2? s_Tap;
 
-		static readonly Queue<Vector2> s_Touches = new Queue<Vector2>();
+		static readonly Queue<(Vector2, float)> s_Touches = new Queue<(Vector2, float)>();
+		static float s_Hold;   // game seconds that the finger down stays
 
 		// The host taps the screen at a point (pixels from the bottom left): one finger touches down
-		// there in the next frame (TouchPhase.Began) and lifts in the frame after (Ended).
-		public static void Touch(Vector2 position)
+		// there in the next frame (TouchPhase.Began), stays still for the seconds given (Stationary),
+		// and lifts in the frame after (Ended).
+		public static void Touch(Vector2 position, float seconds = 0f)
 		{
-			lock (s_Touches) s_Touches.Enqueue(position);
+			lock (s_Touches) s_Touches.Enqueue((position, seconds));
 		}
 
 		static int FrameRate()
@@ -122,9 +124,15 @@ namespace UnityEngine
 				if (s_Tap.HasValue) Input.s_MousePosition = s_Tap.Value;
 				s_Tap = null;
 			}
-			List<Touch> touches = Input.s_Touches.FindAll(t => t.phase == TouchPhase.Began).ConvertAll(t => new Touch { position = t.position, phase = TouchPhase.Ended });
+			s_Hold -= Time.s_DeltaTime;
+			List<Touch> touches = Input.s_Touches.FindAll(t => t.phase == TouchPhase.Began || t.phase == TouchPhase.Stationary).ConvertAll(t => new Touch { position = t.position, phase = s_Hold > 0f ? TouchPhase.Stationary : TouchPhase.Ended });
 			lock (s_Touches)
-				if (touches.Count == 0 && s_Touches.Count > 0) touches.Add(new Touch { position = s_Touches.Dequeue(), phase = TouchPhase.Began });
+				if (touches.Count == 0 && s_Touches.Count > 0)
+				{
+					(Vector2 position, float seconds) = s_Touches.Dequeue();
+					touches.Add(new Touch { position = position, phase = TouchPhase.Began });
+					s_Hold = seconds;
+				}
 			Input.s_Touches = touches;
 
 			MonoBehaviour[] all = s_Behaviours.ToArray();
@@ -174,6 +182,7 @@ namespace UnityEngine
 			s_Tap = null;
 			Input.s_MouseDown = Input.s_MouseUp = false;
 			lock (s_Touches) s_Touches.Clear();
+			s_Hold = 0f;
 			Input.s_Touches.Clear();
 			Time.s_Time = Time.s_DeltaTime = Time.s_UnscaledDeltaTime = 0f;
 			Time.s_FrameCount = 0;

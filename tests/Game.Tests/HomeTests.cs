@@ -84,20 +84,39 @@ public class HomeTests
 	public void Morale() => Client.Fresh(() =>
 	{
 		using var c = new Client(Client.Returning);
+		ToMoraleSession(c);
+		Assert.True(c.Run(() => c.Sent(2, 18).Length == 1));
+		Assert.Equal(1, c.Sent(2, 18)[0].Payload[0]);   // the session timed out
+		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.Visible && !GData.mSODSocket.IsWaitServer));
+	});
+
+	// A touch in the morale session: a finger held on card 101's touch part 0 (its model's @Sensor0)
+	// scores its touch area (102294), which fills the satisfaction, so the session ends as a success (2/18 [0]).
+	[Fact]
+	public void MoraleTouch() => Client.Fresh(() =>
+	{
+		using var c = new Client(Client.Returning);
+		ToMoraleSession(c);
+		Assert.True(c.Run(() => c.Do("dump " + Home + "UI_SkinshipInfo").Contains("UI_Time_Label [UILabel \"2")));   // the session runs: its time counts down
+		c.Do("touch 640 360 0.3");
+		Assert.True(c.Run(() => c.Sent(2, 18).Length == 1, 20));
+		Assert.Equal(0, c.Sent(2, 18)[0].Payload[0]);
+	});
+
+	// The lounge's morale sub-menu, card 101 chosen in the bag, the morale room's start: the session (2/16).
+	static void ToMoraleSession(Client c)
+	{
 		c.ToHome();
 		c.Do("click " + Home + "UI_LeftMenuPanel_0");   // the lounge; its sub-menu slides in
 		Assert.True(c.Run(() => MonoSingleton<UI_Home>.Inst.transform.Find("UI_Home/UI_LeftMenu0_Button_4").GetComponent<UnityEngine.BoxCollider>().enabled));
 		Open(c, Home + "UI_LeftMenu0_Button_4", () => UISingleton<UI_Bag2>.ExistAndVisible);
 		c.Do("click UI Root (2D)/Camera/UI_Bag2/UI_Bag2/DragBox/ObjectBoxSeat/0");
 		Open(c, Bottom + "TitleBar/Back", () => UISingleton<UI_Home>.ExistAndVisible && !QuickLoadingEff.NowIsLoading);
-		Assert.Contains("UI_Synthesis", c.Do("dump " + Home));   // the morale room's panel
+		Assert.True(c.Run(() => c.Do("dump " + Home).Contains("UI_Synthesis")));   // the morale room's panel
 		c.Do("click " + Home + "UI_Event_Panel/UI_EVENT_START_BTN_Collider");
 		Assert.True(c.Run(() => c.Sent(2, 16).Length == 1 && !MonoSingleton<UI_MainBottom>.Inst.Visible));
 		Assert.Equal(new byte[] { 0, 1, 101, 0 }, c.Sent(2, 16)[0].Payload);   // bag order, slot, card 101
-		Assert.True(c.Run(() => c.Sent(2, 18).Length == 1));
-		Assert.Equal(1, c.Sent(2, 18)[0].Payload[0]);   // the session timed out
-		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.Visible && !GData.mSODSocket.IsWaitServer));
-	});
+	}
 
 	// The home character: the main hall's and the lounge's talk group character is a Live2D one, whose
 	// model (live_chr_102) loads from the files its prefab holds. A fresh home opens in scene None, the
