@@ -517,6 +517,8 @@ add('A_0110', 'avg', '.bytes', avg(110, 1, 0, [], [(TALK, [0, 0, 1007, 1007, 0])
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
 for fx in (11, 13, 14, 15, 24):   # the explore map's effects: its opening, the goal's, the stage clear's
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
+for fx in (4, 5):   # a chest's opening on the explore map (shown, hidden: PlayRewardBoxEff)
+	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect

@@ -86,16 +86,16 @@ public class UI_Reward : UISingleton<UI_Reward>
     protected override void OnLoadComplete()
     {
 
-        mRewardObj1 = GameObject.Find(ResName + "Item_Reward");
-        mRewardObj2 = GameObject.Find(ResName + "Item_Reward2");
+        mRewardObj1 = GameObjectUtil.FindChildGameObjectByName(gameObject, "Item_Reward");
+        mRewardObj2 = GameObjectUtil.FindChildGameObjectByName(gameObject, "Item_Reward2");
         GameObjectUtil.SetGobjActive(mRewardObj2, false);
 
-        mCollider = ComponentUtil.GetComponent<BoxCollider>(ResName + "Mask");
-        mEffObj = GameObject.Find(ResName + "Effect_GuiJiao");
+        mCollider = ComponentUtil.GetChildComponentByName<BoxCollider>(gameObject, "Mask");
+        mEffObj = GameObjectUtil.FindChildGameObjectByName(gameObject, "Effect_GuiJiao");
         GameObjectUtil.SetGobjActive(mEffObj, false);
 
-        AddBtnEvent(ResName + "Mask", "BtnOkClick");
-        mTweenScale = ComponentUtil.GetComponent<TweenScale>(ResName + "Ani/" + ResName);
+        AddBtnEvent(mCollider.gameObject, "BtnOkClick");
+        mTweenScale = ComponentUtil.GetChildComponentByName<TweenScale>(gameObject, "Ani/" + ResName);
     }
 
 
