@@ -439,6 +439,9 @@ TABLES['server/data/charlv'] = (u32(len(PLAYER_LV)) + b''.join(u16(a) + u32(b) +
 GAME_SCREENS += ['UI_Character_Animation', 'UI_CharacterStarUp', 'UI_EqEnhance', 'UI_EqMachining', 'UI_EqForging',
 	'UI_Maker', 'UI_Infirmary', 'UI_TeamChange']
 COMMON_STR.update({50000 + n: 'Team %d' % n for n in range(1, 6)})   # the team edit's team titles
+# star-up (Exceed_C: u16 before, after, six materials (u16 item, u8 count), u32 coins): card 101 becomes 102
+# for two of item 5001 and 500 coins
+TABLES['Exceed_C'] = i32(1) + u16(101) + u16(102) + u16(5001) + u8(2) + (u16(0) + u8(0)) * 5 + u32(500)
 TABLES['CommonStr'] = texts(COMMON_STR)
 # ---- the PvP class, battle reports, robbery, co-op and the expedition (issue 18) -------------------
 # The info center (facility kind 2) at level 1 opens the robbery (param 1) and the class (param 2).

@@ -672,7 +672,38 @@ public class UI_CharacterStarUp : UISingleton<UI_CharacterStarUp>
 	}
 	#endregion
 	#region Base Method
-	
+
+	protected override void OnLoadComplete()
+	{
+		MainHeadBox = GameObjectUtil.FindChildGameObjectByName(gameObject, "MainHeadBox");
+		UIEventListener.Get(MainHeadBox).onClick = Onclick_BaseCard;
+		G_EventLongClick.Get(MainHeadBox).onLongClick = OnLongClick_CharacterDetail;
+		MainHeadBox2 = GameObjectUtil.FindChildGameObjectByName(gameObject, "MainHeadBox2");
+		G_EventLongClick.Get(MainHeadBox2).onLongClick = OnLongClick_CharacterDetailStarUp;
+		Main_Level = ComponentUtil.GetChildComponentByName<UILabel>(gameObject, "Main_Level");
+		Main_Level2 = ComponentUtil.GetChildComponentByName<UILabel>(gameObject, "Main_Level2");
+		// One box a material of the exceed table (TCharExceed.material), named by its index.
+		SpendObjectS = new List<GameObject>();
+		GameObject spendObject = GameObjectUtil.FindChildGameObjectByName(gameObject, "SpendObjectS");
+		for (int i = 0; i < 6; i++)
+		{
+			SpendObjectS.Add(GameObjectUtil.FindChildGameObjectByName(spendObject, i.ToString()));
+			UIEventListener.Get(SpendObjectS[i]).onClick = OnClick_OpenDetail;
+		}
+		HaveDollarS = ComponentUtil.GetChildComponentByName<UILabel>(gameObject, "HaveDollarS");
+		CostDollarS = ComponentUtil.GetChildComponentByName<UILabel>(gameObject, "CostDollarS");
+		OK_Button = GameObjectUtil.FindChildGameObjectByName(gameObject, "OK_Button");
+		mHelpBtn = ComponentUtil.GetChildComponentByName<BoxCollider>(gameObject, "HelpBtn");
+		UIEventListener.Get(mHelpBtn.gameObject).onClick = OnClickHelpBtn;
+
+		Info_MsgBox = GameObjectUtil.FindChildGameObjectByName(gameObject, "Info_MsgBox");
+		Info_MsgBox_Title = GameObjectUtil.FindChildGameObjectByName(gameObject, "Info_MsgBox_Title");
+		Info_Detail = GameObjectUtil.FindChildGameObjectByName(gameObject, "Info_Detail");
+		GameObjectUtil.SetGobjActive(Info_MsgBox, false);
+		GameObjectUtil.SetGobjActive(Info_MsgBox_Title, false);
+		GameObjectUtil.SetGobjActive(Info_Detail, false);
+	}
+
 	protected override void OnShow(bool isShow) 
 	{
 		switch(UI_State)
