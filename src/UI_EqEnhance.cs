@@ -35,9 +35,9 @@ public class UI_EqEnhance : UISingleton<UI_EqEnhance>
 
 	private UILabel mLblHaveCoin;
 
-	private UISprite[] mImgProgressAy;
+	private UISprite[] mImgProgressAy = new UISprite[5];   // one a level, up to 5
 
-	private GameObject[] mProgressObjAy;
+	private GameObject[] mProgressObjAy = new GameObject[5];
 
 	private UIButton mBtnUp;
 
