@@ -22,5 +22,11 @@ namespace UnityEngine
 			mExtents = (max - min) * 0.5f;
 			mCenter = min + mExtents;
 		}
+
+		public bool Intersects(Bounds other)
+		{
+			Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
+			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
+		}
 	}
 }

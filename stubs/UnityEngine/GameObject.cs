@@ -19,6 +19,8 @@ namespace UnityEngine
 		// An asset (a loaded prefab): outside the scene, no lifecycle until instantiated.
 		internal bool m_IsAsset;
 		internal bool m_DontDestroyOnLoad;
+		// The root of an instantiated placeholder: it holds its prefab's collider (see Physics.TriggerStep).
+		internal bool m_PrefabRoot;
 
 		public GameObject() : this("New Game Object") { }
 
@@ -323,6 +325,7 @@ namespace UnityEngine
 			List<Component> sources = new List<Component>();
 			GameObject root = CloneTree(null, map, sources);
 			root.m_Name = m_Name + "(Clone)";
+			root.m_PrefabRoot = root.m_Placeholder;
 			foreach (Component c in sources) CopyFields(c, (Component)map[c], map);
 			if (root.activeInHierarchy) root.HierarchyChanged(true);
 			return focus == null ? root : map[focus];

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's physics queries and colliders: rays and points tested against collider bounds, no simulation.
+// Stand-in for UnityEngine's physics queries and colliders: rays and points tested against collider bounds;
+// of the simulation only the trigger messages (no bodies move by physics).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -76,7 +77,16 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
+		private bool mIsTrigger;
+		public bool isTrigger
+		{
+			get { return mIsTrigger; }
+			set
+			{
+				mIsTrigger = value;
+				if (value && !Physics.s_Triggers.Contains(this)) Physics.s_Triggers.Add(this);
+			}
+		}
 
 		internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
 	}
@@ -141,6 +151,67 @@ namespace UnityEngine
 
 	public static class Physics
 	{
+		internal static readonly List<Collider> s_Triggers = new List<Collider>();
+		static readonly HashSet<KeyValuePair<Collider, GameObject>> s_Touching = new HashSet<KeyValuePair<Collider, GameObject>>();
+
+		// The physics step's trigger messages, once a frame after FixedUpdate: a trigger collider and
+		// another collider of another hierarchy whose bounds come to overlap get OnTriggerEnter (each
+		// with the other's collider), and OnTriggerExit when they part. The root of an instantiated
+		// placeholder stands for its prefab, whose collider is taken as a point at its position.
+		internal static void TriggerStep()
+		{
+			s_Triggers.RemoveAll(t => t.gameObject == null || t.gameObject.m_Destroyed || !t.isTrigger);
+			if (s_Triggers.Count == 0 && s_Touching.Count == 0)
+				return;
+			HashSet<KeyValuePair<Collider, GameObject>> now = new HashSet<KeyValuePair<Collider, GameObject>>();
+			foreach (Collider trigger in s_Triggers.ToArray()) {
+				if (!trigger.enabled || !trigger.gameObject.activeInHierarchy)
+					continue;
+				Bounds box = trigger.WorldBounds();
+				foreach (GameObject go in GameObject.s_Scene.ToArray()) {
+					if (go.m_Destroyed || !go.activeInHierarchy || SameHierarchy(go.transform, trigger.transform))
+						continue;
+					Collider[] colliders = go.GetComponents<Collider>();
+					bool overlaps = false;
+					foreach (Collider c in colliders)
+						overlaps |= c.enabled && box.Intersects(c.WorldBounds());
+					if (colliders.Length == 0 && go.m_PrefabRoot)
+						overlaps = box.Intersects(new Bounds(go.transform.position, Vector3.zero));
+					if (!overlaps)
+						continue;
+					KeyValuePair<Collider, GameObject> pair = new KeyValuePair<Collider, GameObject>(trigger, go);
+					now.Add(pair);
+					if (s_Touching.Add(pair))
+						Message(trigger, go, "OnTriggerEnter");
+				}
+			}
+			foreach (KeyValuePair<Collider, GameObject> pair in new List<KeyValuePair<Collider, GameObject>>(s_Touching))
+				if (!now.Contains(pair)) {
+					s_Touching.Remove(pair);
+					if (pair.Key.gameObject != null && !pair.Key.gameObject.m_Destroyed && !pair.Value.m_Destroyed)
+						Message(pair.Key, pair.Value, "OnTriggerExit");
+				}
+		}
+
+		static bool SameHierarchy(Transform a, Transform b)
+		{
+			for (Transform t = a; t != null; t = t.m_Parent) if (t == b) return true;
+			for (Transform t = b; t != null; t = t.m_Parent) if (t == a) return true;
+			return false;
+		}
+
+		// The message to the scripts of both objects, each given the other's collider.
+		static void Message(Collider trigger, GameObject other, string name)
+		{
+			Collider otherCollider = other.GetComponent<Collider>();
+			if (otherCollider == null)
+				return;
+			foreach (MonoBehaviour b in trigger.gameObject.GetComponents<MonoBehaviour>())
+				PlayerLoop.Send(b, name, otherCollider);
+			foreach (MonoBehaviour b in other.GetComponents<MonoBehaviour>())
+				PlayerLoop.Send(b, name, trigger);
+		}
+
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, float.PositiveInfinity);

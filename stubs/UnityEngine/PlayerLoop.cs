@@ -98,10 +98,7 @@ namespace UnityEngine
 		{
 			s_Paused = paused;
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
-			{
-				MethodInfo m = b.m_OnEnableCalled && !b.m_Destroyed ? FindMethod(b.GetType(), "OnApplicationPause", true) : null;
-				if (m != null) Call(b, m, paused);
-			}
+				Send(b, "OnApplicationPause", paused);
 		}
 
 		// One frame.
@@ -143,6 +140,7 @@ namespace UnityEngine
 					if (Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
 				}
 			ForEachActive("FixedUpdate");
+			Physics.TriggerStep();
 			ForEachActive("Update");
 			RunInvokes();
 			foreach (Coroutine c in s_Coroutines.ToArray())
@@ -163,6 +161,13 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
 				if (b.m_Started && b.m_OnEnableCalled && !b.m_Destroyed) Call(b, method);
+		}
+
+		// An engine message with one value to an active script (if it has it).
+		internal static void Send(MonoBehaviour b, string name, object value)
+		{
+			MethodInfo m = b.m_OnEnableCalled && !b.m_Destroyed ? FindMethod(b.GetType(), name, true) : null;
+			if (m != null && m.GetParameters().Length == 1) Call(b, m, value);
 		}
 
 		internal static void Register(MonoBehaviour b) { s_Behaviours.Add(b); }
