@@ -179,7 +179,7 @@ def battle_char(char_id, pic, hp, atk, dfn):
 BATTLES = [(1, 0)]   # server/data/battle_fix (TBattleData): id, showWinProp; five map ids, monster and boss music
 BATTLE_FIX = i32(len(BATTLES)) + b''.join(u16(b) + u16(0) * 5 + u16(1) + u16(2) + u8(w) for b, w in BATTLES)
 SKILLS = [  # Skill (TSkill): id, dash, effect (1 damage), hits, 10 params (attack added min/max, percent), target (78 the locked enemy)
-	(1, 1, 1, 1, (0, 10, 100), 78),
+	(1, 2, 1, 1, (0, 10, 100), 78),
 ]
 SKILL_DATA = i32(len(SKILLS)) + b''.join(u16(i) + u8(d) + u16(e) + u8(h) + b''.join(u16(p) for p in par + (0,) * (10 - len(par))) + u8(t)
 	for i, d, e, h, par, t in SKILLS)
@@ -557,9 +557,10 @@ TABLES['102238'] += (u32(0) + u16(2) + u16(102) + bytes(32) + u32(1)
 	+ u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(1) + u32(0) + u32(0))
 TABLES['Live2Dword'] = texts({1: 'Welcome back, commander.'})
 # ---- the battle's skill animations (CharSkill, version 7; issue 22): the action 0 that every battle
-# character has, one entry per ESkillAnimation in its order, empty but the dash back (11: a move to
-# the caster's place, target 17) and the attack 1 (15: a dash to 100 before the locked enemy, target 1,
-# then the effect FX_1 before the caster, on the enemy's body, carrying skill 1's hit); effect "0" is none
+# character has, one entry per ESkillAnimation in its order, empty but the dash and the dash back
+# (7, 11: a move to the place the battle gives, target 17) and the attack 1 (15: the effect FX_1
+# 120 before the caster, who has dashed before the locked enemy (skill 1's dash 2), on the enemy's
+# body, carrying skill 1's hit); effect "0" is none
 def f32(v): return struct.pack('<f', v)
 def str16(s): return u16(len(s)) + s.encode('utf-16-le')   # a string read without isUTF8
 def skill_event(n, kind, start, span, target_type, effect='0', skill=0, x=0.0, y=0.0):   # main character 100: the caster
@@ -569,8 +570,8 @@ def skill_event(n, kind, start, span, target_type, effect='0', skill=0, x=0.0, y
 		+ i32(0) * 2 + f32(0) * 6 + i32(0) * 2 + f32(0) + i32(0) * 2)   # no end position, scale, move, layer
 def skill_anim(*events): return i32(0) + u8(0) + i32(0) + i32(len(events)) + b''.join(events)
 SKILL_ANIMS = [skill_anim() for _ in range(16)]
-SKILL_ANIMS[11] = skill_anim(skill_event(1, 3, 0.0, 0.2, 17))
-SKILL_ANIMS[15] = skill_anim(skill_event(1, 3, 0.0, 0.2, 1, x=-100.0), skill_event(2, 2, 0.3, 0.3, 0, '1', 1, 80.0, 100.0))
+SKILL_ANIMS[7] = SKILL_ANIMS[11] = skill_anim(skill_event(1, 3, 0.0, 0.2, 17))
+SKILL_ANIMS[15] = skill_anim(skill_event(1, 2, 0.1, 0.3, 0, '1', 1, -120.0, 100.0))
 TABLES['CharSkill'] = i32(7) + i32(1) + i32(0) + i32(0) + i32(len(SKILL_ANIMS)) + b''.join(SKILL_ANIMS)
 add('FX_1', 'particle', '.prefab', b'', False, True)   # the attack's effect
 for name, data in TABLES.items():

@@ -175,8 +175,10 @@ namespace UnityEngine
 					bool overlaps = false;
 					foreach (Collider c in colliders)
 						overlaps |= c.enabled && box.Intersects(c.WorldBounds());
-					if (colliders.Length == 0 && go.m_PrefabRoot)
-						overlaps = box.Intersects(new Bounds(go.transform.position, Vector3.zero));
+					if (colliders.Length == 0 && go.m_PrefabRoot && box.Intersects(new Bounds(go.transform.position, Vector3.zero))) {
+						go.AddComponent<Collider>();   // the prefab's collider, a point
+						overlaps = true;
+					}
 					if (!overlaps)
 						continue;
 					KeyValuePair<Collider, GameObject> pair = new KeyValuePair<Collider, GameObject>(trigger, go);
