@@ -642,4 +642,3 @@ def main():
 	write(os.path.join(SERVER, 'maintain.txt'), MAINTAIN)
 
 main()
-

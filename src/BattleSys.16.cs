@@ -449,18 +449,42 @@ public partial class BattleSys : MonoBehaviour
             BattleTeam[idx].Attack_Cd_Now = getAtkCdTime(idx);
             mCharBattleInfo[modelToInfoIdx(idx)].hasSetCD = true;
 
-            CoroutineManager.StartCoroutineEx(CoCheckTurnEnd());
+            CoroutineManager.StartCoroutineEx(turnControl());
         }
         else
         {
             // æ•µæ–¹
             SetEnemyAct(enemyActPower - (byte)mCharBattleInfo[modelToInfoIdx(idx)].skill.consumeVal);
-            CoroutineManager.StartCoroutineEx(CoCheckTurnEnd());
+            CoroutineManager.StartCoroutineEx(turnControl());
         }
 
         MonoSingleton<AudioSys>.Inst.PlaySound(4);
 
         yield break;
+    }
+
+    /// <summary>
+    /// The turn control after an attack: each member whose attack has ended (no longer playing or
+    /// moving) leaves it, which the chains (mProcAtkCMD, the counter attacks) and a target's fall
+    /// wait for; outside a chain it goes back or waits for its next attack (chkNeedEnemyAct).
+    /// Then the round's end is checked.
+    /// </summary>
+    private static IEnumerator turnControl()
+    {
+        for (byte i = 0; i < BattleConst.ENEMY_MAX_PEOPLE; i++)
+        {
+            if (isCharExist(i) == false || mCharBattleInfo[modelToInfoIdx(i)].isOnAttack == false
+                || mMecaCtrlDic[i].IsPlaying() || mMecaCtrlDic[i].IsOnMove)
+            {
+                continue;
+            }
+            mCharBattleInfo[modelToInfoIdx(i)].isOnAttack = false;
+            if (mCharBattleInfo[modelToInfoIdx(i)].isOnThreeAtk == false)
+            {
+                CoroutineManager.StartCoroutineEx(chkNeedEnemyAct(i));
+            }
+        }
+        yield return CoCheckTurnEnd();
     }
 
     // æ¯æ®µçµæŸå¾Œçµ±ä¸€åš çš„è¡Œå‹•

@@ -2268,7 +2268,8 @@ public struct FName
 
 /// <summary>
 /// A call made once the owner's current animation is over, order frames later, so calls made in
-/// one loop run in that loop's order. The call may pause the target through IsPause.
+/// one loop run in that loop's order. The call may hold the target's pose through IsPause (its
+/// clips stop where they are; its moves, such as the enemies leaving after a win, still run).
 /// </summary>
 public class TCoroutineCall
 {
@@ -2288,8 +2289,7 @@ public class TCoroutineCall
 		{
 			mIsPause = value;
 			if (mTarget == null) return;
-			if (value) mTarget.Pause(true);
-			else mTarget.PauseOff(true);
+			mTarget.mMasterAnimationSpeed = value ? 0 : 1;
 		}
 	}
 
