@@ -168,6 +168,11 @@ namespace UnityEngine
 				if (!trigger.enabled || !trigger.gameObject.activeInHierarchy)
 					continue;
 				Bounds box = trigger.WorldBounds();
+				// A placeholder counts as a point only for a trigger whose scripts take the message
+				// (a hit box), so that no other trigger grows colliders on the screens' placeholders.
+				bool listens = false;
+				foreach (MonoBehaviour b in trigger.gameObject.GetComponents<MonoBehaviour>())
+					listens |= PlayerLoop.FindMethod(b.GetType(), "OnTriggerEnter", true) != null;
 				foreach (GameObject go in GameObject.s_Scene.ToArray()) {
 					if (go.m_Destroyed || !go.activeInHierarchy || SameHierarchy(go.transform, trigger.transform))
 						continue;
@@ -175,8 +180,8 @@ namespace UnityEngine
 					bool overlaps = false;
 					foreach (Collider c in colliders)
 						overlaps |= c.enabled && box.Intersects(c.WorldBounds());
-					if (colliders.Length == 0 && go.m_PrefabRoot && box.Intersects(new Bounds(go.transform.position, Vector3.zero))) {
-						go.AddComponent<Collider>();   // the prefab's collider, a point
+					if (colliders.Length == 0 && listens && go.m_PrefabRoot && box.Intersects(new Bounds(go.transform.position, Vector3.zero))) {
+						go.GetComponent<Collider>();   // the prefab's collider (a placeholder holds it once asked), a point
 						overlaps = true;
 					}
 					if (!overlaps)
