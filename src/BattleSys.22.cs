@@ -185,9 +185,10 @@ public partial class BattleSys : MonoBehaviour
       }
 
       // The button lock is set before the coroutine starts, so repeated clicks are ignored until
-      // the lock is cleared.
+      // the lock is cleared (the next round's newTurnStart). The round ends once every member has
+      // stopped acting (CoStandByTurn).
       mUiLockButton = true;
-      CoroutineManager.StartCoroutineEx(uiCheckEndTurn(), false);
+      CoroutineManager.StartCoroutineEx(CoStandByTurn(), false);
    }
 
    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -6,7 +6,7 @@ public partial class BattleSys : MonoBehaviour
 	//--------------------------------------------
 	// コマンドの処理列挙
 
-	IEnumerator CoStandByTurn(){
+	static IEnumerator CoStandByTurn(){
 		if(BattleHit.mIsMindPhase || BattleHit.mIsBombPhase || ConnectBattle.mIsAtkBuffPhase)
 			yield break;
 

@@ -103,4 +103,18 @@ public class BattleTests
 		Assert.True(c.Run(() => c.Sent(7, 11).Length > 0, 120));
 		Assert.Equal(1, c.Sent(7, 11)[0].Payload[6]);   // won
 	});
+
+	// The turn-end button: in the player's round it opens the round-end box, whose confirm ends the
+	// round once no member acts (CoStandByTurn), and the enemy's round starts.
+	[Fact]
+	public void BattleTurnEnd() => Client.Fresh(() =>
+	{
+		using var c = new Client("battle.txt");
+		ToBattle(c, 1, 0, Monster901);
+		Assert.True(c.Run(() => BattleSys.turnNum == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		c.Do("click " + Battle + "Button_Over");
+		c.Do("click " + Battle + "Info_OverRound/OverRound_Sure");
+		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Enemy_Round));
+		Assert.Equal(1, (int)UI_Battle.Inst.OneWhoFirstRound);
+	});
 }
