@@ -556,15 +556,14 @@ add('L2d_102', 'model', '.bytes', b'', False, True)
 TABLES['102238'] += (u32(0) + u16(2) + u16(102) + bytes(32) + u32(1)
 	+ u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(1) + u32(0) + u32(0))
 TABLES['Live2Dword'] = texts({1: 'Welcome back, commander.'})
-# ---- the battle's skill animations (CharSkill; issue 22): the action 0 that every battle character has,
-# beside the editor's action 10001, empty but the dash and the dash back (7, 11: a move to the place the
-# battle gives, target 17) and the attack 1 (15: the effect FX_1 120 before the caster, who has dashed
-# before the locked enemy (skill 1's dash 2), on the enemy's body, carrying skill 1's hit)
+# ---- the battle's skill animations (CharSkill; issue 22): the action 0 that every battle character has
+# (the editor's action 10001 joins it below), empty but the dash and the dash back (7, 11: a move to the
+# place the battle gives, target 17) and the attack 1 (15: the effect FX_1 120 before the caster, who has
+# dashed before the locked enemy (skill 1's dash 2), on the enemy's body, carrying skill 1's hit)
 SKILL_ANIMS = [skill_anim() for _ in range(16)]
 SKILL_ANIMS[7] = SKILL_ANIMS[11] = skill_anim(skill_event(1, 3, 0.0, 0.2, 17))
 SKILL_ANIMS[15] = skill_anim(skill_event(1, 2, 0.1, 0.3, 0, '1', 1, -120.0, 100.0))
-TABLES['CharSkill'] = (i32(7) + i32(2) + TABLES['CharSkill'][8:]
-	+ i32(0) + i32(0) + i32(len(SKILL_ANIMS)) + b''.join(SKILL_ANIMS))
+TABLES['CharSkill'] = i32(7) + i32(1) + i32(0) + i32(0) + i32(len(SKILL_ANIMS)) + b''.join(SKILL_ANIMS)
 add('FX_1', 'particle', '.prefab', b'', False, True)   # the attack's effect
 for name, data in TABLES.items():
 	if name == 'CharSkill':   # the editor's record after the table's others, whoever writes them (version 7)
