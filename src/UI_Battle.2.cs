@@ -17,8 +17,10 @@ public partial class UI_Battle : UISingleton<UI_Battle> {
                     || UI_NoviceTeaching.mCurrentStep == 201008
                     || UI_NoviceTeaching.mCurrentStep == 201011
                     || UI_NoviceTeaching.mCurrentStep == 161) {
-                    // Tutorial attacks skip the long-click check so a scripted tap always goes
-                    // through.
+                    // The tap is the step's awaited attack: the step goes on (it lifts the hint's
+                    // pause and blocks input while the attack plays). Tutorial attacks skip the
+                    // long-click check so a scripted tap always goes through.
+                    UI_NoviceTeaching.CheckNovice(201, UI_NoviceTeaching.mCurrentStep);
                     OnClick_CharacterBox_Attack((byte)ChooseBox.GetComponent<Com_Battle_CharacterBox>().BoxIndex, false);
                     return;
                 }

@@ -49,6 +49,12 @@ public class TutorialTests
 		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
 		Assert.Equal(4, UI_NoviceTeaching.mCurrentStep);   // the third hint waits for the attack
 		Assert.DoesNotContain("MaskClear", c.Do("dump " + Screen + "UI_NoviceTeaching"));
+		// The card's tap attacks; once it is back, the next hint pauses the battle and waits for the next tap.
+		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 201006 && BattleSys.isClickPause));
+		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
+		Assert.Equal(201007, UI_NoviceTeaching.mCurrentStep);
+		Assert.False(BattleSys.isClickPause);
 	});
 
 	// The tutorial's end. Lesson 202's last step (Step202_010) opens the home screen with lesson 203,
