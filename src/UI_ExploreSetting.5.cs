@@ -282,7 +282,7 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 
     #region Item Drag
 
-    void GoToBagGetItem(GameObject aObj)
+    void CardTriggerButtonClickEvent(GameObject aObj)
     {
         mIsGoToItemBag = true;
 
@@ -298,7 +298,7 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 
         UI_NoviceTeaching.CheckNovice(205, 513);
 
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Enchant_Weapon, () => { CloseItem(); }, () => { CloseItem(); });
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Enchant_Weapon, OnOpenItemBag, OnCloseItemBag);
     }
 
     void AddItem()
