@@ -233,7 +233,7 @@ TABLES = {
 	'2094560368DailyBonus.dat': NONE,
 	# names the code hides behind the string accessor, under the id its stand-in returns
 	'101796': MAPS,          # map points
-	'101868': NONE,          # story cities
+	'101868': i32(1) + u16(1) + u16(1010),   # story cities: story stage 1 (the tutorial's first) is in city 1010 of map 1
 	'102218': HOMETOWNS,     # hometowns
 	'102238': HOMETOWN_TALK, # hometown talks
 	'102266': NONE,          # Live2D action sets
@@ -351,7 +351,7 @@ def teach(teach_id, steps):
 	return u32(0) + u16(teach_id) + u32(len(steps)) + b''.join(steps)
 # A hint goes on by a click anywhere (0) where its step names the next one before it starts.
 TEACH = {
-	201: [teach_step(k) for k in [0, 0, 1, 1, 0, 0, 1, 0, 1, 1, 1, 1, 1, 1, 0, 1, 0, 0, 1]],   # the first stage and its battle
+	201: [teach_step(k) for k in [0, 0, 1, 1, 0, 0, 1, 0, 0, 0, 1, 1, 1, 1, 0, 1, 0, 0, 1]],   # the first stage and its battle
 	203: [teach_step(k) for k in [1, 1, 0, 1, 1, 1, 1, 0, 0]],   # the team set-up, the tutorial's end
 }
 TABLES['102706'] = b''.join(teach(k, v) for k, v in TEACH.items())

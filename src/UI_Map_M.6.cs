@@ -64,6 +64,9 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
                     601))
                 {
                 }
+                else if (UI_NoviceTeaching.CheckNovice(201, 21))   // the first stage's map: lesson 201's next hint
+                {
+                }
             }
             else
             {

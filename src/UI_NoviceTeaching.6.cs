@@ -236,6 +236,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 		if (UI_NoviceTeaching.mCurrentStep == 11 && UI_NoviceTeaching.mCurrentData.id == 201)
 		{
 			UI_NoviceTeaching.mCurrentStep = 12;
+			UI_NoviceTeaching.mNextStepFunction = new UI_NoviceTeaching.StepFunction(this.Step201_012);
 			this.StartDataStep();
 		}
 	}
@@ -245,6 +246,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 		if (UI_NoviceTeaching.mCurrentStep == 12 && UI_NoviceTeaching.mCurrentData.id == 201)
 		{
 			UI_NoviceTeaching.mCurrentStep = 13;
+			UI_NoviceTeaching.mNextStepFunction = new UI_NoviceTeaching.StepFunction(this.Step201_013);
 			this.StartDataStep();
 		}
 	}

@@ -55,6 +55,29 @@ public class TutorialTests
 		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
 		Assert.Equal(201007, UI_NoviceTeaching.mCurrentStep);
 		Assert.False(BattleSys.isClickPause);
+
+		// Later in the lesson (put at step 9, its round start's step, seven hints on): the hints of
+		// steps 11, 12 and 13 each name the next step, to step 14, which waits for the battle.
+		UI_NoviceTeaching.mCurrentStep = 9;
+		UI_NoviceTeaching.mCurrentSubStep = 6;
+		Assert.True(UI_NoviceTeaching.CheckNovice(201, 9));
+		for (int step = 12; step <= 14; step++)
+		{
+			c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+			Assert.Equal(step, UI_NoviceTeaching.mCurrentStep);
+		}
+		// The stage's end at step 20 opens the first stage's map (story stage 1 is in city 1010); once
+		// it shows, step 21's hint, then step 22's, whose end waits for the home button (201023), which
+		// goes on once the bottom bar's page change is over (201024).
+		UI_NoviceTeaching.mCurrentStep = 20;
+		UI_NoviceTeaching.mCurrentSubStep = 16;
+		CoroutineManager.StartCoroutineEx(GStageMgr.OpenMapM(), false);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 22));   // the map's OnShow starts step 21
+		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+		Assert.Equal(201023, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => UISingleton<UI_Map_M>.ExistAndVisible && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Home");
+		Assert.Equal(201024, UI_NoviceTeaching.mCurrentStep);
 	});
 
 	// The tutorial's end. Lesson 202's last step (Step202_010) opens the home screen with lesson 203,
