@@ -474,6 +474,11 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 COMMON_STR[50071] = '{0} stole {1} from you.'   # the robbery's fight report (8/25)
 COMMON_STR.update({50045: 'Your team set out to search.', 50035: "{0}'s team lost to your search team ({1} points)"})   # the explore team's search and report
 TABLES['CommonStr'] = texts(COMMON_STR)
+# forging (102788: u16 forged weapon, u16 base weapon, u8 laboratory level, u32 coins, six materials
+# (u16 item, u16 count)): the Short Sword becomes the Steel Sword for one item 5001 and 400 coins
+TABLES['102788'] = i32(1) + u16(1001) + u16(1002) + u8(0) + u32(400) + u16(5001) + u16(1) + (u16(0) + u16(0)) * 5
+COMMON_STR[10027] = 'Forge for {0} coins?'   # its confirm
+TABLES['CommonStr'] = texts(COMMON_STR)
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
