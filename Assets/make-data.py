@@ -479,6 +479,10 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 TABLES['102788'] = i32(1) + u16(1001) + u16(1002) + u8(0) + u32(400) + u16(5001) + u16(1) + (u16(0) + u16(0)) * 5
 COMMON_STR[10027] = 'Forge for {0} coins?'   # its confirm
 TABLES['CommonStr'] = texts(COMMON_STR)
+# machining's recast prices (EquipmentPrice's first section: a row a rarity, u8 rarity, then five steps of
+# i32 recasts done, crystals, coins): rarity 0 and 1 cost 200 coins or one crystal up to five recasts
+RECAST_PRICES = i32(2) + b''.join(u8(r) + (i32(5) + i32(1) + i32(200)) * 5 for r in (0, 1))
+TABLES['EquipmentPrice'] = RECAST_PRICES + NONE + i32(len(EQ_ENHANCE_PRICES)) + b''.join(map(u32, EQ_ENHANCE_PRICES))
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
@@ -532,6 +536,8 @@ add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore 
 for fx in (11, 13, 14, 15, 24):   # the explore map's effects: its opening, the goal's, the stage clear's
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
 for fx in (4, 5):   # a chest's opening on the explore map (shown, hidden: PlayRewardBoxEff)
+	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
+for fx in (4001, 4005):   # machining's recast result, on the page and on the attack
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)

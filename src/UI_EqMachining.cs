@@ -17,9 +17,9 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 	private const int UIKIND_WPREORDER = 2;
 	private const float BIGSUCCESS_PERCENT = 0.95f;
 	private const int PAGE_NUM = 3;
-	private UILabel[] mLblTabAy;
-	private UISprite[] mImgTabAy;
-	private GameObject[] mPageAy;
+	private UILabel[] mLblTabAy = new UILabel[PAGE_NUM];
+	private UISprite[] mImgTabAy = new UISprite[PAGE_NUM];
+	private GameObject[] mPageAy = new GameObject[PAGE_NUM];
 	private GameObject G_EffPos;
 	private GameObject mEqHeadObj;
 	private GameObject mHintObj;
@@ -38,14 +38,14 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 	private byte mCostType;
 	private GameObject mReformListObj;
 	private GameObject mReformInfoObj;
-	private ReformGroup[] mReformGrpAy;
+	private ReformGroup[] mReformGrpAy = new ReformGroup[2];
 	private UIButton mBtnReformList;
 	private UILabel mBtnLblReformList;
 	private ReformItem mReformItem;
 	private float mStartY;
 	private float mDisY;
 	private GameObject mOrderInfoObj;
-	private UISprite[] mImgOrderAy;
+	private UISprite[] mImgOrderAy = new UISprite[3];
 	private UILabel mLblReOrderCostMoney;
 	private UIButton mBtnReOrderCostMoney;
 	private UILabel mBtnLblReOrderCostMoney;
@@ -519,6 +519,15 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 		base.Invoke("OnBtnUpCoinEffEnd", effTime);
 	}
 
+	/// <summary>
+	/// A result's effect has ended: the page shows the new values and its buttons, and the screen
+	/// lock taken in the Sure* methods is released (SetButton).
+	/// </summary>
+	private void OnBtnUpCoinEffEnd()
+	{
+		SetUI();
+	}
+
 	private void OnEff1End(float effTime)
 	{
 		// Fires half a second before the effect's reported end.
@@ -804,8 +813,6 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 		AddBtnEvent(ResName + StringTable.Get(32638), StringTable.Get(32726), 0);
 		AddBtnEvent(ResName + StringTable.Get(32760), StringTable.Get(32828), 0);
 		AddBtnEvent(ResName + StringTable.Get(28478), StringTable.Get(28496), 0);
-		// mLblTabAy, mImgTabAy, mPageAy, mReformGrpAy and mImgOrderAy must already be allocated
-		// before this runs.
 		mLblTabAy[0] = ComponentUtil.GetComponent<UILabel>(ResName + StringTable.Get(32872));
 		mLblTabAy[1] = ComponentUtil.GetComponent<UILabel>(ResName + StringTable.Get(32942));
 		mLblTabAy[2] = ComponentUtil.GetComponent<UILabel>(ResName + StringTable.Get(33012));
