@@ -354,6 +354,11 @@ TEACH = {
 	201: [teach_step(k) for k in [0, 0, 1, 1, 0, 0, 1, 0, 0, 0, 1, 1, 1, 1, 0, 1, 0, 0, 1]],   # the first stage and its battle
 	203: [teach_step(k) for k in [1, 1, 0, 1, 1, 1, 1, 0, 0]],   # the team set-up, the tutorial's end
 }
+# Lesson 204 (after the first stage, from StepFirstBattle_024, which starts at its second hint): the
+# hints of steps 402, 403, 406, 409, 411, 412, 415, 418, 419001, 420 and 421; a step whose handler
+# names the next one goes on by a click anywhere, the others by the home's or screen's button.
+TEACH[204] = [teach_step(k) for k in [0, 1, 1, 1, 0, 1, 1, 1, 0, 0, 1]]
+TEACH[213] = [teach_step(0)]   # the explore team panel's first-time hint (step 1301)
 TABLES['102706'] = b''.join(teach(k, v) for k, v in TEACH.items())
 GAME_SCREENS_TUTORIAL = ['UI_NoviceTeachingFinish']   # the tutorial's end
 

@@ -78,6 +78,14 @@ public class TutorialTests
 		Assert.True(c.Run(() => UISingleton<UI_Map_M>.ExistAndVisible && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
 		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Home");
 		Assert.Equal(201024, UI_NoviceTeaching.mCurrentStep);
+		// Once the home's menu is in, StepFirstBattle_024 sends the flag 7/1 [2, 255] and goes on to
+		// lesson 204 at its second hint (403), which waits for the lounge button; that button hides it (404).
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 403 && UISingleton<UI_Home>.ExistAndVisible && c.Sent(7, 1).Length == 2));
+		Assert.Equal(204, UI_NoviceTeaching.mCurrentData.id);
+		Assert.Equal(new byte[] { 2, 255 }, c.Sent(7, 1).Last().Payload);
+		Assert.DoesNotContain("MaskClear", c.Do("dump " + Screen + "UI_NoviceTeaching"));
+		c.Do("click " + Screen + "UI_Home/UI_Home/UI_LeftMenuPanel_0");
+		Assert.Equal(404, UI_NoviceTeaching.mCurrentStep);
 	});
 
 	// The tutorial's end. Lesson 202's last step (Step202_010) opens the home screen with lesson 203,
