@@ -49,5 +49,37 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
 		GetItemPage = GameObjectUtil.FindChildGameObjectByName(PageS, "GetItemPage");
 		Box_Clone = GameObjectUtil.FindChildGameObjectByName(root, "Box_Clone");
 		EFClone = GameObjectUtil.FindChildGameObjectByName(root, "EFClone");
+		for (int i = 0; i < Get_10.Length; i++)	// the pooled boxes, one a seat of the largest layout
+		{
+			GameObject box = GameObjectUtil.FindChildGameObjectByName(GetItemPage, "Box" + i);
+			UIEventListener.Get(box).onClick = OnClick_DetailOpen;
+			AllBoxS.Add(box);
+		}
+		mEffBoxAy = new GameObject[7];	// a rarity's effect, rarities 0-6
+		for (int i = 0; i < mEffBoxAy.Length; i++)
+		{
+			mEffBoxAy[i] = GameObjectUtil.FindChildGameObjectByName(EFClone, "EffBox" + i);
+		}
+
+		// a stage's clear: its step rewards' boxes and the items got on its map
+		mStageClearPage = GameObjectUtil.FindChildGameObjectByName(PageS, "StageClearPage");
+		mStageRewardBox = GameObjectUtil.FindChildGameObjectByName(mStageClearPage, "StageRewardBox");
+		mStageRewardTrans = mStageRewardBox.transform;
+		cStageRewardBoxPos = mStageRewardTrans.localPosition;
+		mStageRewardBoxsAy = new StageRewardBoxData[ExploreGet_5.Length];
+		for (int i = 0; i < mStageRewardBoxsAy.Length; i++)
+		{
+			mStageRewardBoxsAy[i] = new StageRewardBoxData(true);
+			mStageRewardBoxsAy[i].gObjBox = GameObjectUtil.FindChildGameObjectByName(mStageRewardBox, "Reward" + (i + 1));	// the click reads the index after its six letters
+			mStageRewardBoxsAy[i].transBox = mStageRewardBoxsAy[i].gObjBox.transform;
+			UIEventListener.Get(mStageRewardBoxsAy[i].gObjBox).onClick = StageRewardBoxClick;
+		}
+		mStageItemBox = GameObjectUtil.FindChildGameObjectByName(mStageClearPage, "StageItemBox");
+		mStageItemTrans = mStageItemBox.transform;
+		mStageClickItem = GameObjectUtil.FindChildGameObjectByName(root, "StageClickItem");
+		UIEventListener.Get(mStageClickItem).onClick = OnClick_DetailOpen;
+		cStageItemLineMax = 5;
+		cStageItemStartPos = new Vector2(-240f, 0f);
+		cStageItemGap = new Vector2(120f, -120f);
 	}
 }
