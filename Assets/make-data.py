@@ -429,6 +429,8 @@ COMMON_STR.update({60084: 'Come back tomorrow for the next stamp.'})
 # help (103176): a group (i32, u16 id, its name, i32 entry count) and its entries (u16 id, title, text, top and bottom pictures)
 TABLES['103176'] = i32(0) + u16(1) + str8('Battles') + i32(1) + u16(1) + str8('Attacks') + str8('Tap an enemy to lock your attacks on it.') + str8('') + str8('')
 COMMON_STR.update({31805: 'Help'})
+# the collection book (103070: u32 count, then u16 character, u16 its collected flag, u8 hidden): cards 101 and 102
+TABLES['103070'] = u32(2) + u16(101) + u16(1) + u8(0) + u16(102) + u16(2) + u8(0)
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's

@@ -2,6 +2,7 @@
 // An axis scrolls when the content is larger than the view along it.
 using UnityEngine;
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
 	public delegate void OnDragNotification();

@@ -334,4 +334,21 @@ public class SocialTests
 		c.Tap(Group + "/childTabel/0_0");
 		Assert.True(c.Run(() => c.Do("dump " + Page.TrimEnd('/')).Contains("Tap an enemy to lock your attacks on it.")));
 	});
+
+	// The collection book from the menu (Button05): card 101 collected (2/14) opens to its details,
+	// card 102 not yet collected stays masked.
+	[Fact]
+	public void Collection() => Client.Fresh(() =>
+	{
+		const string Icons = "UI Root (2D)/Camera/UI_CharacterCollect/UI_CharacterCollect/icons/scroll_panel/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		c.Server.Push(Server.GamePort, 2, 14, BitConverter.GetBytes((ushort)101));
+		Assert.True(c.Run(() => GFunction.IsCardCollected(1)), "collected");
+		Menu(c, "Button05");
+		Assert.True(c.Run(() => c.Do("dump " + Icons + "1").Contains("Mask")), c.Do("dump UI Root (2D)/Camera/UI_CharacterCollect"));
+		Assert.DoesNotContain("Mask", c.Do("dump " + Icons + "0"));
+		c.Tap(Icons + "0");
+		Assert.True(c.Run(() => UISingleton<UI_CharacterInfomation>.ExistAndVisible), c.Do("dump UI Root (2D)/Camera"));
+	});
 }
