@@ -428,7 +428,7 @@ public class AI : MonoBehaviour
 				// Restarting the timer at its limit makes the next frame retry right away while
 				// waiting for the cooldown.
 				mCountSec = mLimitSec;
-				if ((float)BattleSys.BattleTeam[(byte)mStandIdx].Attack_Cd_Now <= 0f)
+				if ((float)(mStandIdx < BattleConst.MAX_PEOPLE_NUM ? BattleSys.BattleTeam[(byte)mStandIdx] : BattleSys.EnemyTeam[GetTeamIdx()]).Attack_Cd_Now <= 0f)
 				{
 					mCountSec = -1f;
 					MonoSingleton<UI_Battle>.Inst.OnClick_CharacterBox_Attack(mStandIdx, true);

@@ -65,6 +65,9 @@ public class PvpTests
 		Assert.Equal(101, (int)BattleSys.pvpInfo.Single().charID);
 		Assert.Equal(55u, BattleSys.battleSN);
 		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		// The opponent's AI (mode 2 from the reply, the leader at stand 6) tries its attack in this
+		// time too; with no action points yet at the class battle's start, the attack marks it done.
+		Assert.True(c.Run(() => BattleSys.mMecaCtrlDic[6].modAI.isAIActDone));
 		c.Tap(Screen + "UI_Battle/UI_Battle/Button_Flee");
 		c.Tap(Screen + "UI_Battle/UI_Battle/Menu2_Object/Menu2_SureFleeButton");
 		Assert.True(c.Run(() => c.Sent(8, 6).Length > 0));
