@@ -153,7 +153,7 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
         //혹시 모르니 초기화
         UI_BattleSetting.ClearStaticData();
 
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.ExploreSetting, () => { CloseItem(); }, () => { CloseItem(); });
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.ExploreSetting, OnOpenBattleSetting, OnCloseBattleSetting);
     }
 
     void GoToCharacterInfo(GameObject aObj)
@@ -270,7 +270,7 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
         UI_CharacterInfomation.ResetPageState();
         UI_CharacterInfomation.SetData(tChar, showIdx);
 
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Character_Info, () => { CloseItem(); }, () => { CloseItem(); });
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Character_Info, OnOpenCharacterInfo, OnCloseCharacterInfo);
     }
 
     void CloseItem()
