@@ -164,7 +164,7 @@ BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic
 	(101, 101, 300, 40, 10),   # a card
 	(102, 102, 300, 40, 10),   # the home's Live2D character (live_chr_102)
 	(901, 901, 120, 20, 5),    # monsters
-	(902, 902, 150, 25, 5),
+	(902, 902, 9999, 25, 5),   # a monster that no hit fells
 ]
 def battle_char(char_id, pic, hp, atk, dfn):
 	ability = lambda base: u16(base) + u32(base) + u8(0) + u32(0)   # base, max, growth, break bonus

@@ -117,4 +117,19 @@ public class BattleTests
 		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Enemy_Round));
 		Assert.Equal(1, (int)UI_Battle.Inst.OneWhoFirstRound);
 	});
+
+	// The round timer: after the card's first attack the round's time (20 s) counts down on its
+	// label, and at zero the round ends as the turn-end button's would (uiEndTurn).
+	[Fact]
+	public void BattleRoundTimer() => Client.Fresh(() =>
+	{
+		using var c = new Client("battle.txt");
+		ToBattle(c, 1, 0, new byte[] { 1, 0x86, 1, 1 });   // monster 902, which no hit fells
+		Assert.True(c.Run(() => BattleSys.turnNum == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		c.Do("click " + Battle + "PlayerHpBar_P/CharacterBox0");
+		Assert.True(c.Run(() => c.Do("dump " + Battle + "RoundTimeLabel").Contains("RoundTimeLabel [UILabel \"1")));
+		Assert.Equal(UI_Battle.BattleControlState.Rire_Time, UI_Battle.Inst.BattleState);
+		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Enemy_Round));
+		Assert.Equal(1, (int)UI_Battle.Inst.OneWhoFirstRound);
+	});
 }
