@@ -13,7 +13,7 @@ public class UI_TeamInfo : UISingleton<UI_TeamInfo>
     private mBtnClickEvent mCallBackLeft;
     private mBtnClickEvent mCallBackRight;
     private List<TTeamInfoData> mTeamData;
-    private TeamCard[] mTeam;
+    private TeamCard[] mTeam = new TeamCard[6];
     private TeamButton mLeftBtn;
     private TeamButton mRightBtn;
     private UISprite mMask;

@@ -7,6 +7,7 @@ using Xunit;
 public class GuildTests
 {
 	const string Home = "UI Root (2D)/Camera/UI_Home/UI_Home/", Guild = "UI Root (2D)/Camera/UI_Guild/UI_Guild/", MsgBoxOk = "UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right";
+	const string TeamInfo = "UI Root (2D)/Camera/UI_TeamInfo/UI_TeamInfo/";
 
 	// The title bar's Back, once the bar's animation has ended.
 	static void Back(Client c)
@@ -192,5 +193,44 @@ public class GuildTests
 		Assert.True(c.Run(() => c.Sent(19, 2).Length > 0, 90));
 		Assert.Equal(new byte[] { 1, 0 }, c.Sent(19, 2)[0].Payload.Skip(4));   // the points, defence 1
 		Assert.True(c.Run(() => UISingleton<UI_DefenceFinish>.ExistAndVisible && c.Do("dump " + Screen + "UI_DefenceFinish").Contains("mSelfPointLabel [UILabel \"60")));
+	});
+
+	// The applicant list (18/36): the applicant's row opens its team (15/26), whose approve button
+	// asks the server (18/37 [id]); the server's box, after its OK, sends the approve packet 1113
+	// (18/38) with the chosen player, the guild and the applicant.
+	[Fact]
+	public void GuildApprove() => Client.Fresh(() =>
+	{
+		using var c = SocialTests.OpenGuild();
+		c.Do("click " + Guild + "Main/MemberApproveBtn");
+		Assert.True(c.Run(() => c.Do("dump " + Guild + "Member/List/0").Contains("Lee")));
+		c.Tap(Guild + "Member/List/0");
+		c.Tap(TeamInfo + "B_Right");
+		Assert.True(c.Run(() => c.Sent(18, 37).Length == 1));
+		Assert.Equal(new byte[] { 0xB9, 0x0B, 0, 0 }, c.Sent(18, 37)[0].Payload);
+		c.Tap(MsgBoxOk);
+		Assert.True(c.Run(() => c.Sent(18, 38).Length == 1));
+		Assert.Equal(new byte[] { 0xB9, 0x0B, 0, 0, 7, 0, 0, 0, 0xB9, 0x0B, 0, 0 }, c.Sent(18, 38)[0].Payload);
+	});
+
+	// The member list: a member's row opens the team (15/26), whose kick button (the master's)
+	// asks twice, then asks the server (18/40 [id]); the server's box, after its OK, sends the kick
+	// packet 1187 (18/42) and waits there for the member list (18/45) that no longer holds him.
+	[Fact]
+	public void GuildKick() => Client.Fresh(() =>
+	{
+		using var c = SocialTests.OpenGuild();
+		c.Tap(Guild + "Main/MemberListBtn");
+		Assert.True(c.Run(() => c.Do("dump " + Guild + "Member/List/1").Contains("Kim")));
+		c.Tap(Guild + "Member/List/1");
+		c.Tap(TeamInfo + "B_Left");
+		c.Tap(MsgBoxOk);
+		Assert.True(c.Run(() => c.Sent(18, 40).Length == 1));
+		Assert.Equal(new byte[] { 0xD1, 0x07, 0, 0 }, c.Sent(18, 40)[0].Payload);
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MsgBox").Contains("Kim has left")));
+		c.Tap(MsgBoxOk);
+		Assert.True(c.Run(() => c.Sent(18, 42).Length == 1 && !UISingleton<UI_MsgBox>.ExistAndVisible));
+		Assert.Equal(new byte[] { 0xD1, 0x07, 0, 0, 7, 0, 0, 0 }, c.Sent(18, 42)[0].Payload);
+		Assert.False(GData.mGuildMemberDataList.ContainsKey(2001));
 	});
 }

@@ -21,34 +21,6 @@ public class SocialTests
 
 	static byte[] Reply(byte result, uint playerId) { return new[] { result }.Concat(BitConverter.GetBytes(playerId)).ToArray(); }
 
-	// The applicant list (18/36), then the server's approve answer 18/37 [0, id]: its box's OK
-	// sends the approve packet 1113 (18/38) with the chosen player, the guild and the applicant.
-	[Fact]
-	public void GuildApprove() => Client.Fresh(() =>
-	{
-		using var c = OpenGuild();
-		c.Do("click " + Guild + "Main/MemberApproveBtn");
-		Assert.True(c.Run(() => GData.mGuildApplyMemberDataList.ContainsKey(3001)));
-		c.Server.Push(Server.GamePort, 18, 37, Reply(0, 3001));
-		c.Tap(MsgBoxOk);
-		Assert.True(c.Run(() => c.Sent(18, 38).Length == 1));
-		Assert.Equal(new byte[] { 0, 0, 0, 0, 7, 0, 0, 0, 0xB9, 0x0B, 0, 0 }, c.Sent(18, 38)[0].Payload);
-	});
-
-	// The server's kick answer 18/40 [0, id]: its box's OK sends the kick packet 1187 (18/42) and
-	// waits there for the member list (18/45) that no longer holds the member.
-	[Fact]
-	public void GuildKick() => Client.Fresh(() =>
-	{
-		using var c = OpenGuild();
-		Assert.True(GData.mGuildMemberDataList.ContainsKey(2001));
-		c.Server.Push(Server.GamePort, 18, 40, Reply(0, 2001));
-		c.Tap(MsgBoxOk);
-		Assert.True(c.Run(() => c.Sent(18, 42).Length == 1 && !UISingleton<UI_MsgBox>.ExistAndVisible));
-		Assert.Equal(new byte[] { 0, 0, 0, 0, 7, 0, 0, 0 }, c.Sent(18, 42)[0].Payload);
-		Assert.False(GData.mGuildMemberDataList.ContainsKey(2001));
-	});
-
 	// Not in a guild, the guild panel opens the guild menu: the search list (18/30), a guild's page
 	// (18/31) and the apply (18/33) after its box; a guild name under two letters is refused.
 	[Fact]
