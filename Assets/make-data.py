@@ -359,8 +359,15 @@ TEACH = {
 # names the next one goes on by a click anywhere, the others by the home's or screen's button.
 TEACH[204] = [teach_step(k) for k in [0, 1, 1, 1, 0, 1, 1, 1, 0, 0, 1]]
 TEACH[213] = [teach_step(0)]   # the explore team panel's first-time hint (step 1301)
+# Lesson 205 (the first explore stage; Step204_023 enters it at its third hint): the hints of steps
+# 502, 503, 505, 506, 508, 509, 511, 513, 515, 520, 521, 523, 524, 527, 528, then in the stage's
+# battle 205030 (three), 205031, 205033, 20503301, 205034, 205036, 205038 (two), 205039, 205042,
+# 205044, 205045, 205047, 205049, 205051, 205053, 205055, 20505501 and 20505502.
+TEACH[205] = [teach_step(k) for k in [0, 1, 0, 1, 1, 1, 1, 1, 1, 1, 1, 0, 1, 0, 1,
+	0, 0, 0, 1, 0, 0, 1, 1, 0, 0, 0, 1, 0, 1, 1, 0, 1, 0, 1, 1, 1]]
 TABLES['102706'] = b''.join(teach(k, v) for k, v in TEACH.items())
 GAME_SCREENS_TUTORIAL = ['UI_NoviceTeachingFinish']   # the tutorial's end
+GAME_SCREENS_TUTORIAL += ['UI_CharacterInfomation']   # lesson 204: a card's details
 
 # ---- screens: a UISingleton loads the prefab named after its class ------------------------------
 # BOOT_SCREENS open before the table load (shipped, and on the server for later); GAME_SCREENS open

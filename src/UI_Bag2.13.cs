@@ -69,6 +69,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 
 	private void OpenCharDetail(int index)
 	{
+		UI_NoviceTeaching.CheckNovice(204, 409);
 		TCharacterData tCharacterData = mCharacterBag[index];
 		// The character's own Index is stored, not the list position; the list position is still
 		// passed with the full bag array below.

@@ -24,6 +24,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		// The flag blocks a second start until this routine has waited one frame.
 		mIsLoadingIcon = true;
 		yield return null;
+		yield return new LoadCurrentEquipIconsRoutine { owner = this };
 
 		mIsLoadingIcon = false;
 	}

@@ -431,13 +431,13 @@ public partial class UI_Home : UISingleton<UI_Home>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static void OnMissionPageEnter()
 	{
-		MonoSingleton<UI_Mission>.Inst.Show(true);
+		MonoSingleton<UI_Bag2>.Inst.Value_OpenNomalBag_Character();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static void OnMissionPageLeave()
 	{
-		UISingleton<UI_Mission>.CloseAndDestroy();
+		UISingleton<UI_Bag2>.CloseAndDestroy();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -67,6 +67,9 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
                 else if (UI_NoviceTeaching.CheckNovice(201, 21))   // the first stage's map: lesson 201's next hint
                 {
                 }
+                else if (UI_NoviceTeaching.CheckNovice(204, 423))   // lesson 204's quest button: on to lesson 205
+                {
+                }
             }
             else
             {

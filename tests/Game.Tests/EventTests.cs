@@ -39,22 +39,10 @@ public class EventTests
 		Assert.True(c.Run(() => c.Do("dump " + Mission + "Z_MissionItem1").Contains("Clear 10 stages (any)")));
 		Assert.Contains("3/10", c.Do("dump " + Mission + "Z_MissionItem1"));
 		Assert.DoesNotContain("Z_MissionItem2", c.Do("dump " + Mission));
-	});
-
-	// The lounge's mission sub-menu (Button_0) opens the mission page; its close button (UI_Mission_Btn)
-	// leaves it for the home screen.
-	[Fact]
-	public void MissionsFromLounge() => Client.Fresh(() =>
-	{
-		using var c = new Client(Client.Returning);
-		c.ToHome();
-		const string Home = "UI Root (2D)/Camera/UI_Home/UI_Home/";
-		c.Do("click " + Home + "UI_LeftMenuPanel_0");
-		Assert.True(c.Run(() => MonoSingleton<UI_Home>.Inst.transform.Find("UI_Home/UI_LeftMenu0_Button_0").GetComponent<UnityEngine.BoxCollider>().enabled));
-		c.Do("click " + Home + "UI_LeftMenu0_Button_0");
-		Assert.True(c.Run(() => UISingleton<UI_Mission>.ExistAndVisible && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
-		c.Do("click UI Root (2D)/Camera/UI_Mission/UI_Mission/UI_Mission_Btn");
-		Assert.True(c.Run(() => !MonoSingleton<UI_Mission>.IsExist && UISingleton<UI_Home>.ExistAndVisible));
+		// Its close button (UI_Mission_Btn) goes back to the event entrance.
+		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Do("click " + Mission + "UI_Mission_Btn");
+		Assert.True(c.Run(() => !MonoSingleton<UI_Mission>.IsExist && UISingleton<UI_EventEntrance>.ExistAndVisible));
 	});
 
 	const string Banners = Entrance + "BannerList/Banner_Scroll View/UIList/";

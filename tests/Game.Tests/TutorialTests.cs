@@ -84,8 +84,40 @@ public class TutorialTests
 		Assert.Equal(204, UI_NoviceTeaching.mCurrentData.id);
 		Assert.Equal(new byte[] { 2, 255 }, c.Sent(7, 1).Last().Payload);
 		Assert.DoesNotContain("MaskClear", c.Do("dump " + Screen + "UI_NoviceTeaching"));
-		c.Do("click " + Screen + "UI_Home/UI_Home/UI_LeftMenuPanel_0");
+		const string Home = Screen + "UI_Home/UI_Home/", Info = Screen + "UI_CharacterInfomation/UI_CharacterInfomation/";
+		const string Mask = Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear";
+		c.Do("click " + Home + "UI_LeftMenuPanel_0");
 		Assert.Equal(404, UI_NoviceTeaching.mCurrentStep);
+		// Lesson 204, by the buttons its hints wait for: the lounge's first sub-menu (406) opens the
+		// card bag (409), the card its details (411), then a hint on (412), the equipment tab (415)
+		// and the weapon slot, which opens the weapon bag (418).
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 406));
+		c.Do("click " + Home + "UI_LeftMenu0_Button_0");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 409 && UISingleton<UI_Bag2>.ExistAndVisible));
+		c.Do("click " + Screen + "UI_Bag2/UI_Bag2/DragBox/ObjectBoxSeat/0");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 411 && UISingleton<UI_CharacterInfomation>.ExistAndVisible));
+		c.Do("click " + Mask);
+		Assert.Equal(412, UI_NoviceTeaching.mCurrentStep);
+		c.Do("click " + Info + "Tab_3");
+		Assert.Equal(415, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => MonoSingleton<UI_CharacterInfomation>.Inst.transform.Find("UI_CharacterInfomation/Root_Equip/Btn_Weapon").GetComponent<UnityEngine.BoxCollider>().enabled));
+		c.Do("click " + Info + "Root_Equip/Btn_Weapon");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 418 && UISingleton<UI_Bag2>.ExistAndVisible && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		// The weapon bag's tap has no case for a weapon in any file, so the test puts the lesson past
+		// the pick (419): Back returns to the details, whose show goes on (419001), two hints on to
+		// the quest button (421), which opens the map; the map's show ends the lesson (flag 7/1
+		// [3, 255]) and lesson 205 shows its hint of step 505.
+		UI_NoviceTeaching.mCurrentStep = 419;
+		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/TitleBar/Back");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 419001 && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Do("click " + Mask);
+		c.Do("click " + Mask);
+		Assert.Equal(421, UI_NoviceTeaching.mCurrentStep);
+		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.Equal(423, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 505 && UISingleton<UI_Map_M>.ExistAndVisible && c.Sent(7, 1).Length == 3));
+		Assert.Equal(205, UI_NoviceTeaching.mCurrentData.id);
+		Assert.Equal(new byte[] { 3, 255 }, c.Sent(7, 1).Last().Payload);
 	});
 
 	// The tutorial's end. Lesson 202's last step (Step202_010) opens the home screen with lesson 203,
