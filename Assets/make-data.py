@@ -425,10 +425,11 @@ COMMON_STR.update({  # the friend search and request boxes
 })
 TABLES['CommonStr'] = texts(COMMON_STR)
 # the login rewards: a week of daily rewards (LoginReward: u32 count, a package id a day) and event reward 1
-# (ActLoginReward_C: id, package, title, picture); no package rows (package_C): the table reader leaves
-# a package's item without its two values (TCommItemData.itemPraAy is read into no array)
+# (ActLoginReward_C: id, package, title, picture); packages (package_C: i32 count, u16 id, its text, the item):
+# 1 holds 1,000 coins, 2 a gem
 TABLES['LoginReward'] = u32(7) + u16(1) * 7
 TABLES['ActLoginReward_C'] = i32(1) + u16(1) + u16(1) + str8('Spring login event') + str8('')
+TABLES['package_C'] = i32(2) + u16(1) + u16(0) + item(1, 0, 0, 1000) + u16(2) + u16(0) + item(2, 0, 0, 1)
 COMMON_STR.update({70001: 'Day {0}'})
 # the first-week bonus: a package for each of its seven days (SevenDaysLogin: u32 count, u8 day, u16 package)
 TABLES['SevenDaysLogin'] = u32(7) + b''.join(u8(d) + u16(1) for d in range(1, 8))

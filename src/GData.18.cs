@@ -324,7 +324,29 @@ public partial class GData
 
 	public static IEnumerator LoadPackageData()
 	{
-		return LoadStructData<ushort, TPackage>(GConst.FILE_NAME_PACKAGE_DATA, true, mPackageDic);
+		PacketData packet = new PacketData();
+		yield return packet.LoadTextAstData(GConst.FILE_NAME_PACKAGE_DATA);
+		mPackageDic.Clear();
+
+		if (packet.Size > 0)
+		{
+			var count = packet.Get<int>();
+			for (int i = 0; i < count; i++)
+			{
+				// The item through its own reader, as the other tables read theirs: the struct reader
+				// reads an array by its PJS size, which TCommItemData.itemPraAy has not.
+				TPackage package = new TPackage(true);
+				package.packageID = packet.Get<ushort>();
+				package.packageStrID = packet.Get<ushort>();
+				package.item = packet.Get<TCommItemData>(package.item);
+				if (!mPackageDic.ContainsKey(package.packageID))
+					mPackageDic.Add(package.packageID, package);
+			}
+		}
+
+		packet.Clear();
+		packet = null;
+		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
 
 	// Fills mLoginRewardList.

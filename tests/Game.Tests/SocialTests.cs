@@ -158,6 +158,26 @@ public class SocialTests
 		Assert.Equal(((byte)1, (byte)1, "Hello all"), (p.Get<byte>(), p.Get<byte>(), p.Get<string>()));
 	});
 
+	// The chat after the servers went away (`drop`): the dead MFC socket still counts as connected, so
+	// the message's wait runs out, the socket reconnects silently, logs in again (1/1) and sends the
+	// message again, whose answer adds it to the lobby.
+	[Fact]
+	public void ChatReconnect() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_Chat/UI_Chat/InputObj/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		c.Tap(Home + "UI_Chat/UI_Chat_Collider");
+		Func<int, Msg[]> sent = sub => c.Server.Received.Where(m => m.Port == Server.MfcPort && m.Main == (sub == 1 ? 110 : 1) && m.Sub == 1).ToArray();
+		Assert.True(c.Run(() => sent(0).Length == 1 && GData.mMFCSocket.NowIsLogin && UnityEngine.GameObject.Find(Page + "ChatInput") != null));
+		c.Server.DropClients();
+		c.Do("type " + Page + "ChatInput Hello all");
+		c.Tap(Page + "B_SendMsg");
+		Assert.True(c.Run(() => GData.mChatDataListAy[0].Any(d => d.ContentStr == "Hello all")));
+		Assert.Equal(2, sent(0).Length);
+		Assert.Single(sent(1));
+	});
+
 	// The requests page from the friends page (15/8): a request agreed (15/4 with the request's
 	// number and the player); the answer 15/4 [0] takes it off the page.
 	[Fact]
@@ -229,7 +249,7 @@ public class SocialTests
 
 	// The login rewards at home: the server's event reward (2/5: event 1) and new day 1 (2/4, answered
 	// by 2/5) open the daily window on day 1; its OK shows the day's tip, the tip's OK the event
-	// reward's window with its title, and its OK the announcements.
+	// reward's window with its title and its package's coins (package_C), and its OK the announcements.
 	[Fact]
 	public void LoginRewards() => Client.Fresh(() =>
 	{
@@ -243,6 +263,8 @@ public class SocialTests
 		c.Tap(Day + "Ok");
 		c.Tap(Day + "tip_Obj/tip_okBtn");
 		Assert.True(c.Run(() => c.Do("dump " + Event.TrimEnd('/')).Contains("Spring login event") && !UISingleton<UI_LoginRewardDay>.IsExist));
+		Assert.Equal(new[] { 0, 1000 }, GData.mPackageDic[1].item.itemPraAy);
+		Assert.Equal(1, GData.mPackageDic[2].item.itemPraAy[1]);
 		c.Tap(Event + "Ok");
 		Assert.True(c.Run(() => UISingleton<UI_SystemAnnouncement>.ExistAndVisible && !UISingleton<UI_LoginRewardEvent>.IsExist));
 	});
