@@ -430,6 +430,17 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 TABLES['LoginReward'] = u32(7) + u16(1) * 7
 TABLES['ActLoginReward_C'] = i32(1) + u16(1) + u16(1) + str8('Spring login event') + str8('')
 TABLES['package_C'] = i32(2) + u16(1) + u16(0) + item(1, 0, 0, 1000) + u16(2) + u16(0) + item(2, 0, 0, 1)
+# the announcements (issue 16): a banner (102684's first section: u8 id, its picture, u8 touch kind 3 (the store)
+# and its index, start and end dates) and a notice (the second section: u8 id, its picture "0": none, the dates);
+# the notice's title and text (LoginNewsStr, TTwoTextData)
+TABLES['102684'] = i32(1) + u8(1) + str8('56798') + u8(3) + u16(0) + DATE0 + DATE0 + i32(1) + u8(1) + str8('0') + DATE0 + DATE0
+TABLES['LoginNewsStr'] = i32(1) + u16(1) + str8('Maintenance on Friday') + str8('The servers stop at 10:00.')
+# the helpers (L2Dsell_C, TL2DSellData: u16 sell id, talk group, u8 save index, currency, parameter, u32 two
+# parameters, price): helper 1 is the Live2D character 102 (talk group 2), kept in save slot 1
+TABLES['L2Dsell_C'] = i32(1) + u16(1) + u16(2) + u8(1) + u8(0) + u8(0) + u32(0) + u32(0) + u32(0)
+COMMON_STR.update({60124: 'Your helper was set.', 60127: 'In use'})
+COMMON_STR.update({92006: 'Change your name to {1} for {0} gems?', 92007: 'Your name was changed.'})   # the name change
+TABLES['CommonStr'] = texts(COMMON_STR)
 COMMON_STR.update({70001: 'Day {0}'})
 # the first-week bonus: a package for each of its seven days (SevenDaysLogin: u32 count, u8 day, u16 package)
 TABLES['SevenDaysLogin'] = u32(7) + b''.join(u8(d) + u16(1) for d in range(1, 8))

@@ -437,11 +437,18 @@ public partial class GData
 		MonoSingleton<UI_Downloading>.Inst.GoNext();
 	}
 
-	// Fills mL2DSellDic.
+	// Fills mL2DSellDic, and by each helper's save index mL2DHelperSavdIdxDic and mL2DHelperFullList.
 
 	public static IEnumerator LoadL2DSellData()
 	{
-		return LoadStructData<ushort, TL2DSellData>(GConst.FILE_NAME_L2DSELL_DATA, true, mL2DSellDic);
+		yield return LoadStructData<ushort, TL2DSellData>(GConst.FILE_NAME_L2DSELL_DATA, true, mL2DSellDic);
+		mL2DHelperSavdIdxDic.Clear();
+		mL2DHelperFullList.Clear();
+		foreach (TL2DSellData sellData in mL2DSellDic.Values)
+		{
+			mL2DHelperSavdIdxDic[sellData.saveIdx] = sellData.sellId;
+			mL2DHelperFullList.Add(sellData.saveIdx);
+		}
 	}
 
 	// Fills mExchangeItemStrDic, mExchangeGroupStrDic.

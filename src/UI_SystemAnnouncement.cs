@@ -73,6 +73,68 @@ public class UI_SystemAnnouncement : UISingleton<UI_SystemAnnouncement>
 	#endregion
 	#region [建構函數]
 	protected override void OnShow(bool isShow){}
+
+	protected override void OnLoadComplete()
+	{
+		TitleLabel = gameObject.GetChildComponentByName<UILabel>("TitleLabel");
+		mCloseButton = GameObjectUtil.FindChildGameObjectByName(gameObject, "CloseButton");
+		UIEventListener.Get(mCloseButton).onClick = OnClick_CloseButton;
+
+		// the main page: a row a notice, a banner a picture with its dot, each named by its index
+		mInfo_MainPage = GameObjectUtil.FindChildGameObjectByName(gameObject, "Info_MainPage");
+		mTextBoxPanel = mInfo_MainPage.GetChildComponentByName<UIPanel>("TextBoxPanel");
+		mTextBoxSeat = GameObjectUtil.FindChildGameObjectByName(mTextBoxPanel.gameObject, "TextBoxSeat");
+		mTextBox = new List<t_TextBox>();
+		foreach (TSystemSay_TextBanner textBanner in GData.mSystemSayTextBunner.Values)
+		{
+			t_TextBox textBox = new t_TextBox(true);
+			textBox.Obj = GameObjectUtil.FindChildGameObjectByName(mTextBoxSeat, mTextBox.Count.ToString());
+			textBox.Obj.transform.localPosition = new Vector3(0, mTextBox.Count * TextBoxLengh * -1f, 0);
+			textBox.Text = textBox.Obj.GetChildComponentByName<UILabel>("Text");
+			textBox.Text.text = GFunction.GetSystemSayStr(textBanner.Id).textStr1;
+			textBox.data = textBanner;
+			UIEventListener.Get(textBox.Obj).onClick = OnClick_TextBoxTouch;
+			mTextBox.Add(textBox);
+		}
+		mDrawBoxSeat = GameObjectUtil.FindChildGameObjectByName(mInfo_MainPage, "DrawBoxSeat");
+		mCircleObjSeat = GameObjectUtil.FindChildGameObjectByName(mInfo_MainPage, "CircleObjSeat");
+		mDrawBox = new List<t_DrawBox>();
+		mCircleObj = new List<UISprite>();
+		foreach (TSystemSay_OutBanner outBanner in GData.mSystemSayOutBunner.Values)
+		{
+			t_DrawBox drawBox = new t_DrawBox(true);
+			drawBox.Obj = GameObjectUtil.FindChildGameObjectByName(mDrawBoxSeat, mDrawBox.Count.ToString());
+			drawBox.Obj.transform.localPosition = new Vector3(mDrawBox.Count * MainTextureLengh, 0, 0);
+			drawBox.Draw = drawBox.Obj.GetComponent<UITexture>();
+			CoroutineManager.StartCoroutineEx(GTextureSys.SetTexture(drawBox.Draw, GFunction.GetSystemSayBanner(outBanner.PicId)), false);
+			drawBox.data = outBanner;
+			UIEventListener.Get(drawBox.Obj).onClick = OnClick_MainTextureTouch;
+			UIEventListener.Get(drawBox.Obj).onPress = OnPress_MainTextureDrag;
+			GameObject circle = GameObjectUtil.FindChildGameObjectByName(mCircleObjSeat, mDrawBox.Count.ToString());
+			circle.transform.localPosition = new Vector3(mDrawBox.Count * MainButtonLengh, 0, 0);
+			UIEventListener.Get(circle).onClick = OnClick_CircleButton;
+			mCircleObj.Add(circle.GetComponent<UISprite>());
+			mDrawBox.Add(drawBox);
+		}
+
+		// a notice's page: with its picture, or its text alone
+		mInfo_ContentPage = GameObjectUtil.FindChildGameObjectByName(gameObject, "Info_ContentPage");
+		mContentPage_DrawContent = GameObjectUtil.FindChildGameObjectByName(mInfo_ContentPage, "DrawContent");
+		mContentPaget_MainTexture = mContentPage_DrawContent.GetChildComponentByName<UITexture>("MainTexture");
+		mContentPanel = mContentPage_DrawContent.GetChildComponentByName<UIPanel>("ContentPanel");
+		mContentPage_ContentText = mContentPanel.gameObject.GetChildComponentByName<UILabel>("ContentText");
+		mContentPage_OnlyContent = GameObjectUtil.FindChildGameObjectByName(mInfo_ContentPage, "OnlyContent");
+		mContentPanel2 = mContentPage_OnlyContent.GetChildComponentByName<UIPanel>("ContentPanel2");
+		mContentPage_ContentText2 = mContentPanel2.gameObject.GetChildComponentByName<UILabel>("ContentText2");
+		mContentBackButton = GameObjectUtil.FindChildGameObjectByName(mInfo_ContentPage, "ContentBackButton");
+		UIEventListener.Get(mContentBackButton).onClick = OnClick_ContentBackButton;
+		GameObjectUtil.SetGobjActive(mInfo_ContentPage, false);
+
+		Open_MainPage(true);
+		SelectMainTexture(0);
+		mPrepareFinish = true;
+	}
+
 	public static bool mHasLogin = false;
 	public static bool mSystemAnnouncementOk = false;
 	#endregion

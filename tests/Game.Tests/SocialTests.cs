@@ -315,6 +315,69 @@ public class SocialTests
 		Assert.Contains("Good hunting", c.Do("dump " + Page + "Info_ContentBtn"));
 	});
 
+	// The announcements from the menu (Button01): a notice's row shows its title (LoginNewsStr), opens
+	// its text on the notice's page (no picture: the text-only page), whose back button returns to the list.
+	[Fact]
+	public void Announcements() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_SystemAnnouncement/UI_SystemAnnouncement";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button01");
+		Assert.True(c.Run(() => c.Do("dump " + Page + "/Info_MainPage/TextBoxPanel/TextBoxSeat/0").Contains("Maintenance on Friday")));
+		c.Tap(Page + "/Info_MainPage/TextBoxPanel/TextBoxSeat/0");
+		Assert.True(c.Run(() => c.Do("dump " + Page).Contains("The servers stop at 10:00.") && !c.Do("dump " + Page).Contains("TextBoxSeat")));
+		c.Tap(Page + "/Info_ContentPage/OnlyContent/ContentPanel2/ContentBackButton");
+		Assert.True(c.Run(() => c.Do("dump " + Page).Contains("TextBoxSeat") && !c.Do("dump " + Page).Contains("Info_ContentPage")));
+	});
+
+	// Helper settings from the profile (Button02): its helper button asks for the helpers kept (14/32),
+	// the helper page shows helper 1 (table L2Dsell_C); its set button sends 14/33 [slot 1], whose answer
+	// sets it (its box), marks its icon and hides the set button.
+	[Fact]
+	public void SetHelper() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_SetHelper/UI_SetHelper";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button02");
+		c.Tap("UI Root (2D)/Camera/UI_PlayerInfomation/UI_PlayerInfomation/Info_ChangeHelper");
+		Assert.True(c.Run(() => UISingleton<UI_SetHelper>.ExistAndVisible && c.Sent(14, 32).Length == 1));
+		c.Tap(Page + "/setHelper");
+		Assert.True(c.Shows(60124));
+		Assert.Equal(new byte[] { 1 }, c.Sent(14, 33).Single().Payload);
+		Assert.Equal(1, GData.mCurrentHelperIdx);
+		Assert.True(c.Run(() => c.Do("dump " + Page).Contains("In use") && !c.Do("dump " + Page).Contains("setHelper")));
+	});
+
+	// The name change from the profile (Button02): a name over eight letters is refused with its box;
+	// a short one goes through the store's product check (14/13 [15]), its price box, and the purchase
+	// 14/14 (product, price, name), whose answer renames the player.
+	[Fact]
+	public void NameChange() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_PlayerInfomation/UI_PlayerInfomation/", Box = Page + "Info_ChangeIntroduce_InputBox/";
+		using var c = new Client("social.txt");
+		c.ToHome();
+		Menu(c, "Button02");
+		c.Tap(Page + "Info_ChangeName");
+		c.Do("type " + Box + "ContentBox Alexandria");
+		c.Tap(Box + "Info_Tunnel_Yes");
+		Assert.True(c.Shows(60066));
+		Assert.Empty(c.Sent(14, 13));
+		c.Tap(MsgBoxOk);
+		c.Do("type " + Box + "ContentBox Aya");
+		c.Tap(Box + "Info_Tunnel_Yes");
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)").Contains("Change your name to Aya for 100 gems?")));
+		Assert.Equal(new byte[] { 15, 0 }, c.Sent(14, 13).Single().Payload);
+		c.Tap(MsgBoxOk);
+		Assert.True(c.Shows(92007));
+		var p = new PacketData();
+		p.PushBytes(c.Sent(14, 14).Single().Payload);
+		Assert.Equal(((ushort)15, 100u, "Aya"), (p.Get<ushort>(), p.Get<uint>(), p.Get<string>()));
+		Assert.Equal("Aya", GData.mRoleData.roleName);
+	});
+
 	// Help from the menu (Button12): a topic's group (103176) opens to its entries, and an entry shows its text.
 	[Fact]
 	public void Help() => Client.Fresh(() =>
