@@ -495,6 +495,9 @@ GAME_SCREENS += ['UI_PvpClassEnterance', 'UI_PvpClass', 'UI_PvpClassReward', 'UI
 # range, kind 2 a point total) and the rank rows' texts
 FRONTIER_REWARDS = [(1, 1, 1, 0), (1, 2, 10, 0), (2, 100, 0, 0), (2, 300, 0, 0)]
 TABLES['2094555958FrontierReward.dat'] = i32(len(FRONTIER_REWARDS)) + b''.join(u8(k) + i32(a) + i32(b) + u16(p) for k, a, b, p in FRONTIER_REWARDS)
+# maps 2 to 5 (the maps' loader and GFunction's point set-up read them numbered from 1), a city each behind story
+# stage 5, but the frontier map's (map 5, quest hub B5) city 1051, open
+TABLES['101796'] += i32(4) + b''.join(u8(m) + i32(1) + map_point(1001 + m * 10, 0 if m == 5 else 3, 0 if m == 5 else 5, 0, 0, 0) for m in (2, 3, 4, 5))
 COMMON_STR.update({50184: 'No. {0}', 50185: 'No. {0} to {1}'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 COMMON_STR[50071] = '{0} stole {1} from you.'   # the robbery's fight report (8/25)

@@ -283,6 +283,9 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		yield return LoadLeaderCharacter();
 		while (!IsLoaded)
 			yield return null;
+		// The frontier map's own figure and info go on the loaded screen.
+		if (ChkIsFrontierMap())
+			yield return LoadFrontierCharacter();
 
 		mIsWaitingForClick = true;
 		TMapPointData point = GData.mMapDic[GData.mMapDic[mCurMapId].MapId].MapPoint[0];

@@ -233,4 +233,26 @@ public class GuildTests
 		Assert.Equal(new byte[] { 0xD1, 0x07, 0, 0, 7, 0, 0, 0 }, c.Sent(18, 42)[0].Payload);
 		Assert.False(GData.mGuildMemberDataList.ContainsKey(2001));
 	});
+
+	// The frontier, open (16/20 [open, act, points, rank]): the quest hub's B5 opens the frontier
+	// map (map 5) on its city, with the player's points and the next point reward's.
+	[Fact]
+	public void FrontierMap() => Client.Fresh(() =>
+	{
+		const string Screen = "UI Root (2D)/Camera/", Map = Screen + "UI_Map_M/UI_Map_M/";
+		using var c = new Client("guild.txt");
+		c.ToHome();
+		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn5") && c.Sent(16, 20).Length > 0));
+		c.Server.Push(Server.GamePort, 16, 20, new byte[] { 1, 0x90, 1, 0, 0, 150, 0, 0, 0, 4, 0, 0, 0 });
+		Assert.True(c.Run(() => GData.mIsFrontierOpen));
+		c.Tap(Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn5");
+		Assert.True(c.Run(() => UISingleton<UI_Map_M>.ExistAndVisible && c.Do("dump " + Map + "FrontierInfo").Contains("NowPointL [UILabel \"150")));
+		Assert.Equal(5, MonoSingleton<UI_Map_M>.Inst.mCurMapId);
+		Assert.Contains("300", c.Do("dump " + Map + "FrontierInfo/NextPointL"));
+		Assert.Contains("CharObj", c.Do("dump " + Map + "M5"));
+		// The frontier figure (no card: the hint window) goes under the map's mask.
+		var mask = UnityEngine.GameObject.Find(Map + "FrontierInfo").transform.parent.Find("Mask");
+		Assert.True(c.Run(() => Enumerable.Range(0, mask.childCount).Any(i => mask.GetChild(i).name.StartsWith("MapHintWindow"))));
+	});
 }
