@@ -7,7 +7,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 	/// Finds the screen's parts by their fields' names: one map object a map (MAP_INITIAL_NAME and
 	/// the map id), holding a child a point (its id, see SetPoint) and a road sprite ending at each
 	/// point ("Road" and the point id); a tap on a point goes to OnClick_MapBoxTouch. Then the leader
-	/// figure, the hints, the mask and the frontier parts.
+	/// figure, the hints, the mask and the frontier parts (a tap on the frontier info asks for the frontier's page).
 	/// </summary>
 	protected override void OnLoadComplete()
 	{
@@ -48,5 +48,6 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		mNextPointL = ComponentUtil.GetChildComponentByName<UILabel>(mFrontierInfo, "NextPointL");
 		mNowActName = ComponentUtil.GetChildComponentByName<UILabel>(mFrontierInfo, "NowActName");
 		mFrontierReward = GameObjectUtil.FindChildGameObjectByName(mFrontierInfo, "FrontierReward");
+		AddBtnEvent(mFrontierInfo, "B_FrontierInfo");
 	}
 }

@@ -254,5 +254,11 @@ public class GuildTests
 		// The frontier figure (no card: the hint window) goes under the map's mask.
 		var mask = UnityEngine.GameObject.Find(Map + "FrontierInfo").transform.parent.Find("Mask");
 		Assert.True(c.Run(() => Enumerable.Range(0, mask.childCount).Any(i => mask.GetChild(i).name.StartsWith("MapHintWindow"))));
+		// The frontier's points after a battle (16/22) show on the map; a tap on its info asks for
+		// the frontier (16/20), whose reply opens the frontier's info page.
+		c.Server.Push(Server.GamePort, 16, 22, new byte[] { 0xF4, 1, 0, 0 });
+		Assert.True(c.Run(() => c.Do("dump " + Map + "FrontierInfo/NowPointL").Contains("500")));
+		c.Tap(Map + "FrontierInfo");
+		Assert.True(c.Run(() => c.Sent(16, 20).Length == 2 && UISingleton<UI_Frontier>.ExistAndVisible));
 	});
 }
