@@ -14,7 +14,7 @@ public class UI_GuildInfo : UISingleton<UI_GuildInfo>
 	private UILabel mDefLabel;
 	private UILabel mEnergyLabel;
 
-	private TGuildData mGuildData;
+	private TGuildData mGuildData = new TGuildData(true);
 
 
 	private void showGuildInfo()

@@ -261,4 +261,23 @@ public class GuildTests
 		c.Tap(Map + "FrontierInfo");
 		Assert.True(c.Run(() => c.Sent(16, 20).Length == 2 && UISingleton<UI_Frontier>.ExistAndVisible));
 	});
+
+	// The defence's guild board (19/3): a guild's row asks for that guild (18/31 [id]), whose reply
+	// shows its info page.
+	[Fact]
+	public void GuildInfoFromDefence() => Client.Fresh(() =>
+	{
+		const string Screen = "UI Root (2D)/Camera/", Defence = Screen + "UI_Defence/UI_Defence/";
+		using var c = new Client("guild.txt");
+		ToDefence(c);
+		c.Tap(Defence + "Main/Btn_Rank");
+		string row = Defence + "Board/2024/OtherRank(Clone)";
+		Assert.True(c.Run(() => c.Do("dump " + row).Contains("Wolves")));
+		c.Tap(row);
+		Assert.True(c.Run(() => c.Sent(18, 31).Any(m => m.Payload.SequenceEqual(new byte[] { 9, 0, 0, 0 }))));   // Wolves, guild 9
+		Msg reply = Script.ParseMessage("18/31 u8:0 i32:9 str:Wolves u16:1 u16:9 u8:1 u16:3 u16:1 u16:1 u16:1");
+		c.Server.Push(Server.GamePort, reply.Main, reply.Sub, reply.Payload);
+		Assert.True(c.Run(() => UISingleton<UI_GuildInfo>.ExistAndVisible && c.Do("dump " + Screen + "UI_GuildInfo").Contains("Wolves")));
+		Assert.Contains("ID : 9", c.Do("dump " + Screen + "UI_GuildInfo"));
+	});
 }
