@@ -512,7 +512,8 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 # i32 recasts done, crystals, coins): rarity 0 and 1 cost 200 coins or one crystal up to five recasts
 RECAST_PRICES = i32(2) + b''.join(u8(r) + (i32(5) + i32(1) + i32(200)) * 5 for r in (0, 1))
 TABLES['EquipmentPrice'] = RECAST_PRICES + NONE + i32(len(EQ_ENHANCE_PRICES)) + b''.join(map(u32, EQ_ENHANCE_PRICES))
-COMMON_STR.update({50136: 'Remove {0} from the guild?', 50137: '{0} has left the guild.', 50161: 'Take {0} into the guild?'})   # the guild's kick and approve boxes
+COMMON_STR.update({50136: 'Remove {0} from the guild?', 50137: '{0} has left the guild.', 50161: 'Take {0} into the guild?',
+	50129: 'Disband the guild?', 50130: 'Your guild has been disbanded.'})   # the guild's kick, approve and disband boxes
 TABLES['CommonStr'] = texts(COMMON_STR)
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -

@@ -280,4 +280,18 @@ public class GuildTests
 		Assert.True(c.Run(() => UISingleton<UI_GuildInfo>.ExistAndVisible && c.Do("dump " + Screen + "UI_GuildInfo").Contains("Wolves")));
 		Assert.Contains("ID : 9", c.Do("dump " + Screen + "UI_GuildInfo"));
 	});
+
+	// The master's disband: its box's OK sends 18/50; the server takes the guild away (the role's
+	// guild field 84 cleared), and the master's box leads back home.
+	[Fact]
+	public void GuildDisband() => Client.Fresh(() =>
+	{
+		using var c = SocialTests.OpenGuild();
+		c.Tap(Guild + "Main/DisbandBtn");
+		c.Tap(MsgBoxOk);
+		Assert.True(c.Run(() => c.Sent(18, 50).Length == 1));
+		Assert.True(c.Shows(50130));
+		c.Tap(MsgBoxOk);
+		Assert.True(c.Run(() => UISingleton<UI_Home>.ExistAndVisible && GData.mRoleData.guildId == 0));
+	});
 }
