@@ -294,4 +294,16 @@ public class GuildTests
 		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => UISingleton<UI_Home>.ExistAndVisible && GData.mRoleData.guildId == 0));
 	});
+
+	// The apply switch: the guild takes applications (18/31); the master's switch asks to stop
+	// (18/51 [0]), and the server's OK turns the guild's state over.
+	[Fact]
+	public void GuildApplyState() => Client.Fresh(() =>
+	{
+		using var c = SocialTests.OpenGuild();
+		Assert.Equal(1, GData.mSelfGuildData.isOpenApply);
+		c.Tap(Guild + "Main/Edit (2)");
+		Assert.True(c.Run(() => c.Sent(18, 51).Length == 1 && GData.mSelfGuildData.isOpenApply == 0));
+		Assert.Equal(new byte[] { 0 }, c.Sent(18, 51)[0].Payload);
+	});
 }
