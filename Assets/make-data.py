@@ -514,6 +514,11 @@ RECAST_PRICES = i32(2) + b''.join(u8(r) + (i32(5) + i32(1) + i32(200)) * 5 for r
 TABLES['EquipmentPrice'] = RECAST_PRICES + NONE + i32(len(EQ_ENHANCE_PRICES)) + b''.join(map(u32, EQ_ENHANCE_PRICES))
 COMMON_STR.update({50136: 'Remove {0} from the guild?', 50137: '{0} has left the guild.', 50161: 'Take {0} into the guild?',
 	50129: 'Disband the guild?', 50130: 'Your guild has been disbanded.'})   # the guild's kick, approve and disband boxes
+# the defence's rewards (its Btn_AwardInfo): defence 1 gives reward 1 (DefenceReward.dat: i32, u16 reward, i32 count,
+# then a row's points and its item): 300 coins from 100 guild points, 800 from 300; the list's texts
+TABLES['Defence_C'] = i32(1) + u16(1) + u16(1) + u16(1) + u16(0) + u16(1) + u8(1)
+TABLES['4101545086DefenceReward.dat'] = i32(0) + u16(1) + i32(2) + i32(100) + item(1, 0, 0, 300) + i32(300) + item(1, 0, 0, 800)
+COMMON_STR.update({130013: 'Defence rewards', 130014: 'Guild points: {0}', 130015: 'From {0} guild points'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -

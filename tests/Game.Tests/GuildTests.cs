@@ -306,4 +306,18 @@ public class GuildTests
 		Assert.True(c.Run(() => c.Sent(18, 51).Length == 1 && GData.mSelfGuildData.isOpenApply == 0));
 		Assert.Equal(new byte[] { 0 }, c.Sent(18, 51)[0].Payload);
 	});
+
+	// The defence's rewards: its reward button lists the defence reward table's rows for the
+	// defence (a row a points step, the last first), with the guild's points (19/4).
+	[Fact]
+	public void GuildDefenceRewards() => Client.Fresh(() =>
+	{
+		const string Screen = "UI Root (2D)/Camera/";
+		using var c = new Client("guild.txt");
+		ToDefence(c);
+		c.Tap(Screen + "UI_Defence/UI_Defence/Main/Btn_AwardInfo");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_CommonRewardList").Contains("Guild points: 120")));
+		string rewards = c.Do("dump " + Screen + "UI_CommonRewardList");
+		Assert.True(rewards.Contains("From 100 guild points") && rewards.IndexOf("From 300") < rewards.IndexOf("From 100"));
+	});
 }
