@@ -72,6 +72,9 @@ public class WorldMapTests
 		Assert.Equal(5, MonoSingleton<UI_Map_M>.Inst.mCurMapId);
 		Assert.Contains("300", c.Do("dump " + Map + "FrontierInfo/NextPointL"));
 		Assert.Contains("CharObj", c.Do("dump " + Map + "M5"));
+		// The first point is asked for (7/5 [auto, 1051]) and its answer ends the wait.
+		Assert.True(c.Run(() => c.Sent(7, 5).Length == 1 && !GFunction.IsWaitServer()));
+		Assert.Equal(new byte[] { 1, 0x1B, 4 }, c.Sent(7, 5)[0].Payload);
 		// The frontier figure (no card: the hint window) goes under the map's mask.
 		var mask = UnityEngine.GameObject.Find(Map + "FrontierInfo").transform.parent.Find("Mask");
 		Assert.True(c.Run(() => Enumerable.Range(0, mask.childCount).Any(i => mask.GetChild(i).name.StartsWith("MapHintWindow"))));
