@@ -12,11 +12,19 @@ public class SocialTests
 	internal static Client OpenGuild()
 	{
 		var c = new Client("guild.txt");
-		c.ToHome();
-		c.Tap(Home + "UI_LeftMenuPanel_4");
-		Assert.True(c.Run(() => c.Do("dump " + Guild.TrimEnd('/')).Contains("MemberApproveBtn")));
-		Assert.Equal("Guild", GData.mSelfGuildData.guildName);
-		return c;
+		try
+		{
+			c.ToHome();
+			c.Tap(Home + "UI_LeftMenuPanel_4");
+			Assert.True(c.Run(() => c.Do("dump " + Guild.TrimEnd('/')).Contains("MemberApproveBtn")));
+			Assert.Equal("Guild", GData.mSelfGuildData.guildName);
+			return c;
+		}
+		catch
+		{
+			c.Dispose();   // a failed opening must not leave its servers on the ports for the next test
+			throw;
+		}
 	}
 
 	static byte[] Reply(byte result, uint playerId) { return new[] { result }.Concat(BitConverter.GetBytes(playerId)).ToArray(); }

@@ -50,6 +50,8 @@ public class TutorialTests
 		Assert.Equal(4, UI_NoviceTeaching.mCurrentStep);   // the third hint waits for the attack
 		Assert.DoesNotContain("MaskClear", c.Do("dump " + Screen + "UI_NoviceTeaching"));
 		// The card's tap attacks; once it is back, the next hint pauses the battle and waits for the next tap.
+		// (The battle may still be in its opening, which takes no attack, when the hint shows: the tap waits for the round.)
+		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
 		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 201006 && BattleSys.isClickPause));
 		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
