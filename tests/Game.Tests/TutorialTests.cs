@@ -120,6 +120,15 @@ public class TutorialTests
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 505 && UISingleton<UI_Map_M>.ExistAndVisible && c.Sent(7, 1).Length == 3));
 		Assert.Equal(205, UI_NoviceTeaching.mCurrentData.id);
 		Assert.Equal(new byte[] { 3, 255 }, c.Sent(7, 1).Last().Payload);
+		// Lesson 205 on the map: a hint on (506), the city's point (507), whose stage list (16/0) shows
+		// the hint on its stage box (508).
+		c.Do("click " + Mask);
+		Assert.Equal(506, UI_NoviceTeaching.mCurrentStep);
+		c.Do("click " + Screen + "UI_Map_M/UI_Map_M/M1/1010");
+		Assert.Equal(507, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => c.Sent(16, 0).Length > 1));
+		c.Server.Push(GameServer.Server.GamePort, 16, 0, new byte[] { 0, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 508 && UISingleton<UI_ExploreList>.ExistAndVisible));
 	});
 
 	// The tutorial's end. Lesson 202's last step (Step202_010) opens the home screen with lesson 203,
