@@ -612,7 +612,9 @@ SKILL_ANIMS = [skill_anim() for _ in range(16)]
 SKILL_ANIMS[7] = SKILL_ANIMS[11] = skill_anim(skill_event(1, 3, 0.0, 0.2, 17))
 SKILL_ANIMS[15] = skill_anim(skill_event(1, 2, 0.1, 0.3, 0, '1', 1, -120.0, 100.0))
 TABLES['CharSkill'] = i32(7) + i32(1) + i32(0) + i32(0) + i32(len(SKILL_ANIMS)) + b''.join(SKILL_ANIMS)
-add('FX_1', 'particle', '.prefab', b'', False, True)   # the attack's effect
+# the attack's effect: its particle system gives its run (EffectItem.Init), cut to the event's life; its
+# collider, a point, carries the hit into the monster's box
+add('FX_1', 'particle', '.prefab', json.dumps({'components': {'ParticleSystem': {}, 'Collider': {}}}).encode('utf-8'), False, True)
 for name, data in TABLES.items():
 	if name == 'CharSkill':   # the editor's record after the table's others, whoever writes them (version 7)
 		data = i32(7) + i32(struct.unpack('<i', data[4:8])[0] + 1) + data[8:] + EDITOR_CHAR_SKILL

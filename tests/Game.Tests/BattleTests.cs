@@ -127,6 +127,10 @@ public class BattleTests
 		ToBattle(c, 1, 0, new byte[] { 1, 0x86, 1, 1 });   // monster 902, which no hit fells
 		Assert.True(c.Run(() => BattleSys.turnNum == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
 		c.Do("click " + Battle + "PlayerHpBar_P/CharacterBox0");
+		// The attack's effect (FX_1) lands its hit and ends with its life, long before the round
+		// (the looping effects stay).
+		Assert.True(c.Run(() => UnityEngine.Object.FindObjectsOfType(typeof(EffectItem)).Any(e => !((EffectItem)e).mIsLoop)));
+		Assert.True(c.Run(() => BattleSys.EnemyTeam[0].Hp_Now < 9999 && !UnityEngine.Object.FindObjectsOfType(typeof(EffectItem)).Any(e => !((EffectItem)e).mIsLoop), 10));
 		Assert.True(c.Run(() => c.Do("dump " + Battle + "RoundTimeLabel").Contains("RoundTimeLabel [UILabel \"1")));
 		Assert.Equal(UI_Battle.BattleControlState.Rire_Time, UI_Battle.Inst.BattleState);
 		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Enemy_Round));
