@@ -302,6 +302,7 @@ COMMON_STR.update({   # the stage entry's failure boxes (7/6 results)
 	10009: 'This stage cannot be entered.', 10010: 'This stage is closed now.', 10035: 'The stage has ended.',
 	110014: 'Your bag is full.',
 })
+COMMON_STR[10069] = 'A stage was left unfinished. Go on with it?'   # the resume's question (GStageMgr.AskLoadSavedStage)
 TABLES['CommonStr'] = texts(COMMON_STR)
 TABLES['103328'] = i32(2) + b''.join(i32(sid) + str8('act_1') + u8(order) + i32(0) * 5 + u16(0) for sid, order in ((3011000, 1), (3011001, 2)))   # event stages: id, icon, order, ...
 # the explore stage 3011001 (the explore map's job): map 1 on background 1, a move costs one of each

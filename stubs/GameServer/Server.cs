@@ -24,6 +24,7 @@ namespace GameServer
 		readonly Script script;
 		readonly Dictionary<string, string> accounts = new Dictionary<string, string>();
 		readonly Dictionary<TcpClient, string> loggedIn = new Dictionary<TcpClient, string>();
+		readonly Dictionary<string, uint> joined = new Dictionary<string, uint>();   // an account joined to another's player (2/9)
 		readonly List<TcpListener> listeners = new List<TcpListener>();
 		readonly List<(int port, TcpClient client)> clients = new List<(int, TcpClient)>();
 		HttpListener http;
@@ -209,6 +210,17 @@ namespace GameServer
 				lock (accounts)
 					if (loggedIn.TryGetValue(client, out string name))
 						script.Home.Add(name);
+			// 2/9 [str account, str password]: the account join; the signed-in account logs in to the
+			// same player from then on.
+			if (!mfc && msg.Main == 2 && msg.Sub == 9)
+				lock (accounts)
+					if (loggedIn.TryGetValue(client, out string name))
+					{
+						var reader = new BinaryReader(new MemoryStream(msg.Payload));
+						string account = ReadString(reader);
+						accounts[account] = ReadString(reader);
+						joined[account] = PlayerID(name);
+					}
 			foreach (var reply in script.RepliesTo(mfc, msg.Main, msg.Sub))
 				Send(client, reply.Main, reply.Sub, reply.Payload);
 		}
@@ -229,7 +241,7 @@ namespace GameServer
 				}
 				accounts[account] = password;
 				loggedIn[client] = account;
-				playerID = (uint)(1000 + accounts.Keys.ToList().IndexOf(account));
+				playerID = PlayerID(account);
 			}
 			var ok = new Script.Writer();
 			ok.U8(1); ok.U32(playerID); ok.U16(1); ok.U16(1); ok.U16(1); ok.Str(account); ok.Str(password); ok.U8(0);
@@ -238,6 +250,11 @@ namespace GameServer
 				Send(client, push.Main, push.Sub, push.Payload);
 			if (!script.Home.Contains(account))
 				Send(client, 2, 1, new byte[0]);
+		}
+
+		uint PlayerID(string account)
+		{
+			return joined.TryGetValue(account, out uint id) ? id : (uint)(1000 + accounts.Keys.ToList().IndexOf(account));
 		}
 
 		static string ReadString(BinaryReader reader)
