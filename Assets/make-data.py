@@ -570,6 +570,12 @@ for name in ['controllerRunTime', 'controllerDriveMecanim']:  # MMS.LoadAnimator
 add('A_0100', 'avg', '.bytes', A_0100, False, True)
 add('A_0101', 'avg', '.bytes', A_0101, False, True)
 add('A_0110', 'avg', '.bytes', avg(110, 1, 0, [], [(TALK, [0, 0, 1007, 1007, 0])]), False, True)   # the explore stage's goal story
+# Memories (UI_Memories, the menu's Button13): chapter 1 holds episode 0 (the prologue), whose first story
+# bit names AVG 111 (its name 11 * 10 + 1); u32, u8 chapter, i32 episodes, each u8 episode, u16 name, u16 bits
+TABLES['2001238828MemoryData.dat'] = u32(0) + u8(1) + i32(1) + u8(0) + u16(11) + u16(0x8000)
+add('A_0111', 'avg', '.bytes', avg(111, 1, 0, [], [(TALK, [0, 0, 1007, 1007, 0])]), False, True)
+COMMON_STR.update({15066: 'Prologue', 15106: 'Memories open once story stage 8 is cleared.'})
+TABLES['CommonStr'] = texts(COMMON_STR)
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
 for fx in (11, 13, 14, 15, 24):   # the explore map's effects: its opening, the goal's, the stage clear's
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
