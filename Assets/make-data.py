@@ -157,8 +157,9 @@ def hometown(home_id, unlock_stage, bgs=(0,) * 6, groups=(0,) * 6):   # u16 id, 
 	# group and a background for each room: main, lounge, info center, laboratory, infirmary, store
 	return u16(home_id) + u32(unlock_stage) + bytes(6) + b''.join(u16(g) + u16(bg) for g, bg in zip(groups, bgs))
 # town 0, the home before any stage clear (GetHometownIdByStageClear), has backgrounds (bg_0001,
-# bg_0003) in its rooms, so the left panels open them (FACILITY_ACTIVE_STATE)
-HOMETOWNS = u32(3) + hometown(0, 0, (1, 1, 3, 3, 1, 0), (2, 2, 0, 0, 0, 2)) + hometown(1, 0) + hometown(2, 8)
+# bg_0003) in its rooms, so the left panels open them (FACILITY_ACTIVE_STATE); its info center (the quest
+# hub's co-op, UI_QuestEntrance.SetValiable) opens once the activity stage 3011000 is cleared
+HOMETOWNS = u32(3) + hometown(0, 3011000, (1, 1, 3, 3, 1, 0), (2, 2, 0, 0, 0, 2)) + hometown(1, 0) + hometown(2, 8)
 # ---- the battle ---------------------------------------------------------------------------------
 BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic>), HP, attack, defence
 	(101, 101, 300, 40, 10),   # a card
@@ -492,6 +493,7 @@ COMMON_STR.update({50029: '{0}/{1} You beat {2} (+{3} points)', 50030: '{0}/{1} 
 	50043: 'There are no reports yet.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_PvpClassEnterance', 'UI_PvpClass', 'UI_PvpClassReward', 'UI_PvpFinish', 'UI_PvpReport', 'UI_Fight']
+GAME_SCREENS += ['UI_TeamFightSearch', 'UI_TeamFightResult', 'UI_TeamFightSetting', 'UI_TeamFightWaiting', 'UI_TeamFightTarget']   # the co-op team fight
 # the frontier's rewards (FrontierReward.dat: i32 count, then u8 kind, two i32 and the package id; kind 1 a rank
 # range, kind 2 a point total) and the rank rows' texts
 FRONTIER_REWARDS = [(1, 1, 1, 0), (1, 2, 10, 0), (2, 100, 0, 0), (2, 300, 0, 0)]

@@ -1,5 +1,6 @@
 // One test a job of issue 18 (the PvP class, battle reports, robbery, co-op, the expedition),
 // through the client as the program joins it.
+using System;
 using System.Linq;
 using Xunit;
 
@@ -131,5 +132,50 @@ public class PvpTests
 		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
 		c.Do("click " + Home + "UI_LeftMenu0_Button_2");
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpReport").Contains("Kim's team lost to your search team (12 points)")));
+	});
+
+	// The co-op team fight from the quest hub (B2), over MFC: its stages (120/0) open the room search,
+	// whose search lists the easy rooms (120/1); a room's join asks the server (120/4 [room, no password]),
+	// then the partner page and the team set-up, whose start joins the room (120/5), and the waiting room
+	// shows its host and the player.
+	[Fact]
+	public void CoopRooms() => Client.Fresh(() =>
+	{
+		const string Rooms = Screen + "UI_TeamFightResult/UI_TeamFightResult/ModelScale/FightResult_bg/ResultObj(Clone)/", Room = Screen + "UI_TeamFightWaiting/UI_TeamFightWaiting/";
+		using var c = new Client("pvp.txt");
+		Func<int, byte[][]> mfcSent = sub => c.Server.Received.Where(m => m.Port == GameServer.Server.MfcPort && m.Main == 120 && m.Sub == sub).Select(m => m.Payload).ToArray();
+		c.ToHome();
+		// The info center opens with the activity stage's clear, which the activity city's list (16/0) gives.
+		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn1") && !GFunction.IsWaitServer()));
+		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn1");
+		Assert.True(c.Run(() => UISingleton<UI_ExploreList>.ExistAndVisible && GFunction.ChkStageAllClear(3011000) && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn2") && !GFunction.IsWaitServer()));
+		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn2");
+		Assert.True(c.Run(() => UISingleton<UI_TeamFightSearch>.ExistAndVisible));
+		Assert.Equal(new ushort[] { 10001 }, GData.mConnectBattleEasy.Select(x => (ushort)x));
+
+		c.Tap(Screen + "UI_TeamFightSearch/UI_TeamFightSearch/Btn_SearchRoom");
+		Assert.True(c.Run(() => c.Do("dump " + Rooms).Contains("Mika")));
+		Assert.Equal(new byte[] { 1, 0, 0, 0, 0 }, mfcSent(1).Single());   // the easy rooms, no room number
+		Assert.Contains("Label [UILabel \"Come along\"]", c.Do("dump " + Rooms));
+		Assert.Contains("Label [UILabel \"77\"]", c.Do("dump " + Rooms));
+		c.Tap(Rooms + "qiTaPlayer/QueDingCancel");
+		Assert.True(c.Run(() => UISingleton<UI_Friend>.ExistAndVisible && c.Sent(15, 13).Length > 0));
+		Assert.Equal(new byte[] { 77, 0, 0, 0, 1, 0, (byte)'0', 0 }, mfcSent(4).Single());   // room 77, password "0"
+
+		// The partner's row takes its tap once the list has slid in; the set-up's start (its handler by its
+		// name: the button binds it under a hidden name) joins the room.
+		Assert.True(c.Run(() => c.Do("click " + Screen + "UI_Friend/UI_Friend/FriendList/ScrollView/ListObj/0") != null && c.Sent(15, 25).Length > 0));
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_ExploreSetting").Contains("38552")));
+		MonoSingleton<UI_ExploreSetting>.Inst.SendMessage("StartStage", null);
+		Assert.True(c.Run(() => UISingleton<UI_TeamFightWaiting>.ExistAndVisible && c.Do("dump " + Room).Contains("Mika")));
+		byte[] join = mfcSent(5).Single();
+		Assert.Equal(new byte[] { 77, 0, 0, 0, 0x11, 0x27, (byte)(GData.mRoleData.BattleTeamUse + 1), 0, 0, 0xD1, 7, 0, 0 }, join);   // room, stage 10001, team, no password, Kim
+		Assert.Contains("Host", c.Do("dump " + Room + "Member1"));
+		Assert.DoesNotContain("Host", c.Do("dump " + Room + "Member2"));
+		Assert.Contains("playerName [UILabel \"Me\"]", c.Do("dump " + Room + "Member2"));
+		Assert.Contains("Label_Room [UILabel \"77\"]", c.Do("dump " + Room));
 	});
 }
