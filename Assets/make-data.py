@@ -522,6 +522,15 @@ COMMON_STR.update({50136: 'Remove {0} from the guild?', 50137: '{0} has left the
 TABLES['Defence_C'] = i32(1) + u16(1) + u16(1) + u16(1) + u16(0) + u16(1) + u8(1)
 TABLES['4101545086DefenceReward.dat'] = i32(0) + u16(1) + i32(2) + i32(100) + item(1, 0, 0, 300) + i32(300) + item(1, 0, 0, 800)
 COMMON_STR.update({130013: 'Defence rewards', 130014: 'Guild points: {0}', 130015: 'From {0} guild points'})
+COMMON_STR.update({50136: 'Remove {0} from the guild?', 50137: '{0} has left the guild.', 50161: 'Take {0} into the guild?'})   # the guild's kick and approve boxes
+# machining's reform (Reform: u16 id, u16 player level, u8 equipment kind, u8 rarity, two groups of four effect
+# ids): reform 1 of a rarity-3 weapon of family 0 (kinds 0-9, as the Steel Sword) adds effect 1 (EffectStr); its prices (EquipmentPrice's second
+# section, a row a rarity from 0): 300 coins a reform; the confirms' texts
+TABLES['Reform'] = i32(1) + u16(1) + u16(1) + u8(0) + u8(3) + u16(1) + u16(0) * 7
+TABLES['EffectStr'] = i32(1) + u16(1) + str8('Attack up') + u32(0)   # TTextUshortIdData: u16 id, text, u32 text id (the reform list shows it with no values)
+REFORM_PRICES = i32(4) + b''.join(u8(r) + (i32(5) + i32(1) + i32(300)) * 5 for r in range(4))
+TABLES['EquipmentPrice'] = RECAST_PRICES + REFORM_PRICES + i32(len(EQ_ENHANCE_PRICES)) + b''.join(map(u32, EQ_ENHANCE_PRICES))
+COMMON_STR.update({10023: 'No effect yet', 10024: 'Reform for {0} coins?', 10038: 'Reorder for {0} crystals?'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
@@ -583,7 +592,7 @@ for fx in (11, 13, 14, 15, 24):   # the explore map's effects: its opening, the 
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
 for fx in (4, 5):   # a chest's opening on the explore map (shown, hidden: PlayRewardBoxEff)
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
-for fx in (4001, 4005):   # machining's recast result, on the page and on the attack
+for fx in (4001, 4005, 4007):   # machining's results, on the page, on the attack and on a reform group
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)

@@ -23,12 +23,11 @@ public struct TReformData {
 	public Byte     eqType;       // 対象装備タイプ
 	public Byte     rareVal;      // レア値（リアリティではない）
 	/// <summary>
-	/// SizeConst 4 only affects marshalling; assigning a longer array compiles but no longer
-	/// matches the fixed size.
+	/// SizeConst 4 is the count of values that the table reader (PacketData) reads for each group.
 	/// </summary>
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+	[PJS(UnmanagedType.ByValArray, SizeConst = 4)]
 	public UInt16[]  effGrp0; // 効果グループ
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+	[PJS(UnmanagedType.ByValArray, SizeConst = 4)]
 	public UInt16[]  effGrp1; // 抜けだし効果グループ
 
 	public TReformData(bool boolFlag)

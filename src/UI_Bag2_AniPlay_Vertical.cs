@@ -331,6 +331,9 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                 break;
 
             case E_BagState.EqEnhance:
+                // a weapon's choice stands under WpReinforce, a state that nothing sets
+                if (mBagKind == E_BagKind.EquipmentBag_Atk)
+                    goto case E_BagState.WpReinforce;
                 {
 
                     switch (mBagKind)
@@ -573,7 +576,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
 
                 break;
 
-            case E_BagState.EqReform:
+            case E_BagState.SetEquipment:
                 {
 
                     switch (mBagKind)
@@ -624,7 +627,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                 }
                 break;
 
-            case E_BagState.WpSwap:
+            case E_BagState.EqReform:
                 {
 
                     switch (mBagKind)

@@ -534,6 +534,14 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 		base.Invoke("ShowEff_ToPageUp_End", effTime - 0.5f);
 	}
 
+	/// <summary>
+	/// The effect on the changed value is about to end: the page shows the new values under it.
+	/// </summary>
+	private void ShowEff_ToPageUp_End()
+	{
+		SetInfo();
+	}
+
 	private void BtnTabClick(GameObject gObj)
 	{
 		switch (gObj.name)
