@@ -1142,6 +1142,8 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	public void Value_OpenMaker()
 	{
 		this.mTaskNum = 1;
+		// The maker stands in the laboratory: its level (2/17) is the player's maker level.
+		this.PlayerMakerLevel = GData.LaboratoryLevel;
 		this.Show(true);
 	}
 
