@@ -522,7 +522,6 @@ COMMON_STR.update({50136: 'Remove {0} from the guild?', 50137: '{0} has left the
 TABLES['Defence_C'] = i32(1) + u16(1) + u16(1) + u16(1) + u16(0) + u16(1) + u8(1)
 TABLES['4101545086DefenceReward.dat'] = i32(0) + u16(1) + i32(2) + i32(100) + item(1, 0, 0, 300) + i32(300) + item(1, 0, 0, 800)
 COMMON_STR.update({130013: 'Defence rewards', 130014: 'Guild points: {0}', 130015: 'From {0} guild points'})
-COMMON_STR.update({50136: 'Remove {0} from the guild?', 50137: '{0} has left the guild.', 50161: 'Take {0} into the guild?'})   # the guild's kick and approve boxes
 # machining's reform (Reform: u16 id, u16 player level, u8 equipment kind, u8 rarity, two groups of four effect
 # ids): reform 1 of a rarity-3 weapon of family 0 (kinds 0-9, as the Steel Sword) adds effect 1 (EffectStr); its prices (EquipmentPrice's second
 # section, a row a rarity from 0): 300 coins a reform; the confirms' texts
