@@ -228,6 +228,11 @@ public class UI_RotaryTable : UISingleton<UI_RotaryTable>
         // CloseInfoFrame only hides the root.
         CloseInfoFrame();
 
+        // The spin's speeds, which the screen's inspector held (degrees a second): at most two turns
+        // a second, reached in two seconds; with none the wheel never leaves its start.
+        SPEED_ROTATION_ACCELERATION = 360f;
+        SPEED_ROTATION_MAX          = 720f;
+
         mIsInitialized = true;
         LockAllBtn(true);
         GameObjectUtil.SetGobjActive(mStartBtn.gameObject, false);
