@@ -139,10 +139,10 @@ GUILD_FACILITY = [[20, 25, 30], [5, 10, 15], [5, 10, 15], [5, 10, 15]]
 GUILD_DATA = i32(len(GUILD_FACILITY)) + u16(5) + u16(5) + i32(10000) + i32(1000) + b''.join(
 	i32(len(v)) + b''.join(u16(x) for x in v) for v in GUILD_FACILITY)
 
-# ---- hometown talks (GData.LoadHomeTownTalkData): town 1's character (the Live2D sensor editor opens it)
+# ---- hometown talks (GData.LoadHomeTownTalkData): town 1's character, 102 (the Live2D sensor editor opens it)
 # u32, u16 town, u16 character, 32 sensor areas, u32 count, then per message: u16 area low, u16 high,
 # u16 greet, i32 message, u16 action set, u32 voice, u32 voice 2, u32 play time (ms)
-HOMETOWN_TALK = u32(0) + u16(1) + u16(1) + bytes(32) + u32(1) + u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(0) + u32(0) + u32(0)
+HOMETOWN_TALK = u32(0) + u16(1) + u16(102) + bytes(32) + u32(1) + u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(0) + u32(0) + u32(0)
 
 # ---- facility levels (GData's loader of 103156): u32, u8 kind, u32 count, per level u8 level, u32
 # unlock condition, u8 and u8 parameters. The lounge (kind 1) level 1 allows 3 morale sessions a day.
@@ -616,8 +616,9 @@ L2D_MOTION = '$fps=30\nPARAM_ANGLE_X=0,10,0\n'
 L2D_MODEL = {'components': {'L2DModel': {'mMocFile': text_asset('live_chr_102.moc', L2D_MOC), 'mTextureFileNameAy': [],
 	'mIdleMtnFilesAy': [text_asset('idle_%d' % i, L2D_MOTION) for i in (1, 2, 3)], 'mMainMtnFilesAy': [],
 	'mLipSyncFile': text_asset('lipsync', L2D_MOTION), 'mExpFilesAy': [text_asset('emo_1', {'params': []})]}}}
-add('live_chr_102', 'model', '.prefab', json.dumps(L2D_MODEL).encode('utf-8'), False, True)
-add('L2d_102', 'model', '.bytes', b'', False, True)
+# (it ships too: Live2DSensorEditScene, which downloads nothing, shows it as town 1's character)
+add('live_chr_102', 'model', '.prefab', json.dumps(L2D_MODEL).encode('utf-8'), True, True)
+add('L2d_102', 'model', '.bytes', b'', True, True)
 TABLES['102238'] += (u32(0) + u16(2) + u16(102) + bytes(32) + u32(1)
 	+ u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(1) + u32(0) + u32(0))
 TABLES['Live2Dword'] = texts({1: 'Welcome back, commander.'})

@@ -32,6 +32,9 @@ public class Live2DSensorEditScene : MonoBehaviour
 
         yield return GData.LoadHomeTownTalkData();
 
+        // The screen names the town's character's model through its battle record (GetCharPicName).
+        yield return GData.LoadBattleCharData();
+
         // The screen is loaded only when no instance exists, which avoids a second load.
         if (!MonoSingleton<UI_Live2DSensorEdit>.IsExist)
         {

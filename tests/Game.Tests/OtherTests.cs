@@ -197,14 +197,15 @@ public class OtherTests
 		Assert.Contains("Application.OpenURL: line://msg/text/Join%20me", log);
 	});
 
-	// Live2DSensorEditScene: the character names and the hometown talks, then the editor on town
-	// 1's character.
+	// Live2DSensorEditScene: the character names, the hometown talks and the battle characters, then
+	// the editor on town 1's character, 102, whose Live2D model it loads under its root.
 	[Fact]
 	public void Live2DSensorEditStart() => Client.Fresh(() =>
 	{
 		using var c = new Client(scene: "Live2DSensorEditScene");
 		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_Live2DSensorEdit").Contains("Live2DRootBottom")));
-		Assert.Equal(1, GData.mHometownTalkData[1].charId);
-		Assert.True(c.Run(() => GameObject.Find("UI Root (2D)/Camera/UI_Live2DSensorEdit/UI_Live2DSensorEdit/Live2DRootBottom").transform.localScale.x == 400f));
+		Transform root = GameObject.Find("UI Root (2D)/Camera/UI_Live2DSensorEdit/UI_Live2DSensorEdit/Live2DRootBottom").transform;
+		Assert.True(c.Run(() => root.childCount == 1 && root.GetChild(0).GetComponent<L2DModel>().Loaded));
+		Assert.Equal(400f, root.localScale.x);
 	});
 }
