@@ -12,10 +12,10 @@ public class UI_FirstCharge : UISingleton<UI_FirstCharge>
     /// Filled only by ReceiveRewardList; slots at or past the server's count keep whatever they
     /// held before, and SetUI hides any slot whose itemKind is 0.
     /// </summary>
-    TCommItemData[] mRewardDataAy = new TCommItemData[3];
-    GameObject[] mRewardObjAy = new GameObject[3];
-    UILabel[] mLblNameAy = new UILabel[3];
-    UILabel[] mLblNumAy = new UILabel[3];
+    TCommItemData[] mRewardDataAy;
+    GameObject[] mRewardObjAy;
+    UILabel[] mLblNameAy;
+    UILabel[] mLblNumAy;
     float mClickTime = 0.0f;
 
     void Update()
@@ -74,6 +74,16 @@ public class UI_FirstCharge : UISingleton<UI_FirstCharge>
     void BtnCloseClick()
     {
         UISingleton<UI_FirstCharge>.CloseAndDestroy();
+    }
+
+    // The three reward slots: the list (14/9) fills them before the screen's load ends.
+    protected override void Init()
+    {
+        base.Init();
+        mRewardDataAy = new TCommItemData[3];
+        mRewardObjAy = new GameObject[3];
+        mLblNameAy = new UILabel[3];
+        mLblNumAy = new UILabel[3];
     }
 
     protected override void OnLoadComplete()

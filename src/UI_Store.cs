@@ -59,9 +59,9 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private GameObject mItemParent;
     private GameObject mItemListParent;
     private GameObject mItemTemplate;
-    private GameObject[] mPageBtn = new GameObject[2];
-    private UILabel[] mPageLabel = new UILabel[2];
-    private UISprite[] mPageSprite = new UISprite[2];
+    private GameObject[] mPageBtn;
+    private UILabel[] mPageLabel;
+    private UISprite[] mPageSprite;
     private UIPanel mItemPanel;
     private UIScrollView mItemScrollView;
     private List<StoreUnit> mStoreItemList = new List<StoreUnit>();

@@ -88,6 +88,9 @@ public partial class UI_Store : UISingleton<UI_Store>
         // The loop count comes from mPageBtn.Length, so mPageLabel and mPageSprite must be at
         // least as long. Each tab needs children named "Page{i}", "Text{i}" and "Up{i}", and its
         // click handler name is "Page" plus the index.
+        mPageBtn = new GameObject[2];
+        mPageLabel = new UILabel[2];
+        mPageSprite = new UISprite[2];
         for (int i = 0; i < mPageBtn.Length; i++)
         {
             mPageBtn[i] = GameObjectUtil.FindChildGameObjectByName(mItemParent, "Page" + i);
