@@ -289,6 +289,10 @@ def rotary_pool(prizes): return u32(0) + u16(0) + u32(len(prizes)) + b''.join(u8
 TABLES['FortuneWheel_C'] = (u32(1) + u16(1) + u32(0) + u32(0) + u16(100) + u8(5) + rotary_pool([(1, 10000)]) + rotary_pool([(1, 5000)])
 	+ rotary_pool([(1, 3000), (2, 2000)]) + rotary_pool([(1, 100), (2, 200), (3, 300), (4, 400)]))
 COMMON_STR.update({60105: 'Use {0} ticket to spin?', 60106: 'Spin for {0} gems?', 60108: 'Change the prizes for {0} coins?'})
+# The store's exchange (Exchange_C: u32 count, per row u16 id, u8 group, the reward, u8 limit, six needs, u8
+# timed): row 1 gives 10 gems for 100 coins a time, no limit
+TABLES['Exchange_C'] = u32(1) + u16(1) + u8(1) + item(2, 0, 0, 10) + u8(0) + item(1, 0, 0, 100) + item(0, 0, 0, 0) * 5 + u8(0)
+COMMON_STR.update({15035: 'Exchanged.'})
 
 # ---- the stages (GData.LoadStageData, issue 22): the activity stage 3011000 that the activity city
 # 1010 lists, a battle stage (no explore map) with a partner of its own (the card 101)
