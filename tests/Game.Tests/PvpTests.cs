@@ -177,5 +177,14 @@ public class PvpTests
 		Assert.DoesNotContain("Host", c.Do("dump " + Room + "Member2"));
 		Assert.Contains("playerName [UILabel \"Me\"]", c.Do("dump " + Room + "Member2"));
 		Assert.Contains("Label_Room [UILabel \"77\"]", c.Do("dump " + Room));
+
+		// Ready (120/11 [1]): the server's answer marks the player ready, and all ready (120/12) starts the
+		// co-op battle with both players.
+		c.Tap(Room + "Btn_Ready");
+		Assert.True(c.Run(() => UISingleton<UI_Battle>.ExistAndVisible && BattleSys.mMecaCtrlDic.Count >= 2, 90));
+		Assert.Equal(new byte[] { 1 }, mfcSent(11).Single());
+		Assert.Equal(4, (int)BattleSys.mBattleMode);
+		Assert.Equal(8u, BattleSys.battleSN);
+		Assert.Equal("Mika", ConnectBattle.mPlayerInfo.Values.Single().playerName);
 	});
 }
