@@ -371,6 +371,16 @@ TEACH[213] = [teach_step(0)]   # the explore team panel's first-time hint (step 
 # 205044, 205045, 205047, 205049, 205051, 205053, 205055, 20505501 and 20505502.
 TEACH[205] = [teach_step(k) for k in [0, 1, 0, 1, 1, 1, 1, 1, 1, 1, 1, 0, 1, 0, 1,
 	0, 0, 0, 1, 0, 0, 1, 1, 0, 0, 0, 1, 0, 1, 1, 0, 1, 0, 1, 1, 1]]
+# The first-time teachings that the screens start (CheckFirstTimeTeachCompletion), each from its step
+# x00: 207 strengthen, 208 star-up, 209 forging, 212 infirmary, 216 maker, 218 morale (one hint each),
+# 210 and 211 the laboratory, 214 robbery, 215 the class war, 217 and 219 the stage map.
+TEACH.update({k: [teach_step(0)] for k in (207, 208, 209, 212, 216, 218)})
+TEACH[210] = [teach_step(k) for k in [0, 1, 0, 1, 1, 1, 0]]   # 1001, 1002, 1004, 1005, 1007, 1009, 1012
+TEACH[211] = [teach_step(k) for k in [1, 1, 1, 0, 1, 1, 1, 0, 1, 1, 0]]   # 1101, 1103, 1105-1107, 1109, 1111-1114, 1117
+TEACH[214] = [teach_step(k) for k in [0, 0, 1, 1, 1, 0, 0, 0, 1, 1, 1, 0, 0]]   # 1403-1411, 1413, 1414, 1419, 1420
+TEACH[215] = [teach_step(k) for k in [0, 0, 0, 1, 0, 0, 0, 0, 1, 0]]   # 1501-1504, 1506-1510, 1512
+TEACH[217] = [teach_step(k) for k in [0, 1, 1]]   # 1701, 1702, 1704
+TEACH[219] = [teach_step(1)]   # 1901
 TABLES['102706'] = b''.join(teach(k, v) for k, v in TEACH.items())
 GAME_SCREENS_TUTORIAL = ['UI_NoviceTeachingFinish']   # the tutorial's end
 GAME_SCREENS_TUTORIAL += ['UI_CharacterInfomation']   # lesson 204: a card's details

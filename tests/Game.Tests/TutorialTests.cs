@@ -170,4 +170,27 @@ public class TutorialTests
 		Assert.False(GData.mIsNovice);
 		Assert.Equal("player@6333", GPlayerPrefs.AccountName);
 	});
+
+	// A first-time teaching, started by the screen it teaches: a returning player's first strengthen
+	// page (the lounge's third sub-menu) starts teaching 207, whose one hint a click ends: its flag
+	// goes out (7/1 [0, 1]) and the teaching closes; once done, it does not start again.
+	[Fact]
+	public void FirstTimeTeaching() => Client.Fresh(() =>
+	{
+		const string Home = Screen + "UI_Home/UI_Home/";
+		using var c = new Client(Client.Returning);
+		c.ToHome();
+		c.Do("click " + Home + "UI_LeftMenuPanel_0");
+		Assert.True(c.Run(() => MonoSingleton<UI_Home>.Inst.transform.Find("UI_Home/UI_LeftMenu0_Button_2").GetComponent<UnityEngine.BoxCollider>().enabled));
+		c.Do("click " + Home + "UI_LeftMenu0_Button_2");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 701 && c.Do("dump " + Screen + "UI_NoviceTeaching").Contains("MaskClear")));
+		Assert.Equal(207, UI_NoviceTeaching.mCurrentData.id);
+		Assert.True(GData.mIsInFirstTime);
+		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+		Assert.False(GData.mIsInFirstTime);
+		Assert.True(c.Run(() => c.Sent(7, 1).Length == 1 && !MonoSingleton<UI_NoviceTeaching>.IsExist));
+		Assert.Equal(new byte[] { 0, 1 }, c.Sent(7, 1).Single().Payload);
+		Assert.True(UI_NoviceTeaching.CheckFirstTimeTeachCompletion(207));
+		Assert.False(GData.mIsInFirstTime);
+	});
 }
