@@ -546,6 +546,12 @@ TABLES['EquipmentPrice'] = RECAST_PRICES + REFORM_PRICES + i32(len(EQ_ENHANCE_PR
 COMMON_STR.update({10023: 'No effect yet', 10024: 'Reform for {0} coins?', 10038: 'Reorder for {0} crystals?'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 
+# the robbery (issue 18): row 1 (103140: i32 count, u16 id, the item (TCommItemData), six u16 materials) is the
+# Steel Sword for materials 40001 and 40002, the rob items of Item_C's last section (u16 id, u16 picture, u8 rarity)
+TABLES['103140'] = i32(1) + u16(1) + item(14, 3, 1001, 1) + u16(40001) + u16(40002) + u16(0) * 4
+TABLES['Item_C'] = u32(0) * 5 + u32(2) + u16(40001) + u16(40001) + u8(1) + u16(40002) + u16(40002) + u8(1)
+COMMON_STR[90020] = 'The robbery failed.'   # its loss
+TABLES['CommonStr'] = texts(COMMON_STR)
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []

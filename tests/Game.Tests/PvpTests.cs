@@ -90,17 +90,45 @@ public class PvpTests
 		Assert.Single(c.Sent(8, 3));
 	});
 
-	// Robbery from the quest hub (B3): its report button asks for the fight reports (8/25) and shows their rows.
+	// Robbery from the quest hub (B3): the weapon page shows the robbery table's Steel Sword with its two
+	// materials, 40002 held (8/24 at login); the card's material window, the missing material's tap asks for
+	// its holders (8/20 [row, material]), the holder's tap starts the robbery (8/21 [player, material]) and its
+	// battle; fled, the loss (8/22 [serial, lost]) brings the fight screen back with its message. The report
+	// button asks for the fight reports (8/25) and shows their rows.
 	[Fact]
 	public void Robbery() => Client.Fresh(() =>
 	{
+		const string Fight = Screen + "UI_Fight/UI_Fight/";
 		using var c = new Client("pvp.txt");
 		c.ToHome();
+		GData.mFirstTimeHintFlag |= 1 << 10;   // robbery's first-time teaching (214) done: no server message sets these flags
 		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn3") && !GFunction.IsWaitServer()));
 		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn3");
-		Assert.True(c.Run(() => UISingleton<UI_Fight>.ExistAndVisible));
-		c.Tap(Screen + "UI_Fight/UI_Fight/toplf_bg/Btn_26");
+		Assert.True(c.Run(() => c.Do("dump " + Fight + "Middle/Panel").Contains("Steel Sword")));
+		string card = c.Do("dump " + Fight + "Middle/Panel/Card(Clone)/Material");
+		Assert.Contains("Num [UILabel \"1/1\"]", card);
+		Assert.Contains("Num [UILabel \"teal0</color>/1\"]", card);
+
+		c.Tap(Fight + "Middle/Panel/Card(Clone)");
+		Assert.True(c.Run(() => c.Do("dump " + Fight + "LevelStageMaterial/Card") != null));
+		c.Tap(Fight + "LevelStageMaterial/Card");
+		Assert.True(c.Run(() => c.Do("dump " + Fight + "EnemyList").Contains("Kim")));
+		Assert.Equal(new byte[] { 1, 0, 0x41, 0x9C }, c.Sent(8, 20).Single().Payload);   // row 1, material 40001
+		c.Tap(Fight + "EnemyList/Player1/ClickArea");
+		Assert.True(c.Run(() => UISingleton<UI_Battle>.ExistAndVisible && BattleSys.mMecaCtrlDic.Count >= 2, 90));
+		Assert.Equal(new byte[] { 0x21, 0x4E, 0, 0, 0x41, 0x9C }, c.Sent(8, 21).Single().Payload);   // Kim 20001, material 40001
+		Assert.Equal(3, (int)BattleSys.mBattleMode);
+		Assert.Equal(4, (int)GData.mPvpData.robAP);
+		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		c.Tap(Screen + "UI_Battle/UI_Battle/Button_Flee");
+		c.Tap(Screen + "UI_Battle/UI_Battle/Menu2_Object/Menu2_SureFleeButton");
+		Assert.True(c.Run(() => UISingleton<UI_Fight>.ExistAndVisible && c.Sent(8, 22).Length > 0));
+		Assert.True(c.Shows(90020));
+		Assert.Equal(new byte[] { 0x57, 0x4E, 0, 0, 0 }, c.Sent(8, 22).Single().Payload);   // serial 20055, lost
+
+		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		c.Tap(Fight + "toplf_bg/Btn_26");
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpReport").Contains("Kim stole")));
 		Assert.Single(c.Sent(8, 25));
 	});
