@@ -322,7 +322,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
 
         // The coroutine is started before the title change, whose first callback resets
         // mIsListMoving and sorts the list.
-        CoroutineManager.StartCoroutineEx(WaitListSpacingTime(), false);
+        CoroutineManager.StartCoroutineEx(DelayFriendCheckListRequest(), false);
 
         MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50020), true, () =>
             {

@@ -187,7 +187,8 @@ public class SocialTests
 	});
 
 	// The requests page from the friends page (15/8): a request agreed (15/4 with the request's
-	// number and the player); the answer 15/4 [0] takes it off the page.
+	// number and the player); the answer 15/4 [0] takes it off the page. The next 15/8 waits for its
+	// spacing time; after it the screen stays and the requests page asks the server again.
 	[Fact]
 	public void FriendRequests() => Client.Fresh(() =>
 	{
@@ -196,11 +197,18 @@ public class SocialTests
 		Menu(c, "Button03");
 		c.Tap(Friend + "FriendUI/B_FriendCheck");
 		Assert.True(c.Run(() => c.Do("dump " + Friend + "FriendList").Contains("Kai")));
+		Assert.False(UI_Friend.mIsNeedGetFriendChkList);
 		// The row's button answers once the list has slid in.
 		Assert.True(c.Run(() => c.Do("click " + Friend + "FriendList/ScrollView/ListObj/0/Btn_Agree") != null && c.Sent(15, 4).Length == 1));
 		Assert.Equal(new byte[] { 1, 0xA2, 0x0F, 0, 0 }, c.Sent(15, 4)[0].Payload);
 		c.Server.Push(Server.GamePort, 15, 4, Reply(0, 4002));
 		Assert.True(c.Run(() => GData.mChkFriendDataList.Count == 1 && !c.Do("dump " + Friend + "FriendList").Contains("Rin")));
+		c.Run(() => false, 6);
+		Assert.True(UI_Friend.mIsNeedGetFriendChkList && UISingleton<UI_Friend>.Inst.gameObject.activeInHierarchy);
+		c.Tap(Bottom + "TitleBar/Back");
+		Menu(c, "Button03");
+		c.Tap(Friend + "FriendUI/B_FriendCheck");
+		Assert.True(c.Run(() => c.Sent(15, 8).Length == 2));
 	});
 
 	// The invite page from the friends page (2/6): the player's code and counts shown; the copy
