@@ -469,6 +469,12 @@ TABLES['103070'] = u32(2) + u16(101) + u16(1) + u8(0) + u16(102) + u16(2) + u8(0
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's
+# The level present (issue 15; LvPresent_C: u32 count, per present u8 group, u8 level, the reward): group 1's
+# presents at levels 5 and 10 (100 and 200 gems). The pay-bag (PayBag_C: u32 count, per bag u8 id, then TPayBag:
+# u16 prepaid count, the special product's gems, three packages, its banner): bag 1, the 24-gem product, package 1
+TABLES['LvPresent_C'] = u32(2) + u8(1) + u8(5) + item(2, 0, 0, 100) + u8(1) + u8(10) + item(2, 0, 0, 200)
+TABLES['PayBag_C'] = u32(1) + u8(1) + u16(0) + u16(24) + u16(1) + u16(0) + u16(0) + str8('tx_paybag_1')
+BACKGROUNDS += ['tx_paybag_1']
 BACKGROUNDS += ['bg_ATTENDANCEECHECK']   # the first-week bonus's picture
 
 # the character and equipment jobs (issue 19): character levels 1-30 (TCharLvData: lv, experience and

@@ -394,8 +394,10 @@ public partial class GData
 			{
 				// Each present names its group first; a group keeps its presents in file order.
 				byte group = packet.Get<Byte>();
+				// The reward through TCommItemData's own reader, as for the packages.
 				TLvPresent present = new TLvPresent(true);
-				present = packet.Get<TLvPresent>(present);
+				present.playerLv = packet.Get<Byte>();
+				present.rewardData = packet.Get<TCommItemData>(present.rewardData);
 				if (!mLvPresentDataDic.ContainsKey(group))
 				{
 					mLvPresentDataDic.Add(group, new List<TLvPresent>());

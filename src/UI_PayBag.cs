@@ -160,6 +160,17 @@ public class UI_PayBag : UISingleton<UI_PayBag>
         UISingleton<UI_PayBag>.CloseAndDestroy();
     }
 
+    // The look-ups that the screen's prefab made, by the fields' names.
+    protected override void OnLoadComplete()
+    {
+        mBackBanner = ComponentUtil.GetChildComponentByName<UITexture>(base.gameObject, "BackBanner");
+        mBuyButton = ComponentUtil.GetChildComponentByName<UIButton>(base.gameObject, "BuyButton");
+        AddBtnEvent(mBuyButton.gameObject, "B_Buy", 0);
+        mCloseButton = ComponentUtil.GetChildComponentByName<UIButton>(base.gameObject, "CloseButton");
+        AddBtnEvent(mCloseButton.gameObject, "B_Close", 0);
+        mPrice = ComponentUtil.GetChildComponentByName<UILabel>(base.gameObject, "Price");
+    }
+
     protected override void OnShow(bool isShow)
     {
         if (isShow)
