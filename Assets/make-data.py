@@ -314,10 +314,13 @@ TABLES['103328'] = i32(2) + b''.join(i32(sid) + str8('act_1') + u8(order) + i32(
 # resource (ten of each to start), the start at (0, 0) and the goal at (2, 0), whose story is AVG 110 (no battle)
 def main_comp(x, y, pra=(0, 0, 0)):   # x, y, kind (4: a main event), story / battle / story, block flag, no states
 	return u8(x) + u8(y) + u8(4) + u8(len(pra)) + b''.join(u16(p) for p in pra) + u8(0) + u8(0)
-def adv_step(partner, map_id, bg_id, mains):
+def adv_step(partner, map_id, bg_id, mains, comps=b'', events=b''):
 	return (i32(map_id) + u16(partner) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + i32(bg_id) + u16(1) + u16(1) + u16(10) + u16(10)
-		+ u8(len(mains)) + b''.join(mains) + u8(1) + u8(255) + u8(0) + u8(5) + u8(0) + u8(0) + u8(0) + u16(0))   # the stage-wide component only (kind 5 off the map, which runs the NPCs' turn), no events
-TABLES['StageData_C'] += stage(3011001, 4, 1, 3, adv_step(101, 1, 1, [main_comp(0, 0), main_comp(2, 0, (110, 0, 0))]), item(1, 0, 0, 500))   # its all-clear reward: 500 coins
+		+ u8(len(mains)) + b''.join(mains) + u8(1 + len(comps)) + u8(255) + u8(0) + u8(5) + u8(0) + u8(0) + u8(0) + b''.join(comps)
+		+ u16(len(events)) + b''.join(events))   # the stage-wide component (kind 5 off the map, which runs the NPCs' turn), then the step's own
+# an NPC (kind 2: character 101, standing still; shown and on) whose touch (state 2) runs the step's event 0, a story (kind 0: AVG 112)
+NPC_TALK = u8(0) + u8(1) + u8(2) + u8(3) + u16(101) + u16(0) + u16(0) + u8(3) + u8(1) + u8(2) + u8(0) + u8(1) + u8(1) + u16(0)
+TABLES['StageData_C'] += stage(3011001, 4, 1, 3, adv_step(101, 1, 1, [main_comp(0, 0), main_comp(2, 0, (110, 0, 0))], [NPC_TALK], [u8(0) + u8(1) + i32(112)]), item(1, 0, 0, 500))   # its all-clear reward: 500 coins
 TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path'})
 # a free stage of the city 1010 for the AP job (issue 15): 101001 costs 10 AP, its step battle 1
 TABLES['StageData_C'] += stage(101001, 0, 1, 10, battle_step(0, 1))
@@ -610,6 +613,9 @@ add('A_0110', 'avg', '.bytes', avg(110, 1, 0, [], [(TALK, [0, 0, 1007, 1007, 0])
 # bit names AVG 111 (its name 11 * 10 + 1); u32, u8 chapter, i32 episodes, each u8 episode, u16 name, u16 bits
 TABLES['2001238828MemoryData.dat'] = u32(0) + u8(1) + i32(1) + u8(0) + u16(11) + u16(0x8000)
 add('A_0111', 'avg', '.bytes', avg(111, 1, 0, [], [(TALK, [0, 0, 1007, 1007, 0])]), False, True)
+add('A_0112', 'avg', '.bytes', avg(112, 1, 0, [], [(TALK, [0, 0, 1008, 1008, 0])]), False, True)   # the explore stage's NPC talk
+TEXT_DATA[1008] = 'A traveller by the road points you deeper into the forest.'
+TABLES['TextData'] = i32(len(TEXT_DATA)) + b''.join(i32(k) + str8(v) + u16(0) for k, v in sorted(TEXT_DATA.items()))
 COMMON_STR.update({15066: 'Prologue', 15106: 'Memories open once story stage 8 is cleared.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
