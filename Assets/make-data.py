@@ -234,7 +234,7 @@ TABLES = {
 	'2094560368DailyBonus.dat': NONE,
 	# names the code hides behind the string accessor, under the id its stand-in returns
 	'101796': MAPS,          # map points
-	'101868': i32(1) + u16(1) + u16(1010),   # story cities: story stage 1 (the tutorial's first) is in city 1010 of map 1
+	'101868': i32(2) + u16(1) + u16(1011) + u16(2) + u16(1011),   # story cities: story stages 1 and 2 (the tutorial's) are in city 1011, map 1's first (1010 is its event city)
 	'102218': HOMETOWNS,     # hometowns
 	'102238': HOMETOWN_TALK, # hometown talks
 	'102266': NONE,          # Live2D action sets
@@ -374,6 +374,9 @@ TEACH[213] = [teach_step(0)]   # the explore team panel's first-time hint (step 
 # 205044, 205045, 205047, 205049, 205051, 205053, 205055, 20505501 and 20505502.
 TEACH[205] = [teach_step(k) for k in [0, 1, 0, 1, 1, 1, 1, 1, 1, 1, 1, 0, 1, 0, 1,
 	0, 0, 0, 1, 0, 0, 1, 1, 0, 0, 0, 1, 0, 1, 1, 0, 1, 0, 1, 1, 1]]
+# Lesson 206 (the second stage, with a partner): the hints of steps 602 (the stage box), 604 (the
+# partner list) and 606 (the set-up's start), each going on by its screen's button.
+TEACH[206] = [teach_step(1)] * 3
 # The first-time teachings that the screens start (CheckFirstTimeTeachCompletion), each from its step
 # x00: 207 strengthen, 208 star-up, 209 forging, 212 infirmary, 216 maker, 218 morale (one hint each),
 # 210 and 211 the laboratory, 214 robbery, 215 the class war, 217 and 219 the stage map.
@@ -385,6 +388,9 @@ TEACH[215] = [teach_step(k) for k in [0, 0, 0, 1, 0, 0, 0, 0, 1, 0]]   # 1501-15
 TEACH[217] = [teach_step(k) for k in [0, 1, 1]]   # 1701, 1702, 1704
 TEACH[219] = [teach_step(1)]   # 1901
 TABLES['102706'] = b''.join(teach(k, v) for k, v in TEACH.items())
+# Story stage 2, lesson 205's stage in the city 1011's list: level 1, no AP, its explore map that of 3011001
+TABLES['StageData_C'] += stage(2, 0, 1, 0, adv_step(0, 1, 1, [main_comp(0, 0), main_comp(2, 0)]))
+TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path', 101001: 'Hill Road', 2: 'Forest Gate'})
 GAME_SCREENS_TUTORIAL = ['UI_NoviceTeachingFinish']   # the tutorial's end
 GAME_SCREENS_TUTORIAL += ['UI_CharacterInfomation']   # lesson 204: a card's details
 

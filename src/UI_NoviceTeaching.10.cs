@@ -389,6 +389,8 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
         // Passes null, which becomes a null objList. The step's own guards still decide whether
         // anything changes.
         Step206_002(null);
+        // Step 602: the hint on the list's stage box, whose tap goes on (Step206_002).
+        yield return Step607_000();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -300,6 +300,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
                     GameObjectUtil.SetGobjActive(mMaskBlock.gameObject, false);
                     StartDataStep();
                     UI_Home.CloseAndDestroy();
+                    OpenExploreSettingView();   // the lesson's team set-up for its stage 2
                 }, () =>
                 {
                     GameObjectUtil.SetGobjActive(mMaskBlock.gameObject, false);

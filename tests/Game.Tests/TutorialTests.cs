@@ -68,7 +68,7 @@ public class TutorialTests
 			c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
 			Assert.Equal(step, UI_NoviceTeaching.mCurrentStep);
 		}
-		// The stage's end at step 20 opens the first stage's map (story stage 1 is in city 1010); once
+		// The stage's end at step 20 opens the first stage's map (story stage 1 is in city 1011); once
 		// it shows, step 21's hint, then step 22's, whose end waits for the home button (201023), which
 		// goes on once the bottom bar's page change is over (201024).
 		UI_NoviceTeaching.mCurrentStep = 20;
@@ -120,15 +120,39 @@ public class TutorialTests
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 505 && UISingleton<UI_Map_M>.ExistAndVisible && c.Sent(7, 1).Length == 3));
 		Assert.Equal(205, UI_NoviceTeaching.mCurrentData.id);
 		Assert.Equal(new byte[] { 3, 255 }, c.Sent(7, 1).Last().Payload);
-		// Lesson 205 on the map: a hint on (506), the city's point (507), whose stage list (16/0) shows
-		// the hint on its stage box (508).
+		// Lesson 205 on the map: a hint on (506), the story city 1011's point (507), whose stage list
+		// (7/5 [0, 1011], answered as a town with story stage 2) shows the stage's box with the hint
+		// on it (508).
 		c.Do("click " + Mask);
 		Assert.Equal(506, UI_NoviceTeaching.mCurrentStep);
-		c.Do("click " + Screen + "UI_Map_M/UI_Map_M/M1/1010");
+		c.Do("click " + Screen + "UI_Map_M/UI_Map_M/M1/1011");
 		Assert.Equal(507, UI_NoviceTeaching.mCurrentStep);
-		Assert.True(c.Run(() => c.Sent(16, 0).Length > 1));
-		c.Server.Push(GameServer.Server.GamePort, 16, 0, new byte[] { 0, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
+		Assert.True(c.Run(() => c.Sent(7, 5).Length == 2));
+		byte[] town = { 0, 0xF3, 3, 1, 1, 2, 0, 0, 0, 0 };   // the point's answer: a town with story stage 2
+		c.Server.Push(GameServer.Server.GamePort, 7, 5, town);
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 508 && UISingleton<UI_ExploreList>.ExistAndVisible));
+		Assert.Equal(new byte[] { 0, 0xF3, 3 }, c.Sent(7, 5).Last().Payload);
+		// The box template as the prefab lays it out (its cost icon in its own group), and the list again.
+		MonoSingleton<UI_ExploreList>.Inst.transform.Find("UI_ExploreList/StageBoxOrigin/ResCost/AP_SP");
+		c.Server.Push(GameServer.Server.GamePort, 7, 5, town);
+		const string Box = Screen + "UI_ExploreList/UI_ExploreList/UI_ExploreList_ScrollView/2";
+		Assert.True(c.Run(() => c.Do("dump " + Box).Contains("Forest Gate")));
+		// The box's tap (508) opens the lesson's team set-up for stage 2, whose show goes on (511).
+		c.Tap(Box);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 511 && UISingleton<UI_ExploreSetting>.ExistAndVisible));
+		Assert.Contains("Forest Gate", c.Do("dump " + Screen + "UI_MainBottom/UI_MainBottom/TitleBar"));   // the page titled by the stage
+		// Lesson 205's end (put at its last step, 535) sends its flag 7/1 [4, 255] and sets lesson 206 at
+		// 601, which the list's show starts: after a moment, the hint on the stage box (602), whose tap
+		// goes on (603) to the partner list, whose show gives its hint (604).
+		UI_NoviceTeaching.mCurrentStep = 535;
+		MonoSingleton<UI_NoviceTeaching>.Inst.Step205_035();
+		Assert.Equal(206, UI_NoviceTeaching.mCurrentData.id);
+		Assert.True(UI_NoviceTeaching.CheckNovice(206, 601));
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 602 && c.Sent(7, 1).Length == 4));
+		Assert.Equal(new byte[] { 4, 255 }, c.Sent(7, 1).Last().Payload);
+		c.Do("click " + Box);
+		Assert.Equal(603, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 604 && UISingleton<UI_Friend>.ExistAndVisible));
 	});
 
 	// The tutorial's end. Lesson 202's last step (Step202_010) opens the home screen with lesson 203,
