@@ -567,6 +567,7 @@ TABLES['103140'] = i32(1) + u16(1) + item(14, 3, 1001, 1) + u16(40001) + u16(400
 TABLES['Item_C'] = u32(0) * 5 + u32(2) + u16(40001) + u16(40001) + u8(1) + u16(40002) + u16(40002) + u8(1)
 COMMON_STR[90020] = 'The robbery failed.'   # its loss
 TABLES['CommonStr'] = texts(COMMON_STR)
+GAME_SCREENS += ['UI_TeamFightRanking']   # the co-op battle's damage ranking
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []

@@ -185,7 +185,7 @@ public partial class BattleSys : MonoBehaviour
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public static bool isCharExist(byte idx)
     {
-        if (idx > BattleConst.STAND_OVER_FIELD) { return false; }
+        if (idx >= BattleConst.STAND_OVER_FIELD) { return false; }
         if (!mMecaCtrlDic.ContainsKey(idx)) { return false; }
         // Indices at or above MAX_PEOPLE_NUM are enemies and are converted to a team index first.
         return idx >= BattleConst.MAX_PEOPLE_NUM ? isCharExist(EnemyTeam[modelToTeamIdx(idx)]) : isCharExist(BattleTeam[idx]);
@@ -205,7 +205,7 @@ public partial class BattleSys : MonoBehaviour
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public static bool isCharDead(byte idx)
     {
-        if (idx > BattleConst.STAND_OVER_FIELD) { return false; }
+        if (idx >= BattleConst.STAND_OVER_FIELD) { return false; }
         if (!mMecaCtrlDic.ContainsKey(idx)) { return false; }
         return idx >= BattleConst.MAX_PEOPLE_NUM ? isCharDead(EnemyTeam[modelToTeamIdx(idx)]) : isCharDead(BattleTeam[idx]);
     }

@@ -1399,7 +1399,8 @@ public class ConnectBattle : MonoBehaviour
 
         for (i = 0; i < BattleConst.ENEMY_MAX_PEOPLE; i++)
         {
-            if (BattleSys.mMecaCtrlDic[(ObscuredByte)i].CheckAnimationName(AniData.SKILL_ANI_DEAD) == true)
+            // Only the stands that hold a model, as in the loop above.
+            if (BattleSys.mMecaCtrlDic.ContainsKey((ObscuredByte)i) && BattleSys.mMecaCtrlDic[(ObscuredByte)i].CheckAnimationName(AniData.SKILL_ANI_DEAD) == true)
             {
                 BattleSys.StandModel(ref BattleSys.mMecaCtrlDic[(ObscuredByte)i].rootObj);
             }
@@ -1576,8 +1577,8 @@ public static class AniData
 }
 
 /// <summary>
-/// The cut-in played before the attack buffs of a connected battle are shown. The battle
-/// background is dimmed while it plays; AP_SkillCutIn stays set until it is over.
+/// The cut-in played before the attack buffs of a connected battle are shown; AP_SkillCutIn
+/// stays set until it is over.
 /// </summary>
 public class UI_Procatalog : MonoSingleton<UI_Procatalog>
 {
@@ -1596,9 +1597,7 @@ public class UI_Procatalog : MonoSingleton<UI_Procatalog>
 
 	private IEnumerator PlaySkillCutIn()
 	{
-		MonoSingleton<UI_Battle>.Inst.UIport_BackGroundDarkControl(0.5f, true);
 		yield return new WaitForSeconds(CUT_IN_TIME);
-		MonoSingleton<UI_Battle>.Inst.UIport_BackGroundDarkControl(1f, true);
 		AP_SkillCutIn = false;
 	}
 }

@@ -165,7 +165,7 @@ public class PvpTests
 	// The co-op team fight from the quest hub (B2), over MFC: its stages (120/0) open the room search,
 	// whose search lists the easy rooms (120/1); a room's join asks the server (120/4 [room, no password]),
 	// then the partner page and the team set-up, whose start joins the room (120/5), and the waiting room
-	// shows its host and the player.
+	// shows its host and the player; ready starts the co-op battle, played to its end and ranking.
 	[Fact]
 	public void CoopRooms() => Client.Fresh(() =>
 	{
@@ -214,5 +214,23 @@ public class PvpTests
 		Assert.Equal(4, (int)BattleSys.mBattleMode);
 		Assert.Equal(8u, BattleSys.battleSN);
 		Assert.Equal("Mika", ConnectBattle.mPlayerInfo.Values.Single().playerName);
+		// The battle: its start synchronised (120/26), the card's attack fells the monster and the player's
+		// hits go out (120/25: one hit, stand 1, 120 HP lost), the partner's (120/16, none) start the
+		// hits' show, then the turn end (120/24: wave 1, turn 1, the monster at 0 of 120 HP), whose answer
+		// (120/18) ends the wave: the player, who runs the enemies (120/12's first id), reports the win
+		// (120/14 [1]); the server's result (game 120/14: the damage ranking) opens the ranking.
+		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		Assert.Equal(new byte[] { 0 }, mfcSent(26).Single());
+		Assert.True(BattleSys.isNeedRandAct);
+		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
+		Assert.True(c.Run(() => mfcSent(14).Length > 0));
+		Assert.Equal(new byte[] { 1, 1, 0, 120, 0, 0, 0, 0 }, mfcSent(25).Single());
+		Assert.Equal(new byte[] { 0, 0, 1, 1, 0, 1, 1, 0, 0, 0, 0, 120, 0, 0, 0, 0 }, mfcSent(24).Single());
+		Assert.Equal(new byte[] { 1 }, mfcSent(14).Single());
+		var result = GameServer.Script.ParseMessage("120/14 u8:0 u8:1 u8:2 u32:4001 i32:80 u32:1000 i32:120 i32:30 i32:20 u8:0 u8:0");
+		c.Server.Push(GameServer.Server.GamePort, result.Main, result.Sub, result.Payload);
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_TeamFightRanking/UI_TeamFightRanking/player1").Contains("Mika")));
+		Assert.Contains("80", c.Do("dump " + Screen + "UI_TeamFightRanking/UI_TeamFightRanking/player1/damage"));
+		Assert.Contains("120", c.Do("dump " + Screen + "UI_TeamFightRanking/UI_TeamFightRanking/player0/damage"));
 	});
 }
