@@ -483,6 +483,8 @@ BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's
 # u16 prepaid count, the special product's gems, three packages, its banner): bag 1, the 24-gem product, package 1
 TABLES['LvPresent_C'] = u32(2) + u8(1) + u8(5) + item(2, 0, 0, 100) + u8(1) + u8(10) + item(2, 0, 0, 200)
 TABLES['PayBag_C'] = u32(1) + u8(1) + u16(0) + u16(24) + u16(1) + u16(0) + u16(0) + str8('tx_paybag_1')
+COMMON_STR.update({15005: 'Not enough {0}. Buy {1} in the store?'})   # the store's shortage box
+TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS += ['tx_paybag_1']
 BACKGROUNDS += ['bg_ATTENDANCEECHECK']   # the first-week bonus's picture
 
