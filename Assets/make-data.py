@@ -567,6 +567,10 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 # Steel Sword for materials 40001 and 40002, the rob items of Item_C's last section (u16 id, u16 picture, u8 rarity)
 TABLES['103140'] = i32(1) + u16(1) + item(14, 3, 1001, 1) + u16(40001) + u16(40002) + u16(0) * 4
 TABLES['Item_C'] = u32(0) * 5 + u32(2) + u16(40001) + u16(40001) + u8(1) + u16(40002) + u16(40002) + u8(1)
+# the tutorial's starter item 1 (lesson 205 takes it into its stage: PresetNoviceTeamMemberData), the
+# items' section: id, picture, rarity, up to 5 carried, no effect, no price
+TABLES['Item_C'] = (u32(1) + u16(1) + u16(1) + u8(1) + u8(5) + u8(0) + u8(0) + u16(0) + u8(0) + u16(0) * 10 + u8(0) + str8('')
+	+ u16(0) + u32(0) + u8(0) + u16(0) + TABLES['Item_C'][4:])
 COMMON_STR[90020] = 'The robbery failed.'   # its loss
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_TeamFightRanking']   # the co-op battle's damage ranking

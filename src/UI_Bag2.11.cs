@@ -144,6 +144,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2> {
                     // The count is narrowed to a Byte here, so values above 255 would wrap.
                     battleItemData.itemCount = (Byte)mItemQuantity_Count;
                     Get_BattleItem = battleItemData;
+                    UI_NoviceTeaching.CheckNovice(205, 515);
                     MonoSingleton<UI_MainBottom>.Inst.closeLvAPage(1);
                 } else if (doPageKind == (Byte)2) {
                     // Dictionary.Add throws if this bag index was already added, so each item can

@@ -159,6 +159,10 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                                 UI_Bag2_Adventure.OnClick_BagCharacter(mCharacterBag[StringUtil.ToInt(AA.name)]);
                             }
                             break;
+                        case E_BagKind.OtherItemBag:   // the set-up's battle item (Do_SelectBattleItemBag): its count, kind 1
+                            if (Box_CheckBoxMask(StringUtil.ToInt(AA.name)) == false)
+                                Open_Info_ItemQuantity(mOtherBag[StringUtil.ToInt(AA.name)], 1);
+                            break;
 
                     }
 

@@ -305,6 +305,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
                 {
                     GameObjectUtil.SetGobjActive(mMaskBlock.gameObject, false);
                     StartDataStep();
+                    CloseExploreSettingView();
                 }, objList[0] as string, true, 1);
             }
         }

@@ -141,6 +141,27 @@ public class TutorialTests
 		c.Tap(Box);
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 511 && UISingleton<UI_ExploreSetting>.ExistAndVisible));
 		Assert.Contains("Forest Gate", c.Do("dump " + Screen + "UI_MainBottom/UI_MainBottom/TitleBar"));   // the page titled by the stage
+		// The item panel (its button binds its handler under a hidden name: called by its name) goes on
+		// (512), its opening's end shows the slot's hint (513); the slot opens the item bag (514, 515),
+		// whose starter item asks its count; one taken (515) goes back to the set-up (516, 520).
+		MonoSingleton<UI_ExploreSetting>.Inst.SendMessage("OpenItem", null);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 513));
+		var slot = GameObjectUtil.FindChildGameObjectByName(MonoSingleton<UI_ExploreSetting>.Inst.gameObject, EncryptedStrings.Get(38776) + 1);
+		slot.name = "Item_1";   // the handler reads the slot's number after a '_', which the hidden name lacks
+		string path = slot.name;
+		for (var t = slot.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		c.Tap(path);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 515 && UISingleton<UI_Bag2>.ExistAndVisible));
+		c.Tap(Screen + "UI_Bag2/UI_Bag2/DragBox/ObjectBoxSeat/1");   // the starter item
+		foreach (string button in new[] { "AddButton", "YesButton" })   // one taken
+		{
+			var go = GameObjectUtil.FindChildGameObjectByName(MonoSingleton<UI_Bag2>.Inst.gameObject, button);
+			path = go.name;
+			for (var t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+			c.Tap(path);
+		}
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 520 && UISingleton<UI_ExploreSetting>.ExistAndVisible && !UISingleton<UI_Bag2>.ExistAndVisible));
+		Assert.Equal(1, (byte)UI_Bag2.Get_BattleItem.itemCount);
 		// Lesson 205's end (put at its last step, 535) sends its flag 7/1 [4, 255] and sets lesson 206 at
 		// 601, which the list's show starts: after a moment, the hint on the stage box (602), whose tap
 		// goes on (603) to the partner list, whose show gives its hint (604).
