@@ -29,8 +29,6 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
     {
         mIsBuyedProduct = isBuy;
         mIsGetLv = isGetLv;
-        // The pass is the special product that the store lists first where the level present is offered (treasureOpen).
-        mLvPresentPid = GDefine.SpecialProductID[0];
         Show(true); //오픈
     }
 
