@@ -367,7 +367,10 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         else if (mIsDefendBattle)
             MonoSingleton<UI_ExploreSetting>.Inst.OpenDefendBattleSetting(mStageId, friendId, cardId);
         else
-            MonoSingleton<UI_ExploreSetting>.Inst.OpenExploreSetting(mStageId, friendId, cardId);
+            // The set-up is a page of its own, as the tutorial's (OpenExploreSettingView and
+            // CloseExploreSettingView): the change of page runs this page's leave callback, which closes it.
+            MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.EXPLORE_INFO, () => MonoSingleton<UI_ExploreSetting>.Inst.OpenExploreSetting(mStageId, friendId, cardId),
+                () => MonoSingleton<UI_ExploreSetting>.Inst.CloseExploreSetting(), mStageName);
     }
 
     // The buttons of the message box (a friend's card, or a searched player to add) and of the
