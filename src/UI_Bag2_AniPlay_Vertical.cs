@@ -149,6 +149,9 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
 
 
             case E_BagState.WAO_BattleChoose:
+                // character info's weapon and armour choice (Value_WeaponSetBag, Value_ArmorSetBag) stands under SetEquipment, a state that nothing sets
+                if (mBagKind == E_BagKind.EquipmentBag_Atk || mBagKind == E_BagKind.EquipmentBag_Def)
+                    goto case E_BagState.SetEquipment;
                 {
 
                     switch (mBagKind)
@@ -592,6 +595,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                                 TWeaponData MonoSingleton_SaveWeaponData = mEquipWeaponBag[StringUtil.ToInt(AA.name)];
                                 Get_SaveWeaponData = GFunction.FindWeaponByIndex((int)MonoSingleton_SaveWeaponData.Index);
                                 MonoSingleton<UI_CharacterInfomation>.Inst.UpdateDataEquipmentIndex(0, (int)Get_SaveWeaponData.Index);
+                                UI_NoviceTeaching.CheckNovice(204, 418);
 
                             }
                             break;

@@ -103,13 +103,15 @@ public class TutorialTests
 		c.Do("click " + Info + "Tab_3");
 		Assert.Equal(415, UI_NoviceTeaching.mCurrentStep);
 		Assert.True(c.Run(() => MonoSingleton<UI_CharacterInfomation>.Inst.transform.Find("UI_CharacterInfomation/Root_Equip/Btn_Weapon").GetComponent<UnityEngine.BoxCollider>().enabled));
+		c.Server.Push(GameServer.Server.GamePort, 5, 8, new byte[] { 2, 0, 1, 1, 0xE9, 3, 1, 0, 0, 0, 100, 0 }.Concat(new byte[32]).ToArray());   // a weapon, 1001
+		Assert.True(c.Run(() => GData.PlayerWeaponBag.Count == 1));
 		c.Do("click " + Info + "Root_Equip/Btn_Weapon");
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 418 && UISingleton<UI_Bag2>.ExistAndVisible && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
-		// The weapon bag's tap has no case for a weapon in any file, so the test puts the lesson past
-		// the pick (419): Back returns to the details, whose show goes on (419001), two hints on to
-		// the quest button (421), which opens the map; the map's show ends the lesson (flag 7/1
-		// [3, 255]) and lesson 205 shows its hint of step 505.
-		UI_NoviceTeaching.mCurrentStep = 419;
+		// The weapon's pick (1001, which the server gives) goes on (419); Back returns to the details, whose show goes on (419001),
+		// two hints on to the quest button (421), which opens the map; the map's show ends the lesson
+		// (flag 7/1 [3, 255]) and lesson 205 shows its hint of step 505.
+		c.Tap(Screen + "UI_Bag2/UI_Bag2/DragBox/ObjectBoxSeat/0");
+		Assert.Equal(419, UI_NoviceTeaching.mCurrentStep);
 		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/TitleBar/Back");
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 419001 && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
 		c.Do("click " + Mask);
@@ -118,6 +120,7 @@ public class TutorialTests
 		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
 		Assert.Equal(423, UI_NoviceTeaching.mCurrentStep);
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 505 && UISingleton<UI_Map_M>.ExistAndVisible && c.Sent(7, 1).Length == 3));
+		Assert.Single(c.Sent(5, 2));   // the card's new weapon stored as the details closed
 		Assert.Equal(205, UI_NoviceTeaching.mCurrentData.id);
 		Assert.Equal(new byte[] { 3, 255 }, c.Sent(7, 1).Last().Payload);
 		// Lesson 205 on the map: a hint on (506), the story city 1011's point (507), whose stage list
