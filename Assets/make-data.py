@@ -533,6 +533,7 @@ TABLES['2094555958FrontierReward.dat'] = i32(len(FRONTIER_REWARDS)) + b''.join(u
 # stage 5, but the frontier map's (map 5, quest hub B5) city 1051, open
 TABLES['101796'] += i32(4) + b''.join(u8(m) + i32(1) + map_point(1001 + m * 10, 0 if m == 5 else 3, 0 if m == 5 else 5, 0, 0, 0) for m in (2, 3, 4, 5))
 COMMON_STR.update({50184: 'No. {0}', 50185: 'No. {0} to {1}'})
+COMMON_STR[50191] = 'Ends {0}/{1} {2}:{3}'   # the frontier's close date on the quest hub (16/23)
 TABLES['CommonStr'] = texts(COMMON_STR)
 COMMON_STR[50071] = '{0} stole {1} from you.'   # the robbery's fight report (8/25)
 COMMON_STR.update({50045: 'Your team set out to search.', 50035: "{0}'s team lost to your search team ({1} points)"})   # the explore team's search and report

@@ -8,7 +8,7 @@ public class WorldMapTests
 {
 	// The world map: the quest hub's B0 shows its regions, map 1 open (its first point has no
 	// condition); a mouse tap on the region (its collider as the prefab shapes it) opens its stage
-	// map, which asks for its city (16/0).
+	// map, which asks for its event city (16/0); the city's list shows its event stages.
 	[Fact]
 	public void WorldMap() => Client.Fresh(() =>
 	{
@@ -26,6 +26,29 @@ public class WorldMapTests
 		c.Do("mouse 640 360");
 		Assert.True(c.Run(() => UISingleton<UI_Map_M>.ExistAndVisible && c.Sent(16, 0).Length > 0));
 		Assert.Equal(1, MonoSingleton<UI_Map_M>.Inst.mCurMapId);
+		// The map places its figure on the event city (1010) a frame after its request; the city's list
+		// (16/0) comes after that, as over a network (its handler reads the figure's point): the event
+		// stage's box shows its icon and time left; the server refuses its entry (16/3 [stage, 1]), whose
+		// box's OK asks for the list again.
+		var nowPoint = typeof(UI_Map_M).GetField("mNowPoint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		Assert.True(c.Run(() => (int)nowPoint.GetValue(MonoSingleton<UI_Map_M>.Inst) == 1010));
+		Msg list = Script.ParseMessage("16/0 u8:0 u8:1 i32:3011000 u8:0 i32:3600");
+		c.Server.Push(Server.GamePort, list.Main, list.Sub, list.Payload);
+		Assert.True(c.Run(() => UISingleton<UI_ExploreList>.ExistAndVisible && c.Do("dump " + Screen + "UI_ExploreList").Contains("StageBoxOrigin")));
+		// The box template as the prefab lays it out (its cost icon in its own group), and the list again.
+		GameObjectUtil.FindChildGameObjectByName(MonoSingleton<UI_ExploreList>.Inst.gameObject, "StageBoxOrigin").transform.Find("ResCost/AP_SP");
+		c.Server.Push(Server.GamePort, list.Main, list.Sub, list.Payload);
+		string box = Screen + "UI_ExploreList/UI_ExploreList/UI_ExploreList_ScrollView/3011000";
+		Assert.True(c.Run(() => c.Do("dump " + box).Contains("Forest Road")));
+		Assert.Contains("Acount_Time [UILabel \"60min", c.Do("dump " + box));
+		Assert.Equal("act_1", UnityEngine.GameObject.Find(box + "/Battle_SP").GetComponent<UISprite>().spriteName);
+		c.Do("click " + box);
+		Assert.True(c.Run(() => c.Sent(16, 3).Length == 1));
+		Assert.Equal(3011000, BitConverter.ToInt32(c.Sent(16, 3)[0].Payload));
+		Assert.True(c.Shows(50098));
+		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		Assert.True(c.Run(() => c.Sent(16, 0).Length == 2));
+		Assert.Equal(1010, BitConverter.ToInt32(c.Sent(16, 0)[1].Payload));
 	});
 
 	// The frontier, closed with this player's last points and rank (16/20): the quest hub's B5 opens
@@ -38,7 +61,8 @@ public class WorldMapTests
 		using var c = new Client("guild.txt");
 		c.ToHome();
 		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/Quest");
-		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn5") && c.Sent(16, 20).Length > 0));
+		// Once the open frontier's close date is asked (16/23), the frontier closes (16/20 pushed).
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn5") && c.Sent(16, 23).Length > 0));
 		c.Server.Push(Server.GamePort, 16, 20, new byte[] { 0, 1, 0, 0, 0, 150, 0, 0, 0, 4, 0, 0, 0 });
 		Assert.True(c.Run(() => GData.mFrontierNowRank == 4));
 		c.Tap(Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn5");
@@ -55,8 +79,9 @@ public class WorldMapTests
 		Assert.True(c.Run(() => c.Do("dump " + Frontier + "PointRewardList").Contains("Kim")));
 	});
 
-	// The frontier, open (16/20 [open, act, points, rank]): the quest hub's B5 opens the frontier
-	// map (map 5) on its city, with the player's points and the next point reward's.
+	// The frontier, open (16/20 [open, act, points, rank]): the quest hub asks and shows its close
+	// date (16/23); its B5 opens the frontier map (map 5) on its city, with the player's points and
+	// the next point reward's.
 	[Fact]
 	public void FrontierMap() => Client.Fresh(() =>
 	{
@@ -64,9 +89,9 @@ public class WorldMapTests
 		using var c = new Client("guild.txt");
 		c.ToHome();
 		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/Quest");
-		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn5") && c.Sent(16, 20).Length > 0));
-		c.Server.Push(Server.GamePort, 16, 20, new byte[] { 1, 0x90, 1, 0, 0, 150, 0, 0, 0, 4, 0, 0, 0 });
-		Assert.True(c.Run(() => GData.mIsFrontierOpen));
+		// The frontier open, the quest hub asks its close date (16/23) and shows it.
+		Assert.True(c.Run(() => c.Sent(16, 23).Length == 1 && c.Do("dump " + Screen + "UI_QuestEntrance").Contains("Ends 12/31 23:30")));
+		Assert.True(GData.mIsFrontierOpen);
 		c.Tap(Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn5");
 		Assert.True(c.Run(() => UISingleton<UI_Map_M>.ExistAndVisible && c.Do("dump " + Map + "FrontierInfo").Contains("NowPointL [UILabel \"150")));
 		Assert.Equal(5, MonoSingleton<UI_Map_M>.Inst.mCurMapId);
