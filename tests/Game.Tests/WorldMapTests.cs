@@ -64,7 +64,7 @@ public class WorldMapTests
 		// Once the open frontier's close date is asked (16/23), the frontier closes (16/20 pushed).
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn5") && c.Sent(16, 23).Length > 0));
 		c.Server.Push(Server.GamePort, 16, 20, new byte[] { 0, 1, 0, 0, 0, 150, 0, 0, 0, 4, 0, 0, 0 });
-		Assert.True(c.Run(() => GData.mFrontierNowRank == 4));
+		Assert.True(c.Run(() => !GData.mIsFrontierOpen && GData.mFrontierNowRank == 4));
 		c.Tap(Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn5");
 		Assert.True(c.Run(() => UISingleton<UI_Frontier>.ExistAndVisible && c.Do("dump " + Frontier + "InfoMain").Contains("Rank 4")));
 		Assert.Contains("150 points", c.Do("dump " + Frontier + "InfoMain"));
