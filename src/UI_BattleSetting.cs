@@ -309,13 +309,14 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
         GameObject teamObj = CreateTeamObject(mTeamSampleObj);
         UI_BattleSetting.TTeam team = new UI_BattleSetting.TTeam(teamObj);
-        // Each page has ten slots whose child objects are named "1" to "10"; every slot gets drag,
+        // Each page has ten slots, "Member_1" to "Member_10" (the first commit's prefix is an empty string;
+        // the long press, the drag and the drop read the slot after a '_'); every slot gets drag,
         // long-click and button handlers.
         for (int i = 0; i < 10; i++)
         {
             UI_BattleSetting.jn memberEvents = new UI_BattleSetting.jn();
             memberEvents.dsg = this;
-            GameObject memberObj = GameObjectUtil.FindChildGameObjectByName(team.teamObj, "" + (i + 1));
+            GameObject memberObj = GameObjectUtil.FindChildGameObjectByName(team.teamObj, "Member_" + (i + 1));
             memberEvents.member = new UI_BattleSetting.TMember(memberObj);
             team.teamMember[i] = memberEvents.member;
             UIEventListener.Get(memberEvents.member.MemberObj).onDrag += memberEvents.dsh;
