@@ -48,10 +48,10 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
         {
             GameObject teamObj = CreateTeamObject(mTeamSampleObj);
             TTeam team = new TTeam(teamObj);
-            // Each team holds ten slots, found by the child names Card1 to Card10.
+            // Each team holds ten slots, "Card_1" to "Card_10" (the long press reads the slot after a '_').
             for (int i = 0; i < 10; i++)
             {
-                GameObject tCard = GameObjectUtil.FindChildGameObjectByName(team.teamObj, "Card" + (i + 1));
+                GameObject tCard = GameObjectUtil.FindChildGameObjectByName(team.teamObj, "Card_" + (i + 1));
                 TMember tMember = new TMember(tCard);
                 team.teamMember[i] = tMember;
 
