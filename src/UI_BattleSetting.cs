@@ -311,7 +311,8 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         UI_BattleSetting.TTeam team = new UI_BattleSetting.TTeam(teamObj);
         // Each page has ten slots, "Member_1" to "Member_10" (the first commit's prefix is an empty string;
         // the long press, the drag and the drop read the slot after a '_'); every slot gets drag,
-        // long-click and button handlers.
+        // long-click and button handlers (the tap's, GoToCharacterBag, which nothing else calls, is
+        // bound under an empty name in the first commit).
         for (int i = 0; i < 10; i++)
         {
             UI_BattleSetting.jn memberEvents = new UI_BattleSetting.jn();
@@ -324,7 +325,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
             UIEventListener.Get(memberEvents.member.MemberObj).onDragEnd += memberEvents.dsj;
             Com_LongClick longClick = G_EventLongClick.Get(memberEvents.member.MemberObj);
             longClick.onLongClick = GoToCharacterInfo;
-            AddBtnEvent(memberEvents.member.MemberObj, "", 0);
+            AddBtnEvent(memberEvents.member.MemberObj, "GoToCharacterBag", 0);
         }
         mTeam[teamNum] = team;
         // Pages sit side by side 610 units apart, e.g. team 2 at x = 1220.
