@@ -572,7 +572,7 @@ TABLES['Item_C'] = u32(0) * 5 + u32(2) + u16(40001) + u16(40001) + u8(1) + u16(4
 # items' section: id, picture, rarity, up to 5 carried, no effect, no price
 TABLES['Item_C'] = (u32(1) + u16(1) + u16(1) + u8(1) + u8(5) + u8(0) + u8(0) + u16(0) + u8(0) + u16(0) * 10 + u8(0) + str8('')
 	+ u16(0) + u32(0) + u8(0) + u16(0) + TABLES['Item_C'][4:])
-COMMON_STR[90020] = 'The robbery failed.'   # its loss
+COMMON_STR.update({90020: 'The robbery failed.', 90014: 'You robbed the material.'})   # its loss and its win
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_TeamFightRanking']   # the co-op battle's damage ranking
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -

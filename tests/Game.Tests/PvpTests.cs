@@ -93,8 +93,10 @@ public class PvpTests
 	// Robbery from the quest hub (B3): the weapon page shows the robbery table's Steel Sword with its two
 	// materials, 40002 held (8/24 at login); the card's material window, the missing material's tap asks for
 	// its holders (8/20 [row, material]), the holder's tap starts the robbery (8/21 [player, material]) and its
-	// battle; fled, the loss (8/22 [serial, lost]) brings the fight screen back with its message. The report
-	// button asks for the fight reports (8/25) and shows their rows.
+	// battle; fled, the loss (8/22 [serial, lost]) brings the fight screen back with its message. Robbed again
+	// and won (8/22 [serial, won]), the material's gain (8/24) and the win's message reopen the material window,
+	// whose exchange (8/26 [row]) shows the Steel Sword got. The report button asks for the fight reports (8/25)
+	// and shows their rows.
 	[Fact]
 	public void Robbery() => Client.Fresh(() =>
 	{
@@ -123,15 +125,44 @@ public class PvpTests
 		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
 		c.Tap(Screen + "UI_Battle/UI_Battle/Button_Flee");
 		c.Tap(Screen + "UI_Battle/UI_Battle/Menu2_Object/Menu2_SureFleeButton");
-		Assert.True(c.Run(() => UISingleton<UI_Fight>.ExistAndVisible && c.Sent(8, 22).Length > 0));
-		Assert.True(c.Shows(90020));
+		Assert.True(c.Run(() => c.Sent(8, 22).Length > 0));
 		Assert.Equal(new byte[] { 0x57, 0x4E, 0, 0, 0 }, c.Sent(8, 22).Single().Payload);   // serial 20055, lost
+		Push(c, "8/22 u8:2");
+		Assert.True(c.Run(() => UISingleton<UI_Fight>.ExistAndVisible));
+		Assert.True(c.Shows(90020));
 
+		// The loss's OK shows the material window again; the rob won by the auto rounds.
 		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		c.Tap(Fight + "LevelStageMaterial/Card");
+		Assert.True(c.Run(() => c.Sent(8, 20).Length == 2 && !GFunction.IsWaitServer()));
+		c.Tap(Fight + "EnemyList/Player1/ClickArea");
+		Assert.True(c.Run(() => UISingleton<UI_Battle>.ExistAndVisible && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time, 90));
+		Assert.Equal(3, (int)GData.mPvpData.robAP);
+		c.Do("click " + Screen + "UI_Battle/UI_Battle/Button_Auto");
+		Assert.True(c.Run(() => c.Sent(8, 22).Length == 2, 120));
+		Assert.Equal(new byte[] { 0x57, 0x4E, 0, 0, 1 }, c.Sent(8, 22)[1].Payload);   // won
+		Push(c, "8/24 u16:40001 u8:1");
+		Push(c, "8/22 u8:0 u16:40001");
+		Assert.True(c.Shows(90014));
+		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		Assert.True(c.Run(() => c.Do("dump " + Fight + "LevelStageMaterial") is string w && w.Contains("Num [UILabel \"1/1\"]") && !w.Contains("teal0")));
+		c.Tap(Fight + "LevelStageMaterial/BtnArea");
+		Assert.True(c.Run(() => UISingleton<UI_LuckyBag>.ExistAndVisible && c.Do("dump " + Screen + "UI_LuckyBag").Contains("Steel Sword")));
+		Assert.Equal(new byte[] { 1, 0 }, c.Sent(8, 26).Single().Payload);   // row 1
+		Assert.Empty(GData.mPlayerRobMatItem);
+		Assert.True(c.Run(() => c.Do("click " + Screen + "UI_LuckyBag/UI_LuckyBag/Back_panel") == "" && !UISingleton<UI_LuckyBag>.ExistAndVisible));
+
 		c.Tap(Fight + "toplf_bg/Btn_26");
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpReport").Contains("Kim stole")));
 		Assert.Single(c.Sent(8, 25));
 	});
+
+	// A message of the server's own (one the script leaves to the test).
+	static void Push(Client c, string message)
+	{
+		var m = GameServer.Script.ParseMessage(message);
+		c.Server.Push(GameServer.Server.GamePort, m.Main, m.Sub, m.Payload);
+	}
 
 	// The class entrance's chat hint opens the chat.
 	[Fact]
