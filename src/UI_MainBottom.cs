@@ -1249,6 +1249,6 @@ public class UI_MainBottom : UISingleton<UI_MainBottom>
 
 public static class XDevelopSetting
 {
-	// Left empty, as the other web pages of GDefine (WEB_HELP, WEB_NEWS, ...).
-	public const string SPECIAL_CONTRACT_DETAIL_URL = "";
+	// The contract page is a page of the data server's (the setting DataServerIP.txt), as UI_Invite's pictures are.
+	public static string SPECIAL_CONTRACT_DETAIL_URL { get { return RMSGlobal.GetDataServerUrl(); } }
 }

@@ -29,19 +29,28 @@ public class HomeTests
 		Assert.True(c.Run(() => shown() && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
 	}
 
-	// The bottom bar and its menu page reach their screens; the contract button opens the URL.
+	// The bottom bar and its menu page reach their screens (the menu's other buttons in their
+	// screens' tests); the contract button opens the data server's address (DataServerIP.txt).
 	[Fact]
 	public void Navigation() => Client.Fresh(() =>
 	{
 		using var c = new Client(Client.Returning);
 		c.ToHome();
+		Func<bool> menu = () => MonoSingleton<UI_MainBottom>.Inst.transform.Find("UI_MainBottom/CenterButtons/Buttons").gameObject.activeSelf;
+		const string Buttons = Bottom + "CenterButtons/Buttons/";
 		Open(c, Bottom + "Quest", () => UISingleton<UI_QuestEntrance>.ExistAndVisible);
 		Open(c, Bottom + "Hire", () => UISingleton<UI_Gashapon>.ExistAndVisible);
 		Open(c, Bottom + "Home", () => UISingleton<UI_Home>.ExistAndVisible && !QuickLoadingEff.NowIsLoading);
-		Open(c, Bottom + "Menu", () => MonoSingleton<UI_MainBottom>.Inst.transform.Find("UI_MainBottom/CenterButtons/Buttons").gameObject.activeSelf);
-		Open(c, Bottom + "CenterButtons/Buttons/Button04", () => UISingleton<UI_Bag2>.ExistAndVisible);
-		Open(c, Bottom + "Menu", () => MonoSingleton<UI_MainBottom>.Inst.transform.Find("UI_MainBottom/CenterButtons/Buttons").gameObject.activeSelf);
-		Open(c, Bottom + "CenterButtons/Buttons/Button12", () => UISingleton<UI_Help>.ExistAndVisible);
+		Open(c, Bottom + "Menu", menu);
+		Open(c, Buttons + "Button04", () => UISingleton<UI_Bag2>.ExistAndVisible);
+		Open(c, Bottom + "Menu", menu);
+		Open(c, Buttons + "Button12", () => UISingleton<UI_Help>.ExistAndVisible);
+		Open(c, Bottom + "Menu", menu);
+		Assert.Contains("Application.OpenURL: http://127.0.0.1:5180/", OtherTests.Logged(() => c.Do("click " + Buttons + "Button11")));
+		Open(c, Buttons + "Button07", () => UISingleton<UI_LoginRewardDay>.ExistAndVisible && !menu());
+		Open(c, Bottom + "Menu", menu);
+		Open(c, Buttons + "Button09", () => UISingleton<UI_Store>.ExistAndVisible);
+		Open(c, Bottom + "Home", () => !UISingleton<UI_Store>.IsExist && UISingleton<UI_Home>.ExistAndVisible && !QuickLoadingEff.NowIsLoading);
 		c.Do("click " + Bottom + "Shop");
 		Assert.True(c.Run(() => UISingleton<UI_Store>.ExistAndVisible));
 	});

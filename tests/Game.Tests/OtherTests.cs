@@ -42,7 +42,7 @@ public class OtherTests
 	});
 
 	// What the client logs (the SDK stand-ins log the calls that reach them), while body runs.
-	static string Logged(System.Action body)
+	internal static string Logged(System.Action body)
 	{
 		var log = new StringWriter();
 		var stdout = System.Console.Out;
