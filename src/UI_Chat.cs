@@ -713,7 +713,7 @@ public partial class UI_Chat : UISingleton<UI_Chat>
         for (Int32 i = 0; i < mPageLabel.Length; ++i)
         {
             tempObject = GameObjectUtil.FindChildGameObjectByName(gameObject, "PopupPage" + i);
-            AddClickEvent(tempObject, this, "PageOBJ_" + i, string.Empty);
+            AddClickEvent(tempObject, this, "B_Page" + i, string.Empty);
 
             mLockObj[i] = GameObjectUtil.FindChildGameObjectByName(tempObject, "ibtn_lock_" + i);
             mLockObj[i].SetActive(false);
@@ -727,13 +727,13 @@ public partial class UI_Chat : UISingleton<UI_Chat>
         AddClickEvent(gameObject, this, "B_OpenConfig", "B_OpenConfig");
         AddClickEvent(gameObject, this, "B_CloseConfig", "B_CloseConfig");
         AddClickEvent(gameObject, this, "B_ClosePopup", "B_ClickPopupOff");
-        AddClickEvent(gameObject, this, "GuildFliter", "B_GuildFliter");
+        AddClickEvent(gameObject, this, "B_GuildFliter", "B_GuildFliter");
 
         mAllSwitchLabel = GameObjectUtil.FindChildGameObjectByName(mConfigObj, "LobbyFliterLabel").GetComponent<UILabel>();
         mGuildSwitchLabel = GameObjectUtil.FindChildGameObjectByName(mConfigObj, "GuildFliterLabel").GetComponent<UILabel>();
         mConfigObj.SetActive(false);
 
-        AddClickEvent(gameObject, this, "Back", "Back");
+        AddClickEvent(gameObject, this, "B_Back", "Back");
 
         mChatPanel = GameObjectUtil.FindChildGameObjectByName(gameObject, "Container").GetComponent<UIPanel>();
         mChatScrollView = mChatPanel.gameObject.GetComponent<UIScrollView>();

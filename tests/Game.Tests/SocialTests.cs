@@ -186,6 +186,51 @@ public class SocialTests
 		Assert.Single(sent(1));
 	});
 
+	// The chat's pages, as a guild member (guild.txt): the guild tab's message goes out as 110/1 (kind 3,
+	// text) and its answer adds it to the guild page; a tap on the name of a guild mate's message opens
+	// the private page to her, whose message goes out with her ID (kind 2); the guild filter sends 110/2,
+	// and once it is answered the page's Back closes the page.
+	[Fact]
+	public void ChatPages() => Client.Fresh(() =>
+	{
+		const string Page = "UI Root (2D)/Camera/UI_Chat/UI_Chat/", Input = Page + "InputObj/";
+		using var c = new Client("guild.txt");
+		c.ToHome();
+		c.Tap(Home + "UI_Chat/UI_Chat_Collider");
+		Func<int, Msg[]> sent = sub => c.Server.Received.Where(m => m.Port == Server.MfcPort && m.Main == 110 && m.Sub == sub).ToArray();
+		Assert.True(c.Run(() => GData.mMFCSocket.NowIsLogin));
+		c.Tap(Page + "PopupPage2");
+		c.Do("type " + Input + "ChatInput Hi guild");
+		c.Tap(Input + "B_SendMsg");
+		Assert.True(c.Run(() => sent(1).Length == 1));
+		c.Server.Push(Server.MfcPort, 110, 1, new byte[] { 0 });
+		Assert.True(c.Run(() => GData.mChatDataListAy[2].Any(d => d.ContentStr == "Hi guild")));
+		var m = new PacketData();
+		m.Push<byte>(3); m.Push<uint>(4001); m.Push("Mika"); m.Push<byte>(1); m.Push("Welcome");
+		c.Server.Push(Server.MfcPort, 110, 0, m.Data.Take(m.Size).ToArray());
+		UnityEngine.GameObject name = null;
+		Assert.True(c.Run(() => (name = UnityEngine.GameObject.Find("4001")) != null && name.activeInHierarchy));
+		c.Do("click " + Path(name.transform));
+		c.Do("type " + Input + "ChatInput Thanks");
+		c.Tap(Input + "B_SendMsg");
+		Assert.True(c.Run(() => sent(1).Length == 2));
+		var p = new PacketData();
+		p.PushBytes(sent(1)[0].Payload);
+		Assert.Equal(((byte)3, (byte)1, "Hi guild"), (p.Get<byte>(), p.Get<byte>(), p.Get<string>()));
+		p = new PacketData();
+		p.PushBytes(sent(1)[1].Payload);
+		Assert.Equal(((byte)2, 4001u, (byte)1, "Thanks"), (p.Get<byte>(), p.Get<uint>(), p.Get<byte>(), p.Get<string>()));
+		c.Server.Push(Server.MfcPort, 110, 1, new byte[] { 0 });
+		Assert.True(c.Run(() => GData.mChatDataListAy[1].Any(d => d.ContentStr == "Thanks" && d.ReceiverID == 4001)));
+		c.Tap(Page + "B_GuildFliter");
+		Assert.True(c.Run(() => sent(2).Length == 1));
+		c.Server.Push(Server.MfcPort, 110, 2, new byte[] { 0 });
+		c.Tap(Page + "Back");
+		Assert.True(c.Run(() => !UISingleton<UI_Chat>.IsExist));
+	});
+
+	static string Path(UnityEngine.Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+
 	// The requests page from the friends page (15/8): a request agreed (15/4 with the request's
 	// number and the player); the answer 15/4 [0] takes it off the page. The next 15/8 waits for its
 	// spacing time; after it the screen stays and the requests page asks the server again.
@@ -296,7 +341,7 @@ public class SocialTests
 		c.Server.Push(Server.GamePort, 2, 36, new byte[12].Concat(BitConverter.GetBytes((uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds())).ToArray());
 		Assert.True(c.Run(() => GData.mServerClientTimeGap > TimeSpan.FromSeconds(-60)));
 		// On the blank prefab the first "UI_EventIcon" that the home finds is the chat shortcut's
-		// unread count, which a private message (110/0) shows.
+		// unread count, which a guild message (110/0, kind 3) shows.
 		var m = new PacketData();
 		m.Push<byte>(3); m.Push<uint>(4001); m.Push("Mika"); m.Push<byte>(1); m.Push("Psst");
 		c.Server.Push(Server.MfcPort, 110, 0, m.Data.Take(m.Size).ToArray());
