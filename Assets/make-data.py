@@ -516,7 +516,7 @@ CLASS_REWARDS = [(1, 1, 1, item(1, 0, 0, 3000)), (0, 2, 100, item(1, 0, 0, 500))
 TABLES['103018'] = i32(len(CLASS_REWARDS)) + b''.join(u16(a) + u16(0) + u16(b) + u16(c) + d for a, b, c, d in CLASS_REWARDS)
 COMMON_STR.update({80001: 'Class', 80003: 'Rank', 80004: 'Points', 80005: 'Wins', 80006: 'Losses', 15065: 'Class war',
 	15107: 'Class AP {0}', 80036: 'The class war is not open.', 80023: 'Your attack team cannot fight.',
-	80028: 'Your points: {0}', 80033: 'Point rewards', 80007: '{0} points', 80035: 'The opponent cannot be challenged now.'})
+	80028: 'Your points: {0}', 80027: 'Your class: {0}', 80033: 'Point rewards', 80007: '{0} points', 80035: 'The opponent cannot be challenged now.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 # the class reports' texts (UI_PvpReport.GetReportStr)
 COMMON_STR.update({50029: '{0}/{1} You beat {2} (+{3} points)', 50030: '{0}/{1} {2} beat you (-{3} points)',

@@ -50,11 +50,16 @@ public class PvpTests
 		string rewards = c.Do("dump " + Screen + "UI_CommonRewardList");
 		Assert.Contains("100 points", rewards);
 		Assert.DoesNotContain("5 points", rewards);
+		// The rank rewards: the table's sheet 1, class 1 reached by class 2.
+		Back(c);
+		c.Tap(Screen + "UI_PvpClass/UI_PvpClass/Reward_Panel/RankBoard");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpClassReward") is string r && r.Contains("Your class: 2") && r.Contains("Txt_RewardMark")));
+		Assert.Contains("Txt_Value01 [UILabel \"1\"]", c.Do("dump " + Screen + "UI_PvpClassReward/UI_PvpClassReward/Contents/Rank_OBJ"));
 
 		// The challenge: the entrance's fight button asks for the opponents (8/4); the easy one's card
 		// sends 8/5 [player, difficulty], whose reply starts the battle against the opponent's team.
 		Back(c);
-		Assert.True(c.Run(() => UISingleton<UI_PvpClass>.ExistAndVisible && !UISingleton<UI_CommonRewardList>.ExistAndVisible));
+		Assert.True(c.Run(() => UISingleton<UI_PvpClass>.ExistAndVisible && !UISingleton<UI_PvpClassReward>.ExistAndVisible));
 		Back(c);
 		Assert.True(c.Run(() => UISingleton<UI_PvpClassEnterance>.ExistAndVisible && !UISingleton<UI_PvpClass>.ExistAndVisible));
 		c.Tap(Enterance + "UI_PvpClassEnteranceChallenge/Frame");
@@ -75,6 +80,28 @@ public class PvpTests
 		Assert.Equal(new byte[] { 55, 0, 0, 0, 0 }, c.Sent(8, 6)[0].Payload.Take(5));   // serial 55, lost
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpFinish").Contains("PointLabel [UILabel \"teal290\"]")));   // 300 before
 		Assert.False(UISingleton<UI_Battle>.ExistAndVisible);
+	});
+
+	// The class teams: the entrance's team button opens the team set-up with its attack and defence
+	// buttons; team 2 made the attack team, leaving sends the attack, defence and tactics (8/7), whose
+	// reply keeps them.
+	[Fact]
+	public void ClassTeams() => Client.Fresh(() =>
+	{
+		const string T = Screen + "UI_BattleSetting/UI_BattleSetting/";
+		using var c = new Client("pvp.txt");
+		ToClass(c);
+		c.Tap(Enterance + "UI_PvpClassEnteranceSpriteAnimation/sideBtn0");
+		Assert.True(c.Run(() => UISingleton<UI_BattleSetting>.ExistAndVisible && c.Do("dump " + T + "TeamNum_Lbl").Contains("Team 1")));
+		UICamera.Press(UnityEngine.GameObject.Find(T + "Collider"));
+		UICamera.Drag(new UnityEngine.Vector2(-200, 0));
+		UICamera.Release();
+		Assert.True(c.Run(() => c.Do("dump " + T + "TeamNum_Lbl").Contains("Team 2")));
+		c.Do("click " + T + "Btn_Challeng");
+		Back(c);
+		Assert.True(c.Run(() => c.Sent(8, 7).Length > 0 && GData.mPvpData.atkTeamIdx == 1));
+		Assert.Equal(new byte[] { 2, 1, 1 }, c.Sent(8, 7).Single().Payload);   // attack team 2, defence team 1, tactics 1
+		Assert.Equal(0, (int)GData.mPvpData.defTeamIdx);
 	});
 
 	// The battle reports: the class entrance's report button asks for the class reports (8/3), whose
