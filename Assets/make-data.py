@@ -575,6 +575,7 @@ TABLES['Item_C'] = (u32(1) + u16(1) + u16(1) + u8(1) + u8(5) + u8(0) + u8(0) + u
 COMMON_STR.update({90020: 'The robbery failed.', 90014: 'You robbed the material.'})   # its loss and its win
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_TeamFightRanking']   # the co-op battle's damage ranking
+TABLES['TeamFightStr'] = i32(1) + u16(10001) + str8('Goblin Camp') + str8('Defeat them together')   # the co-op stage's title and text (TTwoTextData)
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []

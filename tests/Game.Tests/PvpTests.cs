@@ -220,6 +220,64 @@ public class PvpTests
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpReport").Contains("Kim's team lost to your search team (12 points)")));
 	});
 
+	// What the client sent on the MFC socket (co-op, 120/sub).
+	static byte[][] MfcSent(Client c, int sub)
+	{
+		return c.Server.Received.Where(m => m.Port == GameServer.Server.MfcPort && m.Main == 120 && m.Sub == sub).Select(m => m.Payload).ToArray();
+	}
+
+	// The quest hub's co-op button (B2) asks for the co-op stages (120/0), whose reply opens the room search.
+	// The info center opens with the activity stage's clear, which the activity city's list (16/0) gives.
+	static void ToCoopSearch(Client c)
+	{
+		c.ToHome();
+		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn1") && !GFunction.IsWaitServer()));
+		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn1");
+		Assert.True(c.Run(() => UISingleton<UI_ExploreList>.ExistAndVisible && GFunction.ChkStageAllClear(3011000) && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn2") && !GFunction.IsWaitServer()));
+		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn2");
+		Assert.True(c.Run(() => UISingleton<UI_TeamFightSearch>.ExistAndVisible));
+	}
+
+	// A co-op room hosted: the room search's set-up button opens the room set-up, whose easy button takes
+	// the first easy stage, shown by the stage box (UI_TeamFightTarget) that its stage button opens; its
+	// create goes through the partner page and the team set-up, whose start creates the room (MFC 120/2
+	// [stage, team, partner, level limit, message, password]). The reply (120/2) opens the waiting room with
+	// the player as its host, and a member's join (120/6) shows her.
+	[Fact]
+	public void CoopRoomHosted() => Client.Fresh(() =>
+	{
+		const string Set = Screen + "UI_TeamFightSetting/UI_TeamFightSetting/", Room = Screen + "UI_TeamFightWaiting/UI_TeamFightWaiting/";
+		using var c = new Client("pvp.txt");
+		ToCoopSearch(c);
+		c.Tap(Screen + "UI_TeamFightSearch/UI_TeamFightSearch/Btn_SettingRoom");
+		Assert.True(c.Run(() => UISingleton<UI_TeamFightSetting>.ExistAndVisible));
+		c.Tap(Set + "ButtonEasy");
+		Assert.Contains("Label [UILabel \"Goblin Camp\"]", c.Do("dump " + Set + "ButtonStage"));
+		c.Tap(Set + "ButtonStage");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_TeamFightTarget") is string t && t.Contains("Defeat them together")));
+		c.Tap(Screen + "UI_TeamFightTarget/UI_TeamFightTarget/BT_Challenge");
+		Assert.True(c.Run(() => !UISingleton<UI_TeamFightTarget>.IsExist));
+
+		c.Tap(Set + "Btn_SettingRoom");
+		Assert.True(c.Run(() => c.Do("click " + Screen + "UI_Friend/UI_Friend/FriendList/ScrollView/ListObj/0") != null && c.Sent(15, 25).Length > 0));
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_ExploreSetting").Contains("38552")));
+		MonoSingleton<UI_ExploreSetting>.Inst.SendMessage("StartStage", null);   // bound under a hidden name
+		Assert.True(c.Run(() => UISingleton<UI_TeamFightWaiting>.ExistAndVisible && c.Do("dump " + Room + "Member1").Contains("Host")));
+		byte[] create = MfcSent(c, 2).Single();
+		Assert.Equal(new byte[] { 0x11, 0x27, (byte)(GData.mRoleData.BattleTeamUse + 1), 0xD1, 7, 0, 0, 0 }, create.Take(8));   // stage 10001, team, Kim, no level limit
+		Assert.Contains("Level [UILabel \"5\"]", c.Do("dump " + Room + "Member1"));
+		Assert.Contains("Label_Stage [UILabel \"Goblin Camp\"]", c.Do("dump " + Room));
+
+		var join = GameServer.Script.ParseMessage("120/6 i32:78 u32:4001 u8:1 u16:9 str:Mika");
+		c.Server.Push(GameServer.Server.MfcPort, join.Main, join.Sub, join.Payload);
+		Assert.True(c.Run(() => c.Do("dump " + Room + "Member2").Contains("Mika")));
+		Assert.DoesNotContain("Host", c.Do("dump " + Room + "Member2"));
+		Assert.Contains("Label_Room [UILabel \"78\"]", c.Do("dump " + Room));
+	});
+
 	// The co-op team fight from the quest hub (B2), over MFC: its stages (120/0) open the room search,
 	// whose search lists the easy rooms (120/1); a room's join asks the server (120/4 [room, no password]),
 	// then the partner page and the team set-up, whose start joins the room (120/5), and the waiting room
@@ -229,17 +287,8 @@ public class PvpTests
 	{
 		const string Rooms = Screen + "UI_TeamFightResult/UI_TeamFightResult/ModelScale/FightResult_bg/ResultObj(Clone)/", Room = Screen + "UI_TeamFightWaiting/UI_TeamFightWaiting/";
 		using var c = new Client("pvp.txt");
-		Func<int, byte[][]> mfcSent = sub => c.Server.Received.Where(m => m.Port == GameServer.Server.MfcPort && m.Main == 120 && m.Sub == sub).Select(m => m.Payload).ToArray();
-		c.ToHome();
-		// The info center opens with the activity stage's clear, which the activity city's list (16/0) gives.
-		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
-		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn1") && !GFunction.IsWaitServer()));
-		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn1");
-		Assert.True(c.Run(() => UISingleton<UI_ExploreList>.ExistAndVisible && GFunction.ChkStageAllClear(3011000) && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
-		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
-		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn2") && !GFunction.IsWaitServer()));
-		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn2");
-		Assert.True(c.Run(() => UISingleton<UI_TeamFightSearch>.ExistAndVisible));
+		Func<int, byte[][]> mfcSent = sub => MfcSent(c, sub);
+		ToCoopSearch(c);
 		Assert.Equal(new ushort[] { 10001 }, GData.mConnectBattleEasy.Select(x => (ushort)x));
 
 		c.Tap(Screen + "UI_TeamFightSearch/UI_TeamFightSearch/Btn_SearchRoom");
