@@ -203,6 +203,7 @@ public class PvpTests
 
 	// The explore team from the home's second panel: its first entry starts the search (8/11 [0]),
 	// whose reply shows its box; its reports entry asks for the explore reports (8/14) and shows them.
+	// Back on the home, the started search's state is asked (8/15): ended with a reward, it shows its box.
 	[Fact]
 	public void ExploreTeamSearch() => Client.Fresh(() =>
 	{
@@ -218,6 +219,11 @@ public class PvpTests
 		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
 		c.Do("click " + Home + "UI_LeftMenu0_Button_2");
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpReport").Contains("Kim's team lost to your search team (12 points)")));
+		Assert.Empty(c.Sent(8, 15));
+		Back(c);
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MsgBox").Contains("came back with 30 points")));
+		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		Assert.True(c.Run(() => !GData.mIsShowHint));
 	});
 
 	// What the client sent on the MFC socket (co-op, 120/sub).
