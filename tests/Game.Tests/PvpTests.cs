@@ -226,6 +226,34 @@ public class PvpTests
 		Assert.True(c.Run(() => !GData.mIsShowHint));
 	});
 
+	// The explore team's set-up from the home's second panel (its second entry), with a second card in the
+	// team's slot 2 (5/8, 8/10 pushed): the leader moved to slot 2, leaving sends the team (8/10 [leader,
+	// six slots of bag order, bag, card]), whose reply sets it.
+	[Fact]
+	public void ExploreTeamSet() => Client.Fresh(() =>
+	{
+		const string Home = Screen + "UI_Home/UI_Home/", T = Screen + "UI_BattleSetting/UI_BattleSetting/";
+		using var c = new Client("pvp.txt");
+		c.ToHome();
+		Push(c, "5/8 u8:1 u8:0 u8:0 u8:2 u16:101 u32:1 u16:1 u32:0 u8:1 u8:1 u8:0 u8:50" + string.Concat(Enumerable.Repeat(" u8:0", 12)) + " i32:0 u64:0");
+		Push(c, "8/10 u8:0 u8:1 u8:0 u8:1 u16:101 u8:0 u8:2 u16:101" + string.Concat(Enumerable.Repeat(" u8:0 u8:0 u16:0", 4)));
+		Assert.True(c.Run(() => GData.PlayerCharacterBag.Count == 2 && GData.mExploreBattleTeam.charIdx[1] == 2));
+		c.Do("click " + Home + "UI_LeftMenuPanel_1");
+		Assert.True(c.Run(() => MonoSingleton<UI_Home>.Inst.transform.Find("UI_Home/UI_LeftMenu0_Button_1").GetComponent<UnityEngine.BoxCollider>().enabled));
+		c.Do("click " + Home + "UI_LeftMenu0_Button_1");
+		Assert.True(c.Run(() => UISingleton<UI_BattleSetting>.ExistAndVisible && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Do("click " + T + "Btn_LeaderChange");
+		UnityEngine.Transform choices = null;
+		foreach (UnityEngine.Transform t in UnityEngine.GameObject.Find(T + "TeamList").transform)
+			if (t.name != "") choices = t;
+		Assert.True(UICamera.Click(choices.Find("2").gameObject));
+		c.Do("click " + T + "Btn_OK");
+		Back(c);
+		Assert.True(c.Run(() => c.Sent(8, 10).Length > 0));
+		Assert.Equal(new byte[] { 2, 0, 1, 101, 0, 0, 2, 101, 0 }, c.Sent(8, 10).Single().Payload.Take(9));   // leader slot 2; cards 1 and 2
+		Assert.True(c.Run(() => GData.mExploreBattleTeam.leaderIdx == 1 && !GFunction.IsWaitServer()));   // the reply's team
+	});
+
 	// What the client sent on the MFC socket (co-op, 120/sub).
 	static byte[][] MfcSent(Client c, int sub)
 	{
