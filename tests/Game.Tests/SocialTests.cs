@@ -377,7 +377,8 @@ public class SocialTests
 	});
 
 	// The announcements from the menu (Button01): a notice's row shows its title (LoginNewsStr), opens
-	// its text on the notice's page (no picture: the text-only page), whose back button returns to the list.
+	// its text on the notice's page (no picture: the text-only page), whose back button returns to the list;
+	// the banner (touch kind 3) opens the store in place of the announcements.
 	[Fact]
 	public void Announcements() => Client.Fresh(() =>
 	{
@@ -390,6 +391,9 @@ public class SocialTests
 		Assert.True(c.Run(() => c.Do("dump " + Page).Contains("The servers stop at 10:00.") && !c.Do("dump " + Page).Contains("TextBoxSeat")));
 		c.Tap(Page + "/Info_ContentPage/OnlyContent/ContentPanel2/ContentBackButton");
 		Assert.True(c.Run(() => c.Do("dump " + Page).Contains("TextBoxSeat") && !c.Do("dump " + Page).Contains("Info_ContentPage")));
+		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));   // the store opens after the menu's close
+		c.Tap(Page + "/Info_MainPage/DrawBoxSeat/0");
+		Assert.True(c.Run(() => UISingleton<UI_Store>.ExistAndVisible && !UISingleton<UI_SystemAnnouncement>.IsExist));
 	});
 
 	// Helper settings from the profile (Button02): its helper button asks for the helpers kept (14/32),
