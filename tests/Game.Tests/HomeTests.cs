@@ -1,6 +1,7 @@
 // One test a job of the home issue (a returning player's start, the sign-in, the home hub, navigation,
 // Live2D touch and morale, the quest hub), through the client as the program joins it.
 using System;
+using System.IO;
 using System.Linq;
 using GameServer;
 using Xunit;
@@ -18,6 +19,29 @@ public class HomeTests
 		Assert.Equal("12345678", Client.Login(c.Sent(1, 1).Single().Payload).Item2);
 		foreach (var (main, sub) in new[] { (2, 4), (15, 6), (2, 35), (14, 5), (14, 7) })
 			Assert.Single(c.Sent(main, sub));
+	});
+
+	// The SDK account's link refused (2/9 [1]): its box shows and the home does not open; the box's OK
+	// signs out of the SDK and frees the start button, whose next press signs in and asks the link again.
+	[Fact]
+	public void LinkRefused() => Client.Fresh(() =>
+	{
+		string script = Path.Combine(Directory.CreateTempSubdirectory("game-tests-").FullName, "refused.txt");
+		File.WriteAllText(script, File.ReadAllText(Path.Combine(Client.Root, "stubs", "GameServer", "returning.txt")).Replace("2/9 => 2/9 u8:0", "2/9 => 2/9 u8:1"));
+		using var c = new Client(script);
+		GPlayerPrefs.AccountName = "12345678";
+		GPlayerPrefs.Password = "3C07AD";
+		GPlayerPrefs.IsCanIngeritBRIVEDEX = true;
+		Assert.True(c.TitleShown());
+		c.ClickStart();
+		Assert.True(c.Shows(50200));
+		Assert.Single(c.Sent(2, 9));
+		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		Assert.True(c.Run(() => !UISingleton<UI_MsgBox>.ExistAndVisible));
+		Assert.False(GPlayerPrefs.HasLoginBRIVEDEX);
+		Assert.False(UISingleton<UI_Home>.IsExist);
+		c.ClickStart();
+		Assert.True(c.Run(() => c.Sent(2, 9).Length == 2));
 	});
 
 	const string Bottom = "UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/";
