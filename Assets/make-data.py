@@ -84,6 +84,7 @@ COMMON_STR = {  # CommonStr: GFunction.GetCommStr(id), every message box
 	70005: 'This account name is already taken.',
 	70007: 'Wrong password.',
 	111007: 'You have no revive potion left.',   # the battle's exhausted box
+	111001: 'Use a revive potion to stand up again?',   # the battle's revive offer
 }
 COMMON_STR.update({  # the guild, friends, mail and chat boxes
 	50111: 'A guild name needs 2 to 12 letters.',

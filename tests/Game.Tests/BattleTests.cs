@@ -88,6 +88,26 @@ public class BattleTests
 		Assert.True(c.Shows(111007));
 	});
 
+	// A lost battle revived with a revive potion (3/0 field 18: two held): the offer's yes sends 2/12
+	// [1, battle 1, serial 7], and its reply (0) revives the team (BattleSys.battleLoseContinue): the
+	// card stands again at full HP and the player's round starts.
+	[Fact]
+	public void BattleRevive() => Client.Fresh(() =>
+	{
+		using var c = new Client("battle.txt");
+		ToBattle(c, 2, 0, Monster901);
+		c.Server.Push(Server.GamePort, 3, 0, new byte[] { 18, 0, 1, 2, 0, 0, 0 });
+		Assert.True(c.Run(() => GData.mRoleData.rebornWater == 2u));
+		Assert.True(c.Run(() => c.Do("dump " + Battle + "Info_ItemBoxMsg").Contains("YesButton")));
+		Assert.Contains(GFunction.GetCommStr(111001), c.Do("dump " + Battle + "Info_ItemBoxMsg"));
+		c.Do("click " + Battle + "Info_ItemBoxMsg/YesButton");
+		Assert.True(c.Run(() => c.Sent(2, 12).Length > 0));
+		Assert.Equal(new byte[] { 1, 1, 0, 7, 0, 0, 0 }, c.Sent(2, 12)[0].Payload);
+		Assert.True(c.Run(() => BattleSys.rebornCount == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		Assert.Equal(300, (int)BattleSys.BattleTeam[0].Hp_Now);
+		Assert.Empty(c.Sent(7, 11));
+	});
+
 	// A battle won by hits (win kind 1, all enemies down): the card's attack (Attack_1 of the skill
 	// animations) dashes before the monster and plays its effect there; the effect enters the
 	// monster's trigger box (OnCollide.OnTriggerEnter), skill 1's damage lands, and the auto rounds
