@@ -14,7 +14,8 @@ public class BattleTests
 	// battle's screen and models.
 	static void ToBattle(Client c, byte winKind, byte turns, params byte[][] waves)
 	{
-		c.ToHome();
+		if (!UISingleton<UI_Home>.ExistAndVisible)
+			c.ToHome();
 		c.Server.Push(Server.GamePort, 16, 0, new byte[] { 0, 1, 0xA1, 0x86, 1, 0, 0, 0, 0, 0, 0 });
 		Assert.True(c.Run(() => GData.mStageList.Count == 1));
 		c.Server.Push(Server.GamePort, 7, 6, new byte[] { 0, 0xA1, 0x86, 1, 0, 1, 0, 0, 0, 0 });
@@ -106,6 +107,32 @@ public class BattleTests
 		Assert.True(c.Run(() => BattleSys.rebornCount == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
 		Assert.Equal(300, (int)BattleSys.BattleTeam[0].Hp_Now);
 		Assert.Empty(c.Sent(7, 11));
+	});
+
+	// An item in battle: the bomb (item 2) in the player's bag (5/12) and set for battle (5/3, slot 1,
+	// two carried) fills the battle's bag; in the player's round the item button opens the bag, the
+	// bomb's box selects it, and its use (no target to choose: every enemy) deals its 50 damage to
+	// the monster and spends one.
+	[Fact]
+	public void BattleItem() => Client.Fresh(() =>
+	{
+		using var c = new Client("battle.txt");
+		c.ToHome();
+		c.Server.Push(Server.GamePort, 5, 12, new byte[] { 0, 1, 1, 2, 0, 1, 0, 0, 0, 0, 3, 0, 0, 0, 0, 0, 0, 0 });
+		c.Server.Push(Server.GamePort, 5, 3, new byte[] { 1, 1, 1, 1, 2, 0, 2 });
+		Assert.True(c.Run(() => GData.PlayerBattleItemBag[0].itemCount == 2));
+		ToBattle(c, 1, 0, Monster901);
+		Assert.Equal(2, (int)BattleSys.mBattleItemBag[0].ItemId);
+		Assert.True(c.Run(() => BattleSys.turnNum == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		c.Do("click " + Battle + "Button_Item");
+		var box = GameObjectUtil.FindChildGameObjectByName(UI_Battle.Inst.gameObject, "UseItemObject_ContentBox").transform.Find("0");
+		Assert.True(box.gameObject.activeInHierarchy);
+		string path = "0";
+		for (var t = box.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		c.Do("click " + path);
+		c.Do("click " + path.Replace("UseItemObject_ContentBox/0", "UseItemObject_UseButton"));
+		Assert.True(c.Run(() => BattleSys.EnemyTeam[0].Hp_Now == 70));
+		Assert.Equal(1, (int)BattleSys.mBattleItemBag[0].ItemCount);
 	});
 
 	// A battle won by hits (win kind 1, all enemies down): the card's attack (Attack_1 of the skill
