@@ -247,6 +247,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 		{
 			GameObject box = GameObjectUtil.FindChildGameObjectByName(mPlayerHpBar_P, "CharacterBox" + i);
 			UIEventListener.Get(box).onClick = OnClick_CharacterBox;
+			UIEventListener.Get(box).onPress = OnPress_CharacterBox;
 			Com_Battle_CharacterBox boxCs = box.GetComponent<Com_Battle_CharacterBox>();
 			boxCs.SetStart();
 			boxCs.SetBoxIndex(i);

@@ -135,6 +135,27 @@ public class BattleTests
 		Assert.Equal(1, (int)BattleSys.mBattleItemBag[0].ItemCount);
 	});
 
+	// A defence by the member's box: a swipe right on it (the press, then the release 300 pixels to the
+	// right, OnPress_CharacterBox) sets the card on its guard, at no action point.
+	[Fact]
+	public void BattleSwipeDefend() => Client.Fresh(() =>
+	{
+		using var c = new Client("battle.txt");
+		ToBattle(c, 1, 0, new byte[] { 1, 0x86, 1, 1 });   // monster 902, which no hit fells
+		Assert.True(c.Run(() => BattleSys.turnNum == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		uint act = BattleSys.nowActPower;
+		var box = UnityEngine.GameObject.Find(Battle + "PlayerHpBar_P/CharacterBox0");
+		c.Do("mouse 100 100");
+		c.Run(() => UnityEngine.Input.mousePosition.x == 100);
+		box.SendMessage("OnPress", true);
+		c.Do("mouse 400 100");
+		c.Run(() => UnityEngine.Input.mousePosition.x == 400);
+		box.SendMessage("OnPress", false);
+		Assert.True((bool)BattleSys.mCharBattleInfo[0].isDefend);
+		Assert.Equal(act, BattleSys.nowActPower);
+		Assert.False((bool)BattleSys.mCharBattleInfo[0].isOnAttack);
+	});
+
 	// A battle won by hits (win kind 1, all enemies down): the card's attack (Attack_1 of the skill
 	// animations) dashes before the monster and plays its effect there; the effect enters the
 	// monster's trigger box (OnCollide.OnTriggerEnter), skill 1's damage lands, and the auto rounds
