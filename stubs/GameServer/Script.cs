@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace GameServer
@@ -14,6 +15,8 @@ namespace GameServer
 	///                                  account is past it too once it sends the tutorial's last flag 7/1 [7]
 	///   login => M/S VALUES            pushed after a successful login, before 2/1
 	///   M/S => M/S VALUES              a reply to the game server's request M/S
+	///   M/S VALUES => M/S VALUES       a reply to the request M/S whose payload begins with those VALUES
+	///                                  (the rules of the longest such beginning answer it)
 	///   mfc M/S => M/S VALUES          a reply to the MFC server's request M/S
 	/// VALUES are TYPE:VALUE, TYPE one of u8 i8 u16 i16 i32 u32 f32 i64 u64 f64 bool str (u16 length +
 	/// UTF-16) str8 (u16 length + UTF-8); a value with spaces is written in double quotes.
@@ -24,7 +27,7 @@ namespace GameServer
 		public readonly List<(string name, string password)> Accounts = new List<(string, string)>();
 		public readonly HashSet<string> Home = new HashSet<string>();
 		public readonly List<Msg> LoginPushes = new List<Msg>();
-		readonly Dictionary<(bool mfc, byte main, byte sub), List<Msg>> replies = new Dictionary<(bool, byte, byte), List<Msg>>();
+		readonly Dictionary<(bool mfc, byte main, byte sub), List<(byte[] request, Msg reply)>> replies = new Dictionary<(bool, byte, byte), List<(byte[], Msg)>>();
 
 		public static Script Load(string path)
 		{
@@ -42,9 +45,13 @@ namespace GameServer
 			return script;
 		}
 
-		public IEnumerable<Msg> RepliesTo(bool mfc, byte main, byte sub)
+		public IEnumerable<Msg> RepliesTo(bool mfc, byte main, byte sub, byte[] payload)
 		{
-			return replies.TryGetValue((mfc, main, sub), out var list) ? list : new List<Msg>();
+			if (!replies.TryGetValue((mfc, main, sub), out var list))
+				return new List<Msg>();
+			var matching = list.Where(r => payload.AsSpan().StartsWith(r.request)).ToList();
+			int longest = matching.Count == 0 ? 0 : matching.Max(r => r.request.Length);
+			return matching.Where(r => r.request.Length == longest).Select(r => r.reply);
 		}
 
 		void Parse(string line)
@@ -58,10 +65,10 @@ namespace GameServer
 				return;
 			}
 			bool mfc = words[0] == "mfc";
-			int at = mfc ? 1 : 0;
-			if (words[at + 1] != "=>")
+			int at = mfc ? 1 : 0, arrow = words.IndexOf("=>");
+			if (arrow <= at)
 				throw new FormatException("expected =>");
-			var msg = Message(words, at + 2);
+			var msg = Message(words, arrow + 1);
 			if (words[at] == "login")
 			{
 				LoginPushes.Add(msg);
@@ -69,8 +76,8 @@ namespace GameServer
 			}
 			var key = (mfc, Kinds(words[at]).main, Kinds(words[at]).sub);
 			if (!replies.ContainsKey(key))
-				replies[key] = new List<Msg>();
-			replies[key].Add(msg);
+				replies[key] = new List<(byte[], Msg)>();
+			replies[key].Add((Message(words.GetRange(0, arrow), at).Payload, msg));
 		}
 
 		/// <summary>"M/S VALUES": one message.</summary>

@@ -221,7 +221,7 @@ namespace GameServer
 						accounts[account] = ReadString(reader);
 						joined[account] = PlayerID(name);
 					}
-			foreach (var reply in script.RepliesTo(mfc, msg.Main, msg.Sub))
+			foreach (var reply in script.RepliesTo(mfc, msg.Main, msg.Sub, msg.Payload))
 				Send(client, reply.Main, reply.Sub, reply.Payload);
 		}
 
