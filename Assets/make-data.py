@@ -389,9 +389,13 @@ TEACH[215] = [teach_step(k) for k in [0, 0, 0, 1, 0, 0, 0, 0, 1, 0]]   # 1501-15
 TEACH[217] = [teach_step(k) for k in [0, 1, 1]]   # 1701, 1702, 1704
 TEACH[219] = [teach_step(1)]   # 1901
 TABLES['102706'] = b''.join(teach(k, v) for k, v in TEACH.items())
-# Story stage 2, lesson 205's stage in the city 1011's list: level 1, no AP, its explore map that of 3011001
-TABLES['StageData_C'] += stage(2, 0, 1, 0, adv_step(0, 1, 1, [main_comp(0, 0), main_comp(2, 0)]))
+# Story stage 2, lesson 205's stage in the city 1011's list: level 1, no AP, its explore map that of 3011001,
+# with battle 1 on the way (2, 0) to the goal (3, 0)
+TABLES['StageData_C'] += stage(2, 0, 1, 0, adv_step(0, 1, 1, [main_comp(0, 0), main_comp(2, 0, (0, 1, 0)), main_comp(3, 0)]))
 TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path', 101001: 'Hill Road', 2: 'Forest Gate'})
+# Lesson 205's lent team (UI_NoviceTeaching.PresetNoviceTeamMemberData): its seven cards, whose lives the
+# set-up's start checks, with card 101's model
+BATTLE_CHARS += [(card, 101, 300, 40, 10) for card in (10023, 30068, 10024, 10022, 10005, 10016, 10017)]
 GAME_SCREENS_TUTORIAL = ['UI_NoviceTeachingFinish']   # the tutorial's end
 GAME_SCREENS_TUTORIAL += ['UI_CharacterInfomation']   # lesson 204: a card's details
 
@@ -593,7 +597,7 @@ for name in dict.fromkeys(GAME_SCREENS):   # a screen that several jobs open is 
 for name in EDITOR_SCREENS:   # shipped; the battle screen is served too, for the game's battles
 	add(name, 'ui', '.prefab', b'', True, name == 'UI_Battle')
 add('UI_LoadingLong', 'ui', '.prefab', b'', False, True)   # the battle's loading screen
-for char_id, pic, *_ in BATTLE_CHARS:  # the battle models (MMS.PreLoadAsync)
+for pic in dict.fromkeys(c[1] for c in BATTLE_CHARS):  # the battle models (MMS.PreLoadAsync)
 	add('CM%d' % pic, 'model', '.prefab', b'', False, True)
 # FatalSkillEditorScene's character 10001, on all its stands: its model ships, as the editor downloads nothing;
 # its skill animations are its own action 10001 (the battles' characters have action 0)
@@ -638,7 +642,7 @@ TABLES['TextData'] = i32(len(TEXT_DATA)) + b''.join(i32(k) + str8(v) + u16(0) fo
 COMMON_STR.update({15066: 'Prologue', 15106: 'Memories open once story stage 8 is cleared.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
-for fx in (11, 13, 14, 15, 24):   # the explore map's effects: its opening, the goal's, the stage clear's
+for fx in (11, 13, 14, 15, 24, 10, 12, 23):   # the explore map's effects: its opening, the goal's, the stage clear's, a middle event's
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
 for fx in (4, 5):   # a chest's opening on the explore map (shown, hidden: PlayRewardBoxEff)
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
