@@ -89,9 +89,7 @@ public partial class BattleSys : MonoBehaviour
                 }
                 else
                 {
-                    // This offset subtracts one more than the restart path does, so slot
-                    // MAX_PEOPLE_NUM + 1 maps to support index 0.
-                    BattleSet.SetSupTeam(i - BattleConst.MAX_PEOPLE_NUM - 1, i);
+                    BattleSet.SetSupTeam(i - BattleConst.MAX_PEOPLE_NUM, i);
                 }
             }
         }
