@@ -368,6 +368,7 @@ public partial class UI_Battle : UISingleton< UI_Battle >
 			// whose steps open them.
 			mCanUseItem_Start = mCanChange_Start = mCanOver_Start = mCanAuto_Start = !GData.mIsNovice;
 			UIport_TimeStopControl(true);
+			mEnemyHpS.Clear();   // DeployModel adds each stand's bar anew; the last battle's end (BattleSys.battleEnd) cleared only its models
 			BattleSys.BattleStart();
         }
 	}
