@@ -73,6 +73,7 @@ public class TutorialTests
 		// goes on once the bottom bar's page change is over (201024).
 		UI_NoviceTeaching.mCurrentStep = 20;
 		UI_NoviceTeaching.mCurrentSubStep = 16;
+		GData.mNowStoryStageID = 2;   // the stage's clear (7/9), passed over here, moves the story on to stage 2
 		CoroutineManager.StartCoroutineEx(GStageMgr.OpenMapM(), false);
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 22));   // the map's OnShow starts step 21
 		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
@@ -165,7 +166,49 @@ public class TutorialTests
 		}
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 520 && UISingleton<UI_ExploreSetting>.ExistAndVisible && !UISingleton<UI_Bag2>.ExistAndVisible));
 		Assert.Equal(1, (byte)UI_Bag2.Get_BattleItem.itemCount);
-		// Lesson 205's end (put at its last step, 535) sends its flag 7/1 [4, 255] and sets lesson 206 at
+		// The set-up's item close and start bind their handlers under hidden names
+		// (UI_ExploreSetting.6.cs:283-284): called by their own names. The close goes on (521); the start
+		// enters the lesson's stage by its own 7/6 [stage 2, no friend, team 1] once the range box's Yes
+		// passes (the lent cards' weapon 1001 reaches one row).
+		MonoSingleton<UI_ExploreSetting>.Inst.SendMessage("OnCloseItemSetting", null);
+		Assert.Equal(521, UI_NoviceTeaching.mCurrentStep);
+		MonoSingleton<UI_ExploreSetting>.Inst.SendMessage("StartStage", null);
+		Assert.True(c.Run(() => UISingleton<UI_MsgBox>.ExistAndVisible));
+		c.Tap(Screen + "UI_MsgBox/UI_MsgBox/Right");
+		Assert.True(c.Run(() => c.Sent(7, 6).Length == 2));
+		Assert.Equal(new byte[] { 2, 0, 0, 0, 0, 0, 0, 0, 1 }, c.Sent(7, 6).Last().Payload);
+		// Story stage 2's map (its chest on tile (1, 0), battle 1 on (2, 0)): the player's turn gives the
+		// hint of 523, a click on to 524, whose tile (525) walks to the chest; its reward (526) closed
+		// gives the hint of 527, a click on to 528, whose tile, once the turn is back (529), walks into
+		// the battle (7/10), whose first round starts the lesson's battle hints (205030).
+		Assert.True(c.Run(() => GStageMgr.mNowInAdvMap && UI_NoviceTeaching.mCurrentStep == 523, 120));
+		Assert.Equal(2, GStageMgr.StageID);
+		const string Tiles = "103530(Clone)/Panel_GrpBg/Panel_Block/";
+		c.Do("click " + Mask);
+		Assert.Equal(524, UI_NoviceTeaching.mCurrentStep);
+		c.Do("click " + Tiles + "1_0");
+		Assert.Equal(525, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => UISingleton<UI_Reward>.ExistAndVisible && UI_NoviceTeaching.mCurrentStep == 526, 30));
+		c.Tap(Screen + "UI_Reward/UI_Reward/Mask");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 527, 30));
+		c.Do("click " + Mask);
+		Assert.Equal(528, UI_NoviceTeaching.mCurrentStep);
+		var adv = GStageAdvMgr.mInst;
+		Assert.True(c.Run(() => !adv.IsPlayerTurn) && c.Run(() => adv.IsPlayerTurn));
+		c.Do("click " + Tiles + "2_0");
+		Assert.Equal(529, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 205030 && BattleSys.mMecaCtrlDic.Count > 0, 60));
+		Assert.Equal(2, c.Sent(7, 10).Length);
+		// Its hints: a click, the next a second later, two clicks on to 205031, the attack's hint, which
+		// waits for a button (nothing calls its step: the tutorial goes no further by itself).
+		c.Do("click " + Mask);
+		int sub = UI_NoviceTeaching.mCurrentSubStep;
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentSubStep == sub + 1, 10));
+		c.Do("click " + Mask);
+		c.Do("click " + Mask);
+		Assert.Equal(205031, UI_NoviceTeaching.mCurrentStep);
+		Assert.DoesNotContain("MaskClear", c.Do("dump " + Screen + "UI_NoviceTeaching"));
+		// Lesson 205's end (put at its last step, 535, from the battle's hint) sends its flag 7/1 [4, 255] and sets lesson 206 at
 		// 601, which the list's show starts: after a moment, the hint on the stage box (602), whose tap
 		// goes on (603) to the partner list, whose show gives its hint (604).
 		UI_NoviceTeaching.mCurrentStep = 535;
