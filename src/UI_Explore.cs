@@ -1067,23 +1067,23 @@ public class UI_Explore : UISingleton<UI_Explore>
 
             #region BtnEvent
             {
-                AddBtnEvent(ResName + "ChanceEvtPanel/ObjChanceEvt/ObjChanceInfo/BtnOk", "BtnChanceEvtOk",0);
-                AddBtnEvent(ResName + "CtrlPanel/BtnExit", "BtnExit",0);
-                AddBtnEvent(ResName + "CtrlPanel/BtnTeam", "BtnParty",0);
-                AddBtnEvent(ResName + "CtrlPanel/BtnItem", "BtnGear",0);
-                AddBtnEvent(ResName + "CtrlPanel/BtnInfo", "BtnInfo",0);
-                AddBtnEvent(ResName + "BtnMenu", "BtnMenu",0);
-                AddBtnEvent(tRndPath + "ObjBuff/LblBuff", "BtnBuff", 0);
-                AddBtnEvent(tRndPath + "ObjBuff/BtnClose", "BtnCloseBuff", 0);
-                AddBtnEvent(tRndPath + "ObjBuffSelector/Sel1", "BtnSelBuff1", 0);
-                AddBtnEvent(tRndPath + "ObjBuffSelector/Sel2", "BtnSelBuff2", 0);
-                AddBtnEvent(tRndPath + "ObjBuffSelector/BtnOk", "BtnSelBuffOk", 0);
-                AddBtnEvent(ResName + "Sprite/ExploreConPanel/ImgBattleCoin", "BtnItemBox", 0);
-                AddBtnEvent(ResName + "Sprite/ItemBoxPanel/BtnClose", "BtnCloseItemBox", 0);
+                AddBtnEvent(ResName + "ChanceEvtPanel/ObjChanceEvt/ObjChanceInfo/BtnOk", "BtnChanceEvtOkClick",0);
+                AddBtnEvent(ResName + "CtrlPanel/BtnExit", "BtnExitClick",0);
+                AddBtnEvent(ResName + "CtrlPanel/BtnTeam", "BtnPartyClick",0);
+                AddBtnEvent(ResName + "CtrlPanel/BtnItem", "BtnGearClick",0);
+                AddBtnEvent(ResName + "CtrlPanel/BtnInfo", "BtnInfoClick",0);
+                AddBtnEvent(ResName + "BtnMenu", "BtnMenuClick",0);
+                AddBtnEvent(tRndPath + "ObjBuff/LblBuff", "BtnBuffClick", 0);
+                AddBtnEvent(tRndPath + "ObjBuff/BtnClose", "BtnCloseBuffClick", 0);
+                AddBtnEvent(tRndPath + "ObjBuffSelector/Sel1", "BtnSelBuff1Click", 0);
+                AddBtnEvent(tRndPath + "ObjBuffSelector/Sel2", "BtnSelBuff2Click", 0);
+                AddBtnEvent(tRndPath + "ObjBuffSelector/BtnOk", "BtnSelBuffOkClick", 0);
+                AddBtnEvent(ResName + "Sprite/ExploreConPanel/ImgBattleCoin", "BtnItemBoxClick", 0);
+                AddBtnEvent(ResName + "Sprite/ItemBoxPanel/BtnClose", "BtnCloseItemBoxClick", 0);
 
                 for(int i = 0; i < mEvtSelAy.Length; ++i)
                 {
-                    AddBtnEvent(tRndPath + "ObjEvtSelector/Conatiner/GridSelAll/BtnSel_" + i.ToString() , "BtnSelEvt", 0);
+                    AddBtnEvent(tRndPath + "ObjEvtSelector/Conatiner/GridSelAll/BtnSel_" + i.ToString() , "BtnSelEvtClick", 0);
                 }
             }
             #endregion
