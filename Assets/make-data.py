@@ -640,9 +640,10 @@ add('A_0112', 'avg', '.bytes', avg(112, 1, 0, [], [(TALK, [0, 0, 1008, 1008, 0])
 TEXT_DATA[1008] = 'A traveller by the road points you deeper into the forest.'
 TABLES['TextData'] = i32(len(TEXT_DATA)) + b''.join(i32(k) + str8(v) + u16(0) for k, v in sorted(TEXT_DATA.items()))
 COMMON_STR.update({15066: 'Prologue', 15106: 'Memories open once story stage 8 is cleared.'})
+COMMON_STR[10006] = 'Leave the stage? What it gave is lost.'   # the explore screen's exit
 TABLES['CommonStr'] = texts(COMMON_STR)
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
-for fx in (11, 13, 14, 15, 24, 10, 12, 23):   # the explore map's effects: its opening, the goal's, the stage clear's, a middle event's
+for fx in (11, 13, 14, 15, 22, 24, 10, 12, 23):   # the explore map's effects: its opening, the goal's, the stage fail's and clear's, a middle event's
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
 for fx in (4, 5):   # a chest's opening on the explore map (shown, hidden: PlayRewardBoxEff)
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
