@@ -375,6 +375,8 @@ TEACH[213] = [teach_step(0)]   # the explore team panel's first-time hint (step 
 # 205044, 205045, 205047, 205049, 205051, 205053, 205055, 20505501 and 20505502.
 TEACH[205] = [teach_step(k) for k in [0, 1, 0, 1, 1, 1, 1, 1, 1, 1, 1, 0, 1, 0, 1,
 	0, 0, 0, 1, 0, 0, 1, 1, 0, 0, 0, 1, 0, 1, 1, 0, 1, 0, 1, 1, 1]]
+# Lesson 202 (the first recruit; Step206_008 enters it): the hints of steps 201 (FirstGacha_001), 202, 204, 208 and 209
+TEACH[202] = [teach_step(k) for k in [0, 1, 1, 1, 1]]
 # Lesson 206 (the second stage, with a partner): the hints of steps 602 (the stage box), 604 (the
 # partner list) and 606 (the set-up's start), each going on by its screen's button.
 TEACH[206] = [teach_step(1)] * 3

@@ -220,6 +220,17 @@ public class TutorialTests
 		c.Do("click " + Box);
 		Assert.Equal(603, UI_NoviceTeaching.mCurrentStep);
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 604 && UISingleton<UI_Friend>.ExistAndVisible));
+		// Lesson 206's end (put at 608, its stage's results) hands on to lesson 202 (202001), whose start
+		// (the bottom bar's show) gives the hint of 201, a click on to 202's, which waits for the recruit.
+		UI_NoviceTeaching.mCurrentStep = 608;
+		Assert.True(UI_NoviceTeaching.CheckNovice(206, 608));
+		Assert.Equal(202, UI_NoviceTeaching.mCurrentData.id);
+		Assert.Equal(202001, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(UI_NoviceTeaching.CheckNovice(202, 202001));
+		Assert.Equal(201, UI_NoviceTeaching.mCurrentStep);
+		c.Do("click " + Mask);
+		Assert.Equal(202, UI_NoviceTeaching.mCurrentStep);
+		Assert.DoesNotContain("MaskClear", c.Do("dump " + Screen + "UI_NoviceTeaching"));
 	});
 
 	// The tutorial's end. Lesson 202's last step (Step202_010) opens the home screen with lesson 203,
