@@ -234,10 +234,8 @@ public class TutorialTests
 	});
 
 	// The tutorial's end. Lesson 202's last step (Step202_010) opens the home screen with lesson 203,
-	// whose first step the home menu starts. The team set-up steps between (303-312, on the team
-	// screens) are not reached yet: the test puts the lesson where they end (step 313, six hints on)
-	// and the home menu goes on (CheckNovice(203, 313)): the last flag 7/1 [7, 255], two hints
-	// clicked through, Step203_015 ends the tutorial; the finish popup's OK restarts to the title,
+	// whose first step the home menu starts; its team edit by buttons to the member swap (203012), then
+	// the end of its steps: the last flag 7/1 [7, 255], two hints clicked through, Step203_015 ends the tutorial; the finish popup's OK restarts to the title,
 	// whose start signs in through the SDK stand-in, logs in (no 2/1 for an account past the
 	// tutorial), joins the SDK's account (2/9) and opens the home screen.
 	[Fact]
@@ -252,12 +250,39 @@ public class TutorialTests
 		MonoSingleton<UI_NoviceTeaching>.Inst.Step202_010();
 		Assert.True(c.Run(() => UISingleton<UI_Home>.ExistAndVisible && UI_NoviceTeaching.mCurrentStep == 302));
 		Assert.Equal(203, UI_NoviceTeaching.mCurrentData.id);
+		// Lesson 203 by its buttons: the lounge (303), once its menu is in the hint of 305, the team edit
+		// (306, 307), a click on to 308, an empty slot's tap (309), the card bag's hint (310), its card's
+		// tap (203011), Back to the team edit, whose show gives the hint of 203012, which waits for a
+		// member's drag onto another (MoveSwitchMember).
+		const string Home = Screen + "UI_Home/UI_Home/", Mask = Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear";
+		c.Do("click " + Home + "UI_LeftMenuPanel_0");
+		Assert.Equal(303, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 305 && MonoSingleton<UI_Home>.Inst.transform.Find("UI_Home/UI_LeftMenu0_Button_1").GetComponent<UnityEngine.BoxCollider>().enabled));
+		c.Do("click " + Home + "UI_LeftMenu0_Button_1");
+		Assert.Equal(306, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 307 && UISingleton<UI_BattleSetting>.ExistAndVisible));
+		c.Do("click " + Mask);
+		Assert.Equal(308, UI_NoviceTeaching.mCurrentStep);
+		c.Do("click " + Screen + "UI_BattleSetting/UI_BattleSetting/TeamList//Member_3");
+		Assert.Equal(309, UI_NoviceTeaching.mCurrentStep);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 310 && UISingleton<UI_Bag2>.ExistAndVisible && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Do("click " + Screen + "UI_Bag2/UI_Bag2/DragBox/ObjectBoxSeat/0");
+		Assert.Equal(203011, UI_NoviceTeaching.mCurrentStep);
+		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/TitleBar/Back");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 203012 && UISingleton<UI_BattleSetting>.ExistAndVisible));
+		// Put where the team edit's steps end (313, six hints on: the swap and the page's close passed
+		// over), Back to home and the lounge again, whose menu goes on (CheckNovice(203, 313)): the last
+		// flag 7/1 [7, 255].
 		UI_NoviceTeaching.mCurrentStep = 313;
 		UI_NoviceTeaching.mCurrentSubStep = 6;
-		Assert.True(UI_NoviceTeaching.CheckNovice(203, 313));
-		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/TitleBar/Back");
+		Assert.True(c.Run(() => UISingleton<UI_Home>.ExistAndVisible && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Do("click " + Home + "UI_LeftMenuPanel_0");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 314 && c.Sent(7, 1).Length == 1));
+		c.Do("click " + Mask);
 		Assert.Equal(316, UI_NoviceTeaching.mCurrentStep);
-		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+		c.Do("click " + Mask);
 		Assert.False(GData.mIsNovice);
 		Assert.True(GPlayerPrefs.IsCanIngeritBRIVEDEX);
 		Assert.False(UI_NoviceTeaching.CheckNovice(203, 316));   // the lesson's data is gone: no step runs again
