@@ -583,6 +583,7 @@ TABLES['Item_C'] = (u32(2) + u16(1) + u16(1) + u8(1) + u8(5) + u8(0) + u8(0) + u
 	+ u16(2) + u16(2) + u8(1) + u8(5) + u8(0) + u8(0) + u16(31) + u8(1) + u16(50) * 2 + u16(0) * 8 + u8(75) + str8('FX_1')
 	+ u16(0) + u32(0) + u8(0) + u16(0) + TABLES['Item_C'][4:])
 COMMON_STR.update({90020: 'The robbery failed.', 90014: 'You robbed the material.'})   # its loss and its win
+TABLES['ItemStr'] = two_texts({1: 'Herb'})   # item 1's name (ItemStr, as EquipmentStr): the bag's item detail shows it
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_TeamFightRanking']   # the co-op battle's damage ranking
 TABLES['TeamFightStr'] = i32(1) + u16(10001) + str8('Goblin Camp') + str8('Defeat them together')   # the co-op stage's title and text (TTwoTextData)
