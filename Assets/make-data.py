@@ -274,15 +274,17 @@ STORE = [  # Store_C (TStoreData): id, sale type (1 coins for crystals), positio
 ]
 TABLES['Store_C'] = u32(len(STORE)) + b''.join(u16(a) + u8(b) + u8(c) + d + u16(e) + u16(f) + u8(g) + u16(h) + u16(i) + DATE0 + DATE0
 	for a, b, c, d, e, f, g, h, i in STORE)
-GACHA = [  # Gacha_C machines (TGachaMachine): id, order, name, button icon, banner, consume type, one and ten prices
-	(1, 1, 0, 'gacha_btn_1', 'gacha_banner_1', 2, 10, 100),
+GACHA = [  # Gacha_C machines (TGachaMachine): id, order, name, button icon, banner, consume type, one and ten prices, steps
+	(1, 1, 0, 'gacha_btn_1', 'gacha_banner_1', 2, 10, 100, 0),
+	(2, 2, 0, 'gacha_btn_1', 'gacha_banner_1', 2, 0, 0, 2),   # a step machine: its draws go step by step
 ]
+GACHA_STEPS = [(201, 1, 10), (202, 10, 40)]   # its steps (TGachaStep): id (machine * 100 + step), draws, price
 GACHA_HOME = [(2, 1, 'gacha_banner_1')]   # front page entries: id, machine, banner; always on
 TABLES['Gacha_C'] = (u32(len(GACHA)) + b''.join(u16(a) + u8(b) + u16(c) + str8(d) + str8(e) + u8(0) + u16(f) + u16(g) + u16(h)
-		+ u16(0) * 3 + str8('') + u16(0) + u16(0) + u8(0) + u8(0) + u16(0) + u8(0) + u32(0) + DATE0 + DATE0 + u16(0) * 100
-		for a, b, c, d, e, f, g, h in GACHA)
+		+ u16(0) * 3 + str8('') + u16(0) + u16(0) + u8(0) + u8(0) + u16(0) + u8(i) + u32(0) + DATE0 + DATE0 + u16(0) * 100
+		for a, b, c, d, e, f, g, h, i in GACHA)
 	+ u32(len(GACHA_HOME)) + b''.join(u16(a) + u16(b) + str8(c) + u16(0) * 3 + DATE0 + DATE0 for a, b, c in GACHA_HOME)
-	+ u32(0))
+	+ u32(len(GACHA_STEPS)) + b''.join(u32(a) + u8(b) + u16(c) for a, b, c in GACHA_STEPS))
 # The rotary table (issue 15): wheel event 1 (FortuneWheel_C: u16 id, u32 name and text, u16 change price in
 # coins, u8 spin price in gems), then its four prize pools (1 first, 2 second, 3 third, 4 normal), each after a
 # u32 and a u16: u32 count, per prize u8 id, u16 event, the reward (TCommItemData); coin prizes here
