@@ -88,7 +88,7 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private ExchangeInfo mExchangeInfo;
     private QuantitySelector mItemQuantity;
     private List<byte> mGroupIDList;
-    private List<ExchangeItemInfo> mExchangeItemList;
+    private List<ExchangeItemInfo> mExchangeItemList = new List<ExchangeItemInfo>();
     private Queue<GameObject> mExchangeObjQueue;
     private BoxCollider mRotaryBtn;
     private GameObject mHelperParent;

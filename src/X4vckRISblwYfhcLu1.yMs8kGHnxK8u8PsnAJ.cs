@@ -106,7 +106,6 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         //兌換
         mGroupIDList = new List<byte>();
-        mExchangeItemList = new List<sv>();
         mExchangeObjQueue = new Queue<GameObject>();
         mExchangeParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExchangeParent");
         mExchangeListParent = GameObjectUtil.FindChildGameObjectByName(mExchangeParent, "Panel");
