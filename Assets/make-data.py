@@ -431,6 +431,7 @@ GAME_SCREENS += GAME_SCREENS_TUTORIAL
 GAME_SCREENS += ['UI_EventEntrance', 'UI_Mission', 'UI_Reward', 'UI_Feast', 'UI_MoneyEvent']
 GAME_SCREENS += ['UI_BattleFinish', 'UI_SkillGet']   # the battle's and the stage's results
 GAME_SCREENS += ['UI_Explore', 'UI_StageInfo', 'UI_ExploreFinish']   # the explore map, its stage panel, its end
+GAME_SCREENS += ['UI_ItemGear', 'UI_Menu']   # the explore screen's item and menu panels
 # missions (Mission: i32 count, then id, lv, next, previous, condition kind and its two values, two
 # rewards as TCommItemData) and their condition texts (MissionStr: u16 kind, text, u32)
 MISSIONS = [(1, 1, 0, 0, 1, 0, 10, item(1, 0, 0, 500), item(0, 0, 0, 0))]   # clear 10 stages: 500 coins
