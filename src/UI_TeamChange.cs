@@ -643,6 +643,44 @@ public class UI_TeamChange : UISingleton<UI_TeamChange>
         mDragMainPicture.transform.position = NGUIUtil.CameraFor2DUI.ScreenToWorldPoint(Input.mousePosition);
     }
 
+    // The look-ups that the screen's prefab made, by the fields' names; a slot box, a choose mask and a
+    // use icon are named by their slot index, as OnPressBox and OnClickBox read them, and the boxes
+    // stand under the parent that the drop's raycast checks.
+    protected override void OnLoadComplete()
+    {
+        GameObject boxParent;
+
+        mInfo_Change = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Info_Change");
+        mObjBtnSure = GameObjectUtil.FindChildGameObjectByName(mInfo_Change, "ObjBtnSure");
+        mObjBtnClose = GameObjectUtil.FindChildGameObjectByName(mInfo_Change, "ObjBtnClose");
+        mDragMainPicture = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "DragMainPicture");
+        mChooseMaskParent = GameObjectUtil.FindChildGameObjectByName(mInfo_Change, "ChooseMaskParent");
+        mUseIconParent = GameObjectUtil.FindChildGameObjectByName(mInfo_Change, "UseIconParent");
+        mMoveTrans = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "MoveTrans").transform;
+        mImgBlackBack = ComponentUtil.GetChildComponentByName<UISprite>(base.gameObject, "ImgBlackBack");
+        boxParent = GameObjectUtil.FindChildGameObjectByName(mInfo_Change, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(16494));
+
+        mTeamDataAy = new ts[10];
+        mBattleTeamAy = new GameObject[10];
+        mChooseMaskAy = new GameObject[10];
+        mUseIconAy = new GameObject[10];
+
+        for (int i = 0; i < 10; i++)
+        {
+            mBattleTeamAy[i] = boxParent.transform.Find(i.ToString()).gameObject;
+            mChooseMaskAy[i] = mChooseMaskParent.transform.Find(i.ToString()).gameObject;
+            mUseIconAy[i] = mUseIconParent.transform.Find(i.ToString()).gameObject;
+
+            UIEventListener.Get(mBattleTeamAy[i]).onPress = new UIEventListener.BoolDelegate(OnPressBox);
+            UIEventListener.Get(mBattleTeamAy[i]).onDrag = new UIEventListener.VectorDelegate(OnDrag);
+            UIEventListener.Get(mBattleTeamAy[i]).onClick = new UIEventListener.VoidDelegate(OnClickBox);
+        }
+
+        UIEventListener.Get(mObjBtnSure).onClick = new UIEventListener.VoidDelegate(SureOnClick);
+        UIEventListener.Get(mObjBtnClose).onClick = new UIEventListener.VoidDelegate(CloseOnClick);
+        GameObjectUtil.SetGobjActive(mDragMainPicture, false);
+    }
+
     //顯示前清空
     protected override void OnShow(bool isShow)
     {
