@@ -369,15 +369,15 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                 int CharIndex_FrameECB = mBattleSetECB.charIdx[(int)mChooseMember];
 
 
-                // For an empty position, the tapped character only becomes Get_SelectIndex and a
-                // confirmation tip is shown; the team itself is not changed here.
+                // For an empty position, the tapped character becomes Get_SaveCharData, which the
+                // team edit reads when it shows again, and a confirmation tip is shown.
                 if (CharIndex_FrameECB == -1)
                 {
                     if (Box_CheckBoxMask(StringUtil.ToInt(AA.name)) == false)
                     {
                         if (mBagKind == E_BagKind.CharacterBag)
                         {
-                            TCharacterData Get_SaveCharData = GFunction.FindCharacterByIndex(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
+                            Get_SaveCharData = GFunction.FindCharacterByIndex(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
 
                             // During the novice tutorial step, the tutorial takes over the tap,
                             // and the selection and tip are skipped.
@@ -541,7 +541,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                     {
                         if (mBagKind == E_BagKind.CharacterBag)
                         {
-                            TCharacterData Get_SaveCharData = GFunction.FindCharacterByIndex(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
+                            Get_SaveCharData = GFunction.FindCharacterByIndex(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
                             Get_SelectIndex = Get_SaveCharData.Index;
                             OpenTipFrame(GFunction.GetCommStr(20135));
 
