@@ -546,7 +546,8 @@ COMMON_STR.update({50184: 'No. {0}', 50185: 'No. {0} to {1}'})
 COMMON_STR[50191] = 'Ends {0}/{1} {2}:{3}'   # the frontier's close date on the quest hub (16/23)
 TABLES['CommonStr'] = texts(COMMON_STR)
 COMMON_STR[50071] = '{0} stole {1} from you.'   # the robbery's fight report (8/25)
-COMMON_STR.update({50034: 'Your search team came back with {0} points.', 50045: 'Your team set out to search.', 50035: "{0}'s team lost to your search team ({1} points)"})   # the explore team's search and report
+COMMON_STR.update({10030: 'Another search team is here. Fight it?', 10031: 'You beat {0}\'s search team ({1} points)', 10032: "{0}'s search team beat you ({1} points)",
+	50034: 'Your search team came back with {0} points.', 50045: 'Your team set out to search.', 50035: "{0}'s team lost to your search team ({1} points)"})   # the explore team's search and report
 TABLES['CommonStr'] = texts(COMMON_STR)
 # forging (102788: u16 forged weapon, u16 base weapon, u8 laboratory level, u32 coins, six materials
 # (u16 item, u16 count)): the Short Sword becomes the Steel Sword for one item 5001 and 400 coins

@@ -254,6 +254,35 @@ public class PvpTests
 		Assert.True(c.Run(() => GData.mExploreBattleTeam.leaderIdx == 1 && !GFunction.IsWaitServer()));   // the reply's team
 	});
 
+	// The explore team search's battle on the explore map: a rolled player event (kind 6) on tile (1, 0) of the
+	// explore stage asks for the fight (10030); yes sends the tile (8/12 [stage, x, y, the map's buffs]), whose
+	// reply starts the search battle against the other player's team; fled, the loss (8/13 [serial, lost]) and
+	// its reply (the opponent and the points) show the result's box on the map.
+	[Fact]
+	public void ExploreSearchBattle() => Client.Fresh(() =>
+	{
+		using var c = new Client("stage.txt");
+		StageTests.ToStageStart(c, 3011001, "Forest Path");
+		c.Server.Push(GameServer.Server.GamePort, 7, 6, new byte[] { 0, 0xB9, 0xF1, 0x2D, 0, 7, 0, 0, 0, 1, 1, 1, 0, 6 });   // entered, one rolled event: a player on (1, 0)
+		Assert.True(c.Run(() => GStageMgr.mNowInAdvMap && GStageAdvMgr.mInst.IsPlayerTurn, 30));
+		c.Do("click 103530(Clone)/Panel_GrpBg/Panel_Block/1_0");
+		Assert.True(c.Shows(10030));
+		c.Tap(Screen + "UI_MsgBox/UI_MsgBox/Right");
+		Assert.True(c.Run(() => c.Sent(8, 12).Length > 0));
+		Assert.Equal(new byte[] { 0xB9, 0xF1, 0x2D, 0, 1, 0 }, c.Sent(8, 12).Single().Payload.Take(6));   // stage 3011001, (1, 0)
+		Push(c, "8/12 u8:0 u32:10055 u16:5 u8:1 u8:1 u8:1 u16:901 u16:1 u8:0 u8:0 u8:0 u8:0 u8:0");   // serial 10055, level 5, the leader in slot 1
+		Assert.True(c.Run(() => UISingleton<UI_Battle>.ExistAndVisible && BattleSys.mMecaCtrlDic.Count >= 2, 90));
+		Assert.Equal(2, (int)BattleSys.mBattleMode);
+		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		c.Tap(Screen + "UI_Battle/UI_Battle/Button_Flee");
+		c.Tap(Screen + "UI_Battle/UI_Battle/Menu2_Object/Menu2_SureFleeButton");
+		Assert.True(c.Run(() => c.Sent(8, 13).Length > 0));
+		Assert.Equal(new byte[] { 0x47, 0x27, 0, 0, 0 }, c.Sent(8, 13).Single().Payload.Take(5));   // serial 10055, lost
+		Push(c, "8/13 u8:0 u32:20001 str:Kim u16:12");
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_MsgBox").Contains("Kim's search team beat you (12 points)")));
+		Assert.False(UISingleton<UI_Battle>.ExistAndVisible);
+	});
+
 	// What the client sent on the MFC socket (co-op, 120/sub).
 	static byte[][] MfcSent(Client c, int sub)
 	{
