@@ -68,6 +68,10 @@ public class UI_LuckyBagContent : UISingleton<UI_LuckyBagContent> {
 		mBackLine = GameObjectUtil.FindChildGameObjectByName(gameObject, "BackLine").GetComponent<UISprite>();
 		mTopLabel = GameObjectUtil.FindChildGameObjectByName(gameObject, "TopLabel").GetComponent<UILabel>();
 		mSubLabel = GameObjectUtil.FindChildGameObjectByName(gameObject, "SubLabel").GetComponent<UILabel>();
+		// The frame's height and centre for 1 to 10 items, which the screen's inspector held: one row
+		// of five icons, a second row from the sixth, the frame centred.
+		mHeightAy = new int[10] { 400, 400, 400, 400, 400, 520, 520, 520, 520, 520 };
+		mYPosAy = new float[10];
 	}
 
 	protected override void OnShow(bool isShow)

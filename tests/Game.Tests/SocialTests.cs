@@ -53,7 +53,8 @@ public class SocialTests
 		Assert.Empty(c.Sent(18, 34));
 	});
 
-	const string Bottom = "UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/", Mail = "UI Root (2D)/Camera/UI_Mail/UI_Mail/";
+	const string Bottom = "UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/", Mail = "UI Root (2D)/Camera/UI_Mail/UI_Mail/",
+		Bag = "UI Root (2D)/Camera/UI_LuckyBagContent/UI_LuckyBagContent/";
 
 	// Opens a page of the menu (Button01-13) from the bottom bar.
 	static void Menu(Client c, string button)
@@ -95,6 +96,26 @@ public class SocialTests
 		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => GData.PlayerMailBox.Count == 0));
 		Assert.Equal(new byte[] { 1, 2, 0x59, 2, 0, 0 }, c.Sent(12, 13).Single().Payload);
+	});
+
+	// A lucky bag that the server puts in the package box (12/1, kind 8, bag 1; the page's own ask then
+	// finds the box up to date): its icon held down shows the bag's contents (UI_LuckyBagContent: the
+	// Herbs and coins of table 102630), which close with their OK.
+	[Fact]
+	public void MailLuckyBag() => Client.Fresh(() =>
+	{
+		using var c = new Client("social.txt");
+		c.ToHome();
+		c.Server.Push(Server.GamePort, 12, 1, Script.ParseMessage(
+			"12/1 u8:1 u8:1 u8:2 u8:1 u32:1577836800 u16:0 u16:0 u16:0 u16:0 u32:502 u8:5 u8:8 u8:0 i32:1 i32:0 str:Bag").Payload);
+		Assert.True(c.Run(() => GData.PlayerPackageBox.Count == 1));
+		Menu(c, "Button06");
+		Assert.True(c.Run(() => c.Do("dump " + Mail + "49300").Contains("Bag")));
+		UICamera.Press(UnityEngine.GameObject.Find(Mail + "49300/0/Mail_Icon"));
+		Assert.True(c.Run(() => c.Do("dump " + Bag).Contains("Herb") && c.Do("dump " + Bag).Contains("Coins"), 10));
+		UICamera.Release();
+		c.Tap(Bag + "OkBtn");
+		Assert.True(c.Run(() => !MonoSingleton<UI_LuckyBagContent>.IsExist));
 	});
 
 	const string Friend = "UI Root (2D)/Camera/UI_Friend/UI_Friend/";
