@@ -232,22 +232,14 @@ public class PvpTests
 	[Fact]
 	public void ExploreTeamSet() => Client.Fresh(() =>
 	{
-		const string Home = Screen + "UI_Home/UI_Home/", T = Screen + "UI_BattleSetting/UI_BattleSetting/";
+		const string T = Screen + "UI_BattleSetting/UI_BattleSetting/";
 		using var c = new Client("pvp.txt");
 		c.ToHome();
 		Push(c, "5/8 u8:1 u8:0 u8:0 u8:2 u16:101 u32:1 u16:1 u32:0 u8:1 u8:1 u8:0 u8:50" + string.Concat(Enumerable.Repeat(" u8:0", 12)) + " i32:0 u64:0");
 		Push(c, "8/10 u8:0 u8:1 u8:0 u8:1 u16:101 u8:0 u8:2 u16:101" + string.Concat(Enumerable.Repeat(" u8:0 u8:0 u16:0", 4)));
 		Assert.True(c.Run(() => GData.PlayerCharacterBag.Count == 2 && GData.mExploreBattleTeam.charIdx[1] == 2));
-		c.Do("click " + Home + "UI_LeftMenuPanel_1");
-		Assert.True(c.Run(() => MonoSingleton<UI_Home>.Inst.transform.Find("UI_Home/UI_LeftMenu0_Button_1").GetComponent<UnityEngine.BoxCollider>().enabled));
-		c.Do("click " + Home + "UI_LeftMenu0_Button_1");
-		Assert.True(c.Run(() => UISingleton<UI_BattleSetting>.ExistAndVisible && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
-		c.Do("click " + T + "Btn_LeaderChange");
-		UnityEngine.Transform choices = null;
-		foreach (UnityEngine.Transform t in UnityEngine.GameObject.Find(T + "TeamList").transform)
-			if (t.name != "") choices = t;
-		Assert.True(UICamera.Click(choices.Find("2").gameObject));
-		c.Do("click " + T + "Btn_OK");
+		CharsTests.OpenSubMenu(c, 1, 1, () => UISingleton<UI_BattleSetting>.ExistAndVisible);
+		CharsTests.ChangeLeader(c, T, "2");
 		Back(c);
 		Assert.True(c.Run(() => c.Sent(8, 10).Length > 0));
 		Assert.Equal(new byte[] { 2, 0, 1, 101, 0, 0, 2, 101, 0 }, c.Sent(8, 10).Single().Payload.Take(9));   // leader slot 2; cards 1 and 2
