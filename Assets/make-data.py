@@ -162,13 +162,13 @@ def hometown(home_id, unlock_stage, bgs=(0,) * 6, groups=(0,) * 6):   # u16 id, 
 # hub's co-op, UI_QuestEntrance.SetValiable) opens once the activity stage 3011000 is cleared
 HOMETOWNS = u32(3) + hometown(0, 3011000, (1, 1, 3, 3, 1, 0), (2, 2, 0, 0, 0, 2)) + hometown(1, 0) + hometown(2, 8)
 # ---- the battle ---------------------------------------------------------------------------------
-BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic>), HP, attack, defence
+BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic>), HP, attack, defence[, price: sellable]
 	(101, 101, 300, 40, 10),   # a card
-	(102, 102, 300, 40, 10),   # the home's Live2D character (live_chr_102)
+	(102, 102, 300, 40, 10, 250),   # the home's Live2D character (live_chr_102)
 	(901, 901, 120, 20, 5),    # monsters
 	(902, 902, 9999, 25, 5),   # a monster that no hit fells
 ]
-def battle_char(char_id, pic, hp, atk, dfn):
+def battle_char(char_id, pic, hp, atk, dfn, price=0):
 	ability = lambda base: u16(base) + u32(base) + u8(0) + u32(0)   # base, max, growth, break bonus
 	return (u16(char_id) + u16(0) + u16(pic) + u8(0) + u16(0) + u8(1) + u8(0) + u16(1001) + u8(1)   # ..., weapon 1001
 		+ u16(1) + u8(1) + u8(0) + (u16(0) + u8(0) + u8(0)) * 2   # skills and their costs: the attack 1
@@ -176,7 +176,7 @@ def battle_char(char_id, pic, hp, atk, dfn):
 		+ (u16(0) + u32(0)) * 5             # leader skill, then the four skills
 		+ u8(1)                             # lives
 		+ ability(hp) + ability(atk) + ability(dfn) + ability(0)
-		+ u8(0) * 7 + u8(0) + u32(0) + u8(0) + u16(0) + u16(0) + u8(0) + u8(0) + u8(0) + u8(0) * 5 + u8(0) + u16(0)
+		+ u8(0) * 7 + u8(0) + u32(price) + u8(0) + u16(0) + u16(0) + u8(price > 0) + u8(0) + u8(0) + u8(0) * 5 + u8(0) + u16(0)
 		+ u16(0) * 5)                       # other skills
 BATTLES = [(1, 0)]   # server/data/battle_fix (TBattleData): id, showWinProp; five map ids, monster and boss music
 BATTLE_FIX = i32(len(BATTLES)) + b''.join(u16(b) + u16(0) * 5 + u16(1) + u16(2) + u8(w) for b, w in BATTLES)

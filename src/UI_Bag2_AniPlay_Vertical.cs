@@ -43,28 +43,27 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                         // can never be added or removed.
                         if (Box_CheckBoxMask(StringUtil.ToInt(AA.name)) == false)
                         {
-                            if (Get_SelectIndexS.Contains(mCharacterBag[StringUtil.ToInt(AA.name)].Index) == false)
+                            if (mSelectIndex.Contains(mCharacterBag[StringUtil.ToInt(AA.name)].Index) == false)
                             {
-                                // The character sell list is capped at a fixed 8, and the same 8
-                                // is passed to the counter display below, so changing one without
-                                // the other makes the shown limit wrong.
-                                if (Get_SelectIndexS.Count < 8)
+                                // The character sell list is capped at a fixed 8, not at
+                                // SellMaxCount as equipment is.
+                                if (mSelectIndex.Count < 8)
                                 {
-                                    Get_SelectIndexS.Add(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
+                                    mSelectIndex.Add(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
                                     Box_UpdateBoxDataP(AA);
                                 }
                             }
                             else
                             {
-                                Get_SelectIndexS.Remove(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
+                                mSelectIndex.Remove(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
                                 Box_UpdateBoxDataP(AA);
                             }
 
                         }
 
-                        // The counter is refreshed on every tap, including masked and full-list
-                        // taps, so it always matches Get_SelectIndexS.Count.
-                        SelectCount_ChangeCount(Get_SelectIndexS.Count, 8);
+                        // The sell window's count and money are refreshed on every tap, as for
+                        // equipment, including masked and full-list taps.
+                        Info_SellObjectA_MoneyUpdate();
                         break;
                     case E_BagKind.EquipmentBag_Atk:
                         if (Box_CheckBoxMask(StringUtil.ToInt(AA.name)) == false)
