@@ -14,10 +14,18 @@ public abstract class UIRect : MonoBehaviour
 
 	public abstract float alpha { get; set; }
 
-	// The nearest rect above this one.
+	// The nearest rect above this one. NGUI draws every widget through a panel above it; on blank
+	// placeholder art, where none is written, the placeholder's root (the screen's prefab) holds it.
 	public UIRect parent
 	{
-		get { return transform.parent != null ? NGUITools.FindInParents<UIRect>(transform.parent.gameObject) : null; }
+		get
+		{
+			if (transform.parent == null) return null;
+			UIRect found = NGUITools.FindInParents<UIRect>(transform.parent.gameObject);
+			Transform root = null;
+			for (Transform t = transform.parent; found == null && t != null && t.gameObject.m_Placeholder; t = t.parent) root = t;
+			return found != null || root == null ? found : root.GetComponent<UIPanel>();
+		}
 	}
 
 	public void ResetAndUpdateAnchors()

@@ -4,6 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
+// NGUI's stand-in asks whether an object is blank placeholder art (UIRect.parent).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("NGUI")]
+
 namespace UnityEngine
 {
 	public sealed class GameObject : Object
