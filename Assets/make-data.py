@@ -162,17 +162,17 @@ def hometown(home_id, unlock_stage, bgs=(0,) * 6, groups=(0,) * 6):   # u16 id, 
 # hub's co-op, UI_QuestEntrance.SetValiable) opens once the activity stage 3011000 is cleared
 HOMETOWNS = u32(3) + hometown(0, 3011000, (1, 1, 3, 3, 1, 0), (2, 2, 0, 0, 0, 2)) + hometown(1, 0) + hometown(2, 8)
 # ---- the battle ---------------------------------------------------------------------------------
-BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic>), HP, attack, defence[, price: sellable]
-	(101, 101, 300, 40, 10),   # a card
+BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic>), HP, attack, defence[, price: sellable[, fatal skill]]
+	(101, 101, 300, 40, 10, 0, 1),   # a card; its fatal skill is skill 1, for one action point
 	(102, 102, 300, 40, 10, 250),   # the home's Live2D character (live_chr_102)
 	(901, 901, 120, 20, 5),    # monsters
 	(902, 902, 9999, 25, 5),   # a monster that no hit fells
 ]
-def battle_char(char_id, pic, hp, atk, dfn, price=0):
+def battle_char(char_id, pic, hp, atk, dfn, price=0, fatal=0):
 	ability = lambda base: u16(base) + u32(base) + u8(0) + u32(0)   # base, max, growth, break bonus
 	return (u16(char_id) + u16(0) + u16(pic) + u8(0) + u16(0) + u8(1) + u8(0) + u16(1001) + u8(1)   # ..., weapon 1001
 		+ u16(1) + u8(1) + u8(0) + (u16(0) + u8(0) + u8(0)) * 2   # skills and their costs: the attack 1
-		+ u16(0) + u8(0) + u8(0)            # fatal skill
+		+ u16(fatal) + u8(fatal) + u8(0)    # fatal skill: its id, its cost in action points, its kind
 		+ (u16(0) + u32(0)) * 5             # leader skill, then the four skills
 		+ u8(1)                             # lives
 		+ ability(hp) + ability(atk) + ability(dfn) + ability(0)
@@ -693,6 +693,8 @@ TABLES['Live2Dword'] = texts({1: 'Welcome back, commander.'})
 SKILL_ANIMS = [skill_anim() for _ in range(16)]
 SKILL_ANIMS[7] = SKILL_ANIMS[11] = skill_anim(skill_event(1, 3, 0.0, 0.2, 17))
 SKILL_ANIMS[15] = skill_anim(skill_event(1, 2, 0.1, 0.3, 0, '1', 1, -120.0, 100.0))
+# the fatal skill (Skill_1, entry 23): the move before its target (16: the stand the battle gives), then the attack 1's effect
+SKILL_ANIMS += [skill_anim() for _ in range(7)] + [skill_anim(skill_event(1, 3, 0.0, 0.2, 16), skill_event(2, 2, 0.3, 0.3, 0, '1', 1, -120.0, 100.0))]
 TABLES['CharSkill'] = i32(7) + i32(1) + i32(0) + i32(0) + i32(len(SKILL_ANIMS)) + b''.join(SKILL_ANIMS)
 # the attack's effect: its particle system gives its run (EffectItem.Init), cut to the event's life; its
 # collider, a point, carries the hit into the monster's box

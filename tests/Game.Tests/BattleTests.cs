@@ -35,6 +35,19 @@ public class BattleTests
 
 	static readonly byte[] Monster901 = { 1, 0x85, 1, 1 };   // slot 1: monster 901 (0x385), level 1, AI 1
 
+	// A swipe on the first member's box (OnPress_CharacterBox): the press at (100, 100), the release
+	// moved by (dx, dy) pixels.
+	static void SwipeBox(Client c, int dx, int dy)
+	{
+		var box = UnityEngine.GameObject.Find(Battle + "PlayerHpBar_P/CharacterBox0");
+		c.Do("mouse 100 100");
+		c.Run(() => UnityEngine.Input.mousePosition == new UnityEngine.Vector3(100, 100, 0));
+		box.SendMessage("OnPress", true);
+		c.Do($"mouse {100 + dx} {100 + dy}");
+		c.Run(() => UnityEngine.Input.mousePosition == new UnityEngine.Vector3(100 + dx, 100 + dy, 0));
+		box.SendMessage("OnPress", false);
+	}
+
 	// The battle runs frame by frame: the start banners pass, the player's first round opens with
 	// the card's box filled from the team, and the auto button makes the card attack the monster,
 	// spending its action point.
@@ -144,16 +157,34 @@ public class BattleTests
 		ToBattle(c, 1, 0, new byte[] { 1, 0x86, 1, 1 });   // monster 902, which no hit fells
 		Assert.True(c.Run(() => BattleSys.turnNum == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
 		uint act = BattleSys.nowActPower;
-		var box = UnityEngine.GameObject.Find(Battle + "PlayerHpBar_P/CharacterBox0");
-		c.Do("mouse 100 100");
-		c.Run(() => UnityEngine.Input.mousePosition.x == 100);
-		box.SendMessage("OnPress", true);
-		c.Do("mouse 400 100");
-		c.Run(() => UnityEngine.Input.mousePosition.x == 400);
-		box.SendMessage("OnPress", false);
+		SwipeBox(c, 300, 0);
 		Assert.True((bool)BattleSys.mCharBattleInfo[0].isDefend);
 		Assert.Equal(act, BattleSys.nowActPower);
 		Assert.False((bool)BattleSys.mCharBattleInfo[0].isOnAttack);
+	});
+
+	// The fatal skill: with the card's gauge full (as the tutorial fills it, SetMyTeamSkillMax), a swipe
+	// up on its box fires skill 1 at its cost (one action point); the battle pauses for its banner and
+	// the dimmed background (UIport_BackGroundDarkControl), the skill's animation (Skill_1) moves
+	// before the monster and lands its hit, the card comes home, and the round goes on: the card
+	// attacks again.
+	[Fact]
+	public void BattleFatalSkill() => Client.Fresh(() =>
+	{
+		using var c = new Client("battle.txt");
+		ToBattle(c, 1, 0, new byte[] { 1, 0x86, 1, 1 });   // monster 902, which no hit fells
+		Assert.True(c.Run(() => BattleSys.turnNum == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		BattleSys.SetMyTeamSkillMax(0);
+		uint act = BattleSys.nowActPower;
+		SwipeBox(c, 0, 300);
+		Assert.True((bool)BattleSys.mCharBattleInfo[0].isOnFatalSkill);
+		Assert.Equal(act - 1, BattleSys.nowActPower);
+		Assert.Equal(0, (int)BattleSys.BattleTeam[0].Skill_Now);
+		Assert.True(c.Run(() => BattleSys.EnemyTeam[0].Hp_Now < 9999));
+		Assert.True(c.Run(() => !(bool)BattleSys.mCharBattleInfo[0].isOnFatalSkill));
+		Assert.Equal(UI_Battle.BattleControlState.Rire_Time, UI_Battle.Inst.BattleState);
+		c.Do("click " + Battle + "PlayerHpBar_P/CharacterBox0");
+		Assert.True(c.Run(() => (bool)BattleSys.mCharBattleInfo[0].isOnAttack));
 	});
 
 	// A battle won by hits (win kind 1, all enemies down): the card's attack (Attack_1 of the skill
