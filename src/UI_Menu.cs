@@ -153,8 +153,8 @@ public class UI_Menu : UISingleton<UI_Menu> {
             //타이틀 준비중
             HideTitle();
 
-            // OnOpenPage is added to onFinished but not marked one-shot. It stays attached until
-            // OnBackShow or OnClose clears the list.
+            // OnOpenPage is added to onFinished but not marked one-shot: the next menu animation's
+            // Play clears it.
             mAniMenu.onFinished.Add(evFinish);
             mOpenPageFunc = openFunc;
             mClosePageFunc = closeFunc;
@@ -286,7 +286,8 @@ public class UI_Menu : UISingleton<UI_Menu> {
         mAnimator = ComponentUtil.GetComponent<Animator>(ResName + "Menu/LeftTop" + ResName);
         ((Behaviour)mAnimator).enabled = false;
 
-        mAniMenu = ComponentUtil.GetComponent<ActiveAnimation>(ResName + "Menu/LeftTop" + ResName);
+        // The ActiveAnimation that ActiveAnimation.Play creates on the animator's object, made here so that its onFinished can be listened to.
+        mAniMenu = ComponentUtil.AddMissingComponent<ActiveAnimation>(ResName + "Menu/LeftTop" + ResName);
 
         #region Animation_Version
         mTABackBtn = ComponentUtil.GetComponent<TweenAlpha>(ResName + "Panel/TopBar/BtnBack");
@@ -309,6 +310,8 @@ public class UI_Menu : UISingleton<UI_Menu> {
         if (isShow) {
             SetUI();
 
+            // The menu group, hidden at load: its animation plays only while it is active.
+            mObjMenu.SetGobjActive(true);
             ShowMenu();
 
             ShowTitle();
@@ -347,13 +350,13 @@ public class UI_Menu : UISingleton<UI_Menu> {
         }
     }
 
-    //버튼 이벤트 인식: Btn01 .. Btn07 in the index order of mBtnAy (BTN_PLAYERINFO 0, BTN_SETTINGS 4, BTN_HELP 5).
+    //버튼 이벤트 인식: LeftTop/Btn01 .. Btn07, where OnLoadComplete finds mBtnAy, in its index order (BTN_PLAYERINFO 0, BTN_SETTINGS 4, BTN_HELP 5).
     void SetEventOnButtons(Transform menuRoot) {
         string[] funcAy = { "BtnPlayerInfoClick", "BtnFriendClick", "BtnMemoriesClick", "BtnCollectionClick",
                             "BtnSettingsClick", "BtnHelpClick", "BtnExchanceClick" };
 
         for (int btnI = 0; btnI < funcAy.Length; btnI++) {
-            AddBtnEvent(GameObjectUtil.FindChildGameObjectByName(menuRoot.gameObject, "Btn" + (btnI + 1).ToString("00")), funcAy[btnI]);
+            AddBtnEvent(GameObjectUtil.FindChildGameObjectByName(menuRoot.gameObject, "LeftTop/Btn" + (btnI + 1).ToString("00")), funcAy[btnI]);
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's ActiveAnimation: plays an Animator in a direction, then runs onFinished and may hide the object.
+// Stand-in for NGUI's ActiveAnimation: plays an Animator in a direction, then runs the listeners added since that play and may hide the object.
 // No clip is here, so an animation is over on the frame after it starts.
 using System.Collections.Generic;
 using AnimationOrTween;
@@ -25,6 +25,7 @@ public class ActiveAnimation : MonoBehaviour
 		ActiveAnimation aa = go.GetComponent<ActiveAnimation>();
 		if (aa == null) aa = go.AddComponent<ActiveAnimation>();
 		aa.mAnimator = anim;
+		aa.onFinished.Clear();   // a play's listeners are added after it: each play starts with none
 		if (playDirection == Direction.Toggle)
 			playDirection = aa.mLastDirection == Direction.Forward ? Direction.Reverse : Direction.Forward;
 		aa.mLastDirection = playDirection;
