@@ -579,7 +579,9 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 # the robbery (issue 18): row 1 (103140: i32 count, u16 id, the item (TCommItemData), six u16 materials) is the
 # Steel Sword for materials 40001 and 40002, the rob items of Item_C's last section (u16 id, u16 picture, u8 rarity)
 TABLES['103140'] = i32(1) + u16(1) + item(14, 3, 1001, 1) + u16(40001) + u16(40002) + u16(0) * 4
-TABLES['Item_C'] = u32(0) * 5 + u32(2) + u16(40001) + u16(40001) + u8(1) + u16(40002) + u16(40002) + u8(1)
+# the special items' section (u16 id, u16 picture, u8 rarity, u16 skill effect, ten u16 parameters, u32 price, u8, u16):
+# item 20001, a life back (skill effect 2001), which the explore screen's item panel uses on a member short of life
+TABLES['Item_C'] = u32(0) * 2 + u32(1) + u16(20001) + u16(20001) + u8(1) + u16(2001) + u16(0) * 10 + u32(0) + u8(0) + u16(0) + u32(0) * 2 + u32(2) + u16(40001) + u16(40001) + u8(1) + u16(40002) + u16(40002) + u8(1)
 # the tutorial's starter item 1 (lesson 205 takes it into its stage: PresetNoviceTeamMemberData), the
 # items' section: id, picture, rarity, up to 5 carried, no effect, no price
 # and the battle's bomb, item 2: a flat 50 damage (skill effect 31, skillPar 50 to 50) to every enemy (subject 75)

@@ -13,13 +13,13 @@ public class UI_ItemGear : UISingleton<UI_ItemGear> {
 
     private void BtnItemClick(GameObject gObj)
     {
-        // The button name carries the row index, not the item id. Names that do not split into
-        // exactly three parts or do not end in an integer are ignored.
+        // The button name carries the row index, not the item id ("BtnItem_<index>"). Names that do
+        // not split into exactly two parts or do not end in an integer are ignored.
         var s1 = gObj.name.Split('_');
-        if (s1.Length != 3)
+        if (s1.Length != 2)
             return;
         int idx;
-        if (!int.TryParse(s1[2], out idx))
+        if (!int.TryParse(s1[1], out idx))
             return;
 
         UseItemByIdx(idx);
