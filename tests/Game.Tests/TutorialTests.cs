@@ -68,14 +68,29 @@ public class TutorialTests
 			c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
 			Assert.Equal(step, UI_NoviceTeaching.mCurrentStep);
 		}
-		// The stage's end at step 20 opens the first stage's map (story stage 1 is in city 1011); once
-		// it shows, step 21's hint, then step 22's, whose end waits for the home button (201023), which
-		// goes on once the bottom bar's page change is over (201024).
+		// At step 20 the card's taps attack freely until the monster falls: the battle's end (7/11) is
+		// answered with a win and its results, whose touches close them; the stage's clear (7/9, all
+		// cleared) moves the story on to stage 2 and opens the first stage's map (story stage 1 is in
+		// city 1011); once it shows, step 21's hint, then step 22's, whose end waits for the home
+		// button (201023), which goes on once the bottom bar's page change is over (201024).
 		UI_NoviceTeaching.mCurrentStep = 20;
 		UI_NoviceTeaching.mCurrentSubStep = 16;
-		GData.mNowStoryStageID = 2;   // the stage's clear (7/9), passed over here, moves the story on to stage 2
-		CoroutineManager.StartCoroutineEx(GStageMgr.OpenMapM(), false);
+		Assert.True(c.Run(() =>
+		{
+			if (UISingleton<UI_Battle>.ExistAndVisible && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time)
+				c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
+			return c.Sent(7, 11).Length == 1;
+		}));
+		Assert.Equal(new byte[] { 1, 0, 7, 0, 0, 0, 1 }, c.Sent(7, 11).Single().Payload.Take(7));   // battle 1, serial 7, won
+		Assert.True(c.Run(() =>
+		{
+			if (UISingleton<UI_BattleFinish>.ExistAndVisible)
+				c.Do("click " + Screen + "UI_BattleFinish/UI_BattleFinish/TouchObject");
+			return c.Sent(7, 9).Length == 1;
+		}));
+		Assert.Equal(new byte[] { 1, 0, 0, 0, 1, 0, 0, 0 }, c.Sent(7, 9).Single().Payload);   // stage 1, serial 1
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 22));   // the map's OnShow starts step 21
+		Assert.Equal(2, (int)GData.mNowStoryStageID);
 		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
 		Assert.Equal(201023, UI_NoviceTeaching.mCurrentStep);
 		Assert.True(c.Run(() => UISingleton<UI_Map_M>.ExistAndVisible && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
