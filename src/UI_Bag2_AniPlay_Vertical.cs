@@ -417,6 +417,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
                                     Box_UpdateBoxDataP(AA);
 
 
+                                    Get_SaveCharData = GFunction.FindCharacterByIndex(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
                                     Get_SelectIndex = mCharacterBag[StringUtil.ToInt(AA.name)].Index;
 
 
@@ -566,6 +567,7 @@ public partial class UI_Bag2: UISingleton<UI_Bag2>
 
                                     Info_SellObjectA_MoneyUpdate();
                                     Box_UpdateBoxDataP(AA);
+                                    Get_SaveCharData = GFunction.FindCharacterByIndex(mCharacterBag[StringUtil.ToInt(AA.name)].Index);
                                     Get_SelectIndex = mCharacterBag[StringUtil.ToInt(AA.name)].Index;
 
 
