@@ -119,7 +119,7 @@ public partial class UI_Store : UISingleton<UI_Store>
                 {
                     CoroutineManager.StartCoroutineEx(GTextureSys.SetTexture(mStoreBanner, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(56798)), false);
                 }
-                mLive2DModel.Visible = true;
+                if (mLive2DModel != null) mLive2DModel.Visible = true;
                 break;
             case tb.Coin:
             case tb.Item:
@@ -127,16 +127,16 @@ public partial class UI_Store : UISingleton<UI_Store>
             case tb.Armor:
                 GameObjectUtil.SetGobjActive(mTalkPanel, false);
                 SetPageMarkBtn(storePage);
-                mLive2DModel.Visible = true;
+                if (mLive2DModel != null) mLive2DModel.Visible = true;
                 break;
             case tb.Exchange:
             case tb.Crystal:
                 GameObjectUtil.SetGobjActive(mTalkPanel, false);
-                mLive2DModel.Visible = true;
+                if (mLive2DModel != null) mLive2DModel.Visible = true;
                 break;
             case tb.Helper:
                 GameObjectUtil.SetGobjActive(mTalkPanel, false);
-                mLive2DModel.Visible = false;
+                if (mLive2DModel != null) mLive2DModel.Visible = false;
                 break;
         }
 
