@@ -269,6 +269,7 @@ TABLES['TipStr'] = i32(1) + u16(1) + str8('Tap an enemy to lock your attacks on 
 # ---- the store, recruits and purchases (issue 15) ---------------------------------------------
 def item(kind, rarity, pra0, pra1): return u8(kind) + u8(rarity) + i32(pra0) + i32(pra1)   # TCommItemData
 TABLES['102630'] = i32(1) + u16(1) + u16(0) + u16(0) + item(6, 1, 1, 3) + item(1, 0, 0, 500) + item(0, 0, 0, 0) * 8   # lucky bag 1 (type 0, ten slots): 3 Herbs, 500 coins
+COMMON_STR.update({60025: 'You get one of these.', 60026: 'You get all of these.'})   # the bag's contents by type: type 0 gives one prize, type 1 all (UI_Mail's claim)
 DATE0 = u8(0) * 4   # TDate with no year: always on sale
 STORE = [  # Store_C (TStoreData): id, sale type (1 coins for crystals), position, reward, price, discount, limit, condition, its value
 	(1, 1, 0, item(1, 0, 0, 5000), 10, 0, 0, 0, 0),
