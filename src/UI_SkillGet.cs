@@ -162,7 +162,8 @@ public class UI_SkillGet : UISingleton<UI_SkillGet>
 		var battleCharData = GFunction.GetBattleCharData( mCharId );
 		ushort weponId = (ushort)battleCharData.wpID; 
 
-		yield return MonoSingleton<MMS>.Inst.LoadSimpleModel(mCharId, weponId);
+		// Only loaded here (a preload: no parent is given); ShowBattleChar places the model.
+		yield return MonoSingleton<MMS>.Inst.LoadSimpleModel(mCharId, weponId, null, false, true);
 
 		ShowBattleChar();
 	}
