@@ -260,8 +260,10 @@ TABLES = {
 	'34374': u32(0),         # banners
 }
 
-# a free stage for the battle's jobs (100001): never cleared, no explore map, its step battle 1 (no partner, no story)
-TABLES['StageData_C'] += (u16(3) + i32(100001) + u8(0) + u8(0) + u16(1) + u16(0) + u8(0) + u16(0) + u8(0) + u16(0) + u8(0) + u8(0) + u8(0)
+# a free stage for the battle's jobs (100001): never cleared, no explore map, its step battle 1 (no partner, no story);
+# its all-clear reward is a skill learned (kind 10: card 101, its skill index 2, the first of its skills)
+TABLES['StageData_C'] += (u16(3) + i32(100001) + u8(0) + u8(0) + u16(1) + u16(0) + u8(0) + u16(0) + u8(0) + u16(0) + u8(0) + u8(0)
+	+ u8(10) + u8(0) + i32(101) + i32(2)
 	+ i32(0) + u16(0) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + u16(0) + u16(1) + u16(0))
 # the battle's loading screen (UI_LoadingLong) shows a tip drawn from TipStr (TTextUshortIdData: u16 id, text, u32 text id)
 TABLES['TipStr'] = i32(1) + u16(1) + str8('Tap an enemy to lock your attacks on it.') + u32(0)

@@ -187,6 +187,26 @@ public class BattleTests
 		Assert.True(c.Run(() => (bool)BattleSys.mCharBattleInfo[0].isOnAttack));
 	});
 
+	// A stage's all-clear reward that is a skill learned (stage 100001's: card 101's first skill,
+	// item kind 10): after the won battle's results the stage's clear goes out (7/9), its reply (all
+	// cleared) opens UI_SkillGet with the card's battle model, and its tap, once its effects have
+	// played, closes it to the stage map (GStageMgr.OpenMapM).
+	[Fact]
+	public void SkillGet() => Client.Fresh(() =>
+	{
+		using var c = new Client("battle.txt");
+		ToBattle(c, 3, 0, Monster901);
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_BattleFinish").Contains("PlayerExpText [UILabel \"10\"]")));
+		// The results' touch, once it is there, closes them; the stage's clear goes out.
+		Assert.True(c.Run(() => { c.Do("click UI Root (2D)/Camera/UI_BattleFinish/UI_BattleFinish/TouchObject"); return c.Sent(7, 9).Length > 0; }));
+		Assert.True(c.Run(() => UISingleton<UI_SkillGet>.ExistAndVisible));
+		// The reward's card (101) stands on the screen: its battle model dashes in.
+		Assert.True(c.Run(() => GameObjectUtil.FindChildGameObjectByName(MonoSingleton<UI_SkillGet>.Inst.gameObject, "BattleChar")?.GetComponentsInChildren<MecanimController>().Any(m => m.CharID == 101) == true));
+		Assert.False(MonoSingleton<UI_Map_M>.IsExist);
+		Assert.True(c.Run(() => { c.Do("click UI Root (2D)/Camera/UI_SkillGet/UI_SkillGet/B_TouchScreen"); return !MonoSingleton<UI_SkillGet>.IsExist; }));
+		Assert.True(c.Run(() => MonoSingleton<UI_Map_M>.IsExist));
+	});
+
 	// A battle won by hits (win kind 1, all enemies down): the card's attack (Attack_1 of the skill
 	// animations) dashes before the monster and plays its effect there; the effect enters the
 	// monster's trigger box (OnCollide.OnTriggerEnter), skill 1's damage lands, and the auto rounds
