@@ -489,6 +489,14 @@ TABLES['103176'] = i32(0) + u16(1) + str8('Battles') + i32(1) + u16(1) + str8('A
 COMMON_STR.update({31805: 'Help'})
 # the collection book (103070: u32 count, then u16 character, u16 its collected flag, u8 hidden): cards 101 and 102
 TABLES['103070'] = u32(2) + u16(101) + u16(1) + u8(0) + u16(102) + u16(2) + u8(0)
+# the card collection (103048: u32 count, per row u16 character, u16 NPC, u8 index, u16 birthplace, u8 background,
+# u32 meeting AVG, five unlocks of u32 stage, u8 level, u8 kizuna): NPC 102, whose first kizuna opens the free stage
+# 101101 of the city 1011 (UI_StoryHint's hint, text 60063)
+TABLES['103048'] = u32(1) + u16(102) + u16(102) + u8(0) + u16(0) + u8(0) + u32(0) + u32(101101) + u8(1) + u8(1) + (u32(0) + u8(0) + u8(0)) * 4
+COMMON_STR.update({60063: 'A new stage, {0}, is open in {1}.'})
+GAME_SCREENS += ['UI_StoryHint']   # the hints' screen
+TABLES['StageData_C'] += stage(101101, 0, 1, 10, battle_step(0, 1))
+TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path', 101001: 'Hill Road', 2: 'Forest Gate', 101101: 'Lake Road'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's

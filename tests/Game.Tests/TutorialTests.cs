@@ -75,6 +75,11 @@ public class TutorialTests
 		// button (201023), which goes on once the bottom bar's page change is over (201024).
 		UI_NoviceTeaching.mCurrentStep = 20;
 		UI_NoviceTeaching.mCurrentSubStep = 16;
+		// With map 1's points open (7/2), the server's first kizuna with NPC 102 (2/15) meets its collection
+		// row's unlock: the hint of the free stage 101101 (city 1011) waits for the results.
+		c.Server.Push(GameServer.Server.GamePort, 7, 2, new byte[] { 1, 0, 1 });
+		c.Server.Push(GameServer.Server.GamePort, 2, 15, new byte[] { 102, 0, 1, 1 });
+		Assert.True(c.Run(() => GData.mStageUnlockHintList.Count == 1));
 		Assert.True(c.Run(() =>
 		{
 			if (UISingleton<UI_Battle>.ExistAndVisible && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time)
@@ -82,6 +87,16 @@ public class TutorialTests
 			return c.Sent(7, 11).Length == 1;
 		}));
 		Assert.Equal(new byte[] { 1, 0, 7, 0, 0, 0, 1 }, c.Sent(7, 11).Single().Payload.Take(7));   // battle 1, serial 7, won
+		// The results' first touch shows the hint (UI_StoryHint), whose touch closes it; the results go on.
+		Assert.True(c.Run(() =>
+		{
+			if (UISingleton<UI_BattleFinish>.ExistAndVisible)
+				c.Do("click " + Screen + "UI_BattleFinish/UI_BattleFinish/TouchObject");
+			return UISingleton<UI_StoryHint>.ExistAndVisible;
+		}));
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_StoryHint").Contains("A new stage, Lake Road, is open in")));
+		c.Do("click " + Screen + "UI_StoryHint/UI_StoryHint/58328");   // its touch mask, looked up by a hidden name
+		Assert.True(c.Run(() => !MonoSingleton<UI_StoryHint>.IsExist && UISingleton<UI_BattleFinish>.ExistAndVisible));
 		Assert.True(c.Run(() =>
 		{
 			if (UISingleton<UI_BattleFinish>.ExistAndVisible)
