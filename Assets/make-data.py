@@ -494,9 +494,14 @@ TABLES['103070'] = u32(2) + u16(101) + u16(1) + u8(0) + u16(102) + u16(2) + u8(0
 # 101101 of the city 1011 (UI_StoryHint's hint, text 60063)
 TABLES['103048'] = u32(1) + u16(102) + u16(102) + u8(0) + u16(0) + u8(0) + u32(0) + u32(101101) + u8(1) + u8(1) + (u32(0) + u8(0) + u8(0)) * 4
 COMMON_STR.update({60063: 'A new stage, {0}, is open in {1}.'})
-GAME_SCREENS += ['UI_StoryHint']   # the hints' screen
 TABLES['StageData_C'] += stage(101101, 0, 1, 10, battle_step(0, 1))
-TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path', 101001: 'Hill Road', 2: 'Forest Gate', 101101: 'Lake Road'})
+GAME_SCREENS += ['UI_StoryHint']   # the hints' screen
+# story stage 3, the first past the tutorial's two, whose first entry opens its chapter title (UI_Chapter; its name
+# holds the title and the chapter's number, split at '@') before its story: its step's main values are the story
+# AVG 101, no battle, no story after
+TABLES['StageData_C'] += stage(3, 0, 1, 0, i32(0) + u16(0) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + u16(101) + u16(0) + u16(0))
+TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path', 101001: 'Hill Road', 2: 'Forest Gate', 101101: 'Lake Road', 3: 'Forest Edge@Chapter 1'})
+GAME_SCREENS += ['UI_Chapter']
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's

@@ -208,4 +208,21 @@ public class OtherTests
 		Assert.True(c.Run(() => root.childCount == 1 && root.GetChild(0).GetComponent<L2DModel>().Loaded));
 		Assert.Equal(400f, root.localScale.x);
 	});
+
+	// A story stage's chapter title (issue 22): the first entry of the story stage the player is at,
+	// past the tutorial's two (GData.mNowStoryStageID 3, set here: no server message sets it), with its
+	// state 0, plays its story (UI_AvgMode.PlayAvg) after UI_Chapter, which shows the stage name's title
+	// and number and closes after its time.
+	[Fact]
+	public void ChapterTitle() => Client.Fresh(() =>
+	{
+		using var c = new Client(Client.Returning);
+		c.ToHome();
+		GData.mNowStoryStageID = 3;
+		c.Server.Push(GameServer.Server.GamePort, 7, 6, new byte[] { 0, 3, 0, 0, 0, 1, 0, 0, 0, 0 });   // entered: stage 3, serial 1
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_Chapter").Contains("chapter_title [UILabel \"Forest Edge\"]")));
+		Assert.Contains("chapter_num [UILabel \"Chapter 1\"]", c.Do("dump UI Root (2D)/Camera/UI_Chapter"));
+		Assert.False(MonoSingleton<UI_AvgMode>.Inst.IsPlaying);
+		Assert.True(c.Run(() => !MonoSingleton<UI_Chapter>.IsExist && MonoSingleton<UI_AvgMode>.Inst.IsPlaying));
+	});
 }
