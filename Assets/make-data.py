@@ -307,7 +307,7 @@ def stage(stage_id, kind, level, ap, step, reward=u8(0)):   # kind 4: an activit
 	return (u16(3) + i32(stage_id) + u8(kind) + u8(0) + u16(level) + u16(ap) + u8(0) + u16(0) + u8(0)   # ..., item cost, class limit, conditions
 		+ u16(0) + u8(0) + u8(0) + reward + step)   # next area, clear times, collected items, all-clear reward
 def battle_step(partner, battle_id):   # advMapID 0: the main component's values (the battle)
-	return i32(0) + u16(partner) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + u16(battle_id) + u16(0) + u16(0)
+	return i32(0) + u16(partner) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + u16(0) + u16(battle_id) + u16(0)
 TABLES['StageData_C'] += stage(3011000, 4, 1, 3, battle_step(101, 1))
 TABLES['StageNameStr'] = texts({3011000: 'Forest Road'})
 COMMON_STR.update({   # the stage entry's failure boxes (7/6 results)
