@@ -172,9 +172,9 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                                 return GFunction.GetCommStr(20051);
                             }
                             battleChar = tCharacter.BattleData();
-                            // Sell refuses canSell == 1 characters outright, with no
-                            // same-character exception.
-                            if (battleChar.canSell == 1)
+                            // Sell refuses characters not for sale (canSell other than 1), as
+                            // Box_CheckBoxMask masks them.
+                            if (battleChar.canSell != 1)
                             {
                                 return GFunction.GetCommStr(20056);
                             }
