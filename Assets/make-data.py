@@ -662,8 +662,12 @@ add('A_0110', 'avg', '.bytes', avg(110, 1, 0, [], [(TALK, [0, 0, 1007, 1007, 0])
 # bit names AVG 111 (its name 11 * 10 + 1); u32, u8 chapter, i32 episodes, each u8 episode, u16 name, u16 bits
 TABLES['2001238828MemoryData.dat'] = u32(0) + u8(1) + i32(1) + u8(0) + u16(11) + u16(0x8000)
 add('A_0111', 'avg', '.bytes', avg(111, 1, 0, [], [(TALK, [0, 0, 1007, 1007, 0])]), False, True)
-add('A_0112', 'avg', '.bytes', avg(112, 1, 0, [], [(TALK, [0, 0, 1008, 1008, 0])]), False, True)   # the explore stage's NPC talk
-TEXT_DATA[1008] = 'A traveller by the road points you deeper into the forest.'
+# the explore stage's NPC talk: a line, then a choice of two (EAvgEffType 5: the count, then each choice's
+# line and the event it goes to), the second of which goes to the last event
+add('A_0112', 'avg', '.bytes', avg(112, 1, 0, [], [(TALK, [0, 0, 1008, 1008, 0]), (5, [2, 1009, 3, 1010, 4]),
+	(TALK, [0, 0, 1011, 1011, 0]), (TALK, [0, 0, 1012, 1012, 0])]), False, True)
+TEXT_DATA.update({1008: 'A traveller by the road points you deeper into the forest.', 1009: 'Thank him.',
+	1010: 'Ask about the forest.', 1011: 'He waves you on.', 1012: 'Wolves, he says, past the old oak.'})
 TABLES['TextData'] = i32(len(TEXT_DATA)) + b''.join(i32(k) + str8(v) + u16(0) for k, v in sorted(TEXT_DATA.items()))
 COMMON_STR.update({15066: 'Prologue', 15106: 'Memories open once story stage 8 is cleared.'})
 COMMON_STR[10006] = 'Leave the stage? What it gave is lost.'   # the explore screen's exit

@@ -854,7 +854,8 @@ public class UI_AvgMode : UISingleton<UI_AvgMode>
 
 	void BtnSelectClick(GameObject gObj)
 	{
-		AvgSelect(GameObjectUtil.GetIDFromObjName(gObj));
+		// The buttons are Choices_Node0, 1, ... (no '_' before the number): a choice is its button's place.
+		AvgSelect(System.Array.IndexOf(mGobjBtnSelAy, gObj));
 	}
 	
 	
