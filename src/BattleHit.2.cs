@@ -289,8 +289,8 @@ public partial class BattleHit : MonoBehaviour {
 
     /// <summary>
     /// Coroutine: the unit falls once no attack aimed at it is still running. A fallen enemy may
-    /// split into a new one (checkSplit); otherwise it shows its drop. The battle end is then
-    /// checked for the unit's side, and onHitCheck is cleared for idx.
+    /// split into a new one (checkSplit); otherwise it shows its drop. onHitCheck is cleared for
+    /// idx, and the battle end is checked once the unit's side has no member left.
     /// </summary>
     internal static IEnumerator checkDownEnd ( byte idx ) {
         do {
@@ -329,7 +329,9 @@ public partial class BattleHit : MonoBehaviour {
 
         BattleSys.mCharBattleInfo[ BattleSys.modelToInfoIdx( idx ) ].isOnDown = false;
         BattleSys.mCharBattleInfo[ BattleSys.modelToInfoIdx( idx ) ].onHitCheck = null;
-        yield return BattleSys.checkBattleEnd( idx >= BattleConst.MAX_PEOPLE_NUM );
+        if ( BattleSys.isNoMember( idx >= BattleConst.MAX_PEOPLE_NUM ) ) {
+            yield return BattleSys.checkBattleEnd( idx >= BattleConst.MAX_PEOPLE_NUM );
+        }
     }
 
     public static void onHeal ( byte targetIdx, byte sourceIdx, int skillID, bool isFatal, UInt16 hitSound ) {

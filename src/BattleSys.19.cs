@@ -593,8 +593,9 @@ public partial class BattleSys : MonoBehaviour
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	static bool isInRange(byte myTeamIdx, byte enemyIdx, TCharacter_BattleData[] myTeam, TCharacter_BattleData[] enemyTeam)
 	{
+		// No one standing there (gone or fallen) is out of reach, as the auto lock's pick needs.
 		byte range = countRange(myTeamIdx, enemyIdx, myTeam, enemyTeam);
-		if (range == byte.MaxValue)
+		if (range == byte.MaxValue || !isCharExist(enemyIdx))
 			return false;
 
 		// Skill effect 60 reaches every row, as in the team setting screens.
