@@ -600,10 +600,13 @@ TABLES['103140'] = i32(1) + u16(1) + item(14, 3, 1001, 1) + u16(40001) + u16(400
 TABLES['Item_C'] = u32(0) * 2 + u32(1) + u16(20001) + u16(20001) + u8(1) + u16(2001) + u16(0) * 10 + u32(0) + u8(0) + u16(0) + u32(0) * 2 + u32(2) + u16(40001) + u16(40001) + u8(1) + u16(40002) + u16(40002) + u8(1)
 # the tutorial's starter item 1 (lesson 205 takes it into its stage: PresetNoviceTeamMemberData), the
 # items' section: id, picture, rarity, up to 5 carried, no effect, no price
-# and the battle's bomb, item 2: a flat 50 damage (skill effect 31, skillPar 50 to 50) to every enemy (subject 75)
-TABLES['Item_C'] = (u32(2) + u16(1) + u16(1) + u8(1) + u8(5) + u8(0) + u8(0) + u16(0) + u8(0) + u16(0) * 10 + u8(0) + str8('')
+# and the battle's bomb, item 2: a flat 50 damage (skill effect 31, skillPar 50 to 50) to every enemy (subject 75),
+# and its blast, item 3: an attack of 100 at 100 percent (skill effect 1), which each enemy's defence lessens
+TABLES['Item_C'] = (u32(3) + u16(1) + u16(1) + u8(1) + u8(5) + u8(0) + u8(0) + u16(0) + u8(0) + u16(0) * 10 + u8(0) + str8('')
 	+ u16(0) + u32(0) + u8(0) + u16(0)
 	+ u16(2) + u16(2) + u8(1) + u8(5) + u8(0) + u8(0) + u16(31) + u8(1) + u16(50) * 2 + u16(0) * 8 + u8(75) + str8('FX_1')
+	+ u16(0) + u32(0) + u8(0) + u16(0)
+	+ u16(3) + u16(3) + u8(1) + u8(5) + u8(0) + u8(0) + u16(1) + u8(1) + u16(100) * 3 + u16(0) * 7 + u8(75) + str8('FX_1')
 	+ u16(0) + u32(0) + u8(0) + u16(0) + TABLES['Item_C'][4:])
 COMMON_STR.update({90020: 'The robbery failed.', 90014: 'You robbed the material.'})   # its loss and its win
 TABLES['ItemStr'] = two_texts({1: 'Herb'})   # item 1's name (ItemStr, as EquipmentStr): the bag's item detail shows it

@@ -358,8 +358,9 @@ public partial class BattleSys : MonoBehaviour
         for (int i = 0; i < target.Count; i++)
         {
             // This runs once per target. STAND_IDX_ITEM marks the item itself as the attacker
-            // rather than a character. The last argument is true for ids below MAX_PEOPLE_NUM.
-            TDamageInfo dmg = BattleHit.damageFunc(itemID, (byte)BattleConst.STAND_IDX_ITEM, (byte)target[i], false, target[i] < (byte)BattleConst.MAX_PEOPLE_NUM);
+            // rather than a character. The last argument is false only for an ally's support
+            // member (ids from MAX_PEOPLE_NUM on the ally side); enemies stand on the stage.
+            TDamageInfo dmg = BattleHit.damageFunc(itemID, (byte)BattleConst.STAND_IDX_ITEM, (byte)target[i], false, isEnemy || target[i] < (byte)BattleConst.MAX_PEOPLE_NUM);
             if (isEnemy)
             {
                 MonoSingleton<UI_Battle>.Inst.UIport_DamageNumber_Control((byte)target[i], dmg.hitColor, dmg.damage, 0);

@@ -122,30 +122,41 @@ public class BattleTests
 		Assert.Empty(c.Sent(7, 11));
 	});
 
-	// An item in battle: the bomb (item 2) in the player's bag (5/12) and set for battle (5/3, slot 1,
-	// two carried) fills the battle's bag; in the player's round the item button opens the bag, the
-	// bomb's box selects it, and its use (no target to choose: every enemy) deals its 50 damage to
-	// the monster and spends one.
+	// An item in battle: the bomb (item 2) and the blast (item 3) in the player's bag (5/12) and set for
+	// battle (5/3, slots 1 and 2, two and one carried) fill the battle's bag; in the player's round the
+	// item button opens the bag, the bomb's box selects it, and its use (no target to choose: every
+	// enemy) deals its 50 damage to the monster and spends one. The blast's attack of 100 is lessened
+	// by the monster's own defence (BattleHit.damageFunc: the target on stage).
 	[Fact]
 	public void BattleItem() => Client.Fresh(() =>
 	{
 		using var c = new Client("battle.txt");
 		c.ToHome();
 		c.Server.Push(Server.GamePort, 5, 12, new byte[] { 0, 1, 1, 2, 0, 1, 0, 0, 0, 0, 3, 0, 0, 0, 0, 0, 0, 0 });
-		c.Server.Push(Server.GamePort, 5, 3, new byte[] { 1, 1, 1, 1, 2, 0, 2 });
-		Assert.True(c.Run(() => GData.PlayerBattleItemBag[0].itemCount == 2));
-		ToBattle(c, 1, 0, Monster901);
+		c.Server.Push(Server.GamePort, 5, 12, new byte[] { 0, 1, 2, 3, 0, 1, 0, 0, 0, 0, 3, 0, 0, 0, 0, 0, 0, 0 });
+		c.Server.Push(Server.GamePort, 5, 3, new byte[] { 2, 1, 1, 1, 2, 0, 2, 2, 1, 2, 3, 0, 1 });
+		Assert.True(c.Run(() => GData.PlayerBattleItemBag[0].itemCount == 2 && GData.PlayerBattleItemBag[1].itemCount == 1));
+		ToBattle(c, 1, 0, new byte[] { 1, 0x86, 1, 1 });   // monster 902, which no hit fells
 		Assert.Equal(2, (int)BattleSys.mBattleItemBag[0].ItemId);
 		Assert.True(c.Run(() => BattleSys.turnNum == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
-		c.Do("click " + Battle + "Button_Item");
-		var box = GameObjectUtil.FindChildGameObjectByName(UI_Battle.Inst.gameObject, "UseItemObject_ContentBox").transform.Find("0");
-		Assert.True(box.gameObject.activeInHierarchy);
-		string path = "0";
-		for (var t = box.parent; t != null; t = t.parent) path = t.name + "/" + path;
-		c.Do("click " + path);
-		c.Do("click " + path.Replace("UseItemObject_ContentBox/0", "UseItemObject_UseButton"));
-		Assert.True(c.Run(() => BattleSys.EnemyTeam[0].Hp_Now == 70));
+		void Use(string slot)
+		{
+			c.Do("click " + Battle + "Button_Item");
+			var box = GameObjectUtil.FindChildGameObjectByName(UI_Battle.Inst.gameObject, "UseItemObject_ContentBox").transform.Find(slot);
+			Assert.True(box.gameObject.activeInHierarchy);
+			string path = slot;
+			for (var t = box.parent; t != null; t = t.parent) path = t.name + "/" + path;
+			c.Do("click " + path);
+			c.Do("click " + path.Replace("UseItemObject_ContentBox/" + slot, "UseItemObject_UseButton"));
+		}
+		Use("0");
+		Assert.True(c.Run(() => BattleSys.EnemyTeam[0].Hp_Now == 9949));
 		Assert.Equal(1, (int)BattleSys.mBattleItemBag[0].ItemCount);
+		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time && !BattleSys.mMecaCtrlDic[6].IsPlaying()));
+		int def = BattleSys.getCharDef(6);
+		Use("1");
+		Assert.True(c.Run(() => BattleSys.EnemyTeam[0].Hp_Now < 9949));
+		Assert.Equal(UnityEngine.Mathf.FloorToInt(100f * (1f - def / (def + 5f + 150f))), 9949 - (int)BattleSys.EnemyTeam[0].Hp_Now);
 	});
 
 	// A defence by the member's box: a swipe right on it (the press, then the release 300 pixels to the
