@@ -676,7 +676,7 @@ COMMON_STR.update({15066: 'Prologue', 15106: 'Memories open once story stage 8 i
 COMMON_STR[10006] = 'Leave the stage? What it gave is lost.'   # the explore screen's exit
 TABLES['CommonStr'] = texts(COMMON_STR)
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
-for fx in (11, 13, 14, 15, 22, 24, 10, 12, 23):   # the explore map's effects: its opening, the goal's, the stage fail's and clear's, a middle event's
+for fx in (11, 13, 14, 15, 22, 24, 10, 12, 23, 9):   # the explore map's effects: its opening, the goal's, the stage fail's and clear's, a middle event's, a monster's coming
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
 for fx in (4, 5):   # a chest's opening on the explore map (shown, hidden: PlayRewardBoxEff)
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
