@@ -118,7 +118,11 @@ PLAYER_LV += [(3, 90, 12, 12, 0, 12), (4, 120, 13, 14, 0, 13), (5, 150, 14, 16, 
 # weapon: id, kind, model, rarity, range, attack ids x3, growth kind, attack min/max, limit break,
 # 3 effects (skill effect, 3 params), effect name, hit sound, price, crystal kind, crystal count,
 # 7 element factors
-WEAPONS = [(1001, 1, 1, 3, 1, (1, 0, 0), 1, 100, 200, 10, 1000, 1, 5), (1002, 1, 1, 1, 1, (1, 0, 0), 1, 60, 120, 10, 400, 0, 0)]
+WEAPONS = [(1001, 1, 1, 3, 1, (1, 0, 0), 1, 100, 200, 10, 1000, 1, 5), (1002, 1, 1, 1, 1, (1, 0, 0), 1, 60, 120, 10, 400, 0, 0),
+	(1003, 1, 1, 3, 1, (1, 2, 1), 1, 150, 150, 10, 1000, 1, 5)]   # card 103's own: a combo of three attacks
+# 1003's effect 28 takes 2 s off the attack cooldown (BattleSys.getAtkCdTime), which every attack's end sets and
+# the tutorial's hints hold, so the combo's next tap attacks (lesson 201's steps 201006 and 201008)
+WEAPON_EFFECTS = {1003: u16(28) + u16(20) * 2 + u16(0)}
 # armor: id, kind (1 head ... 5 accessory), model, rarity, growth kind, defence min/max, limit break,
 # 3 effects, price, crystal kind, crystal count, 7 element factors
 ARMORS = [(2001, 1, 1, 2, 1, 50, 100, 5, 500, 0, 0)]
@@ -127,7 +131,7 @@ NO_EFFECTS = (u16(0) * 4) * 3
 def weapon(w):
 	i, kind, model, rare, rng, atk, grow, lo, hi, lb, price, ck, cn = w
 	return (u16(i) + u8(kind) + u16(model) + u8(rare) + u8(rng) + bytes(atk) + u8(grow) + u16(lo) + u16(hi) + u16(lb)
-		+ NO_EFFECTS + str8('') + u16(0) + u32(price) + u8(ck) + u16(cn) + bytes(7))
+		+ (WEAPON_EFFECTS.get(i, b'') + NO_EFFECTS)[:len(NO_EFFECTS)] + str8('') + u16(0) + u32(price) + u8(ck) + u16(cn) + bytes(7))
 def armor(a):
 	i, kind, model, rare, grow, lo, hi, lb, price, ck, cn = a
 	return u16(i) + u8(kind) + u16(model) + u8(rare) + u8(grow) + u16(lo) + u16(hi) + u16(lb) + NO_EFFECTS + u32(price) + u8(ck) + u16(cn) + bytes(7)
@@ -164,14 +168,19 @@ HOMETOWNS = u32(3) + hometown(0, 3011000, (1, 1, 3, 3, 1, 0), (2, 2, 0, 0, 0, 2)
 # ---- the battle ---------------------------------------------------------------------------------
 BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic>), HP, attack, defence[, price: sellable[, fatal skill]]
 	(101, 101, 300, 40, 10, 0, 1),   # a card; its fatal skill is skill 1, for one action point
+	# the new player's first card (the default script's), as 101 but for its weapon 1003, whose combo plays its
+	# skills 1, 2 (the launch) and 1 again: lesson 201's attacks
+	(103, 101, 300, 40, 10, 0, 1, 1003, (1, 2, 0)),
 	(102, 102, 300, 40, 10, 250),   # the home's Live2D character (live_chr_102)
 	(901, 901, 120, 20, 5),    # monsters
+	(903, 901, 900, 20, 5),   # the tutorial's first battle's (the default script's 7/10): it stands the lesson's first
+	# attacks (about 190 each, card 103's) and falls within the round's action points
 	(902, 902, 9999, 25, 5),   # a monster that no hit fells
 ]
-def battle_char(char_id, pic, hp, atk, dfn, price=0, fatal=0):
+def battle_char(char_id, pic, hp, atk, dfn, price=0, fatal=0, weapon=1001, skills=(1, 0, 0)):   # skills: its combo's
 	ability = lambda base: u16(base) + u32(base) + u8(0) + u32(0)   # base, max, growth, break bonus
-	return (u16(char_id) + u16(0) + u16(pic) + u8(0) + u16(0) + u8(1) + u8(0) + u16(1001) + u8(1)   # ..., weapon 1001
-		+ u16(1) + u8(1) + u8(0) + (u16(0) + u8(0) + u8(0)) * 2   # skills and their costs: the attack 1
+	return (u16(char_id) + u16(0) + u16(pic) + u8(0) + u16(0) + u8(1) + u8(0) + u16(weapon) + u8(1)   # ..., the weapon
+		+ b''.join(u16(k) + u8(i == 0) + u8(0) for i, k in enumerate(skills))   # skills and their costs: the first attack's 1
 		+ u16(fatal) + u8(fatal) + u8(0)    # fatal skill: its id, its cost in action points, its kind
 		+ (u16(0) + u32(0)) * 5             # leader skill, then the four skills
 		+ u8(1)                             # lives
@@ -182,6 +191,7 @@ BATTLES = [(1, 0)]   # server/data/battle_fix (TBattleData): id, showWinProp; fi
 BATTLE_FIX = i32(len(BATTLES)) + b''.join(u16(b) + u16(0) * 5 + u16(1) + u16(2) + u8(w) for b, w in BATTLES)
 SKILLS = [  # Skill (TSkill): id, dash, effect (1 damage), hits, 10 params (attack added min/max, percent), target (78 the locked enemy)
 	(1, 2, 1, 1, (0, 10, 100), 78),
+	(2, 2, 2, 1, (4, 4), 78),   # the launch (effect 2: 4 steps of height, 120; the landing gives lesson 201's step 201007)
 ]
 SKILL_DATA = i32(len(SKILLS)) + b''.join(u16(i) + u8(d) + u16(e) + u8(h) + b''.join(u16(p) for p in par + (0,) * (10 - len(par))) + u8(t)
 	for i, d, e, h, par, t in SKILLS)
@@ -367,7 +377,8 @@ def teach(teach_id, steps):
 	return u32(0) + u16(teach_id) + u32(len(steps)) + b''.join(steps)
 # A hint goes on by a click anywhere (0) where its step names the next one before it starts.
 TEACH = {
-	201: [teach_step(k) for k in [0, 0, 1, 1, 0, 0, 1, 0, 0, 0, 1, 1, 1, 1, 0, 1, 0, 0, 1]],   # the first stage and its battle
+	201: [teach_step(k) for k in [0, 0, 1, 1, 1, 0, 0, 1, 0, 0, 0, 1, 1, 1, 1, 0, 1, 0, 0, 1]],   # the first stage and its battle: a hint each
+	# StartDataStep of its steps by play (201008's, after the launch, waits for the card's tap)
 	203: [teach_step(k) for k in [1, 1, 0, 1, 1, 1, 1, 0, 0]],   # the team set-up, the tutorial's end
 }
 # Lesson 204 (after the first stage, from StepFirstBattle_024, which starts at its second hint): the
@@ -720,6 +731,8 @@ SKILL_ANIMS[7] = SKILL_ANIMS[11] = skill_anim(skill_event(1, 3, 0.0, 0.2, 17))
 SKILL_ANIMS[15] = skill_anim(skill_event(1, 2, 0.1, 0.3, 0, '1', 1, -120.0, 100.0))
 # the fatal skill (Skill_1, entry 23): the move before its target (16: the stand the battle gives), then the attack 1's effect
 SKILL_ANIMS += [skill_anim() for _ in range(7)] + [skill_anim(skill_event(1, 3, 0.0, 0.2, 16), skill_event(2, 2, 0.3, 0.3, 0, '1', 1, -120.0, 100.0))]
+# the attack 2 (16) of a combo (weapon 1003's): the attack 1's effect, carrying its skill (card 103's 2, the launch)
+SKILL_ANIMS[16] = skill_anim(skill_event(1, 2, 0.1, 0.3, 0, '1', 2, -120.0, 100.0))
 TABLES['CharSkill'] = i32(7) + i32(1) + i32(0) + i32(0) + i32(len(SKILL_ANIMS)) + b''.join(SKILL_ANIMS)
 # the attack's effect: its particle system gives its run (EffectItem.Init), cut to the event's life; its
 # collider, a point, carries the hit into the monster's box

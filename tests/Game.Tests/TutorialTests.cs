@@ -49,19 +49,38 @@ public class TutorialTests
 		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
 		Assert.Equal(4, UI_NoviceTeaching.mCurrentStep);   // the third hint waits for the attack
 		Assert.DoesNotContain("MaskClear", c.Do("dump " + Screen + "UI_NoviceTeaching"));
-		// The card's tap attacks; once it is back, the next hint pauses the battle and waits for the next tap.
+		// The card's tap attacks (its weapon's combo: the first attack); at the attack's end the next hint
+		// pauses the battle and waits for the next tap, the second attack, which launches the monster.
 		// (The battle may still be in its opening, which takes no attack, when the hint shows: the tap waits for the round.)
+		const string CardBox = Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0";
 		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
-		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
+		c.Do("click " + CardBox);
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 201006 && BattleSys.isClickPause));
-		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
+		c.Do("click " + CardBox);
 		Assert.Equal(201007, UI_NoviceTeaching.mCurrentStep);
 		Assert.False(BattleSys.isClickPause);
+		// The monster's fall from the launch (201008) pauses the battle before it lands, with the hint whose
+		// tap is the third attack (201009); the card's return after it gives the hint of 201010, whose click
+		// goes on (201011); the next tap gives step 6's hint, whose click gives step 7's: the defence.
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 201008 && BattleSys.isClickPause && BattleSys.mMecaCtrlDic[6].isOnFly));
+		c.Do("click " + CardBox);
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 201010));
+		Assert.True(BattleSys.EnemyTeam[0].Hp_Now < 900);
+		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+		Assert.Equal(201011, UI_NoviceTeaching.mCurrentStep);
+		c.Do("click " + CardBox);
+		Assert.Equal(6, UI_NoviceTeaching.mCurrentStep);
+		c.Do("click " + Screen + "UI_NoviceTeaching/UI_NoviceTeaching/MaskClear");
+		Assert.Equal(7, UI_NoviceTeaching.mCurrentStep);
 
-		// Later in the lesson (put at step 9, its round start's step, seven hints on): the hints of
-		// steps 11, 12 and 13 each name the next step, to step 14, which waits for the battle.
+		// Step 7's hint waits for a defence (a swipe right on the card's box, UIport_Def), which holds the
+		// card for the round and gives step 8, whose end waits for the next round's start; but no input
+		// ends the round in this lesson: the round-end button is off in the tutorial (UI_Battle.12.cs:369),
+		// the round's clock stands in lesson 201 (UI_Battle.13.cs:158) and the defence's check
+		// (defendCheckEndTurn, BattleSys.19.cs:411) ends none. Later in the lesson (put at step 9, its round
+		// start's step): the hints of steps 11, 12 and 13 each name the next step, to step 14, which waits
+		// for the battle.
 		UI_NoviceTeaching.mCurrentStep = 9;
-		UI_NoviceTeaching.mCurrentSubStep = 6;
 		Assert.True(UI_NoviceTeaching.CheckNovice(201, 9));
 		for (int step = 12; step <= 14; step++)
 		{
@@ -74,7 +93,7 @@ public class TutorialTests
 		// city 1011); once it shows, step 21's hint, then step 22's, whose end waits for the home
 		// button (201023), which goes on once the bottom bar's page change is over (201024).
 		UI_NoviceTeaching.mCurrentStep = 20;
-		UI_NoviceTeaching.mCurrentSubStep = 16;
+		UI_NoviceTeaching.mCurrentSubStep = 17;
 		// With map 1's points open (7/2), the server's first kizuna with NPC 102 (2/15) meets its collection
 		// row's unlock: the hint of the free stage 101101 (city 1011) waits for the results.
 		c.Server.Push(GameServer.Server.GamePort, 7, 2, new byte[] { 1, 0, 1 });
