@@ -687,7 +687,12 @@ COMMON_STR.update({15066: 'Prologue', 15106: 'Memories open once story stage 8 i
 COMMON_STR[10006] = 'Leave the stage? What it gave is lost.'   # the explore screen's exit
 TABLES['CommonStr'] = texts(COMMON_STR)
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
-for fx in (11, 13, 14, 15, 22, 24, 10, 12, 23, 9):   # the explore map's effects: its opening, the goal's, the stage fail's and clear's, a middle event's, a monster's coming
+# the explore map's chance events (ChanceEvtStr: u16 id, its title, its text): a loss (1), a choice's
+# question (3) and its two answers (2, 4)
+CHANCE_STR = {1: ('Spoiled Rations', 'Some of the food has gone bad.'), 2: ('Take the sunny path', 'A purse lies by the path.'),
+	3: ('', 'The path forks.'), 4: ('Take the shady path', 'The stream there is dry.')}
+TABLES['ChanceEvtStr'] = i32(len(CHANCE_STR)) + b''.join(u16(k) + str8(a) + str8(b) for k, (a, b) in sorted(CHANCE_STR.items()))
+for fx in (11, 13, 14, 15, 22, 24, 10, 12, 23, 9, 6):   # the explore map's effects: its opening, the goal's, the stage fail's and clear's, a middle event's, a monster's coming, a chance event's
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
 for fx in (4, 5):   # a chest's opening on the explore map (shown, hidden: PlayRewardBoxEff)
 	add('FX_%d' % fx, 'effect', '.prefab', b'', False, True)
