@@ -144,8 +144,7 @@ public class BattleTests
 			c.Do("click " + Battle + "Button_Item");
 			var box = GameObjectUtil.FindChildGameObjectByName(UI_Battle.Inst.gameObject, "UseItemObject_ContentBox").transform.Find(slot);
 			Assert.True(box.gameObject.activeInHierarchy);
-			string path = slot;
-			for (var t = box.parent; t != null; t = t.parent) path = t.name + "/" + path;
+			string path = Client.HierarchyPath(box);
 			c.Do("click " + path);
 			c.Do("click " + path.Replace("UseItemObject_ContentBox/" + slot, "UseItemObject_UseButton"));
 		}

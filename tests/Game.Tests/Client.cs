@@ -119,6 +119,9 @@ sealed class Client : IDisposable
 		return ended;
 	}
 
+	// An object's hierarchy path, as `click` and `Tap` take it.
+	public static string HierarchyPath(UnityEngine.Transform t) => t.parent == null ? t.name : HierarchyPath(t.parent) + "/" + t.name;
+
 	// What the client sent on the game socket.
 	public Msg[] Sent(int main, int sub) { return Server.Received.Where(m => m.Port == Server.GamePort && m.Main == main && m.Sub == sub).ToArray(); }
 

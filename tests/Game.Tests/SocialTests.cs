@@ -232,7 +232,7 @@ public class SocialTests
 		c.Server.Push(Server.MfcPort, 110, 0, m.Data.Take(m.Size).ToArray());
 		UnityEngine.GameObject name = null;
 		Assert.True(c.Run(() => (name = UnityEngine.GameObject.Find("4001")) != null && name.activeInHierarchy));
-		c.Do("click " + Path(name.transform));
+		c.Do("click " + Client.HierarchyPath(name.transform));
 		c.Do("type " + Input + "ChatInput Thanks");
 		c.Tap(Input + "B_SendMsg");
 		Assert.True(c.Run(() => sent(1).Length == 2));
@@ -250,8 +250,6 @@ public class SocialTests
 		c.Tap(Page + "Back");
 		Assert.True(c.Run(() => !UISingleton<UI_Chat>.IsExist));
 	});
-
-	static string Path(UnityEngine.Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
 	// The requests page from the friends page (15/8): a request agreed (15/4 with the request's
 	// number and the player); the answer 15/4 [0] takes it off the page. The next 15/8 waits for its

@@ -201,17 +201,13 @@ public class TutorialTests
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 513));
 		var slot = GameObjectUtil.FindChildGameObjectByName(MonoSingleton<UI_ExploreSetting>.Inst.gameObject, EncryptedStrings.Get(38776) + 1);
 		slot.name = "Item_1";   // the handler reads the slot's number after a '_', which the hidden name lacks
-		string path = slot.name;
-		for (var t = slot.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-		c.Tap(path);
+		c.Tap(Client.HierarchyPath(slot.transform));
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 515 && UISingleton<UI_Bag2>.ExistAndVisible));
 		c.Tap(Screen + "UI_Bag2/UI_Bag2/DragBox/ObjectBoxSeat/1");   // the starter item
 		foreach (string button in new[] { "AddButton", "YesButton" })   // one taken
 		{
 			var go = GameObjectUtil.FindChildGameObjectByName(MonoSingleton<UI_Bag2>.Inst.gameObject, button);
-			path = go.name;
-			for (var t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-			c.Tap(path);
+			c.Tap(Client.HierarchyPath(go.transform));
 		}
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 520 && UISingleton<UI_ExploreSetting>.ExistAndVisible && !UISingleton<UI_Bag2>.ExistAndVisible));
 		Assert.Equal(1, (byte)UI_Bag2.Get_BattleItem.itemCount);
