@@ -319,7 +319,8 @@ def stage(stage_id, kind, level, ap, step, reward=u8(0)):   # kind 4: an activit
 def battle_step(partner, battle_id):   # advMapID 0: the main component's values (the battle)
 	return i32(0) + u16(partner) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + u16(0) + u16(battle_id) + u16(0)
 TABLES['StageData_C'] += stage(3011000, 4, 1, 3, battle_step(101, 1))
-TABLES['StageNameStr'] = texts({3011000: 'Forest Road'})
+STAGE_NAMES = {3011000: 'Forest Road'}
+TABLES['StageNameStr'] = texts(STAGE_NAMES)
 COMMON_STR.update({   # the stage entry's failure boxes (7/6 results)
 	10009: 'This stage cannot be entered.', 10010: 'This stage is closed now.', 10035: 'The stage has ended.',
 	110014: 'Your bag is full.',
@@ -338,10 +339,12 @@ def adv_step(partner, map_id, bg_id, mains, comps=b'', events=b''):
 # an NPC (kind 2: character 101, standing still; shown and on) whose touch (state 2) runs the step's event 0, a story (kind 0: AVG 112)
 NPC_TALK = u8(0) + u8(1) + u8(2) + u8(3) + u16(101) + u16(0) + u16(0) + u8(3) + u8(1) + u8(2) + u8(0) + u8(1) + u8(1) + u16(0)
 TABLES['StageData_C'] += stage(3011001, 4, 1, 3, adv_step(101, 1, 1, [main_comp(0, 0), main_comp(2, 0, (110, 0, 0))], [NPC_TALK], [u8(0) + u8(1) + i32(112)]), item(1, 0, 0, 500))   # its all-clear reward: 500 coins
-TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path'})
+STAGE_NAMES[3011001] = 'Forest Path'
+TABLES['StageNameStr'] = texts(STAGE_NAMES)
 # a free stage of the city 1010 for the AP job (issue 15): 101001 costs 10 AP, its step battle 1
 TABLES['StageData_C'] += stage(101001, 0, 1, 10, battle_step(0, 1))
-TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path', 101001: 'Hill Road'})
+STAGE_NAMES[101001] = 'Hill Road'
+TABLES['StageNameStr'] = texts(STAGE_NAMES)
 STAGE_MAP_1 = i32(1) + u8(4) + u8(3) + u16(0) + u16(0) + u16(0) + u16(0)   # stage_map_1: 4 x 3 tiles, nothing custom
 
 # ---- the opening story (GData.LoadAvgData): u16 id, bg, bgm, actors, events {u16 event, kind, params}
@@ -411,7 +414,8 @@ TABLES['102706'] = b''.join(teach(k, v) for k, v in TEACH.items())
 # Story stage 2, lesson 205's stage in the city 1011's list: level 1, no AP, its explore map that of 3011001,
 # with battle 1 on the way (2, 0) to the goal (3, 0)
 TABLES['StageData_C'] += stage(2, 0, 1, 0, adv_step(0, 1, 1, [main_comp(0, 0), main_comp(2, 0, (0, 1, 0)), main_comp(3, 0)]))
-TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path', 101001: 'Hill Road', 2: 'Forest Gate'})
+STAGE_NAMES[2] = 'Forest Gate'
+TABLES['StageNameStr'] = texts(STAGE_NAMES)
 # Lesson 205's lent team (UI_NoviceTeaching.PresetNoviceTeamMemberData): its seven cards, whose lives the
 # set-up's start checks, with card 101's model
 BATTLE_CHARS += [(card, 101, 300, 40, 10) for card in (10023, 30068, 10024, 10022, 10005, 10016, 10017)]
@@ -511,7 +515,8 @@ GAME_SCREENS += ['UI_StoryHint']   # the hints' screen
 # holds the title and the chapter's number, split at '@') before its story: its step's main values are the story
 # AVG 101, no battle, no story after
 TABLES['StageData_C'] += stage(3, 0, 1, 0, i32(0) + u16(0) + u8(1) + u16(0) + u8(0) + bytes(8) + u8(0) + u16(101) + u16(0) + u16(0))
-TABLES['StageNameStr'] = texts({3011000: 'Forest Road', 3011001: 'Forest Path', 101001: 'Hill Road', 2: 'Forest Gate', 101101: 'Lake Road', 3: 'Forest Edge@Chapter 1'})
+STAGE_NAMES.update({101101: 'Lake Road', 3: 'Forest Edge@Chapter 1'})
+TABLES['StageNameStr'] = texts(STAGE_NAMES)
 GAME_SCREENS += ['UI_Chapter']
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
