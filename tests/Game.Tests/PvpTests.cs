@@ -20,6 +20,8 @@ public class PvpTests
 	static void ToClass(Client c)
 	{
 		c.ToHome();
+		Push(c, "3/0 u16:14 u16:3");   // robbery AP below its max: the hub asks its recovery time (3/0 [64])
+		Assert.True(c.Run(() => GData.mPvpData.robAP == 3));
 		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn4") && !GFunction.IsWaitServer()));
 		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn4");
