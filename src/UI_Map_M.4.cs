@@ -279,6 +279,11 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		if(!IsIdlePanel)
 			yield break;
 
+		mIsWaitingForClick = true;
+		TMapPointData point = GData.mMapDic[GData.mMapDic[mCurMapId].MapId].MapPoint[0];
+		// With no stored point (0), the figure starts on the current map's first point.
+		if (mNowPoint <= 0)
+			mNowPoint = point.PointId;
 		// The leader's model loads and the screen shows first, so the figure goes on the drawn map.
 		yield return LoadLeaderCharacter();
 		while (!IsLoaded)
@@ -287,11 +292,6 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 		if (ChkIsFrontierMap())
 			yield return LoadFrontierCharacter();
 
-		mIsWaitingForClick = true;
-		TMapPointData point = GData.mMapDic[GData.mMapDic[mCurMapId].MapId].MapPoint[0];
-		// With no stored point (0), the figure starts on the current map's first point.
-		if (mNowPoint <= 0)
-			mNowPoint = point.PointId;
 		this.mCharObj.transform.localPosition = GetBackPointPos((ushort)mNowPoint);
 		SpringCurrentPanel();
 		if( IsTutorial() == false )

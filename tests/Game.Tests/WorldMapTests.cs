@@ -26,14 +26,10 @@ public class WorldMapTests
 		c.Do("mouse 640 360");
 		Assert.True(c.Run(() => UISingleton<UI_Map_M>.ExistAndVisible && c.Sent(16, 0).Length > 0));
 		Assert.Equal(1, MonoSingleton<UI_Map_M>.Inst.mCurMapId);
-		// The map places its figure on the event city (1010) a frame after its request; the city's list
-		// (16/0) comes after that, as over a network (its handler reads the figure's point): the event
-		// stage's box shows its icon and time left; the server refuses its entry (16/3 [stage, 1]), whose
-		// box's OK asks for the list again.
-		var nowPoint = typeof(UI_Map_M).GetField("mNowPoint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		Assert.True(c.Run(() => (int)nowPoint.GetValue(MonoSingleton<UI_Map_M>.Inst) == 1010));
+		// The city's list (16/0), answered at once (before the map has placed its figure, whose point its
+		// handler reads): the event stage's box shows its icon and time left; the server refuses its entry
+		// (16/3 [stage, 1]), whose box's OK asks for the list again.
 		Msg list = Script.ParseMessage("16/0 u8:0 u8:1 i32:3011000 u8:0 i32:3600");
-		c.Server.Push(Server.GamePort, list.Main, list.Sub, list.Payload);
 		Assert.True(c.Run(() => UISingleton<UI_ExploreList>.ExistAndVisible && c.Do("dump " + Screen + "UI_ExploreList").Contains("StageBoxOrigin")));
 		// The box template as the prefab lays it out (its cost icon in its own group), and the list again.
 		GameObjectUtil.FindChildGameObjectByName(MonoSingleton<UI_ExploreList>.Inst.gameObject, "StageBoxOrigin").transform.Find("ResCost/AP_SP");
