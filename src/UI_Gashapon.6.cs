@@ -72,14 +72,14 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
             // and never for machine id 65535.
             bool flag = gachaMachine.ConsumeType == 2 && MonoSingleton<UI_Gashapon>.Inst.mHasFreeHire == 0 && gachaMachine.GachaID != 65535;
             this.UpHire[0].SetFreeHire(flag);
-            // The -LPL and -LPH suffixes let the one-draw and ten-draw buttons of the same machine
+            // The _LPL and _LPH suffixes let the one-draw and ten-draw buttons of the same machine
             // carry different names.
-            this.UpHire[0].HireObj.name = gachaHome.GachaMachineID.ToString() + "-LPL";
+            this.UpHire[0].HireObj.name = gachaHome.GachaMachineID.ToString() + "_LPL";
             UIEventListener.Get(this.UpHire[0].HireObj).onClick = MonoSingleton<UI_Gashapon>.Inst.B_OneGacha;
             // The offset is negative because every extra block above pushes the cost labels
             // further down the panel.
             this.UpHire[0].SetOneCost(gachaMachine, -DateAdjust(gachaHome.OpenDate, isRookie) - ContentAdjust(gachaHome.ContentID));
-            this.UpHire[1].HireObj.name = gachaHome.GachaMachineID.ToString() + "-LPH";
+            this.UpHire[1].HireObj.name = gachaHome.GachaMachineID.ToString() + "_LPH";
             UIEventListener.Get(this.UpHire[1].HireObj).onClick = MonoSingleton<UI_Gashapon>.Inst.B_TenGacha;
             this.UpHire[1].SetTenCost(gachaMachine, -DateAdjust(gachaHome.OpenDate, isRookie) - ContentAdjust(gachaHome.ContentID), flag);
         }
