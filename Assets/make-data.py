@@ -712,7 +712,7 @@ add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw
 # hundredths): one touch there gives the whole satisfaction (100)
 T2D_101 = {'components': {'UITexture': {}}, 'children': [{'name': '@Sensor0', 'position': [0, 0, 0.1],
 	'components': {'PolygonCollider2D': {'points': [[-4000, -4000], [4000, -4000], [4000, 4000], [-4000, 4000]]}}}]}
-add('t2d_chr_101', 'model', '.prefab', json.dumps(T2D_101).encode('utf-8'), False, True)
+add('t2d_chr_101', 'model', '.prefab', json.dumps(T2D_101).encode('utf-8'), True, True)   # shipped too: ChatEditorScene shows it
 TABLES['102294'] = u32(1) + u16(0) + u16(100) + u16(100) + (u8(100) + u8(100) + u16(10000)) * 4
 # The home's Live2D character 102 (talk group 2, town 0's main room, lounge and store): a character is Live2D when the resource
 # L2d_<model> exists; its prefab live_chr_<model> holds the L2DModel with its files (the model, a JSON

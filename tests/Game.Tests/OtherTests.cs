@@ -167,7 +167,7 @@ public class OtherTests
 	});
 
 	// ChatEditorScene: a character id typed into the scene's control loads that character under
-	// the Live2D root, replacing the one shown before.
+	// the Live2D root, replacing the one shown before (card 101's touch model, which the scene reads from the shipped bundles).
 	[Fact]
 	public void ChatEditorSetChar() => Client.Fresh(() =>
 	{
@@ -177,7 +177,7 @@ public class OtherTests
 		c.Do("type ChatEditorScene/CharID 1");
 		Assert.True(c.Run(() => root.childCount == 1 && root.GetChild(0).GetComponent<T2DModel>() != null));
 		Transform first = root.GetChild(0);
-		c.Do("type ChatEditorScene/CharID 2");
+		c.Do("type ChatEditorScene/CharID 101");
 		Assert.True(c.Run(() => first == null && root.childCount == 1));
 	});
 
