@@ -426,6 +426,9 @@ GAME_SCREENS_TUTORIAL += ['UI_CharacterInfomation']   # lesson 204: a card's det
 # BOOT_SCREENS open before the table load (shipped, and on the server for later); GAME_SCREENS open
 # after it (on the server only). A job's screens go into GAME_SCREENS.
 BOOT_SCREENS = ['UI_LoadingShort', 'UI_Login', 'UI_Connect', 'UI_MsgBox', 'UI_Downloading', 'UI_BackGround']
+# SCREEN_LAYOUTS: the screens described in part (the engine stand-in's Prefab.cs), where a job reads
+# where their parts are; the rest grows as on a blank placeholder.
+SCREEN_LAYOUTS = {}
 GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_CharacterCreate',
 	'UI_Home', 'UI_MainBottom', 'UI_MainTop']
 GAME_SCREENS += ['UI_Bag2', 'UI_CommonUI']   # the bag and its item detail
@@ -540,6 +543,12 @@ TABLES['server/data/charlv'] = (u32(len(PLAYER_LV)) + b''.join(u16(a) + u32(b) +
 	+ u32(len(CHAR_EXP)) + b''.join(u16(a) + u32(b) for a, b in CHAR_EXP))
 GAME_SCREENS += ['UI_Character_Animation', 'UI_CharacterStarUp', 'UI_EqEnhance', 'UI_EqMachining', 'UI_EqForging',
 	'UI_Maker', 'UI_Infirmary', 'UI_TeamChange']
+# the team change's slots (under "16494", the name its drop's raycast checks), apart so that a drop finds
+# one: the six members in two rows of three, the four supports in a row below
+SCREEN_LAYOUTS['UI_TeamChange'] = {'placeholder': True, 'children': [{'name': 'Info_Change', 'placeholder': True,
+	'children': [{'name': '16494', 'placeholder': True, 'children': [{'name': str(i), 'placeholder': True,
+		'position': [2 * (i % 3) - 2, 2 - 2 * (i // 3), 0] if i < 6 else [2 * i - 15, -3, 0], 'components': {'BoxCollider': {}}}
+		for i in range(10)]}]}]}
 COMMON_STR.update({50000 + n: 'Team %d' % n for n in range(1, 6)})   # the team edit's team titles
 # star-up (Exceed_C: u16 before, after, six materials (u16 item, u8 count), u32 coins): card 101 becomes 102
 # for two of item 5001 and 500 coins
@@ -638,7 +647,7 @@ def add(name, folder, ext, data, ship, serve, version=1):
 for name in BOOT_SCREENS:
 	add(name, 'ui', '.prefab', b'', True, True)
 for name in dict.fromkeys(GAME_SCREENS):   # a screen that several jobs open is listed once
-	add(name, 'ui', '.prefab', b'', False, True)
+	add(name, 'ui', '.prefab', json.dumps(SCREEN_LAYOUTS[name]).encode('utf-8') if name in SCREEN_LAYOUTS else b'', False, True)
 for name in EDITOR_SCREENS:   # shipped; the battle screen is served too, for the game's battles
 	add(name, 'ui', '.prefab', b'', True, name == 'UI_Battle')
 add('UI_LoadingLong', 'ui', '.prefab', b'', False, True)   # the battle's loading screen

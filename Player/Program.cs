@@ -4,12 +4,14 @@ using System.Collections.Concurrent;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 
 public class Program
 {
 	static readonly ConcurrentQueue<string> s_Commands = new ConcurrentQueue<string>();
+	static Camera s_Camera;
 
 	static int Main(string[] args)
 	{
@@ -28,7 +30,7 @@ public class Program
 		GameObject uiRoot = new GameObject("UI Root (2D)");
 		GameObject camera = new GameObject("Camera");
 		camera.transform.parent = uiRoot.transform;
-		camera.AddComponent<Camera>();
+		s_Camera = camera.AddComponent<Camera>();
 		camera.AddComponent<UICamera>();
 		// The Live2D camera that screens show characters through (Com_L2DCamera.mInst).
 		Type l2dCamera = Type.GetType("Com_L2DCamera, Game");
@@ -178,8 +180,41 @@ public class Program
 					xy.Length > 2 ? float.Parse(xy[2], CultureInfo.InvariantCulture) : 0f);
 				break;
 			case "gui":
-				// A button of an OnGUI panel (the editor scenes), pressed in the next GUI pass.
-				GUILayout.pressed = arg;
+				// A button of an OnGUI panel (the editor scenes), pressed in the next GUI pass; "TEXT[N]" is the Nth (from 0) with that text.
+				Match nth = Regex.Match(arg, @"^(.*)\[(\d+)\]$");
+				GUILayout.pressed = nth.Success ? nth.Groups[1].Value : arg;
+				GUILayout.pressedIndex = nth.Success ? int.Parse(nth.Groups[2].Value) : 0;
+				break;
+			case "guitype":
+				// "N TEXT": TEXT typed into the Nth text field (from 0) of the OnGUI panel in the next GUI pass.
+				string[] field = arg.Split(' ', 2);
+				GUILayout.typed[int.Parse(field[0])] = field.Length > 1 ? field[1] : "";
+				break;
+			case "drag":
+				// "PATH DX DY [SECONDS]": a finger down on PATH, moved by DX DY pixels over the seconds (0.2 by default)
+				// and lifted; "PATH TOPATH [SECONDS]": lifted over TOPATH.
+				string[] w = arg.Split(' ');
+				int n = 0;
+				while (n < Math.Min(3, w.Length - 1) && float.TryParse(w[w.Length - 1 - n], NumberStyles.Float, CultureInfo.InvariantCulture, out _)) n++;
+				float seconds = n == 1 || n == 3 ? Number(w[w.Length - 1]) : 0.2f;
+				GameObject from = null, to = null;
+				Vector2 move = Vector2.zero;
+				if (n >= 2)
+				{
+					from = Find(string.Join(" ", w, 0, w.Length - n));
+					move = new Vector2(Number(w[w.Length - n]), Number(w[w.Length - n + 1]));
+				}
+				else
+					for (int k = 1; k < w.Length - n && to == null; k++)
+						if ((from = Resolve(string.Join(" ", w, 0, k))) != null) to = Resolve(string.Join(" ", w, k, w.Length - n - k));
+				if (from == null || n < 2 && to == null) Console.Error.WriteLine("no active objects in: " + arg);
+				else Gesture(from, to == null ? ScreenPoint(from) + move : ScreenPoint(to), seconds);
+				break;
+			case "hold":
+				// "PATH SECONDS": a finger held still on PATH that long, then lifted.
+				i = arg.LastIndexOf(' ');
+				target = Find(arg.Substring(0, i));
+				if (target != null) Gesture(target, ScreenPoint(target), Number(arg.Substring(i + 1)));
 				break;
 			case "pause":
 				PlayerLoop.Pause(true);
@@ -197,6 +232,33 @@ public class Program
 		return "";
 	}
 
+	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	// Where an object is on the screen, through the NGUI camera.
+	static Vector2 ScreenPoint(GameObject go)
+	{
+		return s_Camera.WorldToScreenPoint(go.transform.position);
+	}
+
+	// A finger down on go (NGUI's press at its screen point), moved to the screen point end in steps over
+	// the seconds (NGUI's drag), and lifted there (its release); the frames run meanwhile.
+	static void Gesture(GameObject go, Vector2 end, float seconds)
+	{
+		Vector2 start = ScreenPoint(go), at = start;
+		PlayerLoop.Point(start);
+		if (!UICamera.Press(go)) { Console.Error.WriteLine("not touchable: " + go.name); return; }
+		int steps = end == start ? 1 : Math.Max(1, (int)(seconds * 30));
+		for (int k = 1; k <= steps; k++)
+		{
+			PlayerLoop.Run(null, seconds / steps);
+			Vector2 next = start + (end - start) * ((float)k / steps);
+			PlayerLoop.Point(next);
+			if (next != at) UICamera.Drag(next - at);
+			at = next;
+		}
+		UICamera.Release();
+	}
+
 	static GameObject Find(string path)
 	{
 		GameObject go = path == null ? null : Resolve(path);
@@ -205,18 +267,22 @@ public class Program
 	}
 
 	// The active object at a path from a root of the scene; unlike GameObject.Find, it makes nothing on demand.
+	// In a path, "\/" is a "/" of a name, and "NAME[N]" the Nth active child of that name (from 0).
 	static GameObject Resolve(string path)
 	{
-		string[] names = path.Trim('/').Split('/');
+		string[] names = Regex.Split(path.Trim('/'), @"(?<!\\)/");
 		foreach (Transform root in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
 		{
 			if (root.parent != null || root.name != names[0]) continue;
 			Transform t = root;
 			for (int i = 1; i < names.Length && t != null; i++)
 			{
+				Match nth = Regex.Match(names[i], @"^(.*)\[(\d+)\]$");
+				string name = (nth.Success ? nth.Groups[1].Value : names[i]).Replace("\\/", "/");
+				int skip = nth.Success ? int.Parse(nth.Groups[2].Value) : 0;
 				Transform next = null;
 				foreach (Transform child in t)
-					if (next == null && child.name == names[i] && child.gameObject.activeSelf) next = child;
+					if (next == null && child.name == name && child.gameObject.activeSelf && skip-- == 0) next = child;
 				t = next;
 			}
 			if (t != null) return t.gameObject;

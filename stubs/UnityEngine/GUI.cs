@@ -57,7 +57,7 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image) { }
 	}
 
-	// Nothing is drawn; text controls give back what they were given.
+	// Nothing is drawn; text controls give back what they were given, or what the host typed.
 	public class GUILayout
 	{
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
@@ -73,19 +73,32 @@ namespace UnityEngine
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
 
-		// The button that the host presses (Player's "gui TEXT"): the first one drawn with that text in
-		// the next GUI pass returns true.
+		// The button that the host presses (Player's "gui TEXT"): the one drawn with that text in the
+		// next GUI pass, the pressedIndex-th of them (from 0), returns true.
 		public static string pressed;
+		public static int pressedIndex;
+		// What the host types into the fields (Player's "guitype N TEXT"): the Nth field drawn in the
+		// next GUI pass (from 0) returns that text.
+		public static readonly System.Collections.Generic.Dictionary<int, string> typed = new System.Collections.Generic.Dictionary<int, string>();
+		static int sButtons, sFields;
+
+		internal static void EndPass()
+		{
+			pressed = null;
+			typed.Clear();
+			sButtons = sFields = 0;
+		}
 
 		public static bool Button(string text, params GUILayoutOption[] options)
 		{
-			if (text != pressed) return false;
-			pressed = null;
-			return true;
+			return text == pressed && sButtons++ == pressedIndex;
 		}
 		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+		public static string TextField(string text, params GUILayoutOption[] options)
+		{
+			return typed.TryGetValue(sFields++, out string value) ? value : text;
+		}
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
 		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) { return screenRect; }
 	}

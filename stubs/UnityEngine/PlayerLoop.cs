@@ -57,6 +57,13 @@ namespace UnityEngine
 
 		static Vector2? s_Tap;
 
+		// The host's finger is at a screen point, held on an NGUI object (Player's drag and hold):
+		// Input.mousePosition reads it from now on, as Unity's follows the first touch.
+		public static void Point(Vector2 screenPoint)
+		{
+			Input.s_MousePosition = screenPoint;
+		}
+
 		static readonly Queue<(Vector2, float)> s_Touches = new Queue<(Vector2, float)>();
 		static float s_Hold;   // game seconds that the finger down stays
 
@@ -149,7 +156,7 @@ namespace UnityEngine
 			ForEachActive("LateUpdate");
 			// After rendering, once a frame (the repaint event); the GUI draws nothing.
 			ForEachActive("OnGUI");
-			GUILayout.pressed = null;
+			GUILayout.EndPass();
 			foreach (Coroutine c in s_Coroutines.ToArray())
 				if (!c.m_Done && c.waitsForEndOfFrame) c.Step();
 			s_Coroutines.RemoveAll(c => c.m_Done);

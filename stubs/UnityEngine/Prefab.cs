@@ -13,7 +13,8 @@ namespace UnityEngine
 	/// A node is {"position":[x,y,z], "components":{"TypeName":{"field":value, ...}, ...}, "children":[{"name":..., ...}]}.
 	/// A value is read as the field's type: numbers, strings, booleans and enum names; arrays and lists of
 	/// them; a vector as [x,y(,z)]; a TextAsset as {"name":..., "text":...}, where text is a string or any
-	/// JSON, kept as its text. A described object holds what it describes and grows nothing else.
+	/// JSON, kept as its text. A described object holds what it describes and grows nothing else, but for
+	/// one that says "placeholder": true, described in part: it grows the rest as a blank placeholder does.
 	/// </summary>
 	internal static class Prefab
 	{
@@ -29,6 +30,8 @@ namespace UnityEngine
 		static void Fill(GameObject go, JsonElement node)
 		{
 			JsonElement v;
+			if (node.TryGetProperty("placeholder", out v))
+				go.m_Placeholder = v.GetBoolean();
 			if (node.TryGetProperty("position", out v))
 				go.transform.localPosition = (Vector3)Read(typeof(Vector3), v);
 			if (node.TryGetProperty("components", out v))

@@ -108,6 +108,12 @@ namespace UnityEngine
 			return ViewportToWorldPoint(new Vector3((position.x - x) / w, (position.y - y) / h, position.z));
 		}
 
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 v = WorldToViewportPoint(position);
+			return new Vector3(Screen.width * (rect.x + v.x * rect.width), Screen.height * (rect.y + v.y * rect.height), v.z);
+		}
+
 		public Ray ScreenPointToRay(Vector3 pos)
 		{
 			return new Ray(ScreenToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane)), transform.rotation * Vector3.forward);
