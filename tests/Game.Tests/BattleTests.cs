@@ -35,18 +35,8 @@ public class BattleTests
 
 	static readonly byte[] Monster901 = { 1, 0x85, 1, 1 };   // slot 1: monster 901 (0x385), level 1, AI 1
 
-	// A swipe on the first member's box (OnPress_CharacterBox): the press at (100, 100), the release
-	// moved by (dx, dy) pixels.
-	static void SwipeBox(Client c, int dx, int dy)
-	{
-		var box = UnityEngine.GameObject.Find(Battle + "PlayerHpBar_P/CharacterBox0");
-		c.Do("mouse 100 100");
-		c.Run(() => UnityEngine.Input.mousePosition == new UnityEngine.Vector3(100, 100, 0));
-		box.SendMessage("OnPress", true);
-		c.Do($"mouse {100 + dx} {100 + dy}");
-		c.Run(() => UnityEngine.Input.mousePosition == new UnityEngine.Vector3(100 + dx, 100 + dy, 0));
-		box.SendMessage("OnPress", false);
-	}
+	// A swipe on the first member's box (OnPress_CharacterBox): the finger moved by (dx, dy) pixels.
+	static void SwipeBox(Client c, int dx, int dy) => c.Do($"drag {Battle}PlayerHpBar_P/CharacterBox0 {dx} {dy}");
 
 	// The battle runs frame by frame: the start banners pass, the player's first round opens with
 	// the card's box filled from the team, and the auto button makes the card attack the monster,

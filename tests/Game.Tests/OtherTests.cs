@@ -26,15 +26,19 @@ public class OtherTests
 		Assert.Empty(c.Server.Received);
 	});
 
-	// FatalSkillEditorScene's preview: with the panel's primary target set (the first enemy stand), a
-	// skill animation typed into the scene's control plays the primary character's skill data on its
-	// model, which goes back to its idle at the skill's end.
+	// FatalSkillEditorScene's preview: with the panel's primary target (the first enemy stand) and
+	// character (the first ally) typed into its fields and applied, a skill animation typed into the
+	// scene's control plays the primary character's skill data on its model, which goes back to its
+	// idle at the skill's end.
 	[Fact]
 	public void FatalSkillPreview() => Client.Fresh(() =>
 	{
 		using var c = new Client(scene: "FatalSkillEditorScene");
 		Assert.True(c.Run(() => FatalSkillEditorScene.mMecaCtrlDic.Count == 7 && FatalSkillEditorScene.mInst.mFatalSkillSys != null, 20));
-		FatalSkillEditorScene.mInst.primaryTarget = 6;   // the panel's PriamryTarget field and its Apply
+		c.Do("guitype 12 6");   // PriamryTarget, after the twelve team fields
+		c.Do("guitype 13 0");   // PriamryChar
+		c.Do("gui Apply[1]");   // the second Apply, the primary's
+		Assert.True(c.Run(() => FatalSkillEditorScene.mInst.primaryTarget == 6));
 		MecanimController caster = FatalSkillEditorScene.mMecaCtrlDic[0];
 		c.Do("type FatalSkillEditorScene/Skill Attack_1");
 		Assert.True(c.Run(() => caster.CurrentPlaySkill == ESkillAnimation.Attack_1 && caster.IsPlaying(), 10));

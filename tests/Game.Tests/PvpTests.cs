@@ -95,9 +95,7 @@ public class PvpTests
 		ToClass(c);
 		c.Tap(Enterance + "UI_PvpClassEnteranceSpriteAnimation/sideBtn0");
 		Assert.True(c.Run(() => UISingleton<UI_BattleSetting>.ExistAndVisible && c.Do("dump " + T + "TeamNum_Lbl").Contains("Team 1")));
-		UICamera.Press(UnityEngine.GameObject.Find(T + "Collider"));
-		UICamera.Drag(new UnityEngine.Vector2(-200, 0));
-		UICamera.Release();
+		c.Do("drag " + T + "Collider -200 0");
 		Assert.True(c.Run(() => c.Do("dump " + T + "TeamNum_Lbl").Contains("Team 2")));
 		c.Do("click " + T + "Btn_Challeng");
 		Back(c);

@@ -111,10 +111,9 @@ public class SocialTests
 		Assert.True(c.Run(() => GData.PlayerPackageBox.Count == 1));
 		Menu(c, "Button06");
 		Assert.True(c.Run(() => c.Do("dump " + Mail + "49300").Contains("Bag")));
-		UICamera.Press(UnityEngine.GameObject.Find(Mail + "49300/0/Mail_Icon"));
+		c.Do("hold " + Mail + "49300/0/Mail_Icon 1.5");
 		Assert.True(c.Run(() => c.Do("dump " + Bag).Contains("Herb") && c.Do("dump " + Bag).Contains("Coins"), 10));
 		Assert.Contains("SubLabel [UILabel \"You get one of these.\"]", c.Do("dump " + Bag));   // a type 0 bag
-		UICamera.Release();
 		c.Tap(Bag + "OkBtn");
 		Assert.True(c.Run(() => !MonoSingleton<UI_LuckyBagContent>.IsExist));
 	});
