@@ -205,7 +205,8 @@ public partial class SODProtocol : MonoBehaviour
 		{
 			MonoSingleton<UI_QuestEntrance>.Inst.SetFrontierInfo();
 		}
-		if (MonoSingleton<UI_Map_M>.IsExist)
+		// The map stays behind pages opened from it (its page closes nothing), so the hub's own ask opens no page.
+		else if (MonoSingleton<UI_Map_M>.IsExist)
 		{
 			UI_MainBottom mainBottom = MonoSingleton<UI_MainBottom>.Inst;
 			// Both page callbacks are created lazily and cached, as in the stage handler.

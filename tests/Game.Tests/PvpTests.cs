@@ -291,7 +291,8 @@ public class PvpTests
 		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn1");
 		Assert.True(c.Run(() => UISingleton<UI_ExploreList>.ExistAndVisible && GFunction.ChkStageAllClear(3011000) && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
 		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
-		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn2") && !GFunction.IsWaitServer()));
+		// The hub's asks answered (its frontier info, 16/20, opens no page over it: the map is still there).
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn2") && MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
 		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn2");
 		Assert.True(c.Run(() => UISingleton<UI_TeamFightSearch>.ExistAndVisible));
 	}
