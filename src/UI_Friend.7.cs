@@ -332,10 +332,10 @@ public partial class UI_Friend : UISingleton<UI_Friend>
                 OpenFriendCheck();
             }, () =>
             {
-                // On close the check list is cleared as well, so stale requests are not shown the
-                // next time the screen opens.
+                // On Back the check list is cleared as well, and the friends page comes back, as
+                // the requests' own title (OnTitleOpenFriendCheckBack) does.
                 ClearFriendList();
-                Show(false);
+                BackFriendUI();
             });
     }
 }

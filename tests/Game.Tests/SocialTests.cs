@@ -252,7 +252,8 @@ public class SocialTests
 
 	// The requests page from the friends page (15/8): a request agreed (15/4 with the request's
 	// number and the player); the answer 15/4 [0] takes it off the page. The next 15/8 waits for its
-	// spacing time; after it the screen stays and the requests page asks the server again.
+	// spacing time; after it the screen stays, the title bar's Back goes to the friends page and the
+	// requests page asks the server again.
 	[Fact]
 	public void FriendRequests() => Client.Fresh(() =>
 	{
@@ -270,7 +271,7 @@ public class SocialTests
 		c.Run(() => false, 6);
 		Assert.True(UI_Friend.mIsNeedGetFriendChkList && UISingleton<UI_Friend>.Inst.gameObject.activeInHierarchy);
 		c.Tap(Bottom + "TitleBar/Back");
-		Menu(c, "Button03");
+		Assert.True(c.Run(() => c.Do("dump " + Friend + "FriendUI").Contains("B_FriendCheck")));
 		c.Tap(Friend + "FriendUI/B_FriendCheck");
 		Assert.True(c.Run(() => c.Sent(15, 8).Length == 2));
 	});
