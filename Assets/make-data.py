@@ -177,9 +177,10 @@ BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic
 	# attacks (about 190 each, card 103's) and falls within the round's action points
 	(902, 902, 9999, 25, 5),   # a monster that no hit fells
 ]
+CARD_NPCS = {101: 101, 103: 101, 102: 102}   # a card's NPC (its collection entry, the meeting that a new card opens)
 def battle_char(char_id, pic, hp, atk, dfn, price=0, fatal=0, weapon=1001, skills=(1, 0, 0)):   # skills: its combo's
 	ability = lambda base: u16(base) + u32(base) + u8(0) + u32(0)   # base, max, growth, break bonus
-	return (u16(char_id) + u16(0) + u16(pic) + u8(0) + u16(0) + u8(1) + u8(0) + u16(weapon) + u8(1)   # ..., the weapon
+	return (u16(char_id) + u16(CARD_NPCS.get(char_id, 0)) + u16(pic) + u8(0) + u16(0) + u8(1) + u8(0) + u16(weapon) + u8(1)   # ..., the weapon
 		+ b''.join(u16(k) + u8(i == 0) + u8(0) for i, k in enumerate(skills))   # skills and their costs: the first attack's 1
 		+ u16(fatal) + u8(fatal) + u8(0)    # fatal skill: its id, its cost in action points, its kind
 		+ (u16(0) + u32(0)) * 5             # leader skill, then the four skills
@@ -638,6 +639,52 @@ TABLES['ItemStr'] = two_texts({1: 'Herb'})   # item 1's name (ItemStr, as Equipm
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_TeamFightRanking']   # the co-op battle's damage ranking
 TABLES['TeamFightStr'] = i32(1) + u16(10001) + str8('Goblin Camp') + str8('Defeat them together')   # the co-op stage's title and text (TTwoTextData)
+# ---- the boxes and labels of the jobs that showed empty text (issue 33), each written for every line that reads it
+COMMON_STR.update({
+	50081: 'This code cannot be used.', 50082: 'This code cannot be used.', 50083: 'This code cannot be used.',
+	50085: 'This code cannot be used.',   # the serial code's refusals (2/7 results 1-4)
+	60077: 'Buy another morale session for {0} gems?', 60079: 'No more morale sessions can be bought today.',
+	15064: 'Join a guild first.',   # the quest hub's guild copy, the chat's guild page
+	50177: 'The guild opens at player level {0}.',
+	# mail: its page, its claims and the mail sent; 60016-60018 also follow the friends' and guild members' last login
+	60003: 'Your character bag is full.', 60004: 'Your weapon bag is full.', 60005: 'Your armour bag is full.',
+	60006: '{0} packages received.', 60033: 'Your bags have no room for these packages.', 60118: 'No time limit',
+	60008: 'The mail could not be sent.', 60009: 'The mail could not be sent.', 60010: 'The mail could not be sent.',
+	60011: 'The mail could not be sent.', 60012: 'Choose who gets the mail.', 60013: 'Please enter a title.',
+	60014: 'Delete', 60015: 'Cancel', 60016: ' min ago', 60017: ' h ago', 60018: ' d ago', 60019: 'Over a month ago',
+	60021: 'New mail', 60022: 'Reply',
+	# the invite page and its code's answers (2/11)
+	50093: 'You have entered an invite code.', 50096: "Enter a friend's invite code.", 50095: 'The invite code was accepted.',
+	50097: 'You have already entered an invite code.', 50094: 'No player has this invite code.',
+	# the guild: its pages, the founding and its answers (18/34), the jobs and the member list
+	50167: 'Guild', 50168: 'Found a guild', 50173: 'Members', 50174: 'Jobs',
+	50112: 'A guild name can have at most 12 letters.', 50116: 'Found the guild {1} for {0} coins?',
+	50109: 'You need more coins to found {0}.', 50110: 'The name {0} cannot be used.', 50114: 'The guild could not be founded.',
+	50125: 'The guild could not be founded.', 50208: 'The request could not be done.', 50162: 'You can found a guild in {0} {1}.',
+	50090: 'h', 50124: 'You cannot do this now.',
+	50134: 'Make {0} the vice master?', 50132: 'Take the vice master post from {0}?', 50133: 'Hand the guild over to {0}?',
+	50141: 'Master', 50142: 'Vice master', 50143: 'Member', 50140: 'Points: ',
+	# the store's bag expansion (its bags' names are also the store's and filters' page names) and its pages
+	15022: 'Expand the {2} bag from {4} to {6} slots?', 15114: 'The {2} bag holds {7} slots. How many slots to add?',
+	15115: 'The {0} bag holds {1} slots.', 15116: '+{0}', 15023: 'The {0} bag cannot be expanded any further.',
+	20024: 'Characters', 20021: 'Weapons', 20022: 'Armour', 20023: 'Items', 30006: 'Friends', 30001: 'Store', 15021: 'Expand',
+	# the recruit's price and its shortage box (15003 follows the price's number)
+	15002: 'Recruit for {0}?', 15003: ' friend points', 15006: 'Not enough {0}.',
+	# the sale: its windows and its result (5/31: coins, crystals)
+	20143: 'Chosen ', 20138: 'Sell the chosen characters {0}?', 20139: 'Sell the chosen items {0}?',
+	20142: 'Sold for {0} and {1} crystals.',
+	# the AP window: the potions, the gems and its boxes (titles, texts)
+	12: 'AP Potion', 13: 'Full AP Potion', 100001: 'Use an AP Potion to restore 10 AP?',
+	100002: 'Use a Full AP Potion to restore all your AP?', 100003: 'Restore all your AP for {0} gems?',
+	100004: 'AP full', 100005: 'Your AP is already full.', 100006: 'AP restored', 100007: 'Your AP has been restored.',
+	10062: 'Gem spending event', 10063: 'Daily gem spending event',   # the money events' spend pages (kinds 3 and 4)
+	# read for a name over eight letters (after 60066) and as the attack team's refusal, which the class results also
+	# append to the rank and point changes
+	60065: 'It has more than eight letters. ', 80023: ' Your attack team needs rest.',
+})
+TABLES['CommonStr'] = texts(COMMON_STR)
+MISSION_STR.update({65: 'Spend {0} gems in all', 64: 'Spend {0} gems in a day'})   # the spend pages' steps
+TABLES['MissionStr'] = i32(len(MISSION_STR)) + b''.join(u16(k) + str8(v) + u32(0) for k, v in sorted(MISSION_STR.items()))
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []

@@ -113,21 +113,28 @@ public class EventTests
 	});
 
 	// A money event's banner (open by 6/10, its badge by 6/13) asks for its steps (6/11): a step reached by the gems bought
-	// (3/0 field 109) is claimed (6/12) and then shows as claimed; the next shows the progress.
+	// (3/0 field 109) is claimed (6/12) and then shows as claimed; the next shows the progress. The spending event's
+	// banner (the second) shows its title and steps, and the title bar's Back leaves it.
 	[Fact]
 	public void MoneyEvents() => Client.Fresh(() =>
 	{
 		using var c = new Client(Client.Returning);
 		c.ToHome();
-		c.Server.Push(Server.GamePort, 6, 10, new byte[] { 1 });
+		c.Server.Push(Server.GamePort, 6, 10, new byte[] { 1 + 4 });   // the refill and spending events
 		c.Server.Push(Server.GamePort, 3, 0, new byte[] { 109, 0, 44, 1, 0, 0 });
 		c.Server.Push(Server.GamePort, 6, 13, new byte[] { 1 });   // its badge
 		Assert.True(c.Run(() => GData.mMoneyEvtAccuData.totalRefill == 300 && GData.mIsMoneyEvtHint == 1));
 		OpenEntrance(c);
 		Assert.Contains("MoneyEvtHint", c.Do("dump " + Banners + "Banner0"));
-		c.Do("click " + Banners + "Banner0");
+		c.Do("click " + Banners + "Banner1");
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MoneyEvent") is string spend && spend.Contains("Gem spending event") && spend.Contains("Spend 200 gems in all")));
+		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
+		c.Tap("UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/TitleBar/Back");
+		Assert.True(c.Run(() => !MonoSingleton<UI_MoneyEvent>.IsExist && UISingleton<UI_EventEntrance>.ExistAndVisible));
+		c.Run(() => false, 3);   // the entrance lays its banners out again
+		c.Tap(Banners + "Banner0");
 		Assert.True(c.Run(() => UISingleton<UI_MoneyEvent>.ExistAndVisible && c.Do("dump UI Root (2D)/Camera/UI_MoneyEvent").Contains("300/500")));
-		Assert.Equal(new byte[] { 1 }, c.Sent(6, 11).Single().Payload);
+		Assert.Equal(new byte[] { 1 }, c.Sent(6, 11).Last().Payload);
 		const string Money = "UI Root (2D)/Camera/UI_MoneyEvent/UI_MoneyEvent/";
 		Assert.Contains("Buy 100 gems in all", c.Do("dump " + Money + "itemObj1"));
 		c.Do("click " + Money + "itemObj1/btnClearObj1");

@@ -16,7 +16,7 @@ public class GuildTests
 		c.Tap("UI Root (2D)/Camera/UI_MainBottom/UI_MainBottom/TitleBar/Back");
 	}
 
-	// The member list page shows a row (UI_GuildMember) for each member of 18/45; the job page's
+	// The member list page shows a row (UI_GuildMember) for each member of 18/45 with its rank; the job page's
 	// vice-master button lists them again, and a member's row, after its box, sends the job 18/41.
 	[Fact]
 	public void GuildMembersAndJobs() => Client.Fresh(() =>
@@ -24,12 +24,15 @@ public class GuildTests
 		using var c = SocialTests.OpenGuild();
 		c.Tap(Guild + "Main/MemberListBtn");
 		Assert.True(c.Run(() => c.Do("dump " + Guild + "Member").Contains("Kim")));
+		Assert.Contains("[UILabel \"Master\"]", c.Do("dump " + Guild + "Member"));
+		Assert.Contains("[UILabel \"Member\"]", c.Do("dump " + Guild + "Member"));
 		Back(c);
 		c.Tap(Guild + "Main/ChangeRankBtn");
 		c.Tap(Guild + "SupportBtn");
 		Assert.True(c.Run(() => c.Do("dump " + Guild + "Member").Contains("Kim")));
 		Assert.True(c.Run(() => c.Do("dump " + Guild + "Member/List/0").Contains("Mask")));
 		c.Tap(Guild + "Member/List/1");
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MsgBox").Contains("Make Kim the vice master?")));
 		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => GData.mGuildMemberDataList[2001].guildRank == 2));
 		Assert.Equal(new byte[] { 0xD1, 0x07, 0, 0, 2 }, c.Sent(18, 41)[0].Payload);
@@ -69,7 +72,7 @@ public class GuildTests
 	});
 
 	// Not in a guild (social.txt), the guild menu's create page: a name, the create button and
-	// its box send 18/34 [name, picture]; the server's CREATED shows its box.
+	// its box (the name and the price) send 18/34 [name, picture]; the server's CREATED shows its box.
 	[Fact]
 	public void GuildCreate() => Client.Fresh(() =>
 	{
@@ -81,6 +84,7 @@ public class GuildTests
 		Assert.True(c.Run(() => c.Do("dump " + Menu + "Build").Contains("B_Create")));
 		c.Do("type " + Menu + "Build/Label Wolves");
 		c.Tap(Menu + "Build/B_Create");
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MsgBox").Contains("Found the guild Wolves for ")));
 		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => c.Sent(18, 34).Length == 1));
 		var p = new PacketData();

@@ -87,7 +87,7 @@ public class HomeTests
 		c.ToHome();
 		Open(c, Bottom + "Quest", () => UISingleton<UI_QuestEntrance>.ExistAndVisible);
 		c.Do("click " + QuestButton(6));
-		Assert.True(c.Run(() => UISingleton<UI_MsgBox>.ExistAndVisible));
+		Assert.True(c.Shows(15064));
 		c.Do("click " + QuestButton(1));
 		Assert.True(c.Run(() => MonoSingleton<UI_Map_M>.IsExist));
 	});
@@ -112,7 +112,8 @@ public class HomeTests
 
 	// The morale room: the lounge panel's morale sub-menu opens the character bag, a chosen card
 	// brings the home screen back in the morale room, whose start button starts a touch session
-	// (2/16); the session times out and its end (2/18) is sent and answered, and the menus come back.
+	// (2/16); the session times out and its end (2/18) is sent and answered, and the menus come back. With the
+	// day's three sessions used (3/0 field 21), the start asks the price of another (14/13 [13]) and offers it.
 	[Fact]
 	public void Morale() => Client.Fresh(() =>
 	{
@@ -121,6 +122,10 @@ public class HomeTests
 		Assert.True(c.Run(() => c.Sent(2, 18).Length == 1));
 		Assert.Equal(1, c.Sent(2, 18)[0].Payload[0]);   // the session timed out
 		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.Visible && !GData.mSODSocket.IsWaitServer));
+		c.Server.Push(Server.GamePort, 3, 0, new byte[] { 21, 0, 3, 0 });
+		Assert.True(c.Run(() => GData.mMoraleCount == 3));
+		c.Do("click " + Home + "UI_Event_Panel/UI_EVENT_START_BTN_Collider");
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MsgBox").Contains("Buy another morale session for 30 gems?")));
 	});
 
 	// A touch in the morale session: a finger held on card 101's touch part 0 (its model's @Sensor0)

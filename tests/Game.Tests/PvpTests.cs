@@ -81,6 +81,7 @@ public class PvpTests
 		Assert.True(c.Run(() => c.Sent(8, 6).Length > 0));
 		Assert.Equal(new byte[] { 55, 0, 0, 0, 0 }, c.Sent(8, 6)[0].Payload.Take(5));   // serial 55, lost
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpFinish").Contains("PointLabel [UILabel \"teal290\"]")));   // 300 before
+		Assert.Contains("10" + GFunction.GetCommStr(80023), c.Do("dump " + Screen + "UI_PvpFinish"));   // the change, with its note
 		Assert.False(UISingleton<UI_Battle>.ExistAndVisible);
 	});
 

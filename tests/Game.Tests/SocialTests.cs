@@ -65,8 +65,8 @@ public class SocialTests
 	}
 
 	// The mail page from the menu (Button06), with the lists that the server sent (12/1, 12/11):
-	// a package chosen and claimed (12/3, its box), the mail read (12/12), answered to its sender
-	// (12/14) and deleted (12/13) after its box.
+	// a package chosen and claimed (12/3, its box), the mail read (12/12; its age by the server's clock
+	// of the login's 2/36), answered to its sender (12/14) and deleted (12/13) after its box.
 	[Fact]
 	public void MailBox() => Client.Fresh(() =>
 	{
@@ -81,6 +81,7 @@ public class SocialTests
 		Assert.Empty(GData.PlayerPackageBox);
 		c.Tap(MsgBoxOk);
 		c.Tap(Mail + "24334");
+		Assert.Matches("MI_Time \\[UILabel \"[01] min ago\"\\]", c.Do("dump " + Mail + "49236/0"));
 		c.Tap(Mail + "49236/0/MI_Content");
 		Assert.True(c.Run(() => c.Do("dump " + Mail + "49318").Contains("See you at the gate.")));
 		Assert.Equal(new byte[] { 2, 0x59, 2, 0, 0 }, c.Sent(12, 12).Single().Payload);
@@ -116,6 +117,29 @@ public class SocialTests
 		Assert.Contains("SubLabel [UILabel \"You get one of these.\"]", c.Do("dump " + Bag));   // a type 0 bag
 		c.Tap(Bag + "OkBtn");
 		Assert.True(c.Run(() => !MonoSingleton<UI_LuckyBagContent>.IsExist));
+	});
+
+	// A new card from the mail meets its character: the packages claimed all at once (the coins and card 102), the
+	// server's answer tells NPC 102 newly met (2/15) before its result (12/3); the count box's OK opens the meeting
+	// with her model.
+	[Fact]
+	public void MailMeeting() => Client.Fresh(() =>
+	{
+		string script = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory("game-tests-").FullName, "meet.txt");
+		System.IO.File.WriteAllText(script, System.IO.File.ReadAllText(System.IO.Path.Combine(Client.Root, "tests", "Game.Tests", "social.txt"))
+			.Replace("12/3 => 12/4", "12/3 => 2/15 u16:102 u8:1 u8:1\n12/3 => 12/4"));
+		using var c = new Client(script);
+		c.ToHome();
+		c.Server.Push(Server.GamePort, 12, 0, new byte[] { 2, 1, 1 });
+		c.Server.Push(Server.GamePort, 12, 1, Script.ParseMessage("12/1 u8:1 u8:2 u8:1 u8:1 u32:1577836800 u16:0 u16:0 u16:0 u16:0 u32:501 u8:5 u8:1 u8:0 i32:0 i32:1000 str:Gift"
+			+ " u8:2 u8:1 u32:1577836800 u16:0 u16:0 u16:0 u16:0 u32:502 u8:5 u8:5 u8:0 i32:102 i32:1 str:Card").Payload);
+		Assert.True(c.Run(() => GData.PlayerPackageBox.Count == 2));
+		Menu(c, "Button06");
+		Assert.True(c.Run(() => c.Do("dump " + Mail + "49300").Contains("Card")));
+		c.Tap(Mail + "49300/49272/24334");
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MsgBox").Contains("2 packages received.")));
+		c.Tap(MsgBoxOk);
+		Assert.True(c.Run(() => UISingleton<UI_Meet>.ExistAndVisible && c.Do("dump UI Root (2D)/Camera/UI_Meet").Contains("live_chr_102")));
 	});
 
 	const string Friend = "UI Root (2D)/Camera/UI_Friend/UI_Friend/";
@@ -278,7 +302,7 @@ public class SocialTests
 
 	// The invite page from the friends page (2/6): the player's code and counts shown; the copy
 	// button puts the code on the clipboard (Uni.Clipboard through GAndroidKit, no Android runtime
-	// here) and shows its box.
+	// here) and shows its box; an entered code's refusal (2/11 [7]) shows its box.
 	[Fact]
 	public void Invite() => Client.Fresh(() =>
 	{
@@ -288,11 +312,15 @@ public class SocialTests
 		Menu(c, "Button03");
 		c.Tap(Friend + "FriendUI/B_FriendInvite");
 		Assert.True(c.Run(() => c.Do("dump " + Page + "CopyInviteCode").Contains("AB12CD") && c.Do("dump " + Page + "InviteCount").Contains("2/20")));
+		Assert.True(c.Shows(50096));
 		c.Tap(Page + "CopyBtn");
 		Assert.True(c.Shows(50092));
+		c.Tap(MsgBoxOk);
+		c.Server.Push(Server.GamePort, 2, 11, new byte[] { 7 });   // a code that nobody has
+		Assert.True(c.Shows(50094));
 	});
 
-	// The serial code page from the menu (Button08): a code sent as 2/7, the answer 2/7 [0] shown.
+	// The serial code page from the menu (Button08): a code sent as 2/7, the answer 2/7 [0] shown; a refusal (2/7 [1]) too.
 	[Fact]
 	public void SerialCode() => Client.Fresh(() =>
 	{
@@ -307,6 +335,8 @@ public class SocialTests
 		var p = new PacketData();
 		p.PushBytes(c.Sent(2, 7).Single().Payload);
 		Assert.Equal("GIFT2020", p.Get<string>());
+		c.Server.Push(Server.GamePort, 2, 7, new byte[] { 1 });
+		Assert.True(c.Shows(50082));
 	});
 
 	// The settings page from the menu (Button10): the music switch turns the music off and back on
@@ -448,7 +478,7 @@ public class SocialTests
 		c.Tap(Page + "Info_ChangeName");
 		c.Do("type " + Box + "ContentBox Alexandria");
 		c.Tap(Box + "Info_Tunnel_Yes");
-		Assert.True(c.Shows(60066));
+		Assert.True(c.Shows(60066) && c.Shows(60065));
 		Assert.Empty(c.Sent(14, 13));
 		c.Tap(MsgBoxOk);
 		c.Do("type " + Box + "ContentBox Aya");
