@@ -176,6 +176,7 @@ BATTLE_CHARS = [  # Character_C (TBattleCharData): id, picture (the model CM<pic
 	(903, 901, 900, 20, 5),   # the tutorial's first battle's (the default script's 7/10): it stands the lesson's first
 	# attacks (about 190 each, card 103's) and falls within the round's action points
 	(902, 902, 9999, 25, 5),   # a monster that no hit fells
+	(29941, 901, 120, 20, 5),   # robbery's first-time teaching's opponent (UI_Fight.startRobBattle)
 ]
 CARD_NPCS = {101: 101, 103: 101, 102: 102}   # a card's NPC (its collection entry, the meeting that a new card opens)
 def battle_char(char_id, pic, hp, atk, dfn, price=0, fatal=0, weapon=1001, skills=(1, 0, 0)):   # skills: its combo's

@@ -124,16 +124,42 @@ public class PvpTests
 	// battle; fled, the loss (8/22 [serial, lost]) brings the fight screen back with its message. Robbed again
 	// and won (8/22 [serial, won]), the material's gain (8/24) and the win's message reopen the material window,
 	// whose exchange (8/26 [row]) shows the Steel Sword got. The report button asks for the fight reports (8/25)
-	// and shows their rows.
+	// and shows their rows. Before all that, the first visit plays robbery's first-time teaching (214): its hints go
+	// on by the mask's taps (MaskClear) and the screen's own buttons (the Other tab, the lesson's item, its missing
+	// material, the opponent's rob) to its battle, played here against card 29941 and won by the card's tap; the
+	// win's OK reopens the material window, whose exchange stores the lesson's flag (7/1 [step, 10]) and shows
+	// the item; Back to the hub and two more taps end it.
 	[Fact]
 	public void Robbery() => Client.Fresh(() =>
 	{
-		const string Fight = Screen + "UI_Fight/UI_Fight/";
+		const string Fight = Screen + "UI_Fight/UI_Fight/", N = Screen + "UI_NoviceTeaching/UI_NoviceTeaching/";
 		using var c = new Client("pvp.txt");
 		c.ToHome();
-		GData.mFirstTimeHintFlag |= 1 << 10;   // robbery's first-time teaching (214) done: no server message sets these flags
 		c.Do("click " + Screen + "UI_MainBottom/UI_MainBottom/Quest");
 		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_QuestEntrance").Contains("SubmenuBtn3") && !GFunction.IsWaitServer()));
+		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn3");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 1403));
+		foreach (var (path, step) in new[] { (N + "MaskClear", 1404), (N + "MaskClear", 1405), (Fight + "BG/BtnOther", 1406), (Fight + "Middle/Panel/Card(Clone)", 1407),
+			(Fight + "LevelStageMaterial/Card(Clone)", 1408), (N + "MaskClear", 1409), (N + "MaskClear", 1410), (N + "MaskClear", 1411), (Fight + "EnemyList/Player1/ClickArea", 141101) })
+		{
+			c.Tap(path);
+			Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == step), path);
+		}
+		Assert.True(c.Run(() => UISingleton<UI_Battle>.ExistAndVisible && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time, 90));
+		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
+		Assert.True(c.Shows(90014));
+		c.Tap("UI Root (2D)/Camera/UI_MsgBox/UI_MsgBox/Right");
+		c.Tap(Fight + "LevelStageMaterial/BtnArea");
+		Assert.True(c.Run(() => UISingleton<UI_LuckyBag>.ExistAndVisible && UI_NoviceTeaching.mCurrentStep == 1418));
+		Assert.Equal(new byte[] { 0, 10 }, c.Sent(7, 1).Single().Payload);
+		Assert.True(c.Run(() => c.Do("click " + Screen + "UI_LuckyBag/UI_LuckyBag/Back_panel") == "" && !UISingleton<UI_LuckyBag>.ExistAndVisible));
+		Back(c);
+		Assert.True(c.Run(() => UISingleton<UI_QuestEntrance>.ExistAndVisible && UI_NoviceTeaching.mCurrentStep == 1419));
+		c.Tap(N + "MaskClear");
+		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 1420));
+		c.Tap(N + "MaskClear");
+		Assert.True(c.Run(() => !GData.mIsInFirstTime && !GFunction.IsWaitServer()));
+
 		c.Do("click " + Screen + "UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn3");
 		Assert.True(c.Run(() => c.Do("dump " + Fight + "Middle/Panel").Contains("Steel Sword")));
 		string card = c.Do("dump " + Fight + "Middle/Panel/Card(Clone)/Material");
