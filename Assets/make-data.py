@@ -694,6 +694,13 @@ def add(name, folder, ext, data, ship, serve, version=1):
 
 for name in BOOT_SCREENS:
 	add(name, 'ui', '.prefab', b'', True, True)
+# (issue 35) The stage list's box template holds its cost icon in a group of its own, which the list hides
+# (UI_ExploreList.StageBoxData); the store's gem list is the first "Panel" under the store (UI_Store.OnLoadComplete);
+# the world map's region 1 takes a mouse tap over the screen's centre.
+def grows(name, children=(), **node): return dict(node, name=name, placeholder=True, children=list(children))
+SCREEN_LAYOUTS['UI_ExploreList'] = {'placeholder': True, 'children': [grows('StageBoxOrigin', [grows('ResCost', [grows('AP_SP')])])]}
+SCREEN_LAYOUTS['UI_Store'] = {'placeholder': True, 'children': [grows('CrystalParent', [grows('Panel')])]}
+SCREEN_LAYOUTS['UI_WorldMap'] = {'placeholder': True, 'children': [grows('M1', components={'PolygonCollider2D': {'points': [[-1, -1], [1, -1], [1, 1], [-1, 1]]}})]}
 for name in dict.fromkeys(GAME_SCREENS):   # a screen that several jobs open is listed once
 	add(name, 'ui', '.prefab', json.dumps(SCREEN_LAYOUTS[name]).encode('utf-8') if name in SCREEN_LAYOUTS else b'', False, True)
 for name in EDITOR_SCREENS:   # shipped; the battle screen is served too, for the game's battles

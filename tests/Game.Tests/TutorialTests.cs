@@ -185,9 +185,6 @@ public class TutorialTests
 		c.Server.Push(GameServer.Server.GamePort, 7, 5, town);
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 508 && UISingleton<UI_ExploreList>.ExistAndVisible));
 		Assert.Equal(new byte[] { 0, 0xF3, 3 }, c.Sent(7, 5).Last().Payload);
-		// The box template as the prefab lays it out (its cost icon in its own group), and the list again.
-		MonoSingleton<UI_ExploreList>.Inst.transform.Find("UI_ExploreList/StageBoxOrigin/ResCost/AP_SP");
-		c.Server.Push(GameServer.Server.GamePort, 7, 5, town);
 		const string Box = Screen + "UI_ExploreList/UI_ExploreList/UI_ExploreList_ScrollView/2";
 		Assert.True(c.Run(() => c.Do("dump " + Box).Contains("Forest Gate")));
 		// The box's tap (508) opens the lesson's team set-up for stage 2, whose show goes on (511).

@@ -22,18 +22,12 @@ public class WorldMapTests
 		Assert.True(c.Run(() => UISingleton<UI_WorldMap>.ExistAndVisible && c.Do("dump " + region).Contains("Open")));
 		Assert.Equal(0, UI_WorldMap.mMapState[1]);
 		Assert.DoesNotContain("Close", c.Do("dump " + region));
-		UnityEngine.GameObject.Find(region).GetComponent<UnityEngine.PolygonCollider2D>().points = new[] { new UnityEngine.Vector2(-1, -1), new UnityEngine.Vector2(1, -1), new UnityEngine.Vector2(1, 1), new UnityEngine.Vector2(-1, 1) };
 		c.Do("mouse 640 360");
 		Assert.True(c.Run(() => UISingleton<UI_Map_M>.ExistAndVisible && c.Sent(16, 0).Length > 0));
 		Assert.Equal(1, MonoSingleton<UI_Map_M>.Inst.mCurMapId);
 		// The city's list (16/0), answered at once (before the map has placed its figure, whose point its
 		// handler reads): the event stage's box shows its icon and time left; the server refuses its entry
 		// (16/3 [stage, 1]), whose box's OK asks for the list again.
-		Msg list = Script.ParseMessage("16/0 u8:0 u8:1 i32:3011000 u8:0 i32:3600");
-		Assert.True(c.Run(() => UISingleton<UI_ExploreList>.ExistAndVisible && c.Do("dump " + Screen + "UI_ExploreList").Contains("StageBoxOrigin")));
-		// The box template as the prefab lays it out (its cost icon in its own group), and the list again.
-		GameObjectUtil.FindChildGameObjectByName(MonoSingleton<UI_ExploreList>.Inst.gameObject, "StageBoxOrigin").transform.Find("ResCost/AP_SP");
-		c.Server.Push(Server.GamePort, list.Main, list.Sub, list.Payload);
 		string box = Screen + "UI_ExploreList/UI_ExploreList/UI_ExploreList_ScrollView/3011000";
 		Assert.True(c.Run(() => c.Do("dump " + box).Contains("Forest Road")));
 		Assert.Contains("Acount_Time [UILabel \"60min", c.Do("dump " + box));
