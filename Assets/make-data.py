@@ -438,6 +438,11 @@ GAME_SCREENS += ['UI_Bag2', 'UI_CommonUI']   # the bag and its item detail
 GAME_SCREENS += ['UI_QuestEntrance', 'UI_Store', 'UI_Gashapon', 'UI_Memories', 'UI_CharacterStrengthen']
 GAME_SCREENS += ['UI_Map_M', 'UI_ExploreList']   # the stage map and its stage list
 GAME_SCREENS += ['UI_ExploreSetting', 'UI_BattleSetting']   # the team set-up before a stage
+# the team edit's page (TeamSample, which each team's page copies): its ten members apart, with their colliders,
+# so that a member dragged onto another finds it (GetHitObj's raycast), as the team change's slots below
+SCREEN_LAYOUTS['UI_BattleSetting'] = {'placeholder': True, 'children': [{'name': 'TeamSample', 'placeholder': True,
+	'children': [{'name': 'Member_%d' % (i + 1), 'placeholder': True, 'position': [2 * (i % 3) - 2, 2 - 2 * (i // 3), 0]
+		if i < 6 else [2 * i - 15, -3, 0], 'components': {'BoxCollider': {}}} for i in range(10)]}]}
 # The other starts (Player SCENE) download nothing: their screens ship.
 EDITOR_SCREENS = ['UI_Battle', 'UI_FatalSkillEdit', 'UI_Live2DSensorEdit']
 # the guild, friends, mail and chat jobs' screens
@@ -770,6 +775,7 @@ for fx in (4001, 4005, 4007):   # machining's results, on the page, on the attac
 for bg in BACKGROUNDS:
 	add(bg, 'bg', '.png', b'', False, True)
 add('gov_eletirc', 'effect', '.prefab', b'', False, True)   # the recruit's draw effect
+add('chr_101', 'head', '.png', b'', False, True)   # the head picture of model 101 (cards 101 to 103): the team edit drags a member by it
 # card 101's touch model (UI_Home's morale room): its picture, and its touch part 0 (@Sensor0, a square
 # over the screen's centre); the touch area 0 (102294: u32 count, per area u16 id, brush and touch factors
 # in hundredths, then per quadrant a coordinate as two bytes less 100 in tenths and a base value in
