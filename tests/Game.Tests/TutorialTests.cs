@@ -312,6 +312,12 @@ public class TutorialTests
 		Assert.Equal(203011, UI_NoviceTeaching.mCurrentStep);
 		c.Tap(Screen + "UI_MainBottom/UI_MainBottom/TitleBar/Back");
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 203012 && UISingleton<UI_BattleSetting>.ExistAndVisible));
+		// The new member dragged onto slot 2 (the only drop the tutorial takes), the friend's slot, swaps
+		// them in a tween (MoveSwitchMember) and gives step 311, which waits for the plain swap's
+		// CheckNovice(203, 311) (SwitchMember): the animated one sends none.
+		const string Team = Screen + "UI_BattleSetting/UI_BattleSetting/TeamList//";
+		c.Do("drag " + Team + "Member_3 " + Team + "Member_2");
+		Assert.Equal(311, UI_NoviceTeaching.mCurrentStep);
 		// Put where the team edit's steps end (313, six hints on: the swap and the page's close passed
 		// over), Back to home and the lounge again, whose menu goes on (CheckNovice(203, 313)): the last
 		// flag 7/1 [7, 255].
