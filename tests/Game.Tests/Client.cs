@@ -90,16 +90,16 @@ sealed class Client : IDisposable
 		Assert.True(Run(() => GData.mIsLoginServer));
 	}
 
-	// The reply script of a returning player, and the prefs that the tutorial's end leaves it.
+	// The reply script of a returning player.
 	public const string Returning = "../../stubs/GameServer/returning.txt";
 
-	// A returning player from the start to the home screen with its requests answered.
+	// A returning player from the start to the home screen with its requests answered: the title's account-inherit
+	// button signs in through the SDK stand-in, and the start button logs in as that account (player@6333).
 	public void ToHome()
 	{
-		GPlayerPrefs.AccountName = "12345678";
-		GPlayerPrefs.Password = "3C07AD";
-		GPlayerPrefs.IsCanIngeritBRIVEDEX = true;
 		Assert.True(TitleShown());
+		Do("click UI Root (2D)/Camera/UI_Login/UI_Login/Logo_Game/GameObj_Ingerit");
+		Assert.True(Run(() => GPlayerPrefs.AccountName == "player@6333"));
 		ClickStart();
 		Assert.True(Run(() => UISingleton<UI_Home>.ExistAndVisible && Sent(14, 7).Length > 0 && !GData.mSODSocket.IsWaitServer && !QuickLoadingEff.NowIsLoading, 120));
 	}

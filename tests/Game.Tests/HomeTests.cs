@@ -8,15 +8,23 @@ using Xunit;
 
 public class HomeTests
 {
-	// A returning player: the start button signs in through the SDK, logs in with the saved guest
-	// account, joins it to the SDK's account (2/9) and enters the home screen, whose requests are answered.
+	// A returning player with the prefs that the tutorial's end leaves (the guest account, CanLoginBRIVEDEX): the start
+	// button signs in through the SDK, logs in with the saved guest account, joins it to the SDK's account (2/9) and
+	// enters the home screen, whose requests are answered. By the title's buttons (Client.ToHome) the SDK's account
+	// logs in itself.
 	[Fact]
 	public void ReturningPlayer() => Client.Fresh(() =>
 	{
 		using var c = new Client(Client.Returning);
-		c.ToHome();
+		GPlayerPrefs.AccountName = "12345678";
+		GPlayerPrefs.Password = "3C07AD";
+		GPlayerPrefs.IsCanIngeritBRIVEDEX = true;
+		Assert.True(c.TitleShown());
+		c.ClickStart();
+		Assert.True(c.Run(() => UISingleton<UI_Home>.ExistAndVisible && c.Sent(14, 7).Length > 0 && !GData.mSODSocket.IsWaitServer && !QuickLoadingEff.NowIsLoading, 120));
 		Assert.Equal("player@6333", GPlayerPrefs.AccountName);
 		Assert.Equal("12345678", Client.Login(c.Sent(1, 1).Single().Payload).Item2);
+		Assert.Single(c.Sent(2, 9));
 		foreach (var (main, sub) in new[] { (2, 4), (15, 6), (2, 35), (14, 5), (14, 7) })
 			Assert.Single(c.Sent(main, sub));
 	});
