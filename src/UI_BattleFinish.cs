@@ -531,8 +531,9 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
 
     private bool CheckAllExpRunFinish()
     {
-        // With no boxes assigned, the bars count as unfinished.
-        if (CharacterBox == null)
+        // With no boxes assigned (the serializer gives the array empty until the screen's load fills
+        // it), the bars count as unfinished.
+        if (CharacterBox == null || CharacterBox.Length == 0)
         {
             return false;
         }

@@ -57,16 +57,20 @@ public class BattleTests
 
 	// A battle won by holding out (win kind 3) past its turn limit: the sides go home, the win's
 	// banner, the battle's end sent (7/11) and its reply read into the stage's result and the
-	// results screen.
+	// results screen, with no error logged while its screen loads.
 	[Fact]
 	public void BattleWon() => Client.Fresh(() =>
 	{
 		using var c = new Client("battle.txt");
 		ToBattle(c, 3, 0, Monster901);
-		Assert.True(c.Run(() => c.Sent(7, 11).Length > 0));
-		Assert.Equal(new byte[] { 1, 0, 7, 0, 0, 0, 1 }, c.Sent(7, 11)[0].Payload.Take(7));   // battle 1, serial 7, won
-		Assert.True(c.Run(() => GStageMgr.mBattleWinLose == 1 && UISingleton<UI_BattleFinish>.ExistAndVisible));
-		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_BattleFinish").Contains("PlayerExpText [UILabel \"10\"]")));
+		string log = OtherTests.Logged(() =>
+		{
+			Assert.True(c.Run(() => c.Sent(7, 11).Length > 0));
+			Assert.Equal(new byte[] { 1, 0, 7, 0, 0, 0, 1 }, c.Sent(7, 11)[0].Payload.Take(7));   // battle 1, serial 7, won
+			Assert.True(c.Run(() => GStageMgr.mBattleWinLose == 1 && UISingleton<UI_BattleFinish>.ExistAndVisible));
+			Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_BattleFinish").Contains("PlayerExpText [UILabel \"10\"]")));
+		});
+		Assert.DoesNotContain("Exception", log);
 	});
 
 	// The wave end and the next wave (BattleSys.28's waveEnd/nextWave): a first wave with no

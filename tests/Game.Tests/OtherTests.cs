@@ -45,14 +45,16 @@ public class OtherTests
 		Assert.True(c.Run(() => caster.CurrentPlaySkill == ESkillAnimation.Idle, 5));
 	});
 
-	// What the client logs (the SDK stand-ins log the calls that reach them), while body runs.
+	// What the client logs (the SDK stand-ins log the calls that reach them; errors and exceptions too), while body runs.
 	internal static string Logged(System.Action body)
 	{
 		var log = new StringWriter();
 		var stdout = System.Console.Out;
+		var stderr = System.Console.Error;
 		System.Console.SetOut(TextWriter.Synchronized(log));
+		System.Console.SetError(System.Console.Out);
 		try { body(); }
-		finally { System.Console.SetOut(stdout); }
+		finally { System.Console.SetOut(stdout); System.Console.SetError(stderr); }
 		return log.ToString();
 	}
 
