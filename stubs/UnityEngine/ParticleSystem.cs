@@ -53,9 +53,11 @@ namespace UnityEngine
 			mTime = 0f;
 		}
 
-		// The particles are those last given to SetParticles.
+		// The particles are those last given to SetParticles. A null array counts as empty, as the
+		// engine reads its size as 0.
 		public int GetParticles(Particle[] particles)
 		{
+			particles = particles ?? new Particle[0];
 			int count = Math.Min(particles.Length, mParticles.Length);
 			Array.Copy(mParticles, particles, count);
 			return count;
@@ -63,6 +65,7 @@ namespace UnityEngine
 
 		public void SetParticles(Particle[] particles, int size)
 		{
+			particles = particles ?? new Particle[0];
 			mParticles = new Particle[Math.Min(size, particles.Length)];
 			Array.Copy(particles, mParticles, mParticles.Length);
 		}

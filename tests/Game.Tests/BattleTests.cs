@@ -215,16 +215,21 @@ public class BattleTests
 	// animations) dashes before a monster and plays its effect there; the effect enters the
 	// monster's trigger box (OnCollide.OnTriggerEnter), skill 1's damage lands, and the auto rounds
 	// go on: the first monster's fall leaves the battle to the second (BattleHit.checkDownEnd), and
-	// once both have fallen the win is sent (7/11).
+	// once both have fallen the win is sent (7/11), with no error logged as the fallen monsters'
+	// crystals fly to the card (Com_CrystalMoveA).
 	[Fact]
 	public void BattleWonByHits() => Client.Fresh(() =>
 	{
 		using var c = new Client("battle.txt");
 		ToBattle(c, 1, 0, new byte[] { 1, 0x85, 1, 1, 2, 0x85, 1, 1 });   // monster 901 in slots 1 and 2
 		Assert.True(c.Run(() => BattleSys.turnNum == 1 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
-		c.Do("click " + Battle + "Button_Auto");
-		Assert.True(c.Run(() => BattleSys.EnemyTeam[0].Hp_Now < 120 || BattleSys.EnemyTeam[1].Hp_Now < 120));
-		Assert.True(c.Run(() => c.Sent(7, 11).Length > 0, 180));
+		string log = OtherTests.Logged(() =>
+		{
+			c.Do("click " + Battle + "Button_Auto");
+			Assert.True(c.Run(() => BattleSys.EnemyTeam[0].Hp_Now < 120 || BattleSys.EnemyTeam[1].Hp_Now < 120));
+			Assert.True(c.Run(() => c.Sent(7, 11).Length > 0, 180));
+		});
+		Assert.DoesNotContain("Exception", log);
 		Assert.True(BattleSys.EnemyTeam[0].Hp_Now <= 0 && BattleSys.EnemyTeam[1].Hp_Now <= 0);
 		Assert.Equal(1, c.Sent(7, 11)[0].Payload[6]);   // won
 	});
