@@ -325,7 +325,7 @@ STAGE_NAMES = {3011000: 'Forest Road'}
 TABLES['StageNameStr'] = texts(STAGE_NAMES)
 COMMON_STR.update({   # the stage entry's failure boxes (7/6 results)
 	10009: 'This stage cannot be entered.', 10010: 'This stage is closed now.', 10035: 'The stage has ended.',
-	110014: 'Your bag is full.',
+	110014: 'This is not available now.',   # also a map point's list (16/0), the co-op host (120/2), the money events (6/11)
 })
 COMMON_STR[10069] = 'A stage was left unfinished. Go on with it?'   # the resume's question (GStageMgr.AskLoadSavedStage)
 TABLES['CommonStr'] = texts(COMMON_STR)
@@ -475,7 +475,7 @@ FEASTS = [(1, 11, 14, 30, 1), (2, 17, 20, 30, 1)]   # lunch and dinner
 TABLES['2094560368DailyBonus.dat'] = i32(len(FEASTS)) + b''.join(bytes(f) for f in FEASTS)
 COMMON_STR.update({60067: 'The feast opens after story stage 10.', 60080: 'Touch the meal to eat it.',
 	60081: 'You recovered {0} AP.', 60082: 'The meal is not ready yet.',
-	10060: 'Gem refill event', 10064: 'Claimed', 50098: 'The event has ended.', 110014: 'The event is not open.'})
+	10060: 'Gem refill event', 10064: 'Claimed', 50098: 'The event has ended.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 # Guild defence (issue 17): defence 1 (Defence_C: id, battle, its title's word, picture, reward, city 1) and its title
 TABLES['Defence_C'] = i32(1) + u16(1) + u16(1) + u16(1) + u16(0) + u16(0) + u8(1)
@@ -687,6 +687,13 @@ COMMON_STR.update({
 	# read for a name over eight letters (after 60066) and as the attack team's refusal, which the class results also
 	# append to the rank and point changes
 	60065: 'It has more than eight letters. ', 80023: ' Your attack team needs rest.',
+	# the store's gem rows (a special pack's name and text; a pack's gems, its bonus and the total)
+	15112: 'Special pack', 15113: 'Gems and items at a special price', 15014: '{0} gems', 15015: 'Bonus {0}', 15016: 'Total {0} gems',
+	# the class result: the rank's and points' marks (up 9, down 80009, same 80011), which also mark the result's and
+	# mode's rows (80009-80012), the rows' texts, and the rewards' titles
+	9: ' ▲', 80009: ' ▼', 80010: ' ▼', 80011: ' ▶', 80012: ' ▶', 80017: 'Win', 80018: 'Loss',
+	80019: 'Easy', 80020: 'Normal', 80021: 'Hard', 80013: 'Life left', 80014: 'Turns', 80015: 'Turns', 80016: 'Total',
+	80022: '{0} turn(s)', 80030: 'Reward for {0} points', 80031: 'Reward for {0} battles',
 })
 TABLES['CommonStr'] = texts(COMMON_STR)
 MISSION_STR.update({65: 'Spend {0} gems in all', 64: 'Spend {0} gems in a day'})   # the spend pages' steps

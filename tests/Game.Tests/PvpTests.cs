@@ -80,7 +80,9 @@ public class PvpTests
 		c.Tap(Screen + "UI_Battle/UI_Battle/Menu2_Object/Menu2_SureFleeButton");
 		Assert.True(c.Run(() => c.Sent(8, 6).Length > 0));
 		Assert.Equal(new byte[] { 55, 0, 0, 0, 0 }, c.Sent(8, 6)[0].Payload.Take(5));   // serial 55, lost
-		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpFinish").Contains("PointLabel [UILabel \"teal290\"]")));   // 300 before
+		Assert.True(c.Run(() => c.Do("dump " + Screen + "UI_PvpFinish").Contains("PointLabel [UILabel \"teal290 ▼\"]")));   // 300 before
+		Assert.Contains("RankLabel [UILabel \"navy3 ▲\"]", c.Do("dump " + Screen + "UI_PvpFinish"));   // 4 before
+		Assert.Contains("ModeMidLabel [UILabel \"Easy\"]", c.Do("dump " + Screen + "UI_PvpFinish"));   // 8/6's level 3
 		Assert.Contains("10" + GFunction.GetCommStr(80023), c.Do("dump " + Screen + "UI_PvpFinish"));   // the change, with its note
 		Assert.False(UISingleton<UI_Battle>.ExistAndVisible);
 	});
