@@ -399,6 +399,7 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
             tempStr = RED_COLOR_STR + GData.mGuildCreateMoney;
 
         mCostMoneyL.text = tempStr;
+        mCostMoney = GData.mGuildCreateMoney;
         SetPicBtn();
 
         // Before preloading has reached this id, the picture keeps whatever texture it had.

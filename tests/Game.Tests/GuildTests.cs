@@ -84,7 +84,7 @@ public class GuildTests
 		Assert.True(c.Run(() => c.Do("dump " + Menu + "Build").Contains("B_Create")));
 		c.Do("type " + Menu + "Build/Label Wolves");
 		c.Tap(Menu + "Build/B_Create");
-		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MsgBox").Contains("Found the guild Wolves for ")));
+		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_MsgBox").Contains("Found the guild Wolves for 10000 coins?")));
 		c.Tap(MsgBoxOk);
 		Assert.True(c.Run(() => c.Sent(18, 34).Length == 1));
 		var p = new PacketData();
