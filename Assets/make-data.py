@@ -431,6 +431,11 @@ BOOT_SCREENS = ['UI_LoadingShort', 'UI_Login', 'UI_Connect', 'UI_MsgBox', 'UI_Do
 # SCREEN_LAYOUTS: the screens described in part (the engine stand-in's Prefab.cs), where a job reads
 # where their parts are; the rest grows as on a blank placeholder.
 SCREEN_LAYOUTS = {}
+def grows(name, children=(), **node): return dict(node, name=name, placeholder=True, children=list(children))
+# a team's ten slots named name(i), apart and with their colliders (a drop's raycast finds the one under the finger):
+# the six members in two rows of three, the four supports in a row below
+def ten_slots(name): return [{'name': name(i), 'placeholder': True, 'position': [2 * (i % 3) - 2, 2 - 2 * (i // 3), 0]
+	if i < 6 else [2 * i - 15, -3, 0], 'components': {'BoxCollider': {}}} for i in range(10)]
 GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_CharacterCreate',
 	'UI_Home', 'UI_MainBottom', 'UI_MainTop']
 GAME_SCREENS += ['UI_Bag2', 'UI_CommonUI']   # the bag and its item detail
@@ -439,10 +444,9 @@ GAME_SCREENS += ['UI_QuestEntrance', 'UI_Store', 'UI_Gashapon', 'UI_Memories', '
 GAME_SCREENS += ['UI_Map_M', 'UI_ExploreList']   # the stage map and its stage list
 GAME_SCREENS += ['UI_ExploreSetting', 'UI_BattleSetting']   # the team set-up before a stage
 # the team edit's page (TeamSample, which each team's page copies): its ten members apart, with their colliders,
-# so that a member dragged onto another finds it (GetHitObj's raycast), as the team change's slots below
+# so that a member dragged onto another finds it (GetHitObj's raycast)
 SCREEN_LAYOUTS['UI_BattleSetting'] = {'placeholder': True, 'children': [{'name': 'TeamSample', 'placeholder': True,
-	'children': [{'name': 'Member_%d' % (i + 1), 'placeholder': True, 'position': [2 * (i % 3) - 2, 2 - 2 * (i // 3), 0]
-		if i < 6 else [2 * i - 15, -3, 0], 'components': {'BoxCollider': {}}} for i in range(10)]}]}
+	'children': ten_slots(lambda i: 'Member_%d' % (i + 1))}]}
 # The other starts (Player SCENE) download nothing: their screens ship.
 EDITOR_SCREENS = ['UI_Battle', 'UI_FatalSkillEdit', 'UI_Live2DSensorEdit']
 # the guild, friends, mail and chat jobs' screens
@@ -550,12 +554,9 @@ TABLES['server/data/charlv'] = (u32(len(PLAYER_LV)) + b''.join(u16(a) + u32(b) +
 	+ u32(len(CHAR_EXP)) + b''.join(u16(a) + u32(b) for a, b in CHAR_EXP))
 GAME_SCREENS += ['UI_Character_Animation', 'UI_CharacterStarUp', 'UI_EqEnhance', 'UI_EqMachining', 'UI_EqForging',
 	'UI_Maker', 'UI_Infirmary', 'UI_TeamChange']
-# the team change's slots (under "16494", the name its drop's raycast checks), apart so that a drop finds
-# one: the six members in two rows of three, the four supports in a row below
+# the team change's slots (under "16494", the name its drop's raycast checks), apart so that a drop finds one
 SCREEN_LAYOUTS['UI_TeamChange'] = {'placeholder': True, 'children': [{'name': 'Info_Change', 'placeholder': True,
-	'children': [{'name': '16494', 'placeholder': True, 'children': [{'name': str(i), 'placeholder': True,
-		'position': [2 * (i % 3) - 2, 2 - 2 * (i // 3), 0] if i < 6 else [2 * i - 15, -3, 0], 'components': {'BoxCollider': {}}}
-		for i in range(10)]}]}]}
+	'children': [{'name': '16494', 'placeholder': True, 'children': ten_slots(str)}]}]}
 COMMON_STR.update({50000 + n: 'Team %d' % n for n in range(1, 6)})   # the team edit's team titles
 # star-up (Exceed_C: u16 before, after, six materials (u16 item, u8 count), u32 coins): card 101 becomes 102
 # for two of item 5001 and 500 coins
@@ -709,7 +710,6 @@ for name in BOOT_SCREENS:
 # (issue 35) The stage list's box template holds its cost icon in a group of its own, which the list hides
 # (UI_ExploreList.StageBoxData); the store's gem list is the first "Panel" under the store (UI_Store.OnLoadComplete);
 # the world map's region 1 takes a mouse tap over the screen's centre.
-def grows(name, children=(), **node): return dict(node, name=name, placeholder=True, children=list(children))
 SCREEN_LAYOUTS['UI_ExploreList'] = {'placeholder': True, 'children': [grows('StageBoxOrigin', [grows('ResCost', [grows('AP_SP')])])]}
 SCREEN_LAYOUTS['UI_Store'] = {'placeholder': True, 'children': [grows('CrystalParent', [grows('Panel')])]}
 SCREEN_LAYOUTS['UI_WorldMap'] = {'placeholder': True, 'children': [grows('M1', components={'PolygonCollider2D': {'points': [[-1, -1], [1, -1], [1, 1], [-1, 1]]}})]}

@@ -156,7 +156,7 @@ public class Program
 			case "mouse":
 				// A mouse tap at a screen point "X Y" (pixels from the bottom left).
 				string[] xy = arg.Split(' ');
-				PlayerLoop.Tap(new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture)));
+				PlayerLoop.Tap(new Vector2(Number(xy[0]), Number(xy[1])));
 				break;
 			case "key":
 				if (arg == "escape") PlayerLoop.PressKey(KeyCode.Escape);
@@ -176,8 +176,7 @@ public class Program
 				// A tap on the screen at pixel X Y (from the bottom left), as a finger gives it; a third
 				// number holds the finger down that many seconds.
 				xy = arg.Split(' ');   // declared by the mouse's case
-				PlayerLoop.Touch(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)),
-					xy.Length > 2 ? float.Parse(xy[2], CultureInfo.InvariantCulture) : 0f);
+				PlayerLoop.Touch(new Vector2(Number(xy[0]), Number(xy[1])), xy.Length > 2 ? Number(xy[2]) : 0f);
 				break;
 			case "gui":
 				// A button of an OnGUI panel (the editor scenes), pressed in the next GUI pass; "TEXT[N]" is the Nth (from 0) with that text.
