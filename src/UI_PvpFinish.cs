@@ -102,7 +102,7 @@ public class UI_PvpFinish : UISingleton<UI_PvpFinish>
         mEnemyPicTexture = ComponentUtil.GetChildComponentByName<UITexture>(enemyPic, "Texture");
         mEnemyRareSprite = ComponentUtil.GetChildComponentByName<UISprite>(enemyPic, "RareSprite");
         mEnemyLoseObj = GameObjectUtil.FindChildGameObjectByName(enemyPic, "LoseObj");
-        mEnemyNameLabel = ComponentUtil.GetChildComponentByName<UILabel>(myInfoObj, "NameLabel");
+        mEnemyNameLabel = ComponentUtil.GetChildComponentByName<UILabel>(enemyPic, "NameLabel");
         
         mWinLoseLeftLabel = ComponentUtil.GetChildComponentByName<UILabel>(myInfoObj, "WinLoseLeftLabel");
         mWinLoseMidLabel = ComponentUtil.GetChildComponentByName<UILabel>(myInfoObj, "WinLoseMidLabel");

@@ -84,6 +84,9 @@ public class PvpTests
 		Assert.Contains("RankLabel [UILabel \"navy3 ▲\"]", c.Do("dump " + Screen + "UI_PvpFinish"));   // 4 before
 		Assert.Contains("ModeMidLabel [UILabel \"Easy\"]", c.Do("dump " + Screen + "UI_PvpFinish"));   // 8/6's level 3
 		Assert.Contains("10" + GFunction.GetCommStr(80023), c.Do("dump " + Screen + "UI_PvpFinish"));   // the change, with its note
+		const string Info = Screen + "UI_PvpFinish/UI_PvpFinish/MyInfoObj/";   // each side's name in its own label
+		Assert.Contains("NameLabel [UILabel \"Easy\"]", c.Do("dump " + Info + "OtherInfoObj"));
+		Assert.Equal("NameLabel [UILabel \"" + GData.mRoleData.roleName + "\"]\n", c.Do("dump " + Info + "NameLabel"));
 		Assert.False(UISingleton<UI_Battle>.ExistAndVisible);
 	});
 
