@@ -699,6 +699,16 @@ COMMON_STR.update({
 TABLES['CommonStr'] = texts(COMMON_STR)
 MISSION_STR.update({65: 'Spend {0} gems in all', 64: 'Spend {0} gems in a day'})   # the spend pages' steps
 TABLES['MissionStr'] = i32(len(MISSION_STR)) + b''.join(u16(k) + str8(v) + u32(0) for k, v in sorted(MISSION_STR.items()))
+# ---- skill names and the world map's region names (issue 38)
+# SkillStr (TTwoTextData: u16 id, name, intro text) for the cards' skills: skill 1 is card 101's and 103's fatal
+# skill and every card's first combo attack (the battle's banner and skill info, a card's details, the recruit's
+# result), skill 2 card 103's combo launch
+SKILL_STR = {1: ('Blade Strike', 'A swift cut at the locked enemy.'), 2: ('Rising Slash', 'An upward cut that throws the locked enemy into the air.')}
+TABLES['SkillStr'] = i32(len(SKILL_STR)) + b''.join(u16(k) + str8(a) + str8(b) for k, (a, b) in sorted(SKILL_STR.items()))
+# the maps' names (GFunction.GetMapName: StoryMap1001 + the map id): the world map's regions, the map pages' titles,
+# the story's move notices (50086, 50087); map 1 holds the forest cities 1010 and 1011, map 5 is the frontier
+COMMON_STR.update({1002: 'Greenwood', 1003: 'Stone Hills', 1004: 'Mist Coast', 1005: 'Ash Plains', 1006: 'The Frontier'})
+TABLES['CommonStr'] = texts(COMMON_STR)
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []
