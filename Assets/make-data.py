@@ -709,6 +709,10 @@ TABLES['SkillStr'] = i32(len(SKILL_STR)) + b''.join(u16(k) + str8(a) + str8(b) f
 # the story's move notices (50086, 50087); map 1 holds the forest cities 1010 and 1011, map 5 is the frontier
 COMMON_STR.update({1002: 'Greenwood', 1003: 'Stone Hills', 1004: 'Mist Coast', 1005: 'Ash Plains', 1006: 'The Frontier'})
 TABLES['CommonStr'] = texts(COMMON_STR)
+# ---- the coin shortage box and the step recruit's box (issue 38)
+# 15044 is shown as it is by every coin check (GFunction.IsCoinEnough), whose Yes opens the store's coin page
+COMMON_STR.update({15044: 'You do not have enough coins. Go to the store for more?'})
+TABLES['CommonStr'] = texts(COMMON_STR)
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []
