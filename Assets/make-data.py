@@ -291,15 +291,15 @@ STORE = [  # Store_C (TStoreData): id, sale type (1 coins for crystals), positio
 TABLES['Store_C'] = u32(len(STORE)) + b''.join(u16(a) + u8(b) + u8(c) + d + u16(e) + u16(f) + u8(g) + u16(h) + u16(i) + DATE0 + DATE0
 	for a, b, c, d, e, f, g, h, i in STORE)
 GACHA = [  # Gacha_C machines (TGachaMachine): id, order, name, button icon, banner, consume type, one and ten prices, steps
-	(1, 1, 0, 'gacha_btn_1', 'gacha_banner_1', 2, 10, 100, 0),
-	(2, 2, 0, 'gacha_btn_1', 'gacha_banner_1', 2, 0, 0, 2),   # a step machine: its draws go step by step
+	(1, 1, 1, 'gacha_btn_1', 'gacha_banner_1', 2, 10, 100, 0),
+	(2, 2, 2, 'gacha_btn_1', 'gacha_banner_1', 2, 0, 0, 2),   # a step machine: its draws go step by step
 ]
 GACHA_STEPS = [(201, 1, 10), (202, 10, 40)]   # its steps (TGachaStep): id (machine * 100 + step), draws, price
-GACHA_HOME = [(2, 1, 'gacha_banner_1')]   # front page entries: id, machine, banner; always on
+GACHA_HOME = [(2, 1, 'gacha_banner_1', 1, 3)]   # front page entries: id, machine, banner, name and text (GachaStr); always on
 TABLES['Gacha_C'] = (u32(len(GACHA)) + b''.join(u16(a) + u8(b) + u16(c) + str8(d) + str8(e) + u8(0) + u16(f) + u16(g) + u16(h)
 		+ u16(0) * 3 + str8('') + u16(0) + u16(0) + u8(0) + u8(0) + u16(0) + u8(i) + u32(0) + DATE0 + DATE0 + u16(0) * 100
 		for a, b, c, d, e, f, g, h, i in GACHA)
-	+ u32(len(GACHA_HOME)) + b''.join(u16(a) + u16(b) + str8(c) + u16(0) * 3 + DATE0 + DATE0 for a, b, c in GACHA_HOME)
+	+ u32(len(GACHA_HOME)) + b''.join(u16(a) + u16(b) + str8(c) + u16(d) + u16(e) + u16(0) + DATE0 + DATE0 for a, b, c, d, e in GACHA_HOME)
 	+ u32(len(GACHA_STEPS)) + b''.join(u32(a) + u8(b) + u16(c) for a, b, c in GACHA_STEPS))
 # The rotary table (issue 15): wheel event 1 (FortuneWheel_C: u16 id, u32 name and text, u16 change price in
 # coins, u8 spin price in gems), then its four prize pools (1 first, 2 second, 3 third, 4 normal), each after a
@@ -710,9 +710,15 @@ TABLES['SkillStr'] = i32(len(SKILL_STR)) + b''.join(u16(k) + str8(a) + str8(b) f
 COMMON_STR.update({1002: 'Greenwood', 1003: 'Stone Hills', 1004: 'Mist Coast', 1005: 'Ash Plains', 1006: 'The Frontier'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 # ---- the coin shortage box and the step recruit's box (issue 38)
-# 15044 is shown as it is by every coin check (GFunction.IsCoinEnough), whose Yes opens the store's coin page
-COMMON_STR.update({15044: 'You do not have enough coins. Go to the store for more?'})
+# 15044 is shown as it is by every coin check (GFunction.IsCoinEnough), whose Yes opens the store's coin page;
+# 15009 takes the step's price, draws and number, and the step's GachaStr row follows it
+COMMON_STR.update({15044: 'You do not have enough coins. Go to the store for more?', 15009: 'Step {2}: {1} recruit(s) for {0}?'})
 TABLES['CommonStr'] = texts(COMMON_STR)
+# GachaStr (TTextData: i32 id, text): the machines' names (Gacha_C's name ids 1 and 2: the machine page's and the
+# front page's titles), the front page entry's text (3) and the steps' notes (the step ids of GACHA_STEPS); both
+# machines are paid in friend points (consume type 2)
+TABLES['GachaStr'] = texts({1: 'Friend Recruit', 2: 'Step Recruit', 3: 'Recruit with friend points, one or ten at a time.',
+	201: 'Paid in friend points. Step 2 opens after this one.', 202: 'Paid in friend points. This is the last step.'})
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []
