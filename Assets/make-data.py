@@ -719,6 +719,33 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 # machines are paid in friend points (consume type 2)
 TABLES['GachaStr'] = texts({1: 'Friend Recruit', 2: 'Step Recruit', 3: 'Recruit with friend points, one or ten at a time.',
 	201: 'Paid in friend points. Step 2 opens after this one.', 202: 'Paid in friend points. This is the last step.'})
+# ---- character names (issue 38)
+# 100242 (GData.LoadCharStrData, also LoadStructData in Live2DSensorEditScene): u32 count, per card u16 card id, its
+# name, profile, illustrator and voice. Every reader keys it by card id (a card's NPC 101 or 102 is also its card id);
+# a card's details show all four, and the bag's filters list every illustrator and voice, so none is left empty.
+# A row for every Character_C card (BATTLE_CHARS, with the editor's 10001 added below); 103 is card 101's character.
+ARIA = ('Aria', 'A swordswoman from the forest villages, quick with a blade and quicker to laugh.', 'Mara Voss', 'Ilse Brandt')
+MONSTER_CREDITS = ('Teo Lind', 'Bo Harlan')   # the monsters' illustrator and voice
+CHAR_STR = {
+	101: ARIA, 103: ARIA,
+	102: ('Liora', 'A lake-born mage who keeps the home in order and the team in good spirits.', 'Mara Voss', 'Noa Kerr'),
+	10023: ('Bram', 'A broad-shouldered guard who never leaves a friend behind.', 'Mara Voss', 'Rafe Dunn'),
+	30068: ('Cora', 'A hunter who reads the forest like a book.', 'Mara Voss', 'Noa Kerr'),
+	10024: ('Dain', 'A quiet archer from the hill towns.', 'Mara Voss', 'Rafe Dunn'),
+	10022: ('Elsa', 'A healer who carries more bandages than coins.', 'Mara Voss', 'Ilse Brandt'),
+	10005: ('Finn', 'A young squire eager for his first real fight.', 'Mara Voss', 'Rafe Dunn'),
+	10016: ('Greta', 'A smith\'s daughter who swings a hammer as well as any sword.', 'Mara Voss', 'Noa Kerr'),
+	10017: ('Hale', 'An old soldier with a story for every scar.', 'Mara Voss', 'Rafe Dunn'),
+	10001: ('Ivo', 'A wandering knight who tests every blade he finds.', 'Mara Voss', 'Rafe Dunn'),
+	901: ('Goblin', 'A goblin of the forest roads.') + MONSTER_CREDITS,
+	903: ('Goblin Chief', 'The goblins\' chief, tougher than the rest.') + MONSTER_CREDITS,
+	902: ('Stone Golem', 'A golem of old stone that no blade can break.') + MONSTER_CREDITS,
+	29941: ('Goblin Thief', 'A goblin that lives by robbing travellers.') + MONSTER_CREDITS,
+}
+# the details' intro heads the illustrator and voice (also the details window's and the filter's pages), and its third tab
+COMMON_STR.update({20015: 'Illustrator', 20016: 'Voice', 60031: 'Equipment', 60032: 'Story'})
+TABLES['CommonStr'] = texts(COMMON_STR)
+TABLES['100242'] = u32(len(CHAR_STR)) + b''.join(u16(k) + b''.join(str8(s) for s in v) for k, v in sorted(CHAR_STR.items()))
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []
