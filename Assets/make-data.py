@@ -746,6 +746,24 @@ CHAR_STR = {
 COMMON_STR.update({20015: 'Illustrator', 20016: 'Voice', 60031: 'Equipment', 60032: 'Story'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 TABLES['100242'] = u32(len(CHAR_STR)) + b''.join(u16(k) + b''.join(str8(s) for s in v) for k, v in sorted(CHAR_STR.items()))
+# ---- the robbery page (issue 38)
+# NPC team names (NpcTeamStr, TTextByteIdData: u8 id, text): lesson 214's opponent 1; the reports and the explore's foe name them too
+TABLES['NpcTeamStr'] = texts({1: 'Iron Band'}, key=u8)
+# the rob materials' names (ItemStr): a material's details and the robbery reports' stolen item
+TABLES['ItemStr'] = two_texts({1: 'Herb', 40001: 'Iron Ingot', 40002: 'Whetstone'})
+COMMON_STR[20003] = 'Item'   # the item details' title (a material's long press)
+COMMON_STR.update({
+	# the opponents' rows: the level mark (Lv:6), the difficulty by level gap (16 up to below -16) and an NPC team's
+	90001: 'Lv', 90002: 'Difficulty: ', 90003: 'Deadly', 90004: 'Very hard', 90005: 'Hard', 90006: 'Even', 90007: 'Easy',
+	90008: 'Very easy', 90009: 'Trivial', 90010: 'Practice',
+	# the robbery AP: its name, read before ":5/5" and before "MAX" or the time left, and as a bought energy's name
+	90011: 'Robbery AP ', 90013: 'Restore your robbery AP for {0} gems?',
+	20031: 'Default', 20042: 'Rarity: high to low', 20043: 'Rarity: low to high',   # the sort button
+	90012: 'You cannot rob now.', 90015: 'You won, but took no material.', 90016: 'You do not have all the materials yet.',
+	90018: 'The exchange could not be done. Your materials will be checked again.', 90019: 'No one holds this material now.',
+	80032: 'A member of your attack team is in the infirmary.',
+})
+TABLES['CommonStr'] = texts(COMMON_STR)
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []
