@@ -893,7 +893,7 @@ for name, data in TABLES.items():
 	if name == 'CharSkill':   # the editor's record after the table's others, whoever writes them (version 7)
 		data = i32(7) + i32(struct.unpack('<i', data[4:8])[0] + 1) + data[8:] + EDITOR_CHAR_SKILL
 	# CommonStr is newer on the server than the shipped copy (the local file list says version 1)
-	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 2 if name == 'CommonStr' else 1)
+	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 3 if name == 'CommonStr' else 1)
 add('G001', 'guild', '.png', b'', False, True)   # the guild pictures (UI_GuildMenu.PreLoadGuildPic)
 SHIPPED_LIST = ['UIStr', 'CommonStr']  # versions of shipped files, in the shipped local file list
 
