@@ -642,7 +642,8 @@ TABLES['Item_C'] = (u32(3) + u16(1) + u16(1) + u8(1) + u8(5) + u8(0) + u8(0) + u
 	+ u16(3) + u16(3) + u8(1) + u8(5) + u8(0) + u8(0) + u16(1) + u8(1) + u16(100) * 3 + u16(0) * 7 + u8(75) + str8('FX_1')
 	+ u16(0) + u32(0) + u8(0) + u16(0) + TABLES['Item_C'][4:])
 COMMON_STR.update({90020: 'The robbery failed.', 90014: 'You robbed the material.'})   # its loss and its win
-TABLES['ItemStr'] = two_texts({1: 'Herb'})   # item 1's name (ItemStr, as EquipmentStr): the bag's item detail shows it
+ITEM_NAMES = {1: 'Herb'}
+TABLES['ItemStr'] = two_texts(ITEM_NAMES)   # item 1's name (ItemStr, as EquipmentStr): the bag's item detail shows it
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_TeamFightRanking']   # the co-op battle's damage ranking
 TABLES['TeamFightStr'] = i32(1) + u16(10001) + str8('Goblin Camp') + str8('Defeat them together')   # the co-op stage's title and text (TTwoTextData)
@@ -750,7 +751,8 @@ TABLES['100242'] = u32(len(CHAR_STR)) + b''.join(u16(k) + b''.join(str8(s) for s
 # NPC team names (NpcTeamStr, TTextByteIdData: u8 id, text): lesson 214's opponent 1; the reports and the explore's foe name them too
 TABLES['NpcTeamStr'] = texts({1: 'Iron Band'}, key=u8)
 # the rob materials' names (ItemStr): a material's details and the robbery reports' stolen item
-TABLES['ItemStr'] = two_texts({1: 'Herb', 40001: 'Iron Ingot', 40002: 'Whetstone'})
+ITEM_NAMES.update({40001: 'Iron Ingot', 40002: 'Whetstone'})
+TABLES['ItemStr'] = two_texts(ITEM_NAMES)
 COMMON_STR[20003] = 'Item'   # the item details' title (a material's long press)
 COMMON_STR.update({
 	# the opponents' rows: the level mark (Lv:6), the difficulty by level gap (16 up to below -16) and an NPC team's
