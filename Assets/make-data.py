@@ -562,8 +562,10 @@ COMMON_STR.update({50000 + n: 'Team %d' % n for n in range(1, 6)})   # the team 
 # for two of item 5001 and 500 coins
 TABLES['Exceed_C'] = i32(1) + u16(101) + u16(102) + u16(5001) + u8(2) + (u16(0) + u8(0)) * 5 + u32(500)
 # the maker (102654: weapon and armour recipes, then other items; u16 id, u8 maker level, i32 coins, six
-# materials (u16 item, u16 count)): the Short Sword, at maker level 1, for one item 5001 and 300 coins
-TABLES['102654'] = i32(1) + u16(1002) + u8(1) + i32(300) + u16(5001) + u16(1) + (u16(0) + u16(0)) * 5 + i32(0)
+# materials (u16 item, u16 count)): the Short Sword, at maker level 1, for one item 5001 and 300 coins; the
+# other items' recipes add a u8 item kind after the coins: the Herb (item 1, kind 1), at level 1, for one item 5001 and 100 coins
+TABLES['102654'] = (i32(1) + u16(1002) + u8(1) + i32(300) + u16(5001) + u16(1) + (u16(0) + u16(0)) * 5
+	+ i32(1) + u16(1) + u8(1) + i32(100) + u8(1) + u16(5001) + u16(1) + (u16(0) + u16(0)) * 5)
 # the infirmary (facility kind 3) at level 1 has two beds
 FACILITY_LEVELS += u32(0) + u8(3) + u32(1) + u8(1) + u32(0) + u8(2) + u8(0)
 TABLES['103156'] = FACILITY_LEVELS

@@ -784,6 +784,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	{
 		if (isShow)
 		{
+			this.mItemQuantity_NowKind = 1;
 			this.mItemQuantity_count_Label.text = this.itemQuantity_Count.ToString();
 		}
 		GameObjectUtil.SetGobjActive(this.mItemQuantity_count_LabelObj, isShow);
