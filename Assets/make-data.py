@@ -768,6 +768,39 @@ COMMON_STR.update({
 	80032: 'A member of your attack team is in the infirmary.',
 })
 TABLES['CommonStr'] = texts(COMMON_STR)
+# ---- the filter and sort window (issue 41)
+# UI_FilterSortCommon reads its fixed filter pages' buttons from their ButtonParent: each named by the id that
+# its callers' filters read back, with its label (TX_Content) and its choice mark (Sprite_Choose). The card page:
+# class (occuType) 1-6, rarity 10 + rareVal, weapon type 20 + wpType / 10 (EWeaponType); the weapon pages: the
+# weapon type (weaponKind / 10), the armour pages armorKind, the item pages KindItem; the maker's pages add the
+# maker level, 50 + level. The sort seat holds the sort buttons named by their kind (1-12), with their labels.
+WEAPON_TYPES = {1: 'Light blade', 2: 'Fist', 3: 'Heavy blade', 4: 'Long grip', 5: 'Staff', 6: 'Gun', 7: 'Large gun',
+	8: 'Bow', 9: 'Throwing', 10: 'Healing'}
+ARMOR_KINDS = {1: 'Head', 2: 'Body', 3: 'Hands', 4: 'Feet', 5: 'Accessory'}
+ITEM_KINDS = {1: 'Consumables', 2: 'Materials', 3: 'Specials', 4: 'Weapon items', 5: 'Passes', 6: 'Others', 7: 'Rob materials'}
+MAKER_LEVELS = {50 + n: 'Maker Lv %d' % n for n in range(1, 6)}
+def label(name, text): return grows(name, components={'UILabel': {'text': text}})
+def filter_page(name, buttons): return grows(name, [grows('ButtonParent', [grows(str(k), [label('TX_Content', v), grows('Sprite_Choose')])
+	for k, v in sorted(buttons.items())])])
+CARD_FILTERS = dict([(n, 'Class %d' % n) for n in range(1, 7)] + [(10 + n, 'Rarity %d' % n) for n in range(1, 6)]
+	+ [(20 + k, v) for k, v in WEAPON_TYPES.items()])
+SORT_KINDS = {1: 'Default', 2: 'Rarity', 3: 'Obtained', 4: 'Attack', 5: 'Defence', 6: 'Healing', 7: 'HP', 8: 'Level',
+	9: 'Enhancement', 10: '', 11: 'Last login', 12: 'Player level'}
+SCREEN_LAYOUTS['UI_FilterSortCommon'] = {'placeholder': True, 'children': [
+	filter_page('CharFilterPage', CARD_FILTERS), filter_page('WeaponFilterPage', WEAPON_TYPES),
+	filter_page('ArmorFilterPage', ARMOR_KINDS), filter_page('ItemFilterPage', ITEM_KINDS),
+	filter_page('WeaponFilterPage_Maker', {**WEAPON_TYPES, **MAKER_LEVELS}),
+	filter_page('ArmorFilterPage_Maker', {**ARMOR_KINDS, **MAKER_LEVELS}),
+	filter_page('ItemFilterPage_Maker', {**ITEM_KINDS, **MAKER_LEVELS}),
+	grows('Target_SortSeat', [grows(str(k), [label('TX_Tab', v)]) for k, v in SORT_KINDS.items()]),
+	grows('Button_UpSort', [label('TX_Tab', 'High to low')]), grows('Button_DownSort', [label('TX_Tab', 'Low to high')]),
+	grows('Button_Clear', [label('Label', 'All')]), grows('Button_Ok', [label('Label', 'OK')]), grows('Button_No', [label('Label', 'Cancel')])]}
+# its tab titles (20058 the cards', 60038 the birthplaces'), and the sort names that its callers show (the bag's, the
+# collection's, the store's and the friends' sort labels: 120000 + the kind, then for kinds 2-12 the direction;
+# the friends' label keeps what comes before the first "(")
+COMMON_STR.update({20058: 'Characters', 60038: 'Birthplace', 120101: ' (high to low)', 120102: ' (low to high)'})
+COMMON_STR.update({120000 + k: v for k, v in SORT_KINDS.items() if v})
+TABLES['CommonStr'] = texts(COMMON_STR)
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []
@@ -782,8 +815,10 @@ for name in BOOT_SCREENS:
 SCREEN_LAYOUTS['UI_ExploreList'] = {'placeholder': True, 'children': [grows('StageBoxOrigin', [grows('ResCost', [grows('AP_SP')])])]}
 SCREEN_LAYOUTS['UI_Store'] = {'placeholder': True, 'children': [grows('CrystalParent', [grows('Panel')])]}
 SCREEN_LAYOUTS['UI_WorldMap'] = {'placeholder': True, 'children': [grows('M1', components={'PolygonCollider2D': {'points': [[-1, -1], [1, -1], [1, 1], [-1, 1]]}})]}
+SCREEN_VERSIONS = {'UI_FilterSortCommon': 2}   # served screens whose layout changed since a client may have downloaded them
 for name in dict.fromkeys(GAME_SCREENS):   # a screen that several jobs open is listed once
-	add(name, 'ui', '.prefab', json.dumps(SCREEN_LAYOUTS[name]).encode('utf-8') if name in SCREEN_LAYOUTS else b'', False, True)
+	add(name, 'ui', '.prefab', json.dumps(SCREEN_LAYOUTS[name]).encode('utf-8') if name in SCREEN_LAYOUTS else b'', False, True,
+		SCREEN_VERSIONS.get(name, 1))
 for name in EDITOR_SCREENS:   # shipped; the battle screen is served too, for the game's battles
 	add(name, 'ui', '.prefab', b'', True, name == 'UI_Battle')
 add('UI_LoadingLong', 'ui', '.prefab', b'', False, True)   # the battle's loading screen
@@ -897,7 +932,7 @@ for name, data in TABLES.items():
 	if name == 'CharSkill':   # the editor's record after the table's others, whoever writes them (version 7)
 		data = i32(7) + i32(struct.unpack('<i', data[4:8])[0] + 1) + data[8:] + EDITOR_CHAR_SKILL
 	# CommonStr is newer on the server than the shipped copy (the local file list says version 1)
-	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 3 if name == 'CommonStr' else 1)
+	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 4 if name == 'CommonStr' else 1)
 add('G001', 'guild', '.png', b'', False, True)   # the guild pictures (UI_GuildMenu.PreLoadGuildPic)
 SHIPPED_LIST = ['UIStr', 'CommonStr']  # versions of shipped files, in the shipped local file list
 

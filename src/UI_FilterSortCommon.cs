@@ -682,6 +682,47 @@ public class UI_FilterSortCommon : UISingleton<UI_FilterSortCommon>
     #endregion Delegate
 
     #region Override
+    protected override void OnLoadComplete()
+    {
+        mUI_PagePanelS = new List<TSortPagePanel>();
+        mButtonTouchS_Filter = new List<Dictionary<UInt16, TSortTextButton>>();
+        mButtonTouchS_Sort = new Dictionary<Byte, TSortSortButton>();
+
+        mTarget_PageSeat = GameObjectUtil.FindChildGameObjectByName(gameObject, "Target_PageSeat");
+        mTarget_PagePanelSeat = GameObjectUtil.FindChildGameObjectByName(gameObject, "Target_PagePanelSeat");
+        mTarget_SortSeat = GameObjectUtil.FindChildGameObjectByName(gameObject, "Target_SortSeat");
+        Prefab_TextButton = GameObjectUtil.FindChildGameObjectByName(gameObject, "Prefab_TextButton");
+        Prefab_PagePanel = GameObjectUtil.FindChildGameObjectByName(gameObject, "Prefab_PagePanel");
+        Prefab_PageClone = GameObjectUtil.FindChildGameObjectByName(gameObject, "Prefab_PageClone");
+        mButton_Clear = GameObjectUtil.FindChildGameObjectByName(gameObject, "Button_Clear");
+        mButton_Ok = GameObjectUtil.FindChildGameObjectByName(gameObject, "Button_Ok");
+        mButton_No = GameObjectUtil.FindChildGameObjectByName(gameObject, "Button_No");
+        mButton_UpSort = GameObjectUtil.FindChildGameObjectByName(gameObject, "Button_UpSort");
+        mButton_DownSort = GameObjectUtil.FindChildGameObjectByName(gameObject, "Button_DownSort");
+        mCharFilterPage = GameObjectUtil.FindChildGameObjectByName(gameObject, "CharFilterPage");
+        mWeaponFilterPage = GameObjectUtil.FindChildGameObjectByName(gameObject, "WeaponFilterPage");
+        mArmorFilterPage = GameObjectUtil.FindChildGameObjectByName(gameObject, "ArmorFilterPage");
+        mItemFilterPage = GameObjectUtil.FindChildGameObjectByName(gameObject, "ItemFilterPage");
+        mWeaponFilterPage_Maker = GameObjectUtil.FindChildGameObjectByName(gameObject, "WeaponFilterPage_Maker");
+        mArmorFilterPage_Maker = GameObjectUtil.FindChildGameObjectByName(gameObject, "ArmorFilterPage_Maker");
+        mItemFilterPage_Maker = GameObjectUtil.FindChildGameObjectByName(gameObject, "ItemFilterPage_Maker");
+
+        // The sort buttons are named by their sort kind, 1 to 12, as OnClick_SortButton reads it.
+        for (byte i = 1; i <= 12; i++)
+        {
+            TSortSortButton mSortButton = new TSortSortButton();
+            mSortButton.rootObject = GameObjectUtil.FindChildGameObjectByName(mTarget_SortSeat, i.ToString());
+            mSortButton.SetObject();
+            mButtonTouchS_Sort.Add(i, mSortButton);
+            UIEventListener.Get(mSortButton.rootObject).onClick = OnClick_SortButton;
+        }
+        UIEventListener.Get(mButton_UpSort).onClick = Onclick_SortUpDown;
+        UIEventListener.Get(mButton_DownSort).onClick = Onclick_SortUpDown;
+        UIEventListener.Get(mButton_Clear).onClick = OnClick_AllChooseButton;
+        UIEventListener.Get(mButton_Ok).onClick = OnClick_OKButton;
+        UIEventListener.Get(mButton_No).onClick = OnClick_CloseButton;
+    }
+
     /// <summary>
     /// Panels are built each time the dialog is shown, using the page kind set by Value_OpenUI.
     /// </summary>
