@@ -558,6 +558,7 @@ GAME_SCREENS += ['UI_Character_Animation', 'UI_CharacterStarUp', 'UI_EqEnhance',
 SCREEN_LAYOUTS['UI_TeamChange'] = {'placeholder': True, 'children': [{'name': 'Info_Change', 'placeholder': True,
 	'children': [{'name': '16494', 'placeholder': True, 'children': ten_slots(str)}]}]}
 COMMON_STR.update({50000 + n: 'Team %d' % n for n in range(1, 6)})   # the team edit's team titles
+COMMON_STR[60115] = 'Rank bonus'   # the strengthen result's rank bonus, read as "(Rank bonus:N）" (UI_Character_Animation.SetBonusLabels)
 # star-up (Exceed_C: u16 before, after, six materials (u16 item, u8 count), u32 coins): card 101 becomes 102
 # for two of item 5001 and 500 coins
 TABLES['Exceed_C'] = i32(1) + u16(101) + u16(102) + u16(5001) + u8(2) + (u16(0) + u8(0)) * 5 + u32(500)
@@ -932,7 +933,7 @@ for name, data in TABLES.items():
 	if name == 'CharSkill':   # the editor's record after the table's others, whoever writes them (version 7)
 		data = i32(7) + i32(struct.unpack('<i', data[4:8])[0] + 1) + data[8:] + EDITOR_CHAR_SKILL
 	# CommonStr is newer on the server than the shipped copy (the local file list says version 1)
-	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 4 if name == 'CommonStr' else 1)
+	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 5 if name == 'CommonStr' else 1)
 add('G001', 'guild', '.png', b'', False, True)   # the guild pictures (UI_GuildMenu.PreLoadGuildPic)
 SHIPPED_LIST = ['UIStr', 'CommonStr']  # versions of shipped files, in the shipped local file list
 

@@ -1183,6 +1183,107 @@ public class UI_Character_Animation : UISingleton<UI_Character_Animation>
     }
     #endregion
 
+    #region OnLoadComplete()
+    /// <summary>
+    /// Finds the screen's parts; what the flow switches on starts hidden.
+    /// </summary>
+    protected override void OnLoadComplete()
+    {
+        mL2DRoot = gameObject.FindChildGameObjectByName("L2DRoot").transform;
+        mL2DCamera = gameObject.FindChildGameObjectByName("Live2DCamera").GetComponent<Camera>();
+        mL2DRender = mL2DCamera.gameObject.AddComponent<L2DRender>();
+        mL2DModelDic = new Dictionary<int, L2DModel>();
+        mTouch_Screen = gameObject.FindChildGameObjectByName("Touch_Screen");
+        UIEventListener.Get(mTouch_Screen).onClick = OnClick_TouchScreen;
+        TouchScreenObject_P = gameObject.FindChildGameObjectByName("TouchScreenObject_P");
+
+        // 強化
+        mInfo_CS = gameObject.FindChildGameObjectByName("Info_CS");
+        mCS_Info_Strengthen = mInfo_CS.FindChildGameObjectByName("CS_Info_Strengthen");
+        MainStandPos = mCS_Info_Strengthen.FindChildGameObjectByName("MainStandPos");
+        // One slot a material box of the strengthen screen (eight); each texture sits three parents
+        // below its card object.
+        mStrengthenAni_CostMember = new List<UITexture>();
+        mStrengthenAni_CostMember_Talk = new List<UILabel>();
+        mStrengthenAni_StartLineS = new List<GameObject>();
+        for (int i = 0; i < 8; i++)
+        {
+            GameObject costMember = mCS_Info_Strengthen.FindChildGameObjectByName("CostMember" + i);
+            mStrengthenAni_CostMember.Add(costMember.GetChildComponentByName<UITexture>("Frame/Mask/CharTexture"));
+            mStrengthenAni_CostMember_Talk.Add(costMember.GetChildComponentByName<UILabel>("Talk"));
+            mStrengthenAni_StartLineS.Add(mCS_Info_Strengthen.FindChildGameObjectByName("StartLine" + i));
+        }
+
+        // 經驗條
+        mCS_Info_ExpRun = mInfo_CS.FindChildGameObjectByName("CS_Info_ExpRun");
+        mExpRun_CharacterInfo = mCS_Info_ExpRun.FindChildGameObjectByName("ExpRun_CharacterInfo");
+        mExpRun_MainTexture = mCS_Info_ExpRun.GetChildComponentByName<UITexture>("ExpRun_MainTexture");
+        mExpRun_CS_Success = mCS_Info_ExpRun.GetChildComponentByName<UISprite>("ExpRun_CS_Success");
+        mExpRun_LevelBar = mCS_Info_ExpRun.FindChildGameObjectByName("ExpRun_LevelBar");
+        mExpRun_ExpBar = mExpRun_LevelBar.GetChildComponentByName<UISprite>("ExpRun_ExpBar");
+        mExpRun_LevelNow = mExpRun_LevelBar.GetChildComponentByName<UILabel>("ExpRun_LevelNow");
+        mExpRun_LevelMax_1 = mExpRun_LevelBar.GetChildComponentByName<UILabel>("ExpRun_LevelMax_1");
+        mExpRun_LevelMax_2 = mExpRun_LevelBar.GetChildComponentByName<UILabel>("ExpRun_LevelMax_2");
+        mExpRun_ExpPercent = mExpRun_LevelBar.GetChildComponentByName<UILabel>("ExpRun_ExpPercent");
+        // The four abilities of GFunction.GetCharData: life, attack, defence, heal.
+        mExpRun_CharacterInfo_NowAble = new List<UILabel>();
+        mExpRun_CharacterInfo_ChangeAble = new List<UILabel>();
+        mExpRun_CharacterInfo_BonusLable = new List<UILabel>();
+        for (int i = 0; i < 4; i++)
+        {
+            mExpRun_CharacterInfo_NowAble.Add(mExpRun_CharacterInfo.GetChildComponentByName<UILabel>("NowAble" + i));
+            mExpRun_CharacterInfo_ChangeAble.Add(mExpRun_CharacterInfo.GetChildComponentByName<UILabel>("ChangeAble" + i));
+            mExpRun_CharacterInfo_BonusLable.Add(mExpRun_CharacterInfo.GetChildComponentByName<UILabel>("BonusLable" + i));
+        }
+        mRunExp_Able_Tweener = new Tweener[mExpRun_CharacterInfo_NowAble.Count];
+        mRunExp_Change_Tweener = new Tweener[mExpRun_CharacterInfo_ChangeAble.Count];
+        mRunExp_Bonus_Tweener = new Tweener[mExpRun_CharacterInfo_BonusLable.Count];
+        mExpRun_LvUpEff = mCS_Info_ExpRun.FindChildGameObjectByName("ExpRun_LvUpEff");
+        mExpRun_BreakUpEff = mCS_Info_ExpRun.FindChildGameObjectByName("ExpRun_BreakUpEff");
+        mExpRun_LightEff = mCS_Info_ExpRun.FindChildGameObjectByName("ExpRun_LightEff");
+
+        // 突破
+        mInfo_StarUpUI = gameObject.FindChildGameObjectByName("Info_StarUpUI");
+        mInfo_StarUpAni = mInfo_StarUpUI.FindChildGameObjectByName("Info_StarUpAni");
+        mStarUpStandPos = mInfo_StarUpAni.FindChildGameObjectByName("StarUpStandPos");
+        mInfo_StarUpPrint = mInfo_StarUpUI.FindChildGameObjectByName("Info_StarUpPrint");
+        mStartUpPrint_MainTexture = mInfo_StarUpPrint.GetChildComponentByName<UITexture>("StartUpPrint_MainTexture");
+        mStartUpPrint_NowLevel = mInfo_StarUpPrint.GetChildComponentByName<UILabel>("StartUpPrint_NowLevel");
+        mStartUpPrint_MaxLevel_1 = mInfo_StarUpPrint.GetChildComponentByName<UILabel>("StartUpPrint_MaxLevel_1");
+        mStartUpPrint_MaxLevel_2 = mInfo_StarUpPrint.GetChildComponentByName<UILabel>("StartUpPrint_MaxLevel_2");
+        // One star effect a rarity, shown by the evolved card's rarity minus one.
+        StarEffObject = new GameObject[GConst.LV_MAX.Length];
+        for (int i = 0; i < StarEffObject.Length; i++)
+        {
+            StarEffObject[i] = mInfo_StarUpPrint.FindChildGameObjectByName("StarEff" + i);
+            GameObjectUtil.SetGobjActive(StarEffObject[i], false);
+        }
+        StarUpEff = mInfo_StarUpPrint.FindChildGameObjectByName("StarUpEff");
+        mStartUpAbleText = new List<AbleTextItem>();
+        for (int i = 0; i < 4; i++)
+        {
+            AbleTextItem ableText = new AbleTextItem(true);
+            ableText.AbleOrigText = mInfo_StarUpPrint.GetChildComponentByName<UILabel>("AbleOrigText" + i);
+            ableText.AbleAddText = mInfo_StarUpPrint.GetChildComponentByName<UILabel>("AbleAddText" + i);
+            GameObjectUtil.SetGobjActive(ableText.AbleAddText.gameObject, false);
+            mStartUpAbleText.Add(ableText);
+        }
+
+        GameObjectUtil.SetGobjActive(mL2DCamera.gameObject, false);
+        GameObjectUtil.SetGobjActive(TouchScreenObject_P, false);
+        GameObjectUtil.SetGobjActive(mInfo_CS, false);
+        GameObjectUtil.SetGobjActive(mCS_Info_Strengthen, false);
+        GameObjectUtil.SetGobjActive(mCS_Info_ExpRun, false);
+        GameObjectUtil.SetGobjActive(mExpRun_LvUpEff, false);
+        GameObjectUtil.SetGobjActive(mExpRun_BreakUpEff, false);
+        GameObjectUtil.SetGobjActive(mExpRun_LightEff, false);
+        GameObjectUtil.SetGobjActive(mInfo_StarUpUI, false);
+        GameObjectUtil.SetGobjActive(mInfo_StarUpAni, false);
+        GameObjectUtil.SetGobjActive(mInfo_StarUpPrint, false);
+        GameObjectUtil.SetGobjActive(StarUpEff, false);
+    }
+    #endregion
+
     #region OnShow(bool isShow)
     /// <summary>
     /// Chooses the flow by mTaskIndex, set by the Value_*_Open call just before Show.
