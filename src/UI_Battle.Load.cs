@@ -219,6 +219,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 		mInfo_ItemBoxMsg.secCount = ComponentUtil.GetChildComponentByName<UILabel>(mInfo_ItemBoxMsg.rootObject, "SecCount");
 		mInfo_SystemLabel.RootObject = GameObjectUtil.FindChildGameObjectByName(root, "Info_SystemLabel");
 		mInfo_SystemLabel.SystemLabel = ComponentUtil.GetChildComponentByName<UILabel>(mInfo_SystemLabel.RootObject, "SystemLabel");
+		mSetReady = true;
 		mInfo_RushMode = GameObjectUtil.FindChildGameObjectByName(root, "Info_RushMode");
 
 		// the chat of a co-op battle
