@@ -447,8 +447,8 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
     private const int SHOW_BOX_COUNT = 6;
     private const int SE_GET = 8;
 
-    List<pu> mRewardBoxList; //보상 박스, 6개 생성
-    List<TLvPresent> mRewardDataList; // 전체 보상 데이터
+    List<pu> mRewardBoxList = new List<pu>(); //보상 박스, 6개 생성
+    List<TLvPresent> mRewardDataList = new List<TLvPresent>(); // 전체 보상 데이터
 
     GameObject mBoxSample;//gameObject 샘플
     UIButton mBuyBtn;

@@ -169,6 +169,14 @@ public class UI_PayBag : UISingleton<UI_PayBag>
         mCloseButton = ComponentUtil.GetChildComponentByName<UIButton>(base.gameObject, "CloseButton");
         AddBtnEvent(mCloseButton.gameObject, "B_Close", 0);
         mPrice = ComponentUtil.GetChildComponentByName<UILabel>(base.gameObject, "Price");
+        // A layout a count of rewards (one to a lucky bag's ten), holding that many slots.
+        mRewardList = new Dictionary<int, List<Transform>>();
+        for (int count = 1; count <= 10; ++count)
+        {
+            mRewardList[count] = new List<Transform>();
+            for (int i = 0; i < count; ++i)
+                mRewardList[count].Add(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "RewardList/" + count + "/" + i).transform);
+        }
     }
 
     protected override void OnShow(bool isShow)
