@@ -87,7 +87,8 @@ public class HomeTests
 		Assert.True(c.Run(() => UISingleton<UI_Store>.ExistAndVisible));
 	});
 
-	// The quest hub's buttons (SubmenuBtn0-6) run B0-B6: the guild copy needs a guild.
+	// The quest hub's buttons (SubmenuBtn0-6) run B0-B6: the guild copy needs a guild; B1's map shows
+	// the team's leader (card 101's model) as its figure.
 	[Fact]
 	public void QuestHub() => Client.Fresh(() =>
 	{
@@ -97,7 +98,7 @@ public class HomeTests
 		c.Do("click " + QuestButton(6));
 		Assert.True(c.Shows(15064));
 		c.Do("click " + QuestButton(1));
-		Assert.True(c.Run(() => MonoSingleton<UI_Map_M>.IsExist));
+		Assert.True(c.Run(() => MonoSingleton<UI_Map_M>.IsExist && c.Do("dump UI Root (2D)/Camera/UI_Map_M/UI_Map_M/M1/CharObj").Contains("CM101")));
 	});
 
 	static string QuestButton(int i) => "UI Root (2D)/Camera/UI_QuestEntrance/UI_QuestEntrance/SubmenuBtn" + i;
