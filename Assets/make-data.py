@@ -85,6 +85,9 @@ COMMON_STR = {  # CommonStr: GFunction.GetCommStr(id), every message box
 	70007: 'Wrong password.',
 	111007: 'You have no revive potion left.',   # the battle's exhausted box
 	111001: 'Use a revive potion to stand up again?',   # the battle's revive offer
+	111004: "{0}'s team has been wiped out.",   # the co-op battle's notices (ConnectBattle)
+	111005: '{0} left after a connection error.',
+	111014: 'The connection was lost. The battle goes on alone.',
 }
 COMMON_STR.update({  # the guild, friends, mail and chat boxes
 	50111: 'A guild name needs 2 to 12 letters.',
@@ -933,7 +936,7 @@ for name, data in TABLES.items():
 	if name == 'CharSkill':   # the editor's record after the table's others, whoever writes them (version 7)
 		data = i32(7) + i32(struct.unpack('<i', data[4:8])[0] + 1) + data[8:] + EDITOR_CHAR_SKILL
 	# CommonStr is newer on the server than the shipped copy (the local file list says version 1)
-	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 5 if name == 'CommonStr' else 1)
+	add(name, 'table', '.bytes', data, True, name in ('UIStr', 'CommonStr'), 6 if name == 'CommonStr' else 1)
 add('G001', 'guild', '.png', b'', False, True)   # the guild pictures (UI_GuildMenu.PreLoadGuildPic)
 SHIPPED_LIST = ['UIStr', 'CommonStr']  # versions of shipped files, in the shipped local file list
 
