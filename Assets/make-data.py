@@ -290,6 +290,9 @@ COMMON_STR.update({60025: 'You get one of these.', 60026: 'You get all of these.
 DATE0 = u8(0) * 4   # TDate with no year: always on sale
 STORE = [  # Store_C (TStoreData): id, sale type (1 coins for crystals), position, reward, price, discount, limit, condition, its value
 	(1, 1, 0, item(1, 0, 0, 5000), 10, 0, 0, 0, 0),
+	# the weapon page (sale type 5: weapons for crystals; item kind 14 a weapon): the Steel Sword and the Short Sword,
+	# which its sort (rarity, attack) and its filter (the weapon type) order and narrow
+	(2, 5, 1, item(14, 0, 1001, 1), 20, 0, 0, 0, 0), (3, 5, 2, item(14, 0, 1002, 1), 10, 0, 0, 0, 0),
 ]
 TABLES['Store_C'] = u32(len(STORE)) + b''.join(u16(a) + u8(b) + u8(c) + d + u16(e) + u16(f) + u8(g) + u16(h) + u16(i) + DATE0 + DATE0
 	for a, b, c, d, e, f, g, h, i in STORE)

@@ -424,7 +424,7 @@ public class UI_Fight : UISingleton<UI_Fight>
             int kind = (byte)GFunction.GetWeaponData(data.item.itemPraAy[0]).weaponKind / 10;
 
             // An empty filter set means no filtering. Only the first filter group is consulted.
-            if (mWeaponSortSelect.FilterData.Count > 0)
+            if (mWeaponSortSelect.FilterData.Count > 0 && mWeaponSortSelect.FilterData[0].Count > 0)
             {
                 if (mWeaponSortSelect.FilterData[0].FindIndex(x => x == kind) < 0)
                 {
@@ -516,7 +516,7 @@ public class UI_Fight : UISingleton<UI_Fight>
             data = GFunction.GetRobberyData(mArmorList[i]);
             int kind = (byte)GFunction.GetArmorData(data.item.itemPraAy[0]).armorKind;
 
-            if (mArmorSortSelect.FilterData.Count > 0)
+            if (mArmorSortSelect.FilterData.Count > 0 && mArmorSortSelect.FilterData[0].Count > 0)
             {
                 if (mArmorSortSelect.FilterData[0].FindIndex(x => x == kind) < 0)
                 {
@@ -623,7 +623,7 @@ public class UI_Fight : UISingleton<UI_Fight>
             data = GFunction.GetRobberyData(mOtherList[i]);
             int kind = GFunction.GetItemDatabyCardID((ushort)data.item.itemPraAy[0]).KindItem;
 
-            if (mOtherSortSelect.FilterData.Count > 0)
+            if (mOtherSortSelect.FilterData.Count > 0 && mOtherSortSelect.FilterData[0].Count > 0)
             {
                 if (mOtherSortSelect.FilterData[0].FindIndex(x => x == kind) < 0)
                 {
