@@ -587,6 +587,7 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 		int bCount;
 		float initYPos;
 		mStageBoxCount = mExplorListData.Count;
+		mMoveSpacing = BOX_SPACING;
 		if(mExplorListData.Count >= BOX_COUNT) {
 			// Positions the bottom anchor one BOX_SPACING below the last entry, for scroll bounds.
 			// Only BOX_COUNT boxes exist, and mStageBoxCount is the number of extra entries to

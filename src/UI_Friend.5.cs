@@ -258,6 +258,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         mListObj.transform.localPosition = new Vector2(0, LIST_ORI_POSITION_Y);
         mFriendPanel.clipOffset = new Vector2(0, 0);
         mFriendidx = 0;
+        mMoveSpacing = BOX_SPACING;
         mFriendCount = 0;
 
         // 搜寻目标暫存清空

@@ -146,6 +146,7 @@ public partial class UI_Frontier : UISingleton<UI_Frontier>
         mRewardObjList.Clear();
         mPlayerListData.Clear();
         mPlayerObjList.Clear();
+        mMoveSpacing = BOX_SPACING;
     }
 
     //리스트 오브젝트 삭제

@@ -179,6 +179,7 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
             dataCount = GData.mCheckGuildDataList.Count;
             // The recycling index restarts at 0 because the panel offset is reset to zero above.
             mBoxIdx = 0;
+            mMoveSpacing = BOX_SPACING;
             mListPanel.clipOffset = new Vector2(0f, 0f);
             for (int i = 0; i < dataCount; i++)
                 mCacheGuildData.Add(GData.mCheckGuildDataList[i]);

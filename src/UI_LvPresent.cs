@@ -100,6 +100,7 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
         RemoveGuildBoxList();
         ClearList();
         mBoxIdx = 0;
+        mMoveSpacing = BOX_SPACING;
         // Resets the scroll so box positions and mBoxIdx start from the top together.
         mListPanel.gameObject.transform.localPosition = new Vector2(0, 0);
         mListPanel.clipOffset = new Vector2(0, 0);
