@@ -144,8 +144,9 @@ public class SocialTests
 
 	const string Friend = "UI Root (2D)/Camera/UI_Friend/UI_Friend/";
 
-	// The friends page from the menu (Button03): the list that the home screen asked (15/6), a friend
-	// removed through her box and the remove box (15/5). The boxes open and close in tweens.
+	// The friends page from the menu (Button03): the list that the home screen asked (15/6, ten friends
+	// in seven rows; a drag less than a row's height recycles none), a friend removed through her box
+	// and the remove box (15/5). The boxes open and close in tweens.
 	[Fact]
 	public void Friends() => Client.Fresh(() =>
 	{
@@ -155,12 +156,14 @@ public class SocialTests
 		c.Tap(Friend + "FriendUI/B_FriendList");
 		Assert.True(c.Run(() => c.Do("dump " + Friend + "FriendList").Contains("Mika")));
 		c.Run(() => false, 1);
+		c.Do("drag " + Friend + "FriendList/ScrollView/ListObj/0 0 60");
+		Assert.Contains("Mika", c.Do("dump " + Friend + "FriendList/ScrollView/ListObj/0"));
 		c.Tap(Friend + "FriendList/ScrollView/ListObj/0");
 		c.Run(() => false, 1);
 		c.Tap(Friend + "FriendMessage/B_MessageBtnEvt2");
 		c.Run(() => false, 1);
 		c.Tap(Friend + "RemoveCheck/B_Remove");
-		Assert.True(c.Run(() => c.Sent(15, 5).Length == 1 && GData.mFriendDataList.Count == 0));
+		Assert.True(c.Run(() => c.Sent(15, 5).Length == 1 && GData.mFriendDataList.Count == 9));
 		Assert.Equal(new byte[] { 0xA1, 0x0F, 0, 0 }, c.Sent(15, 5)[0].Payload);
 	});
 
