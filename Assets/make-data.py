@@ -822,7 +822,8 @@ for name in BOOT_SCREENS:
 SCREEN_LAYOUTS['UI_ExploreList'] = {'placeholder': True, 'children': [grows('StageBoxOrigin', [grows('ResCost', [grows('AP_SP')])])]}
 SCREEN_LAYOUTS['UI_Store'] = {'placeholder': True, 'children': [grows('CrystalParent', [grows('Panel')])]}
 SCREEN_LAYOUTS['UI_WorldMap'] = {'placeholder': True, 'children': [grows('M1', components={'PolygonCollider2D': {'points': [[-1, -1], [1, -1], [1, 1], [-1, 1]]}})]}
-SCREEN_VERSIONS = {'UI_FilterSortCommon': 2}   # served screens whose layout changed since a client may have downloaded them
+SCREEN_LAYOUTS['UI_Friend'] = {'placeholder': True, 'children': [grows('FriendList', [grows('FriendSample', components={'UIDragScrollView': {}})])]}
+SCREEN_VERSIONS = {'UI_FilterSortCommon': 2, 'UI_Friend': 2}   # served screens whose layout changed since a client may have downloaded them
 for name in dict.fromkeys(GAME_SCREENS):   # a screen that several jobs open is listed once
 	add(name, 'ui', '.prefab', json.dumps(SCREEN_LAYOUTS[name]).encode('utf-8') if name in SCREEN_LAYOUTS else b'', False, True,
 		SCREEN_VERSIONS.get(name, 1))
