@@ -807,7 +807,6 @@ SCREEN_LAYOUTS['UI_FilterSortCommon'] = {'placeholder': True, 'children': [
 # the friends' label keeps what comes before the first "(")
 COMMON_STR.update({20058: 'Characters', 60038: 'Birthplace', 120101: ' (high to low)', 120102: ' (low to high)'})
 COMMON_STR.update({120000 + k: v for k, v in SORT_KINDS.items() if v})
-TABLES['CommonStr'] = texts(COMMON_STR)
 # ---- bundles: (resource name, folder, entry file, bytes, shipped, on the server, server version) -
 # A client downloads a served file again only when its version rises: raise it when the file changes.
 BUNDLES = []
