@@ -67,10 +67,11 @@ public class AudioSys : MonoSingleton<AudioSys> {
         AUDIO_URL = string.Empty;
 #if UNITY_ANDROID
         mFileExt = OGG_EXT;
+        mAudiotype = AudioType.OGGVORBIS;
 #else
         mFileExt = MP3_EXT;
-#endif
         mAudiotype = AudioType.MPEG;
+#endif
 
         mVoiceBox = new GameObject("VoiceBox").transform;
         mSoundBox = new GameObject("SoundBox").transform;
@@ -299,7 +300,7 @@ public class AudioSys : MonoSingleton<AudioSys> {
             if (MonoSingleton<MusicBox>.IsExist && MonoSingleton<MusicBox>.Inst.IsPlaying() && BGMVol > 0.0f)
             {
                 MonoSingleton<MusicBox>.Inst.ChangeVolume(BGMVol / 2.0f);
-                return Math.Max(SEVol * 2.0f, 1.0f);
+                return Math.Min(SEVol * 2.0f, 1.0f);
             }
         }
 
