@@ -71,9 +71,14 @@ public class BattleScene : MonoBehaviour
 
         if (!IsNetworkReachability())
         {
-            // With no network the coroutine stops here, the loading effect is never ended and the
-            // battle UI is never shown.
-            yield break;
+            // With no network the coroutine waits here, with screen sleep back on the device
+            // setting, until the network is reachable again.
+            Screen.sleepTimeout = -2;
+            while (!IsNetworkReachability())
+            {
+                yield return null;
+            }
+            Screen.sleepTimeout = -1;
         }
 
         yield return e = RMSGlobal.LoadDataServerURL();
