@@ -64,7 +64,7 @@ public partial class BattleSys : MonoBehaviour
 		// passes the checks wins, so a lower slot always takes priority.
 		for (byte b = (byte) BattleConst.MAX_PEOPLE_NUM; b < BattleConst.ENEMY_MAX_PEOPLE; b += 1 )
 		{
-			if (!isSkillEffNow(b, new ushort[]
+			if (isCharExist(b) && !isSkillEffNow(b, new ushort[]
 			{
 				58
 			}))
