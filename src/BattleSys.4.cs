@@ -295,7 +295,7 @@ public partial class BattleSys : MonoBehaviour
 			hPvpInfo.atkOrder = GFunction.ByteAryToObscuredByteAry(GFunction.GetWeaponAtkOrderAry(pData.Get<byte>()));
 
 			// 단장인경우
-			if ((byte)hPvpInfo.stand == (byte)mEnemyLeader && GFunction.GetBit0_7((byte)hPvpInfo.stand, 0) == 1)
+			if ((byte)hPvpInfo.stand == (byte)mEnemyLeader && GFunction.GetBit0_7((byte)hPvpInfo.skillOn, 0) == 1)
 			{
 				mEnemyLeaderSkill = true;
 			}
