@@ -73,7 +73,7 @@ public partial class BattleSys : MonoBehaviour
         {
             // In PvP the first skill comes from attack slot 0 of the stand's order; the AI ID
             // stays 0 and the shared PvP AI mode applies.
-            mCharBattleInfo[modelToInfoIdx(standIdx)].skill = getAtkID((byte)playerInfo.stand, 0);
+            mCharBattleInfo[modelToInfoIdx(standIdx)].skill = getAtkID(standIdx, 0);
 
             mMecaCtrlDic[standIdx].modAI.setAIMode((byte)mPvpAiMode, 0);
             mCharBattleInfo[modelToInfoIdx(standIdx)].aiID = 0;
