@@ -174,11 +174,10 @@ public partial class BattleSys : MonoBehaviour
         // Any attack index of 2 or more always counts as blank.
         if (atkIdx >= 2) { return true; }
         ObscuredByte[] atkList = (idx < BattleConst.MAX_PEOPLE_NUM) ? BattleTeam[idx].AtkOrder : EnemyTeam[modelToTeamIdx(idx)].AtkOrder;
-        // Because this compares atkIdx + 1, the last entry of AtkOrder is treated as blank even
-        // when it holds a nonzero value.
+        // The last entry of AtkOrder has no next attack.
         if (atkIdx + 1 >= atkList.Length) { return true; }
         // A nonzero entry is a real next attack, and zero means blank.
-        if ((byte)atkList[atkIdx] != 0) { return false; }
+        if ((byte)atkList[atkIdx + 1] != 0) { return false; }
         return true;
     }
     /// <summary> 判斷是否被召喚上場了 </summary>
