@@ -37,7 +37,7 @@ public class CameraEff : MonoSingleton<CameraEff> {
 	}
 
 	void OnGUI() {
-		if (mIsStart) {
+		if (mIsStart && Event.current.type == EventType.Repaint) {
 			UpdateFadeValue();
 			if (mIsUpdateEffValAy) {
 				UpdateEffValAy();

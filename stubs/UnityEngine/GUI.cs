@@ -41,6 +41,19 @@ namespace UnityEngine
 		public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle();
 	}
 
+	public enum EventType
+	{
+		Repaint = 7,
+		Layout = 8
+	}
+
+	// The one GUI pass of a frame is its repaint.
+	public sealed class Event
+	{
+		public static Event current { get; } = new Event();
+		public EventType type { get { return EventType.Repaint; } }
+	}
+
 	public sealed class GUILayoutOption
 	{
 	}
