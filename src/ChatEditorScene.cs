@@ -43,6 +43,10 @@ public class ChatEditorScene : MonoBehaviour
     private float mStringStepTimer;
 
     private bool mIsLoading;
+    // ロード中に要求されたキャラ
+    private bool mHasPendingChar;
+    private int mPendingCharId;
+    private CoroutineManager.CoroutineEx mLoadRoutine;
 
     // ローディングの完了フラグ
     private bool mInitialized;
@@ -137,6 +141,12 @@ public class ChatEditorScene : MonoBehaviour
         // and Update resumes.
         rob.DelObj();
         rob = null;
+        if (mHasPendingChar)
+        {
+            mHasPendingChar = false;
+            mLoadRoutine = CoroutineManager.StartCoroutineEx(LoadL2D(mPendingCharId));
+            yield break;
+        }
         mIsLoading = false;
     }
 
@@ -498,7 +508,14 @@ public class ChatEditorScene : MonoBehaviour
     {
         // The routine is cleared before loading, so no queued step runs against the new character.
         ResetActionRoutine();
-        CoroutineManager.StartCoroutineEx(LoadL2D(id));
+        if (mLoadRoutine != null && mLoadRoutine.IsRunning)
+        {
+            mPendingCharId = id;
+            mHasPendingChar = true;
+            return;
+        }
+        mHasPendingChar = false;
+        mLoadRoutine = CoroutineManager.StartCoroutineEx(LoadL2D(id));
     }
 
     private bool IsCurrentLive2DTalking()
