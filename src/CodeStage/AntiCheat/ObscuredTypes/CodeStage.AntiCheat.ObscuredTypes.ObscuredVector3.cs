@@ -189,11 +189,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		{
 			this.inited = true;
 			this.hiddenValue = encrypted;
+			this.currentCryptoKey = cryptoKey;
 			if (ObscuredCheatingDetector.IsRunning)
 			{
 				// The fake copy is refreshed from the loaded data so later reads compare against
 				// the loaded value instead of reporting it as tampering.
-				this.fakeValue = this.InternalDecrypt();
+				this.fakeValue = Decrypt(encrypted, this.currentCryptoKey);
 			}
 		}
 
@@ -260,7 +261,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private int InternalEncryptField(float encrypted)
 		{
-			int encoded = ObscuredFloat.Encrypt(encrypted, cryptoKey);
+			int encoded = ObscuredFloat.Encrypt(encrypted, currentCryptoKey);
 			
 			return encoded;
 		}
@@ -375,6 +376,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override bool Equals(object other)
 		{
+			if (other is ObscuredVector3)
+			{
+				return this.InternalDecrypt().Equals(((ObscuredVector3)other).InternalDecrypt());
+			}
 			return this.InternalDecrypt().Equals(other);
 		}
 
