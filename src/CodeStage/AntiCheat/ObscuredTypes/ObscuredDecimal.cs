@@ -303,9 +303,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetEncrypted(decimal encrypted)
 		{
-			// The incoming bits are taken as already encrypted with this instance's
-			// currentCryptoKey. On a default instance, currentCryptoKey is still 0 at this point.
+			// The incoming bits are taken as already encrypted with the static cryptoKey, the key
+			// GetEncrypted brings them under, so that key becomes this instance's currentCryptoKey.
 			inited = true;
+			currentCryptoKey = cryptoKey;
 
 			DecimalLongBytesUnion temp = new DecimalLongBytesUnion();
 			
