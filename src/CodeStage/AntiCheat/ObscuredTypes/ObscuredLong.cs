@@ -104,8 +104,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			// Read the plain value before the key changes, for the same reason as in
 			// ApplyNewCryptoKey.
 			long value = InternalDecrypt();
-			currentCryptoKey = UnityEngine.Random.seed;
-			// If the seed is 0, Encrypt and Decrypt both fall back to the static key, so the value
+			currentCryptoKey = UnityEngine.Random.Range(int.MinValue, int.MaxValue);
+			// If the key is 0, Encrypt and Decrypt both fall back to the static key, so the value
 			// stays readable.
 			hiddenValue = Encrypt(value, currentCryptoKey);
 		}
@@ -193,11 +193,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		{
 			// With equal keys, equal encrypted values mean equal plain values, so no decryption is
 			// needed. This path never calls the cheat detector.
-			if (currentCryptoKey == obj.currentCryptoKey)
+			if (currentCryptoKey == obj.currentCryptoKey && inited == obj.inited)
 			{
 				return hiddenValue == obj.hiddenValue;
 			}
-			return Decrypt(hiddenValue, currentCryptoKey) == Decrypt(obj.hiddenValue, obj.currentCryptoKey);
+			return (inited ? Decrypt(hiddenValue, currentCryptoKey) : 0L) == (obj.inited ? Decrypt(obj.hiddenValue, obj.currentCryptoKey) : 0L);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
