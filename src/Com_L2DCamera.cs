@@ -36,6 +36,7 @@ public class Com_L2DCamera : MonoBehaviour
         mInst = this;
         GameObjectUtil.SetGobjActive(mCamObj, false);
         mCam = GetComponent<Camera>();
+        mRenderTexture = mCam.targetTexture;
         mL2DTouch = mCamObj.AddComponent<L2DTouch>();
         mL2DModelDic = new Dictionary<ushort, L2DModel>();
     }

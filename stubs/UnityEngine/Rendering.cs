@@ -75,6 +75,7 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		public RenderTexture targetTexture { get; set; }
 
 		// The first enabled camera tagged MainCamera.
 		public static Camera main
