@@ -55,7 +55,7 @@ public class Com_LongClick : MonoBehaviour
     /// </summary>
     private void OnPress(bool pressed)
     {
-        if (!IsEnable)
+        if (!IsEnable && pressed)
         {
             return;
         }
@@ -135,10 +135,10 @@ public class Com_LongClick : MonoBehaviour
                 onLongClick_Continued_Count = 1;
                 Run_onLongClick_Continued = false;
                 _onLongClick_Continued_Duration = 0.5f;
+                return;
             }
 
-            // The cancel above does not return, so one last repeat can still fire in the same
-            // frame.
+            // The cancel above returns, so no further repeat fires in the same frame.
             if (ATime + _onLongClick_Continued_Duration < Time.realtimeSinceStartup)
             {
                 if (UICamera.currentTouch != null)
