@@ -837,7 +837,7 @@ public class DebugGUI : MonoBehaviour
 
         byte kind;
 
-        if (!byte.TryParse(mPra1Str, out kind))
+        if (!byte.TryParse(mPra3Str, out kind))
             kind = 0;
 
         PacketData packetData;
