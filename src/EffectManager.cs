@@ -234,8 +234,8 @@ public class EffectManager
 				effGobj.AddComponent< EffectInfo >().SetEffectInfo( iSkillId, iSourceIdx, iTargetIdx, iIsFatalSkill, System.Convert.ToUInt16( onHitSound ), onHitEffect, Vector3.zero, onHitEfRot, 0 );
 			}
 		} else { 
-			// On a miss the loader builds a looping effect at the origin with identity rotation.
-			// The offsets, flip and skill data given here are not applied on that path.
+			// On a miss the loader builds the effect the same way once the load finishes, applying
+			// the offsets, flip and skill data given here.
 			LoadAndPlayEffect( effectName, iSkillId, iParent, world, realParent, iOffset, iRot, iOffset2, iFlip, iSourceIdx, iTargetIdx, iPosY, iIsFatalSkill, onHitEffect, onHitEfRot, onHitSound, rLayer );
 		}
 	}
@@ -251,7 +251,6 @@ public class EffectManager
 			GameObject effGobj  = Object.Instantiate( obj ) as GameObject;
 			EffectItem effItem  = effGobj.AddComponent<EffectItem>();
 			effItem.Init(true);
-			effItem.mIsLoop = true;
 			effItem.mSyncOrderWithPos = true;
 			effItem.mSortOrderOffset = (int)rLayer;	
 			effItem.mWorldTransform = world;
@@ -262,8 +261,23 @@ public class EffectManager
 			effGobj.transform.parent = iParent;
 			effGobj.transform.localScale = Vector3.one;
 			effGobj.transform.localPosition = Vector3.zero;
-			effGobj.transform.localRotation = Quaternion.identity;
-			effItem.PositionLocal			= effGobj.transform.localPosition;
+			if( iFlip ) {
+				iOffset.x = -iOffset.x;
+				effItem.PositionLocal	= iOffset + iOffset2;
+				
+				// Rotation flip 시 단순히 enemy 방향으로만 적용됨.
+				iRot.y = Mathf.Abs(iRot.y) + 180f;
+				effGobj.transform.localRotation = Quaternion.Euler(iRot);
+			}
+			else {
+				effItem.PositionLocal	= iOffset + iOffset2;
+				effGobj.transform.localRotation = Quaternion.Euler(iRot);
+			}
+			
+			if( iSkillId != 0 )
+			{
+				effGobj.AddComponent< EffectInfo >().SetEffectInfo( iSkillId, iSourceIdx, iTargetIdx, iIsFatalSkill, System.Convert.ToUInt16( onHitSound ), onHitEffect, Vector3.zero, onHitEfRot, 0 );
+			}
 			
 		});
 	}	// PlayEft
