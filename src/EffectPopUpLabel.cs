@@ -128,12 +128,14 @@ public class EffectPopUpLabel : MonoBehaviour
                 str = "+" + str;
             }
 
-            // When the prefab has not been preloaded this returns null, and the next line would
-            // then throw.
+            // When the prefab has not been preloaded this returns null, and nothing is set up.
             EffectPopUpLabel effObj = PlayPopUpLabel(str, parentObj, offsetX, offsetY, popHeight);
 
-            effObj.mIsAdd = isAdd;
-            effObj.mShowPicName = GFunction.GetRewardPicName((byte)itemKind, itemPra1, true);
+            if (effObj != null)
+            {
+                effObj.mIsAdd = isAdd;
+                effObj.mShowPicName = GFunction.GetRewardPicName((byte)itemKind, itemPra1, true);
+            }
         }
 
         // The created label is not handed back; this overload always returns null.
