@@ -156,7 +156,7 @@ public partial class GData
                     else if (iVer >= 2)
                     {
                         tCharSkillData.skillAy[j].eventAy[k].onHitEffectID = packetData.Get<int>();
-                        tCharSkillData.skillAy[j].eventAy[k].onHitEffectName = packetData.Get<int>().ToString();
+                        tCharSkillData.skillAy[j].eventAy[k].onHitEffectName = tCharSkillData.skillAy[j].eventAy[k].onHitEffectID.ToString();
                         tCharSkillData.skillAy[j].eventAy[k].isOnHitEffectOverwritable = false;
 
                         if (iVer >= 4)
