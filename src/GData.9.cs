@@ -139,6 +139,8 @@ public partial class GData
         PacketData pd = new PacketData();
         yield return pd.LoadTextAstData("server/data/charani");
 
+        mCharAniDataDic.Clear();
+
         if (pd.Size > 0)
         {
             // This table carries no leading count; records are read until the read position
