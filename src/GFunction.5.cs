@@ -129,10 +129,13 @@ public partial class GFunction
         // DEF
         stats.def += GetCharEquipDef(data);
 
-        // Slot 0 holds the weapon and every later slot holds armor. No empty-slot check is made
-        // here.
+        // Slot 0 holds the weapon and every later slot holds armor. Empty slots (-1) are
+        // skipped.
         for (int i = 0; i < data.EquipmentIndex.Length; ++i)
         {
+            if ((int)data.EquipmentIndex[i] == -1)
+                continue;
+
             if (i == 0)
             {
                 var weapon = FindWeaponByIndex(data.EquipmentIndex[i]);
@@ -385,7 +388,7 @@ public partial class GFunction
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static float GetTalkTime(int strLength)
     {
-        return strLength / 10;
+        return strLength / 10f;
     }
     /// <summary>
     /// GetTalkTimeDemo
@@ -407,7 +410,7 @@ public partial class GFunction
             else
             {
                 TDemoTextData mDemoText = GData.mTextDataDic[textID];
-                talkTime = mDemoText.textStr.Length / 10;
+                talkTime = mDemoText.textStr.Length / 10f;
             }
         }
 
