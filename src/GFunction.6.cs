@@ -515,7 +515,7 @@ public partial class GFunction
 		}
 
 		// Integer average, so levels 10, 11 and 11 give 10.
-		return teamLv / charCnt;
+		return charCnt > 0 ? teamLv / charCnt : 0;
 	}
 	
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
