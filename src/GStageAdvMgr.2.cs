@@ -343,9 +343,8 @@ public partial class GStageAdvMgr : MonoBehaviour
         {
             Com_StageEvtChar thisChar = (compAns as Com_StageEvtChar);
             thisChar.mCharCtrl.Play(aniType);
-            // The wait uses the action time of the NPC at mNowNpcIdx, not of the component just
-            // played, so mNowNpcIdx must point at a valid NPC when this runs.
-            Invoke("DelayDoProcEvt", mEvtNpcList[mNowNpcIdx].mCharCtrl.ActionTime);
+            // The wait uses the action time of the character just played.
+            Invoke("DelayDoProcEvt", thisChar.mCharCtrl.ActionTime);
         }
         else
             DelayDoProcEvt();
