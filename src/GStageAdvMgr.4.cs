@@ -46,7 +46,7 @@ public partial class GStageAdvMgr : MonoBehaviour {
 		// For npcType 2 the loop starts at the last path step, so only the endpoint is queued as a
 		// move and the unit goes there in one step.
 		if (actNpc.BlkEvt.battleData.npcType == 2)
-			pathIdx = autoMovePath.Length - 1;
+			pathIdx = Math.Max(0, autoMovePath.Length - 1);
 		for (; pathIdx < autoMovePath.Length; pathIdx++) {
 			GFunction.GetPosFromStr(autoMovePath[pathIdx], ref procPosX, ref procPosY);
 			if (!isChgX)
