@@ -112,6 +112,8 @@ public partial class GStageAdvMgr : MonoBehaviour
             case ProcEvtType.MoveNpcToPlayer:
                 if (GFunction.ChkIdxInBetterList(mNowNpcIdx, mEvtNpcList))
                     mEvtNpcList[mNowNpcIdx].WalkTo(procEvt.procPra1, procEvt.procPra2, DelayDoProcEvt);
+                else
+                    DelayDoProcEvt();
                 break;
             case ProcEvtType.NpcBreakObs:
                 PlayNpcBreakObs();
@@ -291,10 +293,10 @@ public partial class GStageAdvMgr : MonoBehaviour
 
         pPos = mPlayer.NowPos;
         // The NPC arrives two tiles to one side of the player, kept inside the map: from the left
-        // edge always +2, from the right edge always -2, otherwise a random side.
-        if ((int)pPos.pX < mStageMap.MapWidth - 1)
+        // edge always +2, near the right edge always -2, otherwise a random side.
+        if ((int)pPos.pX < mStageMap.MapWidth - 2)
         {
-            if ((int)pPos.pX > 0)
+            if ((int)pPos.pX > 1)
                 targetX = (int)pPos.pX + (GData.mRandomSeed.Next(0, 2) != 0 ? 2 : -2);
             else
                 targetX = (int)pPos.pX + 2;
