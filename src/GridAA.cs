@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 public class GridAA : MonoBehaviour
 {
 	private bool CheckPrepare;
+	[SerializeField]
 	private float Spacing_Lengh;//添加Object時須按大小調控資料間隔計算
 	private bool DoLerp;
 
