@@ -18,10 +18,13 @@ public partial class L2DCharacterizedModel : MonoBehaviour
             // The entry is read into a local, changed, and stored back at the end, so the change
             // holds even when SensorRecord is a value type.
             SensorRecord touchEventData = mSensorHistory[areaId];
-            // Only Touch and Brush bump a count and accumulate addValue here; a Tap adds nothing
-            // to any counter and is recorded only in typeList.
+            // Touch and Brush bump a count and accumulate addValue here; a Tap bumps only its
+            // count.
             switch (type)
             {
+                case TouchType.Tap:
+                    touchEventData.tapCount++;
+                    break;
                 case TouchType.Touch:
                     touchEventData.touchCount++;
                     touchEventData.touchValue += addValue;
