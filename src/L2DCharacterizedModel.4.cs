@@ -284,9 +284,10 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         {
             this.AddTouchHistory(areaId, L2DCharacterizedModel.TouchType.Touch, 0f);
             this.OnNoReAct();
+            return;
         }
-        // This switch runs even after the no-reaction branch above, because that branch does not
-        // return.
+        // This switch runs only when the area reacts, because the no-reaction branch above
+        // returns.
         L2DCharacterizedModel.SensorArea sensorAreaById = this.GetSensorAreaById(areaId);
         switch (sensorAreaById)
         {
