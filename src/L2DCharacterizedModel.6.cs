@@ -218,11 +218,11 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 
         if (mIsT2D)
         {
-            // This expression call is followed by an independent if, so for mHappy below -20 the
-            // Happy expression is played straight after it in the same call.
+            // Only one expression is played per call: Question below -20, Happy below 60 and Like
+            // otherwise.
             if (mHappy < -20f)
                 PlayExpression(L2DCharacterizedModel.T2DExpression.Question);
-            if (mHappy < 60f)
+            else if (mHappy < 60f)
                 PlayExpression(L2DCharacterizedModel.T2DExpression.Happy);
             else
                 PlayExpression(L2DCharacterizedModel.T2DExpression.Like);
