@@ -975,7 +975,7 @@ public class L2DModel : MonoBehaviour
 	{
 		// While a fade runs, alpha belongs to the fade. Only the stored color is updated, and the
 		// fade takes it up.
-		if (mLive2DModel != null && !mAlphaFade.IsStart)
+		if (mLive2DModel != null && (mAlphaFade == null || !mAlphaFade.IsStart))
 		{
 			mLive2DModel.getDrawParam().setBaseColor(1f, showClr.r, showClr.g, showClr.b);
 		}
