@@ -197,7 +197,7 @@ public class LineShare : MonoBehaviour
 
     public static void PostText(string textStr)
     {
-        Post("line://msg/text/" + string.Format(textStr));
+        Post("line://msg/text/" + textStr);
     }
 
     private static IEnumerator WritePostImage(string resName)
@@ -217,7 +217,7 @@ public class LineShare : MonoBehaviour
             byte[] btt = tt.EncodeToPNG();
 
             string filenameCache = string.Empty;
-            filenameCache = Application.persistentDataPath + "/cache.png";
+            filenameCache = Application.persistentDataPath;
             filenameCache += "/cache.png";
 
             // FileMode.Create overwrites any existing file, so each share replaces the image saved
