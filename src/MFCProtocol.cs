@@ -319,8 +319,9 @@ public class MFCProtocol : MonoBehaviour
             }
         }
 
-        // The first visible screen just refreshes its info and the handler stops. Only when none
-        // of these screens is up does it end the loading effect and open the search page.
+        // The first visible screen just refreshes its info and the handler stops. Only when neither
+        // of these screens is up and the main bottom bar is visible does it end the loading effect
+        // and open the search page.
         if (UI_Home.ExistAndVisible)
         {
             MonoSingleton<UI_Home>.Inst.getConnectBattleInfo();
@@ -333,7 +334,7 @@ public class MFCProtocol : MonoBehaviour
             return;
         }
 
-        if (UI_MainBottom.ExistAndVisible)
+        if (!UI_MainBottom.ExistAndVisible)
         {
             return;
         }
