@@ -84,10 +84,12 @@ public class MMS : MonoSingleton<MMS>
 	// 載入 drive mecanim controller
 	public IEnumerator InitData()
 	{
-		// A filled motion table means the data was already loaded, so the loads are skipped after
-		// yielding one frame.
+		// A filled motion table means the data was already loaded, so only the animator controllers
+		// are reloaded if they were cleared, then one frame is yielded.
 		if(GData.mCharAniDataDic.Count > 0)
 		{
+			if(mRunTimeCtrl == null || mParentCtrl == null)
+				yield return LoadAnimatorController();
 			yield return 0;
 			yield break;
 		}
