@@ -759,6 +759,7 @@ public class Main : MonoBehaviour
 		// Coroutines stop before the UI is cleared, so no running flow touches destroyed UI. The
 		// server waits are forced to end so pending requests do not block the new run.
 		CoroutineManager.StopAllCoroutineEx();
+		mIsDoEnterGame = false;
 		GData.mSODSocket.ForceStopWaitServer();
 		GData.mMFCSocket.ForceStopWaitServer();
 		NGUIUtil.ClearAllUI();
