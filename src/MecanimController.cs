@@ -766,6 +766,7 @@ public partial class MecanimController : WorldObject2D
 	public void StopAllTween() {	
 		if(mMoveTween != null) mMoveTween.Kill();
 		if (mJumpTween != null) mJumpTween.Kill();
+		mIsOnMove = false;
 	}
 
 #region move
