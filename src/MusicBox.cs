@@ -13,6 +13,7 @@ public class MusicBox : MonoSingleton<MusicBox>
     float mVol;
     Tween mVolTween;
     CoroutineManager.CoroutineEx mPlayCoroutine;
+    Coroutine mFadeCoroutine;
     
     Observer<float> mObserver = new Observer<float>();
 
@@ -38,8 +39,7 @@ public class MusicBox : MonoSingleton<MusicBox>
         WWW lWwwObj = new WWW(fileName);
         yield return lWwwObj;
 
-        // Only the web path applies the subscribed volume here; the local path keeps whatever
-        // volume the source already has, which is 0 after StopMusic.
+        // Both load paths apply the subscribed volume, since StopMusic leaves the source at 0.
         mBGMusic.volume = mVol;
         mBGMusic.clip = lWwwObj.GetAudioClip(false, false, type);
         mBGMusic.Play();
@@ -51,6 +51,7 @@ public class MusicBox : MonoSingleton<MusicBox>
         WWW lWwwObj = new WWW("file://" + fileName);
         yield return lWwwObj;
 
+        mBGMusic.volume = mVol;
         mBGMusic.clip = lWwwObj.GetAudioClip(false, false, audioType);
         mBGMusic.Play();
         mPlayCoroutine = null;
@@ -76,6 +77,12 @@ public class MusicBox : MonoSingleton<MusicBox>
         if (IsMusicPlaying(fileName))
         {
             return;
+        }
+
+        if (mFadeCoroutine != null)
+        {
+            StopCoroutine(mFadeCoroutine);
+            mFadeCoroutine = null;
         }
 
         if (urlPath != string.Empty) // 웹에서 로드
@@ -180,7 +187,7 @@ public class MusicBox : MonoSingleton<MusicBox>
 
     public void FadeStopMusic()
     {
-        StartCoroutine(FadeStop());
+        mFadeCoroutine = StartCoroutine(FadeStop());
     }
 
     void OnNext(float oValue)

@@ -61,6 +61,8 @@ namespace UnityEngine
 			return PlayerLoop.Start(new Coroutine(this, routine));
 		}
 
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_Done = true; }
+
 		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time); }
 
 		public void CancelInvoke() { PlayerLoop.CancelInvokes(this); }
