@@ -113,8 +113,8 @@ public class PacketData
 				// A new random key is drawn on each save and written as the first byte of the
 				// file, so the reader can recover it from byte 0.
 				nKeyByte = (byte)GData.mRandomSeed.Next(0, 256);
-				// This masks mData in place, so after saving with isXor the live buffer holds
-				// masked bytes, not the original data.
+				// This masks mData in place while writing; the original bytes are restored once
+				// the save ends.
 				StringUtil.XorBytes(mData, nKeyByte);
 				binWr.Write(nKeyByte);
 			}
@@ -125,6 +125,11 @@ public class PacketData
 		catch (System.Exception e)
 		{
 			DLog.Log(null, e);
+		}
+		finally
+		{
+			if (isXor && mData != null)
+				StringUtil.XorBytes(mData, nKeyByte);
 		}
 	}
 	///(private) 读取文件
