@@ -151,7 +151,7 @@ public class RMS : MonoSingleton<RMS> {
                             loadObj = GetObjFromBytes(wwwObj.bytes, resName, loadResPath);
                         } else if (mTempAssetBundle != null && mTempAssetBundleName.Equals(loadResPath)) {
                             loadObj = mTempAssetBundle.LoadAsset(resName);
-                        } else {
+                        } else if (wwwObj.assetBundle != null) {
                             loadObj = wwwObj.assetBundle.LoadAsset(resName);
                             // Unload(false) frees the old bundle but keeps assets already loaded
                             // from it alive for their current users.
