@@ -115,7 +115,7 @@ public static class RMSGlobal
 			"char/id/9/9.pkg",
 			"char/id/10/10.pkg"
 		};
-		RMSGlobal.DATA_SERVER_URL = "172.27.112.79";
+		RMSGlobal.DATA_SERVER_URL = "http://172.27.112.79/";
 	}
 	/// <summary>
 	/// Prefers a downloaded copy in persistent data and falls back to the copy shipped in streaming
