@@ -941,7 +941,7 @@ public class SODSocket : MonoBehaviour
             {
                 string[] splitStr = line.Split(RMSGlobal.SPLIT_STR, StringSplitOptions.RemoveEmptyEntries);
 
-                if (int.TryParse(splitStr[0], out gsID) == false)
+                if (splitStr.Length == 0 || int.TryParse(splitStr[0], out gsID) == false)
                     continue;
 
                 // 0번은 MFC 서버 정보
