@@ -117,6 +117,7 @@ public struct TArmorData
 			result.AddAble[j] = AddAble[j];
 		}
 		result.EquipmentID = EquipmentID;
+		result.SN = SN;
 		result.SpriteName = SpriteName;
 		result.Index = Index;
 		result.User_Index = User_Index;
