@@ -58,6 +58,8 @@ public class TAvgData
         this.avgID = aSource.avgID;
         this.initBgPicID = aSource.initBgPicID;
         this.initBgmID = aSource.initBgmID;
+        this.SetActorAy(aSource.actorAy.Length);
+        Array.Copy(aSource.actorAy, this.actorAy, this.actorAy.Length);
         this.SetAvgEventAy(aSource.avgEventAy.Length);
         // TAvgEvent is a struct, so field writes through the array index change the stored
         // element, not a copy.
