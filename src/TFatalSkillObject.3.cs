@@ -270,7 +270,7 @@ public partial class TFatalSkillObject
                             {
                                 stopTime = currentEvent.startTime + currentEvent.timeSpan;
                             }
-                            list[i].Position = pos;
+                            list[i].Position = startPos;
                             pos = Vector3.Lerp(startPos, movePos, currentEvent.clipEnd);
                         }
                         targetPositions.Add(pos);
