@@ -265,8 +265,8 @@ public partial class TFatalSkillObject
 			{
 				justJumped = false;
 				// After a jump the scan restarts at the new currentEvnetPos; the loop's i++ then
-				// moves one further.
-				i = currentEvnetPos;
+				// lands on it.
+				i = currentEvnetPos - 1;
 			}
 		}
 	}
