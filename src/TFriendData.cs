@@ -65,9 +65,7 @@ public struct TFriendData
   [MethodImpl(MethodImplOptions.NoInlining)]
 	public TFriendData Clone()
 	{
-		// Only the identity, name, level, login time, leader stats and message are copied. Heal,
-		// type, point flag, skill flag, weapon and awakening fields stay at their default of zero
-		// in the copy, which differs from the constructor's type 1 and point flag 1.
+		// Every field is copied into the new record.
 		TFriendData self = default(TFriendData);
 
 		self.friendIdx = this.friendIdx;
@@ -80,7 +78,13 @@ public struct TFriendData
 		self.friendLeaderHp = this.friendLeaderHp;
 		self.friendLeaderAtk = this.friendLeaderAtk;
 		self.friendLeaderDef = this.friendLeaderDef;
+		self.friendLeaderHeaf = this.friendLeaderHeaf;
 		self.friendMessage = this.friendMessage;
+		self.friendType = this.friendType;
+		self.isGetFriendPoint = this.isGetFriendPoint;
+		self.isOpenSkill = this.isOpenSkill;
+		self.wpID = this.wpID;
+		self.breakCount = this.breakCount;
 		
 		return self;
 	}
