@@ -53,6 +53,9 @@ public struct TNoviceTeachStep{
 		result.talkStartIdx = this.talkStartIdx;
 		result.talkEndIdx = this.talkEndIdx;
 		// str配列のコピー
+		if( this.targetName.Length > result.targetName.Length ){
+			result.targetName = new string[ this.targetName.Length ];
+		}
 		for( int i = 0; i < this.targetName.Length; i++ ){
 			// 一対一コピー
 			result.targetName[ i ] = this.targetName[ i ];
