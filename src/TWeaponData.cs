@@ -175,6 +175,9 @@ public struct TWeaponData
 
         temp.BagOrder = BagOrder;
         temp.BagIndex = BagIndex;
+        temp.SN = SN;
+        temp.AtkOrderVal = AtkOrderVal;
+        temp.recastTimesAy = recastTimesAy != null ? (byte[])recastTimesAy.Clone() : temp.recastTimesAy;
         return temp;
     }
 
