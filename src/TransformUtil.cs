@@ -44,7 +44,7 @@ public static class TransformUtil
 	[MethodImpl (MethodImplOptions.NoInlining)]
 	public static void SetLocalRotationY( this Transform rootTrans, float rotateY )
 	{
-		rootTrans.localRotation = new Quaternion (rootTrans.localRotation.x, rotateY, rootTrans.localRotation.z, rootTrans.localRotation.w);
+		rootTrans.localEulerAngles = new Vector3 (rootTrans.localEulerAngles.x, rotateY, rootTrans.localEulerAngles.z);
 	}
 
 	[MethodImpl (MethodImplOptions.NoInlining)]
