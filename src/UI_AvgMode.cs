@@ -455,7 +455,8 @@ public class UI_AvgMode : UISingleton<UI_AvgMode>
 		mIsPlaying = true;
 		mIsStoping = false;
 
-		MonoSingleton<UI_AvgModeBg>.Inst.ChangeBgPic(mTempAvgData.initBgPicID, 0);
+		// The first background is only put up: the script has not started, so nothing advances it.
+		MonoSingleton<UI_AvgModeBg>.Inst.DoChangeBgPic(mTempAvgData.initBgPicID);
 		mAvgNowStep = 0;
 		mAvgNowSubStep = 0;
 		

@@ -148,9 +148,12 @@ public class UI_AvgModeBg : UISingleton<UI_AvgModeBg>
         }
 
         // With no current picture there is nothing to fade from, so the first background appears
-        // directly; this path also does not call CommGoNext.
+        // directly and the script advances at once.
         if (mAvgBgMaterial.mainTexture == null)//如果UI显示图片为空直接切换图片，不进行转场过渡
+        {
             DoChangeBgPic(picID);
+            MonoSingleton<UI_AvgMode>.Inst.CommGoNext();
+        }
         else
         {
             //转场特效
@@ -399,7 +402,7 @@ public class UI_AvgModeBg : UISingleton<UI_AvgModeBg>
     }
 
     //改变背景图片
-    void DoChangeBgPic(int picID)
+    public void DoChangeBgPic(int picID)
 	{
         UnityEngine.Object pDataObj = null;
         string pFileName = GFunction.GetBgPicFileName(picID);
