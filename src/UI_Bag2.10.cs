@@ -218,7 +218,8 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 			case 5:
 				clone = UnityEngine.Object.Instantiate(GameObjectUtil.FindChildGameObjectByName(Details_ClonePrefab, ("Text")));
 				TransformUtil.SetParent(clone, GameObjectUtil.FindChildGameObjectByName(Info_Details, ("Frame_Details")) );
-				// Kind 5 does not use Label1 or Label2; its text is left as in the prefab.
+				// Kind 5 uses Label1 as its text; Label2 is not used.
+				clone.GetComponentInChildren<UILabel>().text = Label1;
 				clone.transform.localPosition = newVector;
 				break;
 			default:
