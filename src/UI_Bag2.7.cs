@@ -308,6 +308,18 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     {
                         mEquipWeaponBag.Add(item);
                     }
+                    //神之門特別處理
+                    if (GData.mIsInFirstTime == true && (UI_NoviceTeaching.CheckFirstTimeTeachStep(210, -1) > 0 || UI_NoviceTeaching.CheckFirstTimeTeachStep(211, -1) > 0))
+                    {
+                        mEquipWeaponBag.Clear();
+                        foreach (var item in GData.PlayerWeaponBag)
+                        {
+                            if ((ushort)item.EquipmentID == 31104)
+                            {
+                                mEquipWeaponBag.Add(item);
+                            }
+                        }
+                    }
                     break;
                 case E_BagKind.EquipmentBag_Def:
                     mEquipDefBag.Clear();
