@@ -62,6 +62,10 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 			break;
 		}
 		holder.hp_print.rootObject.transform.localScale *= num;
+		if (uILabel == null)
+		{
+			return;
+		}
 		GameObjectUtil.SetGobjActive(uILabel.gameObject, true);
 		uILabel.depth = index;
 		GameObjectUtil.SetGobjActive(rootObject, true);
