@@ -770,9 +770,8 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
                 seats = Get_10;
                 break;
         }
-        // Only the first ItemCount pooled boxes are placed. AllBoxS must hold at least that many.
-        // Layouts beyond 10 reuse Get_10, which has only 10 seats.
-        for (int i = 0; i < ItemCount; i++)
+        // Only the first ItemCount pooled boxes are placed; items past the pool's ten are not shown.
+        for (int i = 0; i < ItemCount && i < AllBoxS.Count; i++)
         {
             // The box name is its item index. Both OnClick_DetailOpen and GetItemObjcetDataUpdate
             // parse it back.
@@ -874,7 +873,7 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
         mCheckOpenBoxFinish = true;
         // When the last box has already revealed its item, everything is shown and the tap moves
         // on. Otherwise all boxes are forced open and taps are blocked for 0.5s.
-        GameObject lastBox = AllBoxS[mGetItemS.Count - 1];
+        GameObject lastBox = (mFinishPageKind == 1 || mGetItemS.Count == 0) ? null : AllBoxS[Mathf.Min(mGetItemS.Count, AllBoxS.Count) - 1];
         if (lastBox == null || GameObjectUtil.FindChildGameObjectByName(lastBox, RS.mString[21608]).activeSelf)
         {
             NextPage();
@@ -1029,7 +1028,7 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
 
     private IEnumerator Texture2DSave(ushort charId)
     {
-        if (charId == 0)
+        if (charId == 0 || mDic_CharTexSave.ContainsKey(charId))
         {
             yield break;
         }
@@ -1047,7 +1046,7 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
         {
             yield return MonoSingleton<RMS>.Inst.LoadEx(picName, resObj, null, null);
         }
-        // Add throws when the same card ID appears twice in the team.
+        // A card ID that appears twice in the team is loaded once; repeats return early above.
         mDic_CharTexSave.Add(charId, resObj.loadedObj as Texture2D);
         resObj.DelObj();
     }
