@@ -424,6 +424,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
             {
                 // Each pass takes 5 seconds and then schedules the next after 0.8 seconds. This
                 // loops until mMoveTween is killed.
+                mSkillText.transform.localPosition = RESTART_POS;
                 MoveSkillText(0.8f);
             });
     }
