@@ -235,8 +235,9 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
 
                 if (dsm.mSettingType == SettingType.RANK_TEAM)
                 {
+                    var hitChar = dsm.mTeamData[dsm.mNowTeamNumber].charIdx[hitIdx];
                     dsm.mTeamData[dsm.mNowTeamNumber].charIdx[hitIdx] = dsm.mTeamData[dsm.mNowTeamNumber].charIdx[dropIdx];
-                    dsm.mTeamData[dsm.mNowTeamNumber].charIdx[dropIdx] = dsm.mTeamData[dsm.mNowTeamNumber].charIdx[hitIdx];
+                    dsm.mTeamData[dsm.mNowTeamNumber].charIdx[dropIdx] = hitChar;
                 }
                 dsm.ChkMemberState(dsm.mTeamData[dsm.mNowTeamNumber], dsm.mTeam[dsm.mNowTeamNumber].teamMember[hitMember.MemberIdx], hitMember.MemberIdx);
                 dsm.ChkMemberState(dsm.mTeamData[dsm.mNowTeamNumber], dsm.mTeam[dsm.mNowTeamNumber].teamMember[dropMember.MemberIdx], dropMember.MemberIdx);

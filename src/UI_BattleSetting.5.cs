@@ -252,7 +252,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         // An occupied target, or the friend slot, goes through the animated swap.
         if (teamMember.CardTexture.mainTexture || targetNumber == mFriend + 1)
         {
-            MoveSwitchMember(dropMember, teamMember, dropNumber, targetNumber);
+            MoveSwitchMember(dropMember, teamMember, dropNumber - 1, targetNumber - 1);
             GameObjectUtil.SetGobjActive(mOutHintObj, false);
             return;
         }
