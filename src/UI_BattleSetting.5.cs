@@ -247,7 +247,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         }
 
         // Set before moving so that drag start and drag updates ignore input until the move
-        // finishes; only the inline swap path below clears it here.
+        // finishes; only the inline paths below clear it here.
         mIsMemberMove = true;
         // An occupied target, or the friend slot, goes through the animated swap.
         if (teamMember.CardTexture.mainTexture || targetNumber == mFriend + 1)
@@ -269,6 +269,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
                 short backIdx = (short)(dropNumber - 1);
                 dropMember.SetRange(isInRange(mTeamData[mNowTeamNumber].charIdx[(int)backIdx], backIdx, mNowTeamNumber));
                 ChkMemberState(mTeamData[mNowTeamNumber], dropMember, (int)backIdx);
+                mIsMemberMove = false;
                 return;
             }
         }
