@@ -609,10 +609,11 @@ public class UI_CharacterCollect : UISingleton<UI_CharacterCollect>
     List<ushort> occupationFilter = new List<ushort>();
     List<ushort> rarityFilter = new List<ushort>();
     List<ushort> weaponFilter = new List<ushort>();
-    // With no filter data every entry is copied, hidden ones included, and the filtered list is
-    // not cleared first.
+    // With no filter data every entry is copied, hidden ones included, after the filtered list is
+    // cleared.
     if (this.mSortData.FilterData.Count == 0)
     {
+      this.mCardCollectFilteredList.Clear();
       for (int index = 0; index < this.mCardCollectFullList.Count; ++index)
         this.mCardCollectFilteredList.Add(this.mCardCollectFullList[index].Clone());
     }
