@@ -37,6 +37,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
         GameObjectUtil.SetGobjActive(mItemHintRootObject, false);
         if (mDataList.Count <= mCurrentIdx)
         {
+            mIsWaitProtocol = false;
             yield break;
         }
 
