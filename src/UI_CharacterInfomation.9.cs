@@ -264,10 +264,10 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
             mActiveStoryLabelColor = mStoryBtnLabelAy[0].color;
             mInactiveStoryLabelColor = mStoryBtnLabelAy[1].color;
 
-            // The left page arrow is looked up as "UI_Text0" across the whole screen, not under a
+            // The left page arrow is looked up as "Btn_Left" across the whole screen, not under a
             // named root; this depends on that child name being found before any other object with
             // the same name.
-            mLeftBtn = GameObjectUtil.FindChildGameObjectByName(gameObject, "UI_Text0").GetComponent<BoxCollider>();
+            mLeftBtn = GameObjectUtil.FindChildGameObjectByName(gameObject, "Btn_Left").GetComponent<BoxCollider>();
             mRightBtn = GameObjectUtil.FindChildGameObjectByName(gameObject, "Btn_Right").GetComponent<BoxCollider>();
             UIEventListener.Get(mLeftBtn.gameObject).onClick = OnClickLeftBtn;
             UIEventListener.Get(mRightBtn.gameObject).onClick = OnClickRightBtn;
