@@ -1606,6 +1606,7 @@ public class UI_CharacterInfomationMini : UISingleton<UI_CharacterInfomationMini
 	public static void SetData(ushort cardId, byte level, byte rank, string name = "")
 	{
 		mData = GFunction.GenerateVirtualCharacterData(cardId, level, 0, rank);
+		mOnCloseCallback = null;
 		mVirtualDataName = name;
 		mWeaponData = new TWeaponData(true);
 		mHeadData = new TArmorData(true);
@@ -1628,6 +1629,7 @@ public class UI_CharacterInfomationMini : UISingleton<UI_CharacterInfomationMini
 		mPantsData = pants.Clone();
 		mHandData = hand.Clone();
 		mAccData = acc.Clone();
+		mOnCloseCallback = null;
 		mVirtualDataName = name;
 		isVirtualData = true;
 	}
