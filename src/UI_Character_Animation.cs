@@ -1178,6 +1178,7 @@ public class UI_Character_Animation : UISingleton<UI_Character_Animation>
         mBeforeMember = member.Copy();
         mUIKind = UIKind.StarUpAni;
         mCS_State = CS_State.None;
+        mCheck_SkipFinish = false;
         mBackFunction = backFunction;
         Show(true);
     }
