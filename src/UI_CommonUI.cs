@@ -86,6 +86,7 @@ public class UI_CommonUI : UISingleton<UI_CommonUI>
 		{
 			return;
 		}
+		mLockChange = false;
 		byte val2 = 0;
 		PacketData packetData = new PacketData();
 		ushort val = 0;
