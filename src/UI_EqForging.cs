@@ -396,7 +396,7 @@ public class UI_EqForging : UISingleton<UI_EqForging>
 		ForgItem result = new ForgItem(true);
 		// Extra rows are cloned from template row 0. The clone is named "ForgItem_<idx>" and its
 		// card "ForgItem_CardObj_<idx>", because the click handlers read the third part of the
-		// name after splitting on '_' as the list index.
+		// name after splitting on '_' as the list index (the long-click handler reads the last part).
 		GameObject gameObject = Object.Instantiate(mForgItemList[0].itemObj);
 		gameObject.transform.parent = mForgItemList[0].itemObj.transform.parent;
 		gameObject.transform.localScale = Vector3.one;
@@ -406,7 +406,7 @@ public class UI_EqForging : UISingleton<UI_EqForging>
 		// The template rows are named "ForgItem_Ns_<i>", so the third part is still the index.
 		// Renaming either pattern breaks the index parse in the click handlers.
 		result.itemTrans = gameObject.transform;
-		result.wpCardObj = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "CardObj");
+		result.wpCardObj = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "ForgItem_CardObj_Ns_0");
 		result.wpCardObj.name = "ForgItem_CardObj_" + aIdx;
 		result.btnSel = result.itemObj.GetComponent<UIButton>();
 		result.lblCost = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "LblCost").GetComponent<UILabel>();
@@ -911,7 +911,7 @@ public class UI_EqForging : UISingleton<UI_EqForging>
 		string[] array = gObj.name.Split('_');
 		if (array.Length >= 3)
 		{
-			if (!int.TryParse(array[2], out int result))
+			if (!int.TryParse(array[array.Length - 1], out int result))
 			{
 				return;
 			}
@@ -1088,12 +1088,12 @@ public class UI_EqForging : UISingleton<UI_EqForging>
 			GameObject posObj;
 			if (i == 2)
 			{
-				posObj = GameObject.Find(text + "10_Ns_1");
+				posObj = GameObject.Find(text + "/10_Ns_1");
 				if (posObj != null)
 				{
 					mWpDualPosTrans[0] = posObj.transform;
 				}
-				posObj = GameObject.Find(text + "10_Ns_2");
+				posObj = GameObject.Find(text + "/10_Ns_2");
 				if (posObj != null)
 				{
 					mWpDualPosTrans[1] = posObj.transform;
@@ -1101,7 +1101,7 @@ public class UI_EqForging : UISingleton<UI_EqForging>
 			}
 			else
 			{
-				posObj = GameObject.Find(text + "0" + i.ToString("0"));
+				posObj = GameObject.Find(text + "/0" + i.ToString("0"));
 				if (posObj != null)
 				{
 					mWpPosTrans[i] = posObj.transform;
@@ -1248,6 +1248,7 @@ public class UI_EqForging : UISingleton<UI_EqForging>
 		if (result != 1)
 		{
 			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg("Forging failed.", null);
+			SetBtn();
 			return;
 		}
 		byte cardOrder = aMsg.Get<byte>();
