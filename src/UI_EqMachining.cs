@@ -716,9 +716,10 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 		}
 		PacketData packet = new PacketData();
 		TEquipData nowSelEquipData = GetNowSelEquipData();
-		// Returns with the screen still locked.
+		// Cancels and returns when the selected item is no longer present.
 		if (nowSelEquipData.eqID == 0)
 		{
+			CancelReform();
 			return;
 		}
 		packet.Push<byte>((byte)nowSelEquipData.bagType, false);
