@@ -937,13 +937,13 @@ public class UI_Explore : UISingleton<UI_Explore>
                     {
                         // The Live2D camera viewport is fitted to the UI camera. It takes the left
                         // half of its width and scales its own y offset and height by the UI rect.
-                        // For example, a UI rect of (0,0,1,1) with rect.y 0.1 and orthographicSize
-                        // 1 gives (0, 0.1, 0.5, 1).
+                        // For example, a UI rect of (0,0,1,1) with rect.y 0.1 and rect.height 0.9
+                        // gives (0, 0.1, 0.5, 0.9).
                         l2dCam.rect = new Rect(
                             NGUIUtil.CameraFor2DUI.rect.x,
                             NGUIUtil.CameraFor2DUI.rect.y + l2dCam.rect.y * NGUIUtil.CameraFor2DUI.rect.height,
                             NGUIUtil.CameraFor2DUI.rect.width / 2f,
-                            NGUIUtil.CameraFor2DUI.rect.height * l2dCam.orthographicSize
+                            NGUIUtil.CameraFor2DUI.rect.height * l2dCam.rect.height
                         );
                     }
                 }
