@@ -189,6 +189,9 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 		private UISprite doubleEff;
 
 		private int mdoubleEffIdx;
+		private int mDoubleEffGen;
+
+		private static Dictionary<UISprite, int> sDoubleEffGen = new Dictionary<UISprite, int>();
 
 		public StageBoxData(GameObject aBox) {
 			stageBox = aBox;
@@ -213,6 +216,7 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 			mBtnScale = stageBox.GetComponent<UIButtonScale>();
 			doubleEff = ComponentUtil.GetChildComponentByName<UISprite>(stageBox, "Double");
 			mdoubleEffIdx = 0;
+			mDoubleEffGen = 0;
 		}
 		
 		public void SetStageData(ExploreList stageData, bool isMask, bool isBouns, bool isApBouns) {
@@ -232,6 +236,10 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 				costAPL.text = stageData.CostAP.ToString();
 			}
 
+			int prevGen;
+			sDoubleEffGen.TryGetValue(doubleEff, out prevGen);
+			mDoubleEffGen = prevGen + 1;
+			sDoubleEffGen[doubleEff] = mDoubleEffGen;
 			GameObjectUtil.SetGobjActive(doubleEff.gameObject, isBouns);
 			costResS.gameObject.transform.parent.gameObject.SetActive(false);
 			GameObjectUtil.SetGobjActive(rewardSkill, sData.clearReward.itemKind == (byte)ECommItmKind.CharSkill);
@@ -356,11 +364,14 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 
 		/// <summary>
 		/// Cycles the bonus badge through the set flags in stageDouble. It fades in over 0.5 s,
-		/// holds for 2 s, fades out, then starts itself again on the next index, so the loop never
-		/// ends on its own. Index 6 is overwritten with the item-bonus flag, so stageDouble needs
-		/// at least 7 slots.
+		/// holds for 2 s, fades out, then starts itself again on the next index, so the loop runs
+		/// until the box is rebound or no flag is set. Index 6 is overwritten with the item-bonus
+		/// flag, so stageDouble needs at least 7 slots.
 		/// </summary>
 		public IEnumerator PlayDoubleEff(int[] stageDouble, bool isItemBouns) {
+			if(IsDoubleEffStale())
+				yield break;
+
 			if(mdoubleEffIdx >= stageDouble.Length)
 				mdoubleEffIdx = 0;
 
@@ -369,16 +380,20 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 			else
 				stageDouble[6] = 0;
 
-			// Scans forward from the current index for the next set flag. Any unset slot along the
-			// way resets the index to 0, so if no flag is found from here on, the cycle restarts
-			// at kind 0.
-			for(int i = mdoubleEffIdx; i < stageDouble.Length; i++) {
-				if(stageDouble[i] == 1) {
-					mdoubleEffIdx = i;
+			// Scans forward from the current index for the next set flag, wrapping to the start.
+			// If no flag is set at all, the badge is hidden and the cycle ends.
+			int found = -1;
+			for(int i = 0; i < stageDouble.Length; i++) {
+				if(stageDouble[(mdoubleEffIdx + i) % stageDouble.Length] == 1) {
+					found = (mdoubleEffIdx + i) % stageDouble.Length;
 					break;
 				}
-				mdoubleEffIdx = 0;
 			}
+			if(found < 0) {
+				GameObjectUtil.SetGobjActive(doubleEff.gameObject, false);
+				yield break;
+			}
+			mdoubleEffIdx = found;
 
 			SetDoubleKind(mdoubleEffIdx);
 			DOTweentUtil.FadeAlpha(doubleEff, 1, 0.5f, 0, Ease.Linear, null);
@@ -386,17 +401,28 @@ public partial class UI_ExploreList : UISingleton<UI_ExploreList> {
 			// else holds the alpha below 1, this loop keeps yielding.
 			while(doubleEff.alpha < 1.0f) {
 				yield return null;
+				if(IsDoubleEffStale())
+					yield break;
 			}
 
 			yield return new WaitForSeconds(2);
+			if(IsDoubleEffStale())
+				yield break;
 
 			DOTweentUtil.FadeAlpha(doubleEff, 0, 0.5f, 0, Ease.Linear, null);
 			while(doubleEff.alpha > 0.0f) {
 				yield return null;
+				if(IsDoubleEffStale())
+					yield break;
 			}
 
 			mdoubleEffIdx++;
 			CoroutineManager.StartCoroutineEx(PlayDoubleEff(stageDouble, isItemBouns), false);
+		}
+
+		private bool IsDoubleEffStale() {
+			int gen;
+			return sDoubleEffGen.TryGetValue(doubleEff, out gen) && gen != mDoubleEffGen;
 		}
 
 		private void SetDoubleKind(int kind) {
