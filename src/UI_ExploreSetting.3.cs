@@ -169,6 +169,7 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 			}
 		}
 
+		mFriendMoveTween.Kill();
 		((Component)mFriendSkillText).transform.localPosition = START_POS;
 		mFriendSkillTitle.text = skillIntro;
 
@@ -208,10 +209,11 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 		//次のスキルを表示するために後ろへ
 		targetPos.x = -this.RESTART_POS.x - mFriendSkillText.printedSize.x;
 
-		// Both scroll methods store their tween in mMoveTween, so starting the friend scroll drops
-		// the handle to the leader tween, and a later Kill stops only the friend one.
-		mMoveTween = DOTweentUtil.LocalMove(((Component)mFriendSkillText).transform, targetPos, 7f, delaySecs, Ease.Linear, OnFriendSkillTextMoveComplete);
+		// The friend scroll keeps its own tween handle, so the leader tween in mMoveTween stays reachable.
+		mFriendMoveTween = DOTweentUtil.LocalMove(((Component)mFriendSkillText).transform, targetPos, 7f, delaySecs, Ease.Linear, OnFriendSkillTextMoveComplete);
 	}
+
+	private Tween mFriendMoveTween;
 
 	
 	[MethodImpl(MethodImplOptions.NoInlining)]
