@@ -361,11 +361,11 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
             }
             if (aBtn.name == X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21924))
             {
-                TransformUtil.SetLocalPositionX(mTeam[mNowTeamNumber].teamObj.transform, (mNowTeamNumber - (TEAM_OBJ_SPACING)));
+                TransformUtil.SetLocalPositionX(mTeam[mNowTeamNumber].teamObj.transform, (mNowTeamNumber * (TEAM_OBJ_SPACING)));
             }
             else if (aBtn.name == X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21930))
             {
-                TransformUtil.SetLocalPositionX(mTeam[mNowTeamNumber].teamObj.transform, (mNowTeamNumber + (TEAM_OBJ_SPACING)));
+                TransformUtil.SetLocalPositionX(mTeam[mNowTeamNumber].teamObj.transform, (mNowTeamNumber * (TEAM_OBJ_SPACING)));
             }
             // A second slide re-centres on the team's new position after it has been moved.
             Vector3 tmp_vecDis = mTeam[mNowTeamNumber].teamObj.transform.localPosition;
