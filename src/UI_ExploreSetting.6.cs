@@ -97,14 +97,14 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 			else
 				GameObjectUtil.SetGobjActive(mTeam[mNowTeamNumber].teamMember[i].StateBar,false);
 
-			// The infirmary check runs after the dead check, and both branches write StateBar, so
-			// this check decides what the bar finally shows.
+			// The infirmary check runs after the dead check, and its else branch only hides StateBar
+			// when the member is not dead, so the dead state stays shown.
 			if (GFunction.ChkIsInInfirmary(GData.BattleTeam[mNowTeamNumber].charIdx[i]))
 			{
 				GameObjectUtil.SetGobjActive(mTeam[mNowTeamNumber].teamMember[i].StateBar,true);
 				mTeam[mNowTeamNumber].teamMember[i].SetStateStr(50062);
 			}
-			else
+			else if (!ChkLifeIsDead(GData.BattleTeam[mNowTeamNumber].charIdx[i]))
 				GameObjectUtil.SetGobjActive(mTeam[mNowTeamNumber].teamMember[i].StateBar,false);
 		}
 	}
