@@ -606,7 +606,7 @@ public class UI_FilterSortCommon : UISingleton<UI_FilterSortCommon>
             {
                 FilterButtonChooseSet(item, true);
             }
-            foreach (byte item in mButtonTouchS_Filter[mNowFilterNum].Keys)
+            foreach (UInt16 item in mButtonTouchS_Filter[mNowFilterNum].Keys)
             {
                 mNowSaveData.FilterData[mNowFilterNum].Add(item);
             }
