@@ -31,7 +31,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         if ((int) equipEft[index].skillEftID == 60)
           return 3;
       }
-      if (this.CheckCharSkill(friendData.friendLeaderId, (ushort) 60, (byte) 0))
+      if (this.CheckCharSkill(friendData.friendLeaderId, (ushort) 60, (byte) friendData.isOpenSkill))
         return 3;
       if (this.CheckLeaderSkill(battleTeam.charIdx[(int) battleTeam.leaderIdx], (ushort) 60))
         return 3;
