@@ -327,6 +327,10 @@ public class UI_Help : UISingleton<UI_Help>
 				mTopT.height = 0;
 				mTopT.width = 0;
 			}
+		} else {
+			mTopT.mainTexture = null;
+			mTopT.height = 0;
+			mTopT.width = 0;
 		}
 
 		// >> bottom
@@ -472,7 +476,7 @@ public class UI_Help : UISingleton<UI_Help>
 	/// 資料初始化
 	/// </summary>
 	private void InitData() {
-		if (mOpenType == EHelpType.BATTLE || mOpenType == EHelpType.NORMAL) {
+		if (mOpenType == EHelpType.BATTLE || mOpenType == EHelpType.NORMAL || mOpenType == EHelpType.AVG) {
 			//全部顯示
 			if ((int)mHelpShowData == 0) {
 				foreach (KeyValuePair<ushort, THelp> data in GData.mHelpDataDic) {
