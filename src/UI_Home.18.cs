@@ -191,8 +191,14 @@ public partial class UI_Home : UISingleton<UI_Home> {
 		if (mLive2DModelInfirmary) {
 			mLive2DModelInfirmary.StopVoice();
 			SetTalkBoxDisplay(false, 0f);
-			// Destroyed directly and not through the cache, unlike the reload path in LoadLive2D.
-			UnityEngine.Object.Destroy(mLive2DModelInfirmary.gameObject);
+			// A model still used by another room is only hidden; otherwise it leaves the cache and is destroyed.
+			if (mLive2DModelInfirmary == mLive2DModelMain || mLive2DModelInfirmary == mLive2DModelLounge
+				|| mLive2DModelInfirmary == mLive2DModelInfoCenter || mLive2DModelInfirmary == mLive2DModelLaboratory) {
+				mLive2DModelInfirmary.Visible = false;
+			} else {
+				TryRemoveModelFromDic(mLive2DModelInfirmary);
+				UnityEngine.Object.Destroy(mLive2DModelInfirmary.gameObject);
+			}
 			mLive2DModelInfirmary = null;
 		}
 		string charPicName = GFunction.GetCharPicName(currentTalkData.charId);
