@@ -66,9 +66,9 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
             {
                 if (restoreTime > 0)
                 {
-                    // mStartRestoreTicks stays 0 until the first GetBedData pass has filled the
-                    // beds. Only after that does it give a start point, and the time elapsed since
-                    // then is taken off the server's remaining time.
+                    // mStartRestoreTicks is 0 until GetBedData has filled the beds, and each
+                    // refresh (ReviceServerData) clears it again, so the server's remaining time
+                    // is taken as given.
                     if (MonoSingleton<UI_Infirmary>.Inst.mStartRestoreTicks > 0)
                     {
                         nowTime = DateTime.Now;
@@ -109,20 +109,10 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
             TCharacterData cData = GFunction.FindCharacterByIndex(charIdx);
 
             // Healing is linear: each missing life point costs onceRestoreTime seconds.
-            // Subtracting that share from recordTime leaves the time already spent on the current
-            // point. Example: recordTime 100, once 30, max 5, life 2 gives 100 - 90 = 10.
-            double lRecordTime = recordTime - (onceRestoreTime * (cData.BattleData().lifeVal - (byte)cData.life));
-
-            // The absolute value is used so the offset is a distance within the current point no
-            // matter which way the subtraction goes.
-            if (lRecordTime < 0)
-            {
-                lRecordTime *= -1;
-            }
-
-            // Seconds after mStartRestoreTicks when the next life point is due. With the numbers
-            // above: 30 - 10 = 20.
-            return (onceRestoreTime - lRecordTime);
+            // Seconds after mStartRestoreTicks when the next life point is due: the remaining time
+            // minus the share of the points still missing after it. Example: recordTime 100,
+            // once 30, max 5, life 2 gives 100 - 60 = 40.
+            return (recordTime - (onceRestoreTime * (cData.BattleData().lifeVal - (byte)cData.life - 1)));
         }
 
         /// <summary>
@@ -530,6 +520,7 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
         mCharIdxList.Clear();
 
         mIsStart = false;
+        mStartRestoreTicks = 0;
 
         TweenMoveUI(false, false);
     }
@@ -569,7 +560,7 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
             }
         }
 
-        // After sorting ascending, the first value that is not negative is the soonest heal to
+        // After sorting ascending, the first value above zero is the soonest heal to
         // finish.
         tempRestoreTime.Sort();
 
@@ -577,7 +568,7 @@ public partial class UI_Infirmary : UISingleton<UI_Infirmary>
         {
             for (int i = 0; i < tempRestoreTime.Count; i++)
             {
-                if (tempRestoreTime[i] >= 0)
+                if (tempRestoreTime[i] > 0)
                 { 
                     GData.mChkInfirmaryTime = tempRestoreTime[i];
                     break;
