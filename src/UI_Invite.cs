@@ -315,6 +315,7 @@ public class UI_Invite : UISingleton<UI_Invite>
 		if (isPause)
 		{
 			OpenOrHideWebView(false);
+			GameObjectUtil.SetGobjActive(mInfoFrame, true);
 		}
 		else
 		{
