@@ -69,8 +69,8 @@ public class UI_LoginRewardEvent : UISingleton<UI_LoginRewardEvent>
 
 		clearRewardObjList();
 
-		// OBJ_POS has six slots, so a list of more than six rewards goes out of range.
-		for (int i = 0; i < rewardList.Count; ++i)
+		// OBJ_POS has six slots, so only the first six rewards are shown.
+		for (int i = 0; i < Mathf.Min(rewardList.Count, OBJ_POS.Length); ++i)
 		{
 			GameObject obj = Instantiate(mRewardObj);
 
