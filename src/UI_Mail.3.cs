@@ -196,7 +196,7 @@ public partial class UI_Mail : UISingleton<UI_Mail>
             curPM.sendTime = curTime.Subtract(GData.PlayerMailBox[i].time);
             curPM.sourceId = GData.PlayerMailBox[i].sourceId;
             curPM.sourceName = GData.PlayerMailBox[i].sourceName;
-            curPM.sourceCharLv = GData.PlayerMailBox[i].sourceCharId;
+            curPM.sourceCharLv = GData.PlayerMailBox[i].sourceCharLv;
             curPM.sourceCharId = GData.PlayerMailBox[i].sourceCharId;
             curPM.isUnread = GData.PlayerMailBox[i].isUnread;
 
