@@ -138,6 +138,7 @@ public partial class UI_Mail : UISingleton<UI_Mail>
                         mPackageObjectAy[idx].contentLabel.text = tempPackage.contents;
                         mPackageObjectAy[idx].rootObject.name = targetIndex.ToString();
                         mPackageObjectAy[idx].SetCheck(tempPackage.isChecked);
+                        GameObjectUtil.SetGobjActive(mPackageObjectAy[idx].timeLabel.gameObject, true);
 
                         if (tempPackage.isNoExpire)
                         {
@@ -179,6 +180,7 @@ public partial class UI_Mail : UISingleton<UI_Mail>
                         mPackageObjectAy[wrapIdx].contentLabel.text = tempPackage.contents;
                         mPackageObjectAy[wrapIdx].rootObject.name = targetIndex.ToString();
                         mPackageObjectAy[wrapIdx].SetCheck(tempPackage.isChecked);
+                        GameObjectUtil.SetGobjActive(mPackageObjectAy[wrapIdx].timeLabel.gameObject, true);
 
                         if (tempPackage.isNoExpire)
                         {
