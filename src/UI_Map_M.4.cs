@@ -131,7 +131,7 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 					SendServer(curPoint.PointId, 0);
 				}
 			}
-			else if (pos.x > tPos.x)
+			else
 			{
 				scale.x = 1.0f;
 				this.mCharObj.transform.localScale = scale;
@@ -361,6 +361,8 @@ public partial class UI_Map_M : UISingleton<UI_Map_M>
 				this.mIsWalking = true;
 				DOTweentUtil.LocalMove(this.mCharObj, tMover.PivotPos, SpendTime(this.mCharObj.transform.localPosition, tMover.PivotPos), delegate
 				{
+					GData.mMapDic[mCurMapId].SetNowPointId(tMover.PointId);
+					this.mIsWalking = false;
 					GameObjectUtil.SetGobjActive(mMask, false);
 				});
 			}
