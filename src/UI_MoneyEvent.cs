@@ -443,7 +443,8 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
 
                 ShowItem(aItemIdx);
 
-                if (GFunction.ChkIdxInBetterList<rg>(aClearIdx, mEvtItemList))
+                if (GFunction.ChkIdxInBetterList<rg>(aClearIdx, mEvtItemList) &&
+                    aClearIdx < GData.mMoneyEvtDataAy[aKind - 1].mItemList.Count)
                     ShowItem(aClearIdx);
             }
         }
