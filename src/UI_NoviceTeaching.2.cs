@@ -174,6 +174,12 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 						}
 					}
 
+					for (int i = mCount; i < 5; i++)
+					{
+						GameObjectUtil.SetGobjActive(mInfoTextureAy[i].gameObject, false);
+						mInfoTextureAy[i].gameObject.transform.parent = mInfoScrollView.transform.parent;
+					}
+
 					// Reset only after the pictures are re-parented, so the view starts on the
 					// first page.
 					mInfoScrollView.ResetPosition();
