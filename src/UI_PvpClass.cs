@@ -253,6 +253,7 @@ public class UI_PvpClass : UISingleton<UI_PvpClass> {
 		TRankBoard temp;
 
 		playCount = aMsg.Get<byte> ();
+		mPlayerRankList.Clear ();
 		for (int i=0; i<playCount; i++) {
 			temp = new TRankBoard(true);
 			// The leading int is read only to advance the packet position; field order must match
@@ -264,8 +265,8 @@ public class UI_PvpClass : UISingleton<UI_PvpClass> {
 			temp.winVal = aMsg.Get<ushort> ();
 			temp.loseVal = aMsg.Get<ushort> ();
 
-			// Entries are appended without clearing, so each new reply adds after the earlier rows
-			// on this instance.
+			// Entries are appended after the list is cleared, so each new reply replaces the earlier
+			// rows on this instance.
 			mPlayerRankList.Add(temp);
 		}
 
