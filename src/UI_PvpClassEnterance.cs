@@ -50,7 +50,7 @@ public class UI_PvpClassEnterance : UISingleton<UI_PvpClassEnterance>
         for (int i = 0; i < GData.mPlayerRankList.Count; i++)
         {
             // Rows are only ever added, never removed. If the ranking shrinks, rows beyond the new
-            // count keep their old content and stay visible.
+            // count are hidden after this loop.
             if (mPlayerRankObj.Count < (i + 1))
             {
                 // Instantiate copies the template's current state, including its active flag. The
@@ -67,14 +67,20 @@ public class UI_PvpClassEnterance : UISingleton<UI_PvpClassEnterance>
             else
             {
                 playerRankObj = mPlayerRankObj[i];
+                playerRankObj.SetActive(true);
             }
 
             SetPlayerInfo(playerRankObj, GData.mPlayerRankList[i].playerID, GData.mPlayerRankList[i].cardID, GData.mPlayerRankList[i].name,
                 GData.mPlayerRankList[i].point,(i + 1) , GData.mPlayerRankList[i].winVal, GData.mPlayerRankList[i].loseVal);
         }
 
-        // With an empty ranking only the template row is hidden. Nothing turns it back on in this
-        // method, so after a later refill it stays hidden unless something else reactivates it.
+        for (int i = GData.mPlayerRankList.Count; i < mPlayerRankObj.Count; i++)
+        {
+            mPlayerRankObj[i].SetActive(false);
+        }
+
+        // With an empty ranking the template row is hidden. The loop above turns it back on after
+        // a later refill.
         if (GData.mPlayerRankList.Count < 1)
         {
             mPlayerRankObj[0].SetActive(false);
