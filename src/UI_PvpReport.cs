@@ -34,6 +34,7 @@ public class UI_PvpReport : UISingleton<UI_PvpReport> {
 	
 	private List<ReportObj> mReportObjList = new List<ReportObj>();
 	private List<TReportData> mReportDataList = new List<TReportData>();
+	private List<GameObject> mReportRowList = new List<GameObject>();
 
 	/// <summary>
 	/// One list row. It holds the row's widgets and the localized format string picked for that row
@@ -215,8 +216,7 @@ public class UI_PvpReport : UISingleton<UI_PvpReport> {
 	/// </summary>
 	private void GetReportDataList()
 	{
-		// Rows are only added here. The row and data lists grow on every reply and are never
-		// cleared in the shown code.
+		// Rows are only added here. ShowUI clears the old rows and data before each request.
 		for(int i = 0; i < mReportDataList.Count; i++)
 		{
 			GameObject lObj = CreateObject(mReportSample, mListPanel.gameObject, i);
@@ -226,6 +226,7 @@ public class UI_PvpReport : UISingleton<UI_PvpReport> {
 			reportObj = new ReportObj(lObj, reportStr);
 		
 			mReportObjList.Add(reportObj);
+			mReportRowList.Add(lObj);
 		}
 
 		SetReportObjectData();
@@ -397,6 +398,14 @@ public class UI_PvpReport : UISingleton<UI_PvpReport> {
 	
 	private void ShowUI()
 	{
+		foreach(GameObject lRow in mReportRowList)
+		{
+			Destroy(lRow);
+		}
+		mReportRowList.Clear();
+		mReportObjList.Clear();
+		mReportDataList.Clear();
+
 		switch(mReportType)
 		{
 			case REPORT_TYPE.RANK_TYPE:
