@@ -22,7 +22,7 @@ public class UI_QuestEntrance : UISingleton<UI_QuestEntrance>
     }
 
     private Color SPRITE_ENABLE_COLOR = Color.white;
-    private Color SPRITE_DISABLE_COLOR;
+    private Color SPRITE_DISABLE_COLOR = Color.gray;
 
     private bool mIsInfoCenterUnlock;
     private bool mIsRobUnlock;
@@ -130,7 +130,7 @@ public class UI_QuestEntrance : UISingleton<UI_QuestEntrance>
 
     /// <summary>
     /// Title, both AP bar sprites and logo are tinted together. Closed widgets use
-    /// SPRITE_DISABLE_COLOR, which is left at its default value.
+    /// SPRITE_DISABLE_COLOR, an opaque gray.
     /// </summary>
     private void SetWidgetColor(int ayIdx, bool isOpen)
     {
