@@ -58,20 +58,21 @@ public class UI_Reward : UISingleton<UI_Reward>
         // Runs before the callback and before hiding, once the close tween has finished.
         UI_NoviceTeaching.CheckNovice((int)CommonEnum.emNoviceStep.EXPLORE_REWARD2, (int)CommonEnum.emNoviceStep.EXPLORE_READ_MISSION);
 
-        if (mCallBack != null)
-        {
-            mCallBack();
-
-            // Cleared after running so the follow-up fires once per close and does not carry into
-            // a later pop-up.
-            mCallBack = null;
-        }
+        // Cleared before running so the follow-up fires once per close and does not carry into
+        // a later pop-up.
+        Action callBack = mCallBack;
+        mCallBack = null;
 
         // Clearing the second reward here keeps the next pop-up single unless SetReward2 is called
         // again before it opens.
         mReward2.itemKind = 0;
 
         Show(false);
+
+        if (callBack != null)
+        {
+            callBack();
+        }
     }
 
     private void BtnOkClick()
