@@ -522,6 +522,7 @@ public partial class UI_Store : UISingleton<UI_Store>
                     }
 
                     mStringNowShowIndex = mStringToShow.Length;
+                    mTalkPanelWord.text = mStringToShow.Substring(mStringNowStartIndex, mStringNowShowIndex - mStringNowStartIndex);
                 }
                 else
                 {
@@ -530,7 +531,7 @@ public partial class UI_Store : UISingleton<UI_Store>
                     if (mStringStepTimer <= 0f)
                     {
                         // Each step reveals one character for Korean and two for other languages.
-                        mStringNowShowIndex += (GDefine.IsKorLang ? 1 : 2);
+                        mStringNowShowIndex = Math.Min(mStringNowShowIndex + (GDefine.IsKorLang ? 1 : 2), mStringToShow.Length);
                         mStringStepTimer = MESSAGE_STEP_GAP;
                     }
 
@@ -588,7 +589,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         int tempDelay = 0;
 
-        if (!int.TryParse(mStringToShow.Substring(mStringNowShowIndex + 2, tempTagEnd - mStringNowShowIndex - 2), out tempDelay))
+        if (!int.TryParse(mStringToShow.Substring(mStringNowShowIndex + 3, tempTagEnd - mStringNowShowIndex - 3), out tempDelay))
         {
             return;
         }
@@ -596,7 +597,7 @@ public partial class UI_Store : UISingleton<UI_Store>
         // The tag delay replaces the first step gap, so typing starts after that many
         // milliseconds.
         mStringStepTimer = tempDelay / 1000f;
-        mStringToShow = mStringToShow.Substring(0, mStringNowShowIndex) + mStringToShow.Substring(tempTagEnd + 2);
+        mStringToShow = mStringToShow.Substring(0, mStringNowShowIndex) + mStringToShow.Substring(tempTagEnd + 4);
     }
 
     /// <summary>
