@@ -98,6 +98,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 				{
 					"[",
 					GConst.COLOR_AY[1],
+					"]",
 					szInfo.sellDataCache.discountPrice.ToString(),
 					" [FFFFFF]/ ",
 					szInfo.sellDataCache.param3.ToString()
