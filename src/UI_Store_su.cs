@@ -79,6 +79,7 @@ public void SetItem(TStoreData storeData,long nowTicks,int posIdx)
     }
     else
     {
+        HasTimeLimit=false;
         TimeLabel.text=string.Empty;
     }
     #endregion
@@ -108,6 +109,7 @@ public void SetItem(TStoreData storeData,long nowTicks,int posIdx)
             MaskObj.SetActive(true);
         }
         NumLabel.text=numStr+StringDecryptor.Decrypt(15394)+storeData.LimitNum;
+        NumLabel.gameObject.SetActive(true);
         HintSprite.gameObject.SetActive(true);
     }
     else
