@@ -16,6 +16,7 @@ public class UI_WorldMap : UISingleton<UI_WorldMap>
     private Dictionary<byte, UI_WorldMap.DefenceInfo> mMapInfo;
     private GameObject mDefenceOpenObj;
     private GameObject mDefenceCloseObj;
+    private List<GameObject> mDefenceMarkList = new List<GameObject>();
     private const string STORY_EFF_STR = "EF02001";
     private const int SE_CLICK = 2;
 
@@ -145,6 +146,14 @@ public class UI_WorldMap : UISingleton<UI_WorldMap>
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void setDefenceMap()
     {
+        for (int index = 0; index < this.mDefenceMarkList.Count; ++index)
+        {
+            if (this.mDefenceMarkList[index] != null)
+            {
+                UnityEngine.Object.Destroy(this.mDefenceMarkList[index]);
+            }
+        }
+        this.mDefenceMarkList.Clear();
         for (int index = 0; index < this.mMapObjList.Count; ++index)
         {
             UI_WorldMap.MapObj mapObj = this.mMapObjList[index];
@@ -153,6 +162,10 @@ public class UI_WorldMap : UISingleton<UI_WorldMap>
         }
         for (ushort num = 0; num < this.mCityObjList.Count; ++num)
         {
+            UI_WorldMap.CityObj city = this.mCityObjList[(int) num];
+            GameObjectUtil.SetGobjActive(city.cityObj, true);
+            GameObjectUtil.SetGobjActive(city.cityL.gameObject, true);
+            city.cityCollider.enabled = true;
             byte defenceCityIdx = this.mCityObjList[(int) num].GetDefenceCityIdx();
             if (this.mMapInfo.ContainsKey(defenceCityIdx))
             {
@@ -209,6 +222,7 @@ public class UI_WorldMap : UISingleton<UI_WorldMap>
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;
             go.SetActive(true);
+            this.mDefenceMarkList.Add(go);
         }
         // The lambda captures this call's defenceID, and assigning onClick replaces any earlier
         // handler for the city.
