@@ -202,7 +202,15 @@ public class VibrateEff : MonoBehaviour
         {
             // It returns in 0.1 seconds, and DestroySelf snaps to the rest position and removes
             // the component when the tween completes.
-            DOTweentUtil.LocalMove(mGobjTransform, mOriVector3, 100f/1000f, DestroySelf);
+            DOTweentUtil.LocalMove(mGobjTransform, mOriVector3, 100f/1000f, () =>
+            {
+                if (mFuncCallBack != null)
+                {
+                    mFuncCallBack(mFuncPra1);
+                    mFuncCallBack = null;
+                }
+                DestroySelf();
+            });
         }
     }
 
