@@ -131,10 +131,10 @@ public partial class UI_Store : UISingleton<UI_Store>
         //水晶購買
         mCrystalParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "CrystalParent");
         mCrystalTemplate = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "CrystalTemplate");
-        // The "Panel" search starts at the store root, not at mCrystalParent, so it returns
-        // whichever "Panel" GameObjectUtil reaches first. The item and exchange lists also have
+        // The "Panel" search starts at mCrystalParent, so it returns the crystal list's own
+        // "Panel". The item and exchange lists also have
         // children named "Panel".
-        mCrystalListParent = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Panel");
+        mCrystalListParent = GameObjectUtil.FindChildGameObjectByName(mCrystalParent, "Panel");
         mCrystalPanel = mCrystalListParent.GetComponent<UIPanel>();
         mCrystalScrollView = mCrystalListParent.GetComponent<UIScrollView>();
         mCrystalParent.SetActive(false);
