@@ -245,6 +245,7 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
                 dsm.SetMask(true);
                 // Slot 0 of team 0 is checked again after the swap.
                 dsm.ChkMemberState(dsm.mTeamData[0], dsm.mTeam[0].teamMember[0], 0);
+                dsm.mIsMemberMove = false;
             });
         DOTweentUtil.LocalMove(hitMember.MemberObj.transform, dropMember.MemberObj.transform.localPosition, 0.4f
             , Ease.OutCubic, () =>
