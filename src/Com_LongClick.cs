@@ -110,8 +110,7 @@ public class Com_LongClick : MonoBehaviour
             {
                 Run_onLongClick = false;
             }
-
-            if (ATime + mOnLongClick_Duration < Time.realtimeSinceStartup)
+            else if (ATime + mOnLongClick_Duration < Time.realtimeSinceStartup)
             {
                 if (UICamera.currentTouch != null)
                 {
