@@ -185,6 +185,14 @@ public class OtherTests
 		Transform first = root.GetChild(0);
 		c.Do("type ChatEditorScene/CharID 101");
 		Assert.True(c.Run(() => first == null && root.childCount == 1));
+		// Ids typed while a load runs (1, then 101): only the last one is shown, once.
+		Transform second = root.GetChild(0);
+		c.Do("type ChatEditorScene/CharID 1");
+		c.Do("type ChatEditorScene/CharID 101");
+		Assert.True(c.Run(() => second == null && root.childCount == 1 && root.GetChild(0).name == "t2d_chr_101(Clone)"));
+		c.Run(null, 2);
+		Assert.Equal(1, root.childCount);
+		Assert.Equal("t2d_chr_101(Clone)", root.GetChild(0).name);
 	});
 
 	// Share: a Facebook share reaches the SDK, whose answer comes back to the controller; a LINE
