@@ -293,8 +293,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		{
 			Vector3 decrypted = this.InternalDecrypt();
 			// The value is decrypted with the old key before the key changes. The new per-instance
-			// key comes from Random.seed and is kept in currentCryptoKey, not in the shared key.
-			this.currentCryptoKey = UnityEngine.Random.seed;
+			// key is a random draw and is kept in currentCryptoKey, not in the shared key.
+			this.currentCryptoKey = UnityEngine.Random.Range(int.MinValue, int.MaxValue);
 			this.hiddenValue = Encrypt(decrypted, this.currentCryptoKey);
 		}
 
