@@ -246,10 +246,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public void RandomizeCryptoKey()
 		{
 			decimal value = InternalDecrypt();
-			// Random.seed becomes this instance's own key. Only currentCryptoKey changes, not the
+			// A random draw becomes this instance's own key. Only currentCryptoKey changes, not the
 			// static cryptoKey, so a later ApplyNewCryptoKey sees the two differ and re-encrypts
 			// with the static key.
-			currentCryptoKey = Random.seed;
+			currentCryptoKey = Random.Range(int.MinValue, int.MaxValue);
 			hiddenValue = InternalEncrypt(value, currentCryptoKey);
 		}
 
