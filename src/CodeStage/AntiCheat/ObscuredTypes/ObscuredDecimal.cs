@@ -337,7 +337,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			if (ObscuredCheatingDetector.IsRunning)
 			{
 				// Refreshes the plain copy so the next read does not report the newly set value as
-				// tampering.
+				// tampering; the old copy is cleared first so this read does not compare with it.
+				fakeValue = 0;
 				fakeValue = InternalDecrypt();
 			}
 		}
