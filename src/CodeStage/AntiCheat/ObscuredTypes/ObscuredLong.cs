@@ -131,9 +131,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetEncrypted(long encrypted)
 		{
-			// The value must have been encrypted with this instance's current key, because the key
-			// is not changed here.
+			// The value is taken as encrypted with the static key, the key GetEncrypted brings it
+			// under, so that key becomes this instance's key.
 			hiddenValue = encrypted;
+			currentCryptoKey = cryptoKey;
 			inited = true;
 			if (ObscuredCheatingDetector.IsRunning)
 			{
