@@ -133,13 +133,14 @@ public class RuleTests
 		Assert.Contains("boot/pitayabg_model.pkg,2,", saved);
 		Assert.DoesNotContain("fat_fullresize", saved);
 	});
-	// The server list (11.1): the first row of an id wins, row 0 names the MFC server; a version the
-	// client does not know stops the start with message 109, before the title screen.
+	// The server list (11.1): the first row of an id wins, row 0 names the MFC server, an empty line
+	// is skipped; a version the client does not know stops the start with message 109, before the
+	// title screen.
 	[Fact]
 	public void ServerListAndVersion() => Client.Fresh(() =>
 	{
 		string files = Client.ServerFiles();
-		File.WriteAllText(Path.Combine(files, "SERVER_LIST_FILE"), "#id,name,ip\n2,Other,127.0.0.9\n1,Local,127.0.0.1\n1,Again,127.0.0.8\n0,MFC,127.0.0.7\n");
+		File.WriteAllText(Path.Combine(files, "SERVER_LIST_FILE"), "#id,name,ip\n2,Other,127.0.0.9\n\n1,Local,127.0.0.1\n1,Again,127.0.0.8\n0,MFC,127.0.0.7\n");
 		File.WriteAllText(Path.Combine(files, "version.txt"), "1.0.7309.19195");
 		using var c = new Client(serverFiles: files);
 		Assert.True(c.Shows(109));
