@@ -275,6 +275,8 @@ public partial class GStageAdvMgr : MonoBehaviour
             else
                 Invoke(GData.FUNC_DELAY_DO_PROC_EVT_NAME, effTime);
         }
+        else
+            Invoke(GData.FUNC_DELAY_DO_PROC_EVT_NAME, effTime);
     }
 
     void PlayNpcCome()
