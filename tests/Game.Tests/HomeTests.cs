@@ -87,14 +87,18 @@ public class HomeTests
 		Assert.True(c.Run(() => UISingleton<UI_Store>.ExistAndVisible));
 	});
 
-	// The quest hub's buttons (SubmenuBtn0-6) run B0-B6: the guild copy needs a guild; B1's map shows
-	// the team's leader (card 101's model) as its figure.
+	// The quest hub's buttons (SubmenuBtn0-6) run B0-B6: the guild copy needs a guild (its button greyed,
+	// not hidden); B1's map shows the team's leader (card 101's model) as its figure.
 	[Fact]
 	public void QuestHub() => Client.Fresh(() =>
 	{
 		using var c = new Client(Client.Returning);
 		c.ToHome();
 		Open(c, Bottom + "Quest", () => UISingleton<UI_QuestEntrance>.ExistAndVisible);
+		// Locked without a guild, the guild copy's button is tinted as closed and stays in sight.
+		UITexture logo = null;
+		Assert.True(c.Run(() => (logo = UnityEngine.GameObject.Find(QuestButton(6))?.GetComponentsInChildren<UITexture>().FirstOrDefault(t => t.name == "Logo")) != null && logo.color != UnityEngine.Color.white));
+		Assert.NotEqual(0f, logo.color.a);
 		c.Do("click " + QuestButton(6));
 		Assert.True(c.Shows(15064));
 		c.Do("click " + QuestButton(1));
