@@ -344,6 +344,10 @@ public class UI_Help : UISingleton<UI_Help>
 				mBottomT.height = 0;
 				mBottomT.width = 0;
 			}
+		} else {
+			mBottomT.mainTexture = null;
+			mBottomT.height = 0;
+			mBottomT.width = 0;
 		}
 
 		// >> text
