@@ -395,15 +395,15 @@ public class UI_EqForging : UISingleton<UI_EqForging>
 		}
 		ForgItem result = new ForgItem(true);
 		// Extra rows are cloned from template row 0. The clone is named "ForgItem_<idx>" and its
-		// card "ForgItem_CardObj_<idx>", because the click handlers read the third part of the
-		// name after splitting on '_' as the list index (the long-click handler reads the last part).
+		// card "ForgItem_CardObj_<idx>", because the click handlers read the last part of the
+		// name after splitting on '_' as the list index.
 		GameObject gameObject = Object.Instantiate(mForgItemList[0].itemObj);
 		gameObject.transform.parent = mForgItemList[0].itemObj.transform.parent;
 		gameObject.transform.localScale = Vector3.one;
 		gameObject.transform.localPosition = mForgItemList[0].itemObj.transform.localPosition;
 		result.itemObj = gameObject;
 		result.itemObj.name = "ForgItem_" + aIdx;
-		// The template rows are named "ForgItem_Ns_<i>", so the third part is still the index.
+		// The template rows are named "ForgItem_Ns_<i>", so the last part is the index too.
 		// Renaming either pattern breaks the index parse in the click handlers.
 		result.itemTrans = gameObject.transform;
 		result.wpCardObj = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "ForgItem_CardObj_Ns_0");
@@ -885,11 +885,11 @@ public class UI_EqForging : UISingleton<UI_EqForging>
 	{
 		TEquipData nowSelEquipData = GetNowSelEquipData();
 		string[] array = gObj.name.Split('_');
-		if (array.Length < 3)
+		if (array.Length < 2)
 		{
 			return;
 		}
-		if (!int.TryParse(array[2], out int result))
+		if (!int.TryParse(array[array.Length - 1], out int result))
 		{
 			return;
 		}
