@@ -287,8 +287,8 @@ public class UI_PvpClass : UISingleton<UI_PvpClass> {
 		GameObject obj;
 
 		for (int i=0; i<mPlayerRankList.Count; i++) {
-			// Rows are cloned only when the list outgrows them and never removed, so extra rows
-			// from a longer earlier list stay visible.
+			// Rows are cloned only when the list outgrows them and never removed; extra rows
+			// from a longer earlier list are hidden after this loop.
 			if(mPlayerRankObj.Count<i+1){
 				obj = GameObject.Instantiate(mPlayerRankObj[0]) as GameObject;
 				obj.transform.parent = parentFrame;
@@ -300,12 +300,17 @@ public class UI_PvpClass : UISingleton<UI_PvpClass> {
 				                                          oriPos.z);
 				mPlayerRankObj.Add(obj);
 			}
+			mPlayerRankObj[i].SetActive(true);
 
 			setPlayerInfo(mPlayerRankObj[i], mPlayerRankList[i].cardID,
 			              mPlayerRankList[i].name, mPlayerRankList[i].point, 
 			              i+1, 
 			              mPlayerRankList[i].winVal,
 			              mPlayerRankList[i].loseVal);
+		}
+
+		for (int i=mPlayerRankList.Count; i<mPlayerRankObj.Count; i++) {
+			mPlayerRankObj[i].SetActive(false);
 		}
 
 		// With no entries the template would still show its placeholder content, so it is hidden.
