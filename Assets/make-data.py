@@ -2,7 +2,7 @@
 # Writes the data the client ships (Assets/StreamingAssets) and the data server stand-in's files
 # (stubs/GameServer/data_tw) from the literals below. Run from anywhere: python3 Assets/make-data.py
 #
-# Layout (start-and-network.md, section 11):
+# Layout:
 # - a bundle is one asset per bundle, named in the resource map as {name: {AstbdlName, FolderPath}};
 #   shipped, it is the directory FolderPath/AstbdlName.pkg holding the asset as a file
 #   (<name>.bytes a TextAsset, <name>.prefab a blank placeholder object, <name>.png a blank texture);
@@ -94,7 +94,7 @@ COMMON_STR.update({  # the guild, friends, mail and chat boxes
 	50121: 'Apply to join {0}?',
 	50113: 'Your guild has been founded.',
 })
-COMMON_STR.update({  # mail, friends, chat, profile, rewards (issue 16)
+COMMON_STR.update({  # mail, friends, chat, profile, rewards
 	1: 'Coins',
 	60007: ' received.',
 	60020: 'Delete the chosen mail?',
@@ -203,7 +203,7 @@ SKILL_DATA = i32(len(SKILLS)) + b''.join(u16(i) + u8(d) + u16(e) + u8(h) + b''.j
 AI = [1]   # server/data/ai (TAI): pattern id; weapon 1001, no armour, one act a turn, eight empty act rules
 AI_DATA = i32(len(AI)) + b''.join(u16(a) + u16(1001) + u16(0) * 5 + u8(1) + (u16(0) + u16(0) + u8(0) * 3) * 8 for a in AI)
 
-# ---- every table the client loads (jobs.md 4.2-4.4), under the name its loader reads ----------
+# ---- every table the client loads, under the name its loader reads ----------
 TABLES = {
 	'UIStr': texts(UI_STR),
 	'CommonStr': texts(COMMON_STR),
@@ -283,7 +283,7 @@ TABLES['StageData_C'] += (u16(3) + i32(100001) + u8(0) + u8(0) + u16(1) + u16(0)
 # the battle's loading screen (UI_LoadingLong) shows a tip drawn from TipStr (TTextUshortIdData: u16 id, text, u32 text id)
 TABLES['TipStr'] = i32(1) + u16(1) + str8('Tap an enemy to lock your attacks on it.') + u32(0)
 
-# ---- the store, recruits and purchases (issue 15) ---------------------------------------------
+# ---- the store, recruits and purchases ---------------------------------------------
 def item(kind, rarity, pra0, pra1): return u8(kind) + u8(rarity) + i32(pra0) + i32(pra1)   # TCommItemData
 TABLES['102630'] = i32(1) + u16(1) + u16(0) + u16(0) + item(6, 1, 1, 3) + item(1, 0, 0, 500) + item(0, 0, 0, 0) * 8   # lucky bag 1 (type 0, ten slots): 3 Herbs, 500 coins
 COMMON_STR.update({60025: 'You get one of these.', 60026: 'You get all of these.'})   # the bag's contents by type: type 0 gives one prize, type 1 all (UI_Mail's claim)
@@ -307,7 +307,7 @@ TABLES['Gacha_C'] = (u32(len(GACHA)) + b''.join(u16(a) + u8(b) + u16(c) + str8(d
 		for a, b, c, d, e, f, g, h, i in GACHA)
 	+ u32(len(GACHA_HOME)) + b''.join(u16(a) + u16(b) + str8(c) + u16(d) + u16(e) + u16(0) + DATE0 + DATE0 for a, b, c, d, e in GACHA_HOME)
 	+ u32(len(GACHA_STEPS)) + b''.join(u32(a) + u8(b) + u16(c) for a, b, c in GACHA_STEPS))
-# The rotary table (issue 15): wheel event 1 (FortuneWheel_C: u16 id, u32 name and text, u16 change price in
+# The rotary table: wheel event 1 (FortuneWheel_C: u16 id, u32 name and text, u16 change price in
 # coins, u8 spin price in gems), then its four prize pools (1 first, 2 second, 3 third, 4 normal), each after a
 # u32 and a u16: u32 count, per prize u8 id, u16 event, the reward (TCommItemData); coin prizes here
 def rotary_pool(prizes): return u32(0) + u16(0) + u32(len(prizes)) + b''.join(u8(i) + u16(1) + item(1, 0, 0, c) for i, c in prizes)
@@ -319,7 +319,7 @@ COMMON_STR.update({60105: 'Use {0} ticket to spin?', 60106: 'Spin for {0} gems?'
 TABLES['Exchange_C'] = u32(1) + u16(1) + u8(1) + item(2, 0, 0, 10) + u8(0) + item(1, 0, 0, 100) + item(0, 0, 0, 0) * 5 + u8(0)
 COMMON_STR.update({15035: 'Exchanged.'})
 
-# ---- the stages (GData.LoadStageData, issue 22): the activity stage 3011000 that the activity city
+# ---- the stages (GData.LoadStageData): the activity stage 3011000 that the activity city
 # 1010 lists, a battle stage (no explore map) with a partner of its own (the card 101)
 def stage(stage_id, kind, level, ap, step, reward=u8(0)):   # kind 4: an activity stage
 	return (u16(3) + i32(stage_id) + u8(kind) + u8(0) + u16(level) + u16(ap) + u8(0) + u16(0) + u8(0)   # ..., item cost, class limit, conditions
@@ -349,7 +349,7 @@ NPC_TALK = u8(0) + u8(1) + u8(2) + u8(3) + u16(101) + u16(0) + u16(0) + u8(3) + 
 TABLES['StageData_C'] += stage(3011001, 4, 1, 3, adv_step(101, 1, 1, [main_comp(0, 0), main_comp(2, 0, (110, 0, 0))], [NPC_TALK], [u8(0) + u8(1) + i32(112)]), item(1, 0, 0, 500))   # its all-clear reward: 500 coins
 STAGE_NAMES[3011001] = 'Forest Path'
 TABLES['StageNameStr'] = texts(STAGE_NAMES)
-# a free stage of the city 1010 for the AP job (issue 15): 101001 costs 10 AP, its step battle 1
+# a free stage of the city 1010 for the AP job: 101001 costs 10 AP, its step battle 1
 TABLES['StageData_C'] += stage(101001, 0, 1, 10, battle_step(0, 1))
 STAGE_NAMES[101001] = 'Hill Road'
 TABLES['StageNameStr'] = texts(STAGE_NAMES)
@@ -371,7 +371,7 @@ A_0101 = avg(101, 1, 0, [], [      # after the name entry
 	(TALK, [0, 0, 1005, 1006, 0]),
 ])
 
-# ---- the tutorial (issue 14) ------------------------------------------------------------------
+# ---- the tutorial ------------------------------------------------------------------
 # Its first stage (UI_NoviceTeaching.Step201_000 enters stage 1): a battle stage (no explore map),
 # version 3, level 1, no AP, no conditions, never cleared; its step holds no partner, no story and
 # battle 1.
@@ -445,7 +445,7 @@ def ten_slots(name): return [{'name': name(i), 'placeholder': True, 'position': 
 GAME_SCREENS = ['UI_AvgMode', 'UI_AvgModeBg', 'UI_NoviceTeaching', 'UI_CharacterCreate',
 	'UI_Home', 'UI_MainBottom', 'UI_MainTop']
 GAME_SCREENS += ['UI_Bag2', 'UI_CommonUI']   # the bag and its item detail
-# The screens that the home hub, the bottom bar and its menu open (home issue).
+# The screens that the home hub, the bottom bar and its menu open.
 GAME_SCREENS += ['UI_QuestEntrance', 'UI_Store', 'UI_Gashapon', 'UI_Memories', 'UI_CharacterStrengthen']
 GAME_SCREENS += ['UI_Map_M', 'UI_ExploreList']   # the stage map and its stage list
 GAME_SCREENS += ['UI_ExploreSetting', 'UI_BattleSetting']   # the team set-up before a stage
@@ -461,12 +461,12 @@ GAME_SCREENS += ['UI_Guild', 'UI_GuildMenu', 'UI_GuildInfo', 'UI_TeamInfo', 'UI_
 	'UI_PlayerInfomation', 'UI_SetHelper', 'UI_CharacterCollect', 'UI_FilterSortCommon', 'UI_SystemSetting',
 	'UI_Help', 'UI_SerialCode', 'UI_SystemAnnouncement', 'UI_LoginRewardDay', 'UI_LoginRewardEvent',
 	'UI_FirstWeekBonus']
-# the store, recruit and purchase screens (issue 15)
+# the store, recruit and purchase screens
 GAME_SCREENS += ['UI_Store', 'UI_Gashapon', 'UI_Meet', 'UI_LuckyBag', 'UI_LuckyBagContent', 'UI_RotaryTable',
 	'UI_RotaryReward', 'UI_PayBag', 'UI_LvPresent', 'UI_FirstCharge', 'UI_ApAdd', 'UI_MsgBoxTitle', 'UI_CharacterInfomationMini']
 COMMON_STR.update({2: 'Gems', 10068: 'Buy gems in the store first?', 15029: 'Thank you for your purchase.'})   # the first charge bonus's names and box
 GAME_SCREENS += GAME_SCREENS_TUTORIAL
-# the events issue: the event entrance, missions, the feast, the money events
+# the events: the event entrance, missions, the feast, the money events
 GAME_SCREENS += ['UI_EventEntrance', 'UI_Mission', 'UI_Reward', 'UI_Feast', 'UI_MoneyEvent']
 GAME_SCREENS += ['UI_BattleFinish', 'UI_SkillGet']   # the battle's and the stage's results
 GAME_SCREENS += ['UI_Explore', 'UI_StageInfo', 'UI_ExploreFinish']   # the explore map, its stage panel, its end
@@ -487,7 +487,7 @@ COMMON_STR.update({60067: 'The feast opens after story stage 10.', 60080: 'Touch
 	60081: 'You recovered {0} AP.', 60082: 'The meal is not ready yet.',
 	10060: 'Gem refill event', 10064: 'Claimed', 50098: 'The event has ended.'})
 TABLES['CommonStr'] = texts(COMMON_STR)
-# Guild defence (issue 17): defence 1 (Defence_C: id, battle, its title's word, picture, reward, city 1) and its title
+# Guild defence: defence 1 (Defence_C: id, battle, its title's word, picture, reward, city 1) and its title
 TABLES['Defence_C'] = i32(1) + u16(1) + u16(1) + u16(1) + u16(0) + u16(0) + u8(1)
 TABLES['DefenceStr'] = i32(1) + u16(1) + str8('Iron Gate') + u32(0)
 COMMON_STR.update({130008: '{0} points', 130009: 'Rank {0}'})   # the defence and frontier boards' point and rank
@@ -504,7 +504,7 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 TABLES['LoginReward'] = u32(7) + u16(1) * 7
 TABLES['ActLoginReward_C'] = i32(1) + u16(1) + u16(1) + str8('Spring login event') + str8('')
 TABLES['package_C'] = i32(2) + u16(1) + u16(0) + item(1, 0, 0, 1000) + u16(2) + u16(0) + item(2, 0, 0, 1)
-# the announcements (issue 16): a banner (102684's first section: u8 id, its picture, u8 touch kind 3 (the store)
+# the announcements: a banner (102684's first section: u8 id, its picture, u8 touch kind 3 (the store)
 # and its index, start and end dates) and a notice (the second section: u8 id, its picture "0": none, the dates);
 # the notice's title and text (LoginNewsStr, TTwoTextData)
 TABLES['102684'] = i32(1) + u8(1) + str8('56798') + u8(3) + u16(0) + DATE0 + DATE0 + i32(1) + u8(1) + str8('0') + DATE0 + DATE0
@@ -541,7 +541,7 @@ GAME_SCREENS += ['UI_Chapter']
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS = ['bg_0001', 'bg_0003']   # blank textures: the opening story's, the name entry's
 BACKGROUNDS += ['56798', 'gacha_banner_1']   # the store's banner, the recruit's
-# The level present (issue 15; LvPresent_C: u32 count, per present u8 group, u8 level, the reward): group 1's
+# The level present (LvPresent_C: u32 count, per present u8 group, u8 level, the reward): group 1's
 # presents at levels 5 and 10 (100 and 200 gems). The pay-bag (PayBag_C: u32 count, per bag u8 id, then TPayBag:
 # u16 prepaid count, the special product's gems, three packages, its banner): bag 1, the 24-gem product, package 1
 TABLES['LvPresent_C'] = u32(2) + u8(1) + u8(5) + item(2, 0, 0, 100) + u8(1) + u8(10) + item(2, 0, 0, 200)
@@ -551,7 +551,7 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS += ['tx_paybag_1']
 BACKGROUNDS += ['bg_ATTENDANCEECHECK']   # the first-week bonus's picture
 
-# the character and equipment jobs (issue 19): character levels 1-30 (TCharLvData: lv, experience and
+# the character and equipment jobs: character levels 1-30 (TCharLvData: lv, experience and
 # coins to the next, life cost and time) and what a material of experience group 0 gives (TCharExpData)
 CHAR_LV = [(lv, 100, 50 * lv, 0, 0) for lv in range(1, 31)]
 CHAR_EXP = [(0, 150)]
@@ -577,7 +577,7 @@ TABLES['102654'] = (i32(1) + u16(1002) + u8(1) + i32(300) + u16(5001) + u16(1) +
 FACILITY_LEVELS += u32(0) + u8(3) + u32(1) + u8(1) + u32(0) + u8(2) + u8(0)
 TABLES['103156'] = FACILITY_LEVELS
 TABLES['CommonStr'] = texts(COMMON_STR)
-# ---- the PvP class, battle reports, robbery, co-op and the expedition (issue 18) -------------------
+# ---- the PvP class, battle reports, robbery, co-op and the expedition -------------------
 # The info center (facility kind 2) at level 1 opens the robbery (param 1) and the class (param 2).
 TABLES['103156'] = FACILITY_LEVELS + u32(0) + u8(2) + u32(1) + u8(1) + u32(0) + u8(1) + u8(1)
 # class rewards (103018: u16 rank kind, u16, u16 sheet 1 rank / 2 points / 3 plays, u16 value, the reward)
@@ -634,7 +634,7 @@ TABLES['EquipmentPrice'] = RECAST_PRICES + REFORM_PRICES + i32(len(EQ_ENHANCE_PR
 COMMON_STR.update({10023: 'No effect yet', 10024: 'Reform for {0} coins?', 10038: 'Reorder for {0} crystals?'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 
-# the robbery (issue 18): row 1 (103140: i32 count, u16 id, the item (TCommItemData), six u16 materials) is the
+# the robbery: row 1 (103140: i32 count, u16 id, the item (TCommItemData), six u16 materials) is the
 # Steel Sword for materials 40001 and 40002, the rob items of Item_C's last section (u16 id, u16 picture, u8 rarity)
 TABLES['103140'] = i32(1) + u16(1) + item(14, 3, 1001, 1) + u16(40001) + u16(40002) + u16(0) * 4
 # the special items' section (u16 id, u16 picture, u8 rarity, u16 skill effect, ten u16 parameters, u32 price, u8, u16):
@@ -656,7 +656,7 @@ TABLES['ItemStr'] = two_texts(ITEM_NAMES)   # item 1's name (ItemStr, as Equipme
 TABLES['CommonStr'] = texts(COMMON_STR)
 GAME_SCREENS += ['UI_TeamFightRanking']   # the co-op battle's damage ranking
 TABLES['TeamFightStr'] = i32(1) + u16(10001) + str8('Goblin Camp') + str8('Defeat them together')   # the co-op stage's title and text (TTwoTextData)
-# ---- the boxes and labels of the jobs that showed empty text (issue 33), each written for every line that reads it
+# ---- the boxes and labels of the jobs that showed empty text, each written for every line that reads it
 COMMON_STR.update({
 	50081: 'This code cannot be used.', 50082: 'This code cannot be used.', 50083: 'This code cannot be used.',
 	50085: 'This code cannot be used.',   # the serial code's refusals (2/7 results 1-4)
@@ -709,7 +709,7 @@ COMMON_STR.update({
 TABLES['CommonStr'] = texts(COMMON_STR)
 MISSION_STR.update({65: 'Spend {0} gems in all', 64: 'Spend {0} gems in a day'})   # the spend pages' steps
 TABLES['MissionStr'] = i32(len(MISSION_STR)) + b''.join(u16(k) + str8(v) + u32(0) for k, v in sorted(MISSION_STR.items()))
-# ---- skill names and the world map's region names (issue 38)
+# ---- skill names and the world map's region names
 # SkillStr (TTwoTextData: u16 id, name, intro text) for the cards' skills: skill 1 is card 101's and 103's fatal
 # skill and every card's first combo attack (the battle's banner and skill info, a card's details, the recruit's
 # result), skill 2 card 103's combo launch
@@ -719,7 +719,7 @@ TABLES['SkillStr'] = i32(len(SKILL_STR)) + b''.join(u16(k) + str8(a) + str8(b) f
 # the story's move notices (50086, 50087); map 1 holds the forest cities 1010 and 1011, map 5 is the frontier
 COMMON_STR.update({1002: 'Greenwood', 1003: 'Stone Hills', 1004: 'Mist Coast', 1005: 'Ash Plains', 1006: 'The Frontier'})
 TABLES['CommonStr'] = texts(COMMON_STR)
-# ---- the coin shortage box and the step recruit's box (issue 38)
+# ---- the coin shortage box and the step recruit's box
 # 15044 is shown as it is by every coin check (GFunction.IsCoinEnough), whose Yes opens the store's coin page;
 # 15009 takes the step's price, draws and number, and the step's GachaStr row follows it
 COMMON_STR.update({15044: 'You do not have enough coins. Go to the store for more?', 15009: 'Step {2}: {1} recruit(s) for {0}?'})
@@ -729,7 +729,7 @@ TABLES['CommonStr'] = texts(COMMON_STR)
 # machines are paid in friend points (consume type 2)
 TABLES['GachaStr'] = texts({1: 'Friend Recruit', 2: 'Step Recruit', 3: 'Recruit with friend points, one or ten at a time.',
 	201: 'Paid in friend points. Step 2 opens after this one.', 202: 'Paid in friend points. This is the last step.'})
-# ---- character names (issue 38)
+# ---- character names
 # 100242 (GData.LoadCharStrData, also LoadStructData in Live2DSensorEditScene): u32 count, per card u16 card id, its
 # name, profile, illustrator and voice. Every reader keys it by card id (a card's NPC 101 or 102 is also its card id);
 # a card's details show all four, and the bag's filters list every illustrator and voice, so none is left empty.
@@ -756,7 +756,7 @@ CHAR_STR = {
 COMMON_STR.update({20015: 'Illustrator', 20016: 'Voice', 60031: 'Equipment', 60032: 'Story'})
 TABLES['CommonStr'] = texts(COMMON_STR)
 TABLES['100242'] = u32(len(CHAR_STR)) + b''.join(u16(k) + b''.join(str8(s) for s in v) for k, v in sorted(CHAR_STR.items()))
-# ---- the robbery page (issue 38)
+# ---- the robbery page
 # NPC team names (NpcTeamStr, TTextByteIdData: u8 id, text): lesson 214's opponent 1; the reports and the explore's foe name them too
 TABLES['NpcTeamStr'] = texts({1: 'Iron Band'}, key=u8)
 # the rob materials' names (ItemStr): a material's details and the robbery reports' stolen item
@@ -775,7 +775,7 @@ COMMON_STR.update({
 	80032: 'A member of your attack team is in the infirmary.',
 })
 TABLES['CommonStr'] = texts(COMMON_STR)
-# ---- the filter and sort window (issue 41)
+# ---- the filter and sort window
 # UI_FilterSortCommon reads its fixed filter pages' buttons from their ButtonParent: each named by the id that
 # its callers' filters read back, with its label (TX_Content) and its choice mark (Sprite_Choose). The card page:
 # class (occuType) 1-6, rarity 10 + rareVal, weapon type 20 + wpType / 10 (EWeaponType); the weapon pages: the
@@ -815,7 +815,7 @@ def add(name, folder, ext, data, ship, serve, version=1):
 
 for name in BOOT_SCREENS:
 	add(name, 'ui', '.prefab', b'', True, True)
-# (issue 35) The stage list's box template holds its cost icon in a group of its own, which the list hides
+# The stage list's box template holds its cost icon in a group of its own, which the list hides
 # (UI_ExploreList.StageBoxData); the store's gem list is the first "Panel" under the store (UI_Store.OnLoadComplete);
 # the world map's region 1 takes a mouse tap over the screen's centre.
 SCREEN_LAYOUTS['UI_ExploreList'] = {'placeholder': True, 'children': [grows('StageBoxOrigin', [grows('ResCost', [grows('AP_SP')])])]}
@@ -920,7 +920,7 @@ add('L2d_102', 'model', '.bytes', b'', True, True)
 TABLES['102238'] += (u32(0) + u16(2) + u16(102) + bytes(32) + u32(1)
 	+ u16(1) + u16(0) + u16(0) + i32(1) + u16(0) + u32(1) + u32(0) + u32(0))
 TABLES['Live2Dword'] = texts({1: 'Welcome back, commander.'})
-# ---- the battle's skill animations (CharSkill; issue 22): the action 0 that every battle character has
+# ---- the battle's skill animations (CharSkill): the action 0 that every battle character has
 # (the editor's action 10001 joins it below), empty but the dash and the dash back (7, 11: a move to the
 # place the battle gives, target 17) and the attack 1 (15: the effect FX_1 120 before the caster, who has
 # dashed before the locked enemy (skill 1's dash 2), on the enemy's body, carrying skill 1's hit)

@@ -1,4 +1,4 @@
-// The battle and its results (issue 22), and the battle bodies of issue 12, through the client as
+// The battle and its results, and the battle bodies, through the client as
 // the program joins it.
 using System.Linq;
 using GameServer;

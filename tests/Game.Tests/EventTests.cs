@@ -1,4 +1,4 @@
-// One test a job of the events issue (missions, the event entrance, the feast, the money events),
+// One test a job of the events (missions, the event entrance, the feast, the money events),
 // through the client as the program joins it.
 using System;
 using System.Linq;

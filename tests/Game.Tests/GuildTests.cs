@@ -1,4 +1,4 @@
-// One test a job of the guild (issue 17), through the client as the program joins it.
+// One test a job of the guild, through the client as the program joins it.
 using System;
 using System.Linq;
 using GameServer;

@@ -1,4 +1,4 @@
-// One test a job of the home issue (a returning player's start, the sign-in, the home hub, navigation,
+// One test a job of the home (a returning player's start, the sign-in, the home hub, navigation,
 // Live2D touch and morale, the quest hub), through the client as the program joins it.
 using System;
 using System.IO;

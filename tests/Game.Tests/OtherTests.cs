@@ -1,4 +1,4 @@
-// The other starts (start-and-network.md 9) and the jobs that run by themselves (jobs.md 3).
+// The other starts and the jobs that run by themselves.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -223,7 +223,7 @@ public class OtherTests
 		Assert.Equal(400f, root.localScale.x);
 	});
 
-	// A story stage's chapter title (issue 22): the first entry of the story stage the player is at,
+	// A story stage's chapter title: the first entry of the story stage the player is at,
 	// past the tutorial's two (GData.mNowStoryStageID 3, set here: no server message sets it), with its
 	// state 0, plays its story (UI_AvgMode.PlayAvg) after UI_Chapter, which shows the stage name's title
 	// and number and closes after its time.

@@ -1,4 +1,4 @@
-// One test a job of issue 18 (the PvP class, battle reports, robbery, co-op, the expedition),
+// One test a job of PvP (the PvP class, battle reports, robbery, co-op, the expedition),
 // through the client as the program joins it.
 using System;
 using System.Linq;

@@ -12,7 +12,7 @@ using Xunit;
 
 public class RuleTests
 {
-	// S->C 1/1 and 1/9 echoing 0x01020304 as they are on the wire (start-and-network.md 10.2), and 1/9 echoing 5.
+	// S->C 1/1 and 1/9 echoing 0x01020304 as they are on the wire, and 1/9 echoing 5.
 	static readonly byte[] Hello = { 0xAE, 0xE3, 0x75, 0x73, 0x72, 0x72 };
 	static readonly byte[] Echo = { 0xAE, 0xE3, 0x79, 0x73, 0x72, 0x7A, 0x77, 0x70, 0x71, 0x72 };
 	static readonly byte[] Echo5 = { 0xAE, 0xE3, 0x79, 0x73, 0x72, 0x7A, 0x76, 0x73, 0x73, 0x73 };
@@ -75,7 +75,7 @@ public class RuleTests
 		Assert.Equal(22, p.Index);
 	}
 
-	// A table (jobs.md 4.2) found through a resource map (XOR 134 + JSON) in a downloaded bundle:
+	// A table found through a resource map (XOR 134 + JSON) in a downloaded bundle:
 	// one count-prefixed section per dictionary, keyed by the first field, the first record wins.
 	[Fact]
 	public void TableLoad() => Client.Fresh(() =>
@@ -166,7 +166,7 @@ public class RuleTests
 		Assert.Equal(frames, Time.frameCount);   // the app quit: no frame runs any more
 	});
 
-	// Login results other than success (start-and-network.md 4.4) from a raw game server: 3 has the
+	// Login results other than success from a raw game server: 3 has the
 	// login sent again, a new account under a new name; 2 stores the account it names and moves to
 	// IP #1 of the saved server, where the client logs in again with the stored account.
 	[Fact]

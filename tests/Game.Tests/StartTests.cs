@@ -1,4 +1,4 @@
-// One test a job of the start (start-and-network.md 3-8), through the client as the program joins it.
+// One test a job of the start, through the client as the program joins it.
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -39,7 +39,7 @@ public class StartTests
 		Assert.False(File.Exists(Path.Combine(c.Data, "table", "uistr.pkg")));      // as shipped
 	});
 
-	// A saved account logs in with exactly the bytes of start-and-network.md 10.2; the server
+	// A saved account logs in with exactly the bytes of the login message; the server
 	// knows it under another password: 1/0 [0, 1] shows message 70007 and nothing enters the game.
 	[Fact]
 	public void SavedAccountWrongPassword() => Client.Fresh(() =>

@@ -1,4 +1,4 @@
-// One test a job of the tutorial (issue 14), through the client as the program joins it.
+// One test a job of the tutorial, through the client as the program joins it.
 using System.Linq;
 using System.Text;
 using Xunit;
