@@ -195,20 +195,20 @@ public partial class BattleHit : MonoBehaviour
 
     public static IEnumerator checkSkillMind(bool isEnemy)
     {
-        return new ag {isEnemy = isEnemy, ado = isEnemy};
+        return new CheckSkillMindRoutine {isEnemy = isEnemy, argIsEnemy = isEnemy};
     }
 
     private static IEnumerator mindAll(bool isEnemy, List<byte> existMember)
     {
-        return new ah {isEnemy = isEnemy, existMember = existMember, aeb = isEnemy, aec = existMember};
+        return new MindAllRoutine {isEnemy = isEnemy, existMember = existMember, argIsEnemy = isEnemy, argExistMember = existMember};
     }
 
     private static IEnumerator mindParts(bool isEnemy, List<byte> existMember, List<byte> noMindMember)
     {
-        return new ai
+        return new MindPartsRoutine
         {
             isEnemy = isEnemy, existMember = existMember, noMindMember = noMindMember,
-            ael = isEnemy, aem = existMember, aen = noMindMember
+            argIsEnemy = isEnemy, argExistMember = existMember, argNoMindMember = noMindMember
         };
     }
 
@@ -233,10 +233,10 @@ public partial class BattleHit : MonoBehaviour
 
     private static IEnumerator mindAttack(byte idx, byte[] myTeamMember, byte[] enemyMember)
     {
-        return new aj
+        return new MindAttackRoutine
         {
             idx = idx, myTeamMember = myTeamMember, enemyMember = enemyMember,
-            aex = idx, aey = myTeamMember, aez = enemyMember
+            argIdx = idx, argMyTeamMember = myTeamMember, argEnemyMember = enemyMember
         };
     }
 
@@ -267,7 +267,7 @@ public partial class BattleHit : MonoBehaviour
 
     public static IEnumerator checkSkillBomb(bool isEnemy)
     {
-        return new ak {isEnemy = isEnemy, afj = isEnemy};
+        return new CheckSkillBombRoutine {isEnemy = isEnemy, argIsEnemy = isEnemy};
     }
 
     private static void skillBombDash(byte idx)
@@ -285,7 +285,7 @@ public partial class BattleHit : MonoBehaviour
             list = new List<TBuffInfo>(BattleSys.EnemyTeam[BattleSys.modelToTeamIdx(idx)].hideBuffState);
         }
 
-        list = list.FindAll(acj);
+        list = list.FindAll(isBuff65);
         // With no matching hidden buff there is nothing to launch, so the dash is skipped.
         if (list.Count <= 0)
         {

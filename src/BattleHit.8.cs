@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// 공격 이벤트 처리 클래스.
 /// </summary>
 public partial class BattleHit : MonoBehaviour {
-    static Predicate<TBuffInfo> acj = delegate(TBuffInfo buff) {
+    static Predicate<TBuffInfo> isBuff65 = delegate(TBuffInfo buff) {
         return buff.buffID == 65;
     };
 
@@ -39,12 +39,12 @@ public partial class BattleHit : MonoBehaviour {
     /// Charmed members (skill effect 59) of one side attack their own side: all of them through
     /// mindAll, or only the charmed ones through mindParts.
     /// </summary>
-    private sealed class ag : HitRoutine {
+    private sealed class CheckSkillMindRoutine : HitRoutine {
         public bool isEnemy;
-        public bool ado;
+        public bool argIsEnemy;
 
         protected override IEnumerator Create() {
-            return Run(ado);
+            return Run(argIsEnemy);
         }
 
         private static IEnumerator Run(bool isEnemy) {
@@ -75,49 +75,49 @@ public partial class BattleHit : MonoBehaviour {
         }
     }
 
-    private sealed class ah : HitRoutine {
+    private sealed class MindAllRoutine : HitRoutine {
         public bool isEnemy;
-        public bool aeb;
+        public bool argIsEnemy;
         public List<byte> existMember;
-        public List<byte> aec;
+        public List<byte> argExistMember;
 
         protected override IEnumerator Create() {
-            return mindFirstAttack(aeb, aec);
+            return mindFirstAttack(argIsEnemy, argExistMember);
         }
     }
 
-    private sealed class ai : HitRoutine {
+    private sealed class MindPartsRoutine : HitRoutine {
         public bool isEnemy;
-        public bool ael;
+        public bool argIsEnemy;
         public List<byte> existMember;
         public List<byte> noMindMember;
-        public List<byte> aem;
-        public List<byte> aen;
+        public List<byte> argExistMember;
+        public List<byte> argNoMindMember;
 
         protected override IEnumerator Create() {
-            return attackAdd(ael, aem, aen);
+            return attackAdd(argIsEnemy, argExistMember, argNoMindMember);
         }
     }
 
-    private sealed class aj : HitRoutine {
+    private sealed class MindAttackRoutine : HitRoutine {
         public byte idx;
-        public byte aex;
+        public byte argIdx;
         public byte[] myTeamMember;
         public byte[] enemyMember;
-        public byte[] aey;
-        public byte[] aez;
+        public byte[] argMyTeamMember;
+        public byte[] argEnemyMember;
 
         protected override IEnumerator Create() {
-            return skillMindStart(aex, aey, aez);
+            return skillMindStart(argIdx, argMyTeamMember, argEnemyMember);
         }
     }
 
-    private sealed class ak : HitRoutine {
+    private sealed class CheckSkillBombRoutine : HitRoutine {
         public bool isEnemy;
-        public bool afj;
+        public bool argIsEnemy;
 
         protected override IEnumerator Create() {
-            return OnBOmbEnd(afj);
+            return OnBOmbEnd(argIsEnemy);
         }
     }
 }
