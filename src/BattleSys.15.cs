@@ -75,10 +75,10 @@ public partial class BattleSys : MonoBehaviour
   [DebuggerHidden]
   private static IEnumerator waitDashBack(byte idx)
   {
-    az azVar = new az();
-    azVar.idx = idx;
-    azVar.ald = idx;
-    return (IEnumerator) azVar;
+    WaitDashBackRoutine routine = new WaitDashBackRoutine();
+    routine.idx = idx;
+    routine.argIdx = idx;
+    return (IEnumerator) routine;
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -231,10 +231,10 @@ public partial class BattleSys : MonoBehaviour
   /// The routine of waitDashBack: the fighter dashes back once it has stopped moving, flying and
   /// playing.
   /// </summary>
-  private sealed class az : IEnumerator
+  private sealed class WaitDashBackRoutine : IEnumerator
   {
     public byte idx;
-    public byte ald;
+    public byte argIdx;
     private IEnumerator mRoutine;
 
     public object Current
@@ -245,7 +245,7 @@ public partial class BattleSys : MonoBehaviour
     public bool MoveNext()
     {
       if (mRoutine == null)
-        mRoutine = Run(ald);
+        mRoutine = Run(argIdx);
       return mRoutine.MoveNext();
     }
 

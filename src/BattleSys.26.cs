@@ -6,14 +6,14 @@ using UnityEngine;
 
 public partial class BattleSys : MonoBehaviour
 {
-	private sealed partial class bg : IEnumerator, IDisposable, IEnumerator<object>
+	private sealed partial class SetIdleWhenStillRoutine : IEnumerator, IDisposable, IEnumerator<object>
 	{
 		public bool MoveNext()
 		{
 			// The state is read and set to -1 before dispatch, so an unknown state or an exception
 			// thrown mid-step leaves the routine finished rather than resuming.
-			uint num = (uint)ang;
-			ang = -1;
+			uint num = (uint)state;
+			state = -1;
 			switch (num)
 			{
 			case 0U:
@@ -26,20 +26,20 @@ public partial class BattleSys : MonoBehaviour
 					break;
 				}
 				BattleSys.setCharIdle(idx);
-				ang = -1;
+				state = -1;
 				return false;
 			default:
 				return false;
 			}
-			anh = null;
-			ang = 1;
+			current = null;
+			state = 1;
 			return true;
 		}
 
 		[DebuggerHidden]
 		public void Dispose()
 		{
-			ang = -1;
+			state = -1;
 		}
 
 		[DebuggerHidden]
@@ -48,12 +48,12 @@ public partial class BattleSys : MonoBehaviour
 			throw new NotSupportedException();
 		}
 	}
-	// The fields and Current that bg's MoveNext uses.
-	private sealed partial class bg
+	// The fields and Current that SetIdleWhenStillRoutine's MoveNext uses.
+	private sealed partial class SetIdleWhenStillRoutine
 	{
-		internal int ang;
+		internal int state;
 
-		internal object anh;
+		internal object current;
 
 		internal byte idx;
 
@@ -62,7 +62,7 @@ public partial class BattleSys : MonoBehaviour
 			[DebuggerHidden]
 			get
 			{
-				return anh;
+				return current;
 			}
 		}
 
@@ -71,12 +71,12 @@ public partial class BattleSys : MonoBehaviour
 			[DebuggerHidden]
 			get
 			{
-				return anh;
+				return current;
 			}
 		}
 	}
 
-	private sealed class bh : IEnumerator, IDisposable, IEnumerator<object>
+	private sealed class TurnStartCheckRoutine : IEnumerator, IDisposable, IEnumerator<object>
 	{
 		internal bool isEnemy;
 
@@ -84,7 +84,7 @@ public partial class BattleSys : MonoBehaviour
 
 		internal object current;
 
-		internal bool ano;
+		internal bool argIsEnemy;
 
 		object IEnumerator<object>.Current
 		{
@@ -171,7 +171,7 @@ public partial class BattleSys : MonoBehaviour
 		}
 	}
 
-	private sealed class bi : IEnumerator, IDisposable, IEnumerator<object>
+	private sealed class CheckEndTurnRoutine : IEnumerator, IDisposable, IEnumerator<object>
 	{
 		internal byte idx;
 
@@ -179,7 +179,7 @@ public partial class BattleSys : MonoBehaviour
 
 		internal object current;
 
-		internal byte ant;
+		internal byte argIdx;
 
 		object IEnumerator<object>.Current
 		{
@@ -383,16 +383,16 @@ public partial class BattleSys : MonoBehaviour
 
 	private sealed partial class bj : IEnumerator, IDisposable, IEnumerator<object>
 	{
-		internal int anw;
+		internal int state;
 
-		internal object anx;
+		internal object current;
 
 		object IEnumerator<object>.Current
 		{
 			[DebuggerHidden]
 			get
 			{
-				return anx;
+				return current;
 			}
 		}
 
@@ -401,7 +401,7 @@ public partial class BattleSys : MonoBehaviour
 			[DebuggerHidden]
 			get
 			{
-				return anx;
+				return current;
 			}
 		}
 	}
@@ -411,14 +411,14 @@ public partial class BattleSys : MonoBehaviour
 	{
 		public bool MoveNext()
 		{
-			anw = -1;
+			state = -1;
 			return false;
 		}
 
 		[DebuggerHidden]
 		public void Dispose()
 		{
-			anw = -1;
+			state = -1;
 		}
 
 		[DebuggerHidden]
