@@ -13,7 +13,7 @@ public partial class GData
         [DebuggerHidden]
         public void Dispose ()
         {
-            this.bza = -1;
+            this.state = -1;
         }
 
         [MethodImpl (MethodImplOptions.NoInlining)]
@@ -28,7 +28,7 @@ public partial class GData
     // ends at once.
     private sealed partial class fn
     {
-        internal int bza;
+        internal int state;
 
         object IEnumerator<object>.Current { get { return null; } }
 
@@ -36,26 +36,26 @@ public partial class GData
 
         public bool MoveNext ()
         {
-            this.bza = -1;
+            this.state = -1;
             return false;
         }
     }
 
-    public static IEnumerator LoadCharStrData () { return new fo (); }
+    public static IEnumerator LoadCharStrData () { return new LoadCharStrEnumerator (); }
 
-    public static IEnumerator LoadRobberyData () { return new fp (); }
+    public static IEnumerator LoadRobberyData () { return new LoadRobberyEnumerator (); }
 
-    public static IEnumerator LoadFacilityLevelData () { return new fq (); }
+    public static IEnumerator LoadFacilityLevelData () { return new LoadFacilityLevelEnumerator (); }
 
-    public static IEnumerator LoadHelpStrData () { return new fr (); }
+    public static IEnumerator LoadHelpStrData () { return new LoadHelpStrEnumerator (); }
 
-    public static IEnumerator LoadHelpKeywordControl () { return new fs (); }
+    public static IEnumerator LoadHelpKeywordControl () { return new LoadHelpKeywordEnumerator (); }
 
     /// <summary>
     /// Coroutine that loads character profiles into the shared character table and collects the
     /// distinct illustrator and vocal names.
     /// </summary>
-    private sealed class fo : IEnumerator, IDisposable, IEnumerator<object>
+    private sealed class LoadCharStrEnumerator : IEnumerator, IDisposable, IEnumerator<object>
     {
         internal PacketData packet;
         internal uint charCount;
@@ -65,7 +65,7 @@ public partial class GData
         internal object current;
 
         [MethodImpl (MethodImplOptions.NoInlining)]
-        public fo ()
+        public LoadCharStrEnumerator ()
         {
             Abv9LVGLme6DnuTi2C.QG1JNMDDCVMQeEY2Tq.jja ();
         }
@@ -160,7 +160,7 @@ public partial class GData
     /// Coroutine that rebuilds the robbery table, one item and a fixed-size material list per
     /// entry.
     /// </summary>
-    private sealed class fp : IEnumerator, IDisposable, IEnumerator<object>
+    private sealed class LoadRobberyEnumerator : IEnumerator, IDisposable, IEnumerator<object>
     {
         internal PacketData packet;
         internal int robberyCount;
@@ -172,7 +172,7 @@ public partial class GData
         internal object current;
 
         [MethodImpl (MethodImplOptions.NoInlining)]
-        public fp ()
+        public LoadRobberyEnumerator ()
         {
             Abv9LVGLme6DnuTi2C.QG1JNMDDCVMQeEY2Tq.jja ();
         }
@@ -263,7 +263,7 @@ public partial class GData
     /// <summary>
     /// Coroutine that rebuilds the facility level table, one entry per facility kind.
     /// </summary>
-    private sealed class fq : IEnumerator, IDisposable, IEnumerator<object>
+    private sealed class LoadFacilityLevelEnumerator : IEnumerator, IDisposable, IEnumerator<object>
     {
         internal PacketData packet;
         internal int lastIndex;
@@ -274,7 +274,7 @@ public partial class GData
         internal object current;
 
         [MethodImpl (MethodImplOptions.NoInlining)]
-        public fq ()
+        public LoadFacilityLevelEnumerator ()
         {
             Abv9LVGLme6DnuTi2C.QG1JNMDDCVMQeEY2Tq.jja ();
         }
@@ -363,7 +363,7 @@ public partial class GData
     /// <summary>
     /// Coroutine that rebuilds the help page table, grouped by group id with child pages.
     /// </summary>
-    private sealed class fr : IEnumerator, IDisposable, IEnumerator<object>
+    private sealed class LoadHelpStrEnumerator : IEnumerator, IDisposable, IEnumerator<object>
     {
         internal PacketData packet;
         internal int childCount;
@@ -375,7 +375,7 @@ public partial class GData
         internal object current;
 
         [MethodImpl (MethodImplOptions.NoInlining)]
-        public fr ()
+        public LoadHelpStrEnumerator ()
         {
             Abv9LVGLme6DnuTi2C.QG1JNMDDCVMQeEY2Tq.jja ();
         }
@@ -472,7 +472,7 @@ public partial class GData
     /// <summary>
     /// Coroutine that rebuilds the help keyword map from keyword id to an int value.
     /// </summary>
-    private sealed class fs : IEnumerator, IDisposable, IEnumerator<object>
+    private sealed class LoadHelpKeywordEnumerator : IEnumerator, IDisposable, IEnumerator<object>
     {
         internal PacketData packet;
         internal int keywordCount;
@@ -483,7 +483,7 @@ public partial class GData
         internal object current;
 
         [MethodImpl (MethodImplOptions.NoInlining)]
-        public fs ()
+        public LoadHelpKeywordEnumerator ()
         {
             Abv9LVGLme6DnuTi2C.QG1JNMDDCVMQeEY2Tq.jja ();
         }
