@@ -7,23 +7,23 @@ public partial class GFunction
 	/// <summary>
 	/// The reward of one cell, kept for its tap and long press handlers, which open its detail.
 	/// </summary>
-	private sealed class gl
+	private sealed class RewardCell
 	{
 		public byte rewardKind;
 		public int rewardPra1;
 		public int rewardPra2;
 		public byte rarityVal;
 
-		public void cvv(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
-		public void cvw(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
-		public void cvx(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
-		public void cvy(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
-		public void cvz(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
-		public void cwa(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
-		public void cwb(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
-		public void cwc(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
-		public void cwd(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
-		public void cwe(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void OnCharacterClick(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void OnCharacterLongClick(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void OnItemClick(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void OnItemLongClick(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void OnGachaItemClick(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void OnGachaItemLongClick(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void OnWeaponClick(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void OnWeaponLongClick(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void OnArmorClick(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
+		public void OnArmorLongClick(GameObject go) { OpenRewardDetail(rewardKind, rewardPra1, rewardPra2, rarityVal); }
 	}
 
 	/// <summary>
@@ -35,7 +35,7 @@ public partial class GFunction
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static void SetReward(GameObject gObj, byte rewardKind, int rewardPra1, int rewardPra2, byte rarityVal = 1, bool isShowName = false, bool isStrCatNameNum = false, bool isOnClick = false, bool isOnLongClick = false, bool isShowNumOnSingleItem = false)
 	{
-		gl reward = new gl();
+		RewardCell reward = new RewardCell();
 		reward.rewardKind = rewardKind;
 		reward.rewardPra1 = rewardPra1;
 		reward.rewardPra2 = rewardPra2;
@@ -263,11 +263,11 @@ public partial class GFunction
 			{
 				// The handler is a method of this reward object, so the closure keeps the kind and
 				// ids of this call even if the cell is filled again later.
-				UIEventListener.Get(gObj).onClick = reward.cvx;
+				UIEventListener.Get(gObj).onClick = reward.OnItemClick;
 			}
 			if (isOnLongClick && gObj.GetComponent<BoxCollider>() != null)
 			{
-				G_EventLongClick.Get(gObj).onLongClick = reward.cvy;
+				G_EventLongClick.Get(gObj).onLongClick = reward.OnItemLongClick;
 			}
 			break;
 		case ECommItmKind.Character:
@@ -288,11 +288,11 @@ public partial class GFunction
 			}
 			if (isOnClick && gObj.GetComponent<BoxCollider>() != null)
 			{
-				UIEventListener.Get(gObj).onClick = reward.cvv;
+				UIEventListener.Get(gObj).onClick = reward.OnCharacterClick;
 			}
 			if (isOnLongClick && gObj.GetComponent<BoxCollider>() != null)
 			{
-				G_EventLongClick.Get(gObj).onLongClick = reward.cvw;
+				G_EventLongClick.Get(gObj).onLongClick = reward.OnCharacterLongClick;
 			}
 			// Single-unit kinds (character, weapon, armour) show no pra2 amount; the fixed text
 			// appears only when isShowNumOnSingleItem is set, otherwise the label stays empty.
@@ -337,11 +337,11 @@ public partial class GFunction
 			}
 			if (isOnClick && gObj.GetComponent<BoxCollider>() != null)
 			{
-				UIEventListener.Get(gObj).onClick = reward.cwb;
+				UIEventListener.Get(gObj).onClick = reward.OnWeaponClick;
 			}
 			if (isOnLongClick && gObj.GetComponent<BoxCollider>() != null)
 			{
-				G_EventLongClick.Get(gObj).onLongClick = reward.cwc;
+				G_EventLongClick.Get(gObj).onLongClick = reward.OnWeaponLongClick;
 			}
 			if (numLabel != null && isShowNumOnSingleItem)
 			{
@@ -365,11 +365,11 @@ public partial class GFunction
 			}
 			if (isOnClick && gObj.GetComponent<BoxCollider>() != null)
 			{
-				UIEventListener.Get(gObj).onClick = reward.cwd;
+				UIEventListener.Get(gObj).onClick = reward.OnArmorClick;
 			}
 			if (isOnLongClick && gObj.GetComponent<BoxCollider>() != null)
 			{
-				G_EventLongClick.Get(gObj).onLongClick = reward.cwe;
+				G_EventLongClick.Get(gObj).onLongClick = reward.OnArmorLongClick;
 			}
 			if (numLabel != null && isShowNumOnSingleItem)
 			{
@@ -436,11 +436,11 @@ public partial class GFunction
 			}
 			if (isOnClick && gObj.GetComponent<BoxCollider>() != null)
 			{
-				UIEventListener.Get(gObj).onClick = reward.cvz;
+				UIEventListener.Get(gObj).onClick = reward.OnGachaItemClick;
 			}
 			if (isOnLongClick && gObj.GetComponent<BoxCollider>() != null)
 			{
-				G_EventLongClick.Get(gObj).onLongClick = reward.cwa;
+				G_EventLongClick.Get(gObj).onLongClick = reward.OnGachaItemLongClick;
 			}
 			break;
 		// These kinds are listed on purpose but draw nothing; the cell stays hidden with empty
