@@ -167,7 +167,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
     {
 
-        UI_Battle.jf handlers = new UI_Battle.jf();
+        UI_Battle.ItemMsgHandlers handlers = new UI_Battle.ItemMsgHandlers();
 
         handlers.connectCloseFunction = connectCloseFunction;
 
@@ -175,7 +175,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
         handlers.noFunction = noFunction;
 
-        handlers.dps = this;
+        handlers.owner = this;
 
 
 
@@ -239,11 +239,11 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
                 if (kind == 21)
 
-                    this.mCloseFunction_Connect = new System.Action(handlers.dpt);
+                    this.mCloseFunction_Connect = new System.Action(handlers.OnConnectClose21);
 
                 else
 
-                    this.mCloseFunction_Connect = new System.Action(handlers.dpu);
+                    this.mCloseFunction_Connect = new System.Action(handlers.OnConnectClose22);
 
                 // Deadline in real-time seconds; the label starts at "10" to match this offset.
                 this.mItemUseMsgTime = GFunction.GetRealTimeTotalSecs() + 10.0;
@@ -262,9 +262,9 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
         // Handlers are reassigned on every open, replacing those of the previous prompt rather
         // than stacking.
-        UIEventListener.Get(this.mInfo_ItemBoxMsg.yesButton).onClick = new UIEventListener.VoidDelegate(handlers.dpv);
+        UIEventListener.Get(this.mInfo_ItemBoxMsg.yesButton).onClick = new UIEventListener.VoidDelegate(handlers.OnYes);
 
-        UIEventListener.Get(this.mInfo_ItemBoxMsg.noButton).onClick = new UIEventListener.VoidDelegate(handlers.dpw);
+        UIEventListener.Get(this.mInfo_ItemBoxMsg.noButton).onClick = new UIEventListener.VoidDelegate(handlers.OnNo);
 
     }
 
@@ -461,7 +461,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     /// The answers of one TipUseItemMsg_Open prompt: each closes the prompt and its countdown,
     /// then runs the caller's action.
     /// </summary>
-    private sealed class jf
+    private sealed class ItemMsgHandlers
     {
         public System.Action connectCloseFunction;
 
@@ -469,30 +469,30 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
         public System.Action noFunction;
 
-        public UI_Battle dps;
+        public UI_Battle owner;
 
         // The countdown of kind 21 ran out.
-        public void dpt()
+        public void OnConnectClose21()
         {
             if (this.connectCloseFunction != null)
                 this.connectCloseFunction();
         }
 
         // The countdown of kind 22 ran out.
-        public void dpu()
+        public void OnConnectClose22()
         {
             if (this.connectCloseFunction != null)
                 this.connectCloseFunction();
         }
 
-        public void dpv(GameObject go)
+        public void OnYes(GameObject go)
         {
             this.Close();
             if (this.yesFunction != null)
                 this.yesFunction();
         }
 
-        public void dpw(GameObject go)
+        public void OnNo(GameObject go)
         {
             this.Close();
             if (this.noFunction != null)
@@ -501,9 +501,9 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 
         private void Close()
         {
-            this.dps.mItemUseMsgTimeRunSwi = false;
-            this.dps.mCloseFunction_Connect = null;
-            GameObjectUtil.SetGobjActive(this.dps.mInfo_ItemBoxMsg.rootObject, false);
+            this.owner.mItemUseMsgTimeRunSwi = false;
+            this.owner.mCloseFunction_Connect = null;
+            GameObjectUtil.SetGobjActive(this.owner.mInfo_ItemBoxMsg.rootObject, false);
         }
     }
 }

@@ -167,10 +167,10 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     private IEnumerator BackGroundSet(ushort backgroundId)    {
         // The routine object carries the background id and this instance. The actual loading runs
         // when the coroutine is iterated, not when this method is called.
-        UI_Battle.iy routine = new UI_Battle.iy();
+        UI_Battle.BackGroundSetRoutine routine = new UI_Battle.BackGroundSetRoutine();
         routine.backgroundId = backgroundId;
-        routine.dog = backgroundId;
-        routine.doh = this;
+        routine.argBackgroundId = backgroundId;
+        routine.owner = this;
         return routine;
     }
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -221,13 +221,13 @@ public partial class UI_Battle : UISingleton<UI_Battle>
     /// <summary>
     /// The routine of BackGroundSet: it runs _WaitFrame_SetBG for the background id it carries.
     /// </summary>
-    private sealed class iy : IEnumerator
+    private sealed class BackGroundSetRoutine : IEnumerator
     {
         public ushort backgroundId;
 
-        public ushort dog;
+        public ushort argBackgroundId;
 
-        public UI_Battle doh;
+        public UI_Battle owner;
 
         private IEnumerator mRoutine;
 
@@ -239,7 +239,7 @@ public partial class UI_Battle : UISingleton<UI_Battle>
         public bool MoveNext()
         {
             if (mRoutine == null)
-                mRoutine = doh._WaitFrame_SetBG(dog);
+                mRoutine = owner._WaitFrame_SetBG(argBackgroundId);
             return mRoutine.MoveNext();
         }
 
