@@ -315,14 +315,14 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
         // bound under an empty name in the first commit).
         for (int i = 0; i < 10; i++)
         {
-            UI_BattleSetting.jn memberEvents = new UI_BattleSetting.jn();
-            memberEvents.dsg = this;
+            UI_BattleSetting.MemberDragEvents memberEvents = new UI_BattleSetting.MemberDragEvents();
+            memberEvents.owner = this;
             GameObject memberObj = GameObjectUtil.FindChildGameObjectByName(team.teamObj, "Member_" + (i + 1));
             memberEvents.member = new UI_BattleSetting.TMember(memberObj);
             team.teamMember[i] = memberEvents.member;
-            UIEventListener.Get(memberEvents.member.MemberObj).onDrag += memberEvents.dsh;
-            UIEventListener.Get(memberEvents.member.MemberObj).onDragStart += memberEvents.dsi;
-            UIEventListener.Get(memberEvents.member.MemberObj).onDragEnd += memberEvents.dsj;
+            UIEventListener.Get(memberEvents.member.MemberObj).onDrag += memberEvents.OnDrag;
+            UIEventListener.Get(memberEvents.member.MemberObj).onDragStart += memberEvents.OnDragStart;
+            UIEventListener.Get(memberEvents.member.MemberObj).onDragEnd += memberEvents.OnDragEnd;
             Com_LongClick longClick = G_EventLongClick.Get(memberEvents.member.MemberObj);
             longClick.onLongClick = GoToCharacterInfo;
             AddBtnEvent(memberEvents.member.MemberObj, "GoToCharacterBag", 0);
@@ -335,24 +335,24 @@ public partial class UI_BattleSetting : UISingleton<UI_BattleSetting>
     }
 
     // The drag handlers of one member slot.
-    private sealed class jn
+    private sealed class MemberDragEvents
     {
         public UI_BattleSetting.TMember member;
-        public UI_BattleSetting dsg;
+        public UI_BattleSetting owner;
 
-        internal void dsh(GameObject go, Vector2 delta)
+        internal void OnDrag(GameObject go, Vector2 delta)
         {
-            dsg.OnDragMember(member);
+            owner.OnDragMember(member);
         }
 
-        internal void dsi(GameObject go)
+        internal void OnDragStart(GameObject go)
         {
-            dsg.DragMemberStart(member);
+            owner.DragMemberStart(member);
         }
 
-        internal void dsj(GameObject go)
+        internal void OnDragEnd(GameObject go)
         {
-            dsg.DragMemberEnd(member);
+            owner.DragMemberEnd(member);
         }
     }
 
