@@ -60,7 +60,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
     /// references instead of searching for children by name.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    void Box_StateBarKindPrint(ie boxObject)
+    void Box_StateBarKindPrint(BoxUI boxObject)
     {
         int boxIndex = StringUtil.ToInt(boxObject.rootObject.name);
         string selectText = Box_CheckBoxForSelect(boxIndex);
@@ -105,7 +105,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 	/// state; in every other case the marker is hidden.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	void Box_LiftingIcon(ie boxObject)
+	void Box_LiftingIcon(BoxUI boxObject)
 	{
 			int boxIndex = StringUtil.ToInt(boxObject.rootObject.name);
 			E_BagKind curentBagKind = mBagKind;

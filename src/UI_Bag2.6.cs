@@ -21,7 +21,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 		TransformUtil.SetParent(gameObject2, DragBox_ObjectBoxSeat);
 		// Row count is ceil(count / 4), one row per four slots; 9 items give 3 rows, and an empty
 		// bag gives 0.
-		if (Start == -1f && End == -1f && mBoxSortKind == UI_Bag2.ig.Number)
+		if (Start == -1f && End == -1f && mBoxSortKind == UI_Bag2.BoxSortKind.Number)
 		{
 			switch (mBagKind)
 			{
@@ -48,7 +48,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 			num++;
 			break;
 		}
-		if (mBoxSortKind == UI_Bag2.ig.Number)
+		if (mBoxSortKind == UI_Bag2.BoxSortKind.Number)
 		{
 			Start = 0f;
 			// Rows are 155 units tall and grow downward, so 3 rows put End at -465.
@@ -60,7 +60,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 		{
 			End = -750f;
 		}
-		if (mBoxSortKind == UI_Bag2.ig.Number)
+		if (mBoxSortKind == UI_Bag2.BoxSortKind.Number)
 		{
 			// Both markers are shifted 73 units up from the row positions they stand for.
 			gameObject.transform.localPosition = new Vector3(0f, Start + 73f, 0f);
@@ -84,8 +84,8 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 	private void Box_CreatPrefabBox()
 	{
 		TransformUtil.CleanAllChild(DragBox_ObjectBoxSeat);
-		mBoxUIObejct = new List<UI_Bag2.ie>();
-		if (mBoxSortKind != UI_Bag2.ig.Number)
+		mBoxUIObejct = new List<UI_Bag2.BoxUI>();
+		if (mBoxSortKind != UI_Bag2.BoxSortKind.Number)
 		{
 			return;
 		}
@@ -105,25 +105,25 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 			mBoxObject.Add(gameObject);
 			// Caches each slot's child widgets once; a missing child name makes GetComponent fail
 			// here.
-			UI_Bag2.ie ie = default(UI_Bag2.ie);
-			ie.rootObject = gameObject;
-			ie.rarFrame = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "RarFrame").GetComponent<UISprite>();
-			ie.sortText = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "Name").GetComponent<UILabel>();
-			ie.lockSprite = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "Lock_Sprite").GetComponent<UISprite>();
-			ie.jobSprite = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "Job_Sprite").GetComponent<UISprite>();
-			ie.mainCharTexture = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "mainChatTexture").GetComponent<UITexture>();
-			ie.countObject = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "CountText");
-			ie.countText = GameObjectUtil.FindChildGameObjectByName(ie.countObject, "CountLabel").GetComponent<UILabel>();
-			ie.stateBarObject = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "StateBar");
-			ie.stateBarLab = GameObjectUtil.FindChildGameObjectByName(ie.stateBarObject, "Label").GetComponent<UILabel>();
-			ie.maskSprite = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "mask").GetComponent<UISprite>();
-			ie.maskLab = GameObjectUtil.FindChildGameObjectByName(ie.maskSprite.gameObject, "Label").GetComponent<UILabel>();
-			ie.selectSprite = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "Select_Sprite").GetComponent<UISprite>();
-			ie.specialRootObject = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "Special");
-			ie.specialSpriteObject = GameObjectUtil.FindChildGameObjectByName(ie.specialRootObject, "Num_Sprite").GetComponent<UISprite>();
-			ie.specialTextObject = GameObjectUtil.FindChildGameObjectByName(ie.specialRootObject, "NumText").GetComponent<UILabel>();
-			ie.mLiftingIcon = GameObjectUtil.FindChildGameObjectByName(ie.rootObject, "LiftingIcon").GetComponent<UISprite>();
-			mBoxUIObejct.Add(ie);
+			UI_Bag2.BoxUI boxUI = default(UI_Bag2.BoxUI);
+			boxUI.rootObject = gameObject;
+			boxUI.rarFrame = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "RarFrame").GetComponent<UISprite>();
+			boxUI.sortText = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "Name").GetComponent<UILabel>();
+			boxUI.lockSprite = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "Lock_Sprite").GetComponent<UISprite>();
+			boxUI.jobSprite = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "Job_Sprite").GetComponent<UISprite>();
+			boxUI.mainCharTexture = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "mainChatTexture").GetComponent<UITexture>();
+			boxUI.countObject = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "CountText");
+			boxUI.countText = GameObjectUtil.FindChildGameObjectByName(boxUI.countObject, "CountLabel").GetComponent<UILabel>();
+			boxUI.stateBarObject = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "StateBar");
+			boxUI.stateBarLab = GameObjectUtil.FindChildGameObjectByName(boxUI.stateBarObject, "Label").GetComponent<UILabel>();
+			boxUI.maskSprite = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "mask").GetComponent<UISprite>();
+			boxUI.maskLab = GameObjectUtil.FindChildGameObjectByName(boxUI.maskSprite.gameObject, "Label").GetComponent<UILabel>();
+			boxUI.selectSprite = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "Select_Sprite").GetComponent<UISprite>();
+			boxUI.specialRootObject = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "Special");
+			boxUI.specialSpriteObject = GameObjectUtil.FindChildGameObjectByName(boxUI.specialRootObject, "Num_Sprite").GetComponent<UISprite>();
+			boxUI.specialTextObject = GameObjectUtil.FindChildGameObjectByName(boxUI.specialRootObject, "NumText").GetComponent<UILabel>();
+			boxUI.mLiftingIcon = GameObjectUtil.FindChildGameObjectByName(boxUI.rootObject, "LiftingIcon").GetComponent<UISprite>();
+			mBoxUIObejct.Add(boxUI);
 			// Columns are 155 apart, centred on x = 0: -232.5, -77.5, 77.5, 232.5.
 			switch (i % 4)
 			{
@@ -161,7 +161,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 	/// </summary>
 	private void Box_SetBrowseHeigh(float Heigh = 0f)
 	{
-		if (Heigh == 0f && mBoxSortKind == UI_Bag2.ig.Number)
+		if (Heigh == 0f && mBoxSortKind == UI_Bag2.BoxSortKind.Number)
 		{
 			Heigh = -77.5f;
 		}
@@ -200,7 +200,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 	/// Linear search through the cached slots; an object that is not a slot returns a default
 	/// struct whose references are all null.
 	/// </summary>
-	private UI_Bag2.ie Box_BoxUISearch(GameObject rootObject)
+	private UI_Bag2.BoxUI Box_BoxUISearch(GameObject rootObject)
 	{
 		for (int num = 0; num < mBoxUIObejct.Count; num++)
 		{
@@ -209,7 +209,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 				return mBoxUIObejct[num];
 			}
 		}
-		return default(UI_Bag2.ie);
+		return default(UI_Bag2.BoxUI);
 	}
 
 	private void UI_SortKindTextUpdate()

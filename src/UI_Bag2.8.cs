@@ -175,24 +175,24 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
     }
 
     // The sort orders under the names CardSort uses: the comparison methods of UI_Bag2.16.
-    static readonly Comparison<TCharacterData> dkp = CompareBySnAscending, dkq = CompareBySnDescending,
-        dlb = CompareByRarityDescending, dlc = CompareByRarityAscending, dkr = CompareByLevelDescending, dks = CompareByLevelAscending;
-    Comparison<TCharacterData> dkv => CompareByCharData1Descending;
-    Comparison<TCharacterData> dkw => CompareByCharData1Ascending;
-    Comparison<TCharacterData> dkx => CompareByCharData2Descending;
-    Comparison<TCharacterData> dky => CompareByCharData2Ascending;
-    Comparison<TCharacterData> dkz => CompareByCharData3Descending;
-    Comparison<TCharacterData> dla => CompareByCharData3Ascending;
-    Comparison<TCharacterData> dkt => CompareByCharData0Descending;
-    Comparison<TCharacterData> dku => CompareByCharData0Ascending;
-    static readonly Comparison<TWeaponData> dld = CompareWeaponBySnAscending, dle = CompareWeaponBySnDescending,
-        dlj = CompareWeaponByRarityDescending, dlk = CompareWeaponByRarityAscending, dlh = CompareWeaponByAtkDescending,
-        dli = CompareWeaponByAtkAscending, dlf = CompareWeaponByLevelDescending, dlg = CompareWeaponByLevelAscending;
-    static readonly Comparison<TArmorData> dll = CompareArmorBySnAscending, dlm = CompareArmorBySnDescending,
-        dlr = CompareArmorByRarityDescending, dls = CompareArmorByRarityAscending, dlp = CompareArmorByDefDescending,
-        dlq = CompareArmorByDefAscending, dln = CompareArmorByLevelDescending, dlo = CompareArmorByLevelAscending;
-    static readonly Comparison<TItemData> dlt = CompareItemBySnAscending, dlu = CompareItemBySnDescending,
-        dlv = CompareItemByRarityDescending, dlw = CompareItemByRarityAscending;
+    static readonly Comparison<TCharacterData> sortBySnAscending = CompareBySnAscending, sortBySnDescending = CompareBySnDescending,
+        sortByRarityDescending = CompareByRarityDescending, sortByRarityAscending = CompareByRarityAscending, sortByLevelDescending = CompareByLevelDescending, sortByLevelAscending = CompareByLevelAscending;
+    Comparison<TCharacterData> sortByCharData1Descending => CompareByCharData1Descending;
+    Comparison<TCharacterData> sortByCharData1Ascending => CompareByCharData1Ascending;
+    Comparison<TCharacterData> sortByCharData2Descending => CompareByCharData2Descending;
+    Comparison<TCharacterData> sortByCharData2Ascending => CompareByCharData2Ascending;
+    Comparison<TCharacterData> sortByCharData3Descending => CompareByCharData3Descending;
+    Comparison<TCharacterData> sortByCharData3Ascending => CompareByCharData3Ascending;
+    Comparison<TCharacterData> sortByCharData0Descending => CompareByCharData0Descending;
+    Comparison<TCharacterData> sortByCharData0Ascending => CompareByCharData0Ascending;
+    static readonly Comparison<TWeaponData> sortWeaponBySnAscending = CompareWeaponBySnAscending, sortWeaponBySnDescending = CompareWeaponBySnDescending,
+        sortWeaponByRarityDescending = CompareWeaponByRarityDescending, sortWeaponByRarityAscending = CompareWeaponByRarityAscending, sortWeaponByAtkDescending = CompareWeaponByAtkDescending,
+        sortWeaponByAtkAscending = CompareWeaponByAtkAscending, sortWeaponByLevelDescending = CompareWeaponByLevelDescending, sortWeaponByLevelAscending = CompareWeaponByLevelAscending;
+    static readonly Comparison<TArmorData> sortArmorBySnAscending = CompareArmorBySnAscending, sortArmorBySnDescending = CompareArmorBySnDescending,
+        sortArmorByRarityDescending = CompareArmorByRarityDescending, sortArmorByRarityAscending = CompareArmorByRarityAscending, sortArmorByDefDescending = CompareArmorByDefDescending,
+        sortArmorByDefAscending = CompareArmorByDefAscending, sortArmorByLevelDescending = CompareArmorByLevelDescending, sortArmorByLevelAscending = CompareArmorByLevelAscending;
+    static readonly Comparison<TItemData> sortItemBySnAscending = CompareItemBySnAscending, sortItemBySnDescending = CompareItemBySnDescending,
+        sortItemByRarityDescending = CompareItemByRarityDescending, sortItemByRarityAscending = CompareItemByRarityAscending;
 
     [System.Runtime.CompilerServices.MethodImpl(
         System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -208,45 +208,45 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkp);
+                            mCharacterBag.Sort(sortBySnAscending);
                         else
-                            mCharacterBag.Sort(dkq);
+                            mCharacterBag.Sort(sortBySnDescending);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dlb);
+                            mCharacterBag.Sort(sortByRarityDescending);
                         else
-                            mCharacterBag.Sort(dlc);
+                            mCharacterBag.Sort(sortByRarityAscending);
                         break;
                     case 4:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkv);
+                            mCharacterBag.Sort(sortByCharData1Descending);
                         else
-                            mCharacterBag.Sort(dkw);
+                            mCharacterBag.Sort(sortByCharData1Ascending);
                         break;
                     case 5:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkx);
+                            mCharacterBag.Sort(sortByCharData2Descending);
                         else
-                            mCharacterBag.Sort(dky);
+                            mCharacterBag.Sort(sortByCharData2Ascending);
                         break;
                     case 6:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkz);
+                            mCharacterBag.Sort(sortByCharData3Descending);
                         else
-                            mCharacterBag.Sort(dla);
+                            mCharacterBag.Sort(sortByCharData3Ascending);
                         break;
                     case 7:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkt);
+                            mCharacterBag.Sort(sortByCharData0Descending);
                         else
-                            mCharacterBag.Sort(dku);
+                            mCharacterBag.Sort(sortByCharData0Ascending);
                         break;
                     case 8:
                         if (UpOrDown)
-                            mCharacterBag.Sort(dkr);
+                            mCharacterBag.Sort(sortByLevelDescending);
                         else
-                            mCharacterBag.Sort(dks);
+                            mCharacterBag.Sort(sortByLevelAscending);
                         break;
                 }
                 break;
@@ -256,28 +256,28 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(dld);
+                            mEquipWeaponBag.Sort(sortWeaponBySnAscending);
                         else
-                            mEquipWeaponBag.Sort(dle);
+                            mEquipWeaponBag.Sort(sortWeaponBySnDescending);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(dlj);
+                            mEquipWeaponBag.Sort(sortWeaponByRarityDescending);
                         else
-                            mEquipWeaponBag.Sort(dlk);
+                            mEquipWeaponBag.Sort(sortWeaponByRarityAscending);
                         break;
                     case 4:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(dlh);
+                            mEquipWeaponBag.Sort(sortWeaponByAtkDescending);
                         else
-                            mEquipWeaponBag.Sort(dli);
+                            mEquipWeaponBag.Sort(sortWeaponByAtkAscending);
                         break;
                     // The weapon and armour bags accept kind 9. The character bag does not.
                     case 9:
                         if (UpOrDown)
-                            mEquipWeaponBag.Sort(dlf);
+                            mEquipWeaponBag.Sort(sortWeaponByLevelDescending);
                         else
-                            mEquipWeaponBag.Sort(dlg);
+                            mEquipWeaponBag.Sort(sortWeaponByLevelAscending);
                         break;
                 }
                 break;
@@ -287,27 +287,27 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(dll);
+                            mEquipDefBag.Sort(sortArmorBySnAscending);
                         else
-                            mEquipDefBag.Sort(dlm);
+                            mEquipDefBag.Sort(sortArmorBySnDescending);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(dlr);
+                            mEquipDefBag.Sort(sortArmorByRarityDescending);
                         else
-                            mEquipDefBag.Sort(dls);
+                            mEquipDefBag.Sort(sortArmorByRarityAscending);
                         break;
                     case 5:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(dlp);
+                            mEquipDefBag.Sort(sortArmorByDefDescending);
                         else
-                            mEquipDefBag.Sort(dlq);
+                            mEquipDefBag.Sort(sortArmorByDefAscending);
                         break;
                     case 9:
                         if (UpOrDown)
-                            mEquipDefBag.Sort(dln);
+                            mEquipDefBag.Sort(sortArmorByLevelDescending);
                         else
-                            mEquipDefBag.Sort(dlo);
+                            mEquipDefBag.Sort(sortArmorByLevelAscending);
                         break;
                 }
                 break;
@@ -317,15 +317,15 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
                     case 1:
                     case 3:
                         if (UpOrDown)
-                            mOtherBag.Sort(dlt);
+                            mOtherBag.Sort(sortItemBySnAscending);
                         else
-                            mOtherBag.Sort(dlu);
+                            mOtherBag.Sort(sortItemBySnDescending);
                         break;
                     case 2:
                         if (UpOrDown)
-                            mOtherBag.Sort(dlv);
+                            mOtherBag.Sort(sortItemByRarityDescending);
                         else
-                            mOtherBag.Sort(dlw);
+                            mOtherBag.Sort(sortItemByRarityAscending);
                         break;
                 }
                 break;

@@ -49,7 +49,7 @@ public static uint Static_Infimary_CostMoney = 0;
 /// </summary>
 readonly Vector3[] PagePos = new Vector3[] { new Vector3(205, 86, 0), new Vector3(-315, 86, 0), new Vector3(-825, 86, 0), new Vector3(-1335, 86, 0) };
 E_BagKind mBagKind = E_BagKind.Character;
-ig mBoxSortKind = new ig();
+BoxSortKind mBoxSortKind = new BoxSortKind();
 E_BagState mBagState = E_BagState.Normal;
 ESortPage mBagSortPage = ESortPage.CharacterSort;
 ushort mCardSort = 0;
@@ -106,7 +106,7 @@ GameObject InfoS;
 GameObject DragBox_DragObject;
 GameObject DragBox_ObjectBoxSeat;
 List<GameObject> mBoxObject = new List<GameObject>();
-List<UI_Bag2.ie> mBoxUIObejct = new List<UI_Bag2.ie>();
+List<UI_Bag2.BoxUI> mBoxUIObejct = new List<UI_Bag2.BoxUI>();
 GameObject m4In_PrefabBox;
 GameObject PreFabObject;
 #endregion
@@ -188,7 +188,7 @@ ChangeCP
 /// <summary>
 /// Slot layout of the list; Number is the four-column grid.
 /// </summary>
-enum ig
+enum BoxSortKind
 {
 Number
 }
@@ -205,7 +205,7 @@ public const byte OtherItemBag = 4;
 /// <summary>
 /// The child widgets of one grid slot, looked up once when the slot is created.
 /// </summary>
-struct ie
+struct BoxUI
 {
 public GameObject rootObject;
 public UISprite rarFrame;
