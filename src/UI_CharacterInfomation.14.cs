@@ -13,7 +13,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 	/// both with the weapon from equipment slot 0 or, when that slot holds a negative index, the
 	/// weapon from the character's battle data.
 	/// </summary>
-	private sealed class kb : IEnumerator, IDisposable, IEnumerator<object>
+	private sealed class LoadPreviewCharRoutine : IEnumerator, IDisposable, IEnumerator<object>
 	{
 		internal TCharacterData charData;
 
@@ -25,7 +25,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 
 		internal object current;
 
-		internal UI_CharacterInfomation dyc;
+		internal UI_CharacterInfomation owner;
 
 		object IEnumerator<object>.Current {
 			[DebuggerHidden]
@@ -53,16 +53,16 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 				if (UI_CharacterInfomation.mDataList.Count <= UI_CharacterInfomation.mCurrentIdx) {
 					return false;
 				}
-				this.dyc.mIsLoadingChar = true;
+				this.owner.mIsLoadingChar = true;
 
 				// A copy is taken so that later edits to the list entry do not change the card or
 				// weapon used after the wait.
 				this.charData = UI_CharacterInfomation.mDataList [UI_CharacterInfomation.mCurrentIdx].Copy ();
 
-				if (this.dyc.mSkillPreviewChar != null) {
-					UnityEngine.Object.Destroy (this.dyc.mSkillPreviewChar.gameObject);
+				if (this.owner.mSkillPreviewChar != null) {
+					UnityEngine.Object.Destroy (this.owner.mSkillPreviewChar.gameObject);
 
-					this.dyc.mSkillPreviewChar = null;
+					this.owner.mSkillPreviewChar = null;
 				}
 				// The old preview model is destroyed before the unused-object sweep and partial
 				// release, so its resources can be freed before the next preload.
@@ -89,48 +89,48 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 				this.state = 1;
 				return true;
 			case 1u:
-				this.modelInfo = new TModelInfo ((ushort)this.charData.CardID, this.weaponId, this.dyc.mSkillPreviewCharStand.gameObject, this.dyc.mSkillPreviewCharOriginalPos, UnityEngine.Vector3.zero, UnityEngine.Vector3.one, null, null);
+				this.modelInfo = new TModelInfo ((ushort)this.charData.CardID, this.weaponId, this.owner.mSkillPreviewCharStand.gameObject, this.owner.mSkillPreviewCharOriginalPos, UnityEngine.Vector3.zero, UnityEngine.Vector3.one, null, null);
 
-				this.modelInfo.mWorldTransform = this.dyc.mSkillPreviewRoot.transform;
+				this.modelInfo.mWorldTransform = this.owner.mSkillPreviewRoot.transform;
 
 				this.modelInfo.mSyncSortOrder = true;
 
-				this.dyc.mSkillPreviewChar = MonoSingleton<MMS>.Inst.InitNewInGameModel (this.modelInfo);
+				this.owner.mSkillPreviewChar = MonoSingleton<MMS>.Inst.InitNewInGameModel (this.modelInfo);
 
-				if (this.dyc.mSkillPreviewChar != null) {
+				if (this.owner.mSkillPreviewChar != null) {
 					// Turns the caster by 180 degrees about the vertical axis so it faces the
 					// opposite way from its default.
-					this.dyc.mSkillPreviewChar.mMoveRelativePoint.localRotation = UnityEngine.Quaternion.Euler (new UnityEngine.Vector3 (0f, 180f, 0f));
+					this.owner.mSkillPreviewChar.mMoveRelativePoint.localRotation = UnityEngine.Quaternion.Euler (new UnityEngine.Vector3 (0f, 180f, 0f));
 
-					this.dyc.mSkillPreviewChar.Play (ESkillAnimation.Ready);
+					this.owner.mSkillPreviewChar.Play (ESkillAnimation.Ready);
 				}
-				if (this.dyc.mSkillPreviewTarget != null) {
-					UnityEngine.Object.Destroy (this.dyc.mSkillPreviewTarget.gameObject);
+				if (this.owner.mSkillPreviewTarget != null) {
+					UnityEngine.Object.Destroy (this.owner.mSkillPreviewTarget.gameObject);
 				}
-				this.modelInfo = new TModelInfo ((ushort)this.charData.CardID, this.weaponId, this.dyc.mSkillPreviewTargetStand.gameObject, this.dyc.mSkillPreviewTargetOriginalPos, UnityEngine.Vector3.zero, UnityEngine.Vector3.one, null, null);
+				this.modelInfo = new TModelInfo ((ushort)this.charData.CardID, this.weaponId, this.owner.mSkillPreviewTargetStand.gameObject, this.owner.mSkillPreviewTargetOriginalPos, UnityEngine.Vector3.zero, UnityEngine.Vector3.one, null, null);
 
-				this.modelInfo.mWorldTransform = this.dyc.mSkillPreviewRoot.transform;
+				this.modelInfo.mWorldTransform = this.owner.mSkillPreviewRoot.transform;
 
 				this.modelInfo.mSyncSortOrder = true;
 
-				this.dyc.mSkillPreviewTarget = MonoSingleton<MMS>.Inst.InitNewInGameModel (this.modelInfo);
+				this.owner.mSkillPreviewTarget = MonoSingleton<MMS>.Inst.InitNewInGameModel (this.modelInfo);
 
-				if (this.dyc.mSkillPreviewTarget != null) {
+				if (this.owner.mSkillPreviewTarget != null) {
 					// The target is kept hidden; it only fills stand position 7 for the preview.
-					this.dyc.mSkillPreviewTarget.StandPosIdx = 7;
+					this.owner.mSkillPreviewTarget.StandPosIdx = 7;
 
-					this.dyc.mSkillPreviewTarget.ShowModel (false);
+					this.owner.mSkillPreviewTarget.ShowModel (false);
 				}
 				// The flag is cleared before the reload check so that SetCharPreview can start a
 				// fresh load.
-				this.dyc.mIsLoadingChar = false;
+				this.owner.mIsLoadingChar = false;
 
 				// A selection change during loading only raises mIsCharNeedReload; the reload
 				// happens here, and only while the screen is visible.
-				if (this.dyc.Visible && this.dyc.mIsCharNeedReload) {
-					this.dyc.mIsCharNeedReload = false;
+				if (this.owner.Visible && this.owner.mIsCharNeedReload) {
+					this.owner.mIsCharNeedReload = false;
 
-					this.dyc.SetCharPreview ();
+					this.owner.SetCharPreview ();
 				}
 				return false;
 			}
@@ -150,141 +150,141 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		}
 	}
 
-	private sealed partial class jz : IEnumerator, IDisposable, IEnumerator<object>
+	private sealed partial class LoadL2DRoutineBody : IEnumerator, IDisposable, IEnumerator<object>
 	{
 		internal THometownTalkData talkData;
 
 		internal ushort iCharId;
 
-		internal THometownTalkData dxc;
+		internal THometownTalkData talkDataCopy;
 
-		internal ResObj dxd;
+		internal ResObj portraitRes;
 
-		internal string dxe;
+		internal string picName;
 
-		internal GameObject dxf;
+		internal GameObject live2DObject;
 
-		internal Vector3 dxg;
+		internal Vector3 savedScale;
 
-		internal GameObject dxh;
+		internal GameObject touch2DObject;
 
-		internal int dxi;
+		internal int state;
 
-		internal object dxj;
+		internal object current;
 
-		internal UI_CharacterInfomation dxm;
+		internal UI_CharacterInfomation owner;
 
 		object IEnumerator<object>.Current {
 			[DebuggerHidden]
 			get {
-				return this.dxj;
+				return this.current;
 			}
 		}
 
 		object IEnumerator.Current {
 			[DebuggerHidden]
 			get {
-				return this.dxj;
+				return this.current;
 			}
 		}
 
 		/// <summary>
-		/// Portrait loader: dxc holds a clone of the talk data, dxd holds the loaded resource, and
+		/// Portrait loader: talkDataCopy holds a clone of the talk data, portraitRes holds the loaded resource, and
 		/// the state goes 1 after the resource load, 2 after the Live2D load, 3 after the
 		/// still-image load.
 		/// </summary>
 		public bool MoveNext ()
 		{
-			uint num = (uint)dxi;
+			uint num = (uint)state;
 
-			this.dxi = -1;
+			this.state = -1;
 			switch (num) {
 			case 0u:
-				this.dxm.mIsLoading = true;
+				this.owner.mIsLoading = true;
 
-				this.dxc = this.talkData.Clone ();
+				this.talkDataCopy = this.talkData.Clone ();
 
 				// Both old portraits are released before loading, so at most one of the two kinds
 				// is shown.
-				if (this.dxm.mLive2DModel) {
-					this.dxm.mLive2DModel.StopVoice ();
+				if (this.owner.mLive2DModel) {
+					this.owner.mLive2DModel.StopVoice ();
 
-					CoroutineManager.StartCoroutineEx (this.dxm.mLive2DModel.SafeUnLoadAndDestroy (), false);
+					CoroutineManager.StartCoroutineEx (this.owner.mLive2DModel.SafeUnLoadAndDestroy (), false);
 
-					this.dxm.mLive2DModel = null;
+					this.owner.mLive2DModel = null;
 				}
-				if (this.dxm.mTouch2DModel) {
-					CoroutineManager.StartCoroutineEx (this.dxm.mTouch2DModel.SafeUnLoadAndDestroy (), false);
+				if (this.owner.mTouch2DModel) {
+					CoroutineManager.StartCoroutineEx (this.owner.mTouch2DModel.SafeUnLoadAndDestroy (), false);
 
-					this.dxm.mTouch2DModel = null;
+					this.owner.mTouch2DModel = null;
 				}
-				this.dxd = new ResObj ();
+				this.portraitRes = new ResObj ();
 
-				this.dxe = GFunction.GetT2DCharPicName (this.dxc.charId);
+				this.picName = GFunction.GetT2DCharPicName (this.talkDataCopy.charId);
 
-				this.dxj = MonoSingleton<RMS>.Inst.LoadEx (this.dxe, this.dxd, null, null);
+				this.current = MonoSingleton<RMS>.Inst.LoadEx (this.picName, this.portraitRes, null, null);
 
-				this.dxi = 1;
+				this.state = 1;
 				return true;
 			case 1u:
 				// If the resource did not load, control falls through with no model, but the
 				// loading flag is still cleared.
-				if (GFunction.ChkCharacterLive2D (this.dxc.charId)) {
-					if (this.dxd.loadedObj != null) {
-						this.dxf = (UnityEngine.Object.Instantiate (this.dxd.loadedObj) as GameObject);
+				if (GFunction.ChkCharacterLive2D (this.talkDataCopy.charId)) {
+					if (this.portraitRes.loadedObj != null) {
+						this.live2DObject = (UnityEngine.Object.Instantiate (this.portraitRes.loadedObj) as GameObject);
 
-						this.dxm.mLive2DModel = this.dxf.GetComponent<L2DModel> ();
+						this.owner.mLive2DModel = this.live2DObject.GetComponent<L2DModel> ();
 
-						this.dxj = this.dxm.mLive2DModel.Load (this.dxm.mLive2DRender, true);
+						this.current = this.owner.mLive2DModel.Load (this.owner.mLive2DRender, true);
 
-						this.dxi = 2;
+						this.state = 2;
 						return true;
 					}
-				} else if (this.dxd.loadedObj != null) {
-					this.dxh = (UnityEngine.Object.Instantiate (this.dxd.loadedObj) as GameObject);
+				} else if (this.portraitRes.loadedObj != null) {
+					this.touch2DObject = (UnityEngine.Object.Instantiate (this.portraitRes.loadedObj) as GameObject);
 
-					this.dxm.mTouch2DModel = this.dxh.AddComponent<T2DModel> ();
+					this.owner.mTouch2DModel = this.touch2DObject.AddComponent<T2DModel> ();
 
-					this.dxm.mTouch2DModel.transform.parent = this.dxm.mLive2DRoot;
+					this.owner.mTouch2DModel.transform.parent = this.owner.mLive2DRoot;
 
-					this.dxj = this.dxm.mTouch2DModel.Load (this.dxc.charId);
+					this.current = this.owner.mTouch2DModel.Load (this.talkDataCopy.charId);
 
-					this.dxi = 3;
+					this.state = 3;
 					return true;
 				}
 				break;
 			case 2u:
 				// The scale is saved and restored around the reparent, so the model keeps its own
 				// local scale under mLive2DRoot.
-				this.dxg = this.dxm.mLive2DModel.transform.localScale;
+				this.savedScale = this.owner.mLive2DModel.transform.localScale;
 
-				this.dxm.mLive2DModel.transform.parent = this.dxm.mLive2DRoot;
+				this.owner.mLive2DModel.transform.parent = this.owner.mLive2DRoot;
 
-				this.dxm.mLive2DModel.transform.localScale = this.dxg;
+				this.owner.mLive2DModel.transform.localScale = this.savedScale;
 
-				this.dxm.mLive2DModel.transform.localPosition = new UnityEngine.Vector3 (0f, -0.39f, 0f);
+				this.owner.mLive2DModel.transform.localPosition = new UnityEngine.Vector3 (0f, -0.39f, 0f);
 
-				this.dxm.mLive2DModel.transform.localRotation = Quaternion.identity;
+				this.owner.mLive2DModel.transform.localRotation = Quaternion.identity;
 
-				GameObjectUtil.SetGobjActive (this.dxm.mLive2DModel.gameObject, true);
+				GameObjectUtil.SetGobjActive (this.owner.mLive2DModel.gameObject, true);
 				break;
 			case 3u:
-				this.dxm.mTouch2DModel.transform.localScale = new Vector3 (0.00025f, 0.00025f, 0.00025f);
+				this.owner.mTouch2DModel.transform.localScale = new Vector3 (0.00025f, 0.00025f, 0.00025f);
 
-				this.dxm.mTouch2DModel.transform.localPosition = new UnityEngine.Vector3 (0f, -0.034f, 0f);
+				this.owner.mTouch2DModel.transform.localPosition = new UnityEngine.Vector3 (0f, -0.034f, 0f);
 
-				this.dxm.mTouch2DModel.transform.localRotation = Quaternion.identity;
+				this.owner.mTouch2DModel.transform.localRotation = Quaternion.identity;
 
-				GameObjectUtil.SetGobjActive (this.dxm.mTouch2DModel.gameObject, true);
+				GameObjectUtil.SetGobjActive (this.owner.mTouch2DModel.gameObject, true);
 				break;
 			default:
 				return false;
 			}
 			// The resource holder is freed in every finishing case, once any instance has been
 			// created from it.
-			this.dxd.DelObj ();
+			this.portraitRes.DelObj ();
 
-			this.dxd = null;
+			this.portraitRes = null;
 
 			UI_CharacterInfomation.EInfoPage eInfoPage = UI_CharacterInfomation.mLastPage;
 
@@ -292,36 +292,36 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 			// Equip and Skill pages.
 			switch (eInfoPage) {
 			case UI_CharacterInfomation.EInfoPage.File:
-				this.dxm.SetLive2DDisplay (true);
+				this.owner.SetLive2DDisplay (true);
 				break;
 			case UI_CharacterInfomation.EInfoPage.Resistance:
-				this.dxm.SetLive2DDisplay (true);
+				this.owner.SetLive2DDisplay (true);
 				break;
 			case UI_CharacterInfomation.EInfoPage.Equip:
-				this.dxm.SetLive2DDisplay (false);
+				this.owner.SetLive2DDisplay (false);
 				break;
 			case UI_CharacterInfomation.EInfoPage.Skill:
-				this.dxm.SetLive2DDisplay (false);
+				this.owner.SetLive2DDisplay (false);
 				break;
 			case UI_CharacterInfomation.EInfoPage.Intro:
-				this.dxm.SetLive2DDisplay (true);
+				this.owner.SetLive2DDisplay (true);
 				break;
 			}
-			this.dxm.mIsLoading = false;
+			this.owner.mIsLoading = false;
 
-			if (this.dxm.mIsL2DneedReload) {
-				this.dxm.mIsL2DneedReload = false;
+			if (this.owner.mIsL2DneedReload) {
+				this.owner.mIsL2DneedReload = false;
 
 				TCharacterData tCharacterData = UI_CharacterInfomation.mDataList [UI_CharacterInfomation.mCurrentIdx];
 
 				// The reload runs only when the current card differs from iCharId, so selecting
 				// the same character again does not start a second load.
 				if ((ushort)tCharacterData.CardID != this.iCharId) {
-					this.dxm.SetLive2DDisplay (false);
+					this.owner.SetLive2DDisplay (false);
 
 					TCharacterData currentData = UI_CharacterInfomation.mDataList [UI_CharacterInfomation.mCurrentIdx];
 
-					this.dxm.SetCharL2D ((ushort)currentData.CardID);
+					this.owner.SetCharL2D ((ushort)currentData.CardID);
 				}
 			}
 			return false;
@@ -330,7 +330,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		[DebuggerHidden]
 		public void Dispose ()
 		{
-			this.dxi = -1;
+			this.state = -1;
 		}
 
 		[DebuggerHidden]
@@ -345,7 +345,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 	/// data.
 	/// </summary>
 	[CompilerGenerated]
-	private sealed class ka : IEnumerator, IDisposable, IEnumerator<object>
+	private sealed class LoadBgRoutineBody : IEnumerator, IDisposable, IEnumerator<object>
 	{
 		internal TCharacterData loadedCharData;
 
@@ -357,7 +357,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 
 		internal object current;
 
-		internal UI_CharacterInfomation dxu;
+		internal UI_CharacterInfomation owner;
 
 		object IEnumerator<object>.Current {
 			[DebuggerHidden]
@@ -383,7 +383,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 				// When the list is empty or the index is out of range, nothing loads and
 				// mIsLoadingBg stays unchanged.
 				if (UI_CharacterInfomation.mDataList.Count > UI_CharacterInfomation.mCurrentIdx) {
-					this.dxu.mIsLoadingBg = true;
+					this.owner.mIsLoadingBg = true;
 
 					// Not a copy; bornCity is read again from this same entry in the reload check
 					// below.
@@ -404,18 +404,18 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 			case 1u:
 				// On a failed load the previous texture stays in place.
 				if (this.bgRes.loadedObj != null) {
-					this.dxu.mBackground.mainTexture = (this.bgRes.loadedObj as UnityEngine.Texture);
+					this.owner.mBackground.mainTexture = (this.bgRes.loadedObj as UnityEngine.Texture);
 				}
 				this.bgRes.DelObj ();
 
 				this.bgRes = null;
 
-				this.dxu.mIsLoadingBg = false;
+				this.owner.mIsLoadingBg = false;
 
 				// The index is checked again because the list may have changed while the load was
 				// waiting.
-				if (this.dxu.Visible && UI_CharacterInfomation.mDataList.Count > UI_CharacterInfomation.mCurrentIdx && this.dxu.mIsBgNeedReload) {
-					this.dxu.mIsBgNeedReload = false;
+				if (this.owner.Visible && UI_CharacterInfomation.mDataList.Count > UI_CharacterInfomation.mCurrentIdx && this.owner.mIsBgNeedReload) {
+					this.owner.mIsBgNeedReload = false;
 
 					TCharacterData tCharacterData = UI_CharacterInfomation.mDataList [UI_CharacterInfomation.mCurrentIdx];
 
@@ -426,7 +426,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 					// The background is reloaded only when the home city actually differs, since
 					// characters from the same city share one background.
 					if (currentBattleData.bornCity != loadedBattleData.bornCity) {
-						this.dxu.LoadBg ();
+						this.owner.LoadBg ();
 					}
 				}
 				break;
@@ -448,7 +448,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 	}
 
 	[CompilerGenerated]
-	private sealed partial class kc : IEnumerator, IDisposable, IEnumerator<object>
+	private sealed partial class ChangeCharacterRoutine : IEnumerator, IDisposable, IEnumerator<object>
 	{
 
 		internal byte dyf;
@@ -461,45 +461,45 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 
 		internal TCharacterData dyj;
 
-		internal int dyk;
+		internal int state;
 
-		internal object dyl;
+		internal object current;
 
-		internal UI_CharacterInfomation dym;
+		internal UI_CharacterInfomation owner;
 
 		object IEnumerator<object>.Current {
 			[DebuggerHidden]
 			get {
-				return this.dyl;
+				return this.current;
 			}
 		}
 
 		object IEnumerator.Current {
 			[DebuggerHidden]
 			get {
-				return this.dyl;
+				return this.current;
 			}
 		}
 	}
 
-	// kc runs the body of ChangeCharacterCoroutine, whose state it holds.
-	private sealed partial class kc
+	// ChangeCharacterRoutine runs the body of ChangeCharacterCoroutine, whose state it holds.
+	private sealed partial class ChangeCharacterRoutine
 	{
-		private IEnumerator dyn;
+		private IEnumerator body;
 
 		public bool MoveNext ()
 		{
-			if (this.dyn == null) {
-				this.dyn = this.dym.ChangeCharacterCoroutine ();
+			if (this.body == null) {
+				this.body = this.owner.ChangeCharacterCoroutine ();
 			}
-			bool result = this.dyn.MoveNext ();
-			this.dyl = this.dyn.Current;
+			bool result = this.body.MoveNext ();
+			this.current = this.body.Current;
 			return result;
 		}
 
 		public void Dispose ()
 		{
-			this.dyk = -1;
+			this.state = -1;
 		}
 
 		public void Reset ()

@@ -8,16 +8,16 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
     /// <summary>
     /// Close function of the map page opened from a skill hint, filled once from DestroyMapInst.
     /// </summary>
-    private static Action duz;
+    private static Action sDestroyMapInst;
 
     /// <summary>
-    /// The stage of a skill hint; dys opens the map page at that stage.
+    /// The stage of a skill hint; OpenMap opens the map page at that stage.
     /// </summary>
-    private class kf
+    private class SkillHintStage
     {
         public int stageId;
 
-        public void dys()
+        public void OpenMap()
         {
             MonoSingleton<UI_Map_M>.Inst.OpenMap(stageId);
         }
@@ -146,7 +146,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
         TCardCollectInfo data;
         int j;
         byte mapId;
-        kf aParam = new kf();
+        SkillHintStage aParam = new SkillHintStage();
         aParam.stageId = stageId;
 
         switch (res)
@@ -211,10 +211,10 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
             // マップのページを開く
             case 5:
                 mapId = GFunction.GetMapID(aParam.stageId);
-                // duz is filled from dvj only when it is empty and is then reused on later calls.
-                if (duz == null)
-                    duz = DestroyMapInst;
-                MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Map, aParam.dys, duz, GFunction.GetMapName(mapId), true, 1);
+                // sDestroyMapInst is filled from dvj only when it is empty and is then reused on later calls.
+                if (sDestroyMapInst == null)
+                    sDestroyMapInst = DestroyMapInst;
+                MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.Map, aParam.OpenMap, sDestroyMapInst, GFunction.GetMapName(mapId), true, 1);
                 break;
 
             default:

@@ -223,9 +223,9 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		mIsLoading = true;
 		yield return null;
 
-		// The portrait loader jz puts the new model in place and clears mIsLoading; a touch
+		// The portrait loader LoadL2DRoutineBody puts the new model in place and clears mIsLoading; a touch
 		// portrait has no Live2D model to set up further.
-		yield return new jz { talkData = talkData, iCharId = iCharId, dxm = this };
+		yield return new LoadL2DRoutineBody { talkData = talkData, iCharId = iCharId, owner = this };
 		if (!mLive2DModel)
 		{
 			yield break;
@@ -278,8 +278,8 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 	{
 		mIsLoadingBg = true;
 		yield return null;
-		// The background loader ka picks the picture of the character's home city.
-		yield return new ka { dxu = this };
+		// The background loader LoadBgRoutineBody picks the picture of the character's home city.
+		yield return new LoadBgRoutineBody { owner = this };
 
 		mIsLoadingBg = false;
 		yield return null;
@@ -296,8 +296,8 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 	{
 		mIsLoadingChar = true;
 		yield return null;
-		// The preview loader kb builds the skill-preview caster and target models.
-		yield return new kb { dyc = this };
+		// The preview loader LoadPreviewCharRoutine builds the skill-preview caster and target models.
+		yield return new LoadPreviewCharRoutine { owner = this };
 
 		mIsLoadingChar = false;
 
