@@ -47,7 +47,7 @@ public partial class UI_Chat : UISingleton<UI_Chat>
     private float mChatObjInitPosY;
     private GameObject mChatTemplate;
     private GameObject mChatEndObject;
-    private kv[] mChatObjAy;
+    private ChatItem[] mChatObjAy;
 
     private bool mIsStickerON = false;
 
@@ -66,7 +66,7 @@ public partial class UI_Chat : UISingleton<UI_Chat>
     private GameObject mScrollStartObject;
     private GameObject mScrollEndObject;
     private UIScrollView mStickerScrollView;
-    private kw[] mStickerObjAy;
+    private StickerItem[] mStickerObjAy;
     private List<String> mStickerList = new List<String>();
 
     private Byte ChannelKind
@@ -116,10 +116,10 @@ public partial class UI_Chat : UISingleton<UI_Chat>
 
     private void InitChatObj()
     {
-        mChatObjAy = new kv[CHAT_OBJECT_COUNT];
+        mChatObjAy = new ChatItem[CHAT_OBJECT_COUNT];
         for (Int32 i = 0; i < mChatObjAy.Length; i++)
         {
-            mChatObjAy[i] = new kv(mChatTemplate);
+            mChatObjAy[i] = new ChatItem(mChatTemplate);
         }
         GameObjectUtil.SetGobjActive(mChatTemplate, false);
     }
@@ -776,12 +776,12 @@ public partial class UI_Chat : UISingleton<UI_Chat>
         UIEventListener.Get(mChatMaskObject).onClick = B_Sticker;
         GameObjectUtil.SetGobjActive(mChatMaskObject, mIsStickerON);
 
-        mStickerObjAy = new kw[STICKER_COUNT];
-        mStickerObjAy[0] = new kw(GameObjectUtil.FindChildGameObjectByName(mInputObj, "StickerTemplate"));
+        mStickerObjAy = new StickerItem[STICKER_COUNT];
+        mStickerObjAy[0] = new StickerItem(GameObjectUtil.FindChildGameObjectByName(mInputObj, "StickerTemplate"));
         UIEventListener.Get(mStickerObjAy[0].StickerObj).onClick = B_SendSticker;
         for (Int32 i = 1; i < mStickerObjAy.Length; i++)
         {
-            mStickerObjAy[i] = new kw(Instantiate(mStickerObjAy[0].StickerObj));
+            mStickerObjAy[i] = new StickerItem(Instantiate(mStickerObjAy[0].StickerObj));
             mStickerObjAy[i].StickerObj.transform.parent = mStickerObjAy[0].StickerObj.transform.parent;
             mStickerObjAy[i].StickerObj.transform.localScale = mStickerObjAy[0].StickerObj.transform.localScale;
             UIEventListener.Get(mStickerObjAy[i].StickerObj).onClick = B_SendSticker;
@@ -876,7 +876,7 @@ public partial class UI_Chat : UISingleton<UI_Chat>
         mSubjectInput.value = GFunction.GetPlayerNameFromCache(mReceiverID, true);
     }
 
-    private partial class kv
+    private partial class ChatItem
     {
         private UILabel ContentLabel;
         private UILabel NameLabel;
@@ -889,7 +889,7 @@ public partial class UI_Chat : UISingleton<UI_Chat>
         /// <summary>
         /// Each row is a copy of the template, placed under the template's parent.
         /// </summary>
-        public kv(GameObject chatTemplate)
+        public ChatItem(GameObject chatTemplate)
         {
             ChatObj = UnityEngine.Object.Instantiate(chatTemplate);
             ChatObj.transform.parent = chatTemplate.transform.parent;
@@ -1001,14 +1001,14 @@ public partial class UI_Chat : UISingleton<UI_Chat>
         }
     }
 
-    private partial class kw
+    private partial class StickerItem
     {
         public Int32 CurrentIndex;
 
         public GameObject StickerObj;
         private UITexture SticketTexture;
 
-        public kw(GameObject stickerObj)
+        public StickerItem(GameObject stickerObj)
         {
             StickerObj = stickerObj;
             SticketTexture = StickerObj.GetComponent<UITexture>();
