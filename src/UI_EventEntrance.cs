@@ -8,7 +8,7 @@ public class UI_EventEntrance	:	UISingleton<UI_EventEntrance>
 	/// <summary>
 	/// References to one pooled banner row: its root, its texture and its three badge slots.
 	/// </summary>
-	private struct ln
+	private struct BannerRow
 	{
 		public GameObject mObj;
 		public UITexture mMainTexture;
@@ -81,7 +81,7 @@ public class UI_EventEntrance	:	UISingleton<UI_EventEntrance>
 	public static List<TEventEntranceBanner> mBannerInfoList = new List<TEventEntranceBanner>();
 	private GameObject mBannerListRoot;
 	private UIScrollView mBannerScrollView;
-	private List<ln> mBannerList;
+	private List<BannerRow> mBannerList;
 	private GameObject mBannerTemplate;
 	private UITexture mTopBannerTexture;
 	private bool mNeedRefresh;
@@ -93,7 +93,7 @@ public class UI_EventEntrance	:	UISingleton<UI_EventEntrance>
 		mBannerTemplate = GameObjectUtil.FindChildGameObjectByName(gameObject, "BannerTemplate");
 		mBannerScrollView = GameObjectUtil.FindChildGameObjectByName(GameObjectUtil.FindChildGameObjectByName(mBannerListRoot, "Banner_Scroll View"), "UIList").GetComponent<UIScrollView>();
 		mTopBannerTexture = GameObjectUtil.FindChildGameObjectByName(gameObject, "Texture").GetComponent<UITexture>();
-		mBannerList = new List<ln>();
+		mBannerList = new List<BannerRow>();
 		// Stores the top banner's position as laid out in the scene at load time.
 		mTopBannerOriginalPos = mTopBannerTexture.transform.localPosition;
 	}
@@ -142,7 +142,7 @@ public class UI_EventEntrance	:	UISingleton<UI_EventEntrance>
 		// BANNER_GAP, so the third row (i = 2) is at y = -290.
 		for(int i = mBannerList.Count; i<mBannerInfoList.Count; i++)
 		{
-			ln banner = new ln();
+			BannerRow banner = new BannerRow();
 			banner.mObj = Instantiate(mBannerTemplate) as GameObject;
 			banner.mObj.transform.parent = mBannerScrollView.transform;
 			banner.mObj.transform.localPosition = BANNER_START_POS + BANNER_GAP * i;
@@ -162,7 +162,7 @@ public class UI_EventEntrance	:	UISingleton<UI_EventEntrance>
 		// same order.
 		for(int i = 0; i<mBannerInfoList.Count; i++)
 		{
-			ln banner = mBannerList[i];
+			BannerRow banner = mBannerList[i];
 
 			yield return GTextureSys.SetTexture(banner.mMainTexture, mBannerInfoList[i].textureName);
 
@@ -278,7 +278,7 @@ public class UI_EventEntrance	:	UISingleton<UI_EventEntrance>
 			}
 
 			GameObjectUtil.SetGobjActive(banner.mObj, true);
-			// ln is a struct, so the local variable is a copy. Writing it back keeps the pool
+			// BannerRow is a struct, so the local variable is a copy. Writing it back keeps the pool
 			// entry and the list in step.
 			mBannerList[i] = banner;
 		}
