@@ -2,28 +2,28 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 {
 	private System.Collections.IEnumerator PreWarmElectric(string resName)
 	{
-		return new nm { eys = this, resName = resName };
+		return new PreWarmElectricRoutine { owner = this, resName = resName };
 	}
 
-	private sealed partial class nm : System.Collections.IEnumerator, System.IDisposable, System.Collections.Generic.IEnumerator<object>
+	private sealed partial class PreWarmElectricRoutine : System.Collections.IEnumerator, System.IDisposable, System.Collections.Generic.IEnumerator<object>
 	{
-		internal UI_Gashapon eys;
+		internal UI_Gashapon owner;
 
 		internal string resName;
 
-		internal int eyp;
+		internal int nextState;
 
-		internal object eyq;
+		internal object current;
 
-		internal UnityEngine.Object eyn;
+		internal UnityEngine.Object loadedObj;
 
-		internal int eyo;
+		internal int index;
 
 		object System.Collections.Generic.IEnumerator<object>.Current
 		{
 			get
 			{
-				return eyq;
+				return current;
 			}
 		}
 
@@ -31,7 +31,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 		{
 			get
 			{
-				return eyq;
+				return current;
 			}
 		}
 
@@ -40,15 +40,15 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 		{
 			// The state is cleared to -1 first, so a call that throws or falls through ends the
 			// sequence instead of repeating a step.
-			int state = eyp;
-			eyp = -1;
+			int state = nextState;
+			nextState = -1;
 			switch (state)
 			{
 				case 0:
-					eyq = RMSPreLoadMgr.PreLoadObj(resName);
+					current = RMSPreLoadMgr.PreLoadObj(resName);
 					// Yields once after asking for the preload, so the readiness check runs on the
 					// next step, not in the same frame.
-					eyp = 1;
+					nextState = 1;
 					return true;
 				case 1:
 					break;
@@ -59,40 +59,40 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 			{
 				return false;
 			}
-			eyn = RMSPreLoadMgr.GetResObj(resName);
+			loadedObj = RMSPreLoadMgr.GetResObj(resName);
 			// Runs only once the preloaded object is ready; if the check fails the coroutine ends
 			// without building the effect, so every field below stays unset.
-			eys.mGashponEletric = UnityEngine.Object.Instantiate(eyn) as UnityEngine.GameObject;
-			eys.mGashponEletric.transform.parent = eys.transform;
-			eys.mGashponEletric.transform.localPosition = UnityEngine.Vector3.zero;
-			eys.mGashponEletric.transform.localScale = UnityEngine.Vector3.one;
-			eys.mGashponEletric.transform.localRotation = UnityEngine.Quaternion.identity;
-			eys.mEletricAni = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104710));
-			eys.mCVNormal = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104734));
-			eys.mCVAdvanced = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104754));
-			eys.mCVSpecial = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104778));
-			eys.mCVPremium = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104800));
-			eys.mEFNormal = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104822));
-			eys.mEFAdvanced = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104844));
-			eys.mEFSpecial = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104870));
-			eys.mEFPremium = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104894));
-			eys.mTransTouch = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104918));
-			eys.mTransEft = GameObjectUtil.FindChildGameObjectByName(eys.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104936));
+			owner.mGashponEletric = UnityEngine.Object.Instantiate(loadedObj) as UnityEngine.GameObject;
+			owner.mGashponEletric.transform.parent = owner.transform;
+			owner.mGashponEletric.transform.localPosition = UnityEngine.Vector3.zero;
+			owner.mGashponEletric.transform.localScale = UnityEngine.Vector3.one;
+			owner.mGashponEletric.transform.localRotation = UnityEngine.Quaternion.identity;
+			owner.mEletricAni = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104710));
+			owner.mCVNormal = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104734));
+			owner.mCVAdvanced = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104754));
+			owner.mCVSpecial = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104778));
+			owner.mCVPremium = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104800));
+			owner.mEFNormal = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104822));
+			owner.mEFAdvanced = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104844));
+			owner.mEFSpecial = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104870));
+			owner.mEFPremium = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104894));
+			owner.mTransTouch = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104918));
+			owner.mTransEft = GameObjectUtil.FindChildGameObjectByName(owner.mGashponEletric, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104936));
 			// The electric animation length is read from the default clip of the found child, so
 			// that child must carry an Animation with a clip.
-			eys.mElectricTime = eys.mEletricAni.GetComponent<UnityEngine.Animation>().clip.length;
+			owner.mElectricTime = owner.mEletricAni.GetComponent<UnityEngine.Animation>().clip.length;
 			// The loop is bounded by mLeftResume's length, so mRightResume must be at least as
 			// long. Child names are numbered from 1, so index 0 looks up the suffix "1".
-			for (eyo = 0; eyo < eys.mLeftResume.Length; eyo++)
+			for (index = 0; index < owner.mLeftResume.Length; index++)
 			{
-				eys.mRightResume[eyo] = GameObjectUtil.FindChildGameObjectByName(eys.mEletricAni, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104962) + (eyo + 1));
-				eys.mLeftResume[eyo] = GameObjectUtil.FindChildGameObjectByName(eys.mEletricAni, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104970) + (eyo + 1));
-				eys.PreLoadSound(eys.mRightResume[eyo]);
-				eys.PreLoadSound(eys.mLeftResume[eyo]);
+				owner.mRightResume[index] = GameObjectUtil.FindChildGameObjectByName(owner.mEletricAni, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104962) + (index + 1));
+				owner.mLeftResume[index] = GameObjectUtil.FindChildGameObjectByName(owner.mEletricAni, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(104970) + (index + 1));
+				owner.PreLoadSound(owner.mRightResume[index]);
+				owner.PreLoadSound(owner.mLeftResume[index]);
 			}
 			// The instance is hidden before prewarming, so the effect is not shown on screen.
-			eys.mGashponEletric.SetActive(false);
-			eys.PreWarmElectric();
+			owner.mGashponEletric.SetActive(false);
+			owner.PreWarmElectric();
 			return false;
 		}
 
@@ -100,7 +100,7 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
 		[System.Diagnostics.DebuggerHidden()]
 		public void Dispose()
 		{
-			eyp = -1;
+			nextState = -1;
 		}
 
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
