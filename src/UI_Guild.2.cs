@@ -205,7 +205,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		}
 		else
 		{
-			mBackPage = ns.MAIN;
+			mBackPage = EGuildPage.MAIN;
 		}
 		// Every page is hidden here; ShowUI itself only changes the title bar and does not toggle
 		// these objects.
@@ -218,7 +218,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-	private void ShowUI(ns showPage)
+	private void ShowUI(EGuildPage showPage)
 	{
 		// The current page is pushed only when moving forward to a page not already in the
 		// history, so going back does not push it again and no page is stored twice.
@@ -231,19 +231,19 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		// Back returns to the page before.
 		switch (showPage)
 		{
-		case ns.MAIN:
+		case EGuildPage.MAIN:
 			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50167), isText: true, SetPageAction(showPage));
 			break;
-		case ns.APPLYLIST:
+		case EGuildPage.APPLYLIST:
 			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50172), isText: true, ShowListPageAction(showPage), BackPageAction());
 			break;
-		case ns.BASE:
+		case EGuildPage.BASE:
 			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50175), isText: true, ShowPageAction(showPage), BackPageAction());
 			break;
-		case ns.SETJOB_LIST:
+		case EGuildPage.SETJOB_LIST:
 			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isText: true, ShowListPageAction(showPage), BackPageAction());
 			break;
-		case ns.DEFEND_BATTLE:
+		case EGuildPage.DEFEND_BATTLE:
 			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(0), isText: true, delegate
 			{
 				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
@@ -252,23 +252,23 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 				MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE);
 			});
 			break;
-		case ns.JOB_SET:
+		case EGuildPage.JOB_SET:
 			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50174), isText: true, SetPageAction(showPage), BackPageAction());
 			break;
-		case ns.MEMBERLIST:
+		case EGuildPage.MEMBERLIST:
 			MonoSingleton<UI_MainBottom>.Inst.changePageTitle(GFunction.GetCommStr(50173), isText: true, ShowListPageAction(showPage), BackPageAction());
 			break;
 		}
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-	private void SetUI(ns showPage)
+	private void SetUI(EGuildPage showPage)
 	{
 		ShowMask(isShow: false, base.gameObject);
-		GameObjectUtil.SetGobjActive(mMain, showPage == ns.MAIN);
-		GameObjectUtil.SetGobjActive(mMember, showPage == ns.MEMBERLIST || showPage == ns.APPLYLIST || showPage == ns.SETJOB_LIST);
-		GameObjectUtil.SetGobjActive(mBase, showPage == ns.BASE);
-		GameObjectUtil.SetGobjActive(mSetJob, showPage == ns.JOB_SET);
+		GameObjectUtil.SetGobjActive(mMain, showPage == EGuildPage.MAIN);
+		GameObjectUtil.SetGobjActive(mMember, showPage == EGuildPage.MEMBERLIST || showPage == EGuildPage.APPLYLIST || showPage == EGuildPage.SETJOB_LIST);
+		GameObjectUtil.SetGobjActive(mBase, showPage == EGuildPage.BASE);
+		GameObjectUtil.SetGobjActive(mSetJob, showPage == EGuildPage.JOB_SET);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
@@ -314,7 +314,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		if (!mIsNeedGetApplyListData)
 		{
-			ShowUI(ns.APPLYLIST);
+			ShowUI(EGuildPage.APPLYLIST);
 		}
 		else
 		{
@@ -343,19 +343,19 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void B_MemberList()
 	{
-		ShowUI(ns.MEMBERLIST);
+		ShowUI(EGuildPage.MEMBERLIST);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void B_JobSet()
 	{
-		ShowUI(ns.JOB_SET);
+		ShowUI(EGuildPage.JOB_SET);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
 	private void B_Contribution()
 	{
-		ShowUI(ns.BASE);
+		ShowUI(EGuildPage.BASE);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
@@ -379,7 +379,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.GUILD_BATTLE, delegate
 		{
-			ShowUI(ns.DEFEND_BATTLE);
+			ShowUI(EGuildPage.DEFEND_BATTLE);
 		}, delegate
 		{
 		});
@@ -411,7 +411,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	{
 		// This length check only runs while the main page is shown; on other pages input of any
 		// length is left alone.
-		if (mShowPage == ns.MAIN && mEditMessageInput.value.Length > MESSAGE_STR_COUNT)
+		if (mShowPage == EGuildPage.MAIN && mEditMessageInput.value.Length > MESSAGE_STR_COUNT)
 		{
 			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50183, delegate
 			{

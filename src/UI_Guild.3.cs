@@ -78,7 +78,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
     private void SetList()
     {
         mGuildMemberList.Clear();
-        if (mShowPage == ns.APPLYLIST)
+        if (mShowPage == EGuildPage.APPLYLIST)
         {
             mGuildMemberList.AddRange(GData.mGuildApplyMemberDataList.Values);
         }
@@ -119,7 +119,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         }
         TGuildMemberData memberData = mGuildMemberList[idx];
         memberObj.SetMemberData(memberData, mShowPage);
-        memberObj.ShowMemberMask(mShowPage == ns.SETJOB_LIST && (GFunction.IsMe(memberData.playerId) || memberData.guildRank == (byte)eGUILDRANK.MASTER));
+        memberObj.ShowMemberMask(mShowPage == EGuildPage.SETJOB_LIST && (GFunction.IsMe(memberData.playerId) || memberData.guildRank == (byte)eGUILDRANK.MASTER));
         GameObjectUtil.SetGobjActive(memberObj.guildMemberObj, true);
     }
 
@@ -157,7 +157,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
     /// </summary>
     private void OpenTeamInfo(uint playerId)
     {
-        bool isApply = mShowPage == ns.APPLYLIST;
+        bool isApply = mShowPage == EGuildPage.APPLYLIST;
         Dictionary<uint, List<TTeamInfoData>> teamDic = isApply ? mGuildApplyMemberTeamData : mGuildMemberTeamData;
         if (!teamDic.ContainsKey(playerId))
         {
@@ -210,7 +210,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         }
         switch (mShowPage)
         {
-            case ns.APPLYLIST:
+            case EGuildPage.APPLYLIST:
                 // Use cached team data when present; otherwise request it from the server, which
                 // fills the cache.
                 if (mGuildApplyMemberTeamData.ContainsKey(mMemberData.playerId))
@@ -222,7 +222,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                     SendServerTeamData(mMemberData.playerId);
                 }
                 break;
-            case ns.MEMBERLIST:
+            case EGuildPage.MEMBERLIST:
                 if (mGuildMemberTeamData.ContainsKey(mMemberData.playerId))
                 {
                     OpenTeamInfo(mMemberData.playerId);
@@ -232,7 +232,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                     SendServerTeamData(mMemberData.playerId);
                 }
                 break;
-            case ns.SETJOB_LIST:
+            case EGuildPage.SETJOB_LIST:
                 {
                     mMsg = string.Empty;
                     //紀錄要設定的職位
@@ -263,7 +263,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                         //按確定發送設定給Server
                         SendServerSetJob(mMemberData.playerId, mRank);
                         //返回成員清單
-                        ShowUI(ns.MEMBERLIST);
+                        ShowUI(EGuildPage.MEMBERLIST);
                     }, null, isClose: true);
                 }
                 break;
@@ -280,7 +280,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         //設定要設定的職位與目前頁面的狀態
         mSetRank = (byte)eGUILDRANK.MASTER;
         // SETJOB_LIST clicks read mSetRank, so it must be set before the page is shown.
-        ShowUI(UI_Guild.ns.SETJOB_LIST);
+        ShowUI(UI_Guild.EGuildPage.SETJOB_LIST);
     }
 
     /// <summary>
@@ -290,7 +290,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
     {
         //設定要設定的職位與目前頁面的狀態
         mSetRank = (byte)eGUILDRANK.VICE_MASTER;
-        ShowUI(UI_Guild.ns.SETJOB_LIST);
+        ShowUI(UI_Guild.EGuildPage.SETJOB_LIST);
     }
 
     /// <summary>

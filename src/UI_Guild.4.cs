@@ -1,7 +1,6 @@
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
-using np = UI_Guild.UI_GuildButton;
 
 /// <summary>
 /// 遊戲內公會主UI(不是會館,可以跳會員/公會管理Btn)
@@ -10,7 +9,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 {
     protected override void OnLoadComplete()
     {
-        mBeforePage = new Stack<ns>();
+        mBeforePage = new Stack<EGuildPage>();
         mGuildMemberList = new List<TGuildMemberData>();
         mGuildMemberObjList = new List<UI_GuildMember>();
         mGuildMemberTeamData = new Dictionary<uint, List<TTeamInfoData>>();
@@ -39,15 +38,15 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
         //底部按鍵
         #region
-        mMemberApplyBtn = new np(mMain, "MemberApproveBtn");
-        mQuitGuildBtn = new np(mMain, "MemberQuitBtn");
-        mDisbandBtn = new np(mMain, "DisbandBtn");
-        mMemberListBtn = new np(mMain, "MemberListBtn");
+        mMemberApplyBtn = new UI_GuildButton(mMain, "MemberApproveBtn");
+        mQuitGuildBtn = new UI_GuildButton(mMain, "MemberQuitBtn");
+        mDisbandBtn = new UI_GuildButton(mMain, "DisbandBtn");
+        mMemberListBtn = new UI_GuildButton(mMain, "MemberListBtn");
         //提示會員結盟/職位管理按鈕
         mSubMasterBtn = GameObjectUtil.FindChildGameObjectByName(gameObject, "SupportBtn");
         mMasterBtn = GameObjectUtil.FindChildGameObjectByName(gameObject, "LeaderBtn");
-        mJobSetBtn = new np(mMain, "ChangeRankBtn");
-        mContributionBtn = new np(mMain, "ContributionBtn");
+        mJobSetBtn = new UI_GuildButton(mMain, "ChangeRankBtn");
+        mContributionBtn = new UI_GuildButton(mMain, "ContributionBtn");
         #endregion
 
         mBase = GameObjectUtil.FindChildGameObjectByName(gameObject, "Base");
@@ -63,7 +62,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         //編輯公會宣言 
         mEditGuildMessageBtn = GameObjectUtil.FindChildGameObjectByName(mMain, "Edit");
 
-        mDefendBattleBtn = new np(mMain, "DefendBattleBtn");
+        mDefendBattleBtn = new UI_GuildButton(mMain, "DefendBattleBtn");
 
         //申請按鍵 只有隊長副隊長開啟按鍵    公會審核按鍵
         mOpenApply = ComponentUtil.GetChildComponentByName<UIButton>(mMain, "Edit (2)");
@@ -160,8 +159,8 @@ public partial class UI_Guild : UISingleton<UI_Guild>
             GameObjectUtil.SetGobjActive(mBuildSample, false);
             // SetUI is called before SetMain so the main view is active before its labels are
             // filled.
-            mShowPage = ns.MAIN;
-            SetUI(ns.MAIN);
+            mShowPage = EGuildPage.MAIN;
+            SetUI(EGuildPage.MAIN);
             SetMain();
         }
     }
@@ -209,7 +208,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
         // page is opened only when a jump to it is pending.
         if (UI_Guild.IsExist == true)
         {
-            UI_Guild.Inst.SetUI(ns.MAIN);
+            UI_Guild.Inst.SetUI(EGuildPage.MAIN);
             UI_Guild.Inst.SetMain();
         }
         else if (mIsGoGuildPage == true)

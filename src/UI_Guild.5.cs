@@ -54,7 +54,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
         CoroutineManager.StartCoroutineEx(WaitApplyListSpacingTime(), false);
 
-        ShowUI(ns.APPLYLIST);
+        ShowUI(EGuildPage.APPLYLIST);
     }
 
     // 伺服器送回公會訊息
@@ -144,7 +144,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                 }
             case 3:
                 {
-                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50180, p => { mShowPage = ns.MAIN; SetMain(); });
+                    MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50180, p => { mShowPage = EGuildPage.MAIN; SetMain(); });
                     break;
                 }
             case 4:
@@ -236,7 +236,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                         // arrived, so the list reflects the removal.
                         _Packet.SendAndWaitUntil((int)Command.KickoutGuildMemberResult);
 
-                        mShowPage = ns.MEMBERLIST;
+                        mShowPage = EGuildPage.MEMBERLIST;
 
                         SetList();
                     });
@@ -306,12 +306,12 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
         // Team data is cached per player and per page; a player already cached keeps the earlier
         // list and this reply's list is dropped.
-        if (mShowPage == ns.MEMBERLIST){
+        if (mShowPage == EGuildPage.MEMBERLIST){
 
             if(!mGuildMemberTeamData.ContainsKey(mChoosePlayerId))
                 mGuildMemberTeamData.Add(mChoosePlayerId, _teamData);
 
-        }else if (mShowPage == ns.APPLYLIST)
+        }else if (mShowPage == EGuildPage.APPLYLIST)
         {
             if (!mGuildApplyMemberTeamData.ContainsKey(mChoosePlayerId))
                 mGuildApplyMemberTeamData.Add(mChoosePlayerId, _teamData);
@@ -435,11 +435,11 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 
                     GData.mGuildMemberDataList[_playerId].guildRank = _rank;
 
-                    if (mShowPage == ns.MAIN)
+                    if (mShowPage == EGuildPage.MAIN)
                     {
                         SetMain();
                     }
-                    else if (mShowPage == ns.SETJOB_LIST)
+                    else if (mShowPage == EGuildPage.SETJOB_LIST)
                     {
                         // After a handover only the former master is sent back to the main page,
                         // since the job list no longer applies to them; other promotions just
@@ -448,7 +448,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
                         {
                             if (GFunction.IsMe(oldPresident.playerId))
                             {
-                                ShowUI(ns.MAIN);
+                                ShowUI(EGuildPage.MAIN);
                             }
                         }
                         else

@@ -128,7 +128,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 			this.memberLastOnline = ComponentUtil.GetChildComponentByName<UILabel>(memberObj, "LastOnline");
 		}
 
-		public void SetMemberData(TGuildMemberData memberData, UI_Guild.ns nowPage)
+		public void SetMemberData(TGuildMemberData memberData, UI_Guild.EGuildPage nowPage)
 		{
 			this.playerId = memberData.playerId;
 			GTextureSys.SetCharHeadTexEX(this.cardPic, memberData.leaderId);

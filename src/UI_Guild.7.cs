@@ -92,7 +92,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		}
 		else if (MonoSingleton<UI_Guild>.IsExist)
 		{
-			MonoSingleton<UI_Guild>.Inst.SetUI(ns.MAIN);
+			MonoSingleton<UI_Guild>.Inst.SetUI(EGuildPage.MAIN);
 			MonoSingleton<UI_Guild>.Inst.SetMain();
 		}
 		else
@@ -164,7 +164,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		GameObjectUtil.SetGobjActive(mContributionUI, isOpen);
 	}
 
-	private Action ShowPageAction(ns showPage)
+	private Action ShowPageAction(EGuildPage showPage)
 	{
 		return delegate
 		{
@@ -173,7 +173,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		};
 	}
 
-	private Action ShowListPageAction(ns showPage)
+	private Action ShowListPageAction(EGuildPage showPage)
 	{
 		return delegate
 		{
@@ -182,7 +182,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 		};
 	}
 
-	private Action SetPageAction(ns showPage)
+	private Action SetPageAction(EGuildPage showPage)
 	{
 		return delegate
 		{

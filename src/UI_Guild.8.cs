@@ -5,7 +5,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 	/// <summary>
 	/// Guild screen states; NONE is first, so it is the enum's default value.
 	/// </summary>
-	private enum ns
+	private enum EGuildPage
 	{
 		NONE,
 		//공대 화면

@@ -89,9 +89,9 @@ public partial class UI_Guild : UISingleton<UI_Guild> {
     }
 
     private bool mIsShowLog;
-    private ns mShowPage;
-    private ns mBackPage;
-    private Stack<ns> mBeforePage;
+    private EGuildPage mShowPage;
+    private EGuildPage mBackPage;
+    private Stack<EGuildPage> mBeforePage;
     private GameObject mMain;
     private GameObject mMember;
     private GameObject mBase;
