@@ -11,13 +11,13 @@ using DG.Tweening;
 public class UI_Help : UISingleton<UI_Help>
 {
 	//==============================================
-	private struct op
+	private struct HelpChildButton
 	{
 		public GameObject btnObj;
 		public UILabel btnLabel;
 
 		//set
-		public op(GameObject aObj) {
+		public HelpChildButton(GameObject aObj) {
 			btnObj = aObj;
 			btnLabel = ComponentUtil.GetChildComponentByName<UILabel>(aObj, "Label");
 		}
@@ -28,23 +28,23 @@ public class UI_Help : UISingleton<UI_Help>
 		}
 	}
 
-	private struct oq
+	private struct HelpButton
 	{
 		public int childLen;
 		public GameObject btnObj;
 		public GameObject childTabel;
 		private UISprite childOpenS;
 		private UILabel btnLabel;
-		private op[] childBtnList;
+		private HelpChildButton[] childBtnList;
 
 		//set
-		public oq(GameObject aObj, int cLen) {
+		public HelpButton(GameObject aObj, int cLen) {
 			btnObj = aObj;
 			childLen = cLen;
 			btnLabel = ComponentUtil.GetChildComponentByName<UILabel>(aObj, "Label");
 			childOpenS = ComponentUtil.GetChildComponentByName<UISprite>(aObj, "Icon");
 			childTabel = GameObjectUtil.FindChildGameObjectByName(aObj, "childTabel");
-			childBtnList = new op[childLen];
+			childBtnList = new HelpChildButton[childLen];
 		}
 
 		//設定btn label
@@ -54,7 +54,7 @@ public class UI_Help : UISingleton<UI_Help>
 
 		//設定子btn
 		public void SetChildBtn(GameObject cObj, int cIdx) {
-			op obj = new op(cObj);
+			HelpChildButton obj = new HelpChildButton(cObj);
 			childBtnList[cIdx].btnObj = obj.btnObj;
 			childBtnList[cIdx].btnLabel = obj.btnLabel;
 		}
@@ -123,7 +123,7 @@ public class UI_Help : UISingleton<UI_Help>
 	private bool mIsMoveTabel;
 
 	//button
-	private List<oq> mHelpBtnList = new List<oq>();
+	private List<HelpButton> mHelpBtnList = new List<HelpButton>();
 	//顯示資料
 	private List<THelp> mShowData = new List<THelp>();
 	//狀態
@@ -194,10 +194,10 @@ public class UI_Help : UISingleton<UI_Help>
 				}
 				// childCount must equal the number of ChkKeywordControl passes in the loop below,
 				// or SetChildBtn indexes past the array.
-				mHelpBtnList.Add(new oq(btnObj, childCount));
-				// oq is a struct, so this is a copy. Writes still reach the stored entry only
+				mHelpBtnList.Add(new HelpButton(btnObj, childCount));
+				// HelpButton is a struct, so this is a copy. Writes still reach the stored entry only
 				// because childBtnList is an array that both share.
-				oq btnData = mHelpBtnList[i];
+				HelpButton btnData = mHelpBtnList[i];
 				AddBtnEvent(btnData.btnObj, "OpenChild", 0);
 
 				//子項按鈕
@@ -270,7 +270,7 @@ public class UI_Help : UISingleton<UI_Help>
 			
 			THelp helpData = mShowData[i];
 			THelpChildData[] childData = helpData.childDataAy;
-			oq btnData = mHelpBtnList[i];
+			HelpButton btnData = mHelpBtnList[i];
 
 			btnData.SetBtnData(helpData.groupStr);
 
@@ -292,7 +292,7 @@ public class UI_Help : UISingleton<UI_Help>
 		//開/合狀態初始化
 		if (mNormalIsOpenState.Count <= 0) {
 			for (int j = 0; j < mHelpBtnCount; j++) {
-				oq j_btnData = mHelpBtnList[j];
+				HelpButton j_btnData = mHelpBtnList[j];
 				mNormalIsOpenState.Add(false);
 				if (j_btnData.GetChildBtnCount() > 0) {
 					j_btnData.SetBtnState(mNormalIsOpenState[j]);
@@ -584,7 +584,7 @@ public class UI_Help : UISingleton<UI_Help>
 		// Update repositions the table every frame while it runs.
 		mIsMoveTabel = isopen;
 
-		oq tabel = mHelpBtnList[idx];
+		HelpButton tabel = mHelpBtnList[idx];
 		GameObjectUtil.SetGobjActive(tabel.childTabel, isopen);
 		// The state flips before the tween starts, so the callback sees the new state and hides
 		// the table after a collapse.
