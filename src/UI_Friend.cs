@@ -1,10 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-// The card and callback types under the names these fields give them.
-using mv = UI_Friend.FriendItem;
-using mx = UI_Friend.SimpleCallback;
-using my = UI_Friend.SimpleCallback;
 
 /// <summary>
 /// 朋友UI
@@ -181,11 +177,11 @@ public partial class UI_Friend : UISingleton<UI_Friend> {
 	
 	private UIWidget[] mFilterUI;
 	
-	private mv mTempObj;
+	private FriendItem mTempObj;
 	
-	private mv mSearchFriendObj;
+	private FriendItem mSearchFriendObj;
 	
-	private mv mRemoveFriendObj;
+	private FriendItem mRemoveFriendObj;
 	
 	private List<TFriendData> mFriendDataList;
 	
@@ -201,17 +197,17 @@ public partial class UI_Friend : UISingleton<UI_Friend> {
 	
 	private UIPanel mFriendRemovePanel;
 
-	private mx mFriendMsgBtn1EvtCallBack;
+	private SimpleCallback mFriendMsgBtn1EvtCallBack;
 
-	private mx mFriendMsgBtn2EvtCallBack;
+	private SimpleCallback mFriendMsgBtn2EvtCallBack;
 
-	private my mFriendRemoveBtn1EvtCallBack;
+	private SimpleCallback mFriendRemoveBtn1EvtCallBack;
 
-	private my mFriendRemoveBtn2EvtCallBack;
+	private SimpleCallback mFriendRemoveBtn2EvtCallBack;
 
-	private mx mFriendMsgCallBack;
+	private SimpleCallback mFriendMsgCallBack;
 
-	private my mFriendRemoveCallBack;
+	private SimpleCallback mFriendRemoveCallBack;
 
 	private FriendCallbackEvt mFriendCallBack;
 
