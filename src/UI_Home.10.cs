@@ -33,15 +33,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
 			// The two callbacks are created once and cached in static fields, so every tap passes
 			// the same delegate instances to openLvAPage.
-			if (UI_Home.fht == null)
+			if (UI_Home.sOpenBattleSetting == null)
 			{
-				UI_Home.fht = new Action(OpenBattleSetting);
+				UI_Home.sOpenBattleSetting = new Action(OpenBattleSetting);
 			}
-			if (UI_Home.fhu == null)
+			if (UI_Home.sCloseBattleSetting == null)
 			{
-				UI_Home.fhu = new Action(CloseBattleSetting);
+				UI_Home.sCloseBattleSetting = new Action(CloseBattleSetting);
 			}
-			inst.openLvAPage(EPage.ePage_BattleSetting, UI_Home.fht, UI_Home.fhu, string.Empty, true, 1);
+			inst.openLvAPage(EPage.ePage_BattleSetting, UI_Home.sOpenBattleSetting, UI_Home.sCloseBattleSetting, string.Empty, true, 1);
 			break;
 		}
 		case UI_Home.EHomeScene.InfoCenter:
@@ -86,15 +86,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			}
 			this.StopCurrentLive2DVoice();
 			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fhv == null)
+			if (UI_Home.sOpenMaker == null)
 			{
-				UI_Home.fhv = new Action(OpenMaker);
+				UI_Home.sOpenMaker = new Action(OpenMaker);
 			}
-			if (UI_Home.fhw == null)
+			if (UI_Home.sCloseMaker == null)
 			{
-				UI_Home.fhw = new Action(CloseMaker);
+				UI_Home.sCloseMaker = new Action(CloseMaker);
 			}
-			inst2.openLvAPage(EPage.ePage_Laboratory, UI_Home.fhv, UI_Home.fhw, string.Empty, true, 1);
+			inst2.openLvAPage(EPage.ePage_Laboratory, UI_Home.sOpenMaker, UI_Home.sCloseMaker, string.Empty, true, 1);
 			break;
 		}
 		case UI_Home.EHomeScene.Infirmary:
@@ -114,15 +114,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			}
 			UI_BattleSetting.ClearStaticData();
 			UI_MainBottom inst3 = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fhx == null)
+			if (UI_Home.sOpenExploreBattleSetting == null)
 			{
-				UI_Home.fhx = new Action(OpenExploreBattleSetting);
+				UI_Home.sOpenExploreBattleSetting = new Action(OpenExploreBattleSetting);
 			}
-			if (UI_Home.fhy == null)
+			if (UI_Home.sCloseExploreBattleSetting == null)
 			{
-				UI_Home.fhy = new Action(CloseExploreBattleSetting);
+				UI_Home.sCloseExploreBattleSetting = new Action(CloseExploreBattleSetting);
 			}
-			inst3.openLvAPage(EPage.ePage_BattleSetting, UI_Home.fhx, UI_Home.fhy, string.Empty, true, 1);
+			inst3.openLvAPage(EPage.ePage_BattleSetting, UI_Home.sOpenExploreBattleSetting, UI_Home.sCloseExploreBattleSetting, string.Empty, true, 1);
 			// Here the voice is stopped after the page is opened, whereas the lounge and
 			// laboratory stop it before opening.
 			this.StopCurrentLive2DVoice();
@@ -153,15 +153,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			// flow.
 			UI_CharacterStrengthen.ChangeState(UI_CharacterStrengthen.CharStrengthenState_Back.CleanState);
 			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fhz == null)
+			if (UI_Home.sOpenCharacterStrengthen == null)
 			{
-				UI_Home.fhz = new Action(OpenCharacterStrengthen);
+				UI_Home.sOpenCharacterStrengthen = new Action(OpenCharacterStrengthen);
 			}
-			if (UI_Home.fia == null)
+			if (UI_Home.sCloseCharacterStrengthen == null)
 			{
-				UI_Home.fia = new Action(CloseCharacterStrengthen);
+				UI_Home.sCloseCharacterStrengthen = new Action(CloseCharacterStrengthen);
 			}
-			inst.openLvAPage(EPage.ePage_CharacterStrengthen, UI_Home.fhz, UI_Home.fia, string.Empty, true, 1);
+			inst.openLvAPage(EPage.ePage_CharacterStrengthen, UI_Home.sOpenCharacterStrengthen, UI_Home.sCloseCharacterStrengthen, string.Empty, true, 1);
 			break;
 		}
 		case UI_Home.EHomeScene.InfoCenter:
@@ -192,15 +192,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			}
 			this.StopCurrentLive2DVoice();
 			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fid == null)
+			if (UI_Home.sOpenEqEnhance == null)
 			{
-				UI_Home.fid = new Action(OpenEqEnhance);
+				UI_Home.sOpenEqEnhance = new Action(OpenEqEnhance);
 			}
-			if (UI_Home.fie == null)
+			if (UI_Home.sCloseEqEnhance == null)
 			{
-				UI_Home.fie = new Action(CloseEqEnhance);
+				UI_Home.sCloseEqEnhance = new Action(CloseEqEnhance);
 			}
-			inst2.openLvAPage(EPage.ePage_EqEnhance, UI_Home.fid, UI_Home.fie, string.Empty, true, 1);
+			inst2.openLvAPage(EPage.ePage_EqEnhance, UI_Home.sOpenEqEnhance, UI_Home.sCloseEqEnhance, string.Empty, true, 1);
 			break;
 		}
 		case UI_Home.EHomeScene.ExploreTeam:
@@ -210,15 +210,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 				return;
 			}
 			UI_MainBottom inst3 = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fib == null)
+			if (UI_Home.sOpenPvpReportPage2 == null)
 			{
-				UI_Home.fib = new Action(OpenPvpReportPage2);
+				UI_Home.sOpenPvpReportPage2 = new Action(OpenPvpReportPage2);
 			}
-			if (UI_Home.fic == null)
+			if (UI_Home.sClosePvpReportPage2 == null)
 			{
-				UI_Home.fic = new Action(ClosePvpReportPage2);
+				UI_Home.sClosePvpReportPage2 = new Action(ClosePvpReportPage2);
 			}
-			inst3.openLvAPage(EPage.ePage_ExploreTeam, UI_Home.fib, UI_Home.fic, string.Empty, true, 1);
+			inst3.openLvAPage(EPage.ePage_ExploreTeam, UI_Home.sOpenPvpReportPage2, UI_Home.sClosePvpReportPage2, string.Empty, true, 1);
 			this.StopCurrentLive2DVoice();
 			break;
 		}
@@ -243,15 +243,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			this.StopCurrentLive2DVoice();
 			UI_CharacterStarUp.ChangeUIState(UI_CharacterStarUp.UIStarUpState.Clear);
 			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fif == null)
+			if (UI_Home.sOpenCharacterStarUp == null)
 			{
-				UI_Home.fif = new Action(OpenCharacterStarUp);
+				UI_Home.sOpenCharacterStarUp = new Action(OpenCharacterStarUp);
 			}
-			if (UI_Home.fig == null)
+			if (UI_Home.sCloseCharacterStarUp == null)
 			{
-				UI_Home.fig = new Action(CloseCharacterStarUp);
+				UI_Home.sCloseCharacterStarUp = new Action(CloseCharacterStarUp);
 			}
-			inst.openLvAPage(EPage.ePage_CharacterStarUp, UI_Home.fif, UI_Home.fig, string.Empty, true, 1);
+			inst.openLvAPage(EPage.ePage_CharacterStarUp, UI_Home.sOpenCharacterStarUp, UI_Home.sCloseCharacterStarUp, string.Empty, true, 1);
 			break;
 		}
 		case UI_Home.EHomeScene.Laboratory:
@@ -270,15 +270,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			// The machining page is reset before opening, so no earlier selection carries over.
 			MonoSingleton<UI_EqMachining>.Inst.Reset();
 			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fih == null)
+			if (UI_Home.sOpenEqMachining == null)
 			{
-				UI_Home.fih = new Action(OpenEqMachining);
+				UI_Home.sOpenEqMachining = new Action(OpenEqMachining);
 			}
-			if (UI_Home.fii == null)
+			if (UI_Home.sCloseEqMachining == null)
 			{
-				UI_Home.fii = new Action(CloseEqMachining);
+				UI_Home.sCloseEqMachining = new Action(CloseEqMachining);
 			}
-			inst2.openLvAPage(EPage.ePage_EqMachining, UI_Home.fih, UI_Home.fii, string.Empty, true, 1);
+			inst2.openLvAPage(EPage.ePage_EqMachining, UI_Home.sOpenEqMachining, UI_Home.sCloseEqMachining, string.Empty, true, 1);
 			break;
 		}
 		case UI_Home.EHomeScene.ExploreTeam:
@@ -324,15 +324,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			this.ResetMoraleChar();
 			this.StopCurrentLive2DVoice();
 			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fij == null)
+			if (UI_Home.sOpenMoraleBag == null)
 			{
-				UI_Home.fij = new Action(OpenMoraleBag);
+				UI_Home.sOpenMoraleBag = new Action(OpenMoraleBag);
 			}
-			if (UI_Home.fik == null)
+			if (UI_Home.sCloseMoraleBag == null)
 			{
-				UI_Home.fik = new Action(CloseMoraleBag);
+				UI_Home.sCloseMoraleBag = new Action(CloseMoraleBag);
 			}
-			inst.openLvAPage(EPage.ePage_CharacterMorale, UI_Home.fij, UI_Home.fik, string.Empty, true, 1);
+			inst.openLvAPage(EPage.ePage_CharacterMorale, UI_Home.sOpenMoraleBag, UI_Home.sCloseMoraleBag, string.Empty, true, 1);
 			break;
 		}
 		// The fourth info center entry has no action.
@@ -348,15 +348,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			// Forging always reopens in UI state 0.
 			UI_EqForging.UIState = 0;
 			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fil == null)
+			if (UI_Home.sOpenEqForging == null)
 			{
-				UI_Home.fil = new Action(OpenEqForging);
+				UI_Home.sOpenEqForging = new Action(OpenEqForging);
 			}
-			if (UI_Home.fim == null)
+			if (UI_Home.sCloseEqForging == null)
 			{
-				UI_Home.fim = new Action(CloseEqForging);
+				UI_Home.sCloseEqForging = new Action(CloseEqForging);
 			}
-			inst2.openLvAPage(EPage.ePage_EqForging, UI_Home.fil, UI_Home.fim, string.Empty, true, 1);
+			inst2.openLvAPage(EPage.ePage_EqForging, UI_Home.sOpenEqForging, UI_Home.sCloseEqForging, string.Empty, true, 1);
 			break;
 		}
 		case UI_Home.EHomeScene.ExploreTeam:
@@ -366,15 +366,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 				return;
 			}
 			UI_MainBottom inst3 = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fin == null)
+			if (UI_Home.sOpenExploreTeamHelp == null)
 			{
-				UI_Home.fin = new Action(OpenExploreTeamHelp);
+				UI_Home.sOpenExploreTeamHelp = new Action(OpenExploreTeamHelp);
 			}
-			if (UI_Home.fio == null)
+			if (UI_Home.sCloseExploreTeamHelp == null)
 			{
-				UI_Home.fio = new Action(CloseExploreTeamHelp);
+				UI_Home.sCloseExploreTeamHelp = new Action(CloseExploreTeamHelp);
 			}
-			inst3.openLvAPage(EPage.ePage_ExploreRecord, UI_Home.fin, UI_Home.fio, string.Empty, true, 1);
+			inst3.openLvAPage(EPage.ePage_ExploreRecord, UI_Home.sOpenExploreTeamHelp, UI_Home.sCloseExploreTeamHelp, string.Empty, true, 1);
 			break;
 		}
 		}
@@ -394,15 +394,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			}
 			this.StopCurrentLive2DVoice();
 			UI_MainBottom inst = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fir == null)
+			if (UI_Home.sOpenSellWaoBag == null)
 			{
-				UI_Home.fir = new Action(OpenSellWaoBag);
+				UI_Home.sOpenSellWaoBag = new Action(OpenSellWaoBag);
 			}
-			if (UI_Home.fis == null)
+			if (UI_Home.sCloseSellWaoBag == null)
 			{
-				UI_Home.fis = new Action(CloseSellWaoBag);
+				UI_Home.sCloseSellWaoBag = new Action(CloseSellWaoBag);
 			}
-			inst.openLvAPage(EPage.ePage_EqDecompose, UI_Home.fir, UI_Home.fis, string.Empty, true, 1);
+			inst.openLvAPage(EPage.ePage_EqDecompose, UI_Home.sOpenSellWaoBag, UI_Home.sCloseSellWaoBag, string.Empty, true, 1);
 			break;
 		}
 		// As with star-up, the infirmary check runs before the dorm unlock test.
@@ -415,15 +415,15 @@ public partial class UI_Home : UISingleton<UI_Home>
 			}
 			this.StopCurrentLive2DVoice();
 			UI_MainBottom inst2 = MonoSingleton<UI_MainBottom>.Inst;
-			if (UI_Home.fip == null)
+			if (UI_Home.sOpenSellCharacterBag == null)
 			{
-				UI_Home.fip = new Action(OpenSellCharacterBag);
+				UI_Home.sOpenSellCharacterBag = new Action(OpenSellCharacterBag);
 			}
-			if (UI_Home.fiq == null)
+			if (UI_Home.sCloseSellCharacterBag == null)
 			{
-				UI_Home.fiq = new Action(CloseSellCharacterBag);
+				UI_Home.sCloseSellCharacterBag = new Action(CloseSellCharacterBag);
 			}
-			inst2.openLvAPage(EPage.ePage_LoungeDorm, UI_Home.fip, UI_Home.fiq, string.Empty, true, 1);
+			inst2.openLvAPage(EPage.ePage_LoungeDorm, UI_Home.sOpenSellCharacterBag, UI_Home.sCloseSellCharacterBag, string.Empty, true, 1);
 			break;
 		}
 		}

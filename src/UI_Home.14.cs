@@ -334,7 +334,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void fke(int[] values)
+	private void OnBagFullMsg(int[] values)
 	{
 		OnClickGiftBox(null);
 	}
@@ -352,37 +352,37 @@ public partial class UI_Home : UISingleton<UI_Home>
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fkh()
+	private static void OnMailPageEnter()
 	{
 		MonoSingleton<UI_Mail>.Inst.OpenWithDefaultPage();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fki()
+	private static void OnMailPageLeave()
 	{
 		MonoSingleton<UI_Mail>.Inst.Show(false);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fkj()
+	private static void OnMailPageEnterDirect()
 	{
 		MonoSingleton<UI_Mail>.Inst.OpenWithDefaultPage();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fkk()
+	private static void OnMailPageLeaveDirect()
 	{
 		MonoSingleton<UI_Mail>.Inst.Show(false);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fkl()
+	private static void OnEventEntrancePageEnter()
 	{
 		MonoSingleton<UI_EventEntrance>.Inst.Show(true);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private static void fkm()
+	private static void OnEventEntrancePageLeave()
 	{
 		UISingleton<UI_EventEntrance>.CloseAndDestroy();
 	}
@@ -392,7 +392,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 	{
 		public static void SendSyncListProtocol()
 		{
-			fkl();
+			OnEventEntrancePageEnter();
 		}
 	}
 
@@ -400,7 +400,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 	{
 		public static void SendTime()
 		{
-			fkm();
+			OnEventEntrancePageLeave();
 		}
 	}
 

@@ -239,20 +239,20 @@ public partial class UI_Home : UISingleton<UI_Home>
 	private static void OpenExploreBattlePage(int[] args)
 	{
 		UI_MainBottom mainBottom = MonoSingleton<UI_MainBottom>.Inst;
-		// fka and fkb are static and filled only when null, so the delegates are built once and
+		// sOpenExploreBattleSettingFromPage and sCloseExploreBattleSettingFromPage are static and filled only when null, so the delegates are built once and
 		// every later call passes the same instances. Any value already stored in them is kept and
 		// not overwritten.
-		if (fka == null)
+		if (sOpenExploreBattleSettingFromPage == null)
 		{
-			fka = OpenExploreBattleSettingFromPage;
+			sOpenExploreBattleSettingFromPage = OpenExploreBattleSettingFromPage;
 		}
-		if (fkb == null)
+		if (sCloseExploreBattleSettingFromPage == null)
 		{
-			fkb = CloseExploreBattleSettingFromPage;
+			sCloseExploreBattleSettingFromPage = CloseExploreBattleSettingFromPage;
 		}
 		// The open and close actions are passed together with an empty string, true and 1. Their
 		// meaning is decided inside openLvAPage and is not stated here.
-		mainBottom.openLvAPage(EPage.ExploreBattle, fka, fkb, string.Empty, true, 1);
+		mainBottom.openLvAPage(EPage.ExploreBattle, sOpenExploreBattleSettingFromPage, sCloseExploreBattleSettingFromPage, string.Empty, true, 1);
 	}
 
 	

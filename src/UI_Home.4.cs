@@ -323,7 +323,7 @@ public partial class UI_Home : UISingleton<UI_Home>
                         }
                         else if (mIsCheckPackage && GData.PlayerPackageCount > 180 && !GData.PlayerPackageReminder)
                         {
-                            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(60098, fke);
+                            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(60098, OnBagFullMsg);
                             GData.PlayerPackageReminder = true;
                         }
                     }

@@ -358,7 +358,7 @@ public partial class UI_Home : UISingleton<UI_Home>
 
         UI_Mail.ResetState();
 
-        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageMail, fkh, fki);
+        MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageMail, OnMailPageEnter, OnMailPageLeave);
     }
 
     /// <summary>
@@ -378,7 +378,7 @@ public partial class UI_Home : UISingleton<UI_Home>
         {
             UI_Mail.ResetState();
 
-            MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageMail, fkj, fkk);
+            MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.LvASubPageMail, OnMailPageEnterDirect, OnMailPageLeaveDirect);
         }
     }
 

@@ -34,8 +34,8 @@ public partial class UI_Home : UISingleton<UI_Home>
 	private static EHomeScene mStateSave = EHomeScene.None;
 	private static TCharacterData mMoraleChar = new TCharacterData(true);
 
-	private static Action fht, fhu, fhv, fhw, fhx, fhy, fhz, fia, fib, fic, fid, fie, fif, fig, fih, fii, fij, fik, fil, fim, fin, fio, fip, fiq, fir, fis;
-	private static Action fka, fkb;
+	private static Action sOpenBattleSetting, sCloseBattleSetting, sOpenMaker, sCloseMaker, sOpenExploreBattleSetting, sCloseExploreBattleSetting, sOpenCharacterStrengthen, sCloseCharacterStrengthen, sOpenPvpReportPage2, sClosePvpReportPage2, sOpenEqEnhance, sCloseEqEnhance, sOpenCharacterStarUp, sCloseCharacterStarUp, sOpenEqMachining, sCloseEqMachining, sOpenMoraleBag, sCloseMoraleBag, sOpenEqForging, sCloseEqForging, sOpenExploreTeamHelp, sCloseExploreTeamHelp, sOpenSellCharacterBag, sCloseSellCharacterBag, sOpenSellWaoBag, sCloseSellWaoBag;
+	private static Action sOpenExploreBattleSettingFromPage, sCloseExploreBattleSettingFromPage;
 
 	private bool mInitailized;
 	private bool isLoading;
