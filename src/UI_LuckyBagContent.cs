@@ -1,9 +1,9 @@
 public class UI_LuckyBagContent : UISingleton<UI_LuckyBagContent> {
-	private struct pt
+	private struct IconObject
 	{
 		public UnityEngine.GameObject rootObject;
 		
-		public pt(UnityEngine.GameObject rootObj)
+		public IconObject(UnityEngine.GameObject rootObj)
 		{
 			rootObject = rootObj;
 		}
@@ -20,7 +20,7 @@ public class UI_LuckyBagContent : UISingleton<UI_LuckyBagContent> {
 	
 	private UnityEngine.GameObject mSettlementRoot;
 	
-	private pt[] mIconObjectAy;
+	private IconObject[] mIconObjectAy;
 	
 	private UnityEngine.BoxCollider mOkBtn;
 	
@@ -54,11 +54,11 @@ public class UI_LuckyBagContent : UISingleton<UI_LuckyBagContent> {
 				mIconPositionAy[j][i] = GameObjectUtil.FindChildGameObjectByName(gameObject, "IconObject0" + (i + 1).ToString()).transform.localPosition;
 			}
 		}
-		mIconObjectAy = new pt[10];
+		mIconObjectAy = new IconObject[10];
 		for (int k = 0; k <= 10 - 1; k++)
 		{
 			gameObject = GameObjectUtil.FindChildGameObjectByName(mSettlementRoot, "IconObject0" + (k + 1).ToString());
-			mIconObjectAy[k] = new pt(gameObject);
+			mIconObjectAy[k] = new IconObject(gameObject);
 		}
 		mOkBtn = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "OkBtn").GetComponent<UnityEngine.BoxCollider>();
 		UIEventListener.Get(mOkBtn.gameObject).onClick = OnClickOkBtn;
