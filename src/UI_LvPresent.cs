@@ -146,7 +146,7 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
         {
             for (int i = 0; i < mRewardBoxList.Count; i++)
             {
-                UI_LvPresent.pu mPu = mRewardBoxList[i];
+                UI_LvPresent.RewardBox mPu = mRewardBoxList[i];
                 TransformUtil.SetLocalPositionY(mPu.mObj.transform, BOX_INIT_POS_Y - BOX_SPACING * i);
             }
         }
@@ -156,7 +156,7 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
             {
                 UnityEngine.GameObject mObj = null;
                 mObj = CreateObject(mBoxSample, mListPanel.gameObject, i, BOX_SPACING);
-                pu mPu = new pu(mObj); //필요 정보 Struct에 담아준다.
+                RewardBox mPu = new RewardBox(mObj); //필요 정보 Struct에 담아준다.
                 mRewardBoxList.Add(mPu);
                 AddBtnEvent(mPu.getBtn.gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(49056), 0);
                 UIEventListener.Get(mPu.getBtn.gameObject).onDrag = ListOnDragEvent;
@@ -176,7 +176,7 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
     {
         for (int i = 0; i < mRewardBoxList.Count; i++)
         {
-            UI_LvPresent.pu mPu = mRewardBoxList[i];
+            UI_LvPresent.RewardBox mPu = mRewardBoxList[i];
             // Only row 0 may show an active claim button, so rewards are claimed strictly in list
             // order.
             mPu.SetRewardData(mRewardDataList[i], mIsBuyedProduct, ChkLv(mRewardDataList[i].playerLv), i == 0);
@@ -187,7 +187,7 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
     /// 드래그 하여 박스 움직일 시
     /// idx, 셋팅할 데이터 번호, nextObj, 다음 데이터 셋팅할 오브젝트
     /// </summary>
-    void PreSetRewardData(pu nextObj, int idx)
+    void PreSetRewardData(RewardBox nextObj, int idx)
     {
         nextObj.SetRewardData(mRewardDataList[idx], mIsBuyedProduct, ChkLv(mRewardDataList[idx].playerLv), idx == 0);
     }
@@ -366,7 +366,7 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
         SetList();
     }
 
-    struct pu
+    struct RewardBox
     {
         public GameObject mObj; //보상 상자 오브젝트
         public GameObject boxMask; //드래그 처리, 미획득시 마스킹에 붙일 처리
@@ -376,7 +376,7 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
         UILabel rewardInfoL;
         GameObject rewardObj;
 
-        public pu(GameObject aObj)
+        public RewardBox(GameObject aObj)
         {
             mObj = aObj;
             boxMask = GameObjectUtil.FindChildGameObjectByName(aObj, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(13274));
@@ -448,7 +448,7 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
     private const int SHOW_BOX_COUNT = 6;
     private const int SE_GET = 8;
 
-    List<pu> mRewardBoxList = new List<pu>(); //보상 박스, 6개 생성
+    List<RewardBox> mRewardBoxList = new List<RewardBox>(); //보상 박스, 6개 생성
     List<TLvPresent> mRewardDataList = new List<TLvPresent>(); // 전체 보상 데이터
 
     GameObject mBoxSample;//gameObject 샘플
@@ -456,7 +456,7 @@ public class UI_LvPresent : UISingleton<UI_LvPresent>
     UILabel mPriceL;
     UILabel mInfoL;
     GameObject mBottomObj;
-    pu mTempObj;
+    RewardBox mTempObj;
     UIPanel mListPanel;
 
     int mBoxCount;
