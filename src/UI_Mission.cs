@@ -41,7 +41,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     /// <summary>
     /// 任務頁籤結構
     /// </summary>
-    private rd[] mTabAy = new rd[4];
+    private TabData[] mTabAy = new TabData[4];
     /// <summary>
     /// 任務滾動容器
     /// </summary>
@@ -53,11 +53,11 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     /// <summary>
     /// 任務列表的容器
     /// </summary>
-    BetterList<re> mMissionItemList = new BetterList<re>();
+    BetterList<MissionItem> mMissionItemList = new BetterList<MissionItem>();
     /// <summary>
     /// 用來排序任務的
     /// </summary>
-    BetterList<rf> mTempMissionList = new BetterList<rf>();
+    BetterList<SortMission> mTempMissionList = new BetterList<SortMission>();
     /// <summary>
     /// 目前選擇的頁籤
     /// </summary>
@@ -154,7 +154,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     /// </summary>
     /// <param name="itemIdx">想要取得項目的索引值</param>
     /// <returns></returns>
-    private re GetMissionItemObj(int itemIdx)
+    private MissionItem GetMissionItemObj(int itemIdx)
     {
         //已經建立過的項目直接使用
         if (itemIdx < mMissionItemList.Count)
@@ -162,7 +162,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
             return mMissionItemList[itemIdx];
         }
 
-        re result = new re(true);
+        MissionItem result = new MissionItem(true);
         //使用第一項來作為複製的來源
         result.itemObj = (GameObject)MonoBehaviour.Instantiate(mMissionItemList[0].itemObj);
 
@@ -224,7 +224,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
             //每日獎勵尚未領完時加入特別任務
             if (GData.mDailyClearNum < 128)
             {
-                rf addMission = new rf(true);
+                SortMission addMission = new SortMission(true);
                 addMission.mKind = 99;
                 //設定結束時間
                 addMission.missionRoleData.endTimeUNIX = GData.mDailyEndTimeUNIX;
@@ -235,7 +235,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
             {
                 if (GData.mDailyMissionAy[i].mID > 0)
                 {
-                    rf addMission = new rf(true);
+                    SortMission addMission = new SortMission(true);
                     addMission.mKind = 3;
                     addMission.mIdx = (byte)i;
                     addMission.missionRoleData = GData.mDailyMissionAy[i];
@@ -254,7 +254,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
             {
                 if (GData.mTimeMissionAy[i].mID > 0)
                 {
-                    rf addMission = new rf(true);
+                    SortMission addMission = new SortMission(true);
                     addMission.mKind = 2;
                     addMission.mIdx = (byte)i;
                     addMission.missionRoleData = GData.mTimeMissionAy[i];
@@ -271,7 +271,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
             {
                 if (GData.mMissionAy[i].mID > 0)
                 {
-                    rf addMission = new rf(true);
+                    SortMission addMission = new SortMission(true);
                     addMission.mKind = 1;
                     addMission.mIdx = (byte)i;
                     addMission.missionRoleData = GData.mMissionAy[i];
@@ -320,7 +320,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     ///  lItem 表排在左邊的項目
     ///  rItem 表排在右邊的項目
     /// </summary>
-    private int CompareFunc(rf lItem, rf rItem)
+    private int CompareFunc(SortMission lItem, SortMission rItem)
     {
         // Order of keys: finished missions first, then by kind, then by array index, then by
         // mission ID.
@@ -396,7 +396,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     private bool ShowItem(int mKind, int mIdx, TMission roleMission, int itemCnt)
     {
         TMissionData missionData;
-        re targetObj;
+        MissionItem targetObj;
         uint nowVal;
         uint maxVal;
 
@@ -675,7 +675,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     {
         //銷毀的項目, 用索引來找
         int gItemIdx = 0;
-        re itemData;
+        MissionItem itemData;
 
         //如果按鈕鎖定, 點擊無效
         if (mBtnNextLockTick <= 0f)
@@ -857,7 +857,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
         //將標題載入
         for (int i = 0; i < mTabAy.Length; ++i)
         {
-            mTabAy[i] = new rd(true);
+            mTabAy[i] = new TabData(true);
             mTabAy[i].imgTab = ComponentUtil.GetComponent<UISprite>(tabObjStr + i + "_Select_Img");
             mTabAy[i].lblTab = ComponentUtil.GetComponent<UILabel>(tabObjStr + i + "_Select_Lab");
             this.AddBtnEvent(tabObjStr + i, "TabClick", 0);
@@ -866,7 +866,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
         //頁面載入時先取得前兩個任務項目, 用來構築之後的每個任務內容
         for (int listItemCnt = 0; listItemCnt < 2; ++listItemCnt)
         {
-            re temp = new re(true);
+            MissionItem temp = new MissionItem(true);
 
             // Only rows 1 and 2 exist in the prefab. More rows are cloned from row 1 in
             // GetMissionItemObj.
@@ -981,11 +981,11 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     /// <summary>
     /// 頁面資料結構
     /// </summary>
-    private struct rd
+    private struct TabData
     {
         public UILabel lblTab;
         public UISprite imgTab;
-        public rd(bool boolFlag)
+        public TabData(bool boolFlag)
         {
             imgTab = null;
             lblTab = null;
@@ -995,13 +995,13 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     /// <summary>
     /// 排序任務的資料結構
     /// </summary>
-    private struct rf
+    private struct SortMission
     {
         public byte mKind;                  //任務類型
         public byte mIdx;                   //索引值
         public TMission missionRoleData;    //基礎的任務寫入內容
 
-        public rf(bool boolFlag)
+        public SortMission(bool boolFlag)
         {
             mKind = 0;
             mIdx = 0;
@@ -1012,7 +1012,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     /// <summary>
     /// 任務資料
     /// </summary>
-    private partial class re
+    private partial class MissionItem
     {
         public GameObject itemObj;          //任務項目查找內容
         public UISprite imgNew;             //任務 NEW 框
@@ -1028,7 +1028,7 @@ public partial class UI_Mission : UISingleton<UI_Mission>
         public ushort mID;                  //任務ID
         public double endTimeUNIX;          //任務期限
 
-        public re(bool boolFlag)
+        public MissionItem(bool boolFlag)
         {
             // Two reward slots per row: Reward{row}_1 and Reward{row}_2.
             rewardObjAy = new GameObject[2];
