@@ -13,7 +13,7 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
     private float cTopY;
     private float cDisY;
 
-    private BetterList<rg> mEvtItemList = new BetterList<rg>();
+    private BetterList<EventItem> mEvtItemList = new BetterList<EventItem>();
 
     private UILabel mLblTimeText;
     private UILabel mLblInfoText;
@@ -52,12 +52,12 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
     /// ascending order from 0, because only one clone is added per call, at the position of
     /// itemIdx.
     /// </summary>
-    rg GetEvtItem(int itemIdx)
+    EventItem GetEvtItem(int itemIdx)
     {
         #region add eltItem
         if (itemIdx >= mEvtItemList.Count)
         {
-            rg aItem = new rg();
+            EventItem aItem = new EventItem();
 
             #region clone new Item
             aItem.itemObj = (GameObject)GameObject.Instantiate(mEvtItemList[0].itemObj);
@@ -153,7 +153,7 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
         uint aNowVal = GetNowValByKind();
         string aCondStr = GMissionMgr.GetMissionCondKindStr(COND_KIND[mNowEvtKind]);
 
-        rg aItem = GetEvtItem(aIdx);
+        EventItem aItem = GetEvtItem(aIdx);
         TMoneyEvtItemData aEvtItemData = GData.mMoneyEvtDataAy[mNowEvtKind - 1].mItemList[aIdx];
 
         aItem.lblInfo.text = string.Format(aCondStr, aEvtItemData.needVal);
@@ -249,7 +249,7 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
         int aIdx = Convert.ToInt32(gObj.name.Replace("btnClearObj", ""));
 
         // The object name is 1-based, so it is converted to a list index before the bounds check.
-        if (GFunction.ChkIdxInBetterList<rg>(aIdx - 1, mEvtItemList))
+        if (GFunction.ChkIdxInBetterList<EventItem>(aIdx - 1, mEvtItemList))
             GetReward(mEvtItemList[aIdx - 1].mIdx);
     }
     #endregion
@@ -267,7 +267,7 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
         // between them.
         for (int i=0; i<2; ++i)
         {
-            rg aItem = new rg();
+            EventItem aItem = new EventItem();
             aItem.itemObj            = base.gameObject.FindChildGameObjectByName("itemObj" + (i + 1));
             aItem.lblInfo            = aItem.itemObj.FindChildGameObjectByName("lblInfoText").GetComponent<UILabel>();
             aItem.lblNowVal          = aItem.itemObj.FindChildGameObjectByName("lblValText").GetComponent<UILabel>();
@@ -443,7 +443,7 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
 
                 ShowItem(aItemIdx);
 
-                if (GFunction.ChkIdxInBetterList<rg>(aClearIdx, mEvtItemList) &&
+                if (GFunction.ChkIdxInBetterList<EventItem>(aClearIdx, mEvtItemList) &&
                     aClearIdx < GData.mMoneyEvtDataAy[aKind - 1].mItemList.Count)
                     ShowItem(aClearIdx);
             }
@@ -452,7 +452,7 @@ public class UI_MoneyEvent : UISingleton<UI_MoneyEvent>
 
 
     #region struct
-    private class rg
+    private class EventItem
     {
         public GameObject itemObj;
 
