@@ -4,13 +4,13 @@ using UnityEngine;
 // 系统消息框， 确认/取消
 public class UI_MsgBox : UISingleton<UI_MsgBox>
 {
-    private struct rh
+    private struct MsgButton
     {
         public GameObject objBtn;
         public BoxCollider colliderBtn;
         public UILabel lblBtn;
 
-        public rh(bool boolFlag)
+        public MsgButton(bool boolFlag)
         {
             objBtn = null;
             colliderBtn = null;
@@ -27,9 +27,9 @@ public class UI_MsgBox : UISingleton<UI_MsgBox>
     private UILabel mLblMsg;
     private TweenScale mTweenScale;
     //根据需求， 那些都可以是 null
-    private rh mBtnLeft;
-    private rh mBtnRight;
-    private rh mBtnThird;
+    private MsgButton mBtnLeft;
+    private MsgButton mBtnRight;
+    private MsgButton mBtnThird;
     private string mBtnLStr;
     private string mBtnRStr;
     private string mBtnTStr;
