@@ -8,7 +8,7 @@ public class UI_TeamChange : UISingleton<UI_TeamChange>
 {
     private GameObject mInfo_Change;
     private GameObject[] mBattleTeamAy;
-    private ts[] mTeamDataAy;
+    private SlotSnapshot[] mTeamDataAy;
     private GameObject mObjBtnSure;
     private GameObject mObjBtnClose;
     private GameObject mDragMainPicture;
@@ -36,7 +36,7 @@ public class UI_TeamChange : UISingleton<UI_TeamChange>
     /// Snapshot of one slot. Index -1 marks an empty slot, and the boolean constructor gives every
     /// field a default whatever the flag is.
     /// </summary>
-    private struct ts
+    private struct SlotSnapshot
     {
         public int Index;
         public UInt16 CardId;
@@ -47,7 +47,7 @@ public class UI_TeamChange : UISingleton<UI_TeamChange>
         public byte Class;
         public UInt16 NpcId;
 
-        public ts(bool boolFlag)
+        public SlotSnapshot(bool boolFlag)
         {
             CardId = 0;
             Index = -1;
@@ -75,7 +75,7 @@ public class UI_TeamChange : UISingleton<UI_TeamChange>
         {
             myIndex = GData.BattleTeam[GData.mRoleData.BattleTeamUse].charIdx[i];
 
-            mTeamDataAy[i] = new ts(true);
+            mTeamDataAy[i] = new SlotSnapshot(true);
             mTeamDataAy[i].Index = myIndex;
 
             if (myIndex == -1)
@@ -134,7 +134,7 @@ public class UI_TeamChange : UISingleton<UI_TeamChange>
     }
     //--------
     //更新某個BOX的資料至畫面上
-    private void BoxDataUpdate(GameObject CharacterBox, ts Character)
+    private void BoxDataUpdate(GameObject CharacterBox, SlotSnapshot Character)
     {
         UILabel infoLabelTmp;
         GameObject objClassIconTmp;
@@ -404,7 +404,7 @@ public class UI_TeamChange : UISingleton<UI_TeamChange>
     private void UseItem()
     {
         TCharacterData tTmp_Character;
-        ts tTmp; //存放換隊前暫存資訊
+        SlotSnapshot tTmp; //存放換隊前暫存資訊
 
         // The helper's life is not tracked, so it gets no refresh.
         tTmp = mTeamDataAy[mUseMemberIdx];
@@ -525,7 +525,7 @@ public class UI_TeamChange : UISingleton<UI_TeamChange>
         int memIdx;
         RaycastHit rayData;
         Vector3 CameraPos;
-        ts tTmp;
+        SlotSnapshot tTmp;
 
         //獎勵使用模式不能換隊
         if (mUIMode == 1)
@@ -660,7 +660,7 @@ public class UI_TeamChange : UISingleton<UI_TeamChange>
         mImgBlackBack = ComponentUtil.GetChildComponentByName<UISprite>(base.gameObject, "ImgBlackBack");
         boxParent = GameObjectUtil.FindChildGameObjectByName(mInfo_Change, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(16494));
 
-        mTeamDataAy = new ts[10];
+        mTeamDataAy = new SlotSnapshot[10];
         mBattleTeamAy = new GameObject[10];
         mChooseMaskAy = new GameObject[10];
         mUseIconAy = new GameObject[10];
