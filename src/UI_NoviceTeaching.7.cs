@@ -230,13 +230,13 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
 
                 mCurrentStep = 401;
 
-                // gmz falls back to ShowHomeAgain only when unset, so a value already held is kept.
-                if (gmz == null)
-                    gmz = ShowHomeAgain;
+                // sShowHomeAgain falls back to ShowHomeAgain only when unset, so a value already held is kept.
+                if (sShowHomeAgain == null)
+                    sShowHomeAgain = ShowHomeAgain;
 
                 // The stage page opens while the mask blocks input; the next step (401) continues
                 // from there.
-                MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.HOME, gmz, UISingleton<UI_Home>.CloseAndDestroy, GFunction.GetHometownNameByStageClear(), true, 1);
+                MonoSingleton<UI_MainBottom>.Inst.openLvAPage(EPage.HOME, sShowHomeAgain, UISingleton<UI_Home>.CloseAndDestroy, GFunction.GetHometownNameByStageClear(), true, 1);
             }
         }
     }

@@ -58,7 +58,7 @@ public partial class UI_NoviceTeaching : UISingleton<UI_NoviceTeaching>
     public static int mCurrentPictureIndex;
     public static StepFunction mNextStepFunction;
     public static string mNameCache;
-    private static Action gmz;
+    private static Action sShowHomeAgain;
 
     #endregion
 
