@@ -6,7 +6,7 @@ using UnityEngine;
 
 public partial class UI_Store : UISingleton<UI_Store>
 {
-    partial class sx
+    partial class QuantitySelector
     {
         // 商品のデータをセットする
         public void SetItemQuantity(TStoreData storeData)
@@ -125,7 +125,7 @@ public partial class UI_Store : UISingleton<UI_Store>
         }
     }
 
-    class sy
+    class CrystalItem
     {
         const float INIT_Y = 275f;
         const float ITEM_GAP = 210f;
@@ -134,7 +134,7 @@ public partial class UI_Store : UISingleton<UI_Store>
         UISprite CryatalSprite, BackSprite;
         public GameObject CrystalObj;
 
-        public sy(GameObject crystalObj)
+        public CrystalItem(GameObject crystalObj)
         {
             CrystalObj = crystalObj;
             NumLabel = ComponentUtil.GetChildComponentByName<UILabel>(CrystalObj, "Num");
@@ -209,13 +209,13 @@ public partial class UI_Store : UISingleton<UI_Store>
     }
 
     // GameObjがNULLにならないよう、MonoBehaviorでラップしていない関係で、コンポーネント直接参照不可
-    struct ta
+    struct HelperIcon
     {
         public GameObject iconObj;
 
         public void SetSelectState(bool isSelect)
         {
-            // ta holds only the GameObject, so every call looks up its child by name.
+            // HelperIcon holds only the GameObject, so every call looks up its child by name.
             GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(iconObj, StrEncoder.D("c4e48ad3-6b68-4acf-bf9e-431a0b4c9841")), isSelect);
         }
 

@@ -64,37 +64,37 @@ public partial class UI_Store : UISingleton<UI_Store>
 		public bool isBought;
 	}
 
-	private sealed partial class tf : IEnumerator<object>
+	private sealed partial class LoadHelperL2DEnumerator : IEnumerator<object>
 	{
-		internal UI_Store hay;
+		internal UI_Store mOwner;
 
 		internal THometownTalkData talkData;
 
-		internal int hav;
+		internal int mState;
 
-		internal object haw;
+		internal object mCurrent;
 
-		internal string han;
+		internal string mPicName;
 
-		internal THometownTalkData hao;
+		internal THometownTalkData mReloadTalkData;
 
-		internal THometownTalkData hap;
+		internal THometownTalkData mTalkDataCopy;
 
-		internal ResObj haq;
+		internal ResObj mResObj;
 
-		internal string har;
+		internal string mLoadPicName;
 
-		internal GameObject has;
+		internal GameObject mModelObj;
 
-		internal Vector3 hat;
+		internal Vector3 mLocalScale;
 
-		internal THometownTalkData hau;
+		internal THometownTalkData mFinalReloadTalkData;
 
 		object IEnumerator<object>.Current
 		{
 			get
 			{
-				return haw;
+				return mCurrent;
 			}
 		}
 
@@ -102,7 +102,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 		{
 			get
 			{
-				return haw;
+				return mCurrent;
 			}
 		}
 
@@ -112,116 +112,116 @@ public partial class UI_Store : UISingleton<UI_Store>
 		/// </summary>
 		public bool MoveNext()
 		{
-			int state = hav;
-			hav = -1;
+			int state = mState;
+			mState = -1;
 			switch (state)
 			{
 			case 0:
 				// Set before any early exit so callers see the load as in progress; every path
 				// that finishes clears it again.
-				hay.mIsLoadingHelper = true;
+				mOwner.mIsLoadingHelper = true;
 				if (talkData.groupId != 0)
 				{
-					han = GFunction.GetT2DCharPicName(talkData.charId);
+					mPicName = GFunction.GetT2DCharPicName(talkData.charId);
 					// Same model already shown: skip reloading, but still honour a reload request
 					// raised while loading.
-					if (hay.mCurrentHelperLive2DModelName == han)
+					if (mOwner.mCurrentHelperLive2DModelName == mPicName)
 					{
-						hay.mIsLoadingHelper = false;
-						if (hay.mIsHelperL2DneedReload)
+						mOwner.mIsLoadingHelper = false;
+						if (mOwner.mIsHelperL2DneedReload)
 						{
-							hay.mIsHelperL2DneedReload = false;
-							hao = GFunction.GetHometownTalkDataById(hay.mHelperDisplayData[hay.mCurrentHelperDisplayIndex].sellDataCache.groupId);
-							hay.LoadHelperL2D(hao, hao.charId);
+							mOwner.mIsHelperL2DneedReload = false;
+							mReloadTalkData = GFunction.GetHometownTalkDataById(mOwner.mHelperDisplayData[mOwner.mCurrentHelperDisplayIndex].sellDataCache.groupId);
+							mOwner.LoadHelperL2D(mReloadTalkData, mReloadTalkData.charId);
 						}
 						else
 						{
-							hay.OnHelperTouchEvent(256);
+							mOwner.OnHelperTouchEvent(256);
 						}
 						return false;
 					}
 				}
 				// The old model is released before the new load starts, so at most one helper
 				// model is alive at a time.
-				if (hay.mHelperL2DModel != null)
+				if (mOwner.mHelperL2DModel != null)
 				{
-					hay.StopCurrentHelperLive2DVoice();
-					CoroutineManager.StartCoroutineEx(hay.mHelperL2DModel.SafeUnLoadAndDestroy(), false);
-					hay.mHelperL2DModel = null;
-					hay.mCurrentHelperLive2DModelName = string.Empty;
+					mOwner.StopCurrentHelperLive2DVoice();
+					CoroutineManager.StartCoroutineEx(mOwner.mHelperL2DModel.SafeUnLoadAndDestroy(), false);
+					mOwner.mHelperL2DModel = null;
+					mOwner.mCurrentHelperLive2DModelName = string.Empty;
 				}
 				// A zero groupId only clears the current model and loads nothing.
 				if (talkData.groupId == 0)
 				{
 					break;
 				}
-				hap = talkData.Clone();
-				haq = new ResObj();
-				har = GFunction.GetT2DCharPicName(hap.charId);
-				haw = MonoSingleton<RMS>.Inst.LoadEx(har, haq, (EndEvent)null, (ErrorEvent)null);
-				hav = 1;
+				mTalkDataCopy = talkData.Clone();
+				mResObj = new ResObj();
+				mLoadPicName = GFunction.GetT2DCharPicName(mTalkDataCopy.charId);
+				mCurrent = MonoSingleton<RMS>.Inst.LoadEx(mLoadPicName, mResObj, (EndEvent)null, (ErrorEvent)null);
+				mState = 1;
 				return true;
 			case 1:
-				if (!GFunction.ChkCharacterLive2D(hap.charId))
+				if (!GFunction.ChkCharacterLive2D(mTalkDataCopy.charId))
 				{
 					break;
 				}
-				if (haq.loadedObj != null)
+				if (mResObj.loadedObj != null)
 				{
-					has = UnityEngine.Object.Instantiate(haq.loadedObj) as GameObject;
-					hay.mHelperL2DModel = has.GetComponent<L2DModel>();
-					haw = hay.mHelperL2DModel.Load(hay.mLive2DRender, true);
-					hav = 2;
+					mModelObj = UnityEngine.Object.Instantiate(mResObj.loadedObj) as GameObject;
+					mOwner.mHelperL2DModel = mModelObj.GetComponent<L2DModel>();
+					mCurrent = mOwner.mHelperL2DModel.Load(mOwner.mLive2DRender, true);
+					mState = 2;
 					return true;
 				}
-				haq.DelObj();
-				haq = null;
+				mResObj.DelObj();
+				mResObj = null;
 				break;
 			case 2:
 				// Reparenting can change the local scale, so the prefab's scale is saved first and
 				// restored after.
-				hat = hay.mHelperL2DModel.transform.localScale;
-				hay.mHelperL2DModel.transform.parent = hay.mLive2DRoot;
-				hay.mHelperL2DModel.transform.localScale = hat;
-				hay.mHelperL2DModel.transform.localPosition = new Vector3(-0.3f, 0.3f, 0f);
-				hay.mHelperL2DModel.transform.localRotation = Quaternion.identity;
-				GameObjectUtil.SetGobjActive(hay.mHelperL2DModel.gameObject, true);
-				hay.mCurrentHelperLive2DModelName = har;
-				haq.DelObj();
-				haq = null;
+				mLocalScale = mOwner.mHelperL2DModel.transform.localScale;
+				mOwner.mHelperL2DModel.transform.parent = mOwner.mLive2DRoot;
+				mOwner.mHelperL2DModel.transform.localScale = mLocalScale;
+				mOwner.mHelperL2DModel.transform.localPosition = new Vector3(-0.3f, 0.3f, 0f);
+				mOwner.mHelperL2DModel.transform.localRotation = Quaternion.identity;
+				GameObjectUtil.SetGobjActive(mOwner.mHelperL2DModel.gameObject, true);
+				mOwner.mCurrentHelperLive2DModelName = mLoadPicName;
+				mResObj.DelObj();
+				mResObj = null;
 				break;
 			default:
 				return false;
 			}
-			hay.mIsLoadingHelper = false;
+			mOwner.mIsLoadingHelper = false;
 			// The page may have changed while loading; a model that finished off the Helper page
 			// is unloaded at once.
-			if (hay.mStorePage != EStorePage.Helper && hay.mHelperL2DModel != null)
+			if (mOwner.mStorePage != EStorePage.Helper && mOwner.mHelperL2DModel != null)
 			{
-				hay.mHelperL2DModel.Visible = false;
-				hay.StopCurrentHelperLive2DVoice();
-				CoroutineManager.StartCoroutineEx(hay.mHelperL2DModel.SafeUnLoadAndDestroy(), false);
-				hay.mCurrentHelperLive2DModelName = string.Empty;
-				hay.mHelperL2DModel = null;
+				mOwner.mHelperL2DModel.Visible = false;
+				mOwner.StopCurrentHelperLive2DVoice();
+				CoroutineManager.StartCoroutineEx(mOwner.mHelperL2DModel.SafeUnLoadAndDestroy(), false);
+				mOwner.mCurrentHelperLive2DModelName = string.Empty;
+				mOwner.mHelperL2DModel = null;
 			}
 			// A reload request made during loading wins over the touch event and starts a fresh
 			// load with the current display entry.
-			if (hay.mIsHelperL2DneedReload)
+			if (mOwner.mIsHelperL2DneedReload)
 			{
-				hay.mIsHelperL2DneedReload = false;
-				hau = GFunction.GetHometownTalkDataById(hay.mHelperDisplayData[hay.mCurrentHelperDisplayIndex].sellDataCache.groupId);
-				hay.LoadHelperL2D(hau, hau.charId);
+				mOwner.mIsHelperL2DneedReload = false;
+				mFinalReloadTalkData = GFunction.GetHometownTalkDataById(mOwner.mHelperDisplayData[mOwner.mCurrentHelperDisplayIndex].sellDataCache.groupId);
+				mOwner.LoadHelperL2D(mFinalReloadTalkData, mFinalReloadTalkData.charId);
 			}
 			else
 			{
-				hay.OnHelperTouchEvent(256);
+				mOwner.OnHelperTouchEvent(256);
 			}
 			return false;
 		}
 
 		public void Dispose()
 		{
-			hav = -1;
+			mState = -1;
 		}
 
 		public void Reset()
@@ -237,7 +237,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
 	private IEnumerator LoadHelperL2DRoutine(THometownTalkData talkData, ushort iCharId)
 	{
-		return new tf { hay = this, talkData = talkData };
+		return new LoadHelperL2DEnumerator { mOwner = this, talkData = talkData };
 	}
 
 	private sealed class WaitServerRoutine : IEnumerator<object>

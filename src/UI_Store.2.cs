@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using tb = UI_Store.EStorePage;
 
 public partial class UI_Store : UISingleton<UI_Store>
 {
@@ -106,7 +105,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void AskItem(tb storePage)
+	private void AskItem(EStorePage storePage)
 	{
 		mStorePage = storePage;
 		// Pages without time-limited items are redrawn from data already held, with no server
@@ -143,10 +142,10 @@ public partial class UI_Store : UISingleton<UI_Store>
 	{
 		// The coin button is hidden once the coin balance reaches 999,999,999, even when coin
 		// offers exist.
-		SetBtn(mBuyCoin, GData.mRoleData.gameCoin < 999999999 && HasStoreItem(tb.Coin));
-		SetBtn(mBuyItem, HasStoreItem(tb.Item));
-		SetBtn(mBuyWeapon, HasStoreItem(tb.Weapon));
-		SetBtn(mBuyArmor, HasStoreItem(tb.Armor));
+		SetBtn(mBuyCoin, GData.mRoleData.gameCoin < 999999999 && HasStoreItem(EStorePage.Coin));
+		SetBtn(mBuyItem, HasStoreItem(EStorePage.Item));
+		SetBtn(mBuyWeapon, HasStoreItem(EStorePage.Weapon));
+		SetBtn(mBuyArmor, HasStoreItem(EStorePage.Armor));
 		SetPage(mStorePage);
 		mProductTable.Reposition();
 		mProductScrollView.ResetPosition();

@@ -417,7 +417,7 @@ public partial class UI_Store : UISingleton<UI_Store>
             return; 
         }
 
-        foreach (sv exchangeItem in mExchangeItemList)
+        foreach (ExchangeItemInfo exchangeItem in mExchangeItemList)
         {
             // The view object is queued for reuse and hidden; the item wrappers themselves are
             // discarded.

@@ -83,7 +83,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         exchangeObj = mExchangeObjQueue.Dequeue();
 
-        UI_Store.sv exchangeItem = new UI_Store.sv(exchangeObj);
+        UI_Store.ExchangeItemInfo exchangeItem = new UI_Store.ExchangeItemInfo(exchangeObj);
 
         exchangeItem.SetExchange(exchangeData, System.DateTime.Now.Ticks, posIdx);
 
@@ -257,7 +257,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     // 수정 리스트 요소 객체 재활용
     private void RecycleCrystal()
     {
-        foreach (UI_Store.sy item in mCrystalItemList)
+        foreach (UI_Store.CrystalItem item in mCrystalItemList)
         {
             mCrystalObjQueue.Enqueue(item.CrystalObj);
             // Pooled objects are hidden until LoadCrystalItem reuses them.
@@ -412,7 +412,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         crystalObj = mCrystalObjQueue.Dequeue();
 
-        UI_Store.sy crystalItem = new UI_Store.sy(crystalObj);
+        UI_Store.CrystalItem crystalItem = new UI_Store.CrystalItem(crystalObj);
 
         crystalItem.SetCrystal(crystalData, posIdx);
 

@@ -35,10 +35,10 @@ public partial class UI_Store : UISingleton<UI_Store>
 
 	public void OnSendBuyHelperProtocolFail()
 	{
-		UI_MsgBox.Inst.ShowOneBtnMsg(56758, this.gze, new int[0]);
+		UI_MsgBox.Inst.ShowOneBtnMsg(56758, this.OnBuyHelperFailMsg, new int[0]);
 	}
 
-	private void gze(params int[] praAy)
+	private void OnBuyHelperFailMsg(params int[] praAy)
 	{
 		// As on the set-helper screen, a failed purchase asks for the owned list again.
 		this.AskHelperPreserved();
@@ -66,7 +66,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 		this.LoadHelperL2D(this.mHelperTalkData, this.mHelperTalkData.charId);
 		for (int i = 0; i < this.mHelperIconObjectList.Count; i++)
 		{
-			UI_Store.ta taInfo = this.mHelperIconObjectList[i];
+			UI_Store.HelperIcon taInfo = this.mHelperIconObjectList[i];
 			if (idx == i)
 			{
 				taInfo.SetSelectState(true);
@@ -111,7 +111,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 	{
 		for (int i = 0; i < this.mHelperIconObjectList.Count; i++)
 		{
-			UI_Store.ta taInfo = this.mHelperIconObjectList[i];
+			UI_Store.HelperIcon taInfo = this.mHelperIconObjectList[i];
 			if (taInfo.iconObj == obj)
 			{
 				// The flag is set before the index changes, so the model loaded for this selection
@@ -168,7 +168,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 		// template.
 		if (this.mHelperIconObjectList.Count < this.mHelperDisplayData.Count)
 		{
-			UI_Store.ta taInfo = this.mHelperIconObjectList[0];
+			UI_Store.HelperIcon taInfo = this.mHelperIconObjectList[0];
 			for (int k = this.mHelperIconObjectList.Count; k < this.mHelperDisplayData.Count; k++)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(taInfo.iconObj);
@@ -176,7 +176,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 				gameObject.transform.localPosition = taInfo.iconObj.transform.localPosition + new Vector3(150f * (float)k, 0f, 0f);
 				gameObject.transform.localRotation = taInfo.iconObj.transform.localRotation;
 				gameObject.transform.localScale = taInfo.iconObj.transform.localScale;
-				UI_Store.ta item = default(UI_Store.ta);
+				UI_Store.HelperIcon item = default(UI_Store.HelperIcon);
 				item.iconObj = gameObject;
 				this.mHelperIconObjectList.Add(item);
 				UIEventListener.Get(gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickHelperIcon);
@@ -184,7 +184,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 		}
 		for (int i = 0; i < this.mHelperDisplayData.Count; i++)
 		{
-			UI_Store.ta taInfo2 = this.mHelperIconObjectList[i];
+			UI_Store.HelperIcon taInfo2 = this.mHelperIconObjectList[i];
 			GameObjectUtil.SetGobjActive(taInfo2.iconObj, true);
 			UI_Store.SortingInfo szInfo = this.mHelperDisplayData[i];
 			if (szInfo.isBought)
@@ -205,7 +205,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 		{
 			for (int j = count; j < this.mHelperIconObjectList.Count; j++)
 			{
-				UI_Store.ta taInfo3 = this.mHelperIconObjectList[j];
+				UI_Store.HelperIcon taInfo3 = this.mHelperIconObjectList[j];
 				GameObjectUtil.SetGobjActive(taInfo3.iconObj, false);
 			}
 		}

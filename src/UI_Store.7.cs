@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using System.Runtime.CompilerServices;
-using tb = UI_Store.EStorePage;
-using td = UI_Store.EExchange;
-using tc = UI_Store.ESellProductType;
 
 public partial class UI_Store : UISingleton<UI_Store>
 {
@@ -105,13 +102,13 @@ public partial class UI_Store : UISingleton<UI_Store>
 
 	#region # 頁面設定
 	[MethodImpl(MethodImplOptions.NoInlining)]
-    private void SetPage(tb storePage)
+    private void SetPage(EStorePage storePage)
     {
         mStorePage = storePage;
 
         switch (mStorePage)
         {
-            case tb.Home:
+            case EStorePage.Home:
                 mProductParent.SetActive(true);
                 // The banner loads only once, the first time Home is shown. Later visits reuse the
                 // texture.
@@ -121,27 +118,27 @@ public partial class UI_Store : UISingleton<UI_Store>
                 }
                 if (mLive2DModel != null) mLive2DModel.Visible = true;
                 break;
-            case tb.Coin:
-            case tb.Item:
-            case tb.Weapon:
-            case tb.Armor:
+            case EStorePage.Coin:
+            case EStorePage.Item:
+            case EStorePage.Weapon:
+            case EStorePage.Armor:
                 GameObjectUtil.SetGobjActive(mTalkPanel, false);
                 SetPageMarkBtn(storePage);
                 if (mLive2DModel != null) mLive2DModel.Visible = true;
                 break;
-            case tb.Exchange:
-            case tb.Crystal:
+            case EStorePage.Exchange:
+            case EStorePage.Crystal:
                 GameObjectUtil.SetGobjActive(mTalkPanel, false);
                 if (mLive2DModel != null) mLive2DModel.Visible = true;
                 break;
-            case tb.Helper:
+            case EStorePage.Helper:
                 GameObjectUtil.SetGobjActive(mTalkPanel, false);
                 if (mLive2DModel != null) mLive2DModel.Visible = false;
                 break;
         }
 
-        mBackBtn.SetActive(mStorePage != tb.Home);
-        mSortBtn.SetActive(mStorePage == tb.Weapon || mStorePage == tb.Armor || mStorePage == tb.Item);
+        mBackBtn.SetActive(mStorePage != EStorePage.Home);
+        mSortBtn.SetActive(mStorePage == EStorePage.Weapon || mStorePage == EStorePage.Armor || mStorePage == EStorePage.Item);
         string titleStr = GetTitleStr();
 
         // The title and back-button tween update only when the title text changes, so staying on a
@@ -165,7 +162,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void SetPageMarkBtn(tb storePage)
+    private void SetPageMarkBtn(EStorePage storePage)
     {
         for (int i = 0; i < mPageBtn.Length; i++)
         {
@@ -173,13 +170,13 @@ public partial class UI_Store : UISingleton<UI_Store>
         }
 
         // The Coin page leaves both tab buttons hidden and keeps mPageMark unchanged.
-        if (storePage == tb.Coin)
+        if (storePage == EStorePage.Coin)
         {
             return;
         }
 
-        var coinItem = GetItemList(storePage, td.Coin);
-        var crystalItem = GetItemList(storePage, td.Crystal);
+        var coinItem = GetItemList(storePage, EExchange.Coin);
+        var crystalItem = GetItemList(storePage, EExchange.Crystal);
         // If coin goods exist, the coin tab sits at x -232 and the crystal tab at x -67. Otherwise
         // the crystal tab moves left to -232 to take the empty slot.
         if (coinItem.Count > 0)
@@ -192,9 +189,9 @@ public partial class UI_Store : UISingleton<UI_Store>
         {
             // The selected tab moves off a tab that has no goods. If neither list has goods,
             // mPageMark switches to Crystal and then back to Coin, with both tabs hidden.
-            if (mPageMark == td.Coin)
+            if (mPageMark == EExchange.Coin)
             {
-                mPageMark = td.Crystal;
+                mPageMark = EExchange.Crystal;
             }
             mPageBtn[1].transform.localPosition = new Vector3(-232f, 445f, 0);
         }
@@ -203,26 +200,26 @@ public partial class UI_Store : UISingleton<UI_Store>
         {
             mPageBtn[1].SetActive(true);
         }
-        else if (mPageMark == td.Crystal)
+        else if (mPageMark == EExchange.Crystal)
         {
-            mPageMark = td.Coin;
+            mPageMark = EExchange.Coin;
         }
 
         ActivePageBtn(mPageMark);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void ActivePageBtn(td pageMark) {
+    private void ActivePageBtn(EExchange pageMark) {
 		// The two tabs swap the same pair of sprites, so whichever tab is selected shows the other
 		// sprite. The label colours are the same in both cases.
 		switch (pageMark) {
-			case td.Coin:
+			case EExchange.Coin:
 				mPageLabel[0].color = GConst.CLR_TAB_TEXT;
 				mPageSprite[0].spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15196);
 				mPageLabel[1].color = GConst.CLR_TAB_TEXT;
 				mPageSprite[1].spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15172);
 				break;
-			case td.Crystal:
+			case EExchange.Crystal:
 				mPageLabel[0].color = GConst.CLR_TAB_TEXT;
 				mPageSprite[0].spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15172);
 				mPageLabel[1].color = GConst.CLR_TAB_TEXT;
@@ -243,15 +240,15 @@ public partial class UI_Store : UISingleton<UI_Store>
 	#region # 購買流程
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private bool IsConsumeCrystal(byte typeID) {
-		tc type = (tc)typeID;
+		ESellProductType type = (ESellProductType)typeID;
 		switch (type) {
-			case tc.CrystalCoin:
+			case ESellProductType.CrystalCoin:
 				return true;
-			case tc.CrystalItem:
+			case ESellProductType.CrystalItem:
 				return true;
-			case tc.CrystalWeapon:
+			case ESellProductType.CrystalWeapon:
 				return true;
-			case tc.CrystalArmor:
+			case ESellProductType.CrystalArmor:
 				return true;
 			default:
 				return false;
@@ -272,9 +269,9 @@ public partial class UI_Store : UISingleton<UI_Store>
 
 	#region # 檢查道具 #
 	[MethodImpl(MethodImplOptions.NoInlining)]
-    private bool HasTimeLimitItem(tb storePage)
+    private bool HasTimeLimitItem(EStorePage storePage)
     {
-        if (storePage == tb.Exchange)
+        if (storePage == EStorePage.Exchange)
         {
             foreach (var itemData in GData.mExchangeDataDic)
             {
@@ -289,8 +286,8 @@ public partial class UI_Store : UISingleton<UI_Store>
         }
         else
         {
-            int coinConsumeTypeID = GetConsumeTypeID(storePage, td.Coin);
-            int crystalConsumeTypeID = GetConsumeTypeID(storePage, td.Crystal);
+            int coinConsumeTypeID = GetConsumeTypeID(storePage, EExchange.Coin);
+            int crystalConsumeTypeID = GetConsumeTypeID(storePage, EExchange.Crystal);
 
             foreach (var itemData in GData.mStoreDataDic)
             {
@@ -309,12 +306,12 @@ public partial class UI_Store : UISingleton<UI_Store>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private bool HasStoreItem(tb storePage)
+    private bool HasStoreItem(EStorePage storePage)
     {
-        if (storePage != tb.Exchange)
+        if (storePage != EStorePage.Exchange)
         {
-            int coinConsumeTypeID = GetConsumeTypeID(storePage, td.Coin);
-            int crystalConsumeTypeID = GetConsumeTypeID(storePage, td.Crystal);
+            int coinConsumeTypeID = GetConsumeTypeID(storePage, EExchange.Coin);
+            int crystalConsumeTypeID = GetConsumeTypeID(storePage, EExchange.Crystal);
             foreach (var itemData in GData.mStoreDataDic)
             {
                 var item = itemData.Value;
@@ -340,7 +337,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 
 	#region # 排序篩選 #
 	[MethodImpl(MethodImplOptions.NoInlining)]
-    private void SetSortData(tb storePage) {
+    private void SetSortData(EStorePage storePage) {
         var sortPage = GetSortPageByStorePage(storePage);
         // The sort settings are read again and overwrite this page's entry, so there is at most
         // one entry per page.
@@ -362,14 +359,14 @@ public partial class UI_Store : UISingleton<UI_Store>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private ESortPage GetSortPageByStorePage(tb storePage)
+    private ESortPage GetSortPageByStorePage(EStorePage storePage)
     {
         switch (storePage) {
-            case tb.Weapon: return ESortPage.Store_Weapon;
-            case tb.Armor: return ESortPage.Store_Armor;
-            case tb.Coin: return ESortPage.Store_Coin;
-            case tb.Item: return ESortPage.Store_Other;
-            case tb.Exchange: return ESortPage.Store_Exchange;
+            case EStorePage.Weapon: return ESortPage.Store_Weapon;
+            case EStorePage.Armor: return ESortPage.Store_Armor;
+            case EStorePage.Coin: return ESortPage.Store_Coin;
+            case EStorePage.Item: return ESortPage.Store_Other;
+            case EStorePage.Exchange: return ESortPage.Store_Exchange;
         }
 		// Pages without their own sort page, such as Home, Crystal and Helper, fall back to
 		// ESortPage.Test after logging.

@@ -131,7 +131,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     {
         // The owned amount is checked against the chosen quantity here, because it may have
         // changed since the quantity panel opened with a check for just one.
-        if (!IsPossessEnough(mItemQuantity.gzv()))
+        if (!IsPossessEnough(mItemQuantity.GetCount()))
         {
             MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(10035, null, new int[0]);
             return;
@@ -144,9 +144,9 @@ public partial class UI_Store : UISingleton<UI_Store>
         // Field order is ushort id, byte quantity, then item data; the receiving side reads them
         // in this order.
         PacketData packet = new PacketData();
-        packet.Push<ushort>(mItemQuantity.gzw(), false);
-        packet.Push<byte>(mItemQuantity.gzv(), false);
-        packet.Push<TCommItemData>(mItemQuantity.gzx(), false);
+        packet.Push<ushort>(mItemQuantity.GetCommDataID(), false);
+        packet.Push<byte>(mItemQuantity.GetCount(), false);
+        packet.Push<TCommItemData>(mItemQuantity.GetCommItemData(), false);
         packet.SendMsg(14, 18, false);
 
         // Waits on the same 14/18 pair that was just sent; AskExchange runs only after the
@@ -315,25 +315,25 @@ public partial class UI_Store : UISingleton<UI_Store>
 
     private void B_LvPresent()
     {
-        MonoSingleton<UI_MainBottom>.Inst.openLvBPage(EPage.LvPresent, gzf, gzg, string.Empty);
+        MonoSingleton<UI_MainBottom>.Inst.openLvBPage(EPage.LvPresent, OnLvPresentPageEnter, OnLvPresentPageLeave, string.Empty);
     }
 
-    private static void gzf()
+    private static void OnLvPresentPageEnter()
     {
         MonoSingleton<UI_LvPresent>.Inst.OpenLvPresent(GData.mIsBuyLvPresent, GData.mNowLvPresent);
     }
 
-    private static void gzg()
+    private static void OnLvPresentPageLeave()
     {
         UISingleton<UI_LvPresent>.CloseAndDestroy();
     }
 
     private void OnClickBuyHelperEvent(GameObject obj)
     {
-        MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(60125, gzh, null, true, new int[0]);
+        MonoSingleton<UI_MsgBox>.Inst.ShowTwoBtnMsg(60125, OnBuyHelperConfirmMsg, null, true, new int[0]);
     }
 
-    private void gzh(params int[] praAy)
+    private void OnBuyHelperConfirmMsg(params int[] praAy)
     {
         OnConfirmBuyHelper();
     }
@@ -346,7 +346,7 @@ public partial class UI_Store : UISingleton<UI_Store>
         uint price = helperData.sellDataCache.param3;
         // When crystals are short, the purchase stops here and the insufficient-crystal flow is
         // left to IsCrystalEnough.
-        if (!GFunction.IsCrystalEnough(price, gzi, gzj, EProductType.All, string.Empty))
+        if (!GFunction.IsCrystalEnough(price, OnBuyHelperCrystalBack, OnBuyHelperCrystalCancel, EProductType.All, string.Empty))
         {
             return;
         }
@@ -355,13 +355,13 @@ public partial class UI_Store : UISingleton<UI_Store>
     }
 
     // Back from the crystal page, the helper page is asked for again.
-    private void gzi()
+    private void OnBuyHelperCrystalBack()
     {
         AskHelper();
     }
 
     // Declined: the helper shown stays, with its talk.
-    private void gzj()
+    private void OnBuyHelperCrystalCancel()
     {
         SetCurrentDisplayHelperIndex(mCurrentHelperDisplayIndex);
     }

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using StorePageType = UI_Store.EStorePage;
 using PageMark = UI_Store.EExchange;
-using ExchangeInfo = UI_Store.sw;
-using QuantitySelector = UI_Store.sx;
-using ExchangeItemInfo = UI_Store.sv;
 
 public partial class UI_Store : UISingleton<UI_Store> {
     private const float MESSAGE_STEP_GAP = 0.08f;
@@ -74,7 +71,7 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private ushort[] mCrystalBonus;
     private UIPanel mCrystalPanel;
     private UIScrollView mCrystalScrollView;
-    private List<sy> mCrystalItemList = new List<sy>();
+    private List<CrystalItem> mCrystalItemList = new List<CrystalItem>();
     private Queue<GameObject> mCrystalObjQueue = new Queue<GameObject>();
     private int mCurGroupIdx;
     private GameObject mExchangeParent;
@@ -99,7 +96,7 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private GameObject mHelperLeftBtn;
     private GameObject mHelperRightBtn;
     private int mCurrentHelperDisplayIndex;
-    private List<ta> mHelperIconObjectList;
+    private List<HelperIcon> mHelperIconObjectList;
     private UIScrollView mHelperIconScrollView;
     private BoxCollider mBuyHelperBtn;
     private GameObject mBuyPriceRoot;

@@ -6,7 +6,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 /// One exchange row in the list. It is laid out ITEM_GAP apart from its neighbours and lists the
 /// required materials.
 /// </summary>
-internal class sv
+internal class ExchangeItemInfo
 {
 private const float INIT_Y=270;
 private const float ITEM_GAP=225;
@@ -26,7 +26,7 @@ public GameObject TargetObj;
 public GameObject ExchangeObj;
 #endregion
 
-public sv(GameObject exchangeObj)
+public ExchangeItemInfo(GameObject exchangeObj)
 {
     ExchangeObj=exchangeObj;
     NameLabel=ComponentUtil.GetChildComponentByName<UILabel>(ExchangeObj,"Name");

@@ -6,7 +6,7 @@ public partial class UI_Store : UISingleton<UI_Store>
 /// Detail panel for a single exchange offer. It keeps the offer it last showed so that exchangeData
 /// can return it later.
 /// </summary>
-internal class sw
+internal class ExchangeInfo
 {
 #region privateVar 私有变量
 private TExchangeData CurrentExchangeData;
@@ -29,7 +29,7 @@ public TExchangeData exchangeData
 }
 #endregion
 
-public sw(GameObject exchangeInfoObj)
+public ExchangeInfo(GameObject exchangeInfoObj)
 {
     ExchangeInfoObj=exchangeInfoObj;
     NameLabel=ComponentUtil.GetChildComponentByName<UILabel>(ExchangeInfoObj,"Name");
@@ -87,7 +87,7 @@ public void SetExchangeInfo(TExchangeData exchangeData)
         if (CurrentExchangeData.RequireItemAy[idx].itemKind>0)
         {
             // Colour 13 marks a requirement the player has enough of, and 14 marks one they lack.
-            // The list rows in sv use colour 0 for "enough" instead.
+            // The list rows in ExchangeItemInfo use colour 0 for "enough" instead.
             string rColor=GFunction.CheckCommItemPossessEnough(CurrentExchangeData.RequireItemAy[idx],1)?GConst.COLOR_AY[13]:GConst.COLOR_AY[14];
             GFunction.SetExchangeItem(NeedObj[idx],CurrentExchangeData.RequireItemAy[idx],rColor);
             PossessLabel[idx].text=rColor+GFunction.GetCommStr(81000)+GConst.STR_SEPARATE_MARK_SLASH+GFunction.GetCommItemPossessValue(CurrentExchangeData.RequireItemAy[idx]).ToString(GConst.STR_FORMAT_QUBIT);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public partial class UI_Store : UISingleton<UI_Store>
 {
-internal partial class sx
+internal partial class QuantitySelector
 {
 /// <summary>
 /// Quantity picker. Count is a byte, and MAX_COUNT is the upper bound declared for it.
@@ -51,12 +51,12 @@ public TCommItemData commItemData
         return CommItemData;
     }
 }
-public byte gzv() { return Count; }
-public ushort gzw() { return DataID; }
-public TCommItemData gzx() { return CommItemData; }
+public byte GetCount() { return Count; }
+public ushort GetCommDataID() { return DataID; }
+public TCommItemData GetCommItemData() { return CommItemData; }
 #endregion
 
-public sx(GameObject itemQuantityObj)
+public QuantitySelector(GameObject itemQuantityObj)
 {
     ItemQuantityObj=itemQuantityObj;
     NameLabel=ComponentUtil.GetChildComponentByName<UILabel>(ItemQuantityObj,"Name");

@@ -119,8 +119,8 @@ public partial class UI_Store : UISingleton<UI_Store>
         mExchangeGroupLabel = GameObjectUtil.FindChildGameObjectByName(mExchangeParent, "LabGroup").GetComponent<UILabel>();
 
         // Built before Show(false) so the quantity popup exists but starts hidden.
-        mItemQuantity = new sx(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "UI_ItemPurchase"));
-        mExchangeInfo = new sw(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExchangeInformation"));
+        mItemQuantity = new QuantitySelector(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "UI_ItemPurchase"));
+        mExchangeInfo = new ExchangeInfo(GameObjectUtil.FindChildGameObjectByName(base.gameObject, "ExchangeInformation"));
         mItemQuantity.Show(false);
 
         mExchangeParent.SetActive(false);
@@ -155,12 +155,12 @@ public partial class UI_Store : UISingleton<UI_Store>
             // Only the single "HelperIconMask" child is registered, so mHelperIconObjectList
             // always starts with exactly one entry here.
             GameObject item = GameObjectUtil.FindChildGameObjectByName(mHelperIconScrollView.gameObject, "HelperIconMask");
-            mHelperIconObjectList = new List<ta>();
+            mHelperIconObjectList = new List<HelperIcon>();
             {
                 // Set directly on UIEventListener rather than through AddClickEvent, so the
                 // handler is given the clicked object.
                 UIEventListener.Get(item).onClick = OnClickHelperIcon;
-                ta helperIconObj = default(ta);
+                HelperIcon helperIconObj = default(HelperIcon);
                 helperIconObj.iconObj = item;
                 mHelperIconObjectList.Add(helperIconObj);
             }
