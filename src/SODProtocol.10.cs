@@ -262,7 +262,7 @@ public partial class SODProtocol : MonoBehaviour
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	private void NetMsg_015_004(PacketData aMsg)
 	{
-		SODProtocol.wd requestInfo = new SODProtocol.wd();
+		SODProtocol.FriendRequestMsg requestInfo = new SODProtocol.FriendRequestMsg();
 
 		byte resID = aMsg.Get<byte>(false);
 
@@ -279,7 +279,7 @@ public partial class SODProtocol : MonoBehaviour
 			break;
 
 		case 0x01:
-			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50014), new UI_MsgBox.MsgBoxEvt(requestInfo.hxp));
+			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50014), new UI_MsgBox.MsgBoxEvt(requestInfo.OnFriendReceiveCombine));
 			break;
 
 		case 0x02:
@@ -291,7 +291,7 @@ public partial class SODProtocol : MonoBehaviour
 			break;
 
 		case 0x04:
-			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50008), checkData.friendName), new UI_MsgBox.MsgBoxEvt(requestInfo.hxq));
+			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50008), checkData.friendName), new UI_MsgBox.MsgBoxEvt(requestInfo.OnFriendCombineReceive));
 			break;
 		}
 	}

@@ -172,21 +172,21 @@ public partial class SODProtocol : MonoBehaviour
 			UI_MsgBox inst = MonoSingleton<UI_MsgBox>.Inst;
 			// The message box callback is created once and cached in a static field, so later
 			// replies reuse the same delegate.
-			if (SODProtocol.hvs == null)
+			if (SODProtocol.sUpdateExploreList == null)
 			{
-				SODProtocol.hvs = new UI_MsgBox.MsgBoxEvt(UpdateExploreList);
+				SODProtocol.sUpdateExploreList = new UI_MsgBox.MsgBoxEvt(UpdateExploreList);
 			}
-			inst.ShowOneBtnMsg(50098, SODProtocol.hvs, new int[0]);
+			inst.ShowOneBtnMsg(50098, SODProtocol.sUpdateExploreList, new int[0]);
 			break;
 		}
 		case 2:
 		{
 			UI_MsgBox inst2 = MonoSingleton<UI_MsgBox>.Inst;
-			if (SODProtocol.hvt == null)
+			if (SODProtocol.sChangeVoId == null)
 			{
-				SODProtocol.hvt = new UI_MsgBox.MsgBoxEvt(ChangeVoId);
+				SODProtocol.sChangeVoId = new UI_MsgBox.MsgBoxEvt(ChangeVoId);
 			}
-			inst2.ShowOneBtnMsg(50099, SODProtocol.hvt, new int[0]);
+			inst2.ShowOneBtnMsg(50099, SODProtocol.sChangeVoId, new int[0]);
 			break;
 		}
 		}
@@ -210,16 +210,16 @@ public partial class SODProtocol : MonoBehaviour
 		{
 			UI_MainBottom mainBottom = MonoSingleton<UI_MainBottom>.Inst;
 			// Both page callbacks are created lazily and cached, as in the stage handler.
-			if (SODProtocol.hvu == null)
+			if (SODProtocol.sInitFrontier == null)
 			{
-				SODProtocol.hvu = new Action(InitFrontier);
+				SODProtocol.sInitFrontier = new Action(InitFrontier);
 			}
-			Action lvCheck = SODProtocol.hvu;
-			if (SODProtocol.hvv == null)
+			Action lvCheck = SODProtocol.sInitFrontier;
+			if (SODProtocol.sDestroyFrontier == null)
 			{
-				SODProtocol.hvv = new Action(DestroyFrontier);
+				SODProtocol.sDestroyFrontier = new Action(DestroyFrontier);
 			}
-			mainBottom.openLvAPage(EPage.Frontier, lvCheck, SODProtocol.hvv, GFunction.GetCommStr(50186), true, 1);
+			mainBottom.openLvAPage(EPage.Frontier, lvCheck, SODProtocol.sDestroyFrontier, GFunction.GetCommStr(50186), true, 1);
 		}
 		// The mission counter advances on every such reply, whether the event is open or not.
 		GMissionMgr.UpdateMissionCond(EMissionCond.DoFrontier, 0u, 1u);

@@ -24,22 +24,22 @@ public struct TCommands
 public partial class SODProtocol : MonoBehaviour {
 
     // Message box and page callbacks, built once by the handlers
-    private static UI_MsgBox.MsgBoxEvt hva, hvb, hvc, hvd, hvh, hvi, hvj, hvk, hvs, hvt;
-    private static System.Action hvu, hvv;
+    private static UI_MsgBox.MsgBoxEvt sShowHomepageMsg, sRecordInfirmaryTime, sRecordInfirmaryTimeOneReleased, sRecordInfirmaryTimeManyReleased, sResuzeEPSearchStart, sResuzeEPSearchCancel, sOnEmptyReportNoticeClose, sReceiveSpecialApproach, sUpdateExploreList, sChangeVoId;
+    private static System.Action sInitFrontier, sDestroyFrontier;
 
     // The card of a 5/36 reply, for its message box
-    private sealed class wa
+    private sealed class InfirmaryCardMsg
     {
         public int cardidx;
-        public void hxf(params int[] param) { InfirmaryFinished(cardidx, param); }
+        public void OnInfirmaryFinished(params int[] param) { InfirmaryFinished(cardidx, param); }
     }
 
     // The requesting player of a 15/4 reply, for its message boxes
-    private sealed class wd
+    private sealed class FriendRequestMsg
     {
         public uint playerid;
-        public void hxp(params int[] param) { FriendReceveCombine(playerid); }
-        public void hxq(params int[] param) { FriendCombineReveive(playerid); }
+        public void OnFriendReceiveCombine(params int[] param) { FriendReceveCombine(playerid); }
+        public void OnFriendCombineReceive(params int[] param) { FriendCombineReveive(playerid); }
     }
 
     private static void RefreshInvite(int[] p)
@@ -56,7 +56,7 @@ public partial class SODProtocol : MonoBehaviour {
     }
 
     // The empty explore report page's notice closes with nothing more, as the rank report's does (8/3)
-    private static void hwn(params int[] p)
+    private static void OnEmptyReportNoticeClose(params int[] p)
     {
     }
 

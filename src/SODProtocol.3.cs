@@ -118,9 +118,9 @@ public partial class SODProtocol : MonoBehaviour
                         bool isLeader = GFunction.GetGuildMemberData(GData.mPlayerLoginInfo.playerID).guildRank == 1;
                         int code = isLeader ? 50130 : 50210;
                         // The message box callback is created once and reused on later removals.
-                        if (hva == null)
-                            hva = new UI_MsgBox.MsgBoxEvt(p => ShowHomepage());
-                        MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(code, hva, new int[0]);
+                        if (sShowHomepageMsg == null)
+                            sShowHomepageMsg = new UI_MsgBox.MsgBoxEvt(p => ShowHomepage());
+                        MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(code, sShowHomepageMsg, new int[0]);
                     }
                 }
                 break;

@@ -309,11 +309,11 @@ public partial class SODProtocol : MonoBehaviour
 			string message = charName + GFunction.GetCommStr(50050);
 			// The callback delegate is built once and cached in a field, so repeated results reuse
 			// one instance.
-			if (hvb == null)
+			if (sRecordInfirmaryTime == null)
 			{
-				hvb = new UI_MsgBox.MsgBoxEvt(RecordInfirmaryTime);
+				sRecordInfirmaryTime = new UI_MsgBox.MsgBoxEvt(RecordInfirmaryTime);
 			}
-			inst.ShowOneBtnMsg(message, hvb);
+			inst.ShowOneBtnMsg(message, sRecordInfirmaryTime);
 			break;
 		}
 		case 2:

@@ -9,7 +9,7 @@ public partial class SODProtocol : MonoBehaviour
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void NetMsg_005_036(PacketData aMsg)
 	{
-		SODProtocol.wa wa = new SODProtocol.wa();
+		SODProtocol.InfirmaryCardMsg cardMsg = new SODProtocol.InfirmaryCardMsg();
 		// The packet is read to the end before the result check so every field is consumed even on
 		// failure.
 		byte result = aMsg.Get<byte>(false);
@@ -17,13 +17,13 @@ public partial class SODProtocol : MonoBehaviour
 		byte b4 = aMsg.Get<byte>(false);
 		aMsg.Get<ushort>(false);
 		byte life = aMsg.Get<byte>(false);
-		wa.cardidx = GFunction.GetCardIndex(b3, b4);
+		cardMsg.cardidx = GFunction.GetCardIndex(b3, b4);
 		// A zero result leaves local character data untouched and shows no message.
 		if (result <= 0)
 		{
 			return;
 		}
-		TInfirmaryData tinfirmaryData = GData.mInfirmaryDataList[wa.cardidx];
+		TInfirmaryData tinfirmaryData = GData.mInfirmaryDataList[cardMsg.cardidx];
 		TCharacterData tcharacterData = GFunction.FindCharacterByIndex(tinfirmaryData.charIdx);
 		TBattleCharData tbattleCharData = tcharacterData.BattleData();
 		string charName = GFunction.GetCharName((ushort)tbattleCharData.charID, false);
@@ -42,7 +42,7 @@ public partial class SODProtocol : MonoBehaviour
 		{
 			text = charName + GFunction.GetCommStr(50069);
 		}
-		MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(text, new UI_MsgBox.MsgBoxEvt(wa.hxf), new int[0]);
+		MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(text, new UI_MsgBox.MsgBoxEvt(cardMsg.OnInfirmaryFinished), new int[0]);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -137,7 +137,7 @@ public partial class SODProtocol : MonoBehaviour
 			GData.mChkInfirmaryTime = list[0];
 		}
 		// While the infirmary screen is open, it reloads from the new data and the message box
-		// gets no callback; otherwise the cached callbacks hvc or hvd are attached.
+		// gets no callback; otherwise the cached callbacks sRecordInfirmaryTimeOneReleased or sRecordInfirmaryTimeManyReleased are attached.
 		if (UISingleton<UI_Infirmary>.ExistAndVisible)
 		{
 			if (b == 1)
@@ -161,21 +161,21 @@ public partial class SODProtocol : MonoBehaviour
 		{
 			UI_MsgBox inst = MonoSingleton<UI_MsgBox>.Inst;
 			string text2 = string.Format(GFunction.GetCommStr(50064), text);
-			if (SODProtocol.hvc == null)
+			if (SODProtocol.sRecordInfirmaryTimeOneReleased == null)
 			{
-				SODProtocol.hvc = new UI_MsgBox.MsgBoxEvt(RecordInfirmaryTime);
+				SODProtocol.sRecordInfirmaryTimeOneReleased = new UI_MsgBox.MsgBoxEvt(RecordInfirmaryTime);
 			}
-			inst.ShowOneBtnMsg(text2, SODProtocol.hvc, new int[0]);
+			inst.ShowOneBtnMsg(text2, SODProtocol.sRecordInfirmaryTimeOneReleased, new int[0]);
 		}
 		else if (b > 1)
 		{
 			UI_MsgBox inst2 = MonoSingleton<UI_MsgBox>.Inst;
 			string text3 = string.Format(GFunction.GetCommStr(50065), b);
-			if (SODProtocol.hvd == null)
+			if (SODProtocol.sRecordInfirmaryTimeManyReleased == null)
 			{
-				SODProtocol.hvd = new UI_MsgBox.MsgBoxEvt(RecordInfirmaryTime);
+				SODProtocol.sRecordInfirmaryTimeManyReleased = new UI_MsgBox.MsgBoxEvt(RecordInfirmaryTime);
 			}
-			inst2.ShowOneBtnMsg(text3, SODProtocol.hvd, new int[0]);
+			inst2.ShowOneBtnMsg(text3, SODProtocol.sRecordInfirmaryTimeManyReleased, new int[0]);
 		}
 	}
 

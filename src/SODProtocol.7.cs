@@ -137,11 +137,11 @@ public partial class SODProtocol : MonoBehaviour
             GData.mIsShowHint = true;
             // The message box callback delegate is created once and cached for reuse on later
             // replies.
-            if (hvh == null)
+            if (sResuzeEPSearchStart == null)
             {
-                hvh = new UI_MsgBox.MsgBoxEvt(ResuzeEP);
+                sResuzeEPSearchStart = new UI_MsgBox.MsgBoxEvt(ResuzeEP);
             }
-            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50045, hvh, new int[0]);
+            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50045, sResuzeEPSearchStart, new int[0]);
         }
         else if (mode == 1)
         {
@@ -153,11 +153,11 @@ public partial class SODProtocol : MonoBehaviour
             GData.mExploreTeamSearchTime = -1.0;
             GData.mSearchStartTicks = -1L;
             GData.mNowSearchTime = -1.0;
-            if (hvi == null)
+            if (sResuzeEPSearchCancel == null)
             {
-                hvi = new UI_MsgBox.MsgBoxEvt(ResuzeEP);
+                sResuzeEPSearchCancel = new UI_MsgBox.MsgBoxEvt(ResuzeEP);
             }
-            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50046, hvi, new int[0]);
+            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(50046, sResuzeEPSearchCancel, new int[0]);
         }
     }
 
@@ -222,11 +222,11 @@ public partial class SODProtocol : MonoBehaviour
         // a count of zero.
         if (count <= 0)
         {
-            if (hvj == null)
+            if (sOnEmptyReportNoticeClose == null)
             {
-                hvj = new UI_MsgBox.MsgBoxEvt(hwn);
+                sOnEmptyReportNoticeClose = new UI_MsgBox.MsgBoxEvt(OnEmptyReportNoticeClose);
             }
-            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50043), hvj, new int[0]);
+            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(GFunction.GetCommStr(50043), sOnEmptyReportNoticeClose, new int[0]);
             return;
         }
         MonoSingleton<UI_PvpReport>.Inst.GetServerExploreReportList(page, count, aMsg);
@@ -248,11 +248,11 @@ public partial class SODProtocol : MonoBehaviour
         }
         if (reward > 0 && GData.mIsShowHint)
         {
-            if (hvk == null)
+            if (sReceiveSpecialApproach == null)
             {
-                hvk = new UI_MsgBox.MsgBoxEvt(ReceiveSpecialApproach);
+                sReceiveSpecialApproach = new UI_MsgBox.MsgBoxEvt(ReceiveSpecialApproach);
             }
-            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50034), reward), hvk, new int[0]);
+            MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(string.Format(GFunction.GetCommStr(50034), reward), sReceiveSpecialApproach, new int[0]);
         }
     }
 
