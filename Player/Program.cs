@@ -46,7 +46,7 @@ public class Program
 			new GameObject("E758SDKController").AddComponent<E758SDKController>();
 			AndroidJavaClass.Register(E758.MewUnityToAndroid.ClassName, new E758.MewUnityToAndroid());
 			// The scene's main camera, which the team set-up finds under its hidden name (UI_ExploreSetting.OnLoadComplete).
-			new GameObject(EncryptedStrings.Get(22056)).AddComponent<Camera>();
+			new GameObject(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(22056)).AddComponent<Camera>();
 			// The NGUI root that the invite page sizes its web view by (UI_Invite.OnLoadComplete finds it by name).
 			new GameObject("UI Root").AddComponent<UIRoot>();
 			// The background root's camera, which the team edit takes for its drags (UI_BattleSetting.OnLoadComplete).

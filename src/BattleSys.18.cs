@@ -33,7 +33,7 @@ public partial class BattleSys : MonoBehaviour
 			58
 		}))
 		{
-			ShowBattleLog(enemyID + EncryptedStrings.Get(1550));
+			ShowBattleLog(enemyID + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(1550));
 			return;
 		}
 		byte targetIdx = enemyID;

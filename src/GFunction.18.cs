@@ -31,7 +31,7 @@ public partial class GFunction
                 int num = Mathf.CeilToInt((float) costAp * ((float) tStageBouns.teamFightApBouns / 100f));
                 // The scaled cost is wrapped in a color prefix and a closing string so that it
                 // stands out from the normal cost.
-                return StringKey.Decrypt(9304) + GConst.COLOR_AY[1] + num.ToString() + StringKey.Decrypt(9314);
+                return X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(9304) + GConst.COLOR_AY[1] + num.ToString() + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(9314);
             }
         }
         return costAp.ToString();
@@ -71,9 +71,9 @@ public partial class GFunction
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public static void SetCharHead(GameObject obj, ushort charID, bool showStar = true, bool ignoreRarity = false)
     {
-        UISprite frameSprite = ComponentUtil.GetChildComponentByName<UISprite>(obj, StringKey.Decrypt(8924));
-        UISprite professionSprite = ComponentUtil.GetChildComponentByName<UISprite>(obj, StringKey.Decrypt(9324));
-        UITexture headTexture = ComponentUtil.GetChildComponentByName<UITexture>(obj, StringKey.Decrypt(9348));
+        UISprite frameSprite = ComponentUtil.GetChildComponentByName<UISprite>(obj, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8924));
+        UISprite professionSprite = ComponentUtil.GetChildComponentByName<UISprite>(obj, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(9324));
+        UITexture headTexture = ComponentUtil.GetChildComponentByName<UITexture>(obj, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(9348));
         TBattleCharData characterData = GetBattleCharData(charID);
 
         // Each child part is optional. A missing frame, icon or head is skipped, not treated as an
@@ -181,7 +181,7 @@ public partial class GFunction
         // AP at zero or below is shown in the warning color.
         if (GData.mPvpData.classAP <= 0)
         {
-            apStr = GConst.COLOR_AY[1] + apStr + StringKey.Decrypt(9314);
+            apStr = GConst.COLOR_AY[1] + apStr + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(9314);
         }
         // The AP text, colored or not, fills the placeholder of common string 15107.
         return string.Format(GetCommStr(15107), apStr);
@@ -215,7 +215,7 @@ public partial class GFunction
         // instead of a countdown.
         if (GData.mPvpData.robAP >= GData.mPvpData.robMaxAP)
         {
-            str += StringKey.Decrypt(9374);
+            str += X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(9374);
         }
         else
         {
@@ -266,7 +266,7 @@ public partial class GFunction
     {
         // The picture id is padded with zeros to three digits, so 7 becomes "007" and 123 stays
         // "123".
-        return StringKey.Decrypt(9396) + StringUtil.PadLeftZero(picId, 3);
+        return X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(9396) + StringUtil.PadLeftZero(picId, 3);
     }
 
     /// <summary>

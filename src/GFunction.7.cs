@@ -71,7 +71,7 @@ public partial class GFunction
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static string GetWeaponResName(int modelID)
 	{
-		return Res.Str(8120) + modelID;
+		return X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8120) + modelID;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -541,7 +541,7 @@ public partial class GFunction
 			// The separator goes only between entries, never after the last.
 			if (i < list.Count - 1)
 			{
-				text += Res.Str(8128);
+				text += X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8128);
 			}
 		}
 		return text;
@@ -606,13 +606,13 @@ public partial class GFunction
 			// shown.
 			if ((ushort)praAy[0] == (ushort)praAy[1])
 			{
-				text = text.Replace(Res.Str(7654), string.Empty);
+				text = text.Replace(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(7654), string.Empty);
 			}
 			// A zero third parameter drops everything from the first '#' onward; a nonzero one
 			// keeps the text and only strips the marker.
 			if ((ushort)praAy[2] != 0)
 			{
-				text = text.Replace(Res.Str(7666), string.Empty);
+				text = text.Replace(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(7666), string.Empty);
 			}
 			else
 			{
@@ -620,12 +620,12 @@ public partial class GFunction
 			}
 			// If the marker text is present, the first two values are treated as hundredths, so
 			// 150 is shown as 1.5.
-			if (text.IndexOf(Res.Str(8134)) >= 0)
+			if (text.IndexOf(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8134)) >= 0)
 			{
 				single /= 100f;
 				single1 /= 100f;
-				text = text.Replace(Res.Str(8140), Res.Str(8150));
-				text = text.Replace(Res.Str(8170), Res.Str(8180));
+				text = text.Replace(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8140), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8150));
+				text = text.Replace(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8170), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8180));
 			}
 			// Placeholders {0}, {1} and {2} take the two scaled values and the raw third
 			// parameter.

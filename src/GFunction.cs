@@ -70,7 +70,7 @@ public partial class GFunction
 		uint minutes = timeSec / 60;
 		timeSec -= 60 * minutes;
 		uint seconds = timeSec;
-		return string.Format(ProtectedStrings.Get(6386), hours, minutes, seconds);
+		return string.Format(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(6386), hours, minutes, seconds);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -83,9 +83,9 @@ public partial class GFunction
 		uint seconds = timeSec;
 		if (hours > 0)
 		{
-			return string.Format(ProtectedStrings.Get(6386), hours, minutes, seconds);
+			return string.Format(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(6386), hours, minutes, seconds);
 		}
-		return string.Format(ProtectedStrings.Get(6424), minutes, seconds);
+		return string.Format(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(6424), minutes, seconds);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -102,17 +102,17 @@ public partial class GFunction
 		// minutes and seconds are dropped.
 		if (days != 0)
 		{
-			return string.Format(ProtectedStrings.Get(6448), days, GetCommStr(50089), hours, GetCommStr(10057));
+			return string.Format(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(6448), days, GetCommStr(50089), hours, GetCommStr(10057));
 		}
 		if (hours != 0)
 		{
-			return string.Format(ProtectedStrings.Get(6448), hours, GetCommStr(10057), minutes, GetCommStr(50091));
+			return string.Format(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(6448), hours, GetCommStr(10057), minutes, GetCommStr(50091));
 		}
 		if (minutes != 0)
 		{
-			return string.Format(ProtectedStrings.Get(6448), minutes, GetCommStr(50091), seconds, GetCommStr(10058));
+			return string.Format(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(6448), minutes, GetCommStr(50091), seconds, GetCommStr(10058));
 		}
-		return string.Format(ProtectedStrings.Get(6482), seconds, GetCommStr(10058));
+		return string.Format(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(6482), seconds, GetCommStr(10058));
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

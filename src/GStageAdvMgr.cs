@@ -93,7 +93,7 @@ public partial class GStageAdvMgr : MonoBehaviour
 						// The index is advanced before the delayed call, so the scheduled step
 						// reads the next main event.
 						mNowMainEvtIdx++;
-						Invoke(StringTable.Get(12502), GetNexMainEvtTime());
+						Invoke(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(12502), GetNexMainEvtTime());
 					}
 					else
 					{
@@ -272,7 +272,7 @@ public partial class GStageAdvMgr : MonoBehaviour
 	{
 		// Unloading waits 0.5 s longer than the effect so the effect can finish first. The map
 		// flag is cleared at once.
-		Invoke(StringTable.Get(12536), effTime + 0.5f);
+		Invoke(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(12536), effTime + 0.5f);
 		GStageMgr.mNowInAdvMap = false;
 	}
 

@@ -107,7 +107,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         }
         int num = LayerMask.GetMask(new string[]
         {
-            StringDecryptor.Get(2428)
+            X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(2428)
         });
         // With z at 0, the conversion gives a world x/y for the 2D overlap test; z is not used.
         Vector3 vector = iCamera.ScreenToWorldPoint(new Vector3(iXPos, iYPos, 0f));
@@ -198,7 +198,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         }
         if (!GData.mTouchAreaCoordInfo.ContainsKey(areaId))
         {
-            Debug.Log(StringDecryptor.Get(60586));
+            Debug.Log(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(60586));
             return;
         }
         this.mNoTouchTime = 0f;
@@ -276,7 +276,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
         }
         if (!GData.mTouchAreaCoordInfo.ContainsKey(areaId))
         {
-            Debug.Log(StringDecryptor.Get(60586));
+            Debug.Log(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(60586));
             return;
         }
         this.mNoTouchTime = 0f;

@@ -335,18 +335,18 @@ public partial class UI_Battle : UISingleton<UI_Battle>
             }
             // A missing child makes GetComponent run on null and throw, so every named child must
             // exist under the root.
-            HitLabel_1 = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20068)).GetComponent<UILabel>();
-            HitLabel_2 = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20100)).GetComponent<UILabel>();
-            HitLabel_3 = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20132)).GetComponent<UILabel>();
-            BustOn = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20164));
-            BustOff = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20172));
-            FeverOn = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20180));
-            FeverOff = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20188));
-            BustHit = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20196));
-            FerverHit = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20204));
-            DamageLabel = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20212)).GetComponent<UILabel>();
-            HitPanel = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20232)).GetComponent<UIPanel>();
-            FB_Seat = GameObjectUtil.FindChildGameObjectByName(rootObject, ObfuscatedStrings.Get(20252));
+            HitLabel_1 = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20068)).GetComponent<UILabel>();
+            HitLabel_2 = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20100)).GetComponent<UILabel>();
+            HitLabel_3 = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20132)).GetComponent<UILabel>();
+            BustOn = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20164));
+            BustOff = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20172));
+            FeverOn = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20180));
+            FeverOff = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20188));
+            BustHit = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20196));
+            FerverHit = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20204));
+            DamageLabel = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20212)).GetComponent<UILabel>();
+            HitPanel = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20232)).GetComponent<UIPanel>();
+            FB_Seat = GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20252));
         }
     }
 

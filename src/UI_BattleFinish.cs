@@ -716,8 +716,8 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
         mUIPlayerFriendMax_New.text = GFunction.GetFriendMaxCount(0).ToString();
         mUIPlayerBpMax_Old.text = oldData.bp.ToString();
         mUIPlayerBpMax_Now.text = newData.bp.ToString();
-        mUIPlayerFindUp_Old.text = oldData.resourceUp.ToString() + RS.mString[8134];
-        mUIPlayerFindUp_Now.text = newData.resourceUp.ToString() + RS.mString[8134];
+        mUIPlayerFindUp_Old.text = oldData.resourceUp.ToString() + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8134);
+        mUIPlayerFindUp_Now.text = newData.resourceUp.ToString() + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8134);
     }
 
     private void OpenGetItemPage()
@@ -803,20 +803,20 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
         // effect.
         if (rarity > 0 && rarity <= 6)
         {
-            openEf = Instantiate(GameObjectUtil.FindChildGameObjectByName(EFClone, RS.mString[21546] + rarity.ToString()).gameObject);
+            openEf = Instantiate(GameObjectUtil.FindChildGameObjectByName(EFClone, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21546) + rarity.ToString()).gameObject);
             TransformUtil.SetParent(openEf, BoxObject);
             openEf.transform.localPosition = Vector3.zero;
-            openEf.name = RS.mString[21552];
-            showEf = Instantiate(GameObjectUtil.FindChildGameObjectByName(EFClone, RS.mString[21578] + rarity.ToString()).gameObject);
+            openEf.name = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21552);
+            showEf = Instantiate(GameObjectUtil.FindChildGameObjectByName(EFClone, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21578) + rarity.ToString()).gameObject);
             TransformUtil.SetParent(showEf, BoxObject);
             showEf.transform.localPosition = Vector3.zero;
-            showEf.name = RS.mString[21584];
+            showEf.name = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21584);
         }
         // The item stays hidden and reveals one after another, 0.7s apart after a 1s delay. The
         // effects switch 0.3s before the item. Example: index 2 shows its item at 3.1s and swaps
         // effects at 2.8s.
         GameObjectUtil.SetGobjActive(itemObj, false);
-        itemObj.name = RS.mString[21608];
+        itemObj.name = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21608);
         GameObjectUtil.SetGobjActive(showEf, false);
         float delay = 1f;
         StartCoroutine(ObjectSetActiveAfterSec(itemObj, 0.7f * (index + 1) + delay, true));
@@ -826,20 +826,20 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
 
     private void TopTipControl()
     {
-        GameObject topTip = GameObjectUtil.FindChildGameObjectByName(GetItemPage, RS.mString[21634]);
+        GameObject topTip = GameObjectUtil.FindChildGameObjectByName(GetItemPage, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21634));
         MonoSingleton<AudioSys>.Inst.PlaySound(407);
         switch (mFinishPageKind)
         {
             case 0:
-                GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(topTip, RS.mString[21652]), false);
+                GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(topTip, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21652)), false);
                 break;
             case 1:
-                GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(topTip, RS.mString[21684]), false);
+                GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(topTip, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21684)), false);
                 break;
             case 2:
                 break;
             case 3:
-                GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(topTip, RS.mString[21652]), false);
+                GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(topTip, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21652)), false);
                 break;
         }
     }
@@ -854,7 +854,7 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
             GameObjectUtil.SetGobjActive(Object, Active);
             // The reveal sound plays when the show effect is switched on. The object's name marks
             // it for this.
-            if (Object.name == RS.mString[21584])
+            if (Object.name == X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21584))
             {
                 MonoSingleton<AudioSys>.Inst.PlaySound(32);
             }
@@ -863,9 +863,9 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
 
     private void SkipGetItemFunc(GameObject getItemObject)
     {
-        GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(getItemObject, RS.mString[21584]), true);
-        GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(getItemObject, RS.mString[21608]), true);
-        GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(getItemObject, RS.mString[21552]), false);
+        GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(getItemObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21584)), true);
+        GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(getItemObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21608)), true);
+        GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(getItemObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21552)), false);
     }
 
     private void SkipAllGetItemFunc()
@@ -874,7 +874,7 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
         // When the last box has already revealed its item, everything is shown and the tap moves
         // on. Otherwise all boxes are forced open and taps are blocked for 0.5s.
         GameObject lastBox = (mFinishPageKind == 1 || mGetItemS.Count == 0) ? null : AllBoxS[Mathf.Min(mGetItemS.Count, AllBoxS.Count) - 1];
-        if (lastBox == null || GameObjectUtil.FindChildGameObjectByName(lastBox, RS.mString[21608]).activeSelf)
+        if (lastBox == null || GameObjectUtil.FindChildGameObjectByName(lastBox, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21608)).activeSelf)
         {
             NextPage();
             return;
@@ -948,7 +948,7 @@ public partial class UI_BattleFinish : UISingleton<UI_BattleFinish>
             GameObjectUtil.SetGobjActive(mStageRewardBoxsAy[i].gObjBox, true);
             mStageRewardBoxsAy[i].transBox.localPosition = seats[i];
             GameObject itemObj = Instantiate(Box_Clone);
-            itemObj.name = RS.mString[21714];
+            itemObj.name = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21714);
             TransformUtil.SetParent(itemObj, mStageRewardBoxsAy[i].gObjBox);
             itemObj.transform.localPosition = Vector3.zero;
             itemObj.transform.localScale = new Vector3(0.8f, 0.8f, 1f);

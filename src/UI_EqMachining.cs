@@ -91,12 +91,12 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 		{
 			if (mUiKind == i)
 			{
-				mImgTabAy[i].spriteName = StringTable.Get(15196);
+				mImgTabAy[i].spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15196);
 				GameObjectUtil.SetGobjActive(mPageAy[i], true);
 			}
 			else
 			{
-				mImgTabAy[i].spriteName = StringTable.Get(15172);
+				mImgTabAy[i].spriteName = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15172);
 				GameObjectUtil.SetGobjActive(mPageAy[i], false);
 			}
 		}
@@ -126,9 +126,9 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 			if (nowSelEquipData.eqID == 0)
 			{
 				GameObjectUtil.SetGobjActive(mRCInfoObj, false);
-				mLblCostMoney.text = StringTable.Get(3886);
-				mLblCostCoin.text = StringTable.Get(3886);
-				mLblRCInfoText.text = GFunction.GetFormatCommStr(10020, StringTable.Get(13652), StringTable.Get(13652));
+				mLblCostMoney.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(3886);
+				mLblCostCoin.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(3886);
+				mLblRCInfoText.text = GFunction.GetFormatCommStr(10020, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(13652), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(13652));
 				return;
 			}
 			GameObjectUtil.SetGobjActive(mRCInfoObj, true);
@@ -144,7 +144,7 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 				// text and forced white so it never shows as unaffordable.
 				if (UI_NoviceTeaching.CheckFirstTimeTeachStep(210, -1) > 0 && UI_NoviceTeaching.mCurrentStep < 1010)
 				{
-					mLblCostCoin.text = StringTable.Get(31652) + coinCost.ToString() + StringTable.Get(31662);
+					mLblCostCoin.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31652) + coinCost.ToString() + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31662);
 					mLblCostCoin.color = Color.white;
 				}
 				UI_NoviceTeaching.CheckFirstTimeTeach(210, 1011);
@@ -186,7 +186,7 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 					// Effect id 0 means the group has no effect yet.
 					if ((ushort)nowSelEquipData.reformData[dataIdx] != 0)
 					{
-						mReformGrpAy[i].lblEffText.text = GFunction.GetReformEffectStr((ushort)nowSelEquipData.reformData[dataIdx], StringTable.Get(8128), (ushort)nowSelEquipData.reformData[dataIdx + 1], (ushort)nowSelEquipData.reformData[dataIdx + 2]);
+						mReformGrpAy[i].lblEffText.text = GFunction.GetReformEffectStr((ushort)nowSelEquipData.reformData[dataIdx], X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8128), (ushort)nowSelEquipData.reformData[dataIdx + 1], (ushort)nowSelEquipData.reformData[dataIdx + 2]);
 					}
 					else
 					{
@@ -204,7 +204,7 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 			if (nowSelEquipData.eqID == 0)
 			{
 				GameObjectUtil.SetGobjActive(mOrderInfoObj, false);
-				mLblReOrderCostMoney.text = StringTable.Get(3886);
+				mLblReOrderCostMoney.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(3886);
 				return;
 			}
 			GameObjectUtil.SetGobjActive(mOrderInfoObj, true);
@@ -262,7 +262,7 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 				mReformGrpAy[i].lblCost.color = ((cost > (long)(ulong)GData.mRoleData.gameCoin) ? Color.red : Color.white);
 				if (GData.mIsInFirstTime && UI_NoviceTeaching.CheckFirstTimeTeachStep(211, -1) > 0 && UI_NoviceTeaching.mCurrentStep < 1112)
 				{
-					mReformGrpAy[i].lblCost.text = StringTable.Get(31652) + cost.ToString() + StringTable.Get(31662);
+					mReformGrpAy[i].lblCost.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31652) + cost.ToString() + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31662);
 					mReformGrpAy[i].lblCost.color = Color.white;
 					EnableBtn(mReformGrpAy[i].btnOk, mReformGrpAy[i].btnLblOk, true);
 				}
@@ -308,8 +308,8 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 				item.lblEffText.alpha = 0.4f;
 				item.lblTitle.alpha = 0.4f;
 			}
-			item.lblTitle.text = StringTable.Get(31674) + reformData.plLv.ToString();
-			item.lblEffText.text = GFunction.GetReformEffectStr(reformData.reformID, StringTable.Get(8128));
+			item.lblTitle.text = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31674) + reformData.plLv.ToString();
+			item.lblEffText.text = GFunction.GetReformEffectStr(reformData.reformID, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8128));
 			// Rows are stacked downward from the template's position with the spacing measured in
 			// OnLoadComplete.
 			TransformUtil.SetLocalPositionY(item.itemObj.transform, mStartY - (float)i * mDisY);
@@ -810,71 +810,71 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 
 	protected override void OnLoadComplete()
 	{
-		AddBtnEvent(ResName + StringTable.Get(31856), StringTable.Get(31904), 0);
-		AddBtnEvent(ResName + StringTable.Get(31930), StringTable.Get(31904), 0);
-		AddBtnEvent(ResName + StringTable.Get(31978), StringTable.Get(31904), 0);
-		AddBtnEvent(ResName + StringTable.Get(32024), StringTable.Get(28364), 0);
-		AddBtnEvent(ResName + StringTable.Get(32066), StringTable.Get(32134), 0);
-		AddBtnEvent(ResName + StringTable.Get(32176), StringTable.Get(32242), 0);
-		AddBtnEvent(ResName + StringTable.Get(32282), StringTable.Get(32366), 0);
-		AddBtnEvent(ResName + StringTable.Get(32406), StringTable.Get(32466), 0);
-		AddBtnEvent(ResName + StringTable.Get(32516), StringTable.Get(32604), 0);
-		AddBtnEvent(ResName + StringTable.Get(32638), StringTable.Get(32726), 0);
-		AddBtnEvent(ResName + StringTable.Get(32760), StringTable.Get(32828), 0);
-		AddBtnEvent(ResName + StringTable.Get(28478), StringTable.Get(28496), 0);
-		mLblTabAy[0] = ComponentUtil.GetComponent<UILabel>(ResName + StringTable.Get(32872));
-		mLblTabAy[1] = ComponentUtil.GetComponent<UILabel>(ResName + StringTable.Get(32942));
-		mLblTabAy[2] = ComponentUtil.GetComponent<UILabel>(ResName + StringTable.Get(33012));
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31856), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31904), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31930), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31904), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31978), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31904), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32024), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(28364), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32066), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32134), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32176), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32242), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32282), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32366), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32406), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32466), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32516), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32604), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32638), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32726), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32760), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32828), 0);
+		AddBtnEvent(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(28478), X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(28496), 0);
+		mLblTabAy[0] = ComponentUtil.GetComponent<UILabel>(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32872));
+		mLblTabAy[1] = ComponentUtil.GetComponent<UILabel>(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(32942));
+		mLblTabAy[2] = ComponentUtil.GetComponent<UILabel>(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33012));
 		mLblTabAy[0].color = GConst.CLR_TAB_TEXT;
 		mLblTabAy[1].color = GConst.CLR_TAB_TEXT;
 		mLblTabAy[2].color = GConst.CLR_TAB_TEXT;
-		mImgTabAy[0] = ComponentUtil.GetComponent<UISprite>(ResName + StringTable.Get(33080));
+		mImgTabAy[0] = ComponentUtil.GetComponent<UISprite>(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33080));
 		mImgTabAy[1] = ComponentUtil.GetComponent<UISprite>(ResName + "/G_TabBtns/G_BtnTabReform/S_TabReform");
 		mImgTabAy[2] = ComponentUtil.GetComponent<UISprite>(ResName + "/G_TabBtns/G_BtnTabOrder/S_TabOrder");
 		mPageAy[0] = GameObject.Find(ResName + "/G_PageRecast");
 		mPageAy[1] = GameObject.Find(ResName + "/G_PageReform");
 		mPageAy[2] = GameObject.Find(ResName + "/G_PageOrder");
-		G_EffPos = GameObject.Find(ResName + StringTable.Get(33388));
-		string path = ResName + StringTable.Get(33408);
-		mEqHeadObj = GameObject.Find(path + StringTable.Get(28730));
-		mHintObj = GameObject.Find(path + StringTable.Get(28688));
-		mEqNameObj = GameObject.Find(path + StringTable.Get(28648));
-		mLblEqName = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(28648));
+		G_EffPos = GameObject.Find(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33388));
+		string path = ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33408);
+		mEqHeadObj = GameObject.Find(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(28730));
+		mHintObj = GameObject.Find(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(28688));
+		mEqNameObj = GameObject.Find(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(28648));
+		mLblEqName = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(28648));
 		path = ResName + "/G_PageRecast";
-		mRCInfoObj = GameObject.Find(path + StringTable.Get(28670));
-		mLblCostMoney = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(33434));
-		mLblCostCoin = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(33486));
-		mLblRCInfoText = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(33534));
-		mLblBaseAtk = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(33560));
-		mBtnCostMoney = ComponentUtil.GetComponent<UIButton>(path + StringTable.Get(33598));
-		mBtnCostCoin = ComponentUtil.GetComponent<UIButton>(path + StringTable.Get(33626));
-		mBtnLblCostMoney = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(33652));
-		mBtnLblCostCoin = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(33696));
+		mRCInfoObj = GameObject.Find(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(28670));
+		mLblCostMoney = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33434));
+		mLblCostCoin = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33486));
+		mLblRCInfoText = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33534));
+		mLblBaseAtk = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33560));
+		mBtnCostMoney = ComponentUtil.GetComponent<UIButton>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33598));
+		mBtnCostCoin = ComponentUtil.GetComponent<UIButton>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33626));
+		mBtnLblCostMoney = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33652));
+		mBtnLblCostCoin = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33696));
 		path = ResName + "/G_PageReform";
-		mReformInfoObj = GameObject.Find(path + StringTable.Get(28670));
-		mReformListObj = GameObject.Find(ResName + StringTable.Get(33738));
+		mReformInfoObj = GameObject.Find(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(28670));
+		mReformListObj = GameObject.Find(ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33738));
 		GameObjectUtil.SetGobjActive(mReformListObj, false);
-		mBtnReformList = ComponentUtil.GetComponent<UIButton>(path + StringTable.Get(33782));
-		mBtnLblReformList = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(33826));
+		mBtnReformList = ComponentUtil.GetComponent<UIButton>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33782));
+		mBtnLblReformList = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33826));
 		for (int i = 0; i < mReformGrpAy.Length; i++)
 		{
 			path = ResName + "/G_PageReform/G_InfoFrame/G_RstRefine/G_Refine" + i.ToString();
 			mReformGrpAy[i] = new ReformGroup(true);
 			mReformGrpAy[i].itemObj = GameObject.Find(path);
-			mReformGrpAy[i].lblCost = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(33962));
-			mReformGrpAy[i].btnOk = ComponentUtil.GetComponent<UIButton>(path + StringTable.Get(28282));
-			mReformGrpAy[i].btnLblOk = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(29102));
-			mReformGrpAy[i].lblEffText = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(33980));
+			mReformGrpAy[i].lblCost = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33962));
+			mReformGrpAy[i].btnOk = ComponentUtil.GetComponent<UIButton>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(28282));
+			mReformGrpAy[i].btnLblOk = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(29102));
+			mReformGrpAy[i].lblEffText = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(33980));
 			mReformGrpAy[i].effObj = GameObject.Find(path + "/G_EffPos");
 		}
-		path = ResName + StringTable.Get(34036);
+		path = ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(34036);
 		mReformItem = new ReformItem(true);
 		mReformItem.itemObj = GameObject.Find(path);
 		mReformItem.imgDot = GameObjectUtil.FindChildGameObjectByName(mReformItem.itemObj, "CIRCLE_dot").GetComponent<UISprite>();
 		mReformItem.imgLock = GameObjectUtil.FindChildGameObjectByName(mReformItem.itemObj, "S_Lock").GetComponent<UISprite>();
 		mReformItem.lblTitle = GameObjectUtil.FindChildGameObjectByName(mReformItem.itemObj, "Text_Lv").GetComponent<UILabel>();
 		mReformItem.lblEffText = GameObjectUtil.FindChildGameObjectByName(mReformItem.itemObj, "IconL_Text_Effect").GetComponent<UILabel>();
-		path = ResName + StringTable.Get(34118);
+		path = ResName + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(34118);
 		GameObject nextItemObj = GameObject.Find(path);
 		// Row spacing for the reform list is the distance between the template and the second
 		// sample row, which is then hidden.
@@ -882,14 +882,14 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 		mDisY = Math.Abs(mReformItem.itemObj.transform.localPosition.y - nextItemObj.transform.localPosition.y);
 		GameObjectUtil.SetGobjActive(nextItemObj, false);
 		path = ResName + "/G_PageOrder";
-		mOrderInfoObj = GameObject.Find(path + StringTable.Get(34200));
+		mOrderInfoObj = GameObject.Find(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(34200));
 		for (int i = 0; i < mImgOrderAy.Length; i++)
 		{
-			mImgOrderAy[i] = ComponentUtil.GetComponent<UISprite>(path + StringTable.Get(34220) + (i + 1).ToString());
+			mImgOrderAy[i] = ComponentUtil.GetComponent<UISprite>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(34220) + (i + 1).ToString());
 		}
-		mLblReOrderCostMoney = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(34244));
-		mBtnReOrderCostMoney = ComponentUtil.GetComponent<UIButton>(path + StringTable.Get(34298));
-		mBtnLblReOrderCostMoney = ComponentUtil.GetComponent<UILabel>(path + StringTable.Get(34328));
+		mLblReOrderCostMoney = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(34244));
+		mBtnReOrderCostMoney = ComponentUtil.GetComponent<UIButton>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(34298));
+		mBtnLblReOrderCostMoney = ComponentUtil.GetComponent<UILabel>(path + X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(34328));
 		// The list is built before SetUI so the reform page never shows an unfilled template.
 		SetReformList();
 		SetUI();
@@ -931,7 +931,7 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 		// Any result other than 1 is a failure; the rest of the packet is not read.
 		if (result != 1)
 		{
-			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(StringTable.Get(31636), null, new int[0]);
+			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31636), null, new int[0]);
 			return;
 		}
 		byte bagIdx = aMsg.Get<byte>(false);
@@ -980,7 +980,7 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 		byte result = aMsg.Get<byte>(false);
 		if (result != 1)
 		{
-			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(StringTable.Get(31636), null, new int[0]);
+			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31636), null, new int[0]);
 			return;
 		}
 		byte bagType = aMsg.Get<byte>(false);
@@ -1078,7 +1078,7 @@ public class UI_EqMachining : UISingleton<UI_EqMachining>
 		byte result = aMsg.Get<byte>(false);
 		if (result != 1)
 		{
-			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(StringTable.Get(31636), null, new int[0]);
+			MonoSingleton<UI_MsgBox>.Inst.ShowOneBtnMsg(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(31636), null, new int[0]);
 			return;
 		}
 		byte bagIdx = aMsg.Get<byte>(false);

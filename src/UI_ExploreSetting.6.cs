@@ -230,42 +230,42 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 		mIsFriendRangeEnough=new bool[GData.BattleTeam.Length];
 		mItem=new TItem[6];
 		mItemData=new TBattleItemData[6];
-		mMainCamera=GameObject.Find(EncryptedStrings.Get(22056)).GetComponent<Camera>();
-		mStageInfoBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(38536));
-		mStartStageBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(38552));
-		mSetItemBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(38580));
-		mItemSetting=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(38602));
-		mItemCloseBtn=GameObjectUtil.FindChildGameObjectByName(mItemSetting,EncryptedStrings.Get(38628));
-		mMaskBak=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(15690));
-		mStartL=GameObjectUtil.FindChildGameObjectByName(mStartStageBtn,EncryptedStrings.Get(22738)).GetComponent<UILabel>();
-		mCostAPL=GameObjectUtil.FindChildGameObjectByName(mStartStageBtn,EncryptedStrings.Get(38640)).GetComponent<UILabel>();
-		mTeamSampleObj=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(22558));
+		mMainCamera=GameObject.Find(X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(22056)).GetComponent<Camera>();
+		mStageInfoBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38536));
+		mStartStageBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38552));
+		mSetItemBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38580));
+		mItemSetting=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38602));
+		mItemCloseBtn=GameObjectUtil.FindChildGameObjectByName(mItemSetting,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38628));
+		mMaskBak=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15690));
+		mStartL=GameObjectUtil.FindChildGameObjectByName(mStartStageBtn,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(22738)).GetComponent<UILabel>();
+		mCostAPL=GameObjectUtil.FindChildGameObjectByName(mStartStageBtn,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38640)).GetComponent<UILabel>();
+		mTeamSampleObj=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(22558));
 		// The team sample is a template and stays hidden.
 		GameObjectUtil.SetGobjActive(mTeamSampleObj, false);
-		mSwitchTeamLBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(21924));
-		mSwitchTeamRBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(21930));
-		mNowTeamNumL=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(22090)).GetComponent<UILabel>();
-		mTeamList=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(22134));
-		mOpenBattleSettingBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(38648));
+		mSwitchTeamLBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21924));
+		mSwitchTeamRBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(21930));
+		mNowTeamNumL=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(22090)).GetComponent<UILabel>();
+		mTeamList=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(22134));
+		mOpenBattleSettingBtn=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38648));
 
-		mSkillTitle=GameObjectUtil.FindChildGameObjectByName(base.gameObject, EncryptedStrings.Get(22276)).GetComponent<UILabel>();
-		GameObject skill=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(20466));
-		mSkillText=GameObjectUtil.FindChildGameObjectByName(skill, EncryptedStrings.Get(17082)).GetComponent<UILabel>();
-		mFriendSkillTitle=GameObjectUtil.FindChildGameObjectByName(base.gameObject, EncryptedStrings.Get(38678)).GetComponent<UILabel>();
-		GameObject p2skill=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(38704));
-		mFriendSkillText=GameObjectUtil.FindChildGameObjectByName(p2skill, EncryptedStrings.Get(17082)).GetComponent<UILabel>();
-		mDragbox=GameObjectUtil.FindChildGameObjectByName(base.gameObject,EncryptedStrings.Get(22418));
+		mSkillTitle=GameObjectUtil.FindChildGameObjectByName(base.gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(22276)).GetComponent<UILabel>();
+		GameObject skill=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(20466));
+		mSkillText=GameObjectUtil.FindChildGameObjectByName(skill, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(17082)).GetComponent<UILabel>();
+		mFriendSkillTitle=GameObjectUtil.FindChildGameObjectByName(base.gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38678)).GetComponent<UILabel>();
+		GameObject p2skill=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38704));
+		mFriendSkillText=GameObjectUtil.FindChildGameObjectByName(p2skill, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(17082)).GetComponent<UILabel>();
+		mDragbox=GameObjectUtil.FindChildGameObjectByName(base.gameObject,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(22418));
 
-		AddBtnEvent(mSwitchTeamLBtn, EncryptedStrings.Get(22574), 0);
-		AddBtnEvent(mSwitchTeamRBtn, EncryptedStrings.Get(22574), 0);
+		AddBtnEvent(mSwitchTeamLBtn, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(22574), 0);
+		AddBtnEvent(mSwitchTeamRBtn, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(22574), 0);
 
-		mAddItem=GameObjectUtil.FindChildGameObjectByName(mItemSetting,EncryptedStrings.Get(38728));
-		mDragObj=GameObjectUtil.FindChildGameObjectByName(mItemSetting,EncryptedStrings.Get(38750));
+		mAddItem=GameObjectUtil.FindChildGameObjectByName(mItemSetting,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38728));
+		mDragObj=GameObjectUtil.FindChildGameObjectByName(mItemSetting,X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38750));
 
 		// There are six item slots, found by the base name plus a number from 1 to 6.
 		for (int i=0; i<6; i++)
 		{
-			GameObject target=GameObjectUtil.FindChildGameObjectByName(mItemSetting, EncryptedStrings.Get(38776)+(i+1));
+			GameObject target=GameObjectUtil.FindChildGameObjectByName(mItemSetting, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38776)+(i+1));
 			// item is declared inside the loop, so each lambda below captures its own slot and not
 			// the last one.
 			TItem item=new TItem(target);
@@ -276,12 +276,12 @@ public partial class UI_ExploreSetting : UISingleton<UI_ExploreSetting>
 			UIEventListener.Get(item.cardObj).onDragEnd+=go=>CardTriggerDragEnd(item);
 		}
 
-		AddBtnEvent(mAddItem, EncryptedStrings.Get(38822), 0);
-		AddBtnEvent(mOpenBattleSettingBtn, EncryptedStrings.Get(38840), 0);
-		AddBtnEvent(mSetItemBtn, EncryptedStrings.Get(38878), 0);
-		AddBtnEvent(mStageInfoBtn, EncryptedStrings.Get(38898), 0);
-		AddBtnEvent(mStartStageBtn, EncryptedStrings.Get(38920), 0);
-		AddBtnEvent(mItemCloseBtn, EncryptedStrings.Get(38944), 0);
+		AddBtnEvent(mAddItem, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38822), 0);
+		AddBtnEvent(mOpenBattleSettingBtn, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38840), 0);
+		AddBtnEvent(mSetItemBtn, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38878), 0);
+		AddBtnEvent(mStageInfoBtn, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38898), 0);
+		AddBtnEvent(mStartStageBtn, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38920), 0);
+		AddBtnEvent(mItemCloseBtn, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38944), 0);
 	}
 	#endregion
 }

@@ -53,7 +53,7 @@ public void SetItem(TStoreData storeData,long nowTicks,int posIdx)
     #region 商品名称
     // The quantity suffix appears only when the reward amount is above 1.
     NameLabel.text=GFunction.GetProductName(storeData.ProductID)+(storeData.RewardItem.itemPraAy[1]<=1?string.Empty:
-        StringDecryptor.Decrypt(56702)+storeData.RewardItem.itemPraAy[1].ToString(GConst.STR_FORMAT_QUBIT));
+        X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(56702)+storeData.RewardItem.itemPraAy[1].ToString(GConst.STR_FORMAT_QUBIT));
     #endregion
 
     #region 商品介绍
@@ -108,7 +108,7 @@ public void SetItem(TStoreData storeData,long nowTicks,int posIdx)
             numStr=GConst.STR_BRACKET_BEGIN+surplusNum.ToString(GConst.STR_FORMAT_QUBIT)+GConst.STR_BRACKET_END;
             MaskObj.SetActive(true);
         }
-        NumLabel.text=numStr+StringDecryptor.Decrypt(15394)+storeData.LimitNum;
+        NumLabel.text=numStr+X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15394)+storeData.LimitNum;
         NumLabel.gameObject.SetActive(true);
         HintSprite.gameObject.SetActive(true);
     }
@@ -136,11 +136,11 @@ public void SetItem(TStoreData storeData,long nowTicks,int posIdx)
     #region 货币图标
     if (MonoSingleton<UI_Store>.Inst.IsConsumeCrystal(storeData.TypeID))
     {
-        CurrencySprite.spriteName=StringDecryptor.Decrypt(5258);
+        CurrencySprite.spriteName=X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5258);
     }
     else
     {
-        CurrencySprite.spriteName=StringDecryptor.Decrypt(5238);
+        CurrencySprite.spriteName=X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5238);
     }
     #endregion
 

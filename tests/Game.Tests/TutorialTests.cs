@@ -196,7 +196,7 @@ public class TutorialTests
 		// whose starter item asks its count; one taken (515) goes back to the set-up (516, 520).
 		MonoSingleton<UI_ExploreSetting>.Inst.SendMessage("OpenItem", null);
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 513));
-		var slot = GameObjectUtil.FindChildGameObjectByName(MonoSingleton<UI_ExploreSetting>.Inst.gameObject, EncryptedStrings.Get(38776) + 1);
+		var slot = GameObjectUtil.FindChildGameObjectByName(MonoSingleton<UI_ExploreSetting>.Inst.gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(38776) + 1);
 		slot.name = "Item_1";   // the handler reads the slot's number after a '_', which the hidden name lacks
 		c.Tap(Client.HierarchyPath(slot.transform));
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 515 && UISingleton<UI_Bag2>.ExistAndVisible));
