@@ -73,7 +73,7 @@ public class BattleTests
 		Assert.DoesNotContain("Exception", log);
 	});
 
-	// The wave end and the next wave (BattleSys.28's waveEnd/nextWave): a first wave with no
+	// The wave end and the next wave (BattleSys.Waves's waveEnd/nextWave): a first wave with no
 	// monster left at the player's round ends, the second wave's monster stands and its round starts.
 	[Fact]
 	public void BattleNextWave() => Client.Fresh(() =>

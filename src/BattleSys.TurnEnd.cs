@@ -167,7 +167,7 @@ public partial class BattleSys : MonoBehaviour
 		while(MonoSingleton<UI_Battle>.Inst.eff_TurnStart.gameObject.activeSelf == true)
 			yield return CoroutineManager.waitForEndOfFrame;
 
-		// The player's round, once on, runs TurnStartCheckRoutine (BattleSys.26.cs: the tutorial's lesson 205 battle steps, the mask
+		// The player's round, once on, runs TurnStartCheckRoutine (BattleSys.Routines.cs: the tutorial's lesson 205 battle steps, the mask
 		// refresh, the auto turn's check), which nothing started.
 		if (isEnemy == false)
 			yield return new TurnStartCheckRoutine { isEnemy = false };
