@@ -716,7 +716,7 @@ public enum ProcEvtType
 }
 
 /// <summary>
-/// The steps that a move or a trigger on the explore map queues (GStageAdvMgr.3.cs).
+/// The steps that a move or a trigger on the explore map queues (GStageAdvMgr.Triggers.cs).
 /// </summary>
 public enum EStageEvtProcIdx
 {
