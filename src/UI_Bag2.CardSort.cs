@@ -174,7 +174,7 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
         return temp;
     }
 
-    // The sort orders under the names CardSort uses: the comparison methods of UI_Bag2.16.
+    // The sort orders under the names CardSort uses: the comparison methods of UI_Bag2.ValuesAndCompare.
     static readonly Comparison<TCharacterData> sortBySnAscending = CompareBySnAscending, sortBySnDescending = CompareBySnDescending,
         sortByRarityDescending = CompareByRarityDescending, sortByRarityAscending = CompareByRarityAscending, sortByLevelDescending = CompareByLevelDescending, sortByLevelAscending = CompareByLevelAscending;
     Comparison<TCharacterData> sortByCharData1Descending => CompareByCharData1Descending;
