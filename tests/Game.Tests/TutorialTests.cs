@@ -75,8 +75,8 @@ public class TutorialTests
 
 		// Step 7's hint waits for a defence (a swipe right on the card's box, UIport_Def), which holds the
 		// card for the round and gives step 8, whose end waits for the next round's start; but no input
-		// ends the round in this lesson: the round-end button is off in the tutorial (UI_Battle.12.cs:369),
-		// the round's clock stands in lesson 201 (UI_Battle.13.cs:158) and the defence's check
+		// ends the round in this lesson: the round-end button is off in the tutorial (UI_Battle.StateControl.cs:369),
+		// the round's clock stands in lesson 201 (UI_Battle.StartAndWave.cs:158) and the defence's check
 		// (defendCheckEndTurn, BattleSys.TurnEnd.cs:411) ends none. Later in the lesson (put at step 9, its round
 		// start's step): the hints of steps 11, 12 and 13 each name the next step, to step 14, which waits
 		// for the battle.
