@@ -209,7 +209,7 @@ public class TutorialTests
 		Assert.True(c.Run(() => UI_NoviceTeaching.mCurrentStep == 520 && UISingleton<UI_ExploreSetting>.ExistAndVisible && !UISingleton<UI_Bag2>.ExistAndVisible));
 		Assert.Equal(1, (byte)UI_Bag2.Get_BattleItem.itemCount);
 		// The set-up's item close and start bind their handlers under hidden names
-		// (UI_ExploreSetting.6.cs:283-284): called by their own names. The close goes on (521); the start
+		// (UI_ExploreSetting.OpenAndStart.cs:283-284): called by their own names. The close goes on (521); the start
 		// enters the lesson's stage by its own 7/6 [stage 2, no friend, team 1] once the range box's Yes
 		// passes (the lent cards' weapon 1001 reaches one row).
 		MonoSingleton<UI_ExploreSetting>.Inst.SendMessage("OnCloseItemSetting", null);
