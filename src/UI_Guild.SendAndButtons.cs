@@ -227,7 +227,7 @@ public partial class UI_Guild : UISingleton<UI_Guild>
 			mBeforePage.Push(mShowPage);
 		}
 		mShowPage = showPage;
-		// Each page is set up in the title bar's callback (the Action builders of UI_Guild.7);
+		// Each page is set up in the title bar's callback (the Action builders of UI_Guild.PageActions);
 		// Back returns to the page before.
 		switch (showPage)
 		{
