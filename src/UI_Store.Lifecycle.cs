@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using eSortType = UI_Store.EStorePage;
 
 public partial class UI_Store : UISingleton<UI_Store>
 {
@@ -190,11 +189,11 @@ public partial class UI_Store : UISingleton<UI_Store>
 
         // Each sort category gets its default data once at load; the Exchange entry is filled
         // after SetGroupIDList has run.
-        SetSortData(eSortType.Coin);
-        SetSortData(eSortType.Item);
-        SetSortData(eSortType.Armor);
-        SetSortData(eSortType.Weapon);
-        SetSortData(eSortType.Exchange);
+        SetSortData(EStorePage.Coin);
+        SetSortData(EStorePage.Item);
+        SetSortData(EStorePage.Armor);
+        SetSortData(EStorePage.Weapon);
+        SetSortData(EStorePage.Exchange);
         // Started only after the sort data and product arrays are set up, so the talk coroutine
         // can rely on them.
         CoroutineManager.StartCoroutineEx(SetUpTalk(), false);

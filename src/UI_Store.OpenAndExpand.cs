@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using StorePageEnum = UI_Store.EStorePage;
 public partial class UI_Store : UISingleton<UI_Store>
 {
     private partial class StoreUnit
@@ -57,10 +56,10 @@ public partial class UI_Store : UISingleton<UI_Store>
         {
             // Menu and Search have no page of their own and land on the Exchange page.
             case EEntryType.Menu:
-            case EEntryType.Search: mStorePage = StorePageEnum.Exchange; break;
+            case EEntryType.Search: mStorePage = EStorePage.Exchange; break;
             // Any other entry type maps straight onto the page enum through its byte value, so the
             // two enums must keep matching values for those entries.
-            default: mStorePage = (StorePageEnum)(byte)mEntryType; break;
+            default: mStorePage = (EStorePage)(byte)mEntryType; break;
         }
         mIsHideTitleEff = true;
         // If the store is already open and visible only the product data is refreshed; otherwise
@@ -80,7 +79,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     public void OnResult()
     {
         // The exchange panel is only open on the Exchange page, so it only needs closing there.
-        if(mStorePage == StorePageEnum.Exchange)
+        if(mStorePage == EStorePage.Exchange)
         {
             mExchangeInfo.Show(false);
         }
@@ -108,15 +107,15 @@ public partial class UI_Store : UISingleton<UI_Store>
     {
         switch(mStorePage)
         {
-            case StorePageEnum.Home: return GFunction.GetCommStr(30001);
-            case StorePageEnum.Item: return GFunction.GetCommStr(15020);
-            case StorePageEnum.Weapon: return GFunction.GetCommStr(20021);
-            case StorePageEnum.Armor: return GFunction.GetCommStr(20022);
-            case StorePageEnum.Coin: return GFunction.GetCommStr(1);
-            case StorePageEnum.Expand: return GFunction.GetCommStr(15021);
-            case StorePageEnum.Exchange: return GFunction.GetCommStr(30004);
-            case StorePageEnum.Crystal: return GFunction.GetCommStr(2);
-            case StorePageEnum.Helper: return GFunction.GetCommStr(60123);
+            case EStorePage.Home: return GFunction.GetCommStr(30001);
+            case EStorePage.Item: return GFunction.GetCommStr(15020);
+            case EStorePage.Weapon: return GFunction.GetCommStr(20021);
+            case EStorePage.Armor: return GFunction.GetCommStr(20022);
+            case EStorePage.Coin: return GFunction.GetCommStr(1);
+            case EStorePage.Expand: return GFunction.GetCommStr(15021);
+            case EStorePage.Exchange: return GFunction.GetCommStr(30004);
+            case EStorePage.Crystal: return GFunction.GetCommStr(2);
+            case EStorePage.Helper: return GFunction.GetCommStr(60123);
             default: return string.Empty;
         }
     }
@@ -137,7 +136,7 @@ public partial class UI_Store : UISingleton<UI_Store>
     {
         // The page is switched to Crystal before the request is sent, so the reply refreshes the
         // Crystal page.
-        mStorePage = StorePageEnum.Crystal;
+        mStorePage = EStorePage.Crystal;
         PacketData lvPresentPacket = new PacketData();
         lvPresentPacket.SendMsg((byte)14, (byte)20, false);
         GData.mSODSocket.StartWaitServer((byte)14, (byte)20, lvPresentPacket, null);

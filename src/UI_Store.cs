@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using StorePageType = UI_Store.EStorePage;
-using PageMark = UI_Store.EExchange;
 
 public partial class UI_Store : UISingleton<UI_Store> {
     private const float MESSAGE_STEP_GAP = 0.08f;
@@ -52,7 +50,7 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private int mStringNowStartIndex;
     private int mStringNowShowIndex;
     private string mStringToShow;
-    private PageMark mPageMark;
+    private EExchange mPageMark;
     private GameObject mItemParent;
     private GameObject mItemListParent;
     private GameObject mItemTemplate;
@@ -116,9 +114,9 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private float mProductScrollValue;
     private string mCurTitleStr;
     private EEntryType mEntryType;
-    private StorePageType mStorePage;
+    private EStorePage mStorePage;
     private UILabel mSortLabel;
-    private Dictionary<StorePageType, TSortFilterDataSave> mSortDataDic = new Dictionary<StorePageType, TSortFilterDataSave>();
+    private Dictionary<EStorePage, TSortFilterDataSave> mSortDataDic = new Dictionary<EStorePage, TSortFilterDataSave>();
 
     private static Action mCallBack;
 
@@ -155,27 +153,27 @@ public partial class UI_Store : UISingleton<UI_Store> {
     private void RefreshProductSave() {
         // Reloads only the page currently shown, so bought counts and limits reflect the fresh
         // product save. Pages not listed here are left unchanged.
-        StorePageType sorTb = mStorePage;
+        EStorePage sorTb = mStorePage;
         switch (sorTb) {
-            case StorePageType.Home:
+            case EStorePage.Home:
                 AskItem();
                 break;
-            case StorePageType.Coin:
-            case StorePageType.Item:
-            case StorePageType.Weapon:
-            case StorePageType.Armor:
+            case EStorePage.Coin:
+            case EStorePage.Item:
+            case EStorePage.Weapon:
+            case EStorePage.Armor:
                 AskItem(mStorePage);
                 break;
-            case StorePageType.Expand:
+            case EStorePage.Expand:
                 B_BuySpace();
                 break;
-            case StorePageType.Helper:
+            case EStorePage.Helper:
                 AskHelper();
                 break;
-            case StorePageType.Exchange:
+            case EStorePage.Exchange:
                 AskExchange();
                 break;
-            case StorePageType.Crystal:
+            case EStorePage.Crystal:
                 AskBonus();
                 break;
         }
