@@ -1,4 +1,3 @@
-using cw = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -31,7 +30,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		this.mTopPageS = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "TopPageS");
 		foreach (int tab in new int[] { 39326, 39332, 39338 })
 		{
-			UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(this.mTopPageS, cw.D75ygOBQH(tab))).onClick = new UIEventListener.VoidDelegate(this.OnClick_TopPage);
+			UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(this.mTopPageS, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(tab))).onClick = new UIEventListener.VoidDelegate(this.OnClick_TopPage);
 		}
 
 		this.Info_CheckInfo = GameObjectUtil.FindChildGameObjectByName(base.gameObject, "Info_CheckInfo");
@@ -43,7 +42,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		this.mItemQuantity_count_LabelObj = GameObjectUtil.FindChildGameObjectByName(this.Info_CheckInfo, "ItemQuantity_count_Label");
 		this.mItemQuantity_count_Label = this.mItemQuantity_count_LabelObj.GetComponent<UILabel>();
 		// The add button goes by the name OnClick_ItemQuantity_Add_Reduce reads.
-		this.mItemQuantity_Add_ButtonObj = GameObjectUtil.FindChildGameObjectByName(this.Info_CheckInfo, cw.D75ygOBQH(15366));
+		this.mItemQuantity_Add_ButtonObj = GameObjectUtil.FindChildGameObjectByName(this.Info_CheckInfo, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15366));
 		this.mItemQuantity_Reduce_ButtonObj = GameObjectUtil.FindChildGameObjectByName(this.Info_CheckInfo, "ItemQuantity_Reduce_Button");
 		foreach (GameObject button in new GameObject[] { this.mItemQuantity_Add_ButtonObj, this.mItemQuantity_Reduce_ButtonObj })
 		{

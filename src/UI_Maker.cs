@@ -1,4 +1,3 @@
-using cw = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -138,8 +137,8 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		}
 		GameObjectUtil.SetGobjActive(boxObject.transform.GetChild(0).gameObject, true);
 		this.BoxDataMainUpdate(boxObject, index);
-		this.BoxDataMaterialUpdate(GameObjectUtil.FindChildGameObjectByName(boxObject, cw.D75ygOBQH(39066)), dataList[index].MaterialId, dataList[index].MaterialCount);
-		GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(boxObject, cw.D75ygOBQH(15690)), !this.Check_CanMake(dataList[index], 1, true));
+		this.BoxDataMaterialUpdate(GameObjectUtil.FindChildGameObjectByName(boxObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(39066)), dataList[index].MaterialId, dataList[index].MaterialCount);
+		GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(boxObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15690)), !this.Check_CanMake(dataList[index], 1, true));
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -154,32 +153,32 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		{
 		case E_BagKind.EquipmentBag_Atk:
 			tmakerData = this.mWeaponData[index];
-			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(50298)).GetComponent<UISprite>().spriteName = GFunction.GetWeaponRarityPic(tmakerData.MakerId);
-			GTextureSys.SetWeaponHeadTexEX(GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15328)).GetComponent<UITexture>(), tmakerData.MakerId);
-			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15354)).GetComponent<UILabel>().text = GFunction.GetWeaponName(tmakerData.MakerId);
+			GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(50298)).GetComponent<UISprite>().spriteName = GFunction.GetWeaponRarityPic(tmakerData.MakerId);
+			GTextureSys.SetWeaponHeadTexEX(GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15328)).GetComponent<UITexture>(), tmakerData.MakerId);
+			GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15354)).GetComponent<UILabel>().text = GFunction.GetWeaponName(tmakerData.MakerId);
 			break;
 		case E_BagKind.EquipmentBag_Def:
 			tmakerData = this.mArmorData[index];
-			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(50298)).GetComponent<UISprite>().spriteName = GFunction.GetArmorRarityPic(tmakerData.MakerId);
-			GTextureSys.SetArmorHeadTexEX(GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15328)).GetComponent<UITexture>(), tmakerData.MakerId);
-			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15354)).GetComponent<UILabel>().text = GFunction.GetArmorName(tmakerData.MakerId);
+			GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(50298)).GetComponent<UISprite>().spriteName = GFunction.GetArmorRarityPic(tmakerData.MakerId);
+			GTextureSys.SetArmorHeadTexEX(GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15328)).GetComponent<UITexture>(), tmakerData.MakerId);
+			GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15354)).GetComponent<UILabel>().text = GFunction.GetArmorName(tmakerData.MakerId);
 			break;
 		case E_BagKind.OtherItemBag:
 			tmakerData = this.mOtherData[index];
-			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(50298)).GetComponent<UISprite>().spriteName = GFunction.GetItemRarityPic(tmakerData.MakerId);
-			GTextureSys.SetItemHeadTexEX(GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15328)).GetComponent<UITexture>(), tmakerData.MakerId);
-			GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(15354)).GetComponent<UILabel>().text = GFunction.GetItemName(tmakerData.MakerId);
+			GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(50298)).GetComponent<UISprite>().spriteName = GFunction.GetItemRarityPic(tmakerData.MakerId);
+			GTextureSys.SetItemHeadTexEX(GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15328)).GetComponent<UITexture>(), tmakerData.MakerId);
+			GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15354)).GetComponent<UILabel>().text = GFunction.GetItemName(tmakerData.MakerId);
 			break;
 		default:
 			return;
 		}
 		// The cost prefix changes when the player's coins are below the cost of one craft.
-		string costPrefix = cw.D75ygOBQH(5138);
+		string costPrefix = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5138);
 		if (GData.mRoleData.gameCoin < tmakerData.Cost)
 		{
-			costPrefix = cw.D75ygOBQH(5158);
+			costPrefix = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5158);
 		}
-		GameObjectUtil.FindChildGameObjectByName(rootObject, cw.D75ygOBQH(50322)).GetComponent<UILabel>().text = costPrefix + tmakerData.Cost.ToString();
+		GameObjectUtil.FindChildGameObjectByName(rootObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(50322)).GetComponent<UILabel>().text = costPrefix + tmakerData.Cost.ToString();
 	}
 
 	/// <summary>
@@ -200,10 +199,10 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 				continue;
 			}
 			GameObjectUtil.SetGobjActive(slotObject, true);
-			GTextureSys.SetItemHeadTexEX(GameObjectUtil.FindChildGameObjectByName(slotObject, cw.D75ygOBQH(15328)).GetComponent<UITexture>(), materialId[i]);
+			GTextureSys.SetItemHeadTexEX(GameObjectUtil.FindChildGameObjectByName(slotObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15328)).GetComponent<UITexture>(), materialId[i]);
 			ushort ownCount = (ushort)GFunction.SearchItemInBagByItemID(materialId[i]).ItemCount;
 			// Same prefixes as the coin cost: the second one marks a shortage.
-			string countPrefix = (ownCount < materialCount[i]) ? cw.D75ygOBQH(5158) : cw.D75ygOBQH(5138);
+			string countPrefix = (ownCount < materialCount[i]) ? X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5158) : X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5138);
 			GameObjectUtil.FindChildGameObjectByName(slotObject, "CountLabel").GetComponent<UILabel>().text = countPrefix + ownCount + "/" + materialCount[i];
 		}
 	}
@@ -261,19 +260,19 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void Box_SetStartAndEndObject(float Start = -1f, float End = -1f)
 	{
-		GameObject startObject = GameObjectUtil.FindChildGameObjectByName(this.mBoxPanelMoveObject, cw.D75ygOBQH(15062));
+		GameObject startObject = GameObjectUtil.FindChildGameObjectByName(this.mBoxPanelMoveObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15062));
 		GameObject endObject;
 		if (startObject != null)
 		{
-			endObject = GameObjectUtil.FindChildGameObjectByName(this.mBoxPanelMoveObject, cw.D75ygOBQH(15076));
+			endObject = GameObjectUtil.FindChildGameObjectByName(this.mBoxPanelMoveObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15076));
 		}
 		else
 		{
 			startObject = UnityEngine.Object.Instantiate<GameObject>(this.mPrefab_Object_StartEnd);
-			startObject.name = cw.D75ygOBQH(15062);
+			startObject.name = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15062);
 			TransformUtil.SetParent(startObject, this.mBoxPanelMoveObject);
 			endObject = UnityEngine.Object.Instantiate<GameObject>(this.mPrefab_Object_StartEnd);
-			endObject.name = cw.D75ygOBQH(15076);
+			endObject.name = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15076);
 			TransformUtil.SetParent(endObject, this.mBoxPanelMoveObject);
 		}
 		int count;
@@ -336,7 +335,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			gameObject.transform.localScale = Vector3.one;
 			UIEventListener.Get(gameObject).onDrag += new UIEventListener.VectorDelegate(this.Box_DragEvent_BosSeatUpdate);
 			UIEventListener.Get(gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick_Box);
-			UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(gameObject, cw.D75ygOBQH(13376))).onClick = new UIEventListener.VoidDelegate(this.OnClick_Head);
+			UIEventListener.Get(GameObjectUtil.FindChildGameObjectByName(gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(13376))).onClick = new UIEventListener.VoidDelegate(this.OnClick_Head);
 			this.mAllBoxObjectSeat.Add(gameObject);
 		}
 	}
@@ -817,7 +816,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 				maxCount = (ushort)(999 - (ushort)itemData.ItemCount);
 			}
 		}
-		if (AA.name == cw.D75ygOBQH(15366))
+		if (AA.name == X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15366))
 		{
 			if (this.itemQuantity_Count + doCount < maxCount)
 			{
@@ -854,7 +853,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			minCount = 1;
 			maxCount = (ushort)this.Check_CanMakeMinCount(this.ItemQuantity_SelectItem);
 		}
-		if (AA.name == cw.D75ygOBQH(15366))
+		if (AA.name == X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(15366))
 		{
 			if (this.itemQuantity_Count + 1 <= maxCount)
 			{
@@ -874,11 +873,11 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			this.itemQuantity_Count = maxCount;
 		}
 		this.mItemQuantity_count_Label.text = this.itemQuantity_Count.ToString();
-		string costPrefix = cw.D75ygOBQH(5138);
+		string costPrefix = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5138);
 		int totalCost = (int)this.ItemQuantity_SelectItem.Cost * (int)this.itemQuantity_Count;
 		if ((long)GData.mRoleData.gameCoin < (long)totalCost)
 		{
-			costPrefix = cw.D75ygOBQH(5158);
+			costPrefix = X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(5158);
 		}
 		this.mLblMoney.text = costPrefix + totalCost.ToString();
 	}
@@ -902,7 +901,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			{
 				GFunction.GetCommStr(20011),
 				GFunction.GetWeaponData(data.MakerId).minAtk,
-				cw.D75ygOBQH(8862),
+				X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8862),
 				GFunction.GetWeaponData(data.MakerId).maxAtk
 			});
 			break;
@@ -914,7 +913,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 			data = this.mOtherData[index];
 			break;
 		}
-		GameObjectUtil.FindChildGameObjectByName(this.Info_CheckInfo, cw.D75ygOBQH(50348)).GetComponent<UILabel>().text = empty;
+		GameObjectUtil.FindChildGameObjectByName(this.Info_CheckInfo, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(50348)).GetComponent<UILabel>().text = empty;
 		GameObjectUtil.SetGobjActive(this.Info_CheckInfo, true);
 		this.BoxDataMaterialUpdate(this.CheckInfo_MaterialS, data.MaterialId, data.MaterialCount);
 		this.BoxDataMainUpdate(this.Info_CheckInfo, index);
@@ -1074,8 +1073,8 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	{
 		MonoSingleton<AudioSys>.Inst.PlaySound(401);
 		GameObjectUtil.SetGobjActive(this.mLoaddingEff, true);
-		DOTweentUtil.LabelNumRun(GameObjectUtil.FindChildGameObjectByName(this.mLoaddingEff, cw.D75ygOBQH(39218)).GetComponent<UILabel>(), 0f, 100f, 0.5f, null, 0f, Ease.Linear, string.Empty, cw.D75ygOBQH(8134));
-		DOTweentUtil.UISpireFillRun(GameObjectUtil.FindChildGameObjectByName(this.mLoaddingEff, cw.D75ygOBQH(39194)).GetComponent<UISprite>(), 0f, 1f, 0.5f, null, 0f, Ease.Linear);
+		DOTweentUtil.LabelNumRun(GameObjectUtil.FindChildGameObjectByName(this.mLoaddingEff, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(39218)).GetComponent<UILabel>(), 0f, 100f, 0.5f, null, 0f, Ease.Linear, string.Empty, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(8134));
+		DOTweentUtil.UISpireFillRun(GameObjectUtil.FindChildGameObjectByName(this.mLoaddingEff, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(39194)).GetComponent<UISprite>(), 0f, 1f, 0.5f, null, 0f, Ease.Linear);
 		yield return new WaitForSeconds(0.5f);
 		GameObjectUtil.SetGobjActive(this.mLoaddingEff, false);
 		MonoSingleton<AudioSys>.Inst.StopAllSoundByID(401);
@@ -1202,7 +1201,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 	private void OnClick_CanDoButton(GameObject AA)
 	{
 		this.Check_SelectCanMake = !this.Check_SelectCanMake;
-		GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(AA.gameObject, cw.D75ygOBQH(3892)), this.Check_SelectCanMake);
+		GameObjectUtil.SetGobjActive(GameObjectUtil.FindChildGameObjectByName(AA.gameObject, X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(3892)), this.Check_SelectCanMake);
 		this.Open_MakerList(this.mBagKind);
 	}
 
@@ -1342,7 +1341,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 		{
 			return;
 		}
-		if (pageName == cw.D75ygOBQH(39326))
+		if (pageName == X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(39326))
 		{
 			if (this.mBagKind != E_BagKind.EquipmentBag_Atk)
 			{
@@ -1350,7 +1349,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 				this.TopPageColorControl(AA);
 			}
 		}
-		else if (pageName == cw.D75ygOBQH(39332))
+		else if (pageName == X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(39332))
 		{
 			if (this.mBagKind != E_BagKind.EquipmentBag_Def)
 			{
@@ -1358,7 +1357,7 @@ public partial class UI_Maker : UISingleton<UI_Maker>
 				this.TopPageColorControl(AA);
 			}
 		}
-		else if (pageName == cw.D75ygOBQH(39338))
+		else if (pageName == X4vckRISblwYfhcLu1.yMs8kGHnxK8u8PsnAJ.D75ygOBQH(39338))
 		{
 			if (this.mBagKind != E_BagKind.OtherItemBag)
 			{
