@@ -87,8 +87,7 @@ public partial class L2DCharacterizedModel : MonoBehaviour
                 return;
             }
         }
-        // Between -20 and 60 the only expression is Happy, because the Question branch for below
-        // -20 has no matching else.
+        // Between -20 and 60 the only expression is Happy.
         if (mHappy < -80f)
         {
             PlayExpression(T2DExpression.Question);
