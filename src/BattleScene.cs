@@ -61,9 +61,8 @@ public class BattleScene : MonoBehaviour
     {
         object e;
 
-        // Keeps the screen awake while loading; SleepTimeout.NeverSleep is -1 and SystemSetting is
-        // -2.
-        Screen.sleepTimeout = -1;
+        // Keeps the screen awake while loading.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         //===================================================
         QuickLoadingEff.LoadingStart();
@@ -73,18 +72,18 @@ public class BattleScene : MonoBehaviour
         {
             // With no network the coroutine waits here, with screen sleep back on the device
             // setting, until the network is reachable again.
-            Screen.sleepTimeout = -2;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             while (!IsNetworkReachability())
             {
                 yield return null;
             }
-            Screen.sleepTimeout = -1;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
 
         yield return e = RMSGlobal.LoadDataServerURL();
 
         // Once the server address is loaded, screen sleep goes back to the device setting.
-        Screen.sleepTimeout = -2;
+        Screen.sleepTimeout = SleepTimeout.SystemSetting;
 
         yield return e = GData.LoadBattleData();
 

@@ -203,10 +203,10 @@ public class Main : MonoBehaviour
 	/// </summary>
 	private IEnumerator DoStart()
 	{
-		// -1 is SleepTimeout.NeverSleep, which keeps the screen on during downloads and loading.
-		// It is set back to -2 (SystemSetting) only when the flow reaches its end. On an early
+		// NeverSleep keeps the screen on during downloads and loading.
+		// It is set back to SystemSetting only when the flow reaches its end. On an early
 		// break, the screen stays in NeverSleep.
-		UnityEngine.Screen.sleepTimeout = -1;
+		UnityEngine.Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		if (GDefine._LoadType == EDataLoadType.Asset)
 		{
@@ -333,7 +333,7 @@ public class Main : MonoBehaviour
 		MonoSingleton<UI_Login>.Inst.Show(true);
 
 		QuickLoadingEff.LoadingEnd();
-		UnityEngine.Screen.sleepTimeout = -2;
+		UnityEngine.Screen.sleepTimeout = SleepTimeout.SystemSetting;
 	}
 
 	/// <summary>
@@ -351,7 +351,7 @@ public class Main : MonoBehaviour
 		mIsDoEnterGame = true;
 		// This uses the same NeverSleep and SystemSetting pair as DoStart. It returns to
 		// SystemSetting only at the successful end.
-		UnityEngine.Screen.sleepTimeout = -1;
+		UnityEngine.Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		MonoSingleton<CameraEff>.Inst.StartEffWithColor(ENewCamEffect.FadeOut, 1f, Color.white, UI_Login.CloseLogin, 0);
 		yield return new WaitForSeconds(1f);
@@ -441,7 +441,7 @@ public class Main : MonoBehaviour
 			GMissionMgr.LvUpGetMission();
 		}
 
-		UnityEngine.Screen.sleepTimeout = -2;
+		UnityEngine.Screen.sleepTimeout = SleepTimeout.SystemSetting;
 		mIsDoEnterGame = false;
 	}
 
