@@ -187,22 +187,22 @@ public partial class UI_Friend : UISingleton<UI_Friend>
             mObj = this.CreateObject(mfriendObj, this.mListObj, index);
           else
             mObj = this.CreateObject(mguestObj, this.mListObj, index);
-          UI_Friend.FriendItem mv = new UI_Friend.FriendItem(this.mPage, mObj);
-          this.mFriendObjList.Add(mv);
+          UI_Friend.FriendItem friendItem = new UI_Friend.FriendItem(this.mPage, mObj);
+          this.mFriendObjList.Add(friendItem);
           if (this.mPage == UI_Friend.EFriendPage.FRIEND_CHECK)
           {
-            this.AddBtnEvent(mv.agreeBtn, "B_Agree", 0);
-            this.AddBtnEvent(mv.refuseBtn, "B_Refuse", 0);
+            this.AddBtnEvent(friendItem.agreeBtn, "B_Agree", 0);
+            this.AddBtnEvent(friendItem.refuseBtn, "B_Refuse", 0);
           }
           else
           {
-            this.AddBtnEvent(mv.friendObj, "OnClick_CharacterBox", 0);
-            this.AddBtnEvent(mv.friendCardObj, "OnClick_CharacterBox", 0);
+            this.AddBtnEvent(friendItem.friendObj, "OnClick_CharacterBox", 0);
+            this.AddBtnEvent(friendItem.friendCardObj, "OnClick_CharacterBox", 0);
             // A long press on the card opens character info, while a tap selects the entry.
-            Com_LongClick g_EventLongClick = G_EventLongClick.Get(mv.friendCardObj);
+            Com_LongClick g_EventLongClick = G_EventLongClick.Get(friendItem.friendCardObj);
             g_EventLongClick.onLongClick = new Com_LongClick.TouchFunction(this.GoToCharacterInfo);
           }
-          UIEventListener.Get(mv.friendObj).onDrag = new UIEventListener.VectorDelegate(this.ListOnDragEvent);
+          UIEventListener.Get(friendItem.friendObj).onDrag = new UIEventListener.VectorDelegate(this.ListOnDragEvent);
         }
       }
       this.DoSetFriendBoxData(this.mFriendSortData.SortKind);
@@ -213,7 +213,7 @@ public partial class UI_Friend : UISingleton<UI_Friend>
       GameObject mObj = this.CreateObject(this.mFriendSample, this.mListObj, 0);
       // The partner row is shifted 40 units below row 0 so it stands apart from the list.
       mObj.transform.localPosition = (Vector3) new Vector2(mObj.transform.localPosition.x, mObj.transform.localPosition.y - 40f);
-      UI_Friend.FriendItem mv = new UI_Friend.FriendItem(this.mPage, mObj);
+      UI_Friend.FriendItem friendItem = new UI_Friend.FriendItem(this.mPage, mObj);
       byte partnerLv = 0;
       ushort num = 0;
       ushort leftCardIndex = 0;
@@ -232,12 +232,12 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         friendMsg = GFunction.GetCommStr(50104);
       // The partner has no friend ID, level or last-online time, so zeros are passed and the level
       // label is built from partnerLv.
-      mv.SetFriendData(this.mPage, cardName, 0U, friendMsg, 0U, "Lv: " + partnerLv.ToString(), num, 1);
-      mv.SetFriendIcon(num);
-      mv.SetDepth(25);
-      mv.SetCollider(true);
-      mv.SetType(this.mPage, (byte) 1, true, false);
-      mv.SwitchShowType(mv.friendObjShowType, this.mPage == UI_Friend.EFriendPage.FRIEND_LIST || this.mPage == UI_Friend.EFriendPage.SET_PARTNER);
+      friendItem.SetFriendData(this.mPage, cardName, 0U, friendMsg, 0U, "Lv: " + partnerLv.ToString(), num, 1);
+      friendItem.SetFriendIcon(num);
+      friendItem.SetDepth(25);
+      friendItem.SetCollider(true);
+      friendItem.SetType(this.mPage, (byte) 1, true, false);
+      friendItem.SwitchShowType(friendItem.friendObjShowType, this.mPage == UI_Friend.EFriendPage.FRIEND_LIST || this.mPage == UI_Friend.EFriendPage.SET_PARTNER);
       TAI aiData = GFunction.GetAIData(leftCardIndex);
       ushort equip = (ushort) aiData.wpEquip;
       if (this.mPage == UI_Friend.EFriendPage.SET_PARTNER)
@@ -245,9 +245,9 @@ public partial class UI_Friend : UISingleton<UI_Friend>
         // Only the partner picker shows range. The partner's weapon comes from its AI data, not
         // its card.
         this.mSetRangeValue = this.GetRangeValue(num, equip);
-        mv.SetRange(this.mPage, this.ChkFriendRange(num, equip), this.mSetRangeValue);
+        friendItem.SetRange(this.mPage, this.ChkFriendRange(num, equip), this.mSetRangeValue);
       }
-      this.mFriendObjList.Add(mv);
+      this.mFriendObjList.Add(friendItem);
       this.AddBtnEvent(mObj, "OnClick_CharacterBox", 0);
     }
 
