@@ -103,7 +103,7 @@ UI_STR = {}  # UIStr: labels marked @id@ in screen prefabs; the placeholder pref
 
 TEXT_DATA = {  # TextData (TDemoTextData: i32 id, str text, u16 talk time): the AVG lines
 	1001: 'The city is quiet under a grey morning sky.',
-	1002: 'Word has come that the guild is looking for a new commander.',
+	1002: 'Word has come {speed=40} that the guild is looking for a new commander.',   # a speed mark: the rest of the line types at 40 letters a second
 	1003: 'You answer the call and walk through the gate.',
 	1004: 'Before anything else, they will want my name.',
 	1005: 'The clerk writes your name into the guild book.',

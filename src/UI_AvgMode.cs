@@ -116,7 +116,7 @@ public class UI_AvgMode : UISingleton<UI_AvgMode>
 		tLastParseText = mTalkText.Substring(mTalkTextIdx);
 		if(tLastParseText.Length>6)
 		{
-			tSpeedText = tLastParseText.Substring(0,4);
+			tSpeedText = tLastParseText.Substring(0,1);
 			
 			if(tSpeedText == MY_CHANGE_DEMO_SYM)
 			{

@@ -33,6 +33,12 @@ public class StartTests
 		Assert.Equal(name, GPlayerPrefs.AccountName);
 		Assert.True(c.Run(() => MonoSingleton<UI_AvgMode>.IsExist && MonoSingleton<UI_AvgMode>.Inst.IsPlaying));
 		Assert.True(c.Run(() => c.Do("dump UI Root (2D)/Camera/UI_AvgMode").Contains(GData.mTextDataDic[1001].textStr)));   // AVG 100's first line
+		// its second line's speed mark ({speed=40}) is read as it is typed: the mark never shows
+		c.Run(null, 1);
+		c.Do("click UI Root (2D)/Camera/UI_AvgMode/UI_AvgMode/NextStepBtn");
+		bool markShown = false;
+		Assert.True(c.Run(() => { string shown = c.Do("dump UI Root (2D)/Camera/UI_AvgMode"); markShown |= shown.Contains("{speed="); return shown.Contains("a new commander."); }));
+		Assert.False(markShown);
 		Assert.True(GData.mIsLoaded);
 		Assert.True(File.Exists(Path.Combine(c.Data, "ui", "ui_avgmode.pkg")));
 		Assert.True(File.Exists(Path.Combine(c.Data, "table", "commonstr.pkg")));   // newer than the shipped one
