@@ -90,11 +90,11 @@ public partial class UI_Battle : UISingleton<UI_Battle>
 		bool tempBool;
 		if (AA.name == "Sound_BGM")
 		{
-			tempBool = false;
+			tempBool = true;
 		}
 		else
 		{
-			tempBool = true;
+			tempBool = false;
 		}
 		SetVol(tempvolSize, tempBool);
 		// The volume is already applied before this wait; the coroutine ends after it.
