@@ -386,6 +386,7 @@ public partial class UI_Chat : UISingleton<UI_Chat>
             yield return RMSPreLoadMgr.PreLoadObj(stickerName);
         }
 
+        yield return null;
         SetupScrollView();
     }
 
