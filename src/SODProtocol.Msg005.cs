@@ -299,6 +299,7 @@ public partial class SODProtocol : MonoBehaviour
 		case 0:
 		{
 			TInfirmaryData infirmaryData = new TInfirmaryData(true);
+			infirmaryData.charIdx = cardIndex;
 			// A character already in the infirmary list keeps its existing entry; only the message
 			// is shown again.
 			if (!GData.mInfirmaryDataList.ContainsKey(cardIndex))
