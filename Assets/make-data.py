@@ -296,15 +296,15 @@ STORE = [  # Store_C (TStoreData): id, sale type (1 coins for crystals), positio
 ]
 TABLES['Store_C'] = u32(len(STORE)) + b''.join(u16(a) + u8(b) + u8(c) + d + u16(e) + u16(f) + u8(g) + u16(h) + u16(i) + DATE0 + DATE0
 	for a, b, c, d, e, f, g, h, i in STORE)
-GACHA = [  # Gacha_C machines (TGachaMachine): id, order, name, button icon, banner, consume type, one and ten prices, steps
-	(1, 1, 1, 'gacha_btn_1', 'gacha_banner_1', 2, 10, 100, 0),
-	(2, 2, 2, 'gacha_btn_1', 'gacha_banner_1', 2, 0, 0, 2),   # a step machine: its draws go step by step
+GACHA = [  # Gacha_C machines (TGachaMachine): id, order, name, button icon, banner, consume type, one and ten prices, order tickets usable, steps
+	(1, 1, 1, 'gacha_btn_1', 'gacha_banner_1', 2, 10, 100, 1, 0),
+	(2, 2, 2, 'gacha_btn_1', 'gacha_banner_1', 2, 0, 0, 0, 2),   # a step machine: its draws go step by step
 ]
 GACHA_STEPS = [(201, 1, 10), (202, 10, 40)]   # its steps (TGachaStep): id (machine * 100 + step), draws, price
 GACHA_HOME = [(2, 1, 'gacha_banner_1', 1, 3)]   # front page entries: id, machine, banner, name and text (GachaStr); always on
 TABLES['Gacha_C'] = (u32(len(GACHA)) + b''.join(u16(a) + u8(b) + u16(c) + str8(d) + str8(e) + u8(0) + u16(f) + u16(g) + u16(h)
-		+ u16(0) * 3 + str8('') + u16(0) + u16(0) + u8(0) + u8(0) + u16(0) + u8(i) + u32(0) + DATE0 + DATE0 + u16(0) * 100
-		for a, b, c, d, e, f, g, h, i in GACHA)
+		+ u16(0) * 3 + str8('') + u16(0) + u16(0) + u8(i) + u8(0) + u16(0) + u8(j) + u32(0) + DATE0 + DATE0 + u16(0) * 100
+		for a, b, c, d, e, f, g, h, i, j in GACHA)
 	+ u32(len(GACHA_HOME)) + b''.join(u16(a) + u16(b) + str8(c) + u16(d) + u16(e) + u16(0) + DATE0 + DATE0 for a, b, c, d, e in GACHA_HOME)
 	+ u32(len(GACHA_STEPS)) + b''.join(u32(a) + u8(b) + u16(c) for a, b, c in GACHA_STEPS))
 # The rotary table: wheel event 1 (FortuneWheel_C: u16 id, u32 name and text, u16 change price in

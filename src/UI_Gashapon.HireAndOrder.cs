@@ -263,8 +263,8 @@ public partial class UI_Gashapon : UISingleton<UI_Gashapon>
             OrderObj = orderObj;
             UseLabel = GameObjectUtil.FindChildGameObjectByName(orderObj, "Label-Use Info").GetComponent<UILabel>();
             RemainLabel = GameObjectUtil.FindChildGameObjectByName(orderObj, "Label-Remain").GetComponent<UILabel>();
-            // The child is looked up by the literal name given here.
-            RemainSprite = GameObjectUtil.FindChildGameObjectByName(orderObj, "REMAIN_SPRITE_NAME").GetComponent<UISprite>();
+            // The same child name as the machine's remain row (TGacha).
+            RemainSprite = GameObjectUtil.FindChildGameObjectByName(orderObj, "Sprite-Remain").GetComponent<UISprite>();
             BackSprite = GameObjectUtil.FindChildGameObjectByName(orderObj, "Sprite-Remain_Back").GetComponent<UISprite>();
             Collider = OrderObj.GetComponent<BoxCollider>();
         }
