@@ -491,10 +491,16 @@ public class Com_StageEvtChar : Com_StageEvtComp
         // 이동 후 콜백된 행동을 실행시킴
         if (mWalkEndCallBack != null)
         {
-            // The callback is cleared after it runs, so it fires only once per walk.
-            mWalkEndCallBack();
+            // The callback is cleared before it runs, so it fires only once per walk; one that
+            // starts another walk leaves the sound, depth and idle to that walk's end.
+            System.Action callBack = mWalkEndCallBack;
 
             mWalkEndCallBack = null;
+
+            callBack();
+
+            if (mCharCtrl.IsOnMove)
+                return;
         }
 
         // 소리 종료
