@@ -866,7 +866,7 @@ public partial class MecanimController : WorldObject2D
 		mCurEndPosIdx += 1;
 		
 		// The callback gets the final waypoint, and the path state is then reset for the next
-		// WalkTo.
+		// WalkTo, unless the callback has started that walk itself.
 		if (mCurEndPosIdx >= mEndPos.Length) {
 			if (mMoveCallBack != null) {
 				var callback = mMoveCallBack;
@@ -874,8 +874,10 @@ public partial class MecanimController : WorldObject2D
 				callback(mEndPos[mEndPos.Length-1]);
 			}
 			
-			mCurEndPosIdx = 0;
-			mEndPos = null;
+			if (!mIsOnMove) {
+				mCurEndPosIdx = 0;
+				mEndPos = null;
+			}
 
 			return;
 		}
