@@ -979,7 +979,6 @@ public class Com_StageEvtChar : Com_StageEvtComp
     public override void FadeVisible(bool isVisible, TweenCallback callBack)
     {
         // When the state is unchanged, the callback runs immediately, so callers always get it.
-        // callBack must not be null in that case.
         if (mVisible != isVisible)
         {
             mVisible = isVisible;
@@ -999,7 +998,8 @@ public class Com_StageEvtChar : Com_StageEvtComp
         }
         else
         {
-            callBack();
+            if (callBack != null)
+                callBack();
         }
     }
 

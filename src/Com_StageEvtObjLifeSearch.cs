@@ -38,8 +38,9 @@ public class Com_StageEvtObjLifeSearch:Com_StageEvtComp
         }
         else
         {
-            // When the state is unchanged, callBack runs immediately and must not be null.
-            callBack();
+            // When the state is unchanged, callBack runs immediately.
+            if (callBack != null)
+                callBack();
         }
     }
 

@@ -35,8 +35,9 @@ public class Com_StageEvtObjLifeSearch_R:Com_StageEvtComp
         }
         else
         {
-            // When the state is unchanged, callBack runs immediately and must not be null.
-            callBack();
+            // When the state is unchanged, callBack runs immediately.
+            if (callBack != null)
+                callBack();
         }
     }
 
