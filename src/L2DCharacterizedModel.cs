@@ -297,9 +297,9 @@ public partial class L2DCharacterizedModel : MonoBehaviour
 			tNextVal = mCurrentSpeed;
 			
 			mSkirtVal -= tNextVal;
-			if(mSkirtVal >= SWEET_POINT_GENERATE_TIME_MAX)
+			if(mSkirtVal >= 10f)
 			{
-				mSkirtVal = SWEET_POINT_GENERATE_TIME_MAX;
+				mSkirtVal = 10f;
 				// At the top clamp the speed is damped to 30 percent instead of being zeroed.
 				mCurrentSpeed *= 0.3f;
 			}
