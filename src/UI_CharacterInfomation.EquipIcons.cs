@@ -24,7 +24,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		TArmorData acc = mAccData.Clone();
 
 		// 무기
-		string weaponIcon = string.Empty;
+		string weaponIcon = GFunction.GetWeaponHeadPicName((ushort)weapon.EquipmentID);
 		// The rarity frame is set for every slot, whatever its level.
 		mEquipWeaponBtnFrame.spriteName = GFunction.GetRarityFrame(weapon.WeaponData.rareVal, true);
 		GameObjectUtil.SetGobjActive(mEquipWeaponClass.gameObject, true);
@@ -43,7 +43,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		}
 
 		// 머리
-		string headIcon = string.Empty;
+		string headIcon = GFunction.GetArmorHeadPicName((ushort)head.EquipmentID);
 		mEquipHeadBtnFrame.spriteName = GFunction.GetRarityFrame(head.ArmorData.rareVal, true);
 		GameObjectUtil.SetGobjActive(mEquipHeadClass.gameObject, true);
 		mEquipHeadClass.spriteName = GFunction.GetEquipmentLevelSp((byte)head.Level);
@@ -58,7 +58,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		}
 
 		// 몸
-		string bodyIcon = string.Empty;
+		string bodyIcon = GFunction.GetArmorHeadPicName((ushort)body.EquipmentID);
 		mEquipBodyBtnFrame.spriteName = GFunction.GetRarityFrame(body.ArmorData.rareVal, true);
 		GameObjectUtil.SetGobjActive(mEquipBodyClass.gameObject, true);
 		mEquipBodyClass.spriteName = GFunction.GetEquipmentLevelSp((byte)body.Level);
@@ -73,7 +73,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		}
 
 		// 하의
-		string pantsIcon = string.Empty;
+		string pantsIcon = GFunction.GetArmorHeadPicName((ushort)pants.EquipmentID);
 		mEquipPantsBtnFrame.spriteName = GFunction.GetRarityFrame(pants.ArmorData.rareVal, true);
 		GameObjectUtil.SetGobjActive(mEquipPantsClass.gameObject, true);
 		mEquipPantsClass.spriteName = GFunction.GetEquipmentLevelSp((byte)pants.Level);
@@ -88,7 +88,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		}
 
 		// 손
-		string handIcon = string.Empty;
+		string handIcon = GFunction.GetArmorHeadPicName((ushort)hand.EquipmentID);
 		mEquipHandBtnFrame.spriteName = GFunction.GetRarityFrame(hand.ArmorData.rareVal, true);
 		GameObjectUtil.SetGobjActive(mEquipHandClass.gameObject, true);
 		mEquipHandClass.spriteName = GFunction.GetEquipmentLevelSp((byte)hand.Level);
@@ -103,7 +103,7 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		}
 
 		// 악세서리
-		string accIcon = string.Empty;
+		string accIcon = GFunction.GetArmorHeadPicName((ushort)acc.EquipmentID);
 		mEquipAccBtnFrame.spriteName = GFunction.GetRarityFrame(acc.ArmorData.rareVal, true);
 		GameObjectUtil.SetGobjActive(mEquipAccClass.gameObject, true);
 		mEquipAccClass.spriteName = GFunction.GetEquipmentLevelSp((byte)acc.Level);

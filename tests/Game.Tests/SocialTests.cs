@@ -146,7 +146,8 @@ public class SocialTests
 
 	// The friends page from the menu (Button03): the list that the home screen asked (15/6, ten friends
 	// in seven rows; a drag less than a row's height recycles none), a friend removed through her box
-	// and the remove box (15/5). The boxes open and close in tweens.
+	// and the remove box (15/5). The boxes open and close in tweens. A long press on a friend's card
+	// shows her leader's details (15/2) with its equipment's icons.
 	[Fact]
 	public void Friends() => Client.Fresh(() =>
 	{
@@ -165,6 +166,18 @@ public class SocialTests
 		c.Tap(Friend + "RemoveCheck/B_Remove");
 		Assert.True(c.Run(() => c.Sent(15, 5).Length == 1 && GData.mFriendDataList.Count == 9));
 		Assert.Equal(new byte[] { 0xA1, 0x0F, 0, 0 }, c.Sent(15, 5)[0].Payload);
+		// A long press on a friend's card asks her leader (15/2): card 101 with the Steel Sword and the
+		// Iron Helm, whose icons its details load.
+		Assert.True(c.Run(() => c.Do("dump " + Friend + "FriendList/ScrollView/ListObj/0").Contains("Noa")));
+		c.Do("hold " + Friend + "FriendList/ScrollView/ListObj/0/Card 1.5");
+		Assert.True(c.Run(() => c.Sent(15, 2).Length == 1));
+		// 15/2: found, friend 4011, card 101 at level 10, two skipped bytes, then six equipment records (id,
+		// added stat, level, two option slots of 7 bytes), the last four empty.
+		byte[] Equipped(ushort id, byte level) => new byte[] { (byte)id, (byte)(id >> 8), 0, 0, level }.Concat(new byte[14]).ToArray();
+		c.Server.Push(Server.GamePort, 15, 2, new byte[] { 1, 0xAB, 0x0F, 0, 0, 101, 0, 10, 0, 0, 0 }.Concat(Equipped(1001, 3)).Concat(Equipped(2001, 1)).Concat(new byte[4 * 19]).ToArray());
+		Assert.True(c.Run(() => UISingleton<UI_CharacterInfomation>.ExistAndVisible));
+		string Icon(string slot) => MonoSingleton<UI_CharacterInfomation>.Inst.transform.Find("UI_CharacterInfomation/Root_Equip/" + slot + "/UI_Icon")?.GetComponent<UITexture>().mWhatINeed;
+		Assert.True(c.Run(() => Icon("Btn_Weapon") == GFunction.GetWeaponHeadPicName(1001) && Icon("Btn_Head") == GFunction.GetArmorHeadPicName(2001)));
 	});
 
 	// The search page from the friends page: another player's nine-digit ID (15/7), her card in the
