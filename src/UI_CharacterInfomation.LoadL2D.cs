@@ -181,9 +181,11 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 
 		mTalkData = GFunction.GetHometownTalkDataById(battleData.live2DActionId);
 		// A groupId of 0 means there is no talk data, so any loaded models are unloaded. Nulling
-		// the fields right away makes later checks skip them while the unload runs.
+		// the fields right away makes later checks skip them while the unload runs. During a load
+		// the unload waits for its reload pass, as a new load does.
 		if (mTalkData.groupId == 0)
 		{
+			if (mIsLoading) { mIsL2DneedReload = true; return; }
 			if (mLive2DModel)
 			{
 				mLive2DModel.StopVoice();
@@ -256,12 +258,11 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 		mIsLoading = false;
 		yield return null;
 
-		// The reload pass reuses the talkData and iCharId this pass was started with, not those of
-		// the request that set the flag.
+		// The reload pass is for the character shown now, whose request set the flag.
 		if (mIsL2DneedReload)
 		{
 			mIsL2DneedReload = false;
-			CoroutineManager.StartCoroutineEx(LoadL2DRoutine(talkData, iCharId));
+			SetCharL2D((ushort)mDataList[mCurrentIdx].CardID);
 		}
 		yield break;
 	}
