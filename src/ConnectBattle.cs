@@ -283,7 +283,7 @@ public class ConnectBattle : MonoBehaviour
         for (int j = 0; j < hpNum; j++)
         {
 			hitInfo = new TConnectBattleEnemyHit(true);
-			hitInfo.stand = pData.Get<byte>();
+			hitInfo.stand = (byte)(pData.Get<byte>() - 1 + BattleConst.MAX_PEOPLE_NUM);
 			sign = pData.Get<byte>();
 			hpVal = pData.Get<int>();
         	// Decodes the sign byte written by sendAttackBuff. A sign of 0 makes the value
@@ -742,7 +742,7 @@ public class ConnectBattle : MonoBehaviour
             for (int k = 0; k < hitCount; k++)
             {
 				TConnectBattleEnemyHit tb = new TConnectBattleEnemyHit(true);
-				tb.stand = pData.Get<byte>();
+				tb.stand = (byte)(pData.Get<byte>() - 1 + BattleConst.MAX_PEOPLE_NUM);
                 sign = pData.Get<byte>();
                 hpVal = pData.Get<int>();
                 tb.hpChangeValue = (sign <= 0 ? 0-hpVal : hpVal);

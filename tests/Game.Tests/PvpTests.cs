@@ -410,15 +410,17 @@ public class PvpTests
 		Assert.Equal(8u, BattleSys.battleSN);
 		Assert.Equal("Mika", ConnectBattle.mPlayerInfo.Values.Single().playerName);
 		// The battle: its start synchronised (120/26), the card's attack fells the monster and the player's
-		// hits go out (120/25: one hit, stand 1, 120 HP lost), the partner's (120/16, none) start the
-		// hits' show, then the turn end (120/24: wave 1, turn 1, the monster at 0 of 120 HP), whose answer
-		// (120/18) ends the wave: the player, who runs the enemies (120/12's first id), reports the win
-		// (120/14 [1]); the server's result (game 120/14: the damage ranking) opens the ranking.
+		// hits go out (120/25: one hit, stand 1, 120 HP lost), the partner's (120/16: one hit on enemy 1, 77 HP
+		// lost) start the hits' show, where the monster (stand 6) shows the partner's 77, then the turn end
+		// (120/24: wave 1, turn 1, the monster at 0 of 120 HP), whose answer (120/18) ends the wave: the player,
+		// who runs the enemies (120/12's first id), reports the win (120/14 [1]); the server's result (game
+		// 120/14: the damage ranking) opens the ranking.
 		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
 		Assert.Equal(new byte[] { 0 }, mfcSent(26).Single());
 		Assert.True(BattleSys.isNeedRandAct);
 		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
 		Assert.True(c.Run(() => mfcSent(14).Length > 0));
+		Assert.Contains(BattleSys.mMecaCtrlDic[6].GetComponentsInChildren<UILabel>(true), l => l.text == "77");
 		Assert.Equal(new byte[] { 1, 1, 0, 120, 0, 0, 0, 0 }, mfcSent(25).Single());
 		Assert.Equal(new byte[] { 0, 0, 1, 1, 0, 1, 1, 0, 0, 0, 0, 120, 0, 0, 0, 0 }, mfcSent(24).Single());
 		Assert.Equal(new byte[] { 1 }, mfcSent(14).Single());
