@@ -454,7 +454,10 @@ public partial class BattleSys : MonoBehaviour
         else
         {
             // æ•µæ–¹
-            SetEnemyAct(enemyActPower - (byte)mCharBattleInfo[modelToInfoIdx(idx)].skill.consumeVal);
+            // The monsters' AIs (modes 0 and 1) attack through enemyAttack, which spends nothing
+            // beforehand; the other modes attack through Attack, which has spent the cost already.
+            if (mMecaCtrlDic[idx].modAI.aiMode == 1 || mMecaCtrlDic[idx].modAI.aiMode == 0)
+                SetEnemyAct(enemyActPower - (byte)mCharBattleInfo[modelToInfoIdx(idx)].skill.consumeVal);
             CoroutineManager.StartCoroutineEx(turnControl());
         }
 

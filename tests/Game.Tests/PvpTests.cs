@@ -182,6 +182,14 @@ public class PvpTests
 		Assert.Equal(3, (int)BattleSys.mBattleMode);
 		Assert.Equal(4, (int)GData.mPvpData.robAP);
 		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		// The round ended by its button: in its round Kim's card (stand 6, the robbery's AI mode 3) attacks
+		// through Attack, which spends its skill's cost; the attack's end spends no more.
+		c.Do("click " + Screen + "UI_Battle/UI_Battle/Button_Over");
+		c.Do("click " + Screen + "UI_Battle/UI_Battle/Info_OverRound/OverRound_Sure");
+		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Enemy_Round && (bool)BattleSys.mCharBattleInfo[BattleSys.modelToInfoIdx(6)].isOnAttack));
+		uint enemyAct = BattleSys.enemyActPower;
+		Assert.True(c.Run(() => !(bool)BattleSys.mCharBattleInfo[BattleSys.modelToInfoIdx(6)].isOnAttack));
+		Assert.Equal(enemyAct, BattleSys.enemyActPower);
 		c.Tap(Screen + "UI_Battle/UI_Battle/Button_Flee");
 		c.Tap(Screen + "UI_Battle/UI_Battle/Menu2_Object/Menu2_SureFleeButton");
 		Assert.True(c.Run(() => c.Sent(8, 22).Length > 0));
