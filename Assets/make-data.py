@@ -643,12 +643,15 @@ TABLES['Item_C'] = u32(0) * 2 + u32(1) + u16(20001) + u16(20001) + u8(1) + u16(2
 # the tutorial's starter item 1 (lesson 205 takes it into its stage: PresetNoviceTeamMemberData), the
 # items' section: id, picture, rarity, up to 5 carried, no effect, no price
 # and the battle's bomb, item 2: a flat 50 damage (skill effect 31, skillPar 50 to 50) to every enemy (subject 75),
-# and its blast, item 3: an attack of 100 at 100 percent (skill effect 1), which each enemy's defence lessens
-TABLES['Item_C'] = (u32(3) + u16(1) + u16(1) + u8(1) + u8(5) + u8(0) + u8(0) + u16(0) + u8(0) + u16(0) * 10 + u8(0) + str8('')
+# and its blast, item 3: an attack of 100 at 100 percent (skill effect 1), which each enemy's defence lessens,
+# and its charm, item 4: the friendship state (skill effect 59) for one turn (skillPar[2]), sure to hit (skillPar[3] 100)
+TABLES['Item_C'] = (u32(4) + u16(1) + u16(1) + u8(1) + u8(5) + u8(0) + u8(0) + u16(0) + u8(0) + u16(0) * 10 + u8(0) + str8('')
 	+ u16(0) + u32(0) + u8(0) + u16(0)
 	+ u16(2) + u16(2) + u8(1) + u8(5) + u8(0) + u8(0) + u16(31) + u8(1) + u16(50) * 2 + u16(0) * 8 + u8(75) + str8('FX_1')
 	+ u16(0) + u32(0) + u8(0) + u16(0)
 	+ u16(3) + u16(3) + u8(1) + u8(5) + u8(0) + u8(0) + u16(1) + u8(1) + u16(100) * 3 + u16(0) * 7 + u8(75) + str8('FX_1')
+	+ u16(0) + u32(0) + u8(0) + u16(0)
+	+ u16(4) + u16(4) + u8(1) + u8(5) + u8(0) + u8(0) + u16(59) + u8(1) + u16(0) * 2 + u16(1) + u16(100) + u16(0) * 6 + u8(75) + str8('FX_1')
 	+ u16(0) + u32(0) + u8(0) + u16(0) + TABLES['Item_C'][4:])
 COMMON_STR.update({90020: 'The robbery failed.', 90014: 'You robbed the material.'})   # its loss and its win
 ITEM_NAMES = {1: 'Herb'}
@@ -935,6 +938,10 @@ TABLES['CharSkill'] = i32(7) + i32(1) + i32(0) + i32(0) + i32(len(SKILL_ANIMS)) 
 # the attack's effect: its particle system gives its run (EffectItem.Init), cut to the event's life; its
 # collider, a point, carries the hit into the monster's box
 add('FX_1', 'particle', '.prefab', json.dumps({'components': {'ParticleSystem': {}, 'Collider': {}}}).encode('utf-8'), False, True)
+# the status icons of the friendship pair (MecanimController.ShowStatusEffect: 59's and 67's), which a unit shows
+# while it holds that state
+for name in ('10_07_01_000', '10_06_01_000'):
+	add(name, 'particle', '.prefab', b'', False, True)
 for name, data in TABLES.items():
 	if name == 'CharSkill':   # the editor's record after the table's others, whoever writes them (version 7)
 		data = i32(7) + i32(struct.unpack('<i', data[4:8])[0] + 1) + data[8:] + EDITOR_CHAR_SKILL

@@ -60,19 +60,19 @@ public partial class BattleHit : MonoBehaviour {
                     BattleSys.mMecaCtrlDic[idx].ShowStatusEffect(30, true);
                 break;
             case 59:
-                if (buffState.FindAll(checkBuffStateOpenFriendship).Count > 0)
+                if (buffState.FindAll(checkBuffStateCloseFriendship).Count > 0)
                     BattleSys.mMecaCtrlDic[idx].ShowStatusEffect(67, true);
                 break;
             case 67:
-                if (buffState.FindAll(checkBuffStateCloseFriendship).Count > 0)
+                if (buffState.FindAll(checkBuffStateOpenFriendship).Count > 0)
                     BattleSys.mMecaCtrlDic[idx].ShowStatusEffect(59, true);
                 break;
             case 68:
-                if (buffState.FindAll(checkBuffStateOpenChill).Count > 0)
+                if (buffState.FindAll(checkBuffStateCloseChill).Count > 0)
                     BattleSys.mMecaCtrlDic[idx].ShowStatusEffect(79, true);
                 break;
             case 79:
-                if (buffState.FindAll(checkBuffStateCloseChill).Count > 0)
+                if (buffState.FindAll(checkBuffStateOpenChill).Count > 0)
                     BattleSys.mMecaCtrlDic[idx].ShowStatusEffect(68, true);
                 break;
         }

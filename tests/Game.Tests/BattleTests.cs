@@ -116,11 +116,14 @@ public class BattleTests
 		Assert.Empty(c.Sent(7, 11));
 	});
 
-	// An item in battle: the bomb (item 2) and the blast (item 3) in the player's bag (5/12) and set for
-	// battle (5/3, slots 1 and 2, two and one carried) fill the battle's bag; in the player's round the
-	// item button opens the bag, the bomb's box selects it, and its use (no target to choose: every
-	// enemy) deals its 50 damage to the monster and spends one. The blast's attack of 100 is lessened
-	// by the monster's own defence (BattleHit.damageFunc: the target on stage).
+	// An item in battle: the bomb (item 2), the blast (item 3) and the charm (item 4) in the player's bag
+	// (5/12) and set for battle (5/3, slots 1 to 3, two, one and one carried) fill the battle's bag; in the
+	// player's round the item button opens the bag, the bomb's box selects it, and its use (no target to
+	// choose: every enemy) deals its 50 damage to the monster and spends one. The blast's attack of 100 is
+	// lessened by the monster's own defence (BattleHit.damageFunc: the target on stage). The charm gives the
+	// monster the friendship state (59) for a turn, with its icon; at the start of the monster's second
+	// round (its first counts no turns down) the state ends and its icon goes, and the pair's other icon
+	// (67), whose state it does not hold, stays hidden.
 	[Fact]
 	public void BattleItem() => Client.Fresh(() =>
 	{
@@ -128,7 +131,8 @@ public class BattleTests
 		c.ToHome();
 		c.Server.Push(Server.GamePort, 5, 12, new byte[] { 0, 1, 1, 2, 0, 1, 0, 0, 0, 0, 3, 0, 0, 0, 0, 0, 0, 0 });
 		c.Server.Push(Server.GamePort, 5, 12, new byte[] { 0, 1, 2, 3, 0, 1, 0, 0, 0, 0, 3, 0, 0, 0, 0, 0, 0, 0 });
-		c.Server.Push(Server.GamePort, 5, 3, new byte[] { 2, 1, 1, 1, 2, 0, 2, 2, 1, 2, 3, 0, 1 });
+		c.Server.Push(Server.GamePort, 5, 12, new byte[] { 0, 1, 3, 4, 0, 1, 0, 0, 0, 0, 3, 0, 0, 0, 0, 0, 0, 0 });
+		c.Server.Push(Server.GamePort, 5, 3, new byte[] { 3, 1, 1, 1, 2, 0, 2, 2, 1, 2, 3, 0, 1, 3, 1, 3, 4, 0, 1 });
 		Assert.True(c.Run(() => GData.PlayerBattleItemBag[0].itemCount == 2 && GData.PlayerBattleItemBag[1].itemCount == 1));
 		ToBattle(c, 1, 0, new byte[] { 1, 0x86, 1, 1 });   // monster 902, which no hit fells
 		Assert.Equal(2, (int)BattleSys.mBattleItemBag[0].ItemId);
@@ -150,6 +154,20 @@ public class BattleTests
 		Use("1");
 		Assert.True(c.Run(() => BattleSys.EnemyTeam[0].Hp_Now < 9949));
 		Assert.Equal(UnityEngine.Mathf.FloorToInt(100f * (1f - def / (def + 5f + 150f))), 9949 - (int)BattleSys.EnemyTeam[0].Hp_Now);
+		bool Icon(string effect) => BattleSys.mMecaCtrlDic[6].GetComponentsInChildren<EffectItem>().Any(e => e.name.StartsWith(effect));
+		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time && !BattleSys.mMecaCtrlDic[6].IsPlaying()));
+		Use("2");
+		Assert.True(c.Run(() => BattleSys.EnemyTeam[0].BuffState.Any(b => (ushort)b.buffID == 59) && Icon("10_07_01_000")));
+		for (int round = 0; round < 2; round++)
+		{
+			Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time && !(bool)BattleSys.mCharBattleInfo[0].isOnAttack));
+			c.Do("click " + Battle + "Button_Over");
+			c.Do("click " + Battle + "Info_OverRound/OverRound_Sure");
+			Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Enemy_Round));
+		}
+		Assert.True(c.Run(() => !BattleSys.EnemyTeam[0].BuffState.Any(b => (ushort)b.buffID == 59) && !Icon("10_07_01_000")));
+		c.Run(null, 1);
+		Assert.False(Icon("10_06_01_000"));
 	});
 
 	// A defence by the member's box: a swipe right on it (the press, then the release 300 pixels to the
