@@ -253,14 +253,11 @@ public class UI_PvpFinish : UISingleton<UI_PvpFinish>
         mModeMidLabel.text = GFunction.GetCommStr(80018 + mMode);
         mModeRightLabel.text = string.Empty;
         
-        // Mode 1 assigns mModePoint, while modes 2 and 3 add onto the value left in the field. The
-        // field is never reset here, so a second showing of this screen adds onto the previous
-        // total. The bonus sums below behave the same way.
         switch (mMode)
         {
             case 1: mModePoint = mIsWin ? 0 : LOSE_EASY; break;
-            case 2: mModePoint += mIsWin ? WIN_NORMAL : LOSE_NORMAL; break;
-            case 3: mModePoint += mIsWin ? WIN_HARD : LOSE_HARD; break;
+            case 2: mModePoint = mIsWin ? WIN_NORMAL : LOSE_NORMAL; break;
+            case 3: mModePoint = mIsWin ? WIN_HARD : LOSE_HARD; break;
             default: break;
         }
 
@@ -272,7 +269,7 @@ public class UI_PvpFinish : UISingleton<UI_PvpFinish>
             mBonus1MidLabel.text = mLife.ToString();
             mBonus1RightLabel.text = string.Empty;
 
-            mBonus1Point += mLife * WIN_LIFE_ONE;
+            mBonus1Point = mLife * WIN_LIFE_ONE;
 
             // 승리
             mBonus2LeftLabel.text = GFunction.GetCommStr(80014);
@@ -282,7 +279,7 @@ public class UI_PvpFinish : UISingleton<UI_PvpFinish>
             
             // Worked example: turn 10 gives ceil((10-4)/4) = 2 steps, so 60 - 2*12 = 36. Turns up
             // to 4 give the full 60, and from turn 21 on the bonus is clamped at 0.
-            mBonus2Point += Mathf.Max(0, WIN_TURN_BASE_POINT - Mathf.Max(0, Mathf.CeilToInt((mTurn - WIN_TURN_BASE_TURN) / (float)WIN_TURN_BASE_TURN)) * WIN_TURN_MINUS);
+            mBonus2Point = Mathf.Max(0, WIN_TURN_BASE_POINT - Mathf.Max(0, Mathf.CeilToInt((mTurn - WIN_TURN_BASE_TURN) / (float)WIN_TURN_BASE_TURN)) * WIN_TURN_MINUS);
         }
         else
         {
@@ -294,7 +291,7 @@ public class UI_PvpFinish : UISingleton<UI_PvpFinish>
             // Worked example: turn 10 gives ceil((10-4)/4) = 2 steps, so 30 - 2*6 = 18. The inner
             // Max keeps turns under 4 from raising the bonus above 30, and the outer Max keeps it
             // from going negative.
-            mBonus1Point += Mathf.Max(0, LOSE_TURN_BASE_POINT - Mathf.Max(0, Mathf.CeilToInt((mTurn - LOSE_TURN_BASE_TURN) / (float)LOSE_TURN_BASE_TURN)) * LOSE_TURN_BONUS);
+            mBonus1Point = Mathf.Max(0, LOSE_TURN_BASE_POINT - Mathf.Max(0, Mathf.CeilToInt((mTurn - LOSE_TURN_BASE_TURN) / (float)LOSE_TURN_BASE_TURN)) * LOSE_TURN_BONUS);
             
             // 패배
             mBonus2LeftLabel.text = GFunction.GetCommStr(80016);

@@ -87,6 +87,12 @@ public class PvpTests
 		const string Info = Screen + "UI_PvpFinish/UI_PvpFinish/MyInfoObj/";   // each side's name in its own label
 		Assert.Contains("NameLabel [UILabel \"Easy\"]", c.Do("dump " + Info + "OtherInfoObj"));
 		Assert.Equal("NameLabel [UILabel \"" + GData.mRoleData.roleName + "\"]\n", c.Do("dump " + Info + "NameLabel"));
+		// A second result on the shown screen (normal, level 2) counts its own mode and bonus points.
+		Assert.True(c.Run(() => c.Do("dump " + Info + "Bonus2RightLabel").Contains("\"-120\"")));   // the first's total
+		Push(c, "8/6 u8:0 i32:3 i32:290 u8:2 i32:0 u16:101 str:Normal");
+		Assert.True(c.Run(() => c.Do("dump " + Info) is string d && d.Contains("ModeMidLabel [UILabel \"Normal\"]") && !d.Contains("Bonus2RightLabel [UILabel \"\"]")));
+		Assert.Contains("ModeRightLabel [UILabel \"-10\"]", c.Do("dump " + Info));
+		Assert.Contains("Bonus1RightLabel [UILabel \"-30\"]", c.Do("dump " + Info));
 		Assert.False(UISingleton<UI_Battle>.ExistAndVisible);
 	});
 
