@@ -1395,7 +1395,7 @@ public class ConnectBattle : MonoBehaviour
         do
         {
             yield return null;
-        } while (BattleSys.mMecaCtrlDic[ConnectBattle.mHitInfo.First().Key].CheckAnimationName( AniData.SKILL_ANI_DAMAGED ));
+        } while (ConnectBattle.mHitInfo.Count > 0 && BattleSys.mMecaCtrlDic[ConnectBattle.mHitInfo.First().Key].CheckAnimationName( AniData.SKILL_ANI_DAMAGED ));
 
         for (i = 0; i < BattleConst.ENEMY_MAX_PEOPLE; i++)
         {

@@ -423,20 +423,27 @@ public class PvpTests
 		Assert.Equal(4, (int)BattleSys.mBattleMode);
 		Assert.Equal(8u, BattleSys.battleSN);
 		Assert.Equal("Mika", ConnectBattle.mPlayerInfo.Values.Single().playerName);
-		// The battle: its start synchronised (120/26), the card's attack fells the monster and the player's
+		// The battle: its start synchronised (120/26); turn 1 ended by its button with no hits of the player's
+		// own (120/25 [0]): the partner's still show and the turn end goes out (120/24: the monster at 120),
+		// whose answer starts turn 2. There the card's attack fells the monster and the player's
 		// hits go out (120/25: one hit, stand 1, 120 HP lost), the partner's (120/16: one hit on enemy 1, 77 HP
 		// lost) start the hits' show, where the monster (stand 6) shows the partner's 77, then the turn end
-		// (120/24: wave 1, turn 1, the monster at 0 of 120 HP), whose answer (120/18) ends the wave: the player,
+		// (120/24: wave 1, turn 2, the monster at 0 of 120 HP), whose answer (120/18) ends the wave: the player,
 		// who runs the enemies (120/12's first id), reports the win (120/14 [1]); the server's result (game
 		// 120/14: the damage ranking) opens the ranking.
 		Assert.True(c.Run(() => UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
 		Assert.Equal(new byte[] { 0 }, mfcSent(26).Single());
 		Assert.True(BattleSys.isNeedRandAct);
+		c.Do("click " + Screen + "UI_Battle/UI_Battle/Button_Over");
+		c.Do("click " + Screen + "UI_Battle/UI_Battle/Info_OverRound/OverRound_Sure");
+		Assert.True(c.Run(() => mfcSent(24).Length > 0 && BattleSys.mTotalTurnNum == 2 && UI_Battle.Inst.BattleState == UI_Battle.BattleControlState.Rire_Time));
+		Assert.Equal(new byte[] { 0 }, mfcSent(25).Single());
+		Assert.Equal(new byte[] { 0, 0, 1, 1, 0, 1, 1, 120, 0, 0, 0, 120, 0, 0, 0, 0 }, mfcSent(24).Single());
 		c.Do("click " + Screen + "UI_Battle/UI_Battle/PlayerHpBar_P/CharacterBox0");
 		Assert.True(c.Run(() => mfcSent(14).Length > 0));
 		Assert.Contains(BattleSys.mMecaCtrlDic[6].GetComponentsInChildren<UILabel>(true), l => l.text == "77");
-		Assert.Equal(new byte[] { 1, 1, 0, 120, 0, 0, 0, 0 }, mfcSent(25).Single());
-		Assert.Equal(new byte[] { 0, 0, 1, 1, 0, 1, 1, 0, 0, 0, 0, 120, 0, 0, 0, 0 }, mfcSent(24).Single());
+		Assert.Equal(new byte[] { 1, 1, 0, 120, 0, 0, 0, 0 }, mfcSent(25)[1]);
+		Assert.Equal(new byte[] { 0, 0, 1, 2, 0, 1, 1, 0, 0, 0, 0, 120, 0, 0, 0, 0 }, mfcSent(24)[1]);
 		Assert.Equal(new byte[] { 1 }, mfcSent(14).Single());
 		var result = GameServer.Script.ParseMessage("120/14 u8:0 u8:1 u8:2 u32:4001 i32:80 u32:1000 i32:120 i32:30 i32:20 u8:0 u8:0");
 		c.Server.Push(GameServer.Server.GamePort, result.Main, result.Sub, result.Payload);
