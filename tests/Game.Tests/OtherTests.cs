@@ -141,13 +141,19 @@ public class OtherTests
 	});
 
 	// Music and sound: the loading screen's music is asked for; a sound loads from its bundle at the sound
-	// volume and its box goes when it ends; the music follows the music volume.
+	// volume and its box goes when it ends; the music follows the music volume. A listener of the sound
+	// volume that unsubscribes on its first change hears that change, and the change goes on to the others.
 	[Fact]
 	public void MusicAndSound() => Client.Fresh(() =>
 	{
 		using var c = new Client();
 		c.LogIn();
 		Assert.True(c.Run(() => AudioSys.Inst.CurrentBGMID == 99));
+		var once = new WelbeTec.DesignPattern.Observer<float>();
+		float heard = -1f;
+		once.Subscribe(AudioSys.Inst.SoundOB, v => { heard = v; once.Unsubscribe(); });
+		AudioSys.Inst.SEVol = 0.25f;
+		Assert.Equal(0.25f, heard);
 		AudioSys.Inst.SEVol = 0.5f;
 		GFunction.PlayBoxOpenSound();
 		AudioSource sound = null;

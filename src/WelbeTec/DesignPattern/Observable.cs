@@ -68,14 +68,14 @@ namespace WelbeTec.DesignPattern {
         /// 이 객체를 구독하는 옵저버들에게 알림
         /// </summary>
         public void Notify(T tValue) {
-            // An observer that unsubscribes inside OnNext or OnError changes the list during this
-            // loop and makes enumeration throw.
-            foreach (IObserver<T> observer in mObservers) {
+            // Notification iterates a copy, as completion does, so observers may dispose their
+            // handles inside OnNext or OnError.
+            foreach (IObserver<T> observer in mObservers.ToArray()) {
                 observer.OnNext(tValue);
             }
         }
         public void NotifyError(Exception e) {
-            foreach (IObserver<T> observer in mObservers) {
+            foreach (IObserver<T> observer in mObservers.ToArray()) {
                 {
                     observer.OnError(e);
                 }
