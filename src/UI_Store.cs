@@ -200,14 +200,12 @@ public partial class UI_Store : UISingleton<UI_Store> {
                         // list is requested again.
                         if (mStoreItemList[itemN].TimeSecs <= timeSpan.TotalSeconds) {
                             mStoreItemList[itemN].TimeLabel.text = GFunction.GetCommStr(15017) + GFunction.GetSimpleTime(0U);
-                            // TimeSecs is set to zero on expiry. Because 0 <= elapsed is always
-                            // true, AskProduct is called again on every later frame while this
-                            // item stays active and time-limited, until the refresh replaces the
-                            // list.
+                            // TimeSecs is set to zero on expiry, so the product list is asked
+                            // once, on the frame the offer runs out, not on every later frame.
                             if (mStoreItemList[itemN].TimeSecs != 0U) {
                                 mStoreItemList[itemN].TimeSecs = 0U;
+                                AskProduct();
                             }
-                            AskProduct();
                         }
                         else {
                             // Remaining seconds are truncated to uint. For example, TimeSecs 3600
