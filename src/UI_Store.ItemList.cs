@@ -372,13 +372,13 @@ public partial class UI_Store : UISingleton<UI_Store>
             else
             {
                 mExchangeItemList[index].TimeLabel.text = @GFunction.GetCommStr((int)ECommTextData.Exchange_Remain_Time) + @GFunction.GetExtraTime(0);
-                // Zeroing TimeSecs keeps later ticks in this branch, so AskExchange runs again on
-                // each update while the expired item stays active and timed.
+                // Zeroing TimeSecs keeps later ticks in this branch, so AskExchange runs once, on
+                // the update where the item runs out.
                 if (mExchangeItemList[index].TimeSecs != 0)
                 {
                     mExchangeItemList[index].TimeSecs = 0;
+                    AskExchange();
                 }
-                AskExchange();
             }
         }
     }
