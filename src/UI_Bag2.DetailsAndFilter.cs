@@ -257,8 +257,6 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 			case E_BagKind.EquipmentBag_Atk:
 				TWeaponData data1 = mEquipWeaponBag[objectIndex];
 
-				// Armour does not read a lock value, so lockValue stays false and armour tiles
-				// always show the unlocked icon.
 				lockValue = data1.Lock;
 
 				TWeapon wData1 = data1.WeaponData;
@@ -271,6 +269,8 @@ public partial class UI_Bag2 : UISingleton<UI_Bag2>
 				break;
 			case E_BagKind.EquipmentBag_Def:
 				TArmorData data = mEquipDefBag[objectIndex];
+
+				lockValue = data.Lock;
 
 				TArmor wData = data.ArmorData;
 
