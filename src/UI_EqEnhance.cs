@@ -266,13 +266,13 @@ public class UI_EqEnhance : UISingleton<UI_EqEnhance>
 
 	private void SureBtnOk(params int[] praAy)
 	{
-		// The screen stays locked until the server reply or the wait timeout calls CancelLock. On
-		// the early return below when no item is selected, the lock is never released here.
+		// The screen stays locked until the server reply or the wait timeout calls CancelLock. A
+		// failed recheck below (no item selected included) releases it at once.
 		MonoSingleton<UI_MainBottom>.Inst.ScreenLock(true);
 		// Checked again because coins or the selection may have changed while the dialog was open.
 		if (!ChkEnhance(true))
 		{
-			CancelBtnOk();
+			CancelLock();
 			return;
 		}
 		PacketData packetData = new PacketData();
