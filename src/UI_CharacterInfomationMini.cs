@@ -664,6 +664,7 @@ public class UI_CharacterInfomationMini : UISingleton<UI_CharacterInfomationMini
 
 		mHpValue.text 		  = GFunction.GetCharHp(tBD.hp,   (ushort)iData.Level, (byte)tBD.rareVal, (byte)iData.Rank).ToString();
 		mStrValue.text        = GFunction.GetCharAtk(tBD.atk,   (ushort)iData.Level, (byte)tBD.rareVal, (byte)iData.Rank).ToString();
+		mDefValue.text        = GFunction.GetCharDef(tBD.def,   (ushort)iData.Level, (byte)tBD.rareVal, (byte)iData.Rank).ToString();
 		mHealValue.text 	  = GFunction.GetCharHeal(tBD.heal,  (ushort)iData.Level, (byte)tBD.rareVal, (byte)iData.Rank).ToString();
 		mCritValue.text       = tBD.critical.ToString();
 
