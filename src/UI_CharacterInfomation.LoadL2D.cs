@@ -167,11 +167,11 @@ public partial class UI_CharacterInfomation : UISingleton<UI_CharacterInfomation
 			mStoryBtnAy[i].transform.localPosition = new Vector3(0.0f, -311.0f - (i * (float)90.0f), 0f);
 		}
 
-		// Hides every button after the last filled one, so the button arrays must hold at least
-		// unlockInfo.Length + 1 entries: one meeting button plus one per stage.
-		for (int k = i + 1; k < collectInfo.unlockInfo.Length + 1; k++)
+		// Shows the filled buttons and hides every button after the last filled one, so the button arrays
+		// must hold at least unlockInfo.Length + 1 entries: one meeting button plus one per stage.
+		for (int k = 0; k < collectInfo.unlockInfo.Length + 1; k++)
 		{
-			GameObjectUtil.SetGobjActive(mStoryBtnAy[k].gameObject, false);
+			GameObjectUtil.SetGobjActive(mStoryBtnAy[k].gameObject, k <= i);
 		}
 	}
 
