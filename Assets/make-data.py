@@ -880,6 +880,7 @@ TEXT_DATA.update({1008: 'A traveller by the road points you deeper into the fore
 TABLES['TextData'] = i32(len(TEXT_DATA)) + b''.join(i32(k) + str8(v) + u16(0) for k, v in sorted(TEXT_DATA.items()))
 COMMON_STR.update({15066: 'Prologue', 15106: 'Memories open once story stage 8 is cleared.'})
 COMMON_STR[10006] = 'Leave the stage? What it gave is lost.'   # the explore screen's exit
+COMMON_STR[30002] = 'Menu'   # the menu's title (the explore screen's menu)
 TABLES['CommonStr'] = texts(COMMON_STR)
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
 # the explore map's chance events (ChanceEvtStr: u16 id, its title, its text): a loss (1), a choice's

@@ -42,7 +42,7 @@ public class UI_Menu : UISingleton<UI_Menu> {
     Action mClosePageFunc;
     Action mCustomCloseFunc;
     bool mIsLock = false;
-    string mTempTitle;
+    string mTempTitle = string.Empty;
 
     #region WITH_TITLE_ANIMATION
 
