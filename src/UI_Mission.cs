@@ -374,11 +374,15 @@ public partial class UI_Mission : UISingleton<UI_Mission>
     private void UpdateMissionList()
     {
         //顯示任務
+        int itemCnt = 0;
         for (int i = 0; i < mTempMissionList.Count; ++i)
         {
-            // The position in mTempMissionList becomes the row index, so sorting decides the
-            // on-screen order.
-            ShowItem(mTempMissionList[i].mKind, mTempMissionList[i].mIdx, mTempMissionList[i].missionRoleData, i);
+            // Each shown mission takes the next row, so sorting decides the on-screen order and a
+            // mission that is not shown leaves no gap.
+            if (ShowItem(mTempMissionList[i].mKind, mTempMissionList[i].mIdx, mTempMissionList[i].missionRoleData, itemCnt))
+            {
+                ++itemCnt;
+            }
         }
 
         //更新時間

@@ -39,6 +39,10 @@ public class EventTests
 		Assert.True(c.Run(() => c.Do("dump " + Mission + "Z_MissionItem1").Contains("Clear 10 stages (any)")));
 		Assert.Contains("3/10", c.Do("dump " + Mission + "Z_MissionItem1"));
 		Assert.DoesNotContain("Z_MissionItem2", c.Do("dump " + Mission));
+		// New missions (6/1) in slots 2-4, slot 3's missing from the table: it is not listed, and the
+		// missions of slots 2 and 4 take rows 2 and 3 (rows past the screen's two are copies under its scroll view).
+		c.Server.Push(Server.GamePort, 6, 1, new byte[] { 3, 2, 1, 0, 3, 0xE7, 3, 4, 1, 0 });
+		Assert.True(c.Run(() => c.Do("dump " + Mission + "UI_Mission_Pan/Z_MissionItem3").Contains("Clear 10 stages (any)")));
 		// Its close button (UI_Mission_Btn) goes back to the event entrance.
 		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
 		c.Do("click " + Mission + "UI_Mission_Btn");
