@@ -828,11 +828,10 @@ public class Com_StageMap : MonoBehaviour
     #region - 公開方法 -
     public IEnumerator LoadStageMap(int mapID, int bgID)
     {
-        // Resources are queued first, then the map data and the background are loaded. Tiles are
-        // built last, once their prefabs can be fetched.
-        yield return StartCoroutine(PreLoad());
-
+        // The map data is loaded first, then its resources are queued and the background loaded.
+        // Tiles are built last, once their prefabs can be fetched.
         yield return StartCoroutine(GData.LoadStageMapData(mapID, mMapData));
+        yield return StartCoroutine(PreLoad());
         this.StartCoroutine(RMSPreLoadMgr.StartPreLoad());
 
 		//設定背景
