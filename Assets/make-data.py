@@ -353,7 +353,7 @@ TABLES['StageNameStr'] = texts(STAGE_NAMES)
 TABLES['StageData_C'] += stage(101001, 0, 1, 10, battle_step(0, 1))
 STAGE_NAMES[101001] = 'Hill Road'
 TABLES['StageNameStr'] = texts(STAGE_NAMES)
-STAGE_MAP_1 = i32(1) + u8(4) + u8(3) + u16(1) + u16(0) + u16(0) + u16(0)   # stage_map_1: 4 x 3 tiles of ground group 1, nothing custom
+STAGE_MAP_1 = i32(1) + u8(4) + u8(3) + u16(1) + u16(0) + u16(1) + u8(3) + u8(2) + u16(1) + u16(0)   # stage_map_1: 4 x 3 tiles of ground group 1, component 1 on (3, 2)
 
 # ---- the opening story (GData.LoadAvgData): u16 id, bg, bgm, actors, events {u16 event, kind, params}
 TALK = 1   # EAvgEffType
@@ -883,6 +883,7 @@ COMMON_STR[10006] = 'Leave the stage? What it gave is lost.'   # the explore scr
 TABLES['CommonStr'] = texts(COMMON_STR)
 add('stage_map_1', 'stage', '.bytes', STAGE_MAP_1, False, True)   # the explore stage's map file
 add('stage_grp_1', 'stage', '.prefab', b'', False, True)   # its ground group (Com_StageMap.PreLoad)
+add('component_1', 'stage', '.prefab', json.dumps({'placeholder': True, 'components': {'Com_MapCmp': {'mWidth': 1, 'mHeight': 1}}}).encode('utf-8'), False, True)   # its component, one tile
 # the explore map's chance events (ChanceEvtStr: u16 id, its title, its text): a loss (1), a choice's
 # question (3) and its two answers (2, 4)
 CHANCE_STR = {1: ('Spoiled Rations', 'Some of the food has gone bad.'), 2: ('Take the sunny path', 'A purse lies by the path.'),

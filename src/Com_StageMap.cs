@@ -333,6 +333,12 @@ public class Com_StageMap : MonoBehaviour
             yield return 0;
         }
 
+        // Each custom component's prefab too, which LoadMapComp takes from the same cache.
+        foreach (TMapBlockObj mapComp in mMapData.customCompDic.Values)
+        {
+            RMSPreLoadMgr.AddLoadImg(RMSPath.MAP_OBJ, true, true, GFunction.GetMapCompFileName(mapComp.customObj));
+        }
+
         RMSPreLoadMgr.AddLoadImg(RMSPath.UI_MAP_NORMAL, true, true);
         RMSPreLoadMgr.AddLoadImg(RMSPath.MAP_MAP, true, true);
         RMSPreLoadMgr.AddLoadImg(RMSPath.MAP, true, true);
