@@ -333,6 +333,12 @@ public class Com_StageMap : MonoBehaviour
             yield return 0;
         }
 
+        // Each custom component's prefab too, which LoadMapComp takes from the same cache.
+        foreach (TMapBlockObj mapComp in mMapData.customCompDic.Values)
+        {
+            RMSPreLoadMgr.AddLoadImg(RMSPath.MAP_OBJ, true, true, GFunction.GetMapCompFileName(mapComp.customObj));
+        }
+
         RMSPreLoadMgr.AddLoadImg(RMSPath.UI_MAP_NORMAL, true, true);
         RMSPreLoadMgr.AddLoadImg(RMSPath.MAP_MAP, true, true);
         RMSPreLoadMgr.AddLoadImg(RMSPath.MAP, true, true);
@@ -828,11 +834,10 @@ public class Com_StageMap : MonoBehaviour
     #region - 公開方法 -
     public IEnumerator LoadStageMap(int mapID, int bgID)
     {
-        // Resources are queued first, then the map data and the background are loaded. Tiles are
-        // built last, once their prefabs can be fetched.
-        yield return StartCoroutine(PreLoad());
-
+        // The map data is loaded first, then its resources are queued and the background loaded.
+        // Tiles are built last, once their prefabs can be fetched.
         yield return StartCoroutine(GData.LoadStageMapData(mapID, mMapData));
+        yield return StartCoroutine(PreLoad());
         this.StartCoroutine(RMSPreLoadMgr.StartPreLoad());
 
 		//設定背景
