@@ -868,8 +868,9 @@ add('A_0100', 'avg', '.bytes', A_0100, False, True)
 add('A_0101', 'avg', '.bytes', A_0101, False, True)
 add('A_0110', 'avg', '.bytes', avg(110, 1, 0, [], [(TALK, [0, 0, 1007, 1007, 0])]), False, True)   # the explore stage's goal story
 # Memories (UI_Memories, the menu's Button13): chapter 1 holds episode 0 (the prologue), whose first story
-# bit names AVG 111 (its name 11 * 10 + 1); u32, u8 chapter, i32 episodes, each u8 episode, u16 name, u16 bits
-TABLES['2001238828MemoryData.dat'] = u32(0) + u8(1) + i32(1) + u8(0) + u16(11) + u16(0x8000)
+# bit names AVG 111 (its name 11 * 10 + 1), and episodes 1 to 8, one a story stage, with no stories;
+# u32, u8 chapter, i32 episodes, each u8 episode, u16 name, u16 bits
+TABLES['2001238828MemoryData.dat'] = u32(0) + u8(1) + i32(9) + u8(0) + u16(11) + u16(0x8000) + b''.join(u8(e) + u16(0) + u16(0) for e in range(1, 9))
 add('A_0111', 'avg', '.bytes', avg(111, 1, 0, [], [(TALK, [0, 0, 1007, 1007, 0])]), False, True)
 # the explore stage's NPC talk: a line, then a choice of two (EAvgEffType 5: the count, then each choice's
 # line and the event it goes to), the second of which goes to the last event

@@ -261,12 +261,12 @@ public partial class UI_Memories : UISingleton<UI_Memories>
 				storyMaxChapterId += GData.mMemoryDataDic[i].EpisodeNum;
 			}
 
+			mMaxChapterID = i;
+
 			if ((int)GData.mNowStoryStageID <= storyMaxChapterId)
 			{
 				return;
 			}
-			
-			mMaxChapterID = i;
 		}
 	}
 
