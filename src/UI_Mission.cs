@@ -183,17 +183,17 @@ public partial class UI_Mission : UISingleton<UI_Mission>
         result.lblNowVal = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "LblNowVal").GetComponent<UILabel>();
         result.lblTime = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "LblTime").GetComponent<UILabel>();
 
-        result.btnClearObj = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "BtnClearObj");
+        result.btnClearObj = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "BtnClear1");
         // BtnClearClick turns this number back into the list index by subtracting 1.
         result.btnClearObj.name = "BtnClear" + (itemIdx + 1);
         
         this.AddBtnEvent(result.btnClearObj.gameObject, "BtnClearClick", 0);
 
-        result.rewardObjAy[0] = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "Reward1");
+        result.rewardObjAy[0] = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "Reward1_1");
         // Reward slot names follow the same "Reward{row}_{slot}" pattern as the rows built in
         // OnLoadComplete.
         result.rewardObjAy[0].name = "Reward" + (itemIdx + 1) + "_1";
-        result.rewardObjAy[1] = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "Reward2");
+        result.rewardObjAy[1] = GameObjectUtil.FindChildGameObjectByName(result.itemObj, "Reward1_2");
         result.rewardObjAy[1].name = "Reward" + (itemIdx + 1) + "_2";
 
         //隱藏相關內容

@@ -41,8 +41,15 @@ public class EventTests
 		Assert.DoesNotContain("Z_MissionItem2", c.Do("dump " + Mission));
 		// New missions (6/1) in slots 2-4, slot 3's missing from the table: it is not listed, and the
 		// missions of slots 2 and 4 take rows 2 and 3 (rows past the screen's two are copies under its scroll view).
+		// Slot 1's mission is done first (6/2), so row 1 shows its clear button when row 3 is copied from it:
+		// row 3 holds its own button and rewards, renamed, and no copies of row 1's beside them.
+		c.Server.Push(Server.GamePort, 6, 2, new byte[] { 1, 1, 1, 0, 10, 0, 0, 0, 0, 0 });
 		c.Server.Push(Server.GamePort, 6, 1, new byte[] { 3, 2, 1, 0, 3, 0xE7, 3, 4, 1, 0 });
 		Assert.True(c.Run(() => c.Do("dump " + Mission + "UI_Mission_Pan/Z_MissionItem3").Contains("Clear 10 stages (any)")));
+		string row3 = c.Do("dump " + Mission + "UI_Mission_Pan/Z_MissionItem3");
+		Assert.Contains("Reward3_1", row3);
+		Assert.DoesNotContain("BtnClear1", row3);
+		Assert.DoesNotContain("Reward1_1", row3);
 		// Its close button (UI_Mission_Btn) goes back to the event entrance.
 		Assert.True(c.Run(() => MonoSingleton<UI_MainBottom>.Inst.isEventAnimeDone));
 		c.Do("click " + Mission + "UI_Mission_Btn");
