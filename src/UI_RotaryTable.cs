@@ -154,7 +154,7 @@ public class UI_RotaryTable : UISingleton<UI_RotaryTable>
         mRolletRoot = GameObjectUtil.FindChildGameObjectByName(mRotaryRoot, "RolletGroup");
         mStartBtn   = GameObjectUtil.FindChildGameObjectByName(mRotaryRoot, "StartBtn").GetComponent<BoxCollider>();
         UIEventListener.Get(mStartBtn.gameObject).onClick  = OnStartRotaryEvent;
-        mStartBtnTextSprite = GameObjectUtil.FindChildGameObjectByName(mStartBtn.gameObject, "CrystalNumber").GetComponent<UISprite>();
+        mStartBtnTextSprite = GameObjectUtil.FindChildGameObjectByName(mStartBtn.gameObject, "StartBtnTextSprite").GetComponent<UISprite>();
         mStartBtnBackSprite = GameObjectUtil.FindChildGameObjectByName(mStartBtn.gameObject, "BlackBack").GetComponent<UISprite>();
         mStartBtnIconSrpite = GameObjectUtil.FindChildGameObjectByName(mStartBtn.gameObject, "IconCrystal").GetComponent<UISprite>();
         mStartBtnTextLabel  = GameObjectUtil.FindChildGameObjectByName(mStartBtn.gameObject, "CrystalNumber").GetComponent<UILabel>();
@@ -209,7 +209,7 @@ public class UI_RotaryTable : UISingleton<UI_RotaryTable>
         mThirdEffect       = GameObjectUtil.FindChildGameObjectByName(GameObjectUtil.FindChildGameObjectByName(mRolletRoot, "EffectGroup"), "3rdPrize");
         mNormalEffect      = GameObjectUtil.FindChildGameObjectByName(GameObjectUtil.FindChildGameObjectByName(mRolletRoot, "EffectGroup"), "NormalPrize");
 
-        mBackground        = GameObjectUtil.FindChildGameObjectByName(gameObject, "CrystalNumber").GetComponent<UITexture>();
+        mBackground        = GameObjectUtil.FindChildGameObjectByName(gameObject, "Background").GetComponent<UITexture>();
 
         mInfoRoot           = GameObjectUtil.FindChildGameObjectByName(gameObject, "DialogWindows");
         mInfoMask           = GameObjectUtil.FindChildGameObjectByName(mInfoRoot, "BlackOut");
