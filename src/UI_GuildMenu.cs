@@ -250,9 +250,10 @@ public class UI_GuildMenu : UISingleton<UI_GuildMenu>
     /// <returns></returns>
     private Texture GetGuildPic(ushort picId)
     {
-        // Indexing the dictionary throws KeyNotFoundException when the server sends a picture id
-        // that was not preloaded.
-        return mCachePicDic[picId];
+        // A picture id not (yet) preloaded gives no texture, so the box shows no picture.
+        if (mCachePicDic.ContainsKey(picId))
+            return mCachePicDic[picId];
+        return null;
     }
 
     /// <summary>

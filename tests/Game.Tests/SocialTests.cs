@@ -29,8 +29,9 @@ public class SocialTests
 
 	static byte[] Reply(byte result, uint playerId) { return new[] { result }.Concat(BitConverter.GetBytes(playerId)).ToArray(); }
 
-	// Not in a guild, the guild panel opens the guild menu: the search list (18/30), a guild's page
-	// (18/31) and the apply (18/33) after its box; a guild name under two letters is refused.
+	// Not in a guild, the guild panel opens the guild menu: the search list (18/30, a guild whose picture
+	// was not preloaded shown too), a guild's page (18/31) and the apply (18/33) after its box; a guild
+	// name under two letters is refused.
 	[Fact]
 	public void GuildMenu() => Client.Fresh(() =>
 	{
@@ -39,7 +40,7 @@ public class SocialTests
 		c.ToHome();
 		c.Tap(Home + "UI_LeftMenuPanel_4");
 		c.Tap(Menu + "Menu/B_Search");
-		Assert.True(c.Run(() => c.Do("dump " + Menu + "ListPanel").Contains("Rangers")));
+		Assert.True(c.Run(() => c.Do("dump " + Menu + "ListPanel") is var d && d.Contains("Rangers") && d.Contains("Wardens")));
 		c.Tap(Menu + "ListPanel/8");
 		Assert.True(c.Run(() => c.Sent(18, 31).Any(m => m.Payload.SequenceEqual(new byte[] { 8, 0, 0, 0 }))));
 		c.Tap(Menu + "Apply/B_Ok");
