@@ -14,8 +14,8 @@ public class UI_Menu : UISingleton<UI_Menu> {
         public UILabel mLblBtn;
     }
 
-    Color TEXT_ENABLE_CLR = new Color(72, 131, 155, 255);
-    Color TEXT_DISABLE_CLR = new Color(48, 157, 179, 255);
+    Color TEXT_ENABLE_CLR = new Color32(72, 131, 155, 255);
+    Color TEXT_DISABLE_CLR = new Color32(48, 157, 179, 255);
 
     readonly int BTN_PLAYERINFO = 0;
     readonly int BTN_SETTINGS = 4;
@@ -158,6 +158,7 @@ public class UI_Menu : UISingleton<UI_Menu> {
             mAniMenu.onFinished.Add(evFinish);
             mOpenPageFunc = openFunc;
             mClosePageFunc = closeFunc;
+            mCustomCloseFunc = null;
         }
     }
 
