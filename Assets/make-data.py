@@ -550,6 +550,7 @@ COMMON_STR.update({15005: 'Not enough {0}. Buy {1} in the store?'})   # the stor
 TABLES['CommonStr'] = texts(COMMON_STR)
 BACKGROUNDS += ['tx_paybag_1']
 BACKGROUNDS += ['bg_ATTENDANCEECHECK']   # the first-week bonus's picture
+BACKGROUNDS += ['bg_0026']   # the rotary table's background
 
 # the character and equipment jobs: character levels 1-30 (TCharLvData: lv, experience and
 # coins to the next, life cost and time) and what a material of experience group 0 gives (TCharExpData)
